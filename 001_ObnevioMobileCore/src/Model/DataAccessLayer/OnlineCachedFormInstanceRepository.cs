@@ -1,0 +1,12 @@
+using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
+
+namespace Obnevio.Mobile.Core.Model.DataAccessLayer
+{
+    /// <summary>
+    /// Uses only the generic entity operations.
+    /// </summary>
+    public class OnlineCachedFormInstanceRepository : EntityRepository<CachedOnlineFormEntity>
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
+
+namespace Obnevio.Mobile.Core.Model.DataAccessLayer
+{
+    public class UploadPageRepository : EntityRepository<UploadPage>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
+namespace Obnevio.Mobile.Core.Model.DataAccessLayer
+{
+    public class UploadRepository : EntityRepository<Upload>
+    {
+    }
+}

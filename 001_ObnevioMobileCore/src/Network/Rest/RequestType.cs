@@ -1,0 +1,14 @@
+namespace Obnevio.Mobile.Core.Network.Rest
+{
+    /// <summary>
+    /// The values are non-sequential and must not be renumbered. Genernal is 8 while the others are
+    /// 1, 2 and 5, so the default value 0 matches no member.
+    /// </summary>
+    public enum RequestType
+    {
+        Genernal = 8,
+        Download = 1,
+        Upload = 2,
+        DownloadResponseBody = 5,
+    }
+}

@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+namespace Obnevio.Mobile.Core.Network.Search
+{
+    /// <summary>
+    /// A preconfigured search that differs only in endpoint, with the same request and response
+    /// types.
+    /// </summary>
+    [RelativePath("WebAccessMobile/WebAccessMobileService/CreateSearch.ashx/GetPeopleSearch")]
+    public class GetPeopleSearchWS : GetPreconfiguredSearchWS
+    {
+    }
+}

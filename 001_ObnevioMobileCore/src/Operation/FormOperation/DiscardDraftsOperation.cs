@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ConcurrentOperation;
+using Obnevio.Mobile.Core.Model.BusinessLayer;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using Obnevio.Mobile.Core.Network;
+using Obnevio.Mobile.Core.Network.Forms;
+using Obnevio.Mobile.Core.Network.Forms.DataContract;
+using Obnevio.Mobile.Core.Network.PAForms;
+using Obnevio.Mobile.Core.Resources;
+using Obnevio.Mobile.Core.Util;
+using Obnevio.Mobile.Core.ViewModel;
+using Obnevio.Mobile.Core.ViewModel.Dialog;
+using MvvmCross;
+using MvvmCross.Navigation;
+using MvvmCross.Plugin.Messenger;
+
+namespace Obnevio.Mobile.Core.Operation.FormOperation
+{
+    [BuildOwnQueue(1)]
+    public class DiscardDraftsOperation : ConcurrentOperation.ConcurrentOperation
+    {
+        public int[] DraftIds { get; set; }
+        public List<Guid> PATaskIds { get; set; }
+
+        public static DiscardDraftsOperation DiscardDrafts(int[] draftIds)
+        {
+            var operation = new DiscardDraftsOperation() { DraftIds = draftIds };
+            operation.AddToDefaultQueue();
+            return operation;
+        }
+
+        public static DiscardDraftsOperation DiscardPADrafts(List<Guid> paTaskIds) {
+            var operation = new DiscardDraftsOperation() { PATaskIds = paTaskIds };
+            operation.AddToDefaultQueue();
+            return operation;
+        }
+
+        /// <summary>
+        /// The IsPA setting decides which id list counts, so a list filled through the other
+        /// factory counts as zero.
+        /// </summary>
+        private int NumberOfDrafts
+        {
+            get
+            {
+                if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsPA)
+                {
+                    return PATaskIds?.Count ?? 0;
+                }
+                else
+                {
+                    return DraftIds?.Length ?? 0;
+                } 
+            }
+        }
+
+        protected override void Start()
+        {
+            // With nothing to discard the operation ends without showing any dialog.
+            if (NumberOfDrafts == 0)
+            {
+                IsDone = true;
+                return;
+            }
+
+            string message = Strings.MSG_DISCARD_DRAFT_CONFIRMATION;
+            if (NumberOfDrafts > 1)
+            {
+                message = Strings.MSG_DISCARD_DRAFT_CONFIRMATION_MULTI;
+            }
+            ShowMessageDialog(Strings.UI_CONFIRM, message, result =>
+            {
+                if (result.IsCanceled)
+                {
+                    IsDone = true;
+                    return;
+                }
+                _loadingDialogToken = ShowProgressDialog();
+
+                if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsPA)
+                {
+                    var ws = new PADiscardDraftWS()
+                    {
+                        RequestData = new GeneralTaskOperationDC() { SelectedIds = PATaskIds }
+                    };
+
+                    ws.AddResponseCallback(response =>
+                    {
+                        // Success UI is shown only when every task reports success, but IsDone is
+                        // set either way so the queue is freed.
+                        if (response.ResponseData.All(s => s.IsSuccess))
+                        {
+                            if (!string.IsNullOrWhiteSpace(_loadingDialogToken))
+                            {
+                                CloseDialog(_loadingDialogToken);
+                                _loadingDialogToken = null;
+                            }
+                            ShowToast(Strings.MSG_DISCARD_DRAFT, ToastType.Remove, ToastDuration.Long);
+                            Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new DraftNotificationMessage(this) { DraftsDiscarded = true, PATaskIds = PATaskIds });
+                        }
+                        IsDone = true;
+                    });
+                    ws.Send();
+                    return;
+                }
+                else
+                {
+                    // This flag stops a response that comes back during the loop from finishing
+                    // the operation while requests are still being added.
+                    bool allSendOut = false;
+
+                    //Discard all drafts.
+                    foreach (var DraftId in DraftIds)
+                    {
+                        // An id of 0 is skipped and never sent.
+                        if (DraftId == 0)
+                        {
+                            continue;
+                        }
+                        var ws = new DeleteDraftWS()
+                        {
+                            Id = DraftId
+                        };
+                        _wsList.Add(ws);
+
+
+                        ws.AddResponseCallback(response => {
+                            _wsList.Remove(response as DeleteDraftWS);
+                            // The operation finishes only when the last outstanding delete has
+                            // answered after all of them were sent. If every id is 0 no request is
+                            // made and IsDone is never set.
+                            if (_wsList.Count == 0 & allSendOut)
+                            {
+                                if (!string.IsNullOrWhiteSpace(_loadingDialogToken))
+                                {
+                                    CloseDialog(_loadingDialogToken);
+                                    _loadingDialogToken = null;
+                                }
+                                ShowToast(Strings.MSG_DISCARD_DRAFT, ToastType.Remove, ToastDuration.Long);
+                                Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new DraftNotificationMessage(this) { DraftsDiscarded = true, DraftIds = DraftIds });
+                                IsDone = true;
+                            }
+
+                        });
+
+                        ws.Send();
+
+                    }
+                    // The flag is set after the loop, so if the last response came back before
+                    // this line, no later callback is left to finish the operation.
+                    allSendOut = true;
+                }
+            }, true);
+        }
+
+        List<DeleteDraftWS> _wsList = new List<DeleteDraftWS>();
+
+        private string _loadingDialogToken;
+    }
+}

@@ -1,0 +1,42 @@
+#region
+
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using MvvmCross;
+using System;
+
+#endregion
+
+namespace Obnevio.Mobile.Core.Operation.OfflineOperation
+{
+    /// <summary>
+    /// Syncs all offline forms and tasks.
+    /// </summary>
+    [ConcurrentOperation.BuildOwnQueue(1)]
+    public class OfflineSaveAllFormsOperation : ConcurrentOperation
+    {
+        #region Factory Methods
+
+        /// <summary>
+        /// Starts syncing offline forms and tasks.
+        /// </summary>
+        public static OfflineSaveAllFormsOperation SaveAll()
+        {
+            OfflineSaveAllFormsOperation operation = new OfflineSaveAllFormsOperation();
+            operation.AddToDefaultQueue();
+            return operation;
+        }
+
+        #endregion Factory Methods
+
+        /// <summary>
+        /// Because this is async void, IsDone is set only after the sync completes. An exception
+        /// from the sync never reaches the queue, and IsDone is then not set.
+        /// </summary>
+        protected override async void Start()
+        {
+            await Mvx.IoCProvider.Resolve<IOfflineFormManager>().SyncOfflineFormsAndTasks();
+
+            IsDone = true;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Obnevio.Mobile.Core.Util
+{
+    public interface IBlurDetector
+    {
+        float Threshold { get; set; }
+
+        /// <summary>
+        /// Returns true when the image bytes are judged blurry against Threshold.
+        /// </summary>
+        bool CheckIfImageBlur(byte[] data);
+    }
+
+    public class FilePickerInfo
+    {
+        public string filename;
+        public string filepath;
+        public string type;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Obnevio.Mobile.Core.Util
+{
+    public interface ICultureInfoUtil
+    {
+        /// <summary>
+        /// The culture used for formatting.
+        /// </summary>
+        System.Globalization.CultureInfo GetCultureInfo();
+    }
+}

@@ -1,0 +1,13 @@
+using Obnevio.Mobile.Core.ViewModel.Dialog;
+using Obnevio.Mobile.Droid.View.Layout;
+
+namespace Obnevio.Mobile.Droid.View.Dialog
+{
+    /// <summary>
+    /// Confirmation before a task is released; the layout and view model supply all behaviour.
+    /// </summary>
+    public class ReleaseTaskConfirmDialogView : BaseDialogView<ReleaseTaskConfirmDialogViewModel, ReleaseTaskConfirmDialogResult>
+    {
+        protected override int DialogResource => Resource.Layout.DialogReleaseTaskConfirm;
+    }
+}
