@@ -3,7 +3,7 @@
 namespace Obnevio.Mobile.Droid {
     public partial class Resource {
         
-        public class String {
+        public partial class String {
             
             public const int abc_action_bar_home_description = 2131558402;
             

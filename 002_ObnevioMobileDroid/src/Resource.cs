@@ -174,7 +174,7 @@ namespace Obnevio.Mobile.Droid
 		/// removed, so code that stores a layout ID across builds would point at the wrong layout.
 		/// Use the named constant and never a copied literal.
 		/// </summary>
-		public class Layout
+		public partial class Layout
 		{
 			
 			// aapt resource value: 0x7f0b0000
@@ -1358,7 +1358,7 @@ namespace Obnevio.Mobile.Droid
 		/// 2131492885. Renaming an asset file renames its constant here, and removing one shifts
 		/// the IDs that follow it.
 		/// </summary>
-		public class Raw
+		public partial class Raw
 		{
 			
 			// aapt resource value: 0x7f0c0000
