@@ -206,7 +206,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             {
                 // Image editing opens only when editing is allowed and no annotation mode is
                 // active.
-                if (CanEdit && CurrentAnnotationMode == AnnotationMode.Off)
+                if (CanEdit && CurrentAnnotationMode == AnnotationMode.None)
                 {
                     CurrentViewMode = ViewMode.ViewImage;
                 }

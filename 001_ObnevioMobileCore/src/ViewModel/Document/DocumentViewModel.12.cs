@@ -41,7 +41,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             Edit,
             FreehandCreate,
             TextViewEdit,
-            TextEdit
+            TextEdit,
+            Highlight
         }
     }
 

@@ -54,13 +54,6 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
 {
     public partial class DocumentViewModel : ContentViewModel, IClipboardSource, IBaseEntryClipboardSource<EntryListing, Model.BusinessLayer.Entry, EntryEntity>, IMvxViewModel<DocumentViewModelParameter>
     {
-        public enum AnnotationMode
-        {
-            None,
-            Edit,
-            TextViewEdit,
-        }
-
         public string ViewElectronicFileText => Strings.UI_ELECTRONIC_FILE;
         public string TextText => Strings.UI_TEXT;
         public string ShareText => Strings.UI_SHARE;

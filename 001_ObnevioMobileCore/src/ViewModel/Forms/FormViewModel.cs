@@ -259,7 +259,6 @@ if ($('.answers-forms-submit').length > 0)
         private bool _draftSaved;
         private int _pendingUploadWebServiceCount;
         private bool _hasActionHistoryAccess;
-        private string _offlineSubmissionText;
 
         public ICommand TaskActionExecuteCommand => new MvxCommand<TaskAction>((action) =>
         {

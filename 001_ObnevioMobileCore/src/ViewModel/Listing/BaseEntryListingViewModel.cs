@@ -1311,93 +1311,93 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
         /// These per-entry checks and actions take an Entry rather than the selection. Each returns
         /// false or does nothing until overridden.
         /// </summary>
-        public virtual bool CanViewMetadataFor(Entry entry)
+        public virtual bool CanViewMetadataFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanOfflineFor(Entry entry)
+        public virtual bool CanOfflineFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanPrintFor(Entry entry)
+        public virtual bool CanPrintFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanEmailLinkFor(Entry entry)
+        public virtual bool CanEmailLinkFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanShareImageFor(Entry entry)
+        public virtual bool CanShareImageFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanShareTextFor(Entry entry)
+        public virtual bool CanShareTextFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanShareEdocFor(Entry entry)
+        public virtual bool CanShareEdocFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanShareFor(Entry entry)
+        public virtual bool CanShareFor(Model.BusinessLayer.Entry entry)
         {
             // Sharing requires both an email link and an image, or else an eDoc or text. For
             // example, an entry that allows only an email link cannot be shared, while one that
             // allows only text can.
             return ((CanEmailLinkFor(entry) && CanShareImageFor(entry)) || CanShareEdocFor(entry) || CanShareTextFor(entry));
         }
-        public virtual bool CanStarFor(Entry entry)
+        public virtual bool CanStarFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanUnstarFor(Entry entry)
+        public virtual bool CanUnstarFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanRemoveOfflineFor(Entry entry)
+        public virtual bool CanRemoveOfflineFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanCopyPathFor(Entry entry)
+        public virtual bool CanCopyPathFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanSignFor(Entry entry)
+        public virtual bool CanSignFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanVerifyFor(Entry entry)
+        public virtual bool CanVerifyFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual bool CanAddressFor(Entry entry)
+        public virtual bool CanAddressFor(Model.BusinessLayer.Entry entry)
         {
             return false;
         }
-        public virtual void OpenMetadata(Entry entry) { }
-        public virtual void MakeOffline(Entry entry) { }
-        public virtual void RemoveOffline(Entry entry) { }
-        public virtual void EmailLink(Entry entry) { }
-        public virtual void ShareText(Entry entry) { }
-        public virtual void ShareImage(Entry entry) { }
-        public virtual void ShareImagePdf(Entry entry) { }
-        public virtual void ShareImageTiff(Entry entry) { }
-        public virtual void ShareEdoc(Entry entry) { }
-        public virtual void Print(Entry entry) { }
-        public virtual void CheckOut(Entry entry) { }
-        public virtual void CheckIn(Entry entry) { }
-        public virtual void CheckOutDetail(Entry entry) { }
-        public virtual void StartNewVersion(Entry entry) { }
-        public virtual void Tags(Entry entry) { }
-        public virtual void Star(Entry entry) { }
-        public virtual void Unstar(Entry entry) { }
-        public virtual void CopyPath(Entry entry) { }
-        public virtual void Sign(Entry entry) { }
-        public virtual void Verify(Entry entry) { }
-        public virtual void Address(Entry entry) { }
-        public virtual void Purge(Entry entry) { }
-        public virtual void Restore(Entry entry) { }
-        public virtual void ShowRecycledItemProperties(Entry entry) { }
+        public virtual void OpenMetadata(Model.BusinessLayer.Entry entry) { }
+        public virtual void MakeOffline(Model.BusinessLayer.Entry entry) { }
+        public virtual void RemoveOffline(Model.BusinessLayer.Entry entry) { }
+        public virtual void EmailLink(Model.BusinessLayer.Entry entry) { }
+        public virtual void ShareText(Model.BusinessLayer.Entry entry) { }
+        public virtual void ShareImage(Model.BusinessLayer.Entry entry) { }
+        public virtual void ShareImagePdf(Model.BusinessLayer.Entry entry) { }
+        public virtual void ShareImageTiff(Model.BusinessLayer.Entry entry) { }
+        public virtual void ShareEdoc(Model.BusinessLayer.Entry entry) { }
+        public virtual void Print(Model.BusinessLayer.Entry entry) { }
+        public virtual void CheckOut(Model.BusinessLayer.Entry entry) { }
+        public virtual void CheckIn(Model.BusinessLayer.Entry entry) { }
+        public virtual void CheckOutDetail(Model.BusinessLayer.Entry entry) { }
+        public virtual void StartNewVersion(Model.BusinessLayer.Entry entry) { }
+        public virtual void Tags(Model.BusinessLayer.Entry entry) { }
+        public virtual void Star(Model.BusinessLayer.Entry entry) { }
+        public virtual void Unstar(Model.BusinessLayer.Entry entry) { }
+        public virtual void CopyPath(Model.BusinessLayer.Entry entry) { }
+        public virtual void Sign(Model.BusinessLayer.Entry entry) { }
+        public virtual void Verify(Model.BusinessLayer.Entry entry) { }
+        public virtual void Address(Model.BusinessLayer.Entry entry) { }
+        public virtual void Purge(Model.BusinessLayer.Entry entry) { }
+        public virtual void Restore(Model.BusinessLayer.Entry entry) { }
+        public virtual void ShowRecycledItemProperties(Model.BusinessLayer.Entry entry) { }
 
         /// <summary>
         /// False while the task manager has no progress view model. Otherwise the compact task bar

@@ -84,7 +84,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
             }
         }
 
-        public Dictionary<BaseGroupedListingHeader, List<Entry>> OfflineGroupedListing
+        public Dictionary<BaseGroupedListingHeader, List<Model.BusinessLayer.Entry>> OfflineGroupedListing
         {
             get
             {
@@ -99,7 +99,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
             {
                 // Each get builds a new command, so a binding should read this once. It does not
                 // work as a stable identity.
-                return new MvxCommand<Entry>(entry =>
+                return new MvxCommand<Model.BusinessLayer.Entry>(entry =>
                 {
                     OfflineListingViewModel.EntryClickCommand.Execute(entry);
                 });
@@ -109,7 +109,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
         {
             get
             {
-                return new MvxCommand<Entry>(entry =>
+                return new MvxCommand<Model.BusinessLayer.Entry>(entry =>
                 {
                     OfflineListingViewModel.EntryLongClickCommand.Execute(entry);
                 });

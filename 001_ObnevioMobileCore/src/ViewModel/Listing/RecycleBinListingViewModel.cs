@@ -42,7 +42,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
     {
       base.listing_Refreshed(sender, e);
 
-      if( e is ListingRefreshedEventArgs<Entry> eventArgs )
+      if( e is ListingRefreshedEventArgs<Model.BusinessLayer.Entry> eventArgs )
         SyncGroupedListing(eventArgs.RefreshedPageNum);
     }
 
@@ -56,7 +56,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
       {
         if(number == -1 || !InternalListing.Pages.ContainsKey(number))
         {
-          foreach(KeyValuePair<AdvGroupedListingHeader, List<Entry>> pair in GroupedListing)
+          foreach(KeyValuePair<AdvGroupedListingHeader, List<Model.BusinessLayer.Entry>> pair in GroupedListing)
           {
             for(int i = 0; i < pair.Value.Count; i++)
               pair.Value[i] = null;
@@ -67,14 +67,14 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
           var currTuple = ObservableGroupedListing.FirstOrDefault();
           if(currTuple == null)
           {
-            currTuple = new Tuple<AdvGroupedListingHeader, ObservableCollection<Entry>>(new AdvGroupedListingHeader()
+            currTuple = new Tuple<AdvGroupedListingHeader, ObservableCollection<Model.BusinessLayer.Entry>>(new AdvGroupedListingHeader()
             {
               UpArrow = false,
               DownArrow = false,
               ShowHeader = Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsWSVersion1030AndUp,
               CanShow = Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsWSVersion1030AndUp
             },
-            new ObservableCollection<Entry>());
+            new ObservableCollection<Model.BusinessLayer.Entry>());
           }
 
           return;
@@ -82,17 +82,17 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
 
         // Reuses the first group when one exists; otherwise builds one whose header shows only
         // when the service reports version 1030 and up.
-        Tuple<AdvGroupedListingHeader, ObservableCollection<Entry>> currGroupedTuple = ObservableGroupedListing.FirstOrDefault();
+        Tuple<AdvGroupedListingHeader, ObservableCollection<Model.BusinessLayer.Entry>> currGroupedTuple = ObservableGroupedListing.FirstOrDefault();
         if(currGroupedTuple == null)
         {
-          currGroupedTuple = new Tuple<AdvGroupedListingHeader, ObservableCollection<Entry>>(new AdvGroupedListingHeader()
+          currGroupedTuple = new Tuple<AdvGroupedListingHeader, ObservableCollection<Model.BusinessLayer.Entry>>(new AdvGroupedListingHeader()
           {
             UpArrow = false,
             DownArrow = false,
             ShowHeader = Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsWSVersion1030AndUp,
             CanShow = Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsWSVersion1030AndUp
           },
-          new ObservableCollection<Entry>());
+          new ObservableCollection<Model.BusinessLayer.Entry>());
         }
 
         // Resizes the group to exactly TotalRows, padding with null placeholders for pages not yet
@@ -112,7 +112,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
         // Page rows go to slots starting at number * PageSize. With a PageSize of 50, page 2 fills
         // slots 100 to 149. This relies on the resize above so that every slot exists.
         int startingIndex = number * InternalListing.PageSize;
-        foreach(Entry entry in InternalListing.Pages[number].Rows)
+        foreach(Model.BusinessLayer.Entry entry in InternalListing.Pages[number].Rows)
         {
           currGroupedTuple.Item2[startingIndex] = entry;
           startingIndex++;
@@ -137,7 +137,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
       string repoId = Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepoGUID ?? Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepoName;
       if(Mvx.IoCProvider.Resolve<IUserSettingsManager>().UserSID == null)
         _ = Mvx.IoCProvider.Resolve<IUserSettingsManager>().Username;
-      var entries = new List<Entry>();
+      var entries = new List<Model.BusinessLayer.Entry>();
       foreach(RecycleBinDC recycleBinDc in response.ResponseData)
       {
         var entity = new EntryEntity
@@ -146,7 +146,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
           EntryID = recycleBinDc.EntryId,
           RepositoryID = repoId
         };
-        entries.Add(new Entry(entity, null));
+        entries.Add(new Model.BusinessLayer.Entry(entity, null));
       }
     }
 
@@ -212,9 +212,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
 
     public override bool CanViewRecycledItemProperties => SelectedEntries.Count() == 1;
 
-    public override void Purge(Entry entry)
+    public override void Purge(Model.BusinessLayer.Entry entry)
     {
-      PurgeEntriesOperation op = PurgeEntriesOperation.PurgeEntries(new Entry[] { entry }, InternalListing);
+      PurgeEntriesOperation op = PurgeEntriesOperation.PurgeEntries(new Model.BusinessLayer.Entry[] { entry }, InternalListing);
       op.CompleteAction = oper =>
       {
         ClearAll();
@@ -230,16 +230,16 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
       };
     }
 
-    public override void Restore(Entry entry)
+    public override void Restore(Model.BusinessLayer.Entry entry)
     {
-      RestoreEntriesOperation op = RestoreEntriesOperation.RestoreEntries(new List<Entry>() { entry }, InternalListing);
+      RestoreEntriesOperation op = RestoreEntriesOperation.RestoreEntries(new List<Model.BusinessLayer.Entry>() { entry }, InternalListing);
       op.CompleteAction = oper =>
       {
         ClearAll();
       };
     }
 
-    public override void ShowRecycledItemProperties(Entry entry)
+    public override void ShowRecycledItemProperties(Model.BusinessLayer.Entry entry)
     {
       NavigatePublic<RecycledItemPropertyViewModel, RecycledItemParameter>(
         new RecycledItemParameter
@@ -260,7 +260,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
     /// </summary>
     protected override void ShowRecycledItemProperties()
     {
-      Entry entry = SelectedEntries[0];
+      Model.BusinessLayer.Entry entry = SelectedEntries[0];
       NavigatePublic<RecycledItemPropertyViewModel, RecycledItemParameter>(
         new RecycledItemParameter
         {
@@ -310,14 +310,14 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
     }
 
     #region Implementation of IGroupedListingViewModel
-    public ICommand GroupEntryClickCommand => new MvxCommand<Entry>(EntryClick);
+    public ICommand GroupEntryClickCommand => new MvxCommand<Model.BusinessLayer.Entry>(EntryClick);
     #endregion
 
     /// <summary>
     /// A tap always toggles selection, so the recycle bin has no open action. Adding an entry also
     /// ends long-click mode.
     /// </summary>
-    public override void ToggleEntrySelection(Entry entry, bool doNotRefreshListing = false)
+    public override void ToggleEntrySelection(Model.BusinessLayer.Entry entry, bool doNotRefreshListing = false)
     {
       if(Contains(entry))
         RemoveEntry(entry);
@@ -333,7 +333,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
         OnListingUpdated(EventArgs.Empty);
     }
 
-    public override void EntryClick(Entry entry)
+    public override void EntryClick(Model.BusinessLayer.Entry entry)
     {
       ToggleEntrySelection(entry);
     }

@@ -31,7 +31,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
     /// <summary>
     /// Filled only for streamed searches; it grows as TotalRows rises.
     /// </summary>
-    public ObservableCollection<Entry> StreamedResults { get; set; } = new ObservableCollection<Entry>();
+    public ObservableCollection<Model.BusinessLayer.Entry> StreamedResults { get; set; } = new ObservableCollection<Model.BusinessLayer.Entry>();
     #endregion
 
     #region CurrentSearch Handling
@@ -236,7 +236,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
     /// Search ids are passed only for documents so the viewer can show hits. FirstHitPageNum is
     /// 1-based, so it is reduced by one.
     /// </summary>
-    public override Context GetContextForEntry(Entry entry)
+    public override Context GetContextForEntry(Model.BusinessLayer.Entry entry)
     {
       return new Context
       {

@@ -1,5 +1,4 @@
 using Obnevio.Mobile.Core.Localization;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Models;

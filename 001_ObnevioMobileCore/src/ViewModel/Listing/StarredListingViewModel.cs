@@ -1,7 +1,6 @@
 using System;
  
 using Obnevio.Mobile.Core.Localization;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;

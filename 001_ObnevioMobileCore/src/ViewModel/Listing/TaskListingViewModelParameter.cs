@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Model.BusinessLayer.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Models;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Menu.Help;

@@ -16,6 +16,7 @@ using MvvmCross.Navigation;
 
 namespace Obnevio.Mobile.Core.ViewModel.Listing
 {
+    using Metadata = Obnevio.Mobile.Core.Model.BusinessLayer.Metadata.Metadata;
     /// <summary>
     /// Carries the id that is used as the key into the metadata cache.
     /// </summary>

@@ -326,19 +326,6 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
         }
 
         /// <summary>
-        /// Stages of the sign-in screen; CurrentStage is set back to ServerInput when the cloud
-        /// reports no usable repositories.
-        /// </summary>
-        public enum LoginInterfaceStage
-        {
-            ServerInput,
-            RepoFormsSelect,
-            SignIn,
-            OrgSelect,
-            Combined
-        }
-
-        /// <summary>
         /// While a request is running, the cancel button reads "cancel connection" and is enabled;
         /// StopIndicating disables it.
         /// </summary>

@@ -45,14 +45,26 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
             ACSWebView,
 
             // Other
-            CredentialInputReturning
+            CredentialInputReturning,
+
+            // Web view stages the Android sign-in view checks
+            ServerCredentials,
+            ForgotPasswordDSConnect,
+            ForgotUsernameDSConnect,
+            FormServerCredentials,
+            StageACS,
+
+            // Biometric prompt stages
+            FormsWebView,
+            RepoLogin,
+            FormsWebViewReturning
         }
 
         /// <summary>
         /// Resets the session unless this is a restore from a saved bundle that did not follow a
         /// logout or timeout, so a force-closed app never resumes a stale server connection.
         /// </summary>
-        public override async Task Initialize()
+        private async Task OldStart()
         {
             // Load relevant data
             if (ContextManager.JustLoggedOut || ContextManager.AppSessionTimedOut || !ReloadedFromBundle)

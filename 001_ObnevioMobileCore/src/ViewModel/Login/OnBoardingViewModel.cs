@@ -57,7 +57,6 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
         private bool _biometricPromptActive;
         private BiometricsProfile _biometricsprofile;
         private bool _shouldShowBiometricOptIn;
-        private LoginInterfaceStage _currentStage;
         private bool _offlineFlag;
 
         public override void Dispose()
