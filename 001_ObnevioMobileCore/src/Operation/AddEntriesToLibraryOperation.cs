@@ -17,7 +17,7 @@ namespace Obnevio.Mobile.Core.Operation
     /// at a time.
     /// </summary>
     [ConcurrentOperation.BuildOwnQueue(defaultMaxConcurrentOperations: 1)]
-    public class AddEntriesToLibraryOperation<TEntryListing> : ConcurrentOperation.ConcurrentOperation, IWebServiceIndicator where TEntryListing : BaseEntryListing<Entry, EntryEntity>
+    public class AddEntriesToLibraryOperation<TEntryListing> : ConcurrentOperation, IWebServiceIndicator where TEntryListing : BaseEntryListing<Entry, EntryEntity>
     {
         public IBaseEntryClipboardSource<TEntryListing, Entry, EntryEntity> Source { get; set; }
 

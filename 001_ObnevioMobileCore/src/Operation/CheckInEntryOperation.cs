@@ -10,6 +10,7 @@ using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.Operation.EdocOperation;
 using System.Threading.Tasks;
+using Obnevio.Mobile.Core.Network;
 namespace Obnevio.Mobile.Core.Operation
 {
 

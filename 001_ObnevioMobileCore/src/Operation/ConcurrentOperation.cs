@@ -411,6 +411,15 @@ namespace Obnevio.Mobile.Core.Operation
             {
                 MaxOperations = maxOperations;
             }
+
+            /// <summary>
+            /// Callers name the limit in several ways; whichever one is given is the limit. With
+            /// none given the queue runs one operation at a time.
+            /// </summary>
+            public BuildOwnQueue(int maxOpCount = 0, int queueCapacity = 0, int defaultMaxConcurrentOperations = 0, int maxCount = 0)
+                : this(Math.Max(1, Math.Max(Math.Max(maxOpCount, queueCapacity), Math.Max(defaultMaxConcurrentOperations, maxCount))))
+            {
+            }
         }
     }
 }

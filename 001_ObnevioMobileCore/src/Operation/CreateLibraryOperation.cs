@@ -12,7 +12,7 @@ namespace Obnevio.Mobile.Core.Operation
     /// Asks for a name and creates an empty library; its queue runs one operation at a time.
     /// </summary>
     [ConcurrentOperation.BuildOwnQueue(defaultMaxConcurrentOperations: 1)]
-    public class CreateLibraryOperation : ConcurrentOperation.ConcurrentOperation
+    public class CreateLibraryOperation : ConcurrentOperation
     {
         private string _libraryName;
 

@@ -12,7 +12,6 @@ using MvvmCross;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
-using Obnevio.Mobile.Core.Model.DataAccessLayer.Database;
 using SQLite;
 using Obnevio.Mobile.Core.Model.DataAccessLayer;
 

@@ -1,4 +1,3 @@
-using ConcurrentOperation;
 using HtmlAgilityPack;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline;
@@ -19,9 +18,6 @@ using System.Threading.Tasks;
 using Obnevio.Mobile.Core.Resources;
 using System.Globalization;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Forms;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Collections;
-using Obnevio.Mobile.Core.Model.DataAccessLayer.Containers;
 
 namespace Obnevio.Mobile.Core.Operation
 {

@@ -1,11 +1,9 @@
-using Obnevio.Mobile.Core.Cache;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.WOPI;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Forms;
 using Obnevio.Mobile.Core.Network.PAForms;

@@ -12,17 +12,14 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.TaskManager;
 using Obnevio.Mobile.Core.Network.Forms;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Network.Listing.Entry;
-using Obnevio.Mobile.Core.Operation.Check.Server;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.Network.Session;
 
 using MvvmCross;
-using Obnevio.Mobile.Core.Extensions.Mvx;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using Obnevio.Mobile.Core.Extensions.Json;
 
 namespace Obnevio.Mobile.Core.Operation
 {

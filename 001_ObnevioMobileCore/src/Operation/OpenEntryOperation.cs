@@ -1,4 +1,3 @@
-using ConcurrentOperation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +25,7 @@ namespace Obnevio.Mobile.Core.Operation
     /// queueing a new one while an earlier one is still busy.
     /// </summary>
     [BuildOwnQueue(1)]
-    public class OpenEntryOperation : ConcurrentOperation.ConcurrentOperation
+    public class OpenEntryOperation : ConcurrentOperation
     {
         private int _lastUpdatedEntryId;
         private DocumentViewModel _currentShowingDocumentViewModel;

@@ -13,7 +13,7 @@ namespace Obnevio.Mobile.Core.Operation
     /// Opens a library's listing in the view that is passed in; it runs on the default queue
     /// without a concurrency limit of its own.
     /// </summary>
-    public class OpenLibraryOperation : ConcurrentOperation.ConcurrentOperation
+    public class OpenLibraryOperation : ConcurrentOperation
     {
         public Library Library { get; set; }
         public Context Context { get; set; }

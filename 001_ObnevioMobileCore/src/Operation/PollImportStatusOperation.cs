@@ -1,4 +1,3 @@
-using ConcurrentOperation;
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
@@ -14,7 +13,7 @@ namespace Obnevio.Mobile.Core.Operation
     /// StartPoll.
     /// </summary>
     [BuildOwnQueue(1)]
-    public class PollImportStatusOperation : ConcurrentOperation.ConcurrentOperation
+    public class PollImportStatusOperation : ConcurrentOperation
     {
         #region private static fields
 

@@ -16,7 +16,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.TaskManager;
-using Obnevio.Mobile.Core.Util.StringSupport;
 using Obnevio.Mobile.Core.Model;
 using System.Text;
 

@@ -17,7 +17,7 @@ namespace Obnevio.Mobile.Core.Operation
     /// operation at a time.
     /// </summary>
     [ConcurrentOperation.BuildOwnQueue(defaultMaxConcurrentOperations: 1)]
-    public class RemoveEntriesFromLibraryOperation<TEntryListing> : ConcurrentOperation.ConcurrentOperation, IWebServiceIndicator where TEntryListing : LibraryListing 
+    public class RemoveEntriesFromLibraryOperation<TEntryListing> : ConcurrentOperation, IWebServiceIndicator where TEntryListing : LibraryListing 
     {
         public IBaseEntryClipboardSource<LibraryListing, Entry, EntryEntity> Source { get; set; }
 

@@ -1,5 +1,4 @@
 using System;
-using Obnevio.Mobile.Core.Model.Managers;
 using Obnevio.Mobile.Core.Model.Services;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.Model;

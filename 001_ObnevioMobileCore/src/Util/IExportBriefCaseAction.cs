@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Model.BusinessLayer.Browse;
 using System;
 
 namespace Obnevio.Mobile.Core.Util

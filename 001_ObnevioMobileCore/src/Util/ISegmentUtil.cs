@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.ViewModel.Widget;
 using System.Collections.Generic;
 
 namespace Obnevio.Mobile.Core.Util

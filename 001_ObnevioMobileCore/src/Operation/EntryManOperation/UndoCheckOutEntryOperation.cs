@@ -13,7 +13,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Document;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Document;
 
 namespace Obnevio.Mobile.Core.Operation.EntryManOperation
 {

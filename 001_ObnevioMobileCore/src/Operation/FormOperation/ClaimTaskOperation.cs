@@ -1,4 +1,3 @@
-using ConcurrentOperation;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
 using Obnevio.Mobile.Core.Model.BusinessLayer;

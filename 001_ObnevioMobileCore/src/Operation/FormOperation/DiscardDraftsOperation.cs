@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ConcurrentOperation;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
@@ -20,7 +19,7 @@ using MvvmCross.Plugin.Messenger;
 namespace Obnevio.Mobile.Core.Operation.FormOperation
 {
     [BuildOwnQueue(1)]
-    public class DiscardDraftsOperation : ConcurrentOperation.ConcurrentOperation
+    public class DiscardDraftsOperation : ConcurrentOperation
     {
         public int[] DraftIds { get; set; }
         public List<Guid> PATaskIds { get; set; }

@@ -1,4 +1,3 @@
-using ConcurrentOperation;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Forms;
@@ -20,7 +19,7 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
     /// after another.
     /// </summary>
     [BuildOwnQueue(1)]
-    public abstract class FormsTaskOperation : ConcurrentOperation.ConcurrentOperation, IWebServiceIndicator
+    public abstract class FormsTaskOperation : ConcurrentOperation, IWebServiceIndicator
     {
         private string _loadingDialogToken;
 

@@ -1,4 +1,3 @@
-using ConcurrentOperation;
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
@@ -11,7 +10,6 @@ using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Network.Upload;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Core.Util.WebServiceExt;
 using MvvmCross.Plugin.Messenger;
 using Newtonsoft.Json;
 using System;
@@ -25,7 +23,7 @@ using HtmlAgilityPack;
 namespace Obnevio.Mobile.Core.Operation.FormOperation
 {
     [BuildOwnQueue(5)]
-    public class OfflineFormSubmissionOperation : ConcurrentOperation.ConcurrentOperation
+    public class OfflineFormSubmissionOperation : ConcurrentOperation
     {
         public FormInstanceEntity Instance { get; set; }
 

@@ -2,26 +2,18 @@ using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Forms;
-using Obnevio.Mobile.Core.Network.DisableFormAction;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Obnevio.Mobile.Core.Resources;
-using Obnevio.Mobile.Core.UI.Alert;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Database.Datastore.Base;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Plugin;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
-using Obnevio.Mobile.Core.Util.Analytics;
-using Obnevio.Mobile.Core.Model.POCO;
-using PCLAppConfig;
 using Obnevio.Mobile.Core.Network.PAForms;
-using Obnevio.Mobile.Core.Search;
 
 namespace Obnevio.Mobile.Core.Operation.FormOperation
 {

@@ -13,7 +13,6 @@ using Obnevio.Mobile.Core.ViewModel;
 using System.Threading.Tasks;
 using Obnevio.Mobile.Core.Network.Upload;
 using Obnevio.Mobile.Core.Resources;
-using ConcurrentOperation;
 using Obnevio.Mobile.Core.Network.Edoc;
 using MvvmCross;
 using MvvmCross.Plugin.File;
@@ -25,7 +24,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
     /// current one sets IsDone.
     /// </summary>
     [BuildOwnQueue(1)]
-    public class OfflineUploadOperation : ConcurrentOperation.ConcurrentOperation
+    public class OfflineUploadOperation : ConcurrentOperation
     {
         /// <summary>
         /// List of entries to upload
@@ -278,7 +277,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
     /// Operation for polling and sync.
     /// </summary>
     [BuildOwnQueue(1)]
-    public class PollDocChangeOperation : ConcurrentOperation.ConcurrentOperation
+    public class PollDocChangeOperation : ConcurrentOperation
     {
         /// <summary>
         /// This holds the single polling instance; StartPolling reuses it and StopPolling clears it

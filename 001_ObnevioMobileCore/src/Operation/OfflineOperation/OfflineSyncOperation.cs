@@ -1,4 +1,3 @@
-using ConcurrentOperation;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
@@ -17,7 +16,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
     /// the same time.
     /// </summary>
     [BuildOwnQueue(1)]
-    public class OfflineSyncOperation : ConcurrencyOperation.ConcurrentOperation
+    public class OfflineSyncOperation : ConcurrentOperation
     {
         private bool IsFromAppWakeup = false;
 

@@ -1,4 +1,3 @@
-using ConcurrencyOperation;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Resources;
@@ -13,7 +12,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
     /// active.
     /// </summary>
     [ConcurrentOperation.BuildOwnQueue(1)]
-    public class OfflineUpdateFormLookupTableOperation : ConcurrencyOperation.ConcurrentOperation
+    public class OfflineUpdateFormLookupTableOperation : ConcurrentOperation
     {
         public int[] FormIds { get; set; }
 
