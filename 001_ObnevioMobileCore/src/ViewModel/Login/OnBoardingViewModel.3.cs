@@ -7,6 +7,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.DataLayer.Database;
 using Obnevio.Mobile.Core.Network;
+using static Obnevio.Mobile.Core.Operation.LogInOperation;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;

@@ -24,6 +24,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Setting;
+using static Obnevio.Mobile.Core.Operation.LogInOperation;
 using Newtonsoft.Json.Linq;
 using PCLAppConfig;
 

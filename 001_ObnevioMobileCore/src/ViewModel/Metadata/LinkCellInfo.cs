@@ -7,6 +7,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Entities;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
 using Obnevio.Mobile.Core.Network.Metadata;
+using static Obnevio.Mobile.Core.Network.Metadata.UpdateMetadataRequest.MetadataChanges;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Browse;
