@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using MvvmCross.Base;
+using MvvmCross.Binding.Bindings.Target.Construction;
+using MvvmCross.Converters;
 using MvvmCross.IoC;
 using MvvmCross.Logging;
 using MvvmCross.Navigation;
@@ -74,8 +76,46 @@ namespace MvvmCross.Core
         {
         }
 
+        /// <summary>
+        /// The last step of the setup; the base builds the binding services.
+        /// </summary>
         protected virtual void InitializeLastChance()
         {
+            InitializeBindingBuilder();
+        }
+
+        /// <summary>
+        /// Registers the target-binding registry (filled by FillTargetFactories) and the value
+        /// converters (filled by FillValueConverters).
+        /// </summary>
+        protected virtual void InitializeBindingBuilder()
+        {
+            var targets = new MvxTargetBindingFactoryRegistry();
+            Mvx.IoCProvider.RegisterSingleton<IMvxTargetBindingFactoryRegistry>(targets);
+            FillTargetFactories(targets);
+
+            var converters = new MvxValueConverterRegistry();
+            Mvx.IoCProvider.RegisterSingleton<IMvxValueConverterLookup>(converters);
+            Mvx.IoCProvider.RegisterSingleton<IMvxValueConverterRegistry>(converters);
+            FillValueConverters(converters);
+        }
+
+        protected virtual void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)
+        {
+        }
+
+        /// <summary>
+        /// Registers the converters of the view assemblies and of the framework (Visibility).
+        /// </summary>
+        protected virtual void FillValueConverters(IMvxValueConverterRegistry registry)
+        {
+            if (registry is MvxValueConverterRegistry converters)
+            {
+                foreach (var assembly in GetViewAssemblies().Concat(new[] { typeof(MvxSetup).Assembly }).Distinct())
+                {
+                    converters.AddOrOverwriteFrom(assembly);
+                }
+            }
         }
 
         protected abstract IMvxApplication CreateApp();
