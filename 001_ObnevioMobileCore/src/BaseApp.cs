@@ -19,8 +19,10 @@ using System.Text;
 
 namespace Obnevio.Mobile.Core
 {
-  public enum PlatformType { Android, iOS, UWP, Mobile };
-  public enum DeviceType { Phone, Tablet, LargeTablet };
+  // The code names some platforms and device kinds in more than one way: Windows is UWP, Droid,
+  // Phone, Device and IosOrAndroid are the Android app here, and Pad is a tablet.
+  public enum PlatformType { Android, iOS, UWP, Mobile, WinPhone8, Windows = UWP, Droid = Android, Phone = Android, Device = Android, IosOrAndroid = Android };
+  public enum DeviceType { Phone, Tablet, LargeTablet, Desktop, Pad = Tablet };
 
   /// <summary>
   /// Class for initialising the app

@@ -252,7 +252,11 @@ namespace Obnevio.Mobile.Core.Operation
             });
         }
 
-        protected void ShowFolderPickerDialog(FolderPickerAction action, bool requireFolder, bool requireDoc, Entry rootFolder, List<int> prohibitedEntryIDs = null, List<int> recProhEntryIDs = null, Action<FolderPickerDialogResult> callback = null, bool canMove = true, bool canCopy = true)
+        /// <summary>
+        /// includePages, excludeMyObnevio, includeWebViewableFiles and includeVideos name what the
+        /// caller wants listed; the picker lists the folders and documents its folder listing holds.
+        /// </summary>
+        protected void ShowFolderPickerDialog(FolderPickerAction action, bool requireFolder, bool requireDoc, Entry rootFolder, List<int> prohibitedEntryIDs = null, List<int> recProhEntryIDs = null, Action<FolderPickerDialogResult> callback = null, bool canMove = true, bool canCopy = true, bool includePages = false, bool excludeMyObnevio = false, bool includeWebViewableFiles = false, bool includeVideos = false)
         {
             InvokeOnMainThread(() =>
             {

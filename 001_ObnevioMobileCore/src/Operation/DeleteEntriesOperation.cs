@@ -14,6 +14,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Core.Resources;
 using Newtonsoft.Json;
+using Obnevio.Mobile.Core.Network.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.TaskManager;
 using MvvmCross.Plugin.Messenger;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;

@@ -18,7 +18,7 @@ namespace Obnevio.Mobile.Core.Operation
     /// export running at a time.
     /// </summary>
     [ConcurrentOperation.BuildOwnQueue(1)]
-    public class ExportEdocOperation : ConcurrentOperation
+    public partial class ExportEdocOperation : ConcurrentOperation
     {
         
         /// <summary>

@@ -623,7 +623,7 @@ namespace Obnevio.Mobile.Core.Operation
         /// <returns></returns>
         private async Task<FormsLoginParam> ParseFormsUserSettings()
         {
-            var wsObj = new GetUserSettingsWS();
+            var wsObj = new Network.Forms.GetUserSettingsWS();
 
             // A null response is treated like a failure: the session-key flag is reset so that the
             // next web login sets the cookies again.
@@ -1388,7 +1388,7 @@ namespace Obnevio.Mobile.Core.Operation
                 Mvx.IoCProvider.Resolve<ISegmentUtil>().Screen(segment.UserId, "MobileLoginPageViewer", screenProperties);
             }
 
-            if (BaseApp.Platform == Model.BusinessLayer.PlatformType.Windows)
+            if (BaseApp.Platform == PlatformType.Windows)
             {
                 Mvx.IoCProvider.Resolve<IContextManager>().EnsureFormsLFDSCookiesAreSet();
             }
@@ -1584,7 +1584,7 @@ namespace Obnevio.Mobile.Core.Operation
             bool success = false;
             // On iOS the result counts as success even before the device check completes, so the
             // return value does not show whether the user actually authenticated there.
-            if (BaseApp.Platform == Model.BusinessLayer.PlatformType.iOS)
+            if (BaseApp.Platform == PlatformType.iOS)
             {
                 //for iOS, we disable in device touchid, we just need the result from app.
                 success = true;

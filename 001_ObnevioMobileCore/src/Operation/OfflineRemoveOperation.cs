@@ -50,7 +50,7 @@ namespace Obnevio.Mobile.Core.Operation
         {
             // The progress dialog cannot be cancelled; it is closed below on every path, including
             // when neither source is set.
-            dialogId = ShowProgressDialog(Strings.UI_LOADING, Strings.UI_WAITING, null, cancelable: false);
+            dialogId = ShowProgressDialog(Strings.UI_LOADING, Strings.UI_WAITING, null, isCancellable: false);
 
             if (Document != null)
             {

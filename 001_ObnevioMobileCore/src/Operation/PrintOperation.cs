@@ -497,13 +497,13 @@ namespace Obnevio.Mobile.Core.Operation
                             ShowViewModel(typeof(EdocPreviewViewModel), new EdocPreviewViewModelRequest());
                         }
                         else {
-                            viewer.ShareByDetail(mime, extension, page.FilePath, fileName, encrypted: false, rwsEdocKey: Mvx.IoCProvider.Resolve<ISecurityUtil>().GetEdocIv(Job.Document.Entity.EntryID), isOption: _dialogOpened);
+                            viewer.ShareByDetail(mime, extension, page.FilePath, fileName, isEncrypted: false, iv: Mvx.IoCProvider.Resolve<ISecurityUtil>().GetEdocIv(Job.Document.Entity.EntryID), dialogPoppedUp: _dialogOpened);
                         }
                         
                     }
                     else
                     {
-                        viewer.OpenByDetail(mime, extension, page.FilePath, fileName, encrypted: false, rwsEdocKey: Mvx.IoCProvider.Resolve<ISecurityUtil>().GetEdocIv(Job.Document.Entity.EntryID), volumeServerUstore: false);
+                        viewer.OpenByDetail(mime, extension, page.FilePath, fileName, isEncrypted: false, iv: Mvx.IoCProvider.Resolve<ISecurityUtil>().GetEdocIv(Job.Document.Entity.EntryID), offline: false);
                     }
                     // The downloaded file is kept in the cache here, which lets a later export of
                     // the same request reuse it.

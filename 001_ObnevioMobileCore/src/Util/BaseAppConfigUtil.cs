@@ -140,7 +140,7 @@ namespace Obnevio.Mobile.Core.Util
                 var topViewModel = Mvx.IoCProvider.Resolve<IViewModelUtil>().GetTopViewModel();
                 // Only replaces the URL while onboarding is at the machine stage and the typed URL
                 // is not a saved server, so a user's chosen saved server is kept.
-                if (topViewModel is OnBoardingViewModel && (topViewModel as OnBoardingViewModel).CurrentStage == OnBoardingViewModel.Stage.Machine && Mvx.IoCProvider.Resolve<ILoginProfileManager>().SavedServers != null
+                if (topViewModel is OnBoardingViewModel && (topViewModel as OnBoardingViewModel).CurrentStage == OnBoardingViewModel.LoginInterfaceStage.ServerInput && Mvx.IoCProvider.Resolve<ILoginProfileManager>().SavedServers != null
                     && !Mvx.IoCProvider.Resolve<ILoginProfileManager>().SavedServers.Contains((topViewModel as OnBoardingViewModel).ServerUrl))
                 {
                     (topViewModel as OnBoardingViewModel).ServerUrl = MobileServerUrl;
