@@ -26,13 +26,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
         public String SmallIconImage { get; private set; }
         public String LargeIconImage { get; private set; }
 
-        private Upload _uploadInfo;
+        private Contracts.Upload _uploadInfo;
         /// <summary>
         /// The setter moves the progress callback onto the new upload. The old upload's action is
         /// cleared first so it can no longer refresh this entry once replaced. Assigning the same
         /// instance again does nothing.
         /// </summary>
-        public Upload UploadInfo
+        public Contracts.Upload UploadInfo
         {
             get
             {

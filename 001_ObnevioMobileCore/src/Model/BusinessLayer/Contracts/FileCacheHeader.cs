@@ -11,7 +11,28 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
     {
         Document,
         ImageThumbnail,
-        EntryThumbnail
+        EntryThumbnail,
+        Thumbnail,
+        FormThumbnail,
+        Normal,
+        Image,
+        Tile,
+        Bitmap,
+        Stamp,
+        Edoc,
+        Print,
+        Plain,
+        Upload,
+        CheckOut,
+        Temp,
+        Unfiled,
+        Offline,
+        OfflineEdoc,
+        OfflineForm,
+        OfflineTask,
+        OfflineFormAttachment,
+        FormAttachment,
+        FormsCompletion
     };
 
     public class FileCacheHeader : IEntity

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Com.Obnevio.Repository.Api.Client.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Util;

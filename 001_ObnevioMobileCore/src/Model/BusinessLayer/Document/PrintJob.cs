@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
-using Obnevio.Mobile.Core.Logging;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Document;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Repositories;
 using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Util;
 using MvvmCross;
@@ -13,7 +11,6 @@ using MvvmCross.Base;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
-using Com.Obnevio.Repository.Api.Client.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Resources;
 

@@ -6,7 +6,6 @@ using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.Util.Log;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
-using Obnevio.Mobile.Core.UIInterfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Obnevio.Mobile.Core.DataModel;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Operation.OfflineOperation;

@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Model.BackendServices;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.DataAccessLayer;

@@ -166,8 +166,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
         }
 
 
-        Search _currentSearch;
-        public Search CurrentSearch
+        Search.Search _currentSearch;
+        public Search.Search CurrentSearch
         {
             get
             {
@@ -183,7 +183,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                 CurrentSearchChanged?.Invoke(this, new Tuple<Search, Search>(lastSearch, value));
             }
         }
-        public event EventHandler<Tuple<Search, Search>> CurrentSearchChanged;
+        public event EventHandler<Tuple<Search.Search, Search.Search>> CurrentSearchChanged;
 
         public SearchPlayground CurrentSearchPlayground { get; set; }
         #endregion

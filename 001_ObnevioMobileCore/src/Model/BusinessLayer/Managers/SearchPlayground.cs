@@ -497,7 +497,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
             }
         }
 
-        public Search GetSearchObject()
+        public Search.Search GetSearchObject()
         {
             // With the attributed-search add-on, all attributes are sent. Otherwise a QuickSearch
             // carries only the string, folder, template name and flags, so field and location

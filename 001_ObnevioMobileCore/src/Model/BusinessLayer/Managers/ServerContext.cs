@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Net;
 using System;
-using PCLAppConfig;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Util;

@@ -1,5 +1,5 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Network.Metadata.GetEntryMetadataResponse;
+using static Obnevio.Mobile.Core.Network.Metadata.GetEntryMetadataResponse;
 using System;
 using System.Collections.Generic;
 using System.Linq;

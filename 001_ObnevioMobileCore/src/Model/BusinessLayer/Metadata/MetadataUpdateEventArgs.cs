@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
 using Obnevio.Mobile.Core.Network.Metadata;
-using Obnevio.Mobile.Core.Platform.Model.BusinessLayer.Base;
-using Obnevio.Mobile.Core.Platform.Model.BusinessLayer.DataAccess.Metadata;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Metadata
 {

@@ -2,7 +2,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Metadata;
-using Obnevio.Mobile.Core.Network.Metadata.GetEntryMetadataResponse;
+using static Obnevio.Mobile.Core.Network.Metadata.GetEntryMetadataResponse;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Util;
 using MvvmCross;

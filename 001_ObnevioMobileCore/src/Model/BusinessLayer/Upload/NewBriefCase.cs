@@ -13,7 +13,7 @@ using Obnevio.Mobile.Core.Network.TaskProgress;
 using Obnevio.Mobile.Core.Network.Edoc;
 using Obnevio.Mobile.Core.Network.Upload;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Core.ViewModel.UrlViewModel;
+using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using MvvmCross;
 using MvvmCross.Plugin.File;

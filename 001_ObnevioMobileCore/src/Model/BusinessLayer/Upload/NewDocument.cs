@@ -9,7 +9,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
 using Obnevio.Mobile.Core.Network.Metadata;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.LFAS.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using MvvmCross;
 using MvvmCross.Plugin.File;

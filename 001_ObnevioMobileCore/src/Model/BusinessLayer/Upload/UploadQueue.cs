@@ -2,7 +2,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.DataAccessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
-using Obnevio.Mobile.Core.Model.BusinessLayer.CustomExceptions;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using Obnevio.Mobile.Core.Network.Edoc;
 using Obnevio.Mobile.Core.Network.Model;

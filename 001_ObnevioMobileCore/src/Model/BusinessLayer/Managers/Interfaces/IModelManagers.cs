@@ -11,7 +11,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Search;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Service;
 using Obnevio.Mobile.Core.Util;
-using QuickBlobCache;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces
 {

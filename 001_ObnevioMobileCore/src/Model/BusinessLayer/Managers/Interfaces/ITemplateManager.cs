@@ -6,8 +6,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
 using Obnevio.Mobile.Core.Model.DataLayer;
 using Obnevio.Mobile.Core.Model.Services;
 using Obnevio.Mobile.Core.Network;
-using Obnevio.Mobile.Core.Model.BusinessNotification;
-using Obnevio.Mobile.Core.Model.Repository;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces
 {

@@ -8,20 +8,6 @@ using System.Collections.Generic;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Metadata
 {
-    public class LinkDefinition
-    {
-        public int id { get; set; }
-
-        public string sourceName { get; set; }
-
-        public string targetName { get; set; }
-
-        public string description { get; set; }
-
-        public LinkDefinition() { }
-
-    }
-
     public class MetadataManager : IMetadataManager
     {
         #region Private Members

@@ -12,7 +12,6 @@ using MvvmCross;
 using MvvmCross.Plugin.File;
 using MvvmCross.Plugin.Messenger;
 using Newtonsoft.Json;
-using ImageProcessing.Common.Contracts;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.Resources;
 using System.Threading.Tasks;

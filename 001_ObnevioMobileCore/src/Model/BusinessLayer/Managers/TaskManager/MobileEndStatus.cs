@@ -8,7 +8,6 @@ using Obnevio.Mobile.Core.Network.TaskProgress;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Setting;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Upload;
-using Obnevio.Mobile.Core.Model.Helper;
 using MvvmCross.Commands;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.TaskManager

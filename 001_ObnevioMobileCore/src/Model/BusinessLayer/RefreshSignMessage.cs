@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using MvvmCross.Plugin.Messenger;
+
+namespace Obnevio.Mobile.Core.Model.BusinessLayer
+{
+    /// <summary>
+    /// Asks the signing views of the given entries to refresh.
+    /// </summary>
+    public class RefreshSignMessage : MvxMessage
+    {
+        public RefreshSignMessage(object sender)
+            : base(sender)
+        {
+        }
+
+        public List<int> EntryIds { get; set; }
+
+        public int DocumentId { get; set; }
+    }
+}

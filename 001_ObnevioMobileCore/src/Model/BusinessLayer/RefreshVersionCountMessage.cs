@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using MvvmCross.Plugin.Messenger;
+
+namespace Obnevio.Mobile.Core.Model.BusinessLayer
+{
+    /// <summary>
+    /// Asks the version count of a document to refresh.
+    /// </summary>
+    public class RefreshVersionCountMessage : MvxMessage
+    {
+        public RefreshVersionCountMessage(object sender)
+            : base(sender)
+        {
+        }
+
+        public int DocumentId { get; set; }
+
+        public List<int> EntryIds { get; set; }
+    }
+}
