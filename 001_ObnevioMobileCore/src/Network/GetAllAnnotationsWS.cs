@@ -16,7 +16,7 @@ namespace Obnevio.Mobile.Core.Network
     /// </summary>
     [BaseWebService.RelativePath("WebAccessMobile/WebAccessMobileService/Annotation.ashx/GetAllAnnotations")]
     [BaseWebService.RwsHandlerId(0x100004)]
-    public class GetAllAnnotationsWS : JsonWebService<GetAllAnoatioinsRequest, AllAnnotationInfoList>
+    public class GetAllAnnotationsWS : JsonWebService<GetAllAnnoatioinsRequest, AllAnnotationInfoList>
     {
         /// <summary>
         /// Deserializes the annotation list, then stamps each item with the requested document ID

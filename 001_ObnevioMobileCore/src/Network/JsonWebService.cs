@@ -112,7 +112,7 @@ namespace Obnevio.Mobile.Core.Network
                 Headers =
                 {
                     { "X-sessionkey", Mvx.IoCProvider.Resolve<IStringUtil>().UrlDecode(Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.CloudSessionKey) },
-                    { Mvx.IoCProvider.Resolve<IUserSettingsManager>().UsePAMockData ? MockPA_Switch.On.ToString() : MockPA_Switch.Off.ToString(), "" },
+                    { Mvx.IoCProvider.Resolve<IUserSettingsManager>().UsePAMockData ? MockPA_Switch.USE_MOCK.ToString() : MockPA_Switch.USE_PA.ToString(), "" },
                 },
             };
             return result;
@@ -126,7 +126,7 @@ namespace Obnevio.Mobile.Core.Network
             return new System.Collections.Generic.Dictionary<string, object>()
             {
                 { "X-sessionkey", Mvx.IoCProvider.Resolve<IStringUtil>().UrlDecode(Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.CloudSessionKey) },
-                { Mvx.IoCProvider.Resolve<IUserSettingsManager>().UsePAMockData ? MockPA_Switch.On.ToString() : MockPA_Switch.Off.ToString(), "" },
+                { Mvx.IoCProvider.Resolve<IUserSettingsManager>().UsePAMockData ? MockPA_Switch.USE_MOCK.ToString() : MockPA_Switch.USE_PA.ToString(), "" },
             };
         }
 

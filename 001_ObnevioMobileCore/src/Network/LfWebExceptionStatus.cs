@@ -11,6 +11,12 @@ namespace Obnevio.Mobile.Core.Network
         GeneralConnectionFailure,
         UntrustedCertificate,
         HttpErrorStatusCode,
-        NeedRetry
+        NeedRetry,
+        TooManyRedirects,
+        ServerNotReachable,
+        SslError,
+        SslUnknownTrustError,
+        UnkownHostname,
+        UnRecognized
     }
 }

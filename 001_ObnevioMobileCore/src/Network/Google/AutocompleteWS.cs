@@ -1,4 +1,3 @@
-using BaseWebService;
 using System.Collections.Generic;
 
 namespace Obnevio.Mobile.Core.Network.Google

@@ -1,4 +1,3 @@
-using BaseWebService;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using MvvmCross;

@@ -1,4 +1,3 @@
-using BaseWebService;
 using Obnevio.Mobile.Core.Model.Contract.Metadata;
 using System.Collections.Generic;
 using Newtonsoft.Json;

@@ -10,5 +10,13 @@ namespace Obnevio.Mobile.Core.Network.Rest
         Download = 1,
         Upload = 2,
         DownloadResponseBody = 5,
+        /// <summary>
+        /// Flag: the platform client may write the reply straight to a file in the background.
+        /// </summary>
+        BackgroundToFile = 16,
+        /// <summary>
+        /// Flag: the platform client writes the reply straight to a file while the app waits.
+        /// </summary>
+        ForegroundToFile = 32,
     }
 }

@@ -25,7 +25,7 @@ namespace Obnevio.Mobile.Core.Network.Session
             _rememberme = rememberMe;
         }
 
-        override public void AddResponseCallback(BaseWebService.ResponseCallBack callback)
+        override public void AddResponseCallback(ResponseCallBack callback)
         {
             base.AddResponseCallback(callback);
         }

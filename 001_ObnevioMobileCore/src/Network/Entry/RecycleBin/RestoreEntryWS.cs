@@ -1,4 +1,3 @@
-using BaseWebService;
 using Obnevio.Mobile.Core.Network.Listing;
 using Obnevio.Mobile.Core.Network.Rest;
 using System.Collections.Generic;
