@@ -10,19 +10,19 @@ namespace Obnevio.Mobile.Core.Util
         /// <summary>
         /// A null sequence counts as 0. Collections report Count without being enumerated.
         /// </summary>
-        public static int Count<T>(this IEnumerable<T> enumerable)
+        public static int Count(this System.Collections.IEnumerable enumerable)
         {
             if (enumerable == null)
             {
                 return 0;
             }
 
-            if (enumerable is ICollection<T> genericCollection)
+            if (enumerable is System.Collections.ICollection genericCollection)
             {
                 return genericCollection.Count;
             }
 
-            IEnumerator<T> enumerator = enumerable.GetEnumerator();
+            System.Collections.IEnumerator enumerator = enumerable.GetEnumerator();
 
             int count = 0;
             while (enumerator.MoveNext())
