@@ -91,7 +91,7 @@ namespace Obnevio.Mobile.Core.Operation {
                                             Title = "Error Moving ",
                                             Message = status.Error
                                         });
-                                        status.CancelTaskCommand?.Execute();
+                                        status.CancelTaskCommand?.Execute(null);
                                     }
                                     else if (status.Progress == 100) {
                                         // FailedMessages and FailedEntryIDs are parallel arrays:

@@ -341,7 +341,7 @@ namespace Obnevio.Mobile.Core.Operation
                         SearchResultRootEntryId = offlineEntryInfo.EntryId,
                         IsFromSearchResult = Context.ShowDocument
                     });
-                    folderListing.DownloadPage();
+                    folderListing.DownloadPage(0);
                 }
                 else
                 {
@@ -357,7 +357,7 @@ namespace Obnevio.Mobile.Core.Operation
                     // downloading again.
                     if (!folderListing.Initialized)
                     {
-                        folderListing.DownloadPage();
+                        folderListing.DownloadPage(0);
                     }
                 }
                 IsDone = true;

@@ -37,7 +37,7 @@ namespace Obnevio.Mobile.Core.Operation
             // Already loaded listings are shown from cache instead of downloading again.
             if (!folderListing.Initialized)
             {
-                folderListing.DownloadPage();
+                folderListing.DownloadPage(0);
             }
 
             this.IsDone = true;

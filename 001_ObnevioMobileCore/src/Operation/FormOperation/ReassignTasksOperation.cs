@@ -256,7 +256,7 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
                 // still completes the tasks that succeeded.
                 List<WorkerResumeDC> successResumes = Resumes.Except(_erroringWorkerResumes).ToList();
 
-                this.HandleSuccess(successResumes);
+                this.HandleSuccess(successResumes, null);
 
                 IsDone = true;
             }
