@@ -1,0 +1,60 @@
+// Stands in for Mono.Android's Android.OS.Build and BuildVersionCodes (the device and its Android version).
+// The device reports Android 10 (API 29) on a generic headless device.
+using Android.Runtime;
+
+namespace Android.OS
+{
+    public enum BuildVersionCodes
+    {
+        Base = 1,
+        Gingerbread = 9,
+        Honeycomb = 11,
+        IceCreamSandwich = 14,
+        JellyBean = 16,
+        JellyBeanMr1 = 17,
+        JellyBeanMr2 = 18,
+        Kitkat = 19,
+        KitkatWatch = 20,
+        Lollipop = 21,
+        LollipopMr1 = 22,
+        M = 23,
+        N = 24,
+        NMr1 = 25,
+        O = 26,
+        OMr1 = 27,
+        P = 28,
+        Q = 29,
+        R = 30,
+        S = 31,
+        CurDevelopment = 10000,
+    }
+
+    [Register ("android/os/Build", DoNotGenerateAcw = true)]
+    public class Build : Java.Lang.Object
+    {
+        public static string Brand => "generic";
+        public static string Device => "generic";
+        public static string Manufacturer => "unknown";
+        public static string Model => "Headless Android";
+        public static string Product => "generic";
+        public static string Hardware => "generic";
+        public static string Id => "HEADLESS";
+        public static string Display => "headless";
+        public static string Fingerprint => "generic/headless";
+        public static string Serial => "unknown";
+        public static string Board => "generic";
+        public static string Host => "localhost";
+        public static string Type => "user";
+        public static string Tags => "release-keys";
+
+        [Register ("android/os/Build$VERSION", DoNotGenerateAcw = true)]
+        public class VERSION : Java.Lang.Object
+        {
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
+            public static string Release => "10";
+            public static string Sdk => "29";
+            public static string Codename => "REL";
+            public static string Incremental => "0";
+        }
+    }
+}

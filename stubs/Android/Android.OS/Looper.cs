@@ -1,0 +1,137 @@
+// Stands in for Mono.Android's Android.OS.Looper and Handler (the main thread's message queue).
+// Plain: there is no separate UI thread, so posted work runs at once on the caller's thread, and
+// delayed work runs on a timer.
+using System;
+using System.Threading;
+using Android.Runtime;
+
+namespace Android.OS
+{
+    [Register ("android/os/Looper", DoNotGenerateAcw = true)]
+    public sealed class Looper : Java.Lang.Object
+    {
+        static readonly Looper main = new Looper ();
+
+        Looper ()
+        {
+        }
+
+        public static Looper MainLooper => main;
+        public static Looper MyLooper () => main;
+        public static void Prepare () { }
+        public static void Loop () { }
+        public Java.Lang.Thread Thread => Java.Lang.Thread.CurrentThread ();
+        public bool IsCurrentThread => true;
+        public void Quit () { }
+        public void QuitSafely () { }
+    }
+
+    [Register ("android/os/Handler", DoNotGenerateAcw = true)]
+    public class Handler : Java.Lang.Object
+    {
+        readonly Action<Message> callback;
+
+        public Handler ()
+            : this (Looper.MainLooper)
+        {
+        }
+
+        public Handler (Looper looper)
+        {
+            Looper = looper;
+        }
+
+        public Handler (Action<Message> handler)
+            : this (Looper.MainLooper)
+        {
+            callback = handler;
+        }
+
+        public Handler (Looper looper, ICallback callback)
+            : this (looper)
+        {
+            if (callback != null)
+                this.callback = message => callback.HandleMessage (message);
+        }
+
+        public Looper Looper { get; }
+
+        public bool Post (Action action)
+        {
+            action?.Invoke ();
+            return true;
+        }
+
+        public bool Post (Java.Lang.IRunnable r)
+        {
+            r?.Run ();
+            return true;
+        }
+
+        public bool PostDelayed (Action action, long delayMillis)
+        {
+            if (delayMillis <= 0)
+                return Post (action);
+            Timer timer = null;
+            timer = new Timer (_ => {
+                timer?.Dispose ();
+                action?.Invoke ();
+            }, null, delayMillis, Timeout.Infinite);
+            return true;
+        }
+
+        public bool PostDelayed (Java.Lang.IRunnable r, long delayMillis) => PostDelayed (() => r?.Run (), delayMillis);
+
+        public bool PostAtFrontOfQueue (Action action) => Post (action);
+
+        public void RemoveCallbacks (Action action) { }
+        public void RemoveCallbacks (Java.Lang.IRunnable r) { }
+        public void RemoveCallbacksAndMessages (Java.Lang.Object token) { }
+        public void RemoveMessages (int what) { }
+
+        public virtual void HandleMessage (Message msg)
+        {
+            callback?.Invoke (msg);
+        }
+
+        public bool SendMessage (Message msg)
+        {
+            msg.Target = this;
+            HandleMessage (msg);
+            return true;
+        }
+
+        public bool SendEmptyMessage (int what) => SendMessage (new Message { What = what });
+
+        public bool SendMessageDelayed (Message msg, long delayMillis) => PostDelayed (() => SendMessage (msg), delayMillis);
+
+        public bool SendEmptyMessageDelayed (int what, long delayMillis) => SendMessageDelayed (new Message { What = what }, delayMillis);
+
+        public Message ObtainMessage () => new Message { Target = this };
+
+        public Message ObtainMessage (int what) => new Message { Target = this, What = what };
+
+        public Message ObtainMessage (int what, Java.Lang.Object obj) => new Message { Target = this, What = what, Obj = obj };
+
+        [Register ("android/os/Handler$Callback", "", "Android.OS.Handler/ICallbackInvoker")]
+        public interface ICallback : IJavaObject
+        {
+            bool HandleMessage (Message msg);
+        }
+    }
+
+    [Register ("android/os/Message", DoNotGenerateAcw = true)]
+    public sealed class Message : Java.Lang.Object, IParcelable
+    {
+        public int What { get; set; }
+        public int Arg1 { get; set; }
+        public int Arg2 { get; set; }
+        public Java.Lang.Object Obj { get; set; }
+        public Bundle Data { get; set; }
+        public Handler Target { get; set; }
+
+        public static Message Obtain () => new Message ();
+        public static Message Obtain (Handler h, int what) => new Message { Target = h, What = what };
+        public void SendToTarget () => Target?.SendMessage (this);
+    }
+}

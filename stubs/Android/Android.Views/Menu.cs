@@ -1,0 +1,127 @@
+// Stands in for Mono.Android's Android.Views menus: IMenu, IMenuItem, ISubMenu, IContextMenu,
+// ShowAsAction, and a plain in-memory menu the host hands to the code.
+using System;
+using System.Collections.Generic;
+using Android.Graphics.Drawables;
+using Android.Runtime;
+
+namespace Android.Views
+{
+    [Flags]
+    public enum ShowAsAction
+    {
+        Never = 0,
+        IfRoom = 1,
+        Always = 2,
+        WithText = 4,
+        CollapseActionView = 8,
+    }
+
+    [Register ("android/view/Menu", "", "Android.Views.IMenuInvoker")]
+    public interface IMenu : IJavaObject
+    {
+        int Size ();
+        IMenuItem GetItem (int index);
+        IMenuItem FindItem (int id);
+        IMenuItem Add (string title);
+        IMenuItem Add (int groupId, int itemId, int order, string title);
+        void RemoveItem (int id);
+        void Clear ();
+        bool HasVisibleItems { get; }
+        void SetGroupVisible (int group, bool visible);
+    }
+
+    [Register ("android/view/ContextMenu", "", "Android.Views.IContextMenuInvoker")]
+    public interface IContextMenu : IMenu
+    {
+    }
+
+    [Register ("android/view/ContextMenu$ContextMenuInfo", "", "Android.Views.IContextMenuContextMenuInfoInvoker")]
+    public interface IContextMenuContextMenuInfo : IJavaObject
+    {
+    }
+
+    [Register ("android/view/MenuItem", "", "Android.Views.IMenuItemInvoker")]
+    public interface IMenuItem : IJavaObject
+    {
+        int ItemId { get; }
+        int GroupId { get; }
+        int Order { get; }
+        Java.Lang.ICharSequence TitleFormatted { get; }
+        IMenuItem SetTitle (string title);
+        IMenuItem SetVisible (bool visible);
+        IMenuItem SetEnabled (bool enabled);
+        IMenuItem SetIcon (int iconRes);
+        IMenuItem SetIcon (Drawable icon);
+        IMenuItem SetChecked (bool @checked);
+        IMenuItem SetCheckable (bool checkable);
+        void SetShowAsAction ([GeneratedEnum] ShowAsAction actionEnum);
+        IMenuItem SetActionView (View view);
+        bool IsVisible { get; }
+        bool IsEnabled { get; }
+        bool IsChecked { get; }
+        Drawable Icon { get; }
+        View ActionView { get; }
+    }
+
+    /// <summary>A plain menu kept in memory.</summary>
+    internal sealed class PlainMenu : Java.Lang.Object, IContextMenu
+    {
+        readonly List<PlainMenuItem> items = new List<PlainMenuItem> ();
+
+        public int Size () => items.Count;
+        public IMenuItem GetItem (int index) => items [index];
+        public IMenuItem FindItem (int id) => items.Find (i => i.ItemId == id);
+        public IMenuItem Add (string title) => Add (0, 0, 0, title);
+
+        public IMenuItem Add (int groupId, int itemId, int order, string title)
+        {
+            var item = new PlainMenuItem (groupId, itemId, order, title);
+            items.Add (item);
+            return item;
+        }
+
+        public void RemoveItem (int id) => items.RemoveAll (i => i.ItemId == id);
+        public void Clear () => items.Clear ();
+        public bool HasVisibleItems => items.Exists (i => i.IsVisible);
+
+        public void SetGroupVisible (int group, bool visible)
+        {
+            foreach (var item in items)
+                if (item.GroupId == group)
+                    item.SetVisible (visible);
+        }
+    }
+
+    internal sealed class PlainMenuItem : Java.Lang.Object, IMenuItem
+    {
+        public PlainMenuItem (int groupId, int itemId, int order, string title)
+        {
+            GroupId = groupId;
+            ItemId = itemId;
+            Order = order;
+            SetTitle (title);
+        }
+
+        public int ItemId { get; }
+        public int GroupId { get; }
+        public int Order { get; }
+        public Java.Lang.ICharSequence TitleFormatted { get; private set; }
+        public bool IsVisible { get; private set; } = true;
+        public bool IsEnabled { get; private set; } = true;
+        public bool IsChecked { get; private set; }
+        public bool IsCheckable { get; private set; }
+        public Drawable Icon { get; private set; }
+        public View ActionView { get; private set; }
+
+        public IMenuItem SetTitle (string title) { TitleFormatted = title == null ? null : new Java.Lang.String (title); return this; }
+        public IMenuItem SetVisible (bool visible) { IsVisible = visible; return this; }
+        public IMenuItem SetEnabled (bool enabled) { IsEnabled = enabled; return this; }
+        public IMenuItem SetIcon (int iconRes) { Icon = iconRes == 0 ? null : Android.App.Application.Context.Resources.GetDrawable (iconRes); return this; }
+        public IMenuItem SetIcon (Drawable icon) { Icon = icon; return this; }
+        public IMenuItem SetChecked (bool @checked) { IsChecked = @checked; return this; }
+        public IMenuItem SetCheckable (bool checkable) { IsCheckable = checkable; return this; }
+        public void SetShowAsAction (ShowAsAction actionEnum) { }
+        public IMenuItem SetActionView (View view) { ActionView = view; return this; }
+    }
+}

@@ -1,0 +1,124 @@
+// Part of the Android.Views stand-in (not a Mono.Android type): how FindViewById finds a view with
+// no layout file behind it. A view already in the tree with that id is found first; otherwise a plain
+// view of the asked type is made (with a constructor taking a Context, if it has one), given the id,
+// and kept, so later look-ups of that id hand back the same view.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Android.Content;
+
+namespace Android.Views
+{
+    internal sealed class ViewLookup
+    {
+        readonly Context context;
+        readonly View owner;
+        readonly Dictionary<int, View> made = new Dictionary<int, View> ();
+        View content;
+
+        public ViewLookup (Context context)
+        {
+            this.context = context;
+        }
+
+        public ViewLookup (Context context, View owner)
+        {
+            this.context = context;
+            this.owner = owner;
+        }
+
+        public View Content => content;
+
+        public void SetContent (View view)
+        {
+            content = view;
+            made.Clear ();
+            view?.OnFinishInflateOnce ();
+        }
+
+        public void AddContent (View view)
+        {
+            if (content is ViewGroup group)
+                group.AddView (view);
+            else if (content == null)
+                content = view;
+        }
+
+        public T Find<T> (int id) where T : View
+        {
+            if (id == View.NoId || id == 0)
+                return null;
+            View root = content ?? owner;
+            if (root != null) {
+                View found = FindInTree (root, id);
+                if (found is T inTree)
+                    return inTree;
+            }
+            lock (made) {
+                if (made.TryGetValue (id, out var kept) && kept is T keptView)
+                    return keptView;
+                T view = Create<T> (context ?? owner?.Context ?? Android.App.Application.Context);
+                if (view == null)
+                    return null;
+                view.Id = id;
+                made [id] = view;
+                return view;
+            }
+        }
+
+        public View FindWithTag (Java.Lang.Object tag)
+        {
+            View root = content ?? owner;
+            return root == null ? null : FindTagInTree (root, tag);
+        }
+
+        static View FindInTree (View view, int id)
+        {
+            if (view.Id == id)
+                return view;
+            if (view is ViewGroup group)
+                for (int i = 0; i < group.ChildCount; i++) {
+                    View found = FindInTree (group.GetChildAt (i), id);
+                    if (found != null)
+                        return found;
+                }
+            return null;
+        }
+
+        static View FindTagInTree (View view, Java.Lang.Object tag)
+        {
+            if (Equals (view.Tag, tag))
+                return view;
+            if (view is ViewGroup group)
+                for (int i = 0; i < group.ChildCount; i++) {
+                    View found = FindTagInTree (group.GetChildAt (i), tag);
+                    if (found != null)
+                        return found;
+                }
+            return null;
+        }
+
+        /// <summary>Makes a view of the type: with (Context), (Context, IAttributeSet) or no arguments.</summary>
+        internal static T Create<T> (Context context) where T : View
+        {
+            Type type = typeof (T);
+            if (type.IsAbstract)
+                type = typeof (View);
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            try {
+                var withContext = type.GetConstructor (flags, null, new [] { typeof (Context) }, null);
+                if (withContext != null)
+                    return withContext.Invoke (new object [] { context }) as T;
+                var withAttrs = type.GetConstructor (flags, null, new [] { typeof (Context), typeof (Android.Util.IAttributeSet) }, null);
+                if (withAttrs != null)
+                    return withAttrs.Invoke (new object [] { context, null }) as T;
+                var plain = type.GetConstructor (flags, null, Type.EmptyTypes, null);
+                if (plain != null)
+                    return plain.Invoke (null) as T;
+            } catch (TargetInvocationException e) when (e.InnerException != null) {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
+            }
+            return null;
+        }
+    }
+}

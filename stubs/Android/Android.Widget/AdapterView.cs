@@ -1,0 +1,312 @@
+// Stands in for Mono.Android's Android.Widget.AdapterView, AdapterView<T>, AbsListView, ListView,
+// ChoiceMode and Filter (views showing an adapter's items). Plain: the list keeps its adapter and
+// raises item events when the code performs a click; no rows are laid out.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+
+namespace Android.Widget
+{
+    public enum ChoiceMode
+    {
+        None = 0,
+        Single = 1,
+        Multiple = 2,
+        MultipleModal = 3,
+    }
+
+    [Register ("android/widget/AdapterView", DoNotGenerateAcw = true)]
+    public abstract class AdapterView : ViewGroup
+    {
+        public const int InvalidPosition = -1;
+        public const long InvalidRowId = long.MinValue;
+
+        protected AdapterView (Context context) : base (context) { }
+        protected AdapterView (Context context, IAttributeSet attrs) : base (context, attrs) { }
+        protected AdapterView (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs, defStyle) { }
+        protected AdapterView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+        internal abstract IAdapter RawAdapter { get; }
+
+        public int Count => RawAdapter?.Count ?? 0;
+        public View EmptyView { get; set; }
+        public virtual int SelectedItemPosition { get; protected set; } = InvalidPosition;
+        public virtual long SelectedItemId => SelectedItemPosition < 0 || RawAdapter == null ? InvalidRowId : RawAdapter.GetItemId (SelectedItemPosition);
+        public virtual Java.Lang.Object SelectedItem => SelectedItemPosition < 0 || RawAdapter == null ? null : RawAdapter.GetItem (SelectedItemPosition);
+        public int FirstVisiblePosition => 0;
+        public int LastVisiblePosition => Count - 1;
+        public IOnItemClickListener OnItemClickListener { get; set; }
+        public IOnItemLongClickListener OnItemLongClickListener { get; set; }
+        public IOnItemSelectedListener OnItemSelectedListener { get; set; }
+
+        public event EventHandler<ItemClickEventArgs> ItemClick;
+        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
+        public event EventHandler<ItemSelectedEventArgs> ItemSelected;
+        public event EventHandler<NothingSelectedEventArgs> NothingSelected;
+
+        public Java.Lang.Object GetItemAtPosition (int position) => RawAdapter == null || position < 0 || position >= RawAdapter.Count ? null : RawAdapter.GetItem (position);
+        public long GetItemIdAtPosition (int position) => RawAdapter == null || position < 0 || position >= RawAdapter.Count ? InvalidRowId : RawAdapter.GetItemId (position);
+        public virtual int GetPositionForView (View view) => InvalidPosition;
+        public virtual void SetSelection (int position) => SelectItem (position);
+
+        public bool PerformItemClick (View view, int position, long id)
+        {
+            bool handled = false;
+            if (OnItemClickListener != null) {
+                OnItemClickListener.OnItemClick (this, view, position, id);
+                handled = true;
+            }
+            if (ItemClick != null) {
+                ItemClick (this, new ItemClickEventArgs (this, view, position, id));
+                handled = true;
+            }
+            return handled;
+        }
+
+        internal bool PerformItemLongClick (View view, int position, long id)
+        {
+            bool handled = OnItemLongClickListener?.OnItemLongClick (this, view, position, id) ?? false;
+            if (ItemLongClick != null) {
+                var args = new ItemLongClickEventArgs (true, this, view, position, id);
+                ItemLongClick (this, args);
+                handled |= args.Handled;
+            }
+            return handled;
+        }
+
+        internal void SelectItem (int position)
+        {
+            SelectedItemPosition = position;
+            if (position < 0) {
+                OnItemSelectedListener?.OnNothingSelected (this);
+                NothingSelected?.Invoke (this, new NothingSelectedEventArgs (this));
+                return;
+            }
+            long id = GetItemIdAtPosition (position);
+            OnItemSelectedListener?.OnItemSelected (this, null, position, id);
+            ItemSelected?.Invoke (this, new ItemSelectedEventArgs (this, null, position, id));
+        }
+
+        [Register ("android/widget/AdapterView$OnItemClickListener", "", "Android.Widget.AdapterView/IOnItemClickListenerInvoker")]
+        public interface IOnItemClickListener : IJavaObject
+        {
+            void OnItemClick (AdapterView parent, View view, int position, long id);
+        }
+
+        [Register ("android/widget/AdapterView$OnItemLongClickListener", "", "Android.Widget.AdapterView/IOnItemLongClickListenerInvoker")]
+        public interface IOnItemLongClickListener : IJavaObject
+        {
+            bool OnItemLongClick (AdapterView parent, View view, int position, long id);
+        }
+
+        [Register ("android/widget/AdapterView$OnItemSelectedListener", "", "Android.Widget.AdapterView/IOnItemSelectedListenerInvoker")]
+        public interface IOnItemSelectedListener : IJavaObject
+        {
+            void OnItemSelected (AdapterView parent, View view, int position, long id);
+            void OnNothingSelected (AdapterView parent);
+        }
+
+        public class ItemClickEventArgs : EventArgs
+        {
+            public ItemClickEventArgs (AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
+            public AdapterView Parent { get; }
+            public View View { get; }
+            public int Position { get; }
+            public long Id { get; }
+        }
+
+        public class ItemLongClickEventArgs : EventArgs
+        {
+            public ItemLongClickEventArgs (bool handled, AdapterView parent, View view, int position, long id) { Handled = handled; Parent = parent; View = view; Position = position; Id = id; }
+            public bool Handled { get; set; }
+            public AdapterView Parent { get; }
+            public View View { get; }
+            public int Position { get; }
+            public long Id { get; }
+        }
+
+        public class ItemSelectedEventArgs : EventArgs
+        {
+            public ItemSelectedEventArgs (AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
+            public AdapterView Parent { get; }
+            public View View { get; }
+            public int Position { get; }
+            public long Id { get; }
+        }
+
+        public class NothingSelectedEventArgs : EventArgs
+        {
+            public NothingSelectedEventArgs (AdapterView parent) { Parent = parent; }
+            public AdapterView Parent { get; }
+        }
+    }
+
+    [Register ("android/widget/AdapterView", DoNotGenerateAcw = true)]
+    public abstract class AdapterView<T> : AdapterView where T : class, IAdapter
+    {
+        protected AdapterView (Context context) : base (context) { }
+        protected AdapterView (Context context, IAttributeSet attrs) : base (context, attrs) { }
+        protected AdapterView (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs, defStyle) { }
+        protected AdapterView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+        internal override IAdapter RawAdapter => Adapter;
+
+        public abstract T Adapter { get; set; }
+    }
+
+    [Register ("android/widget/AbsListView", DoNotGenerateAcw = true)]
+    public abstract class AbsListView : AdapterView<IListAdapter>
+    {
+        IListAdapter adapter;
+        readonly HashSet<int> checkedPositions = new HashSet<int> ();
+
+        protected AbsListView (Context context) : base (context) { }
+        protected AbsListView (Context context, IAttributeSet attrs) : base (context, attrs) { }
+        protected AbsListView (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs, defStyle) { }
+        protected AbsListView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+        public override IListAdapter Adapter {
+            get => adapter;
+            set => adapter = value;
+        }
+
+        public ChoiceMode ChoiceMode { get; set; }
+        public bool FastScrollEnabled { get; set; }
+        public bool SmoothScrollbarEnabled { get; set; } = true;
+        public bool StackFromBottom { get; set; }
+        public bool TextFilterEnabled { get; set; }
+        public int CheckedItemCount => checkedPositions.Count;
+        public int CheckedItemPosition {
+            get {
+                foreach (int p in checkedPositions)
+                    return p;
+                return InvalidPosition;
+            }
+        }
+        public TranscriptMode TranscriptMode { get; set; }
+        public Android.Graphics.Drawables.Drawable Selector { get; set; }
+        public bool IsItemChecked (int position) => checkedPositions.Contains (position);
+
+        public void SetItemChecked (int position, bool value)
+        {
+            if (ChoiceMode == ChoiceMode.Single && value)
+                checkedPositions.Clear ();
+            if (value)
+                checkedPositions.Add (position);
+            else
+                checkedPositions.Remove (position);
+        }
+
+        public void ClearChoices () => checkedPositions.Clear ();
+        public void SmoothScrollToPosition (int position) { }
+        public void SmoothScrollToPositionFromTop (int position, int offset) { }
+        public void SetSelector (int resID) { }
+        public void InvalidateViews () { }
+        public event EventHandler<ScrollEventArgs> Scroll;
+        public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
+        public void SetOnScrollListener (IOnScrollListener l) { }
+
+        [Register ("android/widget/AbsListView$OnScrollListener", "", "Android.Widget.AbsListView/IOnScrollListenerInvoker")]
+        public interface IOnScrollListener : IJavaObject
+        {
+            void OnScroll (AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount);
+            void OnScrollStateChanged (AbsListView view, [GeneratedEnum] ScrollState scrollState);
+        }
+
+        public class ScrollEventArgs : EventArgs
+        {
+            public ScrollEventArgs (AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount)
+            {
+                View = view; FirstVisibleItem = firstVisibleItem; VisibleItemCount = visibleItemCount; TotalItemCount = totalItemCount;
+            }
+            public AbsListView View { get; }
+            public int FirstVisibleItem { get; }
+            public int VisibleItemCount { get; }
+            public int TotalItemCount { get; }
+        }
+
+        public class ScrollStateChangedEventArgs : EventArgs
+        {
+            public ScrollStateChangedEventArgs (AbsListView view, ScrollState scrollState) { View = view; ScrollState = scrollState; }
+            public AbsListView View { get; }
+            public ScrollState ScrollState { get; }
+        }
+    }
+
+    public enum ScrollState
+    {
+        Idle = 0,
+        TouchScroll = 1,
+        Fling = 2,
+    }
+
+    public enum TranscriptMode
+    {
+        Disabled = 0,
+        Normal = 1,
+        AlwaysScroll = 2,
+    }
+
+    [Register ("android/widget/ListView", DoNotGenerateAcw = true)]
+    public class ListView : AbsListView
+    {
+        readonly List<View> headers = new List<View> ();
+        readonly List<View> footers = new List<View> ();
+
+        public ListView (Context context) : base (context) { }
+        public ListView (Context context, IAttributeSet attrs) : base (context, attrs) { }
+        public ListView (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs, defStyle) { }
+        protected ListView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+        public Android.Graphics.Drawables.Drawable Divider { get; set; }
+        public int DividerHeight { get; set; }
+        public bool ItemsCanFocus { get; set; }
+        public int HeaderViewsCount => headers.Count;
+        public int FooterViewsCount => footers.Count;
+
+        public void AddHeaderView (View v) => headers.Add (v);
+        public void AddHeaderView (View v, Java.Lang.Object data, bool isSelectable) => headers.Add (v);
+        public bool RemoveHeaderView (View v) => headers.Remove (v);
+        public void AddFooterView (View v) => footers.Add (v);
+        public void AddFooterView (View v, Java.Lang.Object data, bool isSelectable) => footers.Add (v);
+        public bool RemoveFooterView (View v) => footers.Remove (v);
+        public void SetSelectionFromTop (int position, int y) => SetSelection (position);
+        public void SmoothScrollByOffset (int offset) { }
+    }
+
+    [Register ("android/widget/Filter", DoNotGenerateAcw = true)]
+    public abstract class Filter : Java.Lang.Object
+    {
+        protected Filter ()
+        {
+        }
+
+        protected Filter (IntPtr javaReference, JniHandleOwnership transfer)
+            : base (javaReference, transfer)
+        {
+        }
+
+        protected abstract FilterResults PerformFiltering (Java.Lang.ICharSequence constraint);
+        protected abstract void PublishResults (Java.Lang.ICharSequence constraint, FilterResults results);
+        public virtual Java.Lang.ICharSequence ConvertResultToStringFormatted (Java.Lang.Object resultValue) => new Java.Lang.String (resultValue?.ToString () ?? string.Empty);
+
+        /// <summary>Filters at once, on the caller's thread.</summary>
+        public void InvokeFilter (Java.Lang.ICharSequence constraint)
+        {
+            var results = PerformFiltering (constraint);
+            PublishResults (constraint, results);
+        }
+
+        public void InvokeFilter (string constraint) => InvokeFilter (constraint == null ? null : new Java.Lang.String (constraint));
+
+        [Register ("android/widget/Filter$FilterResults", DoNotGenerateAcw = true)]
+        public class FilterResults : Java.Lang.Object
+        {
+            public int Count { get; set; }
+            public Java.Lang.Object Values { get; set; }
+        }
+    }
+}

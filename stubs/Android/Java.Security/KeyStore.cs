@@ -1,0 +1,143 @@
+// Stands in for Mono.Android's Java.Security.KeyStore (a store of keys and certificates). The
+// "AndroidKeyStore" keeps its keys in memory for the life of the process; "AndroidCAStore" holds the
+// system's trusted CA certificates (those of this machine).
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography.X509Certificates;
+using Android.Runtime;
+
+namespace Java.Security
+{
+    [Register ("java/security/KeyStore", DoNotGenerateAcw = true)]
+    public class KeyStore : Java.Lang.Object
+    {
+        internal static readonly KeyStore AndroidKeyStore = new KeyStore ("AndroidKeyStore");
+
+        readonly Dictionary<string, object> entries = new Dictionary<string, object> ();
+        bool loaded;
+
+        protected KeyStore (string type)
+        {
+            Type = type;
+        }
+
+        public string Type { get; }
+
+        public static KeyStore GetInstance (string type)
+        {
+            if (type == "AndroidKeyStore")
+                return AndroidKeyStore;
+            if (type == "AndroidCAStore" || type == "BKS" || type == "PKCS12" || type == KeyStore.DefaultType)
+                return new KeyStore (type);
+            throw new KeyStoreException (type + " not found");
+        }
+
+        public static string DefaultType => "BKS";
+
+        public void Load (Java.IO.ISerializable param)
+        {
+            LoadCore ();
+        }
+
+        public void Load (System.IO.Stream stream, char[] password)
+        {
+            LoadCore ();
+        }
+
+        void LoadCore ()
+        {
+            lock (entries) {
+                if (loaded)
+                    return;
+                loaded = true;
+                if (Type != "AndroidCAStore")
+                    return;
+                try {
+                    using (var store = new X509Store (StoreName.Root, StoreLocation.LocalMachine)) {
+                        store.Open (OpenFlags.ReadOnly);
+                        foreach (var cert in store.Certificates)
+                            entries ["system:" + cert.Thumbprint.ToLowerInvariant ()] = new Java.Security.Cert.X509Certificate (cert);
+                    }
+                } catch (System.Security.Cryptography.CryptographicException) {
+                }
+            }
+        }
+
+        void EnsureLoaded ()
+        {
+            if (!loaded && this != AndroidKeyStore)
+                throw new KeyStoreException ("KeyStore not initialized");
+        }
+
+        internal void SetKey (string alias, object key)
+        {
+            lock (entries)
+                entries [alias] = key;
+        }
+
+        public bool IsKeyEntry (string alias)
+        {
+            EnsureLoaded ();
+            lock (entries)
+                return entries.TryGetValue (alias, out var value) && (value is IKey || value is KeyPair);
+        }
+
+        public bool IsCertificateEntry (string alias)
+        {
+            EnsureLoaded ();
+            lock (entries)
+                return entries.TryGetValue (alias, out var value) && value is Java.Security.Cert.Certificate;
+        }
+
+        public bool ContainsAlias (string alias)
+        {
+            EnsureLoaded ();
+            lock (entries)
+                return entries.ContainsKey (alias);
+        }
+
+        public IKey GetKey (string alias, char[] password)
+        {
+            EnsureLoaded ();
+            lock (entries) {
+                if (!entries.TryGetValue (alias, out var value))
+                    return null;
+                return value is KeyPair pair ? pair.Private : value as IKey;
+            }
+        }
+
+        public Java.Security.Cert.Certificate GetCertificate (string alias)
+        {
+            EnsureLoaded ();
+            lock (entries)
+                return entries.TryGetValue (alias, out var value) ? value as Java.Security.Cert.Certificate : null;
+        }
+
+        public void SetCertificateEntry (string alias, Java.Security.Cert.Certificate cert)
+        {
+            EnsureLoaded ();
+            SetKey (alias, cert);
+        }
+
+        public void DeleteEntry (string alias)
+        {
+            EnsureLoaded ();
+            lock (entries)
+                entries.Remove (alias);
+        }
+
+        public IList<string> Aliases ()
+        {
+            EnsureLoaded ();
+            lock (entries)
+                return new List<string> (entries.Keys);
+        }
+
+        public int Size ()
+        {
+            EnsureLoaded ();
+            lock (entries)
+                return entries.Count;
+        }
+    }
+}
