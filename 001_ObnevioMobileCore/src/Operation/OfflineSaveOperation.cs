@@ -27,7 +27,7 @@ namespace Obnevio.Mobile.Core.Operation
     /// The operation gets its own queue, with the limit set to int.MaxValue.
     /// </summary>
     [ConcurrentOperation.BuildOwnQueue(int.MaxValue)]
-    public class OfflineSaveOperation : ConcurrentOperation
+    public partial class OfflineSaveOperation : ConcurrentOperation
     {
         /// <summary>
         /// The entries that users chose to download offline. Its value can be set by the outer caller if needed.

@@ -21,7 +21,7 @@ using System.Text;
 
 namespace Obnevio.Mobile.Core.Operation
 {
-    public class PrintOperation : ConcurrentOperation
+    public partial class PrintOperation : ConcurrentOperation
     {
         private bool _dialogOpened;
         /// <summary>
