@@ -22,6 +22,7 @@ using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Core.ViewModel.Metadata;
 using Obnevio.Mobile.Core.ViewModel.Offline;
+using MvvmCross.IoC;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Email;
 using MvvmCross.Plugin.File;

@@ -18,6 +18,7 @@ using Obnevio.Mobile.Core.Operation.Forms.Listing;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
+using Obnevio.Mobile.Core.ViewModel.Document;
 using Obnevio.Mobile.Core.ViewModel.Upload;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Operation.General;

@@ -24,7 +24,7 @@ using Obnevio.Mobile.Core.ViewModel.Upload;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
-using static Obnevio.Mobile.Core.ViewModel.ViewModelBase;
+using static MvvmCross.Mvx;
 using System.IO;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Concurrency;

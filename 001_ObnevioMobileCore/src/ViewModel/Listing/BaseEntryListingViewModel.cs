@@ -432,7 +432,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
         {
             get
             {
-                return new MvxCommandDerived(MakeOffline);
+                return new MvxCommand(MakeOffline);
             }
         }
         public ICommand OfflineWithDeviceAwakeCommand
