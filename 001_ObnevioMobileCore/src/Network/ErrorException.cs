@@ -1,5 +1,4 @@
 using Obnevio.Mobile.Core.Model;
-using Obnevio.Mobile.Core.Model.Enums;
 using System;
 
 namespace Obnevio.Mobile.Core.Network

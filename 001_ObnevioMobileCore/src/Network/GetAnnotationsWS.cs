@@ -1,6 +1,5 @@
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Annotation;
-using Obnevio.Mobile.Core.Model.BusinessLayer.AuthorizationRestrictions;
 using System;
 using Newtonsoft.Json.Linq;
 

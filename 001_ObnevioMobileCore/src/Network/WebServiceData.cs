@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using PCLAppConfig;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -7,17 +6,12 @@ using System.Net.Http.Headers;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Threading.Tasks;
-using Obnevio.Mobile.Core.Locale;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Network.Annotation;
-using Obnevio.Mobile.Core.Controls.CustomDialog;
-using Obnevio.Mobile.Core.Model.Data;
-using Obnevio.Mobile.Core.Model.DTO;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Message = Obnevio.Mobile.Core.Messages.Message;
 using Obnevio.Mobile.Core.Operation;
 using MvvmCross;
 

@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Locale;
 using Obnevio.Mobile.Core.Network.Rest;
 using System.Net.Http.Headers;
 

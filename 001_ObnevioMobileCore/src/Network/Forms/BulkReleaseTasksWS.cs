@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Task;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using System.Runtime.Serialization;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Forms;
-using Obnevio.Mobile.Core.Network.RestProxy;
 using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using System.Runtime.Serialization;

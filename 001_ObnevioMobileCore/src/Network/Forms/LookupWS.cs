@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Forms;
-using Obnevio.Mobile.Core.Network.RestProxy;
 using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline;

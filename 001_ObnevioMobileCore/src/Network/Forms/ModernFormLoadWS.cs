@@ -1,7 +1,6 @@
 using System;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Forms;
-using Obnevio.Mobile.Core.Network.RestProxy;
 using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 namespace Obnevio.Mobile.Core.Network.Forms

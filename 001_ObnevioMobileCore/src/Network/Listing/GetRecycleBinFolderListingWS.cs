@@ -1,8 +1,6 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.Contract.Listing;
-using Obnevio.Mobile.Core.Util.PlatformUtil;
 using MvvmCross;
 using System;
 using System.Collections.Generic;

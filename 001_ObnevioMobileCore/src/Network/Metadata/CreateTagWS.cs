@@ -1,5 +1,4 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
-using Obnevio.Mobile.Core.Model.Contract.Metadata;
 
 namespace Obnevio.Mobile.Core.Network.Metadata
 {

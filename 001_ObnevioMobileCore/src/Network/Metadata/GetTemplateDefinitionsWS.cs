@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Model.Contract.Metadata;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Obnevio.Mobile.Core.Util;

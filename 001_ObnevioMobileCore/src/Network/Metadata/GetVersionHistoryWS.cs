@@ -1,7 +1,5 @@
-using FileProcessor.DataContracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.Contract.Metadata;
 using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Util;
 using MvvmCross.Base;

@@ -1,5 +1,4 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.Contract.Metadata;
 using Obnevio.Mobile.Core.Network.Listing;
 using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Util;

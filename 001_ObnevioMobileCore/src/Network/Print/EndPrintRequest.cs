@@ -3,7 +3,6 @@ using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Model;
 using Newtonsoft.Json;
 using Obnevio.Mobile.Core.Model.DataLayer;
-using Obnevio.Mobile.Core.Model.DataLayer.Extensions;
 using Obnevio.Mobile.Core.Util;
 
 namespace Obnevio.Mobile.Core.Network.Print

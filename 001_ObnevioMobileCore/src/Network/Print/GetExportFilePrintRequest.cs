@@ -5,7 +5,6 @@ using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Util;
 using Newtonsoft.Json;
 using Obnevio.Mobile.Core.Model.DataLayer;
-using Obnevio.Mobile.Core.Model.DataLayer.Extensions;
 
 namespace Obnevio.Mobile.Core.Network.Print
 {

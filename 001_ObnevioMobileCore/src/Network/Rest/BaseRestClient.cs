@@ -7,7 +7,6 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.DataLayer;
-using Obnevio.Mobile.Core.Model.Epf;
 using Obnevio.Mobile.Core.Util;
 using MvvmCross;
 using MvvmCross.Exceptions;

@@ -4,7 +4,6 @@ using System.Linq;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Search;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using MvvmCross;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Formats;
 using Newtonsoft.Json;
 
 namespace Obnevio.Mobile.Core.Network.Search

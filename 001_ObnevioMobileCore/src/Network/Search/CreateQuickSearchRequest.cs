@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Model.BusinessLayer.Formats;
 using Newtonsoft.Json;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;

@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Model.BusinessLayer.Formats;
 using Newtonsoft.Json;
 
 namespace Obnevio.Mobile.Core.Network.Search

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Formats;
 using Newtonsoft.Json;
 
 namespace Obnevio.Mobile.Core.Network.Search

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using MvvmCross;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Formats;
 using Newtonsoft.Json;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Search;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Formats;
 using Newtonsoft.Json;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;

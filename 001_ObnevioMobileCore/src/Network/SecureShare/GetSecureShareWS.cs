@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Formats;
 using Newtonsoft.Json;
 using MvvmCross;
 

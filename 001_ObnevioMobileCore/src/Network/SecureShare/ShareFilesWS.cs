@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Formats;
 using Newtonsoft.Json;
 using MvvmCross;
 

@@ -1,5 +1,4 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Session;
 using Obnevio.Mobile.Core.Network.Rest;
 using MvvmCross;
 using MvvmCross.Exceptions;

@@ -1,6 +1,5 @@
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Session;
 using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Network.Annotation;
 using MvvmCross;

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using MvvmCross;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Formats;
 
 namespace Obnevio.Mobile.Core.Network.Session
 {

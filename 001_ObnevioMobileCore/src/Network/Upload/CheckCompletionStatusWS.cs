@@ -1,6 +1,5 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Settings;
 
 namespace Obnevio.Mobile.Core.Network.Upload
 {

@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Model.BusinessLayer.Constants;
 
 namespace Obnevio.Mobile.Core.Network.Upload
 {

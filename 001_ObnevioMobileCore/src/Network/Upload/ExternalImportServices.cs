@@ -1,5 +1,4 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Interfaces.WebServices;
 using MvvmCross;
 using System;
 

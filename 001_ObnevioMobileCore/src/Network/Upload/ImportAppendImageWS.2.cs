@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Extensions;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Util;

@@ -2,7 +2,6 @@ using Obnevio.Mobile.Core.Util;
 using MvvmCross;
 using System;
 using System.Collections.Generic;
-using static Obnevio.Mobile.Core.AppInstance.App;
 using System.Windows.Input;
 using MvvmCross.Commands;
 using Obnevio.Mobile.Core.ViewModel.Dialog;

@@ -1,6 +1,5 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.WOPI;
 using Obnevio.Mobile.Core.Network.Rest;
 using MvvmCross;
 using System;

@@ -1,7 +1,6 @@
 using Obnevio.Mobile.Core.Network.Rest;
 using MvvmCross;
 using System.Collections.Generic;
-using Obnevio.Mobile.Core.Reactive.Interface;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Resources;
 

@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Concrete;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network.Rest;
 using MvvmCross;

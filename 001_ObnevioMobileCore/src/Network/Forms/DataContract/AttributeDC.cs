@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline;
-using Obnevio.Mobile.Core.Model.Entries.Metadata;
 using Obnevio.Mobile.Core.Util;
 
 namespace Obnevio.Mobile.Core.Network.Forms.DataContract

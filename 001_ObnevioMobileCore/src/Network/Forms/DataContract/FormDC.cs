@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Runtime.Serialization;
-using Obnevio.Mobile.Core.Utilities.ExtensionMethods;
 
 namespace Obnevio.Mobile.Core.Network.Forms.DataContract
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
-using Obnevio.Mobile.Core.Utilities.ExtensionMethods;
 
 namespace Obnevio.Mobile.Core.Network.Forms.DataContract
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
 
 namespace Obnevio.Mobile.Core.Network.Forms.DataContract
 {

@@ -1,7 +1,6 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.Contract.Listing;
 using Obnevio.Mobile.Core.Network.Listing.Entry;
 using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Util;
