@@ -12,13 +12,14 @@ namespace MvvmCross.IoC
     public static class MvxTypeExtensions
     {
         /// <summary>
-        /// The assembly's types that can be created: not abstract, not open generic, with a
-        /// public instance constructor.
+        /// The assembly's types that can be created: not abstract, not open generic, not marked
+        /// [MvxUnconventional], with a public instance constructor.
         /// </summary>
         public static IEnumerable<Type> CreatableTypes(this Assembly assembly)
         {
             return assembly.ExceptionSafeGetTypes()
                 .Where(t => !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters)
+                .Where(t => !t.IsDefined(typeof(MvxUnconventionalAttribute), true))
                 .Where(t => t.GetConstructors(BindingFlags.Instance | BindingFlags.Public).Any());
         }
 

@@ -54,6 +54,7 @@ namespace MvvmCross.Views
         {
             var viewTypes = assemblies.Distinct().SelectMany(a => a.ExceptionSafeGetTypes())
                 .Where(t => !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters && typeof(IMvxView).IsAssignableFrom(t))
+                .Where(t => !t.IsDefined(typeof(MvxUnconventionalAttribute), true))
                 .ToList();
             var viewModelsByName = assemblies.Distinct().SelectMany(a => a.ExceptionSafeGetTypes())
                 .Concat(AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.ExceptionSafeGetTypes()))
