@@ -55,6 +55,9 @@ namespace AndroidX.RecyclerView.Widget
 
         public void SetHasFixedSize (bool hasFixedSize) => HasFixedSize = hasFixedSize;
 
+        /// <summary>Whether the list scrolls together with a nested scrolling parent; kept as set.</summary>
+        public bool NestedScrollingEnabled { get; set; } = true;
+
         public virtual void SetAdapter (Adapter adapter)
         {
             if (this.adapter != null) {
