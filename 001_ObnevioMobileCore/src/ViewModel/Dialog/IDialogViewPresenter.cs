@@ -13,7 +13,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
         /// Returns the token to pass to CloseDialog or SwitchDialog; the callback receives the
         /// result.
         /// </summary>
-        string ShowDialog<TResult>(BaseDialogViewModel<TResult> vm, Action<TResult> callback) where TResult : BaseDialogResult, new();
+        string ShowDialog<TResult>(BaseDialogViewModel<TResult> vm, Action<TResult> callback = null) where TResult : BaseDialogResult, new();
         /// <summary>
         /// Awaitable form; the optional token source lets the caller cancel the dialog.
         /// </summary>

@@ -66,7 +66,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
         /// <summary>
         /// Sets IsSelected through the property, so construction also raises a change notification.
         /// </summary>
-        public AnnotationColor (int color, bool isSelected)
+        public AnnotationColor (int color, bool isSelected = false)
 		{
 			this.Color = color;
 			this.IsSelected = isSelected;
