@@ -71,6 +71,15 @@ namespace MvvmCross.Droid.Support.V4
             base.OnStop();
         }
 
+        /// <summary>
+        /// The fragment's view goes, and with it the bindings made on it.
+        /// </summary>
+        public override void OnDestroyView()
+        {
+            BindingContext?.ClearAllBindings();
+            base.OnDestroyView();
+        }
+
         public override void OnDestroy()
         {
             ViewModel?.ViewDestroy(IsRemoving || Activity == null || Activity.IsFinishing);

@@ -71,10 +71,15 @@ namespace MvvmCross.Platforms.Android.Views
             Listener?.OnStop(activity);
         }
 
+        /// <summary>
+        /// Tells the listener, reports ViewDestroy (finishing when the activity finishes) and
+        /// removes the view's bindings.
+        /// </summary>
         public static void OnViewDestroy(this IMvxAndroidView view, Activity activity)
         {
             Listener?.OnDestroy(activity);
             view.ViewModel?.ViewDestroy(activity.IsFinishing);
+            view.BindingContext?.ClearAllBindings();
         }
 
         public static void OnViewNewIntent(this IMvxAndroidView view, Activity activity)
