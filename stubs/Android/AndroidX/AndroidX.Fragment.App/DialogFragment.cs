@@ -1,7 +1,8 @@
 // Stands in for AndroidX.Fragment.App.DialogFragment (Xamarin.AndroidX.Fragment): a fragment shown as
 // a dialog. Show adds it to a fragment manager; OnCreateDialog makes its dialog before its view, the
 // dialog is shown when the fragment starts, hidden when it stops and dismissed when its view goes;
-// dismissing the dialog removes the fragment.
+// dismissing the dialog removes the fragment. Added into a container view it shows as a plain
+// fragment instead.
 using System;
 using Android.App;
 using Android.Content;
@@ -20,7 +21,7 @@ namespace AndroidX.Fragment.App
         public const int StyleNoInput = 3;
 
         Dialog dialog;
-        bool dismissed = true;
+        bool dismissed;
         bool shownByMe;
         bool viewDestroyed;
         bool cancelable = true;
@@ -132,6 +133,18 @@ namespace AndroidX.Fragment.App
         {
             if (style == StyleNoTitle || style == StyleNoFrame || style == StyleNoInput)
                 dialog.RequestWindowFeature ((int) WindowFeatures.NoTitle);
+        }
+
+        internal override void PerformAttach ()
+        {
+            if (!shownByMe)
+                dismissed = false;
+        }
+
+        /// <summary>A dialog fragment added into a container view shows as a plain fragment, not as a dialog.</summary>
+        internal override void PerformCreate ()
+        {
+            ShowsDialog = containerId == 0;
         }
 
         internal override void PerformViewCreated (Bundle savedInstanceState)

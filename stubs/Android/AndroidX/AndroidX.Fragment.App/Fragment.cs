@@ -244,6 +244,10 @@ namespace AndroidX.Fragment.App
 
         // Called by the manager
 
+        internal virtual void PerformAttach () { }
+
+        internal virtual void PerformCreate () { }
+
         internal virtual void PerformViewCreated (Bundle savedInstanceState) { }
 
         internal virtual void PerformStart () { }

@@ -82,6 +82,15 @@ namespace AndroidX.Fragment.App
 
         public virtual void OnAttachFragment (Fragment fragment) { }
 
+        /// <summary>
+        /// What to keep across a configuration change. The activity is never recreated for one
+        /// here, so this is only called by code that asks for it.
+        /// </summary>
+        public virtual Java.Lang.Object OnRetainCustomNonConfigurationInstance () => null;
+
+        /// <summary>The object kept from before a configuration change: none, since none happens here.</summary>
+        public virtual Java.Lang.Object LastCustomNonConfigurationInstance => null;
+
         /// <summary>Starts an activity for a fragment; the result is handed to that fragment.</summary>
         public virtual void StartActivityFromFragment (Fragment fragment, Intent intent, int requestCode, Bundle options)
         {

@@ -69,8 +69,8 @@ namespace AndroidX.Fragment.App
             return active.LastOrDefault (f => f.containerId == id);
         }
 
-        /// <summary>Transactions run when they are committed, so nothing is left pending.</summary>
-        public bool ExecutePendingTransactions () => false;
+        /// <summary>Transactions run when they are committed; only one committed while another ran can still wait.</summary>
+        public bool ExecutePendingTransactions () => RunPending ();
 
         public void PopBackStack ()
         {
@@ -120,26 +120,47 @@ namespace AndroidX.Fragment.App
 
         // Carrying out transactions
 
+        readonly Queue<Action> pending = new Queue<Action> ();
+
+        /// <summary>
+        /// Carries out the operations. A transaction committed while another one is being carried
+        /// out (from a fragment's lifecycle callback) waits until that one is done, then runs.
+        /// </summary>
         internal void Run (IEnumerable<Op> ops)
         {
-            if (executing)
-                throw new Java.Lang.IllegalStateException ("FragmentManager is already executing transactions");
+            var list = ops.ToList ();
+            if (executing) {
+                pending.Enqueue (() => Run (list));
+                return;
+            }
             executing = true;
             try {
-                foreach (var op in ops)
+                foreach (var op in list)
                     Apply (op);
             } finally {
                 executing = false;
             }
+            while (pending.Count > 0 && !executing)
+                pending.Dequeue () ();
         }
 
         internal void Commit (BackStackRecord record)
         {
             if (destroyed)
                 throw new Java.Lang.IllegalStateException ("FragmentManager has been destroyed");
-            Run (record.Ops);
             if (record.AddToBackStackRequested)
                 backStack.Add (record);
+            Run (record.Ops);
+        }
+
+        /// <summary>Runs the transactions that wait; true when there were any.</summary>
+        bool RunPending ()
+        {
+            if (executing || pending.Count == 0)
+                return false;
+            while (pending.Count > 0 && !executing)
+                pending.Dequeue () ();
+            return true;
         }
 
         void Apply (Op op)
@@ -219,10 +240,18 @@ namespace AndroidX.Fragment.App
         internal void DispatchState (int newState)
         {
             hostState = newState;
+            bool outer = executing;
+            executing = true;
+            try {
+                foreach (var f in active.ToList ())
+                    MoveToState (f);
+            } finally {
+                executing = outer;
+            }
+            if (!outer)
+                RunPending ();
             if (activityHost != null && newState == Fragment.Initializing)
                 destroyed = true;
-            foreach (var f in active.ToList ())
-                MoveToState (f);
         }
 
         int TargetState (Fragment f)
@@ -248,6 +277,7 @@ namespace AndroidX.Fragment.App
                 if (activity == null)
                     return;
                 f.host = activity;
+                f.PerformAttach ();
                 f.OnAttach ((Context) activity);
 #pragma warning disable 618
                 f.OnAttach ((Android.App.Activity) activity);
@@ -259,6 +289,7 @@ namespace AndroidX.Fragment.App
                     activity.OnAttachFragment (f);
             }
             if (f.state < Fragment.Created && newState >= Fragment.Created) {
+                f.PerformCreate ();
                 f.OnCreate (null);
                 f.state = Fragment.Created;
                 f.childManager?.DispatchState (Fragment.Created);
