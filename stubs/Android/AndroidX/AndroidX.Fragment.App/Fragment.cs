@@ -214,7 +214,17 @@ namespace AndroidX.Fragment.App
 
         public virtual void OnHiddenChanged (bool hidden) { }
 
-        public virtual void OnActivityResult (int requestCode, int resultCode, Intent data) { }
+        /// <summary>The result of an activity this fragment started; by default handed on to the overload taking a Result.</summary>
+        public virtual void OnActivityResult (int requestCode, int resultCode, Intent data)
+        {
+            OnActivityResult (requestCode, (Android.App.Result) resultCode, data);
+        }
+
+        /// <summary>
+        /// The same result with the result code as Android.App.Result (the framework fragment's form,
+        /// which some of the callers override).
+        /// </summary>
+        public virtual void OnActivityResult (int requestCode, [GeneratedEnum] Android.App.Result resultCode, Intent data) { }
 
         public virtual void OnRequestPermissionsResult (int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) { }
 
