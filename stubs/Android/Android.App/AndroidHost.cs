@@ -23,12 +23,12 @@ namespace Android.App
         static ContentResolver contentResolver;
 
         /// <summary>The package of the app the code names (its FileProvider authority); ANDROID_PACKAGE_NAME overrides it.</summary>
-        public static string PackageName => Environment.GetEnvironmentVariable ("ANDROID_PACKAGE_NAME") ?? "com.obnevio.mobile.droid";
+        public static string PackageName => System.Environment.GetEnvironmentVariable ("ANDROID_PACKAGE_NAME") ?? "com.obnevio.mobile.droid";
 
         /// <summary>The app's data folder: a folder under the temporary folder (ANDROID_HOST_DIR overrides it).</summary>
         public static string DataFolder {
             get {
-                string root = Environment.GetEnvironmentVariable ("ANDROID_HOST_DIR");
+                string root = System.Environment.GetEnvironmentVariable ("ANDROID_HOST_DIR");
                 if (string.IsNullOrEmpty (root))
                     root = Path.Combine (Path.GetTempPath (), "android-host");
                 return Path.Combine (root, PackageName);

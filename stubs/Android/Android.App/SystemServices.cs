@@ -19,6 +19,9 @@ namespace Android.App
             AndroidHost.RegisterSystemService (Context.WindowService, context => new Android.Views.PlainWindowManager ());
             AndroidHost.RegisterSystemService (Context.InputMethodService, context => new Android.Views.InputMethods.InputMethodManager ());
             AndroidHost.RegisterSystemService (Context.NotificationService, context => new NotificationManager ());
+            AndroidHost.RegisterSystemService (Context.LocationService, context => new Android.Locations.LocationManager ());
+            AndroidHost.RegisterSystemService (Context.SensorService, context => new Android.Hardware.PlainSensorManager ());
+            AndroidHost.RegisterSystemService (Context.CameraService, context => new Android.Hardware.Camera2.CameraManager ());
         }
     }
 }

@@ -27,6 +27,11 @@ namespace Java.IO
         {
         }
 
+        public File (Java.Net.URI uri)
+            : this (uri.Path)
+        {
+        }
+
         public File (Android.Net.Uri uri)
             : this (uri.Path)
         {

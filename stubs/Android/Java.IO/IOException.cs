@@ -26,3 +26,13 @@ namespace Java.IO
         public EOFException (string message) : base (message) { }
     }
 }
+
+namespace Java.IO
+{
+    [Register ("java/io/UnsupportedEncodingException", DoNotGenerateAcw = true)]
+    public class UnsupportedEncodingException : IOException
+    {
+        public UnsupportedEncodingException () { }
+        public UnsupportedEncodingException (string message) : base (message) { }
+    }
+}
