@@ -5,7 +5,8 @@ using System.Diagnostics;
 namespace MvvmCross.Logging
 {
     /// <summary>
-    /// Writes the framework's messages to System.Diagnostics.Trace.
+    /// Writes the framework's messages to System.Diagnostics.Trace; warnings and errors also go
+    /// to the standard error stream, so a headless run shows them.
     /// </summary>
     public class MvxLog : IMvxLog
     {
@@ -24,7 +25,12 @@ namespace MvvmCross.Logging
             {
                 message = string.Format(message, formatParameters);
             }
-            Trace.WriteLine($"[Mvx {logLevel}] {message}{(exception != null ? Environment.NewLine + exception : string.Empty)}");
+            var line = $"[Mvx {logLevel}] {message}{(exception != null ? Environment.NewLine + exception : string.Empty)}";
+            Trace.WriteLine(line);
+            if (logLevel >= MvxLogLevel.Warn)
+            {
+                Console.Error.WriteLine(line);
+            }
             return true;
         }
     }
