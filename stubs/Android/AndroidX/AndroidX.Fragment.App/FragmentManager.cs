@@ -24,6 +24,7 @@ namespace AndroidX.Fragment.App
         readonly List<BackStackRecord> backStack = new List<BackStackRecord> ();
         int hostState = Fragment.Initializing;
         bool executing;
+        bool destroyed;
 
         internal FragmentManager (FragmentActivity activity)
         {
@@ -43,9 +44,7 @@ namespace AndroidX.Fragment.App
 
         public int BackStackEntryCount => backStack.Count;
 
-        public bool IsDestroyed => hostState == Fragment.Initializing && destroyed;
-
-        bool destroyed;
+        public bool IsDestroyed => destroyed;
 
         public bool IsStateSaved => false;
 
