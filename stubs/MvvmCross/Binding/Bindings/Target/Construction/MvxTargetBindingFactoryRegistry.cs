@@ -8,7 +8,8 @@ namespace MvvmCross.Binding.Bindings.Target.Construction
     /// <summary>
     /// Finds the target binding for a view and a name: a registered custom factory for the view's
     /// type (the most derived type first, the latest registration winning), else a public
-    /// property of that name, else an event of that name (bound to a command).
+    /// property of that name (two-way when the view has a "NameChanged" event), else an event of
+    /// that name (bound to a command).
     /// </summary>
     public class MvxTargetBindingFactoryRegistry : IMvxTargetBindingFactoryRegistry
     {
@@ -57,7 +58,10 @@ namespace MvvmCross.Binding.Bindings.Target.Construction
             var property = target.GetType().GetProperty(targetName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy);
             if (property != null && property.GetIndexParameters().Length == 0)
             {
-                binding = new MvxPropertyInfoTargetBinding(target, property);
+                var changed = target.GetType().GetEvent(targetName + "Changed", BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy);
+                binding = changed != null && changed.EventHandlerType == typeof(EventHandler)
+                    ? new MvxWithEventPropertyInfoTargetBinding(target, property, changed)
+                    : new MvxPropertyInfoTargetBinding(target, property);
                 return true;
             }
 

@@ -1,0 +1,84 @@
+// Stands in for MvvmCross 6.4: MvvmCross.Platforms.Android.Binding.Views.MvxGridView (namespace MvvmCross.Platforms.Android.Binding.Views).
+using System;
+using System.Collections;
+using System.Windows.Input;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using Android.Widget;
+using MvvmCross.Binding.Attributes;
+
+namespace MvvmCross.Platforms.Android.Binding.Views
+{
+    /// <summary>
+    /// A grid whose cells come from an MvxAdapter, as MvxListView.
+    /// </summary>
+    public class MvxGridView : GridView
+    {
+        public MvxGridView(Context context, IAttributeSet attrs)
+            : this(context, attrs, new MvxAdapter(context))
+        {
+        }
+
+        public MvxGridView(Context context, IAttributeSet attrs, IMvxAdapter adapter)
+            : base(context, attrs)
+        {
+            if (adapter != null)
+            {
+                adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
+            }
+            Adapter = adapter;
+            ItemClick += (sender, e) => ExecuteCommandOnItem(ItemClickCommand, e.Position);
+            ItemLongClick += (sender, e) => ExecuteCommandOnItem(ItemLongClickCommand, e.Position);
+        }
+
+        protected MvxGridView(IntPtr javaReference, JniHandleOwnership transfer)
+            : base(javaReference, transfer)
+        {
+        }
+
+        public new IMvxAdapter Adapter
+        {
+            get => base.Adapter as IMvxAdapter;
+            set => base.Adapter = value;
+        }
+
+        [MvxSetToNullAfterBinding]
+        public IEnumerable ItemsSource
+        {
+            get => Adapter?.ItemsSource;
+            set
+            {
+                if (Adapter != null)
+                {
+                    Adapter.ItemsSource = value;
+                }
+            }
+        }
+
+        public int ItemTemplateId
+        {
+            get => Adapter?.ItemTemplateId ?? 0;
+            set
+            {
+                if (Adapter != null)
+                {
+                    Adapter.ItemTemplateId = value;
+                }
+            }
+        }
+
+        public ICommand ItemClickCommand { get; set; }
+
+        public ICommand ItemLongClickCommand { get; set; }
+
+        protected virtual void ExecuteCommandOnItem(ICommand command, int position)
+        {
+            var item = Adapter?.GetRawItem(position);
+            if (command != null && item != null && command.CanExecute(item))
+            {
+                command.Execute(item);
+            }
+        }
+    }
+}
