@@ -12,6 +12,8 @@ namespace Obnevio.Mobile.Core.Network
     {
         string RepoGUID { get; set; }
 
+        int EdocLibraryId { get; set; }
+
         string ServerVersion { get; set; }
 
         string Username { get; set; }

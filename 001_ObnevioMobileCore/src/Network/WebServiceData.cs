@@ -25,6 +25,8 @@ namespace Obnevio.Mobile.Core.Network
 
 		public string RepoGUID { get; set; }
 
+		public int EdocLibraryId { get; set; }
+
 		public string ServerVersion { get; set; }
 
 		public string Username { get; set; }
@@ -566,6 +568,8 @@ namespace Obnevio.Mobile.Core.Network
 
 		public string RepoGUID { get; set; }
 
+		public int EdocLibraryId { get; set; }
+
 		public string ServerVersion { get; set; }
 
 		public string Username { get; set; }
@@ -643,6 +647,8 @@ namespace Obnevio.Mobile.Core.Network
 		public bool LoggedIn { get; set; }
 
 		public string RepoGUID { get; set; }
+
+		public int EdocLibraryId { get; set; }
 
 		public string ServerVersion { get; set; }
 

@@ -26,5 +26,10 @@ namespace Obnevio.Mobile.Core.Network.Edoc
         DOCUMENT_FORMAT_BMP,
         DOCUMENT_FORMAT_PCX,
         DOCUMENT_FORMAT_JPEGXR,
+        /// <summary>
+        /// Appended after JPEGXR (16, 17), so the existing numbers stay as they are.
+        /// </summary>
+        DOCUMENT_FORMAT_UTF8_TEXT,
+        DOCUMENT_FORMAT_ORIG,
     }
 }

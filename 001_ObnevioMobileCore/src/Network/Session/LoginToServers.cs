@@ -75,6 +75,11 @@ namespace Obnevio.Mobile.Core.Network.Session
                 get;
                 set;
             }
+            public int EdocLibraryId
+            {
+                get;
+                set;
+            }
             public string ServerVersion
             {
                 get;

@@ -10,5 +10,9 @@ namespace Obnevio.Mobile.Core.Network.Signing
         Invalid,//valid then invalid = tampered with
         Untrusted,
         Malformed,//other errors.
+        /// <summary>
+        /// The server reported the signature as not valid without saying why.
+        /// </summary>
+        Unsuccessful,
     }
 }

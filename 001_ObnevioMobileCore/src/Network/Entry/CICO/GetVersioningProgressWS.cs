@@ -13,7 +13,7 @@ namespace Obnevio.Mobile.Core.Network.Entry.CICO
         public Guid token { get; set; }
     }
 
-    public class GetVersioningProgressResponse
+    public partial class GetVersioningProgressResponse
     {
         public int BaseState { get; set; }
         /// <summary>
