@@ -275,7 +275,7 @@ namespace Obnevio.Mobile.Core.ViewModel
         {
         }
 
-        public void ShowToast(string text, ToastType tt, ToastDuration duration = ToastDuration.Long)
+        public void ShowToast(string text, ToastType tt = ToastType.Default, ToastDuration duration = ToastDuration.Long)
         {
             DialogViewPresenter.ShowToast(text, tt, duration);
         }

@@ -17,7 +17,6 @@ using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.BusinessProcess;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Document;
-using Obnevio.Mobile.Core.ViewModel.FileBrowser;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Core.ViewModel.Metadata;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing;

@@ -1265,7 +1265,7 @@ namespace Obnevio.Mobile.Core.ViewModel
         protected override void ViewModelDidDisappear()
         {
             // Leaving the view closes it for good, with no expected reappearance.
-            OnCloseView(viewReappear: false, runAsSubACtivity: false);
+            OnCloseView(false, false);
         }
 
         protected void SwitchRepository(SelectionEntry entry)

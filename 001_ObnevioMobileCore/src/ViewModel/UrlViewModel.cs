@@ -1300,7 +1300,7 @@ namespace Obnevio.Mobile.Core.ViewModel
                     {
 
                         // start a brand new dynamic process
-                        param.Type = isPA ? FormType.PAProcess : FormType.DynamicProcess;
+                        param.Type = isPA ? FormType.PAStart : FormType.Start;
                         param.PAProcess = isPA ? new SimpleProcessDC() { Url = paUrl, IsPublicPortalProcess = IsPublicPortalProcess(linkParameter.FormsServerUrl), Id = paId } : null;
                         param.FriendlyName = array[0];
                         param.StartQuery = isPA ? "" : querystring;
@@ -1336,7 +1336,7 @@ namespace Obnevio.Mobile.Core.ViewModel
                             else if (parametersCollection.ContainsKey("routingResumeId") && !string.IsNullOrWhiteSpace(parametersCollection["routingResumeId"]))
                             {
                                 // routing task url
-                                param.Type = isPA ? FormType.PATask : FormType.Task;
+                                param.Type = isPA ? FormType.PATask : FormType.WorkerResume;
                                 param.PATask = isPA ? new TaskView() { Url = paUrl, Id = paId } : null;
                                 param.ResumeId = parametersCollection["routingResumeId"];
                             }

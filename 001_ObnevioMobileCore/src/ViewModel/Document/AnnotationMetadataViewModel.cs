@@ -13,7 +13,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Annotation;
 using Obnevio.Mobile.Core.Network.Annotation;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Core.ViewModel.ViewModelBase;
 using Obnevio.Mobile.Core.ViewModel;
 using System.Threading.Tasks;
 using System.ComponentModel;

@@ -10,7 +10,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network.Document;
 using Obnevio.Mobile.Core.Resources;
-using Obnevio.Mobile.Core.ViewModel.Browser;
 using Obnevio.Mobile.Core.ViewModel.Search;
 using MvvmCross;
 using MvvmCross.Navigation;

@@ -14,7 +14,6 @@ using Obnevio.Mobile.Core.Network.Annotation;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Forms;
-using Obnevio.Mobile.Core.ViewModel.Info;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using MvvmCross;
 using MvvmCross.Base;

@@ -6,12 +6,9 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network.Authentication;
 using Obnevio.Mobile.Core.Resources;
-using Obnevio.Mobile.Core.ViewModel.Cell;
-using Obnevio.Mobile.Core.ViewModel.CVM;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Core.ViewModel.Metadata;
-using Obnevio.Mobile.Core.ViewModel.RecordsManagement;
 using MvvmCross.Navigation;
 
 namespace Obnevio.Mobile.Core.ViewModel.Document

@@ -9,7 +9,6 @@ using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Listing;
-using Obnevio.Mobile.Core.ViewModel.Tracking;
 using MvvmCross;
 using MvvmCross.Commands;
 using System;

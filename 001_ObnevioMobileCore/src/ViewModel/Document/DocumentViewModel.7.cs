@@ -21,7 +21,6 @@ using Obnevio.Mobile.Core.Operation.Document;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Core.ViewModel.Document.Page;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using MvvmCross;
 using MvvmCross.Commands;

@@ -21,7 +21,6 @@ using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Core.ViewModel.Metadata;
-using Obnevio.Mobile.Core.ViewModel.Offline;
 using MvvmCross.IoC;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Email;
@@ -41,14 +40,9 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Exception;
 using Obnevio.Mobile.Core.Model.Services;
 using Obnevio.Mobile.Core.Model.Services.Identity;
 using Obnevio.Mobile.Core.Model.RepositoryApi.V2;
-using Obnevio.Mobile.Core.ViewModel.Links;
-using Obnevio.RepositoryAccess.ServiceReference;
-using Obnevio.RepositoryAccess;
 using Obnevio.Mobile.Core.ViewModel.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry.Search;
 using Obnevio.Mobile.Core.Model.Services.Http;
-using Obnevio.Repository.Api.Model;
-using Obnevio.Repository.Api.Engine;
 using Entry = Obnevio.Mobile.Core.Model.BusinessLayer.Entry;
 
 namespace Obnevio.Mobile.Core.ViewModel.Document

@@ -12,8 +12,6 @@ using System.Collections.Generic;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using MvvmCross.Navigation;
-using Obnevio.Mobile.Core.ViewModel.Main;
-using Obnevio.Mobile.Core.ViewModel.Scan;
 using Obnevio.Mobile.Core.Model.BusinessLayer.ScanDocument;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;

@@ -1,5 +1,4 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.ViewModel.Browser;
 using MvvmCross;
 
 namespace Obnevio.Mobile.Core.ViewModel.Document

@@ -29,14 +29,11 @@ using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Forms.DataContract.PAForms;
 using Obnevio.Mobile.Core.Network.Forms.DataContract.WorkerForms;
 using Obnevio.Mobile.Core.Model;
-using Analytics;
 using Newtonsoft.Json.Linq;
 using MvvmCross.Plugin.Messenger;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using ZXing.QrCode;
 using Obnevio.Mobile.Core.Util.Forms;
-using Obnevio.Mobile.Core.ViewModel.Dialog.PA;
-using Obnevio.Mobile.Core.ViewModel.Dialog.PA.Barcode;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
 using static ZXing.Rendering.SvgRenderer;
@@ -161,7 +158,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                 return false;
             }
 
-            if (pathAndQuery.StartsWith("form/approval") && Type == FormType.Normal)
+            if (pathAndQuery.StartsWith("form/approval") && Type == FormType.Start)
             {
                 var index = pathAndQuery.IndexOf('?');
                 ResumeId = pathAndQuery.Substring("form/approval/".Length, index - "form/approval/".Length);

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using ImagingSDKMobile;
 #endif
 
-using Obnevio.Mobile.Core.ViewModel.Interfaces;
 using Newtonsoft.Json;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.Operation;
@@ -19,7 +18,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Util;
-using Analytics;
 using MvvmCross.Commands;
 using Obnevio.Mobile.Core.Network.Forms.PaForms;
 using System.Linq.Expressions;
@@ -28,7 +26,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Entry = Obnevio.Mobile.Core.Model.BusinessLayer.Entry;
-using Obnevio.Mobile.Core.ViewModel.ActionPopup;
 using Obnevio.Mobile.Core.Model;
 
 #if OBNEVIO

@@ -182,7 +182,7 @@ if ($('.answers-forms-submit').length > 0)
                 // on the page element.
                 if (taskAction.Command == null)
                 {
-                    if (IsOffline && Type == FormType.ObnevioForm)
+                    if (IsOffline && Type != FormType.PAStart && Type != FormType.PATask)
                     {
                         if (taskAction.Classes.Any(c => c.Equals("Submit", StringComparison.OrdinalIgnoreCase)))
                         {
@@ -225,7 +225,7 @@ if ($('.answers-forms-submit').length > 0)
 
             // Offline forms show only the reduced save/submit bar built by
             // ShowOfflineSubmissionButtons. The parsed list is not bound directly.
-            if (IsOffline && Type == FormType.ObnevioForm)
+            if (IsOffline && Type != FormType.PAStart && Type != FormType.PATask)
             {
                 ShowOfflineSubmissionButtons();
             }

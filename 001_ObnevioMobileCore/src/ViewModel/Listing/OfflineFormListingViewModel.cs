@@ -7,7 +7,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Operation.OfflineOperation;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Core.ViewModel.ContentViewModel.GestureHandler;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Forms;
 using MvvmCross;

@@ -15,7 +15,6 @@ using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
-using mycroparts;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,8 +10,6 @@ using Obnevio.Mobile.Core.Network.DocRepositoryServices;
 using Obnevio.Mobile.Core.Network.DocRepositoryServices.Menu;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Document;
-using MobileLogger;
-using mycroparts;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;

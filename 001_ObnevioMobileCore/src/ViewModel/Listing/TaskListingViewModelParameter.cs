@@ -7,7 +7,6 @@ using Obnevio.Mobile.Core.ViewModel.Dialog;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
-using mycroparts;
 
 namespace Obnevio.Mobile.Core.ViewModel.Listing
 {

@@ -11,7 +11,6 @@ using static Obnevio.Mobile.Core.Operation.LogInOperation;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Core.ViewModel.HomeView;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

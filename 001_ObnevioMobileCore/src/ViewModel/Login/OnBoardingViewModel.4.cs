@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.ViewModel.Base;
 using Obnevio.Mobile.Core.Messages;
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.PreferenceModel;
@@ -6,7 +5,6 @@ using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Core.ViewModel.Primary;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
@@ -26,7 +24,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Setting;
 using static Obnevio.Mobile.Core.Operation.LogInOperation;
 using Newtonsoft.Json.Linq;
-using PCLAppConfig;
 
 namespace Obnevio.Mobile.Core.ViewModel.Login
 {

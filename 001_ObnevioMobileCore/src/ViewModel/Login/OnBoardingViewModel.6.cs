@@ -1,10 +1,5 @@
 namespace Obnevio.Mobile.Core.ViewModel.Login
 {
-    using Contracts;
-    using Exception.Utils;
-    using Exception;
-    using Managers;
-    using Managers.Interfaces;
     using Model;
     using Model.BusinessLayer;
     using Model.BusinessLayer.Contracts;
@@ -27,10 +22,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
     using System.Timers;
     using Util;
     using Dialog;
-    using ViewModel.Accounts;
     using Network.Session;
-    using ViewModel.EmbeddedWebView;
-    using Result;
     using Network.Paths;
     using Environment = System.Environment;
     using Network.Forms;

@@ -16,7 +16,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Metadata;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Rest;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Core.ViewModel.Folder;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 

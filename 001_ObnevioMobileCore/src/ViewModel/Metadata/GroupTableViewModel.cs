@@ -306,9 +306,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
         /// Read-only means the field can't be written under the current rule: write-once for a new
         /// document, plain write for an existing one.
         /// </summary>
-        public bool HasReadonlyFields => Fields.Any(field =>
-            (IsNewDocument && !field.CanWriteOnceField)
-            || (!IsNewDocument && !field.CanWriteField));
+        public bool HasReadonlyFields => Fields.Any(@field =>
+            (IsNewDocument && !@field.CanWriteOnceField)
+            || (!IsNewDocument && !@field.CanWriteField));
 
         public GroupTableRowViewModel CreateNewRow(int rowNumber, Dictionary<int, int> mappedIndex, Dictionary<int, string> values)
         {

@@ -10,7 +10,6 @@ using Obnevio.Mobile.Core.Network.Metadata;
 using static Obnevio.Mobile.Core.Network.Metadata.UpdateMetadataRequest.MetadataChanges;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Core.ViewModel.Browse;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using MvvmCross;
 using MvvmCross.Commands;

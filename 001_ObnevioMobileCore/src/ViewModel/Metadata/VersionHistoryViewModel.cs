@@ -17,8 +17,6 @@ using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Metadata;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Core.ViewModel.Results;
-using Obnevio.Mobile.Core.ViewModel.Services;
 
 namespace Obnevio.Mobile.Core.ViewModel.Metadata
 {

@@ -73,7 +73,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Search
         {
             // The dialog gets the field ids now in the supplemental list, so it can mark which are
             // already chosen.
-            DialogViewPresenter.ShowDialog(new AddRemoveFieldsDialogViewModel(SupplementalFieldSearchEntries.Select(entry => entry.Field).ToList(), result =>
+            DialogViewPresenter.ShowDialog(new AddRemoveFieldsDialogViewModel(SupplementalFieldSearchEntries.Select(entry => entry.Field).ToList()), result =>
             {
                 // A cancelled dialog leaves the supplemental list unchanged.
                 if (result.IsCanceled) return;
@@ -99,7 +99,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Search
                         }
                     }
                 }
-            }));
+            });
         });
     }
 }

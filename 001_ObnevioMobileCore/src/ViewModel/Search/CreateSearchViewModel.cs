@@ -1670,9 +1670,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Search
 							return;
 						}
 
-						foreach (var field in result.AddFields)
+						foreach (var @field in result.AddFields)
 						{
-							var fieldInfo = MvvmCross.Mvx.IoCProvider.Resolve<Model.BusinessLayer.Managers.Interfaces.IFieldManager>().GetFieldInfo(field);
+							var fieldInfo = MvvmCross.Mvx.IoCProvider.Resolve<Model.BusinessLayer.Managers.Interfaces.IFieldManager>().GetFieldInfo(@field);
 							// Supplemental fields are not tied to a template, hence template ID 0.
 							this.SupplementalFieldSearchEntries.Add(new Model.BusinessLayer.Managers.FieldSearchEntry(fieldInfo, 0));
 						}

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 
 using MvvmCross;
-using PCLAppConfig;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
@@ -18,7 +17,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
 
-using Obnevio.Mobile.Core.ViewModel.Account;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Settings;
 

@@ -1,4 +1,3 @@
-using Obnevio.DoX.Model;
 using Obnevio.Mobile.Core.Analytics;
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
@@ -14,7 +13,6 @@ using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.View.Upload;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Core.ViewModel.Dialog.ShareView;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Location;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Obnevio.Mobile.Core.ViewModel;
-using Obnevio.Mobile.Core.ViewModel.Content;
 using Newtonsoft.Json;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.ViewModel.Dialog;

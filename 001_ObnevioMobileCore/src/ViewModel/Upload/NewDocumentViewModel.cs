@@ -7,7 +7,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Template;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Core.ViewModel.Gallery;
 using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Location;
@@ -1020,10 +1019,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                         InvokeOnMainThread(async () =>
                         {
                             page.Image.BlurValue = await _imageProcessingService.GetImageBlurValAsync(page.Image, 100, 100);
-                            checkProgressViewModel.CurrentProgress++;
-                            if (checkProgressViewModel.CurrentProgress >= checkProgressViewModel.Max)
+                            checkProgressViewModel.Progress++;
+                            if (checkProgressViewModel.Progress >= checkProgressViewModel.Max)
                             {
-                                checkProgressViewModel.Close(token);
+                                DialogViewPresenter.CloseDialog(token);
 
                             }
                             // Raising CurrentPage makes every binding that depends on the selected

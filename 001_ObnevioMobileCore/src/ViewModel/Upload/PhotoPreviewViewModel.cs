@@ -4,7 +4,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
-using Obnevio.Mobile.Core.ViewModel.Actions;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
