@@ -20,7 +20,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
     /// Item in the repository tree wrapping an EntryEntity. It carries optional permissions, icon
     /// names, upload progress, a print job and a starred flag for display.
     /// </summary>
-    public class Entry : BaseEntry<EntryEntity>, IOfflineEntity
+    public partial class Entry : BaseEntry<EntryEntity>, IOfflineEntity
     {
         public EntryPermissionEntity PermissionEntity { get; private set; }
         public String SmallIconImage { get; private set; }

@@ -17,10 +17,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
         public OpenNextTaskMessage(object sender, string resumeId)
             : base(sender)
         {
-            ResumeId = resumeId;
+            ResumeIds = new List<string> { resumeId };
         }
 
-        public string ResumeId { get; set; }
+        /// <summary>
+        /// The tasks just finished; the next task is the one after the last of them.
+        /// </summary>
+        public List<string> ResumeIds { get; set; }
 
         public string ViewModelId { get; set; }
 

@@ -7,7 +7,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
     /// <summary>
     /// A timer in the style of System.Threading.Timer: the callback runs on a pool thread after
     /// dueTime milliseconds and then every period milliseconds; a period of 0 or less (for example
-    /// Timeout.Infinite) fires once. Dispose stops it.
+    /// Timeout.Infinite) fires once. Cancel or Dispose stops it.
     /// </summary>
     public sealed class PclTimer : IDisposable
     {
@@ -37,12 +37,20 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
             });
         }
 
-        public void Dispose()
+        /// <summary>
+        /// Stops the timer; a callback already running finishes.
+        /// </summary>
+        public void Cancel()
         {
             if (!_cancellation.IsCancellationRequested)
             {
                 _cancellation.Cancel();
             }
+        }
+
+        public void Dispose()
+        {
+            Cancel();
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Network.Forms.DataContract.PAForms;
 
@@ -26,6 +27,24 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
         public int? Id
         {
             get { return FormTeamDC?.Id; }
+        }
+
+        /// <summary>
+        /// Id of a process automation team; empty for a forms server team.
+        /// </summary>
+        public Guid Guid
+        {
+            get { return PATeamDC?.Id ?? Guid.Empty; }
+        }
+
+        public int? MyTaskOwnedCount
+        {
+            get { return FormTeamDC != null ? FormTeamDC.MyTaskOwnedCount : PATeamDC?.MyTaskOwnedCount; }
+        }
+
+        public int? MyTaskAvailableCount
+        {
+            get { return FormTeamDC != null ? FormTeamDC.MyTaskAvailableCount : PATeamDC?.MyTaskAvailableCount; }
         }
 
         public override bool Equals(object obj)

@@ -1,6 +1,9 @@
 using System;
 using System.Globalization;
+using System.Linq;
+using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using Obnevio.Mobile.Core.Util;
 using SQLite;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
@@ -93,6 +96,50 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
         /// The repository list response of the last sign-in, as JSON.
         /// </summary>
         public string LoginRepoAndFormsInfo { get; set; }
+
+        /// <summary>
+        /// Password decrypted with the profile's IV; null when there is none or it cannot be
+        /// decrypted.
+        /// </summary>
+        [Ignore]
+        public string PasswordString
+        {
+            get
+            {
+                if (Password == null || Password.Length == 0 || !Mvx.IoCProvider.CanResolve<ISecurityUtil>())
+                {
+                    return null;
+                }
+                try
+                {
+                    return Mvx.IoCProvider.Resolve<ISecurityUtil>().Decrypt(Password, GetIvString());
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The biometric sign-in data of this profile.
+        /// </summary>
+        [Ignore]
+        public BiometricsProfile BiometricsProfile
+        {
+            get
+            {
+                return new BiometricsProfile
+                {
+                    LoginWithBiometrics = LoginWithBiometrics,
+                    Username = Username,
+                    Password = Password,
+                    Repository = Repository,
+                    ServerUrl = Server,
+                    FormServer = Contract?.FormServers?.FirstOrDefault()
+                };
+            }
+        }
 
         /// <summary>
         /// Gives a new profile its key from the server and the repository string, so that a

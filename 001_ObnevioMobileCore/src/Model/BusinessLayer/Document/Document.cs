@@ -371,7 +371,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
         {
             DocumentAnnotationRefreshedEventArgs args = e as DocumentAnnotationRefreshedEventArgs;
             if (args == null ||
-                args.RefreshedObject != DocumentAnnotationRefreshedEventArgs.RefreshObject.Document)
+                args.RefreshedObject != DocumentAnnotationRefreshedEventArgs.RefreshedObjectType.BurnOnSwitch)
             {
                 return;
             }

@@ -1,15 +1,17 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using MvvmCross.Base;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 {
     /// <summary>
     /// Base of the caches whose state is only touched under one lock. The helpers run an action
     /// under that lock on the calling thread, on a pool thread, or on the calling thread when the
-    /// lock is free right away and on a pool thread otherwise.
+    /// lock is free right away and on a pool thread otherwise. Results go back to the UI through
+    /// InvokeOnMainThread.
     /// </summary>
-    public abstract class LockableObject
+    public abstract class LockableObject : MvxMainThreadDispatchingObject
     {
         private readonly object _lock = new object();
 

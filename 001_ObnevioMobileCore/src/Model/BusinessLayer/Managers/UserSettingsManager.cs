@@ -691,7 +691,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 			{
 				return;
 			}
-			if(BaseApp.Platform == DevicePlatform.Android)
+			if(BaseApp.Platform == PlatformType.Android)
 			{
 				// Android waits two seconds before showing the dialog.
 				await Task.Delay(2000);

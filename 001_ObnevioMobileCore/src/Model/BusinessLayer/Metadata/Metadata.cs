@@ -10,7 +10,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Metadata;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline;
 using Obnevio.Mobile.Core.Util;
-using MetadataUpdateEventArgs = Obnevio.Mobile.Core.Model.Browsing.MetadataUpdateEventArgs;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using MvvmCross;

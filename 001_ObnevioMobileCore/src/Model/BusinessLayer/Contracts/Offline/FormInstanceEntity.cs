@@ -1,13 +1,17 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using Obnevio.Mobile.Core.Util;
 using SQLite;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline
 {
     /// <summary>
-    /// A form filled in offline (an instance of an offline form), waiting to be submitted. The
-    /// attached files are stored as JSON (FileList) and read into Files.
+    /// A form filled in offline (an instance of an offline form), waiting to be submitted: the
+    /// posted form data, the form's HTML to restore it, and the attached files, stored as JSON
+    /// (FileList) and read into Files. Its status follows from what it holds: Uploading while a
+    /// submission runs, Error when the last submission failed (ErrorMessage), ReadyToSubmit when
+    /// the form validated, Draft otherwise.
     /// </summary>
     public class FormInstanceEntity : UpdatableObject, IEntity
     {
@@ -27,7 +31,38 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline
         /// </summary>
         public class FileInfo
         {
+            /// <summary>
+            /// Id of the file on the forms server once uploaded.
+            /// </summary>
+            public long FileId { get; set; }
+
+            public string Filename { get; set; }
+
+            public string ContentType { get; set; }
+
+            public long FileSize { get; set; }
+
+            /// <summary>
+            /// Where the file is kept on the device.
+            /// </summary>
+            public string LocalLocation { get; set; }
+
+            /// <summary>
+            /// The form field the file belongs to ("File_" and the field id) and its origin.
+            /// </summary>
+            public string Field { get; set; }
+
+            public string Org { get; set; }
+
+            /// <summary>
+            /// The placeholder standing for the file in the form data until it is uploaded.
+            /// </summary>
+            public string CacheParam { get; set; }
+
+            public bool Uploaded { get; set; }
         }
+
+        private string _displayName;
 
         [PrimaryKey]
         public int Id { get; set; }
@@ -41,7 +76,75 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline
         [Ignore]
         public OfflineFormEntity OfflineForm { get; set; }
 
-        public Status CurrentStatus { get; set; }
+        /// <summary>
+        /// The form data as posted (an encoded query string).
+        /// </summary>
+        public string Data { get; set; }
+
+        /// <summary>
+        /// The inner HTML of the form, to restore what was typed.
+        /// </summary>
+        public string FormInnerHtml { get; set; }
+
+        public bool IsModernForm { get; set; }
+
+        public string ModernFormInfo { get; set; }
+
+        /// <summary>
+        /// The submit action chosen in the form ("Submit" unless another button was used).
+        /// </summary>
+        public string Action { get; set; }
+
+        /// <summary>
+        /// Whether the form passed its validation when it was saved.
+        /// </summary>
+        public bool Validated { get; set; }
+
+        /// <summary>
+        /// Why the last submission failed; empty when it did not.
+        /// </summary>
+        public string ErrorMessage { get; set; }
+
+        /// <summary>
+        /// True while a submission of the instance runs; not stored.
+        /// </summary>
+        [Ignore]
+        public bool Uploading { get; set; }
+
+        [Ignore]
+        public Status CurrentStatus
+        {
+            get
+            {
+                if (Uploading)
+                {
+                    return Status.Uploading;
+                }
+                if (!string.IsNullOrEmpty(ErrorMessage))
+                {
+                    return Status.Error;
+                }
+                return Validated ? Status.ReadyToSubmit : Status.Draft;
+            }
+        }
+
+        [Ignore]
+        public bool IsDefaultStatus => CurrentStatus == Status.ReadyToSubmit;
+
+        [Ignore]
+        public bool IsDraftStatus => CurrentStatus == Status.Draft;
+
+        [Ignore]
+        public bool IsErrorStatus => CurrentStatus == Status.Error;
+
+        [Ignore]
+        public bool IsUploadingStatus => CurrentStatus == Status.Uploading;
+
+        /// <summary>
+        /// True when the offline form the instance belongs to has expired.
+        /// </summary>
+        [Ignore]
+        public bool IsExpired => OfflineForm?.Expired ?? false;
 
         public DateTime CreateDate { get; set; }
 
@@ -60,7 +163,23 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline
         /// </summary>
         public string Location { get; set; }
 
-        public string DisplayName { get; set; }
+        /// <summary>
+        /// The instance's own name (a draft's name), or else the name of its offline form.
+        /// </summary>
+        public string DisplayName
+        {
+            get { return _displayName ?? OfflineForm?.DisplayName; }
+            set { _displayName = value; }
+        }
+
+        /// <summary>
+        /// When the instance was last changed, as shown under its name.
+        /// </summary>
+        [Ignore]
+        public string DetailText
+        {
+            get { return (LastModified ?? CreateDate).ToLocalTime().GetTimeSpanString(); }
+        }
 
         /// <summary>
         /// Files as JSON; see Files and StoreFileList.
@@ -89,6 +208,22 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline
         }
 
         /// <summary>
+        /// Tells the listings showing the instance that its name changed.
+        /// </summary>
+        public void RaiseDisplayNameChanged()
+        {
+            OnPropertyChanged("DisplayName", true);
+        }
+
+        /// <summary>
+        /// Tells the listings showing the instance that it was removed.
+        /// </summary>
+        public void FireRemoved()
+        {
+            OnRefreshed(new InstanceRemovedEventArgs { RemovedInstance = this });
+        }
+
+        /// <summary>
         /// A new instance of the offline form with the given id, with a random key and the
         /// current time as creation date.
         /// </summary>
@@ -103,7 +238,6 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline
             instance.OfflineFormId = offlineFormId;
             instance.CreateDate = DateTime.UtcNow;
             instance.LastModified = instance.CreateDate;
-            instance.CurrentStatus = Status.Draft;
             return instance;
         }
     }

@@ -1,6 +1,7 @@
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Network.Forms.PaForms;
+using Obnevio.Mobile.Core.ViewModel.Forms;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
 {

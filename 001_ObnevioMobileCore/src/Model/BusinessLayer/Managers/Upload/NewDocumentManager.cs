@@ -26,7 +26,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Upload
         private bool _applytoall;
         private int _docNumber = 0;
 
-        private Metadata.Metadata Metadata = null;
+        private BusinessLayer.Metadata.Metadata Metadata = null;
         private Entry LocationFolder = null;
         private KeyValuePair<int, string> Volume;
 

@@ -355,7 +355,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Upload
                                 args = new ImportImageRequest.ImportImageParameters()
                                     {
                                         DocumentId = upload.DocumentId,
-                                        Orientation = BaseApp.Platform == Platform.Mobile_Android ? upload.OrientationList.Select(x=>x.ToString()).ToList(): null,
+                                        Orientation = BaseApp.Platform == PlatformType.Android ? upload.OrientationList.Select(x=>x.ToString()).ToList(): null,
                                         CropType = upload.AutoCrop,
                                         Color = upload.ColorConversion,
                                         Text = upload.GenerateText,
