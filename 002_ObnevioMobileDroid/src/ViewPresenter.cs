@@ -95,7 +95,7 @@ namespace Obnevio.Mobile.Droid
             Activity currentActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
 
             //For error fixing of wrong screen orientation
-            if (BaseApp.Device == DeviceType.Android &&
+            if (BaseApp.Platform == PlatformType.Android &&
                 request.ViewModelType.IsSubclassOf(typeof(ContentViewModel)) &&
                 !request.ViewModelType.IsSubclassOf(typeof(BaseCameraViewModel)) &&
                 !request.ViewModelType.IsSubclassOf(typeof(PhotoPickerViewModel)) &&

@@ -5,6 +5,7 @@ using Android.Widget;
 
 namespace Obnevio.Mobile.Droid.Animation
 {
+    using View = Android.Views.View;
     public class ExpandCollapseAnimation : Android.Views.Animations.Animation
     {
         private readonly View _animatedView;

@@ -5,6 +5,7 @@ using MvvmCross.Platforms.Android.Binding.Target;
 
 namespace Obnevio.Mobile.Droid.Bindings
 {
+	using View = Android.Views.View;
 	/// <summary>
 	/// Maps a history status string to an indicator drawable.
 	/// </summary>

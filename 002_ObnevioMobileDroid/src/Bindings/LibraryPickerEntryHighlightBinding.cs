@@ -6,6 +6,7 @@ using Android.Graphics;
 
 namespace Obnevio.Mobile.Droid.Bindings
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Highlights a library picker entry when the bound value is true.
     /// </summary>

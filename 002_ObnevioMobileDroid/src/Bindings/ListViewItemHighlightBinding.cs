@@ -5,6 +5,7 @@ using MvvmCross.Platforms.Android.Binding.Target;
 
 namespace Obnevio.Mobile.Droid.Bindings
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Switches a list row between two grey drawables. The state is protected so subclasses can
     /// share it.

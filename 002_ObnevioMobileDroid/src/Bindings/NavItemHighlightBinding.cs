@@ -6,6 +6,7 @@ using MvvmCross.Binding;
 
 namespace Obnevio.Mobile.Droid.Bindings
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Gives a navigation item a fixed highlight colour when true and white otherwise.
     /// </summary>

@@ -5,6 +5,7 @@ using Android.Graphics;
 
 namespace Obnevio.Mobile.Droid.Bindings
 {
+	using View = Android.Views.View;
 	/// <summary>
 	/// Colours a view by priority number. Only 1, 2 and 3 have colours, and any other number clears
 	/// the background to transparent.

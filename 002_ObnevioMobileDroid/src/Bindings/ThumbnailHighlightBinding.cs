@@ -4,6 +4,7 @@ using Android.Widget;
 
 namespace Obnevio.Mobile.Droid.Bindings
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Highlights a thumbnail cell with its own SetItemBackground, which hides the base one, so the
     /// grey drawables are never used here.

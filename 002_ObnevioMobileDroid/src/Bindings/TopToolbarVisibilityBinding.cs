@@ -5,6 +5,8 @@ using System;
 
 namespace Obnevio.Mobile.Droid.Bindings
 {
+    using View = Android.Views.View;
+    using Animation = Android.Views.Animations.Animation;
     /// <summary>
     /// Shows or hides a view with slide animations. The first value is applied directly, without
     /// animating.

@@ -6,6 +6,7 @@ using MvvmCross.Platforms.Android.Binding.Target;
 
 namespace Obnevio.Mobile.Droid.Bindings
 {
+	using View = Android.Views.View;
 	/// <summary>
 	/// Only toggles Enabled. Unlike the read-only binding, clickability and background are left
 	/// unchanged.

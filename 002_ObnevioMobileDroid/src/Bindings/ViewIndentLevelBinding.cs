@@ -5,6 +5,7 @@ using System;
 
 namespace Obnevio.Mobile.Droid.Bindings
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Indents a row by shifting its left padding 10 pixels for each level.
     /// </summary>

@@ -4,6 +4,7 @@ using MvvmCross.Platforms.Android.Binding.Target;
 
 namespace Obnevio.Mobile.Droid.Bindings
 {
+	using View = Android.Views.View;
 	/// <summary>
 	/// Switches a view's background between two colour resources from a bound bool. A null value
 	/// throws when it is unboxed.

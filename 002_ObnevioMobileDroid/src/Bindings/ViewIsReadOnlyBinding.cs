@@ -6,6 +6,7 @@ using System;
 
 namespace Obnevio.Mobile.Droid.Bindings
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Makes a view read-only by disabling it, stopping clicks and dropping its text-box
     /// background. False restores all three.

@@ -26,6 +26,7 @@ using MvvmCross;
 
 namespace Obnevio.Mobile.Droid.Util
 {
+    using Context = Android.Content.Context;
     public class AppIndexUtil : BaseAppIndexUtil
     {
         private static AppIndexUtil _instance;

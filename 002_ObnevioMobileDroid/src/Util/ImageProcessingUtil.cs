@@ -5,7 +5,6 @@ using Java.IO;
 using Java.Nio;
 using Java.Util;
 using Java.Util.Concurrent;
-using Obnevio.Mobile.Core.Model.BusinessLayer.File;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
 using Obnevio.Mobile.Core.Util;
@@ -23,6 +22,8 @@ using AndroidUri = Android.Net.Uri;
 
 namespace Obnevio.Mobile.Droid.Util
 {
+    using BitmapFactory = Android.Graphics.BitmapFactory;
+    using Bitmap = Android.Graphics.Bitmap;
     /// <summary>
     /// Android image helper that adds resizing, blur scoring, size probing and signature stamping;
     /// whether hardware-backed processing is on is decided once per process by a shared RAM check.

@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Repository;
 using Obnevio.Mobile.Core.Util;
 using System.Collections.Generic;
 

@@ -4,6 +4,7 @@ using System.IO;
 
 namespace Obnevio.Mobile.Droid.Util
 {
+    using Uri = Android.Net.Uri;
     public class StringUtil : Core.Util.IStringUtil
     {
         public string UrlDecode(string str)

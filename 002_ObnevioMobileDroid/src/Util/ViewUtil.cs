@@ -3,6 +3,7 @@ using Android.Widget;
 
 namespace Obnevio.Mobile.Droid.Util
 {
+    using View = Android.Views.View;
     public class ViewUtil
     {
         /// <summary>

@@ -3,7 +3,6 @@ using Android.OS;
 using Android.Views;
 using MvvmCross.Platforms.Android.Views;
 using Obnevio.Mobile.Core.ViewModel;
-using Obnevio.Mobile.Core.ViewModel.Intent;
 using System.Threading.Tasks;
 using Java.Lang;
 using Android.Content;

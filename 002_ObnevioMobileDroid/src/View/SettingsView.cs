@@ -6,12 +6,9 @@ using Android.Views;
 using Android.Widget;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Interfaces;
-using Obnevio.Mobile.Core.Network.Portal;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Droid.Bindings.Views;
-using Obnevio.Mobile.Droid.DialogManager;
 using Obnevio.Mobile.Droid.View.Base;
 using System.ComponentModel;
 

@@ -9,8 +9,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.ViewModel.Login;
-using Obnevio.Mobile.Droid.Services;
-using Obnevio.Mobile.Droid.Services.UploadService;
 using Java.Lang;
 
 using ZXing.Mobile;

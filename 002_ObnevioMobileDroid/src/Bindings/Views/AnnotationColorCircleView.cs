@@ -6,6 +6,7 @@ using Android.Views;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     [global::Android.Runtime.Register("obnevio.mobile.droid.bindings.views.AnnotationColorCircleView")]
     public class AnnotationColorCircleView : View
     {

@@ -8,6 +8,7 @@ using System.ComponentModel;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using Context = Android.Content.Context;
     /// <summary>
     /// Base view for one annotation, kept in sync with its AnnotationInfo through PropertyChanged
     /// and reporting geometry changes through PositionChanged.
@@ -112,6 +113,11 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
         protected AnnotationView(Context context, AnnotationInfo info, int pageRotation, float scaleFactor, float displayRatio) : base(context, info, pageRotation, scaleFactor, displayRatio)
         {
         }
+
+        /// <summary>
+        /// The typed details of the annotation this view draws: Info.MoreInfoObject as T, or null.
+        /// </summary>
+        protected T MoreInfo => Info?.MoreInfoObject as T;
 
         #region Draw utilities
 

@@ -1,6 +1,5 @@
 using Android.Content;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Annotation;
-using Obnevio.Mobile.Droid.Bindings.Entities;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {

@@ -9,6 +9,7 @@ using Android.Graphics;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using Path = System.IO.Path;
     public class AttachmentView : AnnotationView<Core.Model.BusinessLayer.Annotation.AttachmentAnnotationInfo>
     {
         public AttachmentView(Context context, Core.Model.BusinessLayer.Annotation.AnnotationInfo info, int pageRotation, float scaleFactor, float displayRatio)

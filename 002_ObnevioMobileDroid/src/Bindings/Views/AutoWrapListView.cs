@@ -13,6 +13,7 @@ using MvvmCross.Platforms.Android.Binding.Views;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Custom list view that auto wraps it's contents
     /// </summary>

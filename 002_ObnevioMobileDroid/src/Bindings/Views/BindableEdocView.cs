@@ -30,6 +30,7 @@ using MvvmCross.Plugin.WebBrowser;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     public class BindableEdocView : ViewGroup,
         GestureDetector.IOnGestureListener,
         GestureDetector.IOnDoubleTapListener

@@ -10,6 +10,7 @@ using MvvmCross;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using Context = Android.Content.Context;
     [Register("obnevio.mobile.droid.bindings.views.BindableImageView")]
     public class BindableImageView : ImageView
     {

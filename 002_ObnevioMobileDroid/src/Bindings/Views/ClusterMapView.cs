@@ -20,6 +20,7 @@ using System.Windows.Input;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     /// <summary>
     /// The Java name is registered explicitly so layout XML can refer to this view by that fully
     /// qualified name.

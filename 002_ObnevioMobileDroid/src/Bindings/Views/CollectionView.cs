@@ -14,6 +14,7 @@ using System.Windows.Input;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+  using View = Android.Views.View;
   /// <summary>
   /// This class provides an android layout which will display items as a series of collection row views
   /// The android layout parameters for this are very flexible and uses OnMeasure/OnLayout to allow

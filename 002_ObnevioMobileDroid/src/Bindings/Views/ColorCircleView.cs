@@ -5,6 +5,7 @@ using Android.Views;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+  using View = Android.Views.View;
   /// <summary>
   /// Circle swatch sized from a radius attribute, using the same colour and white-border rules as
   /// ColorStripeView.

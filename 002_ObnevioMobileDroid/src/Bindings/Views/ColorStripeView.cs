@@ -5,6 +5,7 @@ using Android.Views;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+  using View = Android.Views.View;
   /// <summary>
   /// Filled rectangle swatch. A white colour also gets a black outline so that the swatch has a
   /// visible edge.

@@ -11,6 +11,7 @@ using MvvmCross;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Overlay view that draws the cropping area and lets the user drag its corners
     /// </summary>

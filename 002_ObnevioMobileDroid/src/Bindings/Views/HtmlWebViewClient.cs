@@ -12,7 +12,6 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Document;
-using Obnevio.Mobile.Core.Model.WebServices;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Droid.View;

@@ -16,6 +16,7 @@ using MvvmCross.WeakSubscription;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Adapter over a dictionary: each key is a group, and its value, if enumerable, holds that
     /// group's children. Group order follows the dictionary's key order.

@@ -21,6 +21,7 @@ using static Android.Provider.MediaStore;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using Context = Android.Content.Context;
     /// <summary>
     /// Holds the page image with the signature and cropping overlays stacked above it, all sized to
     /// the same box so overlay coordinates line up with image pixels.

@@ -16,6 +16,7 @@ using GestureDetector = Android.Views.GestureDetector;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Lays out every group, plus all children of expanded groups, without scrolling. Measured
     /// height fits the whole content. A tap on a group toggles it if it is IExpandable.

@@ -17,7 +17,6 @@ using Com.Lormevik.View;
 using Obnevio.Mobile.Core;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Droid.Util.Extension;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
 

@@ -11,6 +11,7 @@ using Android.Runtime;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     /// <summary>
     /// Plain RecyclerView subclass that only forwards the standard constructors so the view can be
     /// inflated from layout XML.

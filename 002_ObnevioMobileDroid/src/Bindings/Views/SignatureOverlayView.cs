@@ -14,6 +14,7 @@ using MvvmCross;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     /// <summary>
     /// View that overlays over the page view to provide signature support
     /// </summary>

@@ -18,6 +18,7 @@ using System.Linq;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     /// <summary>
     /// ListView adapter that keeps at most one row expanded, animates the change and remembers each
     /// row's natural height.

@@ -28,6 +28,8 @@ using PointF = System.Drawing.PointF;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
+    using Context = Android.Content.Context;
     public class TileView : AdapterView, IDataSetObserver, GestureDetector.IOnGestureListener, GestureDetector.IOnDoubleTapListener
     {
         protected float ScaleFactor

@@ -13,6 +13,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     public class TouchImageView : ImageView, ScaleGestureDetector.IOnScaleGestureListener, View.IOnTouchListener, GestureDetector.IOnGestureListener, GestureDetector.IOnDoubleTapListener
     {
         private const int None = 0;

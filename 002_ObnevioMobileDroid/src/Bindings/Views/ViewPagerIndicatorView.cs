@@ -5,6 +5,7 @@ using Android.Views;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     public class ViewPagerIndicatorView : View
     {
         /// <summary>

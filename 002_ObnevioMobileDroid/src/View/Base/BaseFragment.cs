@@ -7,7 +7,6 @@ using Android.Runtime;
 using Android.Widget;
 
 using Obnevio.Mobile.Core.ViewModel;
-using Obnevio.Mobile.Droid.View.Base.ActionBar;
 
 using MvvmCross.ViewModels;
 using MvvmCross.Droid.Support.V4;

@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
-using Obnevio.Mobile.Core.ViewModel.Base;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using MvvmCross.Views;

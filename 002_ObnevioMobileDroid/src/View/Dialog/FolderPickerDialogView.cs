@@ -12,11 +12,9 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Obnevio.Mobile.Core;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
-using Obnevio.Mobile.Core.ViewModel.Base.Listing;
 using Obnevio.Mobile.Core.ViewModel.Listing.Entry;
 using Obnevio.Mobile.Droid.Bindings;
 using Obnevio.Mobile.Droid.Bindings.Views;
-using Obnevio.Mobile.Droid.Bindings.Views.ListAdapter;
 using MvvmCross.Commands;
 using ListSelectedDialogEventArgs = Obnevio.Mobile.Core.ViewModel.Dialog.ListSelectedDialogEventArgs;
 

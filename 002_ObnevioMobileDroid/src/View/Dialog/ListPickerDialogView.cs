@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Droid.View.Layout;
 using MvvmCross.Platforms.Android.Binding.Views;
 
 namespace Obnevio.Mobile.Droid.View.Dialog

@@ -4,7 +4,6 @@ using Android.Content;
 using Android.OS;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Droid.Bindings.Views;
-using Obnevio.Mobile.Droid.View.Layout;
 using Obnevio.Mobile.Core.ViewModel.Listing.Entry;
 
 namespace Obnevio.Mobile.Droid.View.Dialog

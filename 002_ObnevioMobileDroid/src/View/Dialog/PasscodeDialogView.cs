@@ -3,7 +3,6 @@ using Android.Graphics;
 using Android.OS;
 using Android.Views;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Droid.View.Layout;
 using Android.App;
 using Android.Views.Animations;
 using Android.Content;

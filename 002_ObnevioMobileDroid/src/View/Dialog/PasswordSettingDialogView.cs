@@ -2,10 +2,10 @@ using Android.App;
 using Android.Views;
 using Android.Widget;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Droid.View.Layout;
 
 namespace Obnevio.Mobile.Droid.View.Dialog
 {
+    using Dialog = Android.App.Dialog;
     public class PasswordSettingDialogView : BaseDialogView<PasswordSettingDialogViewModel, BriefCaseResult>
     {
         protected override int DialogResource => Resource.Layout.DialogEditPassword;

@@ -1,7 +1,6 @@
 using Android.Views;
 using Android.Widget;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Droid.View.Layout;
 
 namespace Obnevio.Mobile.Droid.View.Dialog
 {

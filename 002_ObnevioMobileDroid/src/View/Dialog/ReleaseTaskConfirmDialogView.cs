@@ -1,5 +1,4 @@
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Droid.View.Layout;
 
 namespace Obnevio.Mobile.Droid.View.Dialog
 {

@@ -14,6 +14,7 @@ using Object = Java.Lang.Object;
 
 namespace Obnevio.Mobile.Droid.View.Dialog
 {
+    using Context = Android.Content.Context;
     /// <summary>
     /// Dialog that hosts the send action in its options menu and greys it out while the view model
     /// reports OK as not enabled.

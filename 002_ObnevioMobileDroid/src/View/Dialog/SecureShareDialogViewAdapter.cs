@@ -8,6 +8,7 @@ using Obnevio.Mobile.Droid.Bindings.Views;
 
 namespace Obnevio.Mobile.Droid.View.Dialog
 {
+    using Context = Android.Content.Context;
     /// <summary>
     /// Adapter for the shared document rows that wires each row's delete button to the view model.
     /// </summary>

@@ -4,7 +4,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Webkit;
 using Obnevio.Mobile.Core;
-using Obnevio.Mobile.Core.Extensions.ViewModelLocator;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Droid.Bindings.Views;
@@ -14,6 +13,7 @@ using MvvmCross;
 
 namespace Obnevio.Mobile.Droid.View.Dialog
 {
+    using Context = Android.Content.Context;
     /// <summary>
     /// List of entries that is used only through its layout; the constructor is needed so the view
     /// can be inflated from XML.

@@ -6,10 +6,7 @@ using Android.Runtime;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Template;
-using Obnevio.Mobile.Core.ViewModel.Base.Listing;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Core.ViewModel.Listing.Template;
 using MvvmCross.Platforms.Android.Binding.Views;
 using ListSelectedDialogEventArgs = Obnevio.Mobile.Core.ViewModel.Dialog.ListSelectedDialogEventArgs;
 

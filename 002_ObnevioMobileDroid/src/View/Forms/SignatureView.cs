@@ -12,7 +12,6 @@ using Android.Widget;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
 using Obnevio.Mobile.Core.ViewModel.Forms;
 using Obnevio.Mobile.Droid.Bindings.Views;
-using Obnevio.Mobile.Droid.Controls.Views.Custom;
 using Obnevio.Mobile.Droid.Util;
 using Obnevio.Mobile.Droid.View.Base;
 using MvvmCross.Platforms.Android.Binding.BindingContext;

@@ -18,6 +18,7 @@ using Application = Android.App.Application;
 
 namespace Obnevio.Mobile.Droid.View.Listing
 {
+    using Context = Android.Content.Context;
     /// <summary>
     /// Adapter for document rows. It shows an icon, name, date, status badges, a star and a
     /// template colour stripe.

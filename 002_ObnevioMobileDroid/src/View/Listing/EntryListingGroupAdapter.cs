@@ -7,7 +7,6 @@ using Java.Lang;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Providers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing;
 using Obnevio.Mobile.Core.ViewModel;
@@ -22,6 +21,7 @@ using System.Collections;
 
 namespace Obnevio.Mobile.Droid.View.Listing
 {
+    using Context = Android.Content.Context;
     /// <summary>
     /// Row adapter for grouped entry listings; each child row is bound to an Entry and its position
     /// is counted across all groups so handlers can look the entry up in the view model.

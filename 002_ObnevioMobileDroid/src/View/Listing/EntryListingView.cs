@@ -8,7 +8,6 @@ using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Droid.Bindings.Views;
 using Obnevio.Mobile.Droid.Util;
 using Obnevio.Mobile.Droid.Util.Converters;
-using Obnevio.Mobile.Droid.VisibilityChangedHelpers;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using System.ComponentModel;
 using Java.Lang;

@@ -33,7 +33,6 @@ using MvvmCross.Platforms.Android;
 using Obnevio.Mobile.Core;
 using Android.Views.InputMethods;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using Obnevio.Mobile.Droid.View.Listing.BaseListing;
 using Obnevio.Mobile.Droid.View.Widget;
 
 namespace Obnevio.Mobile.Droid.View.Listing

@@ -9,7 +9,6 @@ using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Core.View.Listing;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Droid.Bindings.Views;
 

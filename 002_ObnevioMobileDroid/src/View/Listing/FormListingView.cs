@@ -13,7 +13,6 @@ using Java.Lang;
 using Obnevio.Mobile.Core;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
-using Obnevio.Mobile.Core.View.Listing;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Droid.Bindings.Views;
 using Obnevio.Mobile.Droid.View.Base;

@@ -12,6 +12,7 @@ using V = Android.Views;
 
 namespace Obnevio.Mobile.Droid.View.Listing
 {
+    using Context = Android.Content.Context;
     /// <summary>
     /// Expandable list adapter whose group headers are always hidden; child rows either show a busy
     /// cell or come from GetNormalView.

@@ -19,7 +19,6 @@ using Android.Widget;
 using Google.Places;
 using Obnevio.Mobile.Core;
 using Obnevio.Mobile.Core.ViewModel;
-using Obnevio.Mobile.Droid.Adapter;
 using Obnevio.Mobile.Droid.Bindings.Views;
 using MvvmCross;
 using MvvmCross.Binding.BindingContext;

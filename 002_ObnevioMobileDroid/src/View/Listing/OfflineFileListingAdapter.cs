@@ -6,7 +6,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Offline;
 using Obnevio.Mobile.Core.ViewModel.Listing;
-using Obnevio.Mobile.Core.ViewModel.Offline;
 using Obnevio.Mobile.Droid.Util.Converters;
 using MvvmCross;
 using System;

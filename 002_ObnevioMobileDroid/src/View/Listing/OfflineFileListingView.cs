@@ -12,7 +12,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Offline;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Listing;
-using Obnevio.Mobile.Core.ViewModel.Offline;
 using MvvmCross;
 using System;
 using Application = Android.App.Application;

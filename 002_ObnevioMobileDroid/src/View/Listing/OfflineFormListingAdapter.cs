@@ -7,7 +7,6 @@ using Obnevio.Mobile.Core.Constants;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
-using Obnevio.Mobile.Core.Utilities.Lists;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using NLog;
 using Android.Graphics;

@@ -1,5 +1,6 @@
 namespace Obnevio.Mobile.Droid.View.Listing
 {
+    using Context = Android.Content.Context;
     using Android.Content;
     using Android.Views;
     using Android.Widget;

@@ -13,8 +13,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Multilingual;
-using Obnevio.Mobile.Core.Util.Logger;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Droid.Util.Converters;
@@ -22,6 +20,7 @@ using MvvmCross;
 
 namespace Obnevio.Mobile.Droid.View.Listing
 {
+    using Context = Android.Content.Context;
     public class SearchListingAdapter :
         EntryListingAdapter<SearchListingViewModel, SearchListing>
     {

@@ -10,7 +10,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.ViewModel.Listing;
-using Obnevio.Mobile.Core.ViewModel.Listing.Base;
 using Obnevio.Mobile.Droid.Util.Converters;
 using MvvmCross;
 using System;

@@ -9,7 +9,6 @@ using AndroidX.Core.Content;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using Obnevio.Mobile.Core.Interface;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.ViewModel;

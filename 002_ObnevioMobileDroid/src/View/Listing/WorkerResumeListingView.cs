@@ -17,6 +17,7 @@ using MvvmCross;
 using Fragment = Android.Support.V4.App.Fragment;
 
 namespace Obnevio.Mobile.Droid.View.Listing {
+  using Context = Android.Content.Context;
   using View = Android.Views.View;
 
   /// <summary>

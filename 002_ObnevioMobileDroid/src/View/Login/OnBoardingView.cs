@@ -23,7 +23,6 @@ using Obnevio.Mobile.Core.ViewModel.Login;
 using Obnevio.Mobile.Droid.View.Base;
 using Obnevio.Mobile.Core.Util;
 using MvvmCross;
-using FFImageLoading.Work;
 using Android.App.Assist;
 
 namespace Obnevio.Mobile.Droid.View.Login

@@ -14,7 +14,6 @@ using Google.Places;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Droid.Bindings.Views;
 using Obnevio.Mobile.Droid.View.Base;
-using Obnevio.Mobile.Core.Extensions;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Metadata;
 using MvvmCross;

@@ -10,13 +10,12 @@ using Obnevio.Mobile.Core.ViewModel.Metadata;
 using Obnevio.Mobile.Droid.View.Base;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using Obnevio.Mobile.Core.ViewModel.ContextMenu;
-using Obnevio.Mobile.Core.Controller.EditDoc;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
 using NLog;
 
 namespace Obnevio.Mobile.Droid.View.Metadata
 {
+    using Dialog = Android.App.Dialog;
     /// <summary>
     /// Registers this fragment as a panel under "metadata", the same value StackId returns.
     /// </summary>

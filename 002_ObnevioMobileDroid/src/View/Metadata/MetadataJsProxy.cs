@@ -1,7 +1,6 @@
 using Android.Webkit;
 using Java.Interop;
 using Obnevio.Mobile.Core.ViewModel.Metadata;
-using Obnevio.Mobile.PlatformSpecific;
 using MvvmCross;
 
 namespace Obnevio.Mobile.Droid.View.Metadata

@@ -5,7 +5,6 @@ using Obnevio.Mobile.Core.Model.DataLayer;
 using Obnevio.Mobile.Core.ViewModel.Search;
 using Obnevio.Mobile.Droid.Bindings.Views;
 using Obnevio.Mobile.Droid.View.Base;
-using Obnevio.Mobile.Droid.View.Create;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using AndroidFragment = AndroidX.Fragment.App.Fragment;
 

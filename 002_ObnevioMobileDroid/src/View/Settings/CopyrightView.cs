@@ -15,7 +15,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model;
 using Java.IO;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Android.Runtime;
 using static Obnevio.Mobile.Core.ViewModel.HomeViewModel;

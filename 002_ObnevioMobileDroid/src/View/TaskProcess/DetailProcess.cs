@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Views;
 using Obnevio.Mobile.Core.ViewModel.TaskProcess;
 using Obnevio.Mobile.Droid.View.Base;
-using Obnevio.Mobile.Droid.View.Profile;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using MvvmCross;
 using MvvmCross.ViewModels;

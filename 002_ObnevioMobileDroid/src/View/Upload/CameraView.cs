@@ -38,6 +38,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 
 namespace Obnevio.Mobile.Droid.View.Upload
 {
+    using Animation = Android.Views.Animations.Animation;
     [Android.App.Activity(ScreenOrientation = ScreenOrientation.Landscape, ConfigurationChanges = Android.Content.PM.ConfigChanges.SmallestScreenSize | Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.ScreenLayout)]
     public class CameraView : BaseView<CameraViewModel>
     {

@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
-using Obnevio.Mobile.Core.Strings;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Upload;

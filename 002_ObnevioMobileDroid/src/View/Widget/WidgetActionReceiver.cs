@@ -6,8 +6,6 @@ using Android.Provider;
 using Android.Util;
 using Android.Widget;
 using Obnevio.Mobile.Core.Model;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Exceptions;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Droid.Util;

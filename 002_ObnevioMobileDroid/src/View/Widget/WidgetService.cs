@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Exceptions;
 using Obnevio.Mobile.Core.ViewModel;
 using Java.Lang;
 using AndroidX.Core.View;

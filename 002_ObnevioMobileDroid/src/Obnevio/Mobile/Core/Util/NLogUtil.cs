@@ -5,8 +5,6 @@ using System;
 using System.Text;
 using System.Diagnostics;
 using System.Security.Cryptography;
-using Obnevio.Mobile.Core.Model.RepositoryServices;
-using Obnevio.Mobile.Core.Model.SyncServices;
 using System.Threading.Tasks;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;

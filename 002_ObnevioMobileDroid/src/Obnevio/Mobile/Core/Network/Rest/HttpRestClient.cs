@@ -1,6 +1,5 @@
 using Android.Runtime;
 using Android.Webkit;
-using FFImageLoading;
 using Java.Net;
 using Java.Security;
 using Java.Security.Cert;

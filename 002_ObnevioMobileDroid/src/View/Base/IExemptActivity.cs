@@ -1,0 +1,10 @@
+namespace Obnevio.Mobile.Droid.View.Base
+{
+    /// <summary>
+    /// Marks an entry activity (a link, widget, notification or cloud-drive receiver) that only
+    /// hands its intent on to the app and is not one of the app's own screens.
+    /// </summary>
+    public interface IExemptActivity
+    {
+    }
+}
