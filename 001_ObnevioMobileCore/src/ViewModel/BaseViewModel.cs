@@ -248,7 +248,7 @@ namespace Obnevio.Mobile.Core.ViewModel
         /// <summary>
         /// A new command is built on each read, so ActionBeforeBack always runs before Back.
         /// </summary>
-        public ICommand BackCommand => new MvxCommand(() =>
+        public IMvxCommand BackCommand => new MvxCommand(() =>
         {
             ActionBeforeBack();
             Back();

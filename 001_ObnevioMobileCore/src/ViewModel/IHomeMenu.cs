@@ -104,7 +104,7 @@ namespace Obnevio.Mobile.Core.ViewModel
     /// </summary>
     public enum MenuHeaderType
     {
-        Form, Repository, LocalFiles
+        Form, Repository, LocalFiles, SingleItem, Logout
     }
 
     /// <summary>

@@ -58,7 +58,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
             // Action must be set before the listing sync so that any binding reading it during the
             // first refresh sees the right mode.
             Action = action;
-            if (action == LibraryPickerAction.PickLibraryToCreateDocument)
+            if (action == LibraryPickerAction.Add)
             {
                 OKText = Strings.UI_ADD;
             }

@@ -272,7 +272,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                             {
                                 if (!result.IsCanceled)
                                 {
-                                    result.SelectedItem.ItemCommand.Execute();
+                                    result.SelectedItem.ItemCommand.Execute(null);
                                 }
                             });
                     }

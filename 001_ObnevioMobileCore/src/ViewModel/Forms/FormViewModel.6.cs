@@ -134,7 +134,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                 var compression = result.SelectedIndex == 0 ? Compression.None : Compression.Medium;
                 foreach (var f in file.Files)
                 {
-                    var bytes = BaseApp.Platform == DevicePlatform.Android
+                    var bytes = BaseApp.Platform == PlatformType.Android
                         ? await _galleryProxy.RetrieveImageBinary(f.ContentPath, compression, f.Degrees)
                         : await _galleryProxy.RetrieveImageBinary(f.ContentPath, compression, 0);
                     var data = bytes;
@@ -227,7 +227,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                         ContentBytes = f.ContentBytes,
                         ContentPath = f.ContentPath,
                         ContentType = f.ContentType,
-                        Degrees = BaseApp.Platform == DevicePlatform.Android ? 0 : f.Degrees
+                        Degrees = BaseApp.Platform == PlatformType.Android ? 0 : f.Degrees
                     });
                     ws.ProgressAction = (service, entry, progress) =>
                     {
@@ -317,7 +317,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                     string cacheFileParamString = Guid.NewGuid().ToString();
                     var request = new FileCacheRequest(0, FileCacheType.OfflineFormAttachment, cacheFileParamString);
 
-                    f.Degrees = BaseApp.Platform == DevicePlatform.Android ? 0 : f.Degrees;
+                    f.Degrees = BaseApp.Platform == PlatformType.Android ? 0 : f.Degrees;
                     if (f.Degrees != 0)
                     {
                         // If its a file from the file system, lets read it from filestore

@@ -647,7 +647,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                 }
             }
             else if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.DefaultOfflineSection ==
-                OfflineSection.Downloads)
+                (int)Model.DataAccessLayer.OfflineSection.File)
             {
                 var listing = Mvx.IoCProvider.Resolve<IEntryListingManager>().GetListing<OfflineListing>(OfflineListing.GetListingID(0), true);
                 listing.ShowAllEntries = true;
@@ -664,7 +664,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                 });
             }
             else if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.DefaultOfflineSection ==
-                OfflineSection.Data)
+                (int)Model.DataAccessLayer.OfflineSection.Form)
             {
                 NavigatePublic<OfflineFormInstanceListingViewModel, OfflineFormInstanceListingViewModel.Parameter>(new OfflineFormInstanceListingViewModel.Parameter()
                 {

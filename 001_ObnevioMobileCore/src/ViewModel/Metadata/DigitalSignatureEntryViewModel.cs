@@ -142,7 +142,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
 
         #region Delete
 
-        public bool CanDelete => Mvx.IoCProvider.Resolve<IUserSettingsManager>().HasFeature(BusinessLayer.Contracts.FeatureRight.Delete);
+        public bool CanDelete => Mvx.IoCProvider.Resolve<IUserSettingsManager>().HasFeature(Model.BusinessLayer.Contracts.FeatureRight.Delete);
         public ICommand DeleteCommand => new MvxCommand(() =>
         {
             // Nothing is deleted unless the user confirms the prompt.

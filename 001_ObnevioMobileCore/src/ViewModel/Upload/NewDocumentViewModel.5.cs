@@ -704,7 +704,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                     // Signatures or a new processing option change the pixels. On Android,
                     // rotation is stored as a property only; elsewhere it changes the content too.
                     if (savedImage.ProcessingOption != image.ProcessingOption || savedImage.Signatures.Count > 0
-                        || (BaseApp.Platform != Platform.Android && savedImage.Orientation != image.Orientation))
+                        || (BaseApp.Platform != PlatformType.Android && savedImage.Orientation != image.Orientation))
                     {
                         savedImage.IsContentChanged = true;
                     }

@@ -140,7 +140,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                             // PhotoHeaders is one flat list: a header entry per date followed by
                             // one cell entry per photo of that date, e.g. [H(d1), p1, p2, H(d2),
                             // p3].
-                            currentPhotoHeader = new PhotoHeaderViewModel(null) { HeaderName = photoDate, IsHeader = true };
+                            currentPhotoHeader = new PhotoHeaderViewModel((Photo)null) { HeaderName = photoDate, IsHeader = true };
                             PhotoHeaders.Add(currentPhotoHeader);
                         }
 
