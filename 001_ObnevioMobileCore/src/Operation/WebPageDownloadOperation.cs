@@ -530,7 +530,7 @@ namespace Obnevio.Mobile.Core.Operation
 		/// Counts the file in both the total and the done count whether it succeeds or fails, but
 		/// does not call ProgressAction itself.
 		/// </summary>
-		protected virtual void DownloadFile(FileCacheRequest req, Action<string> successAction, Action<Error> errorAction)
+		protected virtual void DownloadFile(FileCacheRequest req, Action<string> successAction, Action<Error> errorAction = null)
 		{
             lock (this)
             {

@@ -321,7 +321,7 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
                 return;
             }
 
-            FileUploadWS fileUploadWS = new FileUploadWS();
+            Network.Forms.FileUploadWS fileUploadWS = new Network.Forms.FileUploadWS();
             fileUploadWS.RequestData = new FileUploadRequest()
             {
                 Field = Instance.Files[_uploadFilePtr].Field.Substring("File_".Length),
