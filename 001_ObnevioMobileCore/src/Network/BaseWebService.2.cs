@@ -646,10 +646,17 @@ namespace Obnevio.Mobile.Core.Network
                 return;
             }
 
-            Mvx.IoCProvider.Resolve<IHttpService>().MakeRequest(request,
-                response => OnResponse(sendNumber, response),
-                exception => OnError(sendNumber, exception),
-                OnDownloadProgress);
+            try
+            {
+                Mvx.IoCProvider.Resolve<IHttpService>().MakeRequest(request,
+                    response => OnResponse(sendNumber, response),
+                    exception => OnError(sendNumber, exception),
+                    OnDownloadProgress);
+            }
+            catch (Exception e)
+            {
+                OnError(sendNumber, e);
+            }
         }
 
         bool IsCurrent(int sendNumber)
@@ -677,6 +684,9 @@ namespace Obnevio.Mobile.Core.Network
             }
             try
             {
+                // Set before HandleStream, so overrides can check the reply type before reading it.
+                ResponseContentType = response.ContentType;
+                ResponseSuggestedFilename = response.SuggestedFilename;
                 FollowRedirect(response);
                 HandleStream(response);
             }

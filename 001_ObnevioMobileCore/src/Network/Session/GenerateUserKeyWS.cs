@@ -17,9 +17,9 @@ namespace Obnevio.Mobile.Core.Network.Session
         string _relativePath;
         string _sessionKey;
 
-        public GenerateUserKeyWS(string trusteeGlobalId, string sessionKey) : base()
+        public GenerateUserKeyWS(string globalId, string sessionKey) : base()
         {
-            _relativePath = trusteeGlobalId;
+            _relativePath = globalId;
             _sessionKey = sessionKey;
             // Relative segment appended to "/acs/", giving
             // "/acs/trusteegenerateuserkey/{trusteeGlobalId}".
