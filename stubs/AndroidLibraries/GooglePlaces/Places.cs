@@ -72,12 +72,13 @@ namespace Google.Places
     {
         public static bool IsInitialized { get; private set; }
 
+        internal static string ApiKey { get; private set; }
+
         public static void Initialize (Context context, string apiKey)
         {
             if (context == null)
                 throw new ArgumentNullException (nameof (context));
-            if (string.IsNullOrEmpty (apiKey))
-                throw new Java.Lang.IllegalArgumentException ("API key must not be null or empty.");
+            ApiKey = apiKey;
             IsInitialized = true;
         }
 

@@ -1,17 +1,36 @@
 // Stands in for Xamarin.Android.Net.AndroidClientHandler (the HTTP handler of Xamarin.Android that
-// goes through Java's HttpURLConnection). Here it is the .NET HttpClientHandler: requests go out
-// through .NET's own stack. The Java-side settings (timeouts, trusted certificates, hostname
-// verifier) are kept, but no Java connection is made, so GetSSLHostnameVerifier is never called and
-// server certificates are checked by .NET's default validation.
+// goes through Java's HttpsURLConnection). Here requests go out through .NET's HttpClientHandler, and
+// the Java-side checks of a TLS connection are kept in force: the server's chain must be trusted by
+// the system or hold one of TrustedCerts, and the host name is then checked by the verifier that
+// GetSSLHostnameVerifier hands back (by .NET's name check when it hands back none). A failed check
+// ends the request with the exception Java would throw: an SSLException caused by a
+// CertificateException caused by a CertPathValidatorException with the server's chain, or an
+// IOException "Hostname ... not verified". ConnectTimeout and ReadTimeout are kept as set.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Net.Http;
+using System.Net.Security;
+using System.Runtime.CompilerServices;
+using System.Security.Authentication;
+using System.Security.Cryptography.X509Certificates;
+using System.Threading;
+using System.Threading.Tasks;
+using Java.Security.Cert;
 using Javax.Net.Ssl;
 
 namespace Xamarin.Android.Net
 {
     public class AndroidClientHandler : HttpClientHandler
     {
+        readonly ConditionalWeakTable<HttpRequestMessage, Exception> failures = new ConditionalWeakTable<HttpRequestMessage, Exception> ();
+
+        public AndroidClientHandler ()
+        {
+            ServerCertificateCustomValidationCallback = CheckServerCertificate;
+        }
+
         /// <summary>How long to wait for a connection (Java's connect timeout).</summary>
         public TimeSpan ConnectTimeout { get; set; } = TimeSpan.FromHours (24);
 
@@ -21,10 +40,115 @@ namespace Xamarin.Android.Net
         /// <summary>Certificates trusted beyond the system's; null when none are added.</summary>
         public IList<Java.Security.Cert.Certificate> TrustedCerts { get; set; }
 
-        /// <summary>The hostname verifier for an HTTPS connection; null keeps Java's default.</summary>
+        /// <summary>The hostname verifier for an HTTPS connection; null keeps the default check.</summary>
         protected virtual IHostnameVerifier GetSSLHostnameVerifier (HttpsURLConnection connection)
         {
             return null;
+        }
+
+        protected override async Task<HttpResponseMessage> SendAsync (HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            try {
+                return await base.SendAsync (request, cancellationToken).ConfigureAwait (false);
+            } catch (HttpRequestException e) when (failures.TryGetValue (request, out var failure)) {
+                failures.Remove (request);
+                throw failure is Java.Lang.Throwable ? failure : new HttpRequestException (failure.Message, e);
+            }
+        }
+
+        bool CheckServerCertificate (HttpRequestMessage request, X509Certificate2 certificate, X509Chain chain, SslPolicyErrors errors)
+        {
+            string host = request.RequestUri?.Host ?? "";
+            if (certificate == null || (errors & SslPolicyErrors.RemoteCertificateNotAvailable) != 0) {
+                Fail (request, new SSLPeerUnverifiedException ("No peer certificate"));
+                return false;
+            }
+
+            var raw = new List<byte[]> ();
+            if (chain != null)
+                foreach (X509ChainElement element in chain.ChainElements)
+                    raw.Add (element.Certificate.RawData);
+            if (raw.Count == 0 || !raw [0].AsSpan ().SequenceEqual (certificate.RawData))
+                raw.Insert (0, certificate.RawData);
+            var factory = CertificateFactory.GetInstance ("X.509");
+            var javaChain = raw.Select (bytes => factory.GenerateCertificate (new MemoryStream (bytes))).ToList ();
+
+            bool trusted = (errors & SslPolicyErrors.RemoteCertificateChainErrors) == 0;
+            var extra = TrustedCerts;
+            if (!trusted && extra != null)
+                trusted = raw.Any (bytes => extra.Any (t => t != null && t.GetEncoded ().AsSpan ().SequenceEqual (bytes)));
+            if (!trusted) {
+                var path = factory.GenerateCertPath (javaChain);
+                const string reason = "Trust anchor for certification path not found.";
+                Fail (request, new SSLException ("java.security.cert.CertPathValidatorException: " + reason,
+                    new CertificateException ("java.security.cert.CertPathValidatorException: " + reason, new CertPathValidatorException (reason, path))));
+                return false;
+            }
+
+            var connection = new Connection (request.RequestUri, javaChain.ToArray ());
+            var verifier = GetSSLHostnameVerifier (connection);
+            bool verified = verifier != null
+                ? verifier.Verify (host, new Session (host, request.RequestUri?.Port ?? 443, javaChain.ToArray ()))
+                : (errors & SslPolicyErrors.RemoteCertificateNameMismatch) == 0;
+            if (!verified) {
+                Fail (request, new Java.IO.IOException ("Hostname " + host + " not verified"));
+                return false;
+            }
+            return true;
+        }
+
+        void Fail (HttpRequestMessage request, Exception failure)
+        {
+            failures.AddOrUpdate (request, failure);
+        }
+
+        /// <summary>The HTTPS connection a verifier is asked about: its URL and the server's chain.</summary>
+        sealed class Connection : HttpsURLConnection
+        {
+            readonly Java.Security.Cert.Certificate[] serverCertificates;
+
+            public Connection (Uri uri, Java.Security.Cert.Certificate[] serverCertificates)
+                : base (new Java.Net.URL (uri.AbsoluteUri))
+            {
+                this.serverCertificates = serverCertificates;
+            }
+
+            public override string CipherSuite => "";
+
+            public override int ResponseCode => -1;
+
+            public override void Disconnect ()
+            {
+            }
+
+            public override Java.Security.Cert.Certificate[] GetServerCertificates () => serverCertificates;
+
+            public override Java.Security.Cert.Certificate[] GetLocalCertificates () => null;
+        }
+
+        /// <summary>The TLS session a verifier is asked about.</summary>
+        sealed class Session : Java.Lang.Object, ISSLSession
+        {
+            readonly Java.Security.Cert.Certificate[] peerCertificates;
+
+            public Session (string host, int port, Java.Security.Cert.Certificate[] peerCertificates)
+            {
+                PeerHost = host;
+                PeerPort = port;
+                this.peerCertificates = peerCertificates;
+            }
+
+            public string PeerHost { get; }
+
+            public int PeerPort { get; }
+
+            public string Protocol => "TLS";
+
+            public string CipherSuite => "";
+
+            public Java.Security.Cert.Certificate[] GetPeerCertificates () => peerCertificates;
+
+            public Java.Security.Cert.Certificate[] GetLocalCertificates () => null;
         }
     }
 }
