@@ -1,7 +1,7 @@
-// Stands in for MvvmCross 6.4: MvvmCross.Views.IMvxNavigationSerializer (namespace MvvmCross.Views).
+// Stands in for MvvmCross 6.4: MvvmCross.ViewModels.IMvxNavigationSerializer (namespace MvvmCross.ViewModels).
 using MvvmCross.Base;
 
-namespace MvvmCross.Views
+namespace MvvmCross.ViewModels
 {
     /// <summary>
     /// The serializer used to pass view-model requests between views (as text).

@@ -1,7 +1,7 @@
-// Stands in for MvvmCross 6.4: MvvmCross.Views.MvxNavigationSerializer (namespace MvvmCross.Views).
+// Stands in for MvvmCross 6.4: MvvmCross.ViewModels.MvxNavigationSerializer (namespace MvvmCross.ViewModels).
 using MvvmCross.Base;
 
-namespace MvvmCross.Views
+namespace MvvmCross.ViewModels
 {
     public class MvxNavigationSerializer : IMvxNavigationSerializer
     {

@@ -1,5 +1,7 @@
 // Stands in for MvvmCross 6.4: MvvmCross.Platforms.Android.Views.MvxSplashScreenActivity (namespace MvvmCross.Platforms.Android.Views).
+using System.Threading.Tasks;
 using Android.OS;
+using MvvmCross.Logging;
 using MvvmCross.Platforms.Android.Core;
 using MvvmCross.ViewModels;
 
@@ -7,7 +9,8 @@ namespace MvvmCross.Platforms.Android.Views
 {
     /// <summary>
     /// The launcher activity: creating it runs the app's setup (MvxAndroidSetupSingleton); once
-    /// it is resumed the registered app start runs with GetAppStartHint.
+    /// it is resumed the registered app start runs with GetAppStartHint, or, when the app has
+    /// started already, the splash finishes.
     /// </summary>
     public abstract class MvxSplashScreenActivity : MvxActivity
     {
@@ -37,7 +40,9 @@ namespace MvvmCross.Platforms.Android.Views
         {
             base.OnResume();
             _isResumed = true;
-            RunAppStart(_bundle);
+            RunAppStartAsync(_bundle).ContinueWith(
+                task => MvxLog.Instance.ErrorException("The app start failed", task.Exception),
+                TaskContinuationOptions.OnlyOnFaulted);
         }
 
         protected override void OnPause()
@@ -46,15 +51,23 @@ namespace MvvmCross.Platforms.Android.Views
             base.OnPause();
         }
 
-        protected virtual void RunAppStart(Bundle bundle)
+        /// <summary>
+        /// Starts the app (and completes when its first view model is shown and initialized);
+        /// when the app has started already, the splash just finishes.
+        /// </summary>
+        protected virtual async Task RunAppStartAsync(Bundle bundle)
         {
-            if (!_isResumed || IsFinishing)
+            if (!_isResumed || !Mvx.IoCProvider.TryResolve<IMvxAppStart>(out var startup))
             {
                 return;
             }
-            if (Mvx.IoCProvider.TryResolve<IMvxAppStart>(out var startup) && !startup.IsStarted)
+            if (!startup.IsStarted)
             {
-                startup.Start(GetAppStartHint(bundle));
+                await startup.StartAsync(GetAppStartHint(bundle));
+            }
+            else
+            {
+                Finish();
             }
         }
 

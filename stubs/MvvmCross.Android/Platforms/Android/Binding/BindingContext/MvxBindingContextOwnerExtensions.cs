@@ -8,6 +8,14 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
     public static class MvxBindingContextOwnerExtensions
     {
         /// <summary>
+        /// Inflates a layout through the owner's Android binding context, without a parent.
+        /// </summary>
+        public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId)
+        {
+            return AndroidContext(owner).BindingInflate(resourceId, null);
+        }
+
+        /// <summary>
         /// Inflates a layout through the owner's Android binding context.
         /// </summary>
         public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup)

@@ -28,8 +28,8 @@ namespace MvvmCross.Platforms.Android.Binding.Views
                 adapter.ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
             }
             Adapter = adapter;
-            ItemClick += (sender, e) => ExecuteCommandOnItem(ItemClickCommand, e.Position);
-            ItemLongClick += (sender, e) => ExecuteCommandOnItem(ItemLongClickCommand, e.Position);
+            base.ItemClick += (sender, e) => ExecuteCommandOnItem(ItemClick, e.Position);
+            base.ItemLongClick += (sender, e) => ExecuteCommandOnItem(ItemLongClick, e.Position);
         }
 
         protected MvxGridView(IntPtr javaReference, JniHandleOwnership transfer)
@@ -68,9 +68,12 @@ namespace MvvmCross.Platforms.Android.Binding.Views
             }
         }
 
-        public ICommand ItemClickCommand { get; set; }
+        /// <summary>
+        /// Run with the clicked item (the view's ItemClick event still fires).
+        /// </summary>
+        public new ICommand ItemClick { get; set; }
 
-        public ICommand ItemLongClickCommand { get; set; }
+        public new ICommand ItemLongClick { get; set; }
 
         protected virtual void ExecuteCommandOnItem(ICommand command, int position)
         {

@@ -12,7 +12,7 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 {
     /// <summary>
     /// A list view whose rows come from an MvxAdapter: ItemsSource and ItemTemplateId are the
-    /// adapter's; ItemClick/ItemLongClick raise the events and run the bound commands.
+    /// adapter's; the ItemClick and ItemLongClick commands run with the clicked item.
     /// </summary>
     public class MvxListView : ListView
     {
@@ -30,8 +30,8 @@ namespace MvvmCross.Platforms.Android.Binding.Views
                 adapter.ItemTemplateId = itemTemplateId;
             }
             Adapter = adapter;
-            ItemClick += (sender, e) => ExecuteCommandOnItem(ItemClickCommand, e.Position);
-            ItemLongClick += (sender, e) => ExecuteCommandOnItem(ItemLongClickCommand, e.Position);
+            base.ItemClick += (sender, e) => ExecuteCommandOnItem(ItemClick, e.Position);
+            base.ItemLongClick += (sender, e) => ExecuteCommandOnItem(ItemLongClick, e.Position);
         }
 
         protected MvxListView(IntPtr javaReference, JniHandleOwnership transfer)
@@ -70,9 +70,12 @@ namespace MvvmCross.Platforms.Android.Binding.Views
             }
         }
 
-        public ICommand ItemClickCommand { get; set; }
+        /// <summary>
+        /// Run with the clicked item (the view's ItemClick event still fires).
+        /// </summary>
+        public new ICommand ItemClick { get; set; }
 
-        public ICommand ItemLongClickCommand { get; set; }
+        public new ICommand ItemLongClick { get; set; }
 
         protected virtual void ExecuteCommandOnItem(ICommand command, int position)
         {
