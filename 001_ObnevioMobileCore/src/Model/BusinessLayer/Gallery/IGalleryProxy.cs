@@ -33,6 +33,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Gallery
         byte[] RetrievePhotoBinary(int photoId, Compression compression = Compression.None);
 
         /// <summary>
+        /// As above, with the compression stored as a number (an upload's Compression).
+        /// </summary>
+        byte[] RetrievePhotoBinary(int photoId, int compression);
+
+        /// <summary>
         /// The bytes of the image file at path, rotated by degrees and compressed.
         /// </summary>
         Task<byte[]> RetrieveImageBinary(string path, Compression compression, double degrees);
@@ -42,6 +47,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Gallery
         /// compressed.
         /// </summary>
         Task<byte[]> GetProcessedImageData(IImageProcessingRequest page, byte[] processedImage, Compression compression);
+
+        /// <summary>
+        /// As above, with the compression stored as a number (an upload's Compression).
+        /// </summary>
+        Task<byte[]> GetProcessedImageData(IImageProcessingRequest page, byte[] processedImage, int compression);
 
         void ShowPhotoPicker(Action<List<NewDocumentImage>> imagesPicked);
 

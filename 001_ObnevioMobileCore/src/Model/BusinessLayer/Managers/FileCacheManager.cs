@@ -272,8 +272,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
         }
 
         public void RequestFile(FileCacheRequest request, Action<Result> success, Action<Error> error,
-                                Action<Progress> progress = null, bool runAsync = true)
+                                Action<Progress> progress = null, bool runAsync = true, bool forceRefresh = false, bool preferCache = true)
         {
+            if (forceRefresh || !preferCache)
+            {
+                RemoveFile(request, false);
+            }
             if (runAsync)
                 RunAsyncWithLock(() => { DoRequestFile(request, success, error, progress); });
             else

@@ -177,10 +177,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
             // carries (previous, new).
             set
             {
-                Search lastSearch = _currentSearch;
+                Search.Search lastSearch = _currentSearch;
                 _currentSearch = value;
 
-                CurrentSearchChanged?.Invoke(this, new Tuple<Search, Search>(lastSearch, value));
+                CurrentSearchChanged?.Invoke(this, new Tuple<Search.Search, Search.Search>(lastSearch, value));
             }
         }
         public event EventHandler<Tuple<Search.Search, Search.Search>> CurrentSearchChanged;

@@ -5,6 +5,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
     /// </summary>
     public enum ImageOrientation
     {
+        Orientation_0 = 0,
         Up = 1,
         Right = 2,
         Down = 3,

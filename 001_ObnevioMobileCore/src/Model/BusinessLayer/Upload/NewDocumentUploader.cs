@@ -502,7 +502,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                         // All listing need to be refreshed after creating a file in current server.
                         Mvx.IoCProvider.Resolve<IEntryListingManager>().RefreshListingsIfExist(
                             FolderListing.GetListingID(NewDocument.LocationFolder.Entity.EntryID), 
-                            groupId: null);
+                            repoId: null);
 
                         // If metadata cannot be saved, the created document is unlocked, deleted
                         // and the import context recreated, so a retry starts from a clean
@@ -630,9 +630,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                     volumeId = NewDocument.Volume.Key,
                     newVersion = NewDocument.SaveAsNewVersion,
                     lsort = (int)Mvx.IoCProvider.Resolve<IEntryListingManager>().GetListing<FolderListing>(
-                        FolderListing.GetListingID(NewDocument.LocationFolder.Entity.EntryID), 
-                        forceOnlineRefresh: true,
-                        shouldSave: true).CurrentSortType - 22
+                        FolderListing.GetListingID(NewDocument.LocationFolder.Entity.EntryID)).CurrentSortType - 22
                 }
             };
             wsObj.AddResponseCallback(wsResult =>

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Network.Upload;
 using Obnevio.Mobile.Core.Util;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
@@ -60,15 +59,15 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
         }
 
         /// <summary>
-        /// The bounding rectangles of the recognized words of the page's image, serialized as the
-        /// import service takes them, or null when the image was not recognized.
+        /// The bounding rectangles of the recognized words of the page's image, or null when the
+        /// image was not recognized.
         /// </summary>
-        public Task<byte[]> GetOcrResultTextLocationsAsync(UploadPage page)
+        public Task<IList<Rectangle>> GetOcrResultTextLocationsAsync(UploadPage page)
         {
             var result = GetResult(page);
             if (result?.Lines == null)
             {
-                return Task.FromResult<byte[]>(null);
+                return Task.FromResult<IList<Rectangle>>(null);
             }
 
             IList<Rectangle> locations = result.Lines
@@ -76,7 +75,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                 .SelectMany(line => line.Words)
                 .Select(word => word.BoundingRect)
                 .ToList();
-            return Task.FromResult(ImportAppendImageWS.SerializeTextLocations(locations));
+            return Task.FromResult(locations);
         }
 
         private IOcrResult GetResult(UploadPage page)

@@ -334,10 +334,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                     {
                         DocumentId = _upload.DocumentId,
                         Orientation = BaseApp.Platform == PlatformType.Android ? page.Orientation : ImageOrientation.Orientation_0,
-                        AutoCrop = _upload.AutoCrop,
-                        ColorConversion = _upload.ColorConversion,
+                        AutoCrop = (AutoCrop)_upload.AutoCrop,
+                        ColorConversion = (ColorConversion)_upload.ColorConversion,
                         GenerateText = _upload.GenerateText,
-                        Compression = _upload.Compression,
+                        Compression = (Compression)_upload.Compression,
                         PageNumber = _currentUploadingPageNum,
                         ImagePath = imagePath
                     },
@@ -353,10 +353,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                     {
                         DocumentId = _upload.DocumentId,
                         Orientation = BaseApp.Platform == PlatformType.Android ? page.Orientation : ImageOrientation.Orientation_0,
-                        AutoCrop = _upload.AutoCrop,
-                        ColorConversion = _upload.ColorConversion,
+                        AutoCrop = (AutoCrop)_upload.AutoCrop,
+                        ColorConversion = (ColorConversion)_upload.ColorConversion,
                         GenerateText = _upload.GenerateText,
-                        Compression = _upload.Compression,
+                        Compression = (Compression)_upload.Compression,
                         Files = new List<FileUploadRequestEntry>(), 
                         PageNumber = _currentUploadingPageNum,
                     },

@@ -7,6 +7,7 @@ using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Forms;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using MvvmCross;
+using Obnevio.Mobile.Core.ViewModel.Forms;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
 {

@@ -8,6 +8,7 @@ using MvvmCross;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Obnevio.Mobile.Core.ViewModel.Forms;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
 {

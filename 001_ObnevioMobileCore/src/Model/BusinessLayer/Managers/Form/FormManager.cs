@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Newtonsoft.Json;
+using Obnevio.Mobile.Core.Network.Session;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Form
 {

@@ -1474,7 +1474,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                                 }
                                 if (val == null)
                                 {
-                                    val = date.ToString(field.Format.ConvertDateTimeToCSVersion(), CultureInfo.InvariantCulture);
+                                    val = date.ToString(FormsDateTimeFormatConverter.ConvertDateTimeToCSVersion(field.Format), CultureInfo.InvariantCulture);
                                 }
                                 if (columnMapping.IsColumnTableExpanded || !uniqueDates.Contains(val))
                                 {
@@ -1541,7 +1541,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
             // throws.
             if (fieldType == "date")
             {
-                var dateObj = DateTime.ParseExact(fieldValue, whereFromFieldTmp.Format.ConvertDateTimeToCSVersion(),
+                var dateObj = DateTime.ParseExact(fieldValue, FormsDateTimeFormatConverter.ConvertDateTimeToCSVersion(whereFromFieldTmp.Format),
                     CultureInfo.InvariantCulture);
                 var ticksStart = dateObj.Ticks;
                 var ticksEnd = dateObj.AddDays(1).AddTicks(-1).Ticks;

@@ -1239,7 +1239,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
             this.SaveEdocInfo(entryEntity.EntryID, response);
             // GetEntry reads the current repository's cache, so SaveEntryInfo must already have
             // stored this entry; otherwise null is passed to Edoc.
-            var edoc = new Document.Edoc(GetEntry(entryEntity.EntryID), string.Empty, false, true, false);
+            var edoc = new BusinessLayer.Document.Edoc(GetEntry(entryEntity.EntryID), string.Empty, false, true, false);
 
             Dictionary<string, object> reasons = response.reasons;
             if (reasons != null && reasons.Count > 0)
@@ -1328,7 +1328,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
 
             // save GetEdocInfoResponse to db
             this.SaveEdocInfo(entryEntity.EntryID, response);
-            var edoc = new Document.Edoc(GetEntry(entryEntity.EntryID), string.Empty, false, true, false);
+            var edoc = new BusinessLayer.Document.Edoc(GetEntry(entryEntity.EntryID), string.Empty, false, true, false);
             edoc.SetExtension(printLfImages ? entryEntity.LFImageEdocExtension : entryEntity.Extension);
             edoc.PrintLfImages = printLfImages;
 
