@@ -397,8 +397,29 @@ namespace Obnevio.Mobile.Core.Network
             var path = ServiceRelativePath;
             if (string.IsNullOrEmpty(path))
                 return baseUri;
-            return new Uri(AsBase(baseUri), path.TrimStart('/'));
+            path = path.TrimStart('/');
+            if (_realServerUri == null && baseUri == ServerUri)
+                MapToVirtualDirectory(ref baseUri, ref path);
+            return new Uri(AsBase(baseUri), path);
         }
+
+        /// <summary>
+        /// The first segment of the mobile server paths names the default virtual directory
+        /// ("WebAccessMobile/…"); a server configured under another one ("https://host/mobile/")
+        /// serves them under that one instead: "https://host/mobile/WebAccessMobileService/…".
+        /// </summary>
+        static void MapToVirtualDirectory(ref Uri baseUri, ref string path)
+        {
+            if (!path.StartsWith(DefaultVirtualDirectory + "/", StringComparison.OrdinalIgnoreCase))
+                return;
+            var virtualDirectory = baseUri.GetVirtualDirectory();
+            if (string.IsNullOrEmpty(virtualDirectory))
+                return;
+            baseUri = baseUri.ReplaceVirtualDirectory(virtualDirectory);
+            path = path.Substring(DefaultVirtualDirectory.Length + 1);
+        }
+
+        const string DefaultVirtualDirectory = "WebAccessMobile";
 
         /// <summary>
         /// Query parameters added to the address; null for none.
@@ -744,8 +765,13 @@ namespace Obnevio.Mobile.Core.Network
             if (!ShouldTryHttpRedirect || response.RedirectedUri == null || _realServerUri != null || !string.IsNullOrWhiteSpace(AbsoluteUrl))
                 return;
             var path = ServiceRelativePath;
+            if (string.IsNullOrEmpty(path) || ServerUri == null)
+                return;
+            var baseUri = ServerUri;
+            path = path.TrimStart('/');
+            MapToVirtualDirectory(ref baseUri, ref path);
             var redirected = response.RedirectedUri.GetComponents(UriComponents.SchemeAndServer | UriComponents.Path, UriFormat.UriEscaped);
-            if (!string.IsNullOrEmpty(path) && redirected.EndsWith(path, StringComparison.OrdinalIgnoreCase))
+            if (redirected.EndsWith(path, StringComparison.OrdinalIgnoreCase))
                 ServerUri = new Uri(redirected.Substring(0, redirected.Length - path.Length));
         }
 
