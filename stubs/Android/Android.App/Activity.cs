@@ -224,6 +224,14 @@ namespace Android.App
 
         public bool MoveTaskToBack (bool nonRoot) => true;
 
+        /// <summary>Finishes the activity this one started with that request code.</summary>
+        public void FinishActivity (int requestCode)
+        {
+            foreach (var activity in AndroidHost.Activities)
+                if (activity.caller == this && activity.requestCode == requestCode)
+                    activity.Finish ();
+        }
+
         public void SetResult ([GeneratedEnum] Result resultCode)
         {
             this.resultCode = resultCode;

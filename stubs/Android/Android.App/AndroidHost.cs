@@ -54,7 +54,7 @@ namespace Android.App
                     return applicationInfo ??= new Android.Content.PM.ApplicationInfo {
                         PackageName = PackageName,
                         DataDir = DataFolder,
-                        TargetSdkVersion = (int) Build.VERSION.SdkInt,
+                        TargetSdkVersion = Build.VERSION.SdkInt,
                     };
             }
         }

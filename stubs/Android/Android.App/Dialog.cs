@@ -135,6 +135,11 @@ namespace Android.App
         public virtual void OnDetachedFromWindow () { }
         public virtual void OnWindowFocusChanged (bool hasFocus) { }
         public virtual bool OnTouchEvent (MotionEvent e) => false;
+        public virtual bool OnMenuItemSelected (int featureId, IMenuItem item) => false;
+        public virtual bool OnCreateOptionsMenu (IMenu menu) => true;
+        public virtual bool OnPrepareOptionsMenu (IMenu menu) => true;
+        public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
+        public ActionBar ActionBar => null;
 
         public virtual void Show ()
         {

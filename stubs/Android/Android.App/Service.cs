@@ -38,6 +38,7 @@ namespace Android.App
         public Application Application => Application.Instance;
 
         public virtual void OnCreate () { }
+        public virtual void OnStart (Intent intent, int startId) { }
         public virtual void OnDestroy () { }
         public virtual void OnLowMemory () { }
         public virtual void OnTaskRemoved (Intent rootIntent) { }
@@ -45,6 +46,7 @@ namespace Android.App
         [return: GeneratedEnum]
         public virtual StartCommandResult OnStartCommand (Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId)
         {
+            OnStart (intent, startId);
             return StartCommandResult.Sticky;
         }
 

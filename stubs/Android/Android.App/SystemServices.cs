@@ -20,6 +20,15 @@ namespace Android.App
             AndroidHost.RegisterSystemService (Context.InputMethodService, context => new Android.Views.InputMethods.InputMethodManager ());
             AndroidHost.RegisterSystemService (Context.NotificationService, context => new NotificationManager ());
             AndroidHost.RegisterSystemService (Context.LocationService, context => new Android.Locations.LocationManager ());
+            AndroidHost.RegisterSystemService (Context.KeyguardService, context => new KeyguardManager ());
+            AndroidHost.RegisterSystemService (Context.ActivityService, context => new ActivityManager ());
+            AndroidHost.RegisterSystemService (Context.ConnectivityService, context => new Android.Net.ConnectivityManager ());
+            AndroidHost.RegisterSystemService (Context.WifiService, context => new Android.Net.Wifi.WifiManager ());
+            AndroidHost.RegisterSystemService (Context.ClipboardService, context => new ClipboardManager ());
+            AndroidHost.RegisterSystemService (Context.RestrictionsService, context => new RestrictionsManager ());
+            AndroidHost.RegisterSystemService (Context.FingerprintService, context => new Android.Hardware.Fingerprints.FingerprintManager ());
+            AndroidHost.RegisterSystemService ("storage", context => new Android.OS.Storage.StorageManager ());
+            AndroidHost.RegisterSystemService ("device_policy", context => new Android.App.Admin.DevicePolicyManager ());
             AndroidHost.RegisterSystemService (Context.SensorService, context => new Android.Hardware.PlainSensorManager ());
             AndroidHost.RegisterSystemService (Context.CameraService, context => new Android.Hardware.Camera2.CameraManager ());
         }

@@ -74,7 +74,7 @@ namespace Android.Content.PM
         public string DataDir { get; set; }
         public string SourceDir { get; set; }
         public string NativeLibraryDir { get; set; }
-        public int TargetSdkVersion { get; set; }
+        public Android.OS.BuildVersionCodes TargetSdkVersion { get; set; }
         public int MinSdkVersion { get; set; }
         public int Uid { get; set; }
         public ApplicationInfoFlags Flags { get; set; }

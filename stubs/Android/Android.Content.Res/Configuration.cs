@@ -24,6 +24,20 @@ namespace Android.Content.Res
         SizeMask = 15,
     }
 
+    public enum KeyboardHidden
+    {
+        Undefined = 0,
+        No = 1,
+        Yes = 2,
+    }
+
+    public enum HardKeyboardHidden
+    {
+        Undefined = 0,
+        No = 1,
+        Yes = 2,
+    }
+
     [Flags]
     public enum UiMode
     {
@@ -59,6 +73,8 @@ namespace Android.Content.Res
         public ScreenLayout ScreenLayout { get; set; } = ScreenLayout.SizeNormal;
         public UiMode UiMode { get; set; } = UiMode.NightNo;
         public float FontScale { get; set; } = 1f;
+        public KeyboardHidden KeyboardHidden { get; set; } = KeyboardHidden.Yes;
+        public HardKeyboardHidden HardKeyboardHidden { get; set; } = HardKeyboardHidden.Yes;
         public int ScreenWidthDp { get; set; } = 360;
         public int ScreenHeightDp { get; set; } = 640;
         public int SmallestScreenWidthDp { get; set; } = 360;
@@ -92,7 +108,8 @@ namespace Android.Content.Res
         public int GetDimensionPixelSize (int index, int defValue) => defValue;
         public int GetDimensionPixelOffset (int index, int defValue) => defValue;
         public int GetResourceId (int index, int defValue) => defValue;
-        public int GetColor (int index, int defValue) => defValue;
+        public Android.Graphics.Color GetColor (int index, int defValue) => new Android.Graphics.Color (defValue);
+        public Android.Content.Res.ColorStateList GetColorStateList (int index) => null;
         public Android.Graphics.Drawables.Drawable GetDrawable (int index) => null;
         public void Recycle () { }
     }

@@ -42,6 +42,8 @@ namespace Android.Graphics
             return new Bitmap (width, height, config);
         }
 
+        public static Bitmap CreateBitmap (Android.Util.DisplayMetrics display, int width, int height, Config config) => CreateBitmap (width, height, config);
+
         public static Bitmap CreateBitmap (Bitmap source) => CreateBitmap (source, 0, 0, source.Width, source.Height);
 
         public static Bitmap CreateBitmap (Bitmap source, int x, int y, int width, int height)

@@ -28,6 +28,7 @@ namespace Android.Graphics
         public int Width => Bitmap?.Width ?? 0;
         public int Height => Bitmap?.Height ?? 0;
         public int SaveCount => saveCount;
+        public Matrix Matrix { get; set; } = new Matrix ();
 
         public void SetBitmap (Bitmap bitmap) => Bitmap = bitmap;
         public int Save () => saveCount++;
@@ -76,7 +77,28 @@ namespace Android.Graphics
     [Register ("android/graphics/Matrix", DoNotGenerateAcw = true)]
     public class Matrix : Java.Lang.Object
     {
+        public const int MscaleX = 0;
+        public const int MskewX = 1;
+        public const int MtransX = 2;
+        public const int MskewY = 3;
+        public const int MscaleY = 4;
+        public const int MtransY = 5;
+        public const int Mpersp0 = 6;
+        public const int Mpersp1 = 7;
+        public const int Mpersp2 = 8;
+
         readonly float[] values = { 1, 0, 0, 0, 1, 0, 0, 0, 1 };
+
+        /// <summary>Sets inverse to the inverse of this affine matrix; false when it has none.</summary>
+        public bool Invert (Matrix inverse)
+        {
+            float a = values [0], b = values [1], c = values [2], d = values [3], e = values [4], f = values [5];
+            float det = a * e - b * d;
+            if (det == 0)
+                return false;
+            inverse.SetValues (new [] { e / det, -b / det, (b * f - c * e) / det, -d / det, a / det, (c * d - a * f) / det, 0, 0, 1 });
+            return true;
+        }
 
         public Matrix () { }
         public Matrix (Matrix src) { if (src != null) Array.Copy (src.values, values, 9); }
@@ -87,6 +109,7 @@ namespace Android.Graphics
         public void GetValues (float[] values) => Array.Copy (this.values, values, 9);
         public void SetValues (float[] values) => Array.Copy (values, this.values, 9);
         public void SetScale (float sx, float sy) { Reset (); values [0] = sx; values [4] = sy; }
+        public void SetScale (float sx, float sy, float px, float py) { Reset (); PostScale (sx, sy, px, py); }
         public void SetTranslate (float dx, float dy) { Reset (); values [2] = dx; values [5] = dy; }
         public void SetRotate (float degrees) { Reset (); PostRotate (degrees); }
         public void SetRotate (float degrees, float px, float py) { Reset (); PostRotate (degrees, px, py); }
@@ -156,6 +179,20 @@ namespace Android.Graphics
         public void QuadTo (float x1, float y1, float x2, float y2) => IsEmpty = false;
         public void CubicTo (float x1, float y1, float x2, float y2, float x3, float y3) => IsEmpty = false;
         public void Close () { }
+        public void RMoveTo (float dx, float dy) => IsEmpty = false;
+        public void RLineTo (float dx, float dy) => IsEmpty = false;
+        public void ArcTo (RectF oval, float startAngle, float sweepAngle) => IsEmpty = false;
+        public void ArcTo (RectF oval, float startAngle, float sweepAngle, bool forceMoveTo) => IsEmpty = false;
+        public void AddCircle (float x, float y, float radius, Direction dir) => IsEmpty = false;
+        public void AddRect (RectF rect, Direction dir) => IsEmpty = false;
+        public void AddRoundRect (RectF rect, float rx, float ry, Direction dir) => IsEmpty = false;
+
+        [Register ("android/graphics/Path$Direction", DoNotGenerateAcw = true)]
+        public sealed class Direction : Java.Lang.Object
+        {
+            public static readonly Direction Cw = new Direction ();
+            public static readonly Direction Ccw = new Direction ();
+        }
     }
 
     [Register ("android/graphics/Paint", DoNotGenerateAcw = true)]
@@ -175,11 +212,48 @@ namespace Android.Graphics
         public ColorFilter ColorFilter { get; set; }
         public Typeface Typeface { get; private set; }
 
+        public bool Dither { get; set; }
+        public bool FilterBitmap { get; set; }
+        public Join StrokeJoin { get; set; }
+        public Cap StrokeCap { get; set; }
+        public PathEffect PathEffect { get; private set; }
+        public Shader Shader { get; private set; }
+        public Align TextAlign { get; set; }
+        public bool UnderlineText { get; set; }
+        public bool FakeBoldText { get; set; }
+        public PathEffect SetPathEffect (PathEffect effect) => PathEffect = effect;
+        public Shader SetShader (Shader shader) => Shader = shader;
+        public void SetShadowLayer (float radius, float dx, float dy, Color shadowColor) { }
+        public void ClearShadowLayer () { }
         public void SetStyle (Style style) => PaintStyle = style;
         public Typeface SetTypeface (Typeface typeface) => Typeface = typeface;
         public void SetARGB (int a, int r, int g, int b) => Color = Color.Argb (a, r, g, b);
         public float MeasureText (string text) => (text?.Length ?? 0) * TextSize * 0.5f;
         public void GetTextBounds (string text, int start, int end, Rect bounds) => bounds.Set (0, (int) -TextSize, (int) ((end - start) * TextSize * 0.5f), 0);
+
+        [Register ("android/graphics/Paint$Join", DoNotGenerateAcw = true)]
+        public sealed class Join : Java.Lang.Object
+        {
+            public static readonly Join Miter = new Join ();
+            public static readonly Join Round = new Join ();
+            public static readonly Join Bevel = new Join ();
+        }
+
+        [Register ("android/graphics/Paint$Cap", DoNotGenerateAcw = true)]
+        public sealed class Cap : Java.Lang.Object
+        {
+            public static readonly Cap Butt = new Cap ();
+            public static readonly Cap Round = new Cap ();
+            public static readonly Cap Square = new Cap ();
+        }
+
+        [Register ("android/graphics/Paint$Align", DoNotGenerateAcw = true)]
+        public sealed class Align : Java.Lang.Object
+        {
+            public static readonly Align Left = new Align ();
+            public static readonly Align Center = new Align ();
+            public static readonly Align Right = new Align ();
+        }
 
         [Register ("android/graphics/Paint$Style", DoNotGenerateAcw = true)]
         public sealed class Style : Java.Lang.Object
@@ -199,6 +273,24 @@ namespace Android.Graphics
         UnderlineText = 8,
         StrikeThruText = 16,
         FakeBoldText = 32,
+        LinearText = 64,
+        SubpixelText = 128,
+    }
+
+    [Register ("android/graphics/Shader", DoNotGenerateAcw = true)]
+    public class Shader : Java.Lang.Object
+    {
+        public enum TileMode
+        {
+            Clamp, Repeat, Mirror,
+        }
+    }
+
+    [Register ("android/graphics/LinearGradient", DoNotGenerateAcw = true)]
+    public class LinearGradient : Shader
+    {
+        public LinearGradient (float x0, float y0, float x1, float y1, int color0, int color1, TileMode tile) { }
+        public LinearGradient (float x0, float y0, float x1, float y1, int[] colors, float[] positions, TileMode tile) { }
     }
 
     [Register ("android/graphics/Typeface", DoNotGenerateAcw = true)]

@@ -46,6 +46,14 @@ namespace Android.Graphics
         public float CenterY () => (Top + Bottom) / 2;
         public bool Contains (float x, float y) => Left < Right && Top < Bottom && x >= Left && x < Right && y >= Top && y < Bottom;
         public void Set (float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+        public void Set (RectF src) => Set (src.Left, src.Top, src.Right, src.Bottom);
+        public void Inset (float dx, float dy) { Left += dx; Top += dy; Right -= dx; Bottom -= dy; }
+        public void Offset (float dx, float dy) { Left += dx; Right += dx; Top += dy; Bottom += dy; }
+        public void OffsetTo (float newLeft, float newTop) { Right += newLeft - Left; Bottom += newTop - Top; Left = newLeft; Top = newTop; }
+        public bool Intersects (float left, float top, float right, float bottom) => Left < right && left < Right && Top < bottom && top < Bottom;
+        public bool IsEmpty => Left >= Right || Top >= Bottom;
+        public void Union (float x, float y) { Left = System.Math.Min (Left, x); Top = System.Math.Min (Top, y); Right = System.Math.Max (Right, x); Bottom = System.Math.Max (Bottom, y); }
+        public override string ToString () => "RectF(" + Left + ", " + Top + ", " + Right + ", " + Bottom + ")";
     }
 
     [Register ("android/graphics/Point", DoNotGenerateAcw = true)]

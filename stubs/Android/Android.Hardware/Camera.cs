@@ -97,8 +97,8 @@ namespace Android.Hardware
             public string FlashMode { get; set; }
             public string FocusMode { get; set; }
             public int JpegQuality { get; set; } = 90;
-            public int PictureFormat { get; set; }
-            public int PreviewFormat { get; set; }
+            public Android.Graphics.ImageFormatType PictureFormat { get; set; } = Android.Graphics.ImageFormatType.Jpeg;
+            public Android.Graphics.ImageFormatType PreviewFormat { get; set; } = Android.Graphics.ImageFormatType.Nv21;
             public int Rotation { get; set; }
             public void SetPreviewSize (int width, int height) => PreviewSize = new Size (null, width, height);
             public void SetPictureSize (int width, int height) => PictureSize = new Size (null, width, height);

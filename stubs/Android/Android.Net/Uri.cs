@@ -20,6 +20,9 @@ namespace Android.Net
         public abstract IList<string> PathSegments { get; }
         public string LastPathSegment => PathSegments.Count == 0 ? null : PathSegments [PathSegments.Count - 1];
         public string EncodedPath => Path;
+        public string EncodedSchemeSpecificPart => SchemeSpecificPart;
+        public string EncodedQuery => Query;
+        public string EncodedAuthority => Authority;
         public string SchemeSpecificPart => Scheme == null ? ToString () : ToString ().Substring (Scheme.Length + 1);
         public bool IsAbsolute => Scheme != null;
         public bool IsRelative => Scheme == null;

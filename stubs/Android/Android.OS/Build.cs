@@ -26,6 +26,9 @@ namespace Android.OS
         Q = 29,
         R = 30,
         S = 31,
+        SV2 = 32,
+        Tiramisu = 33,
+        UpsideDownCake = 34,
         CurDevelopment = 10000,
     }
 
@@ -46,6 +49,26 @@ namespace Android.OS
         public static string Host => "localhost";
         public static string Type => "user";
         public static string Tags => "release-keys";
+
+        [Register ("android/os/Build$VERSION_CODES", DoNotGenerateAcw = true)]
+        public class VERSION_CODES : Java.Lang.Object
+        {
+            public const int Base = 1;
+            public const int Gingerbread = 9;
+            public const int Honeycomb = 11;
+            public const int IceCreamSandwich = 14;
+            public const int JellyBean = 16;
+            public const int Kitkat = 19;
+            public const int Lollipop = 21;
+            public const int M = 23;
+            public const int N = 24;
+            public const int O = 26;
+            public const int P = 28;
+            public const int Q = 29;
+            public const int R = 30;
+            public const int S = 31;
+            public const int Tiramisu = 33;
+        }
 
         [Register ("android/os/Build$VERSION", DoNotGenerateAcw = true)]
         public class VERSION : Java.Lang.Object

@@ -62,8 +62,11 @@ namespace Android.Views.Animations
         public void Cancel () { }
         public void Reset () { HasStarted = false; HasEnded = false; }
 
+        protected virtual void ApplyTransformation (float interpolatedTime, Transformation t) { }
+
         internal void RunOn (View view)
         {
+            ApplyTransformation (1f, new Transformation ());
             HasStarted = true;
             listener?.OnAnimationStart (this);
             AnimationStart?.Invoke (this, new AnimationStartEventArgs (this));
@@ -97,6 +100,14 @@ namespace Android.Views.Animations
             public AnimationRepeatEventArgs (Animation animation) { Animation = animation; }
             public Animation Animation { get; }
         }
+    }
+
+    [Register ("android/view/animation/Transformation", DoNotGenerateAcw = true)]
+    public class Transformation : Java.Lang.Object
+    {
+        public float Alpha { get; set; } = 1f;
+        public Android.Graphics.Matrix Matrix { get; } = new Android.Graphics.Matrix ();
+        public void Clear () { Alpha = 1f; Matrix.Reset (); }
     }
 
     public enum RepeatMode

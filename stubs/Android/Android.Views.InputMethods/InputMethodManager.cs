@@ -72,7 +72,6 @@ namespace Android.Views.InputMethods
         public bool IsActive (View view) => IsAcceptingText && view != null && view.IsFocused;
 
         public bool ShowSoftInput (View view, ShowFlags flags) { IsAcceptingText = true; return true; }
-        public bool ShowSoftInput (View view, ShowSoftInputFlags flags) { IsAcceptingText = true; return true; }
         public bool HideSoftInputFromWindow (IBinder windowToken, HideSoftInputFlags flags) { bool wasShown = IsAcceptingText; IsAcceptingText = false; return wasShown; }
         public bool HideSoftInputFromWindow (IBinder windowToken, int flags) => HideSoftInputFromWindow (windowToken, (HideSoftInputFlags) flags);
         public void ToggleSoftInput (ShowFlags showFlags, HideSoftInputFlags hideFlags) => IsAcceptingText = !IsAcceptingText;

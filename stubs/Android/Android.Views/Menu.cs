@@ -25,6 +25,8 @@ namespace Android.Views
         IMenuItem FindItem (int id);
         IMenuItem Add (string title);
         IMenuItem Add (int groupId, int itemId, int order, string title);
+        IMenuItem Add (int groupId, int itemId, int order, Java.Lang.ICharSequence title);
+        IMenuItem Add (int groupId, int itemId, int order, int titleRes);
         void RemoveItem (int id);
         void Clear ();
         bool HasVisibleItems { get; }
@@ -49,6 +51,8 @@ namespace Android.Views
         int Order { get; }
         Java.Lang.ICharSequence TitleFormatted { get; }
         IMenuItem SetTitle (string title);
+        IMenuItem SetTitle (Java.Lang.ICharSequence title);
+        IMenuItem SetTitle (int title);
         IMenuItem SetVisible (bool visible);
         IMenuItem SetEnabled (bool enabled);
         IMenuItem SetIcon (int iconRes);
@@ -81,6 +85,8 @@ namespace Android.Views
             return item;
         }
 
+        public IMenuItem Add (int groupId, int itemId, int order, Java.Lang.ICharSequence title) => Add (groupId, itemId, order, title?.ToString ());
+        public IMenuItem Add (int groupId, int itemId, int order, int titleRes) => Add (groupId, itemId, order, Android.App.Application.Context.GetString (titleRes));
         public void RemoveItem (int id) => items.RemoveAll (i => i.ItemId == id);
         public void Clear () => items.Clear ();
         public bool HasVisibleItems => items.Exists (i => i.IsVisible);
@@ -115,6 +121,8 @@ namespace Android.Views
         public View ActionView { get; private set; }
 
         public IMenuItem SetTitle (string title) { TitleFormatted = title == null ? null : new Java.Lang.String (title); return this; }
+        public IMenuItem SetTitle (Java.Lang.ICharSequence title) { TitleFormatted = title; return this; }
+        public IMenuItem SetTitle (int title) => SetTitle (Android.App.Application.Context.GetString (title));
         public IMenuItem SetVisible (bool visible) { IsVisible = visible; return this; }
         public IMenuItem SetEnabled (bool enabled) { IsEnabled = enabled; return this; }
         public IMenuItem SetIcon (int iconRes) { Icon = iconRes == 0 ? null : Android.App.Application.Context.Resources.GetDrawable (iconRes); return this; }

@@ -44,6 +44,11 @@ namespace Android.Views
         {
         }
 
+        protected ViewGroup (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
+            : base (context, attrs, defStyleAttr, defStyleRes)
+        {
+        }
+
         protected ViewGroup (IntPtr javaReference, JniHandleOwnership transfer)
             : base (javaReference, transfer)
         {
@@ -54,7 +59,7 @@ namespace Android.Views
         public int ChildCount => children.Count;
         public View GetChildAt (int index) => index >= 0 && index < children.Count ? children [index] : null;
         public int IndexOfChild (View child) => children.IndexOf (child);
-        public FocusSearchDirection DescendantFocusability { get; set; }
+        public DescendantFocusability DescendantFocusability { get; set; }
         public bool ClipChildren { get; set; } = true;
         public bool ClipToPadding { get; set; } = true;
         public bool MotionEventSplittingEnabled { get; set; }
@@ -102,6 +107,17 @@ namespace Android.Views
         }
 
         public virtual void RemoveViewAt (int index) => RemoveView (GetChildAt (index));
+        public void RemoveViewInLayout (View view) => RemoveView (view);
+        protected bool AddViewInLayout (View child, int index, LayoutParams @params) { AddView (child, index, @params); return true; }
+        protected bool AddViewInLayout (View child, int index, LayoutParams @params, bool preventRequestLayout) => AddViewInLayout (child, index, @params);
+        protected virtual LayoutParams GenerateLayoutParams (LayoutParams p) => p;
+        protected virtual bool CheckLayoutParams (LayoutParams p) => p != null;
+        protected void MeasureChild (View child, int parentWidthMeasureSpec, int parentHeightMeasureSpec) => child.Measure (parentWidthMeasureSpec, parentHeightMeasureSpec);
+        protected void MeasureChildren (int widthMeasureSpec, int heightMeasureSpec)
+        {
+            foreach (var child in children)
+                child.Measure (widthMeasureSpec, heightMeasureSpec);
+        }
 
         public virtual void RemoveAllViews ()
         {

@@ -99,6 +99,7 @@ namespace Android.Views
         public void SetBackgroundDrawableResource (int resId) { }
         public void SetDimAmount (float amount) => Attributes.DimAmount = amount;
         public bool RequestFeature (WindowFeatures featureId) => true;
+        public void SetHideOverlayWindows (bool hide) { }
         public void SetWindowAnimations (int resId) { }
         public View FindViewById (int id) => DecorView.FindViewById (id);
         public T FindViewById<T> (int id) where T : View => DecorView.FindViewById<T> (id);

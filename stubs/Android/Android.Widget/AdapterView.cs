@@ -29,13 +29,16 @@ namespace Android.Widget
         protected AdapterView (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs, defStyle) { }
         protected AdapterView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
-        internal abstract IAdapter RawAdapter { get; }
+        protected abstract Java.Lang.Object RawAdapter { get; set; }
+        public abstract View SelectedView { get; }
+        public abstract void SetSelection (int position);
+        internal IAdapter CurrentAdapter => RawAdapter as IAdapter;
 
-        public int Count => RawAdapter?.Count ?? 0;
+        public int Count => CurrentAdapter?.Count ?? 0;
         public View EmptyView { get; set; }
         public virtual int SelectedItemPosition { get; protected set; } = InvalidPosition;
-        public virtual long SelectedItemId => SelectedItemPosition < 0 || RawAdapter == null ? InvalidRowId : RawAdapter.GetItemId (SelectedItemPosition);
-        public virtual Java.Lang.Object SelectedItem => SelectedItemPosition < 0 || RawAdapter == null ? null : RawAdapter.GetItem (SelectedItemPosition);
+        public virtual long SelectedItemId => SelectedItemPosition < 0 || CurrentAdapter == null ? InvalidRowId : CurrentAdapter.GetItemId (SelectedItemPosition);
+        public virtual Java.Lang.Object SelectedItem => SelectedItemPosition < 0 || CurrentAdapter == null ? null : CurrentAdapter.GetItem (SelectedItemPosition);
         public int FirstVisiblePosition => 0;
         public int LastVisiblePosition => Count - 1;
         public IOnItemClickListener OnItemClickListener { get; set; }
@@ -47,10 +50,9 @@ namespace Android.Widget
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 
-        public Java.Lang.Object GetItemAtPosition (int position) => RawAdapter == null || position < 0 || position >= RawAdapter.Count ? null : RawAdapter.GetItem (position);
-        public long GetItemIdAtPosition (int position) => RawAdapter == null || position < 0 || position >= RawAdapter.Count ? InvalidRowId : RawAdapter.GetItemId (position);
+        public Java.Lang.Object GetItemAtPosition (int position) => CurrentAdapter == null || position < 0 || position >= CurrentAdapter.Count ? null : CurrentAdapter.GetItem (position);
+        public long GetItemIdAtPosition (int position) => CurrentAdapter == null || position < 0 || position >= CurrentAdapter.Count ? InvalidRowId : CurrentAdapter.GetItemId (position);
         public virtual int GetPositionForView (View view) => InvalidPosition;
-        public virtual void SetSelection (int position) => SelectItem (position);
 
         public bool PerformItemClick (View view, int position, long id)
         {
@@ -152,7 +154,10 @@ namespace Android.Widget
         protected AdapterView (Context context, IAttributeSet attrs, int defStyle) : base (context, attrs, defStyle) { }
         protected AdapterView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
-        internal override IAdapter RawAdapter => Adapter;
+        protected override Java.Lang.Object RawAdapter {
+            get => Adapter as Java.Lang.Object;
+            set => Adapter = value as T;
+        }
 
         public abstract T Adapter { get; set; }
     }
@@ -173,8 +178,12 @@ namespace Android.Widget
             set => adapter = value;
         }
 
+        public override View SelectedView => null;
+        public override void SetSelection (int position) => SelectItem (position);
         public ChoiceMode ChoiceMode { get; set; }
         public bool FastScrollEnabled { get; set; }
+        public bool ScrollingCacheEnabled { get; set; } = true;
+        public bool CacheColorHint { get; set; }
         public bool SmoothScrollbarEnabled { get; set; } = true;
         public bool StackFromBottom { get; set; }
         public bool TextFilterEnabled { get; set; }

@@ -128,6 +128,12 @@ namespace Android.Widget
         {
         }
 
+        protected ArrayAdapter (IntPtr javaReference, JniHandleOwnership transfer)
+            : base (javaReference, transfer)
+        {
+            items = new List<Java.Lang.Object> ();
+        }
+
         public ArrayAdapter (Context context, int resource, int textViewResourceId, IList<Java.Lang.Object> objects)
         {
             Context = context;
@@ -165,6 +171,16 @@ namespace Android.Widget
     {
         public ArrayAdapter (Context context, int textViewResourceId)
             : base (context, textViewResourceId)
+        {
+        }
+
+        public ArrayAdapter (IntPtr handle, JniHandleOwnership transfer)
+            : base (handle, transfer)
+        {
+        }
+
+        public ArrayAdapter (Context context, int resource, int textViewResourceId)
+            : base (context, resource, textViewResourceId)
         {
         }
 

@@ -20,6 +20,7 @@ namespace Android.Widget
         public FrameLayout (Context context) : base (context) { }
         public FrameLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
         public FrameLayout (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
+        public FrameLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr, defStyleRes) { }
         protected FrameLayout (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
         public bool MeasureAllChildren { get; set; }
@@ -43,6 +44,7 @@ namespace Android.Widget
         public LinearLayout (Context context) : base (context) { }
         public LinearLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
         public LinearLayout (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
+        public LinearLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr, defStyleRes) { }
         protected LinearLayout (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
         public Orientation Orientation { get; set; }
@@ -99,6 +101,7 @@ namespace Android.Widget
         public RelativeLayout (Context context) : base (context) { }
         public RelativeLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
         public RelativeLayout (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
+        public RelativeLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr, defStyleRes) { }
         protected RelativeLayout (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
         public GravityFlags Gravity { get; private set; }

@@ -111,6 +111,7 @@ namespace Android.Widget
         public bool IsPopupShowing { get; private set; }
         public int DropDownWidth { get; set; }
         public int DropDownHeight { get; set; }
+        public Drawable DropDownBackground { get; private set; }
         public int DropDownVerticalOffset { get; set; }
         public int DropDownHorizontalOffset { get; set; }
         public int DropDownAnchor { get; set; }
@@ -132,9 +133,9 @@ namespace Android.Widget
             DismissEvent?.Invoke (this, EventArgs.Empty);
         }
 
-        public void SetDropDownBackgroundResource (int id) { }
-        public void SetDropDownBackgroundDrawable (Drawable d) { }
-        public void PerformValidation () { if (Validator != null && !Validator.IsValid (TextFormatted)) TextFormatted = Validator.FixText (TextFormatted); }
+        public void SetDropDownBackgroundResource (int id) => DropDownBackground = Resources.GetDrawable (id);
+        public void SetDropDownBackgroundDrawable (Drawable d) => DropDownBackground = d;
+        public void PerformValidation () { if (Validator != null && !Validator.IsValid (TextFormatted)) TextFormatted = Validator.FixTextFormatted (TextFormatted); }
         public void PerformCompletion () => DismissDropDown ();
 
         /// <summary>What happens when the user picks the item at that position from the drop-down.</summary>
@@ -151,7 +152,7 @@ namespace Android.Widget
         [Register ("android/widget/AutoCompleteTextView$Validator", "", "Android.Widget.AutoCompleteTextView/IValidatorInvoker")]
         public interface IValidator : IJavaObject
         {
-            Java.Lang.ICharSequence FixText (Java.Lang.ICharSequence invalidText);
+            Java.Lang.ICharSequence FixTextFormatted (Java.Lang.ICharSequence invalidText);
             bool IsValid (Java.Lang.ICharSequence text);
         }
     }
@@ -164,6 +165,9 @@ namespace Android.Widget
         protected AbsSpinner (Context context) : base (context) { }
         protected AbsSpinner (Context context, IAttributeSet attrs) : base (context, attrs) { }
         protected AbsSpinner (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+        public override View SelectedView => null;
+        public override void SetSelection (int position) => SelectItem (position);
 
         public override ISpinnerAdapter Adapter {
             get => adapter;
@@ -254,7 +258,6 @@ namespace Android.Widget
         public string[] GetDisplayedValues () => displayedValues;
         public void SetDisplayedValues (string[] displayedValues) => this.displayedValues = displayedValues;
         string[] displayedValues;
-        public DescendantFocusability DescendantFocusability { get; set; }
         public void SetOnValueChangedListener (IOnValueChangeListener onValueChangedListener) => listener = onValueChangedListener;
 
         public int Value {
@@ -283,13 +286,6 @@ namespace Android.Widget
             public int OldVal { get; }
             public int NewVal { get; }
         }
-    }
-
-    public enum DescendantFocusability
-    {
-        BeforeDescendants = 131072,
-        AfterDescendants = 262144,
-        BlockDescendants = 393216,
     }
 
     [Register ("android/widget/TimePicker", DoNotGenerateAcw = true)]
@@ -366,6 +362,8 @@ namespace Android.Widget
         public VideoView (Context context, IAttributeSet attrs) : base (context, attrs) { }
         protected VideoView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
+        public event EventHandler Prepared;
+        public event EventHandler Completion;
         public bool IsPlaying { get; private set; }
         public int Duration => -1;
         public int CurrentPosition { get; private set; }

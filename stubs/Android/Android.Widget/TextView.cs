@@ -50,6 +50,11 @@ namespace Android.Widget
         {
             text ??= string.Empty;
             string old = buffer.ToString ();
+            foreach (var filter in buffer.GetFilters ()) {
+                var filtered = filter.FilterFormatted (new Java.Lang.String (text), 0, text.Length, new SpannableStringBuilder (old), 0, old.Length);
+                if (filtered != null)
+                    text = filtered.ToString ();
+            }
             var before = new Java.Lang.String (old);
             foreach (var w in watchers.ToArray ())
                 w.BeforeTextChanged (before, 0, old.Length, text.Length);
@@ -140,6 +145,13 @@ namespace Android.Widget
         public Android.Text.Method.ITransformationMethod TransformationMethod { get; set; }
 
         public void SetMaxLines (int maxLines) => MaxLines = maxLines;
+        public void SetWidth (int pixels) { MinimumWidth = pixels; MaxWidth = pixels; }
+        public void SetHeight (int pixels) => MinimumHeight = pixels;
+        public void SetHighlightColor (Color color) { }
+        public void SetCursorVisible (bool visible) => IsCursorVisible = visible;
+        public bool IsCursorVisible { get; private set; } = true;
+        public bool IsInputMethodTarget => IsFocused;
+        protected virtual void OnSelectionChanged (int selStart, int selEnd) { }
         public void SetMinLines (int minLines) => MinLines = minLines;
         public void SetLines (int lines) { MaxLines = lines; MinLines = lines; }
         public void SetSingleLine () => SetSingleLine (true);
@@ -226,6 +238,7 @@ namespace Android.Widget
                 throw new Java.Lang.IndexOutOfBoundsException ("setSpan (" + start + " ... " + stop + ") ends beyond length " + Length ());
             SelectionStart = start;
             SelectionEnd = stop;
+            OnSelectionChanged (start, stop);
         }
 
         public void SelectAll () => SetSelection (0, Length ());

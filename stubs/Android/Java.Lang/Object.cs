@@ -103,6 +103,11 @@ namespace Java.Lang
         public static implicit operator Object (float value) => new Float (value);
         public static implicit operator Object (double value) => new Double (value);
 
+        public static implicit operator Object (Object[] value)
+        {
+            return value == null ? null : new Android.Runtime.JavaObjectArray (value);
+        }
+
         public static explicit operator string (Object value)
         {
             return value?.ToString ();

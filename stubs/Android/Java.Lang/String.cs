@@ -28,6 +28,15 @@ namespace Java.Lang
         public char CharAt (int index) => value [index];
         public ICharSequence SubSequenceFormatted (int start, int end) => new String (value.Substring (start, end - start));
         public bool IsEmpty => value.Length == 0;
+        public string Substring (int beginIndex) => value.Substring (beginIndex);
+        public string Substring (int beginIndex, int endIndex) => value.Substring (beginIndex, endIndex - beginIndex);
+        public int IndexOf (string str) => value.IndexOf (str, System.StringComparison.Ordinal);
+        public bool Contains (string s) => value.Contains (s);
+        public bool StartsWith (string prefix) => value.StartsWith (prefix, System.StringComparison.Ordinal);
+        public bool EndsWith (string suffix) => value.EndsWith (suffix, System.StringComparison.Ordinal);
+        public string ToLowerCase () => value.ToLowerInvariant ();
+        public string ToUpperCase () => value.ToUpperInvariant ();
+        public string Trim () => value.Trim ();
 
         public override string ToString () => value;
         public override bool Equals (object obj) => obj is String other ? other.value == value : obj is string text && text == value;
