@@ -87,11 +87,7 @@ namespace AndroidX.Fragment.App
 
         public Bundle Arguments {
             get => arguments;
-            set {
-                if (manager != null && state >= Created)
-                    throw new Java.Lang.IllegalStateException ("Fragment already added and state has been saved");
-                arguments = value;
-            }
+            set => arguments = value;
         }
 
         public bool IsAdded => host != null && added;
