@@ -27,7 +27,7 @@ namespace Obnevio.Mobile.Core.Util
         /// Returns whether the password opens the PDF; one overload takes a stream, the other a
         /// file path.
         /// </summary>
-        bool PDFPasswordCheck(Stream stream, string password);
-        bool PDFPasswordCheck(string path, string password);
+        bool PDFPasswordCheck(Stream stream, string password = null);
+        bool PDFPasswordCheck(string path, string password = null);
     }
 }

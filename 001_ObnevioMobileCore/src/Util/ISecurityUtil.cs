@@ -51,7 +51,7 @@ namespace Obnevio.Mobile.Core.Util
         /// try-again path and returns a Task.
         /// </summary>
         Task DeviceAuthentication(string message, Action succeedAction, Action fallbackAction, Action<Error> failAction, Action cancelAction, Action tryAgainAction);
-        void DeviceAuthentication(string message, Action succeedAction, Action fallbackAction, Action<Error> failAction, Action cancelAction);
+        void DeviceAuthentication(string message, Action succeedAction, Action fallbackAction, Action<Error> failAction, Action cancelAction = null);
         /// <summary>
         /// Check before SetSecureValue on platforms without secure storage.
         /// </summary>

@@ -1,3 +1,6 @@
+using Obnevio.Mobile.Core.Model;
+using Obnevio.Mobile.Core.Resources;
+using MvvmCross;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,6 +87,22 @@ namespace Obnevio.Mobile.Core.Util
             }
             var type = mimeType.Split(';')[0].Trim().Trim('"').ToLowerInvariant();
             return ExtensionTypes.Where(p => p.Value == type).Select(p => p.Key).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Whether a MIME type such as "image/png" is an image type.
+        /// </summary>
+        public static bool IsImage(string mimeType)
+        {
+            return !string.IsNullOrWhiteSpace(mimeType) && mimeType.Trim().StartsWith("image/", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// Tells the user that no app on the device can open the document.
+        /// </summary>
+        public static void ShowNoAppCanOpenError()
+        {
+            Mvx.IoCProvider.Resolve<IErrorReporter>().ReportError(Strings.MSG_NO_APP_CAN_OPEN_EDOC);
         }
     }
 }
