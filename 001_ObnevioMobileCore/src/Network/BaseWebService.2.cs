@@ -848,7 +848,8 @@ namespace Obnevio.Mobile.Core.Network
                 return;
 
             bool isJson = IsJson(restResponse.ContentType, body);
-            if (ExpectTextResponse || isJson || IsText(restResponse.ContentType))
+            bool typed = IsTypedService;
+            if (ExpectTextResponse || isJson || IsText(restResponse.ContentType) || typed)
             {
                 var text = Encoding.UTF8.GetString(body, 0, body.Length);
                 if (IsFormsApiCall && IsHtmlError(restResponse.ContentType, text))
@@ -859,10 +860,58 @@ namespace Obnevio.Mobile.Core.Network
                 if (isJson && IsServerError(text))
                     throw new ErrorException(ParseError(text, null));
                 if (isJson)
+                {
                     ParseResponseJsonData(text);
+                }
+                else if (typed && !ExpectTextResponse && !string.IsNullOrWhiteSpace(text))
+                {
+                    // A typed call answered with an HTML page got the server's error or sign-in
+                    // page; any other text is a bare JSON value ("abc", true, 12) and is parsed.
+                    if (IsHtml(restResponse.ContentType, text))
+                        throw new ErrorException(new Error(HtmlTitle(text) ?? Strings.MSG_UNEXPECTED_ERROR));
+                    ParseResponseJsonData(text);
+                }
                 else
+                {
                     ResponseData = text;
+                }
             }
+        }
+
+        /// <summary>
+        /// Whether the class derives from BaseWebService&lt;T&gt;, whose replies are JSON objects.
+        /// </summary>
+        bool IsTypedService
+        {
+            get
+            {
+                for (var type = GetType(); type != null; type = type.GetTypeInfo().BaseType)
+                {
+                    if (type.GetTypeInfo().IsGenericType && type.GetGenericTypeDefinition() == typeof(BaseWebService<>))
+                        return true;
+                }
+                return false;
+            }
+        }
+
+        static bool IsHtml(string contentType, string text)
+        {
+            if (!string.IsNullOrEmpty(contentType) && contentType.IndexOf("html", StringComparison.OrdinalIgnoreCase) >= 0)
+                return true;
+            var start = text.TrimStart();
+            return start.StartsWith("<!DOCTYPE html", StringComparison.OrdinalIgnoreCase) || start.StartsWith("<html", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The title of an HTML page, or null.
+        /// </summary>
+        static string HtmlTitle(string html)
+        {
+            var match = System.Text.RegularExpressions.Regex.Match(html ?? "", "<title>(.*?)</title>", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
+            if (!match.Success)
+                return null;
+            var title = System.Net.WebUtility.HtmlDecode(match.Groups[1].Value).Trim();
+            return string.IsNullOrWhiteSpace(title) ? null : title;
         }
 
         /// <summary>
@@ -1103,9 +1152,7 @@ namespace Obnevio.Mobile.Core.Network
                 }
                 else
                 {
-                    var match = System.Text.RegularExpressions.Regex.Match(responseString, "<title>(.*?)</title>", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
-                    if (match.Success)
-                        message = System.Net.WebUtility.HtmlDecode(match.Groups[1].Value).Trim();
+                    message = HtmlTitle(responseString);
                 }
             }
 

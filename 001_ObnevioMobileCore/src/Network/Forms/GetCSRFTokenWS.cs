@@ -18,5 +18,17 @@ namespace Obnevio.Mobile.Core.Network.Forms
             request.AllowClientToRedirect = false;
             return request;
         }
+
+        /// <summary>
+        /// The token comes as a JSON string or as plain text.
+        /// </summary>
+        protected override void ParseResponseJsonData(string jsonString)
+        {
+            var text = jsonString.Trim();
+            if (text.StartsWith("\""))
+                base.ParseResponseJsonData(text);
+            else
+                ResponseData = text;
+        }
     }
 }
