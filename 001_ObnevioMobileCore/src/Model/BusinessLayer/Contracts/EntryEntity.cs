@@ -1,6 +1,5 @@
 using System;
 using Obnevio.Mobile.Core.Network.Listing;
-using Obnevio.Mobile.Core.ViewModel.Helpers;
 using SQLite;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts

@@ -3,16 +3,13 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Obnevio.Mobile.Core.Resources;
-using Obnevio.Mobile.Core.Network.Common;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
-using Obnevio.Mobile.Core.Network.Systems;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.Network.Edoc;
 using Obnevio.Mobile.Core.Network.Print;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
-using Obnevio.Mobile.Core.Util.Log;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document

@@ -3,7 +3,6 @@ using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Edoc;
 using Obnevio.Mobile.Core.Network.Print;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Core.Util.Log;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;

@@ -5,7 +5,6 @@ using MvvmCross.Plugin.Messenger;
 using Obnevio.Mobile.Core.Network.Listing;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Network.Operations;
 using Obnevio.Mobile.Core.Model.DataAccessLayer;
 using System;
 using System.Reflection;

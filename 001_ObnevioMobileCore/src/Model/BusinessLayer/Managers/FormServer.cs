@@ -1,6 +1,4 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Network.Account;
-using Obnevio.Mobile.Core.Network.Authentication;
 using System;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers

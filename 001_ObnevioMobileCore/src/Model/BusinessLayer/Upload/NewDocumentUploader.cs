@@ -7,7 +7,6 @@ using Obnevio.Mobile.Core.Network.Entry.Delete;
 using Obnevio.Mobile.Core.Network.Upload;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Core.Util.Bridges;
 using Newtonsoft.Json;
 using MvvmCross;
 using MvvmCross.Plugin.File;

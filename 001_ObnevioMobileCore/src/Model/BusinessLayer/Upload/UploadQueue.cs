@@ -4,7 +4,6 @@ using Obnevio.Mobile.Core.Model.DataAccessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using Obnevio.Mobile.Core.Network.Edoc;
-using Obnevio.Mobile.Core.Network.Model;
 using Obnevio.Mobile.Core.Network.Upload;
 using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Resources;

@@ -10,7 +10,6 @@ using MvvmCross.Logging;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.SecureShare;
-using Obnevio.Mobile.Core.Network.Listing.Column;
 using Obnevio.Mobile.Core.Network.Listing.Entry;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Listing;

@@ -4,7 +4,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.DataAccessLayer;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
-using Obnevio.Mobile.Core.Network.Forms.DataContract.Processes;
 using Obnevio.Mobile.Core.Network.Forms.DataContract.PAForms;
 
 using MvvmCross;
