@@ -1,6 +1,5 @@
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
-using Obnevio.Mobile.Core.Model.Database;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using MvvmCross.Commands;

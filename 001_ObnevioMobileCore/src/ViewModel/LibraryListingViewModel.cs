@@ -1,10 +1,7 @@
-using Obnevio.Mobile.Core.Extension;
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Exceptions;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.ServiceInterface;
 using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.ViewModel.Dialog;

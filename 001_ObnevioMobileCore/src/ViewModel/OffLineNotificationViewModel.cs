@@ -4,7 +4,6 @@ using Obnevio.Mobile.Core.Model;
 using MvvmCross.Commands;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline;
-using Obnevio.Mobile.Core.Model.Data.Repository.Interfaces;
 using Obnevio.Mobile.Core.ViewModel.Forms;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Newtonsoft.Json;

@@ -6,7 +6,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Mvx = MvvmCross.Mvx;
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Resources;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Exceptions;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Search;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 

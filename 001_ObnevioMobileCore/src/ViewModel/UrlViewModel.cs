@@ -27,7 +27,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
 using MvvmCross.ViewModels;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Forms.Tasks;
 using Obnevio.Mobile.Core.Network.Forms.DataContract.PAForms;
 
 namespace Obnevio.Mobile.Core.ViewModel

@@ -1,5 +1,4 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Exception;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Util;

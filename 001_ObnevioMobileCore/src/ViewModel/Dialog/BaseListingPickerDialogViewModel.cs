@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
-using Obnevio.Mobile.Core.Model.ClientServer.CSException;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.BaseEntryListing;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.ViewModel.Listing.Entry;

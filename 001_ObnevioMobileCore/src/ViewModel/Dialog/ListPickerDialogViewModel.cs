@@ -10,7 +10,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Resources;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Document;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.PaginationModel;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 
 namespace Obnevio.Mobile.Core.ViewModel.Dialog

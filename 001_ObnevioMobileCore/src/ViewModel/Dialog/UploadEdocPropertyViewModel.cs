@@ -3,7 +3,6 @@ using MvvmCross.Plugin.File;
 using Newtonsoft.Json;
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.Entities;
 using Obnevio.Mobile.Core.Resources;
 using MvvmCross;
 

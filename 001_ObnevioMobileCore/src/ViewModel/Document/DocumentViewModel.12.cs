@@ -1,10 +1,8 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Document;
-using Obnevio.Mobile.Core.Model.BusinessLayer.History;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Network.Authentication;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Listing;

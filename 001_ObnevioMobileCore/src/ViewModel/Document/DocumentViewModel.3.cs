@@ -11,18 +11,14 @@ using Obnevio.Mobile.Core.Network.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Network.Document;
 using Obnevio.Mobile.Core.Network.Metadata;
-using Obnevio.Mobile.Core.Matrix.Conversion;
 using Obnevio.Mobile.Core.Network.Annotation;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Listing;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Entity;
-using Obnevio.Mobile.Core.Render.Renderer.LfImageRenderer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Annotation;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Document;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Resources;
-using Obnevio.Mobile.Core.Utilities;
 
 namespace Obnevio.Mobile.Core.ViewModel.Document
 {

@@ -9,17 +9,13 @@ using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Network.Forms.DataContract.PAForms;
 using Obnevio.Mobile.Core.Resources;
-using Obnevio.Mobile.Core.Utility;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using MvvmCross.Commands;
 using MvvmCross.UI;
 using MvvmCross;
 using MvvmCross.ViewModels;
-using Obnevio.Mobile.Core.PAUtility;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Obnevio.Mobile.Core.Model.BpmcSharedDomain.EntityDataTypes;
-using Obnevio.Mobile.Core.Model.BpmcSharedDomain.EntityDataTypes.BlueprintEnums;
 
 namespace Obnevio.Mobile.Core.ViewModel.Forms
 {

@@ -15,7 +15,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Network.Forms.DataClient;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 
 namespace Obnevio.Mobile.Core.ViewModel.Forms

@@ -10,12 +10,8 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
-using Obnevio.Mobile.Core.Model.BusinessLayer.WebLinkResolver;
-using Obnevio.Mobile.Core.Model.BusinessLayer.WebLinkResolver.WebLink;
-using Obnevio.Mobile.Core.Model.BusinessLayer.WebLinkResolver.WebLinkSync;
 using Obnevio.Mobile.Core.Model.DataLayer;
 using Obnevio.Mobile.Core.Network;
-using Obnevio.Mobile.Core.Network.Folder.DataContract;
 using Obnevio.Mobile.Core.Network.Forms;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Resources;
@@ -27,7 +23,6 @@ using Newtonsoft.Json;
 using static MvvmCross.Mvx;
 using System.IO;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Concurrency;
 using MvvmCross.Plugin.File;
 
 namespace Obnevio.Mobile.Core.ViewModel.Forms

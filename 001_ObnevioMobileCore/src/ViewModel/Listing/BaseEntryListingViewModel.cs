@@ -2,7 +2,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Recycled;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Resources;

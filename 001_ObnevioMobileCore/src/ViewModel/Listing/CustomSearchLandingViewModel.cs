@@ -1,5 +1,3 @@
-using Obnevio.Mobile.Core.Helper;
-using Obnevio.Mobile.Core.Ioc;
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;

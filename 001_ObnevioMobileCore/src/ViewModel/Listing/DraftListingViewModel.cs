@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using TimerCallback = Obnevio.Mobile.Core.Model.BusinessLayer.TimerCallback;
 
 namespace Obnevio.Mobile.Core.ViewModel.Listing
 {

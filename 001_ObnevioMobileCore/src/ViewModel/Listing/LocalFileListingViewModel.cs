@@ -1,7 +1,6 @@
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Repository;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Offline;
@@ -19,7 +18,6 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
-using static Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Implementations.SearchManager;
 
 namespace Obnevio.Mobile.Core.ViewModel.Listing
 {

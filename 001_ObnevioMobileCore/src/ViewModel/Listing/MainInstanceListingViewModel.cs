@@ -1,7 +1,6 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.Environment;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Forms;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.EntryListing;
 
 namespace Obnevio.Mobile.Core.ViewModel.Listing
 {

@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Ext.LfMvvmCross;
 using MvvmCross.ViewModels;
 
 namespace Obnevio.Mobile.Core.ViewModel.Listing

@@ -1,13 +1,6 @@
-using Obnevio.Mobile.Core.Localization;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Models;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Menu;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Menu.Help;
 using Obnevio.Mobile.Core.Network;
-using Obnevio.Mobile.Core.Network.DocRepositoryServices;
-using Obnevio.Mobile.Core.Network.DocRepositoryServices.ListTasks;
-using Obnevio.Mobile.Core.Network.DocRepositoryServices.ManagePA;
 using Obnevio.Mobile.Core.Network.SecureShare;
 using Obnevio.Mobile.Core.ViewModel.Document;
 using Obnevio.Mobile.Core.ViewModel.Dialog;

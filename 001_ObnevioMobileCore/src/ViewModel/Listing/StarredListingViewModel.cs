@@ -1,13 +1,9 @@
 using System;
  
-using Obnevio.Mobile.Core.Localization;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Models;
 using Obnevio.Mobile.Core.Network;
-using Obnevio.Mobile.Core.Network.DocRepositoryServices;
-using Obnevio.Mobile.Core.Network.DocRepositoryServices.Menu;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Document;
 using MvvmCross;

@@ -19,16 +19,12 @@ using Obnevio.Mobile.Core.Network.Forms;
 using Obnevio.Mobile.Core.Operation.FormOperation;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Operation;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Concrete;
 using System.Linq;
 using Obnevio.Mobile.Core.Network.PAForms;
 using System.Collections.ObjectModel;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Delegate;
 using Obnevio.Mobile.Core.Operation.OfflineOperation;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using Obnevio.Mobile.Core.Operation.OfflineOperation.OfflineView;
-using Obnevio.Mobile.Core.Operation.OfflineOperation.OfflineView.OfflineViewInterface;
 
 namespace Obnevio.Mobile.Core.ViewModel.Listing
 {

@@ -1,7 +1,4 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Models;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Menu.Help;
-using Obnevio.Mobile.Core.Network.DocRepositoryServices.ListTasks;
 using Obnevio.Mobile.Core.ViewModel.Document;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using MvvmCross;

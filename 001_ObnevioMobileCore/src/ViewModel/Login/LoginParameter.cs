@@ -1,6 +1,5 @@
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Network;
-using Obnevio.Mobile.Core.Network.Authentication;
 using Obnevio.Mobile.Core.Resources;
 using System;
 

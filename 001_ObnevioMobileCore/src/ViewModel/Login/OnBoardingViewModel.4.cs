@@ -1,6 +1,4 @@
-using Obnevio.Mobile.Core.Messages;
 using Obnevio.Mobile.Core.Model;
-using Obnevio.Mobile.Core.Model.PreferenceModel;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
@@ -15,8 +13,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows.Input;
-using Obnevio.Mobile.Core.Analytics;
-using Obnevio.Mobile.Core.Base;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;

@@ -3,7 +3,6 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
-using Obnevio.Mobile.Core.Localization;
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
@@ -26,7 +25,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using System.Xml;
 using Obnevio.Mobile.Core.Network.RegionalResolver;
-using Obnevio.Mobile.Core.Network.LegacyCLI;
 using Newtonsoft.Json;
 
 namespace Obnevio.Mobile.Core.ViewModel.Login

@@ -10,7 +10,6 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
     using MvvmCross.Plugin.Messenger;
     using MvvmCross.ViewModels;
     using Network;
-    using Network.Identity;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using Operation;
@@ -23,10 +22,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
     using Util;
     using Dialog;
     using Network.Session;
-    using Network.Paths;
     using Environment = System.Environment;
     using Network.Forms;
-    using Model.BusinessLayer.Exceptions;
 
     /// <summary>
     /// A class that handles login logic and loading profiles.

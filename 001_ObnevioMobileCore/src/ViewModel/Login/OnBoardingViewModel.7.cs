@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Clients;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Helpers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network;
-using Obnevio.Mobile.Core.Operation.AccountOperation;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using MvvmCross;

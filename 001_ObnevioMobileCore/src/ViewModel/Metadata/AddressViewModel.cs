@@ -1,12 +1,9 @@
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Servers;
 using Obnevio.Mobile.Core.Network.Metadata;
-using Obnevio.Mobile.Core.Network.QueryLink;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Core.Util.ExtensionMethods;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Newtonsoft.Json;
 using System;

@@ -2,7 +2,6 @@ using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
-using Obnevio.Mobile.Core.Network.Authentication;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
@@ -10,9 +9,7 @@ using MvvmCross.ViewModels;
 
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Core.Model.LogManager;
 using Newtonsoft.Json;
-using Obnevio.Mobile.Core.Model.BusinessLayer.MapOperations;
 
 namespace Obnevio.Mobile.Core.ViewModel.Metadata
 {

@@ -10,11 +10,9 @@ using MvvmCross.Commands;
 using Newtonsoft.Json;
 using MvvmCross;
 
-using Obnevio.Mobile.Core.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Metadata;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Rest;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Implementation;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Metadata;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;

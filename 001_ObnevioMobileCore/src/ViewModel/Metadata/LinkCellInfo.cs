@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Entities;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
 using Obnevio.Mobile.Core.Network.Metadata;

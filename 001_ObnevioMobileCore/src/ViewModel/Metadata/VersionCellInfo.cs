@@ -6,7 +6,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
-using Obnevio.Mobile.Core.Model.Utilities;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Entry.Delete;
 using Obnevio.Mobile.Core.Network.Metadata;

@@ -2,22 +2,15 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Location;
 using MvvmCross;
-using Obnevio.Mobile.Core.Analytics;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Archives;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Entities;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Metadata;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Search;
-using Obnevio.Mobile.Core.Model.Exceptions;
-using Obnevio.Mobile.Core.Model.FileAccess;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
-using Obnevio.Mobile.Core.Services;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
-using Obnevio.Mobile.Core.Util.Extensions;
 
 namespace Obnevio.Mobile.Core.ViewModel.Search
 {

@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using MvvmCross;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Core.Services;
 
 namespace Obnevio.Mobile.Core.ViewModel.Settings
 {

@@ -1,17 +1,12 @@
-using Obnevio.Mobile.Core.Analytics;
 using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Document;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Image.ImageProflers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Metadata;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Volume;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
-using Obnevio.Mobile.Core.View.Upload;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using MvvmCross;
 using MvvmCross.Commands;

@@ -19,7 +19,6 @@ using MvxLocationPermission = MvvmCross.Plugin.Location.MvxLocationPermission;
 using MvxLocationPriority = MvvmCross.Plugin.Location.MvxLocationPriority;
 using IMvxLocationWatcher = MvvmCross.Plugin.Location.IMvxLocationWatcher;
 using MvxGeoLocation = MvvmCross.Plugin.Location.MvxGeoLocation;
-using static Obnevio.Mobile.Core.Model.BusinessLayer.Errors;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,12 +9,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
     using MvvmCross.Commands;
     using MvvmCross.Plugin.Messenger;
     using Model.BusinessLayer.Document;
-    using Model.BusinessLayer.Environment;
     using Model.BusinessLayer.Gallery;
     using Model.BusinessLayer.Managers.Interfaces;
-    using Model.BusinessLayer.Mvx;
     using Model.BusinessLayer.Upload;
-    using Model.DataLayer.Helper;
     using Resources;
     using Util;
     using Core;

@@ -5,8 +5,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Offline;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
-using Obnevio.Mobile.Core.Model.Search;
-using Obnevio.Mobile.Core.Model.Sync;
 using Obnevio.Mobile.Core.Resources;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
