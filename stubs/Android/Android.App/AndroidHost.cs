@@ -155,6 +155,10 @@ namespace Android.App
             if (intent == null)
                 throw new ArgumentNullException (nameof (intent));
             Type type = intent.ComponentType ?? FindComponentType (intent.Component?.ClassName);
+            if (type == null && intent.Component == null) {
+                var matches = ResolveActivities (intent);
+                type = matches.Count > 0 ? matches [0] : null;
+            }
             if (type == null || !typeof (Activity).IsAssignableFrom (type)) {
                 if (intent.Component != null)
                     throw new ActivityNotFoundException ("Unable to find explicit activity class " + intent.Component.FlattenToString ());
@@ -209,6 +213,45 @@ namespace Android.App
                     below.PerformResume ();
                 }
             }
+        }
+
+        /// <summary>
+        /// The app's activities that an intent naming no class reaches, as the manifest would say:
+        /// the main launcher activity for MAIN/LAUNCHER, else those whose intent filter lists the action.
+        /// </summary>
+        public static List<Type> ResolveActivities (Intent intent)
+        {
+            var found = new List<Type> ();
+            if (intent?.Action == null)
+                return found;
+            bool launcher = intent.Action == Intent.ActionMain && intent.HasCategory (Intent.CategoryLauncher);
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies ()) {
+                if (assembly.IsDynamic)
+                    continue;
+                Type[] types;
+                try {
+                    types = assembly.GetTypes ();
+                } catch (System.Reflection.ReflectionTypeLoadException e) {
+                    types = Array.FindAll (e.Types, t => t != null);
+                }
+                foreach (var type in types) {
+                    if (type.IsAbstract || !typeof (Activity).IsAssignableFrom (type))
+                        continue;
+                    var activity = (ActivityAttribute) Attribute.GetCustomAttribute (type, typeof (ActivityAttribute), false);
+                    if (activity == null)
+                        continue;
+                    if (launcher && activity.MainLauncher) {
+                        found.Add (type);
+                        continue;
+                    }
+                    foreach (IntentFilterAttribute filter in Attribute.GetCustomAttributes (type, typeof (IntentFilterAttribute), false))
+                        if (filter.Actions != null && Array.IndexOf (filter.Actions, intent.Action) >= 0) {
+                            found.Add (type);
+                            break;
+                        }
+                }
+            }
+            return found;
         }
 
         static Type FindComponentType (string className)

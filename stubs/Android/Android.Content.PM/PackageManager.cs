@@ -38,9 +38,35 @@ namespace Android.Content.PM
 
         public PackageInfo GetPackageInfo (string packageName, int flags) => GetPackageInfo (packageName, (PackageInfoFlags) flags);
 
-        public virtual IList<ResolveInfo> QueryIntentActivities (Intent intent, PackageInfoFlags flags) => new List<ResolveInfo> ();
+        /// <summary>The app's own activities that handle the intent (no other app is installed).</summary>
+        public virtual IList<ResolveInfo> QueryIntentActivities (Intent intent, PackageInfoFlags flags)
+        {
+            var list = new List<ResolveInfo> ();
+            foreach (var type in Android.App.AndroidHost.ResolveActivities (intent))
+                list.Add (new ResolveInfo {
+                    ActivityInfo = new ActivityInfo {
+                        Name = type.FullName,
+                        PackageName = Android.App.AndroidHost.PackageName,
+                        ApplicationInfo = Android.App.AndroidHost.ApplicationInfo,
+                    },
+                });
+            return list;
+        }
 
-        public virtual ResolveInfo ResolveActivity (Intent intent, PackageInfoFlags flags) => null;
+        public virtual ResolveInfo ResolveActivity (Intent intent, PackageInfoFlags flags)
+        {
+            var list = QueryIntentActivities (intent, flags);
+            return list.Count == 0 ? null : list [0];
+        }
+
+        public virtual Intent GetLaunchIntentForPackage (string packageName)
+        {
+            if (packageName != Android.App.AndroidHost.PackageName)
+                return null;
+            var intent = new Intent (Intent.ActionMain).AddCategory (Intent.CategoryLauncher);
+            var activities = Android.App.AndroidHost.ResolveActivities (intent);
+            return activities.Count == 0 ? null : intent.SetClass (Android.App.Application.Context, activities [0]);
+        }
 
         public virtual Java.Lang.ICharSequence GetApplicationLabelFormatted (ApplicationInfo info) => new Java.Lang.String (info?.PackageName ?? string.Empty);
 
@@ -48,7 +74,6 @@ namespace Android.Content.PM
 
         public virtual bool HasSystemFeature (string name) => false;
 
-        public virtual Intent GetLaunchIntentForPackage (string packageName) => null;
 
         [Register ("android/content/pm/PackageManager$NameNotFoundException", DoNotGenerateAcw = true)]
         public class NameNotFoundException : Android.Util.AndroidException
