@@ -7,6 +7,18 @@ namespace MvvmCross.Droid.Support.V4
     public static class MvxFragmentExtensions
     {
         /// <summary>
+        /// Readies the fragment for the framework: the fragment drives its view model's view
+        /// events from its own lifecycle, so what is left is that it has a binding context.
+        /// </summary>
+        public static void AddEventListeners(this MvxDialogFragment fragment)
+        {
+            if (fragment.BindingContext == null)
+            {
+                fragment.BindingContext = new MvxAndroidBindingContext(fragment.Activity, fragment);
+            }
+        }
+
+        /// <summary>
         /// Makes the fragment's binding context inflate with its activity's inflater (a dialog
         /// fragment inflates its content before it has a view of its own), keeping the data context.
         /// </summary>
