@@ -25,7 +25,8 @@ namespace MvvmCross.Platforms.Android.Views
         /// <summary>
         /// Makes sure the app's setup ran, tells the lifetime listener, gives the view its view
         /// model (the one the navigation built, else one loaded from the launch request, else
-        /// one of the view's own view-model type) and reports ViewCreated.
+        /// one of the view's own view-model type; none for a splash screen) and reports
+        /// ViewCreated.
         /// </summary>
         public static void OnViewCreate(this IMvxAndroidView view, Activity activity, Bundle bundle)
         {
@@ -89,6 +90,11 @@ namespace MvvmCross.Platforms.Android.Views
 
         private static IMvxViewModel LoadViewModel(IMvxAndroidView view, Activity activity)
         {
+            // A splash screen has no view model of its own.
+            if (view is MvxSplashScreenActivity)
+            {
+                return null;
+            }
             var intent = activity.Intent;
             if (intent != null)
             {
