@@ -11,7 +11,8 @@ namespace MvvmCross.Plugin.Messenger
     /// <summary>
     /// The messenger: subscriptions per message type, published synchronously to subscribers of
     /// the published type (main-thread subscribers through the dispatcher, thread-pool subscribers
-    /// on a pool thread). A weak subscription ends when its handler's target has been collected.
+    /// on a pool thread). A weak subscription ends when the object its handler belongs to has
+    /// been collected.
     /// </summary>
     public class MvxMessengerHub : IMvxMessenger
     {
@@ -24,10 +25,16 @@ namespace MvvmCross.Plugin.Messenger
             ThreadPool
         }
 
+        /// <summary>
+        /// One subscription. A strong one keeps its handler; a weak one keeps the handler's
+        /// target object weakly (and its method), so it lives as long as that object does; a
+        /// handler on no object (a static method) is kept as it is.
+        /// </summary>
         private sealed class Subscription
         {
             private readonly Delegate _strong;
-            private readonly WeakReference _weak;
+            private readonly WeakReference _weakTarget;
+            private readonly System.Reflection.MethodInfo _method;
             private readonly Delivery _delivery;
 
             public Subscription(Delegate action, MvxReference reference, Delivery delivery, string tag)
@@ -35,13 +42,14 @@ namespace MvvmCross.Plugin.Messenger
                 Id = Guid.NewGuid();
                 Tag = tag;
                 _delivery = delivery;
-                if (reference == MvxReference.Strong)
+                if (reference == MvxReference.Strong || action.Target == null)
                 {
                     _strong = action;
                 }
                 else
                 {
-                    _weak = new WeakReference(action);
+                    _weakTarget = new WeakReference(action.Target);
+                    _method = action.Method;
                 }
             }
 
@@ -49,34 +57,42 @@ namespace MvvmCross.Plugin.Messenger
 
             public string Tag { get; }
 
-            public bool IsAlive => _strong != null || _weak.IsAlive;
+            public bool IsAlive => _strong != null || _weakTarget.IsAlive;
 
             public bool Invoke(MvxMessage message)
             {
-                var action = _strong ?? _weak.Target as Delegate;
-                if (action == null)
+                Action call;
+                if (_strong != null)
                 {
-                    return false;
+                    call = () => _strong.DynamicInvoke(message);
                 }
-                void Call() => action.DynamicInvoke(message);
+                else
+                {
+                    var target = _weakTarget.Target;
+                    if (target == null)
+                    {
+                        return false;
+                    }
+                    call = () => _method.Invoke(target, new object[] { message });
+                }
                 switch (_delivery)
                 {
                     case Delivery.MainThread:
                         var dispatcher = MvxSingleton<IMvxMainThreadDispatcher>.Instance;
                         if (dispatcher != null)
                         {
-                            dispatcher.RequestMainThreadAction(Call);
+                            dispatcher.RequestMainThreadAction(call);
                         }
                         else
                         {
-                            Call();
+                            call();
                         }
                         break;
                     case Delivery.ThreadPool:
-                        Task.Run(() => MvxMainThreadDispatcher.ExceptionMaskedAction(Call, true));
+                        Task.Run(() => MvxMainThreadDispatcher.ExceptionMaskedAction(call, true));
                         break;
                     default:
-                        Call();
+                        call();
                         break;
                 }
                 return true;
@@ -108,7 +124,8 @@ namespace MvvmCross.Plugin.Messenger
                 }
                 forType[subscription.Id] = subscription;
             }
-            // The token holds the delegate, so a weak subscription lives as long as its token.
+            // The token also holds the handler, so a weak subscription lives at least as long as
+            // its token is kept.
             return new MvxSubscriptionToken(subscription.Id, () => Unsubscribe(typeof(TMessage), subscription.Id), deliveryAction);
         }
 

@@ -2,8 +2,8 @@
 namespace MvvmCross.Plugin.Messenger
 {
     /// <summary>
-    /// Weak: the messenger holds the handler weakly, so it lives only while the caller keeps the
-    /// subscription token. Strong: the messenger keeps the handler alive.
+    /// Weak: the messenger holds the handler's object weakly, so the subscription ends when that
+    /// object is collected (a kept token also keeps it). Strong: the messenger keeps the handler alive.
     /// </summary>
     public enum MvxReference
     {
