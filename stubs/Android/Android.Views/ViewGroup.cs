@@ -61,6 +61,8 @@ namespace Android.Views
         public int IndexOfChild (View child) => children.IndexOf (child);
         public DescendantFocusability DescendantFocusability { get; set; }
         public bool ClipChildren { get; set; } = true;
+        public void SetClipChildren (bool clipChildren) => ClipChildren = clipChildren;
+        public void SetClipToPadding (bool clipToPadding) => ClipToPadding = clipToPadding;
         public bool ClipToPadding { get; set; } = true;
         public bool MotionEventSplittingEnabled { get; set; }
         public View FocusedChild => children.Find (c => c.IsFocused);

@@ -102,8 +102,17 @@ namespace Android.Views
         internal static T Create<T> (Context context) where T : View
         {
             Type type = typeof (T);
-            if (type.IsAbstract)
-                type = typeof (View);
+            if (type.IsAbstract) {
+                // An abstract view type asked for gets the plainest concrete view of that kind.
+                type = null;
+                foreach (var concrete in new [] { typeof (View), typeof (Android.Widget.FrameLayout), typeof (Android.Widget.ListView), typeof (Android.Widget.CheckBox) })
+                    if (typeof (T).IsAssignableFrom (concrete)) {
+                        type = concrete;
+                        break;
+                    }
+                if (type == null)
+                    return null;
+            }
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             try {
                 var withContext = type.GetConstructor (flags, null, new [] { typeof (Context) }, null);

@@ -292,6 +292,21 @@ namespace Android.Widget
     public class TimePicker : FrameLayout
     {
         int hour, minute;
+        IOnTimeChangedListener listener;
+
+        public void SetOnTimeChangedListener (IOnTimeChangedListener onTimeChangedListener) => listener = onTimeChangedListener;
+
+        void Changed ()
+        {
+            listener?.OnTimeChanged (this, hour, minute);
+            TimeChanged?.Invoke (this, new TimeChangedEventArgs (this, hour, minute));
+        }
+
+        [Register ("android/widget/TimePicker$OnTimeChangedListener", "", "Android.Widget.TimePicker/IOnTimeChangedListenerInvoker")]
+        public interface IOnTimeChangedListener : IJavaObject
+        {
+            void OnTimeChanged (TimePicker view, int hourOfDay, int minute);
+        }
 
         public TimePicker (Context context) : base (context) { var now = DateTime.Now; hour = now.Hour; minute = now.Minute; }
         public TimePicker (Context context, IAttributeSet attrs) : this (context) { }
@@ -302,8 +317,8 @@ namespace Android.Widget
         public void SetIs24HourView (Java.Lang.Boolean is24HourView) => Is24HourView = is24HourView != null && is24HourView.BooleanValue ();
         public Java.Lang.Integer CurrentHour { get => new Java.Lang.Integer (hour); set => Hour = value.IntValue (); }
         public Java.Lang.Integer CurrentMinute { get => new Java.Lang.Integer (minute); set => Minute = value.IntValue (); }
-        public int Hour { get => hour; set { hour = value; TimeChanged?.Invoke (this, new TimeChangedEventArgs (this, hour, minute)); } }
-        public int Minute { get => minute; set { minute = value; TimeChanged?.Invoke (this, new TimeChangedEventArgs (this, hour, minute)); } }
+        public int Hour { get => hour; set { hour = value; Changed (); } }
+        public int Minute { get => minute; set { minute = value; Changed (); } }
 
         public class TimeChangedEventArgs : EventArgs
         {
