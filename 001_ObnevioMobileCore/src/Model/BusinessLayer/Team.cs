@@ -47,6 +47,14 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
             get { return FormTeamDC != null ? FormTeamDC.MyTaskAvailableCount : PATeamDC?.MyTaskAvailableCount; }
         }
 
+        /// <summary>
+        /// Whether the user with this sid is a member of the (forms server) team.
+        /// </summary>
+        public bool HasMember(string sid)
+        {
+            return FormTeamDC != null && FormTeamDC.HasMember(sid);
+        }
+
         public override bool Equals(object obj)
         {
             var other = obj as Team;

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Obnevio.Mobile.Core.Network;
+using Obnevio.Mobile.Core.Network.Annotation;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Annotation
 {
@@ -28,6 +31,17 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Annotation
         public int VersionNum { get; set; }
 
         public ObservableCollection<AnnotationInfo> Annotations { get; } = new ObservableCollection<AnnotationInfo>();
+
+        /// <summary>
+        /// True until the annotations were loaded once by RefreshAllAnnotations.
+        /// </summary>
+        public bool NeedsDownload { get; private set; } = true;
+
+        /// <summary>
+        /// The stamps the user can put on the document, recent ones first; null until
+        /// DownloadRecentAndAllStamps has got them.
+        /// </summary>
+        public List<Stamp> AllStamps { get; private set; }
 
         /// <summary>
         /// Whether the annotations are drawn into the page images.
@@ -74,6 +88,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Annotation
                 }
                 if (!response.HasError && response.ResponseData?.Annotations != null)
                 {
+                    NeedsDownload = false;
                     Annotations.Clear();
                     foreach (var info in response.ResponseData.Annotations)
                     {
@@ -87,6 +102,48 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Annotation
                 callback?.Invoke();
             });
             ws.Send();
+        }
+
+        /// <summary>
+        /// Loads the repository's stamps and the user's recent stamps into AllStamps (recent ones
+        /// first, each stamp once). On an error AllStamps stays as it was.
+        /// </summary>
+        public void DownloadRecentAndAllStamps()
+        {
+            var ws = new GetStampListingWS
+            {
+                RequestData = new GetStampListingRequest()
+            };
+            ws.AddResponseCallback(response =>
+            {
+                if (response.HasError || response.ResponseData == null)
+                {
+                    return;
+                }
+                var stamps = new List<Stamp>();
+                foreach (var item in (response.ResponseData.RecentStamps ?? new ColorStampGridItem[0]).Cast<StampGridItem>()
+                    .Concat(response.ResponseData.Stamps ?? new StampGridItem[0]))
+                {
+                    var stamp = Stamp.FromGridItem(item);
+                    if (stamp != null && stamps.All(s => s.StampId != stamp.StampId || s.Color != stamp.Color))
+                    {
+                        stamps.Add(stamp);
+                    }
+                }
+                AllStamps = stamps;
+            });
+            ws.Send();
+        }
+
+        /// <summary>
+        /// Loads the repository's annotation reasons; the service keeps them in the user settings.
+        /// </summary>
+        public void RefreshAnnotationReasons()
+        {
+            new GetAllAnnotationReasonsWS
+            {
+                RequestData = new GetAllAnnotationReasonsRequest()
+            }.Send();
         }
     }
 }

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 {
-    public class LoginProfileManager : ILoginProfileManager
+    public partial class LoginProfileManager : ILoginProfileManager
     {
         /// <summary>
         /// The static constructor builds this instance eagerly, so the profile table is read on

@@ -1,8 +1,9 @@
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
 {
     /// <summary>
-    /// What a quick search looks at, as a bit set; QuickSearch tests each flag with &. CurrentFolder
-    /// and SearchCurrentFolder both limit the search to the current folder.
+    /// What a quick search looks at, as a bit set; QuickSearch tests each flag with a bitwise and. CurrentFolder
+    /// and SearchCurrentFolder both limit the search to the current folder; AllOptions looks at
+    /// everything in the whole repository.
     /// </summary>
     [System.Flags]
     public enum QuickSearchOption
@@ -13,6 +14,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
         Field = 4,
         Annotation = 8,
         CurrentFolder = 16,
-        SearchCurrentFolder = CurrentFolder
+        SearchCurrentFolder = CurrentFolder,
+        AllOptions = Name | Text | Field | Annotation
     }
 }
