@@ -108,9 +108,26 @@ namespace Java.Lang
             return value == null ? null : new Android.Runtime.JavaObjectArray (value);
         }
 
+        public static implicit operator Object (string[] value)
+        {
+            if (value == null)
+                return null;
+            var items = new Object [value.Length];
+            for (int i = 0; i < value.Length; i++)
+                items [i] = value [i] == null ? null : new String (value [i]);
+            return new Android.Runtime.JavaObjectArray (items);
+        }
+
         public static explicit operator string (Object value)
         {
             return value?.ToString ();
         }
+
+        // Unboxing a boxed Java number or boolean, as Mono.Android's explicit conversions do.
+        public static explicit operator bool (Object value) => ((Boolean) value).BooleanValue ();
+        public static explicit operator int (Object value) => ((Number) value).IntValue ();
+        public static explicit operator long (Object value) => ((Number) value).LongValue ();
+        public static explicit operator float (Object value) => ((Number) value).FloatValue ();
+        public static explicit operator double (Object value) => ((Number) value).DoubleValue ();
     }
 }
