@@ -33,6 +33,10 @@ namespace MvvmCross.IoC
             {
                 return exception.Types.Where(t => t != null);
             }
+            catch (Exception)
+            {
+                return Enumerable.Empty<Type>();
+            }
         }
 
         public static IEnumerable<Type> EndingWith(this IEnumerable<Type> types, string endingWith)
