@@ -11,7 +11,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 	/// one file fetch, and the least recently accessed images are evicted past a file or byte
 	/// limit. Both dictionaries are only touched inside the lock helpers.
 	/// </summary>
-	public class ImageCacheManager<T> : LockableObject, Interfaces.IImageCacheManager<T>
+	public class ImageCacheManager<T> : LockableObject, Interfaces.IImageCacheManager<T>, Interfaces.IImageCacheManager
 	{
 		static ImageCacheManager<T> _instance;
 		public static ImageCacheManager<T> Instance
