@@ -254,6 +254,13 @@ namespace Android.App
             handlers [whichButton] = handler;
         }
 
+        public void SetButton (int whichButton, string text, IDialogInterfaceOnClickListener listener)
+        {
+            SetButton (whichButton, text, listener == null ? null : (EventHandler<DialogClickEventArgs>) ((s, e) => listener.OnClick (this, e.Which)));
+        }
+
+        public void SetButton (int whichButton, Java.Lang.ICharSequence text, IDialogInterfaceOnClickListener listener) => SetButton (whichButton, text?.ToString (), listener);
+
         /// <summary>A plain button; clicking it runs its handler and closes the dialog.</summary>
         public Button GetButton (int whichButton)
         {

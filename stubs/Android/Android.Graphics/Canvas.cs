@@ -206,6 +206,8 @@ namespace Android.Graphics
         public int Alpha { get => Color.A; set => Color = Color.Argb (value, Color.R, Color.G, Color.B); }
         public float StrokeWidth { get; set; }
         public float TextSize { get; set; } = 12;
+        /// <summary>The recommended line spacing for the text size.</summary>
+        public float FontSpacing => TextSize * 1.17f;
         public PaintFlags Flags { get; set; }
         public bool AntiAlias { get => (Flags & PaintFlags.AntiAlias) != 0; set => Flags = value ? Flags | PaintFlags.AntiAlias : Flags & ~PaintFlags.AntiAlias; }
         public Style PaintStyle { get; private set; }

@@ -254,8 +254,15 @@ namespace Android.Widget
         protected Button (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
     }
 
+    [Register ("android/widget/Checkable", "", "Android.Widget.ICheckableInvoker")]
+    public interface ICheckable : IJavaObject
+    {
+        bool Checked { get; set; }
+        void Toggle ();
+    }
+
     [Register ("android/widget/CompoundButton", DoNotGenerateAcw = true)]
-    public abstract class CompoundButton : Button
+    public abstract class CompoundButton : Button, ICheckable
     {
         bool isChecked;
         IOnCheckedChangeListener listener;
