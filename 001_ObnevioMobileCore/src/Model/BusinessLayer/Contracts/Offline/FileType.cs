@@ -8,6 +8,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline
         None,
         Image,
         Document,
-        BriefCase
+        BriefCase,
+        Folder
     }
 }
