@@ -73,7 +73,6 @@ namespace Android.Graphics
         public PointF (float x, float y) { X = x; Y = y; }
         public float X { get; set; }
         public float Y { get; set; }
-        public bool IsEmpty => X == 0 && Y == 0;
         public float Length () => (float) System.Math.Sqrt (X * X + Y * Y);
         public void Set (float x, float y) { X = x; Y = y; }
     }

@@ -7,6 +7,8 @@ namespace Android.Provider
     [Register ("android/provider/OpenableColumns", "", "Android.Provider.IOpenableColumnsInvoker")]
     public interface IOpenableColumns : IJavaObject
     {
+        public const string DisplayName = "_display_name";
+        public const string Size = "_size";
     }
 
     /// <summary>The constants of IOpenableColumns, as Mono.Android exposes them.</summary>

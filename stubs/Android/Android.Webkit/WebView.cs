@@ -174,20 +174,6 @@ namespace Android.Webkit
         }
     }
 
-    public enum RenderPriority
-    {
-        Normal = 0,
-        High = 1,
-        Low = 2,
-    }
-
-    public enum PluginState
-    {
-        On = 0,
-        OnDemand = 1,
-        Off = 2,
-    }
-
     [Register ("android/webkit/WebSettings", DoNotGenerateAcw = true)]
     public class WebSettings : Java.Lang.Object
     {
@@ -217,14 +203,29 @@ namespace Android.Webkit
         public int TextZoom { get; set; } = 100;
         public int DefaultFontSize { get; set; } = 16;
         public MixedContentHandling MixedContentMode { get; set; }
-        public RenderPriority RenderPriority { get; private set; }
-        public PluginState PluginState { get; private set; } = PluginState.Off;
+        internal RenderPriority Priority { get; private set; }
+        internal PluginState Plugins { get; private set; } = PluginState.Off;
         public bool SupportZoom { get; private set; } = true;
         public bool AppCacheEnabled { get; private set; }
         public bool GeolocationEnabled { get; private set; } = true;
 
-        public void SetRenderPriority (RenderPriority priority) => RenderPriority = priority;
-        public void SetPluginState (PluginState state) => PluginState = state;
+        public void SetRenderPriority (RenderPriority priority) => Priority = priority;
+        public void SetPluginState (PluginState state) => Plugins = state;
+        public PluginState GetPluginState () => Plugins;
+
+        public enum RenderPriority
+        {
+            Normal = 0,
+            High = 1,
+            Low = 2,
+        }
+
+        public enum PluginState
+        {
+            On = 0,
+            OnDemand = 1,
+            Off = 2,
+        }
         public void SetSupportZoom (bool support) => SupportZoom = support;
         public void SetAppCacheEnabled (bool flag) => AppCacheEnabled = flag;
         public void SetAppCacheMaxSize (long appCacheMaxSize) { }
