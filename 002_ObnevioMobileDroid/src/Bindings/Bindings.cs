@@ -36,7 +36,6 @@ using Android.Graphics.Drawables;
 using System.Drawing.Drawing2D;
 using Android.Graphics;
 using Android.Text.Method;
-using Folder = Obnevio.Mobile.Core.Model.BusinessLayer.Folder;
 using Java.Lang.Reflect;
 using MvvmCross.Plugin.Messenger;
 using Object = Java.Lang.Object;

@@ -8,7 +8,7 @@ namespace Obnevio.Mobile.Droid.Util
     /// An ExternalFileStore exposed as the offline file store, with the same constructors as the
     /// base.
     /// </summary>
-    public class OfflineFileStore : Droid.View.Document.ExternalFileStore, IOfflineFileStore
+    public class OfflineFileStore : Droid.Bindings.Views.ExternalFileStore, IOfflineFileStore
     {
         public OfflineFileStore()
         { }

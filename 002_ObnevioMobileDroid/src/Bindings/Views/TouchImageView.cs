@@ -25,6 +25,11 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
         private float _minScale;
         private float _maxScale = 3f;
         protected float[] M;
+        /// <summary>
+        /// The transformation built up by zoom, pan, rotation and mirroring; it is handed to
+        /// ImageMatrix whenever it changes. M holds its values when read.
+        /// </summary>
+        protected Value Matrix = new Value();
         private int _viewWidth, _viewHeight;
         private ImageOrientation _orientation = ImageOrientation.Normal;
         private ImageOrientation _expectedOrientation = ImageOrientation.Normal;

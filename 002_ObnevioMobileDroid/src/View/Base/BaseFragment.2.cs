@@ -139,6 +139,14 @@ namespace Obnevio.Mobile.Droid.View.Base
             ViewModel!.CloseView += ViewModelOnCloseView;
         }
 
+        /// <summary>
+        /// Called from OnDestroy while the view model is still set, after CloseView is dropped;
+        /// subclasses remove the handlers they added to the view model here.
+        /// </summary>
+        protected virtual void UnsubscribeEvents()
+        {
+        }
+
         public override Android.App.Dialog? OnCreateDialog(Bundle savedInstanceState)
         {
             Android.App.Dialog dialog = base.OnCreateDialog(savedInstanceState)!;

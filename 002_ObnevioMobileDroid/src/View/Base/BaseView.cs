@@ -28,7 +28,6 @@ using MvvmCross.Droid.Support.V4;
 using Android.Runtime;
 using Java.Lang;
 using MvvmCross.Droid.Support.V7.RecyclerView;
-using Debug = Obnevio.Mobile.Core.Model.BusinessLayer.Debug;
 using Obnevio.Mobile.Droid.View;
 using Obnevio.Mobile.Droid;
 using System.Collections;

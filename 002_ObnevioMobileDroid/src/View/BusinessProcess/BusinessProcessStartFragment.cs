@@ -49,7 +49,7 @@ namespace Obnevio.Mobile.Droid.View.BusinessProcess
             {
                 ViewModel.BPStartCloseCommand.Execute();
             }
-            else if (Placement == FragmentPlacement.EmbeddedFullScreen || Placement == FragmentPlacement.Apart)
+            else if (Placement == FragmentPlacement.EmbeddedFullScreen || Placement == FragmentPlacement.Sidepanel)
             {
                 (ParentContainer as ISidePanelFragmentContainer).HideSidePanelFragments();
             }

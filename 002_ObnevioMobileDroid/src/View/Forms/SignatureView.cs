@@ -22,7 +22,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
     /// <summary>
     /// Signature capture is locked to landscape on both phones and tablets.
     /// </summary>
-    [BaseFragment.FullScreenFragmentOrientationAttribute(
+    [BaseFragment.FullScreenFragmentOrientation(
         PhoneRequirement = FullScreenFragmentOrientationSupport.Landscape,
         TabletRequirement = FullScreenFragmentOrientationSupport.Landscape)]
     public class SignatureView : BaseFragment<SignatureViewModel>, IFullScreenModalFragment

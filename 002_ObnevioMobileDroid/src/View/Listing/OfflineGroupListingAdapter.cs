@@ -7,7 +7,6 @@ namespace Obnevio.Mobile.Droid.View.Listing
     using Obnevio.Mobile.Core.Model.BusinessLayer;
     using Obnevio.Mobile.Core.ViewModel;
     using Obnevio.Mobile.Core.ViewModel.Listing;
-    using Obnevio.Mobile.Droid.View.Listing.ListingBindings;
     using MvvmCross.Platforms.Android.Binding.BindingContext;
     using System;
 

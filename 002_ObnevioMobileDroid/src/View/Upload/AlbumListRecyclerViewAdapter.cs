@@ -75,18 +75,18 @@ namespace Obnevio.Mobile.Droid.View.Upload
 
             if (viewType == (int)AlbumListRecyclerViewAdapter.ItemViewType.Header)
             {
-                return new PhotoHeaderViewHolder(layoutInflater.Inflate(Core.Droid.Resource.Layout.album_list_header, parent, attachToRoot: false));
+                return new PhotoHeaderViewHolder(layoutInflater.Inflate(Resource.Layout.album_list_header, parent, attachToRoot: false));
             }
             else if (viewType == (int)AlbumListRecyclerViewAdapter.ItemViewType.LastCell)
             {
                 // The "show more" cell reuses PhotoHeaderViewHolder and is bound by position in
                 // OnBindViewHolder, so the holder type only has to carry ItemView.
-                return new PhotoHeaderViewHolder(layoutInflater.Inflate(Core.Droid.Resource.Layout.album_cell_last, parent, attachToRoot: false));
+                return new PhotoHeaderViewHolder(layoutInflater.Inflate(Resource.Layout.album_cell_last, parent, attachToRoot: false));
             }
 
             // Plain photo cells are the fallback for any view type that is neither Header nor
             // LastCell.
-            return new PhotoCellViewHolder(layoutInflater.Inflate(Core.Droid.Resource.Layout.photo_list_cell, parent, attachToRoot: false));
+            return new PhotoCellViewHolder(layoutInflater.Inflate(Resource.Layout.photo_list_cell, parent, attachToRoot: false));
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
             if (viewModel.IsHeader)
             {
                 // bind the album name (header)
-                holder.ItemView.FindViewById<TextView>(Core.Droid.Resource.Id.txtGroupName).Text = viewModel.HeaderName;
+                holder.ItemView.FindViewById<TextView>(Resource.Id.txtGroupName).Text = viewModel.HeaderName;
             }
             else if (this._viewModel.IsLastPhotoCell(position) && this._viewModel.NeedToShowMore(((PhotoViewModel)viewModel).Photo.AlbumId))
             {
@@ -116,10 +116,10 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 holder.ItemView.LayoutParameters = layoutParams;
 
                 // bind the number of photos in the album (this is the last cell)
-                holder.ItemView.FindViewById<TextView>(Core.Droid.Resource.Id.txtItemsInfo).Text = this._viewModel.GetLastPhotoCellText(((PhotoViewModel)viewModel).Photo.AlbumId);
+                holder.ItemView.FindViewById<TextView>(Resource.Id.txtItemsInfo).Text = this._viewModel.GetLastPhotoCellText(((PhotoViewModel)viewModel).Photo.AlbumId);
 
                 // bind the photo thumbnail
-                holder.ItemView.FindViewById<ImageView>(Core.Droid.Resource.Id.imgPhotoThumbnail).SetImageBitmap(
+                holder.ItemView.FindViewById<ImageView>(Resource.Id.imgPhotoThumbnail).SetImageBitmap(
                         Provider.MediaStore.Images.Thumbnails.GetThumbnail(
                             Application.Context.ContentResolver,
                             ((PhotoViewModel)viewModel).Photo.Id,
@@ -140,7 +140,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 holder.ItemView.LayoutParameters = layoutParams;
 
                 // bind the photo thumbnail
-                holder.ItemView.FindViewById<ImageView>(Core.Droid.Resource.Id.imgPhotoList).SetImageBitmap(
+                holder.ItemView.FindViewById<ImageView>(Resource.Id.imgPhotoList).SetImageBitmap(
                         Provider.MediaStore.Images.Thumbnails.GetThumbnail(
                             Application.Context.ContentResolver,
                             ((PhotoViewModel)viewModel).Photo.Id,
@@ -185,13 +185,13 @@ namespace Obnevio.Mobile.Droid.View.Upload
 
             if (itemView != null)
             {
-                ImageView imageView = itemView.FindViewById<ImageView>(Core.Droid.Resource.Id.imgPhotoThumbnail);
+                ImageView imageView = itemView.FindViewById<ImageView>(Resource.Id.imgPhotoThumbnail);
                 (imageView?.Drawable as BitmapDrawable)?.Bitmap?.Recycle();
                 // The ImageView is cleared so it never draws a recycled bitmap if it is shown
                 // before the next bind.
                 imageView?.SetImageBitmap(null);
 
-                ImageView imgPhotoList = itemView.FindViewById<ImageView>(Core.Droid.Resource.Id.imgPhotoList);
+                ImageView imgPhotoList = itemView.FindViewById<ImageView>(Resource.Id.imgPhotoList);
                 (imgPhotoList?.Drawable as BitmapDrawable)?.Bitmap?.Recycle();
                 imgPhotoList?.SetImageBitmap(null);
             }
