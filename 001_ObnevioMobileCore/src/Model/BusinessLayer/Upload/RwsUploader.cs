@@ -104,15 +104,15 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
 
                 getCloudUploadUrlWS.AddResponseCallback(urlRes =>
                 {
-                    new UploadFileWS (urlRes.ResponseData) {
+                    var uploadFileWS = new UploadFileWS (urlRes.ResponseData) {
 
                         RequestBody = content
 
-                    }.AddResponseCallback(uploadRes =>
+                    }; uploadFileWS.AddResponseCallback(uploadRes =>
                     {
                         var eTag = uploadRes.ResponseData;
 
-                        new EndCloudUploadWS()
+                        var endCloudUploadWS = new EndCloudUploadWS()
                         {
                             RequestData = new EndCloudUploadItems()
                             {
@@ -120,7 +120,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                                 uploadId = uploadIdPackage.uploadId,
                                 partEtags = new string[]{ eTag }
                             }
-                        }.AddResponseCallback(endRes =>
+                        }; endCloudUploadWS.AddResponseCallback(endRes =>
                         {
                             // Creation is reported as succeeded once the bytes are stored, before
                             // the import starts.
@@ -134,7 +134,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                             options.Add("password", NewDocument.Edoc.PdfPassword);
 
 
-                            new StartImportWS()
+                            var startImportWS = new StartImportWS()
                             {
                                 RequestData = new StartImportItems()
                                 {
@@ -153,7 +153,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                                     },
                                     mobileMetadata = Mvx.IoCProvider.Resolve<IRwsManager>().GetRwsMetaData(NewDocument.Metadata)
                                 }
-                            }.AddResponseCallback(importRes =>
+                            }; startImportWS.AddResponseCallback(importRes =>
                             {
                                 // Links the queued upload to the import token so that later status
                                 // changes can be matched to this document.
@@ -172,10 +172,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                                 checkCompleteWS.AddResponseCallback(statusRes =>
                                 {});
                                 checkCompleteWS.Send();
-                            }).Send();
-                        }).Send();
+                            }); startImportWS.Send();
+                        }); endCloudUploadWS.Send();
 
-                    }).Send();
+                    }); uploadFileWS.Send();
                 });
 
                 getCloudUploadUrlWS.Send();
