@@ -18,8 +18,21 @@ namespace Android.Runtime
             lock (gate) {
                 long id = ++next;
                 peers [id] = new WeakReference (peer);
+                if (id % 4096 == 0)
+                    DropCollectedPeers ();
                 return new IntPtr (id);
             }
+        }
+
+        /// <summary>Forgets the handles of peers the garbage collector has taken.</summary>
+        static void DropCollectedPeers ()
+        {
+            var dead = new List<long> ();
+            foreach (var pair in peers)
+                if (!pair.Value.IsAlive)
+                    dead.Add (pair.Key);
+            foreach (long id in dead)
+                peers.Remove (id);
         }
 
         /// <summary>Makes a handle that refers to a value until it is deleted.</summary>
