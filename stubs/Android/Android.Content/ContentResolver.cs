@@ -20,13 +20,30 @@ namespace Android.Content
         {
         }
 
+        /// <summary>
+        /// The file a URI names: a file: URI, or a content: URI of the app's own file provider
+        /// (authority starting with the package name, first path segment "root").
+        /// </summary>
         static string PathOf (Android.Net.Uri uri)
+        {
+            string path = FileOf (uri);
+            if (path == null)
+                throw new Java.IO.FileNotFoundException ("No content provider: " + uri);
+            return path;
+        }
+
+        static string FileOf (Android.Net.Uri uri)
         {
             if (uri == null)
                 throw new ArgumentNullException (nameof (uri));
             if (uri.Scheme == null || uri.Scheme == SchemeFile)
                 return uri.Path;
-            throw new Java.IO.FileNotFoundException ("No content provider: " + uri);
+            if (uri.Scheme == SchemeContent && uri.Authority != null && uri.Authority.StartsWith (Android.App.AndroidHost.PackageName, StringComparison.Ordinal)) {
+                var segments = uri.PathSegments;
+                if (segments.Count > 1 && segments [0] == "root")
+                    return "/" + string.Join ("/", System.Linq.Enumerable.Skip (segments, 1));
+            }
+            return null;
         }
 
         public Stream OpenInputStream (Android.Net.Uri uri)
@@ -47,12 +64,35 @@ namespace Android.Content
 
         public string GetType (Android.Net.Uri url)
         {
-            if (url == null || (url.Scheme != null && url.Scheme != SchemeFile))
+            string path = url == null ? null : FileOf (url);
+            if (path == null)
                 return null;
-            return Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension (Path.GetExtension (url.Path).TrimStart ('.').ToLowerInvariant ());
+            return Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension (Path.GetExtension (path).TrimStart ('.').ToLowerInvariant ());
         }
 
-        public ICursor Query (Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => null;
+        /// <summary>For a file the resolver can reach: one row with its display name, size and type; otherwise no cursor.</summary>
+        public ICursor Query (Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
+        {
+            string path = uri == null ? null : FileOf (uri);
+            if (path == null || !File.Exists (path))
+                return null;
+            var all = new [] { "_display_name", "_size", "mime_type", "_data", "date_modified" };
+            var columns = projection ?? all;
+            var row = new object [columns.Length];
+            var info = new FileInfo (path);
+            for (int i = 0; i < columns.Length; i++) {
+                switch (columns [i]) {
+                case "_display_name": row [i] = info.Name; break;
+                case "_size": row [i] = info.Length; break;
+                case "mime_type": row [i] = GetType (uri); break;
+                case "_data": row [i] = info.FullName; break;
+                case "date_modified": row [i] = new DateTimeOffset (info.LastWriteTimeUtc).ToUnixTimeSeconds (); break;
+                }
+            }
+            var cursor = new MatrixCursor (columns);
+            cursor.AddRow (row);
+            return cursor;
+        }
         public Android.Net.Uri Insert (Android.Net.Uri url, ContentValues values) => null;
         public int Update (Android.Net.Uri uri, ContentValues values, string where, string[] selectionArgs) => 0;
 
