@@ -120,21 +120,21 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
         [DataMember(Name = "userTaskStepProps")]
         public UserTaskStepProperties userTaskStepProps { get; set; }
 
-        public bool ClaimRight { get; private set; }
+        public bool ClaimRight { get; set; }
 
-        public bool UnclaimRight { get; private set; }
+        public bool UnclaimRight { get; set; }
 
-        public bool ReassignRight { get; private set; }
+        public bool ReassignRight { get; set; }
 
-        public bool TeamOnlyReassignRight { get; private set; }
+        public bool TeamOnlyReassignRight { get; set; }
 
-        public bool EditDueDateRight { get; private set; }
+        public bool EditDueDateRight { get; set; }
 
-        public bool DirectApproveRight { get; private set; }
+        public bool DirectApproveRight { get; set; }
 
-        public bool DiscardDraftRight { get; private set; }
+        public bool DiscardDraftRight { get; set; }
 
-        public bool SaveDraftRight { get; private set; }
+        public bool SaveDraftRight { get; set; }
 
         /// <summary>
         /// Works out what the user may do with the task. An owner (or the holder of a draft) may

@@ -4,6 +4,7 @@ using System.Linq;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Util;
+using Obnevio.Mobile.Core.ViewModel.Login;
 using SQLite;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
@@ -24,6 +25,33 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
             Credentials = 0,
             ManualLoginFailed = 1,
             WebView = 2
+        }
+
+        public LoginProfile()
+        {
+        }
+
+        /// <summary>
+        /// A profile for the sign-in described by the parameter; no password is copied, since the
+        /// profile keeps passwords only encrypted.
+        /// </summary>
+        public LoginProfile(LoginParameter parameter)
+        {
+            if (parameter == null)
+            {
+                return;
+            }
+            Server = parameter.ServerUrl;
+            Repository = parameter.Repository;
+            Username = parameter.Username;
+            RepoUsername = parameter.RepoUsername;
+            FormsUsername = parameter.FormsUsername;
+            RememberMe = parameter.RememberMe;
+            IsDemo = parameter.DemoMode;
+            LoginType = parameter.LoginType;
+            LoginWithBiometrics = parameter.LoginWithBiometrics;
+            ShouldShowBiometricOptIn = parameter.ShouldShowBiometricOptIn;
+            UpdateContractFromRepository();
         }
 
         [PrimaryKey]

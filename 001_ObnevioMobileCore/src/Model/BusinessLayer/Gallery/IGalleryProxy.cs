@@ -28,7 +28,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Gallery
         /// Clears the selection of an album (0 for all albums); notify tells whether listeners
         /// hear of it.
         /// </summary>
-        void ClearSelectedPhotos(int albumId, bool notify);
+        void ClearSelectedPhotos(int albumId, bool notify = true);
 
         byte[] RetrievePhotoBinary(int photoId, Compression compression = Compression.None);
 
@@ -53,7 +53,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Gallery
         /// </summary>
         Task<byte[]> GetProcessedImageData(IImageProcessingRequest page, byte[] processedImage, int compression);
 
-        void ShowPhotoPicker(Action<List<NewDocumentImage>> imagesPicked);
+        /// <summary>
+        /// Lets the user pick photos; allowMultiple false picks one.
+        /// </summary>
+        void ShowPhotoPicker(Action<List<NewDocumentImage>> imagesPicked, bool allowMultiple = true);
 
         void ShowFilePicker(FileUploadedToForms request, Action<FileUploadedToForms> filesPicked, Action<FileUploadedToForms> canceled);
     }

@@ -271,10 +271,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
             return _fileHeaders.Keys.First(r => r.Equals(request)).NeedEncryption;
         }
 
-        public void RequestFile(FileCacheRequest request, Action<Result> success, Action<Error> error,
-                                Action<Progress> progress = null, bool runAsync = true, bool forceRefresh = false, bool preferCache = true)
+        public void RequestFile(FileCacheRequest request, Action<Result> success, Action<Error> error = null,
+                                Action<Progress> progress = null, bool runAsync = true, bool forceRefresh = false, bool preferCache = true, bool forceDownload = false)
         {
-            if (forceRefresh || !preferCache)
+            if (forceRefresh || forceDownload || !preferCache)
             {
                 RemoveFile(request, false);
             }

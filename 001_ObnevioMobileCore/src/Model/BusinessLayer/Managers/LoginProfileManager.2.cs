@@ -9,6 +9,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
         public enum LoginType
         {
             Credentials = 0,
+            Default = Credentials,
             WebLogin = 1,
             CloudSession = 2
         }

@@ -127,11 +127,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces
 
         /// <summary>
         /// Progress is optional. With runAsync false the request is not run in the background.
-        /// forceRefresh (or preferCache false) drops a cached copy first, so the file is fetched
-        /// again.
+        /// forceRefresh or forceDownload (or preferCache false) drops a cached copy first, so the file
+        /// is fetched again. Without an error callback failures are only dropped.
         /// </summary>
-        void RequestFile(FileCacheRequest request, Action<FileCacheManager.Result> success, Action<Error> error,
-            Action<FileCacheManager.Progress> progress = null, bool runAsync = true, bool forceRefresh = false, bool preferCache = true);
+        void RequestFile(FileCacheRequest request, Action<FileCacheManager.Result> success, Action<Error> error = null,
+            Action<FileCacheManager.Progress> progress = null, bool runAsync = true, bool forceRefresh = false, bool preferCache = true, bool forceDownload = false);
 
         /// <summary>
         /// Success gets a list of strings rather than Result objects, one per request.

@@ -219,7 +219,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces
         /// <param name="name">the preferred name</param>
         /// <param name="isDirectory">Is a directory is created?</param>
         /// <returns>suggested name for the create, copy or move</returns>
-        string GetSuggestedName(int parentId, string name, bool isDirectory);
+        string GetSuggestedName(int parentId, string name, bool isDirectory = false);
 
         /// <summary>
         /// Generate a temporary path corresponding to the current time stamp with specified name

@@ -135,7 +135,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
         /// name when no file of parentId has it (compared without case), else "name (2)",
         /// "name (3)" … before the extension of a file name.
         /// </summary>
-        public string GetSuggestedName(int parentId, string name, bool isDirectory)
+        public string GetSuggestedName(int parentId, string name, bool isDirectory = false)
         {
             var taken = new HashSet<string>((GetFiles(parentId) ?? new List<FileEntity>()).Select(f => f.Name ?? string.Empty), StringComparer.OrdinalIgnoreCase);
             if (!taken.Contains(name))
