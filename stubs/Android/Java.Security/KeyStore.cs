@@ -34,9 +34,14 @@ namespace Java.Security
 
         public static string DefaultType => "BKS";
 
-        public void Load (Java.IO.ISerializable param)
+        public void Load (ILoadStoreParameter param)
         {
             LoadCore ();
+        }
+
+        [Register ("java/security/KeyStore$LoadStoreParameter", "", "Java.Security.KeyStore/ILoadStoreParameterInvoker")]
+        public interface ILoadStoreParameter : IJavaObject
+        {
         }
 
         public void Load (System.IO.Stream stream, char[] password)
