@@ -40,7 +40,7 @@ namespace Javax.Net.Ssl
     [Register ("javax/net/ssl/HttpsURLConnection", DoNotGenerateAcw = true)]
     public abstract class HttpsURLConnection : Java.Net.HttpURLConnection
     {
-        static IHostnameVerifier defaultHostnameVerifier;
+        static IHostnameVerifier defaultHostnameVerifier = new StandardHostnameVerifier ();
 
         protected HttpsURLConnection (Java.Net.URL url)
             : base (url)
@@ -93,5 +93,44 @@ namespace Javax.Net.Ssl
         public static TrustManagerFactory GetInstance (string algorithm) => new TrustManagerFactory (algorithm);
         public void Init (Java.Security.KeyStore ks) { }
         public ITrustManager[] GetTrustManagers () => managers;
+    }
+
+    /// <summary>
+    /// The verifier Android uses by default: the host name must match a DNS name of the peer's
+    /// certificate (a leading "*." matches one label), or its common name when it has none.
+    /// </summary>
+    internal sealed class StandardHostnameVerifier : Java.Lang.Object, IHostnameVerifier
+    {
+        public bool Verify (string hostname, ISSLSession session)
+        {
+            if (string.IsNullOrEmpty (hostname) || session == null)
+                return false;
+            var certificates = session.GetPeerCertificates ();
+            if (certificates == null || certificates.Length == 0 || !(certificates [0] is X509Certificate leaf))
+                return false;
+            var names = new List<string> ();
+            var alternatives = leaf.SubjectAlternativeNames;
+            if (alternatives != null)
+                foreach (var entry in alternatives)
+                    if (entry.Count >= 2 && entry [0] is Java.Lang.Integer type && type.IntValue () == 2 && entry [1] is string dns)
+                        names.Add (dns);
+            if (names.Count == 0) {
+                string cn = leaf.Certificate2.GetNameInfo (System.Security.Cryptography.X509Certificates.X509NameType.SimpleName, false);
+                if (!string.IsNullOrEmpty (cn))
+                    names.Add (cn);
+            }
+            foreach (var name in names)
+                if (Matches (hostname.ToLowerInvariant (), name.ToLowerInvariant ()))
+                    return true;
+            return false;
+        }
+
+        static bool Matches (string host, string pattern)
+        {
+            if (!pattern.StartsWith ("*.", StringComparison.Ordinal))
+                return host == pattern;
+            string suffix = pattern.Substring (1);
+            return host.EndsWith (suffix, StringComparison.Ordinal) && host.IndexOf ('.') == host.Length - suffix.Length;
+        }
     }
 }
