@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using MvvmCross;
 using Newtonsoft.Json;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Util;
 using SQLite;
 
@@ -63,6 +65,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline
         }
 
         private string _displayName;
+        private OfflineFormEntity _offlineForm;
 
         [PrimaryKey]
         public int Id { get; set; }
@@ -73,8 +76,22 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline
         [Indexed]
         public int OfflineFormId { get; set; }
 
+        /// <summary>
+        /// The offline form this is an instance of, looked up by OfflineFormId unless one was set.
+        /// </summary>
         [Ignore]
-        public OfflineFormEntity OfflineForm { get; set; }
+        public OfflineFormEntity OfflineForm
+        {
+            get
+            {
+                if (_offlineForm == null && OfflineFormId != 0 && Mvx.IoCProvider.CanResolve<IOfflineFormManager>())
+                {
+                    return Mvx.IoCProvider.Resolve<IOfflineFormManager>().GetOfflineForm(OfflineFormId);
+                }
+                return _offlineForm;
+            }
+            set { _offlineForm = value; }
+        }
 
         /// <summary>
         /// The form data as posted (an encoded query string).
@@ -168,7 +185,22 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.Offline
         /// </summary>
         public string DisplayName
         {
-            get { return _displayName ?? OfflineForm?.DisplayName; }
+            get
+            {
+                if (_displayName != null)
+                {
+                    return _displayName;
+                }
+                try
+                {
+                    return OfflineForm?.DisplayName;
+                }
+                catch (NullReferenceException)
+                {
+                    // A task form without its worker resume has no name yet.
+                    return null;
+                }
+            }
             set { _displayName = value; }
         }
 
