@@ -124,7 +124,7 @@ namespace Obnevio.Mobile.Core.Operation
                                 // The task callback can run after IsDone below, so this operation
                                 // may already have left the queue when the results are shown.
                                 Mvx.IoCProvider.Resolve<ITaskManager>().PrepareTask(_operationToken,
-                                    isCompletedTask: async (status) =>
+                                    action: async (status) =>
                                     {
                                         if (!string.IsNullOrEmpty(status.Error))
                                         {

@@ -139,7 +139,7 @@ namespace Obnevio.Mobile.Core.Operation
                 }
                 if (ParentFolder != null)
                 {
-                    Mvx.IoCProvider.Resolve<IEntryListingManager>().RefreshListingsIfExist(ParentFolder.ListingID, token: null);
+                    Mvx.IoCProvider.Resolve<IEntryListingManager>().RefreshListingsIfExist(ParentFolder.ListingID, repoId: null);
                 }
 
                 // show a toast that the folder is being created.

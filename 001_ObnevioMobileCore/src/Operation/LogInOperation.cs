@@ -1,3 +1,4 @@
+using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
