@@ -292,14 +292,14 @@ namespace Obnevio.Mobile.Core.ViewModel
                 newContext.RepositoryId = entry.Entity.RepositoryID;
                 // The navigation callback stamps this listing's StackType onto the parameter
                 // before navigating. A null parameter is passed through unchanged.
-                var op = OpenEntryOperation.OpenEntry(entry, newContext, doNotAddToRoot: false, new Action<Type, ContentViewModelParameter>((type, param) =>
+                var op = OpenEntryOperation.OpenEntry(entry, newContext, ignorePreviousOperation: false, new Action<Type, ContentViewModelParameter>((type, param) =>
                 {
                     if (param != null)
                     {
                         param.StackType = StackType;
                     }
                     NavigatePublicWithTypeCast<ContentViewModelParameter>(type, param);
-                }), doNotWaitForOIDResponse: true, forceOpenEntryInOfflineMode: OpenEntryInOfflineMode);
+                }), offline: OpenEntryInOfflineMode);
                 // Only documents wait for the operation to finish before being highlighted.
                 // Folders are never highlighted here. If the wait returns false, the highlight
                 // stays as it was.

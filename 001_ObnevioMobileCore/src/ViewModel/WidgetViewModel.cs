@@ -103,7 +103,7 @@ namespace Obnevio.Mobile.Core.ViewModel
                 {
                     FromWidget = true,
                     IsOfflineFile = !Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn,
-                    SuggestedName = Mvx.IoCProvider.Resolve<IOfflineFileManager>().GetSuggestedName(GetCurrentFolderId(), UI_NEW_DOCUMENT, isChooseFile: false),
+                    SuggestedName = Mvx.IoCProvider.Resolve<IOfflineFileManager>().GetSuggestedName(GetCurrentFolderId(), UI_NEW_DOCUMENT, isDirectory: false),
                     ParentFolderId = GetCurrentFolderId()
                 });
             };
@@ -129,7 +129,7 @@ namespace Obnevio.Mobile.Core.ViewModel
                     {
                         FromWidget = true,
                         IsOfflineFile = !Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn,
-                        SuggestedName = Mvx.IoCProvider.Resolve<IOfflineFileManager>().GetSuggestedName(GetCurrentFolderId(), UI_NEW_DOCUMENT, isChooseFile: false),
+                        SuggestedName = Mvx.IoCProvider.Resolve<IOfflineFileManager>().GetSuggestedName(GetCurrentFolderId(), UI_NEW_DOCUMENT, isDirectory: false),
                         ParentFolderId = GetCurrentFolderId()
                     });
                 });
@@ -392,11 +392,11 @@ namespace Obnevio.Mobile.Core.ViewModel
                             Operation.OpenEntryOperation.OpenEntry(
                             Mvx.IoCProvider.Resolve<IContextManager>().RootEntry,
                             context,
-                            moveFolderContext: false,
-                            openEntryViewAction: (type, parameter) =>
+                            false,
+                            (type, parameter) =>
                             {
                                 NavigatePublicWithTypeCast<ContentViewModelParameter>(type, parameter);
-                            }, setBackAsParentFolder: true, isBackFromViewer: true);
+                            });
                         }
                     }
                 };

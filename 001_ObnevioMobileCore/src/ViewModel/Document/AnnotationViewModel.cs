@@ -328,7 +328,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
         {
             // Only annotation refreshes affect the show or hide state, so other refresh kinds are
             // ignored.
-            if (eventArgs is DocumentAnnotationRefreshedEventArgs annoEventArgs && annoEventArgs.RefreshedObject == RefreshableObjectType.Annotation)
+            if (eventArgs is DocumentAnnotationRefreshedEventArgs annoEventArgs && annoEventArgs.RefreshedObject == DocumentAnnotationRefreshedEventArgs.RefreshedObjectType.AnnotationList)
             {
                 RaisePropertyChanged(() => ShouldBurnOnAnnotation);
                 RaisePropertyChanged(() => AnnotationSwitchString);

@@ -378,7 +378,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
 
             switch (annotationEventArgs.RefreshedObject)
             {
-                case DocumentAnnotationRefreshed.DocumentAnnotationCleared:
+                case DocumentAnnotationRefreshedEventArgs.RefreshedObjectType.AnnotationList:
                     {
                         SelectedAnnotationInfo = null;
                         RaisePropertyChanged(() => ShouldBurnOnAnnotation);

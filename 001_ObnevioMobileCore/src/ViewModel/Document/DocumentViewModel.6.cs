@@ -222,16 +222,16 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             
             // This runs when the server responds. The reason dialog and the push happen only here,
             // after the rectangles are known.
-            ResponseCallBack<RectangleInfo[]> callBack = async (request, response) =>
+            ResponseCallBack<RectangleInfo[]> callBack = async (request) =>
             {
-                if (request.IsError || response == null)
+                if (request.HasError || request.ResponseData == null)
                 {
                     return;
                 }
 
-                RectangleInfo[] rectangles = response;
+                RectangleInfo[] rectangles = request.ResponseData;
 
-                newBlock.MoreInfoObject.Rectangles = rectangles;                
+                ((BlockAnnotationInfo)newBlock.MoreInfoObject).Rectangles = rectangles;                
 
                 bool redact = type == AnnotationType.Redaction;
                 bool hasAnnotationReasons = Mvx.IoCProvider.Resolve<IUserSettingsManager>().HasAnnotationReasons;

@@ -617,7 +617,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
 
                 if (Mvx.IoCProvider.Resolve<IEntryManager>().HighlightedEntry != null)
                 {
-                    var targetEntry = Mvx.IoCProvider.Resolve<IEntryManager>().HighlightedEntry.GetTargetEntry();
+                    var targetEntry = Mvx.IoCProvider.Resolve<IEntryManager>().HighlightedEntry.GetTargetEntry(true);
                     // The highlight is cleared only when it points at this document's entry or at
                     // a shortcut whose target is it.
                     if (targetEntry?.Entity == _document.Entry.Entity)

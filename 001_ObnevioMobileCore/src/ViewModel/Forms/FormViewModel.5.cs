@@ -598,7 +598,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
 
         private void UploadFromRepositoryImage(Entry document, string field, string org, string uqid, int idx)
         {
-            var printOp = Operation.PrintOperation.PrintDocument(document.Entity.EntryID, true, true, (int)PageType.ImageableContent, true);
+            var printOp = Operation.PrintOperation.PrintDocument(document.Entity.EntryID, true, true, (int)Operation.PrintType.TIFF, true);
             printOp.CustomAction = async (mimeType, extension, url, filename) =>
             {
                 var file = new FileUploadedToForms
@@ -624,7 +624,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
 
         private void UploadFromRepositoryText(Entry document, string field, string org, string uqid, int idx)
         {
-            var printOp = Operation.PrintOperation.PrintDocument(document.Entity.EntryID, true, true, (int)PageType.TextableContent, true);
+            var printOp = Operation.PrintOperation.PrintDocument(document.Entity.EntryID, true, true, (int)Operation.PrintType.Text, true);
             printOp.CustomAction = async (mimeType, extension, url, filename) =>
             {
                 var file = new FileUploadedToForms

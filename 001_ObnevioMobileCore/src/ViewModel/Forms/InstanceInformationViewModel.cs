@@ -478,15 +478,15 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
             {
                 switch (MainInstance.Status)
                 {
-                    case (int)StatusList.Completed:
+                    case (int)MainInstanceStatus.Complete:
                         statusList.Add(new ProcessStatusEntry(Strings.UI_PROCESS_COMPLETED, "complete", MainInstance.EndDate?.ToString()));
 
                         break;
-                    case (int)StatusList.Cancelled:
+                    case (int)MainInstanceStatus.Canceled:
                         statusList.Add(new ProcessStatusEntry(Strings.UI_PROCESS_CANCELED, "cancelled", MainInstance.EndDate?.ToString()));
                         break;
-                    case (int)StatusList.Error:
-                    case (int)StatusList.Terminated:
+                    case (int)MainInstanceStatus.TerminatedByError:
+                    case (int)MainInstanceStatus.TerminatedByEndEvent:
                         statusList.Add(new ProcessStatusEntry(Strings.UI_PROCESS_TERMINATED, "cancelled", MainInstance.EndDate?.ToString()));
                         break;
                 }

@@ -241,7 +241,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                 toSet = ToSet,
                 sourceId = SourceEntryId,
                 targetId = TargetEntryId,
-                type = DirtyType.Add
+                type = (int)LinkChangeType.Add
             };
             List<LinkChangeInfo> list = new List<LinkChangeInfo>();
             list.Add(item3);

@@ -365,7 +365,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                         {
                             Mvx.IoCProvider.Resolve<IErrorReporter>().ReportError(Strings.MSG_ENTRY_LOCKED, (result) => { });
                         }
-                    },checkedoutToOthers:false);
+                    },lockEdoc:false);
                     IsEditing = true;
                 });
             }
@@ -399,12 +399,12 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                                 UpdateMetadataRequest.MetadataChanges.VersionChangeInfo info = new UpdateMetadataRequest.MetadataChanges.VersionChangeInfo
                                 {
                                     versionNum = (int)VersionNumber,
-                                    type = (int)VersionChangeType.REVERT_VERSION,
+                                    type = (int)UpdateMetadataRequest.MetadataChanges.VersionUpdateType.Revert,
                                     comment = string.Format(Strings.VERSION_HISTORY_REVERT_COMMENT, VersionNumber)
                                 };
                                 UpdateVersionHistoryMetadata(info);
 
-                            },checkedoutToOthers:false);
+                            },lockEdoc:false);
                         }
                     });
                 });
@@ -457,13 +457,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                     UpdateMetadataRequest.MetadataChanges.VersionChangeInfo info = new UpdateMetadataRequest.MetadataChanges.VersionChangeInfo
                     {
                         versionNum = (int)VersionNumber,
-                        type = (int)VersionChangeType.DELETE_VERSION,
+                        type = (int)UpdateMetadataRequest.MetadataChanges.VersionUpdateType.Remove,
                         comment = comment,
                         ReasonID = reasonId
                     };
                     UpdateVersionHistoryMetadata(info);
                 }
-            }, checkedoutToOthers: false);
+            }, lockEdoc: false);
         }
 
         private void CheckDeleteReasons()
@@ -513,7 +513,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                     UpdateMetadataRequest.MetadataChanges.VersionChangeInfo info = new UpdateMetadataRequest.MetadataChanges.VersionChangeInfo
                     {
                         versionNum = (int)VersionNumber,
-                        type = (int)VersionChangeType.EDIT
+                        type = (int)UpdateMetadataRequest.MetadataChanges.VersionUpdateType.Update
                     };
                     // Blank or whitespace-only comment and label are left unset rather than sent
                     // as empty values.

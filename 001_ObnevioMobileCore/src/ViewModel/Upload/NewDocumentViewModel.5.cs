@@ -408,7 +408,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                 // suggestion is looked up with 0 as its first argument.
                 if (_offlineFileManager.GetFile(Request.OfflineFileId).Name != DocumentName)
                 {
-                    var suggestedName = _offlineFileManager.GetSuggestedName(0, DocumentName);
+                    var suggestedName = _offlineFileManager.GetSuggestedName(0, DocumentName, false);
                     if (suggestedName != DocumentName)
                     {
                         StopIndicating();
@@ -478,7 +478,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
             }
             else if (Request.IsOfflineFile)
             {
-                var suggestedName = _offlineFileManager.GetSuggestedName(_offlineFileSavedParentId, DocumentName);
+                var suggestedName = _offlineFileManager.GetSuggestedName(_offlineFileSavedParentId, DocumentName, false);
                 if (suggestedName != DocumentName)
                 {
                     StopIndicating();
@@ -534,7 +534,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
             {
                 if (_offlineFileManager.GetFile(Request.OfflineFileId).Name != DocumentName)
                 {
-                    DocumentName = _offlineFileManager.GetSuggestedName(_offlineFileSavedParentId, DocumentName);
+                    DocumentName = _offlineFileManager.GetSuggestedName(_offlineFileSavedParentId, DocumentName, false);
                     _offlineFileManager.RenameFile(Request.OfflineFileId, DocumentName);
                 }
 
@@ -591,7 +591,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
             }
             else if (Request.IsOfflineFile)
             {
-                DocumentName = _offlineFileManager.GetSuggestedName(_offlineFileSavedParentId, DocumentName);
+                DocumentName = _offlineFileManager.GetSuggestedName(_offlineFileSavedParentId, DocumentName, false);
                 if (_newDocument == null)
                     return;
                 FileEntity newFile = null;
