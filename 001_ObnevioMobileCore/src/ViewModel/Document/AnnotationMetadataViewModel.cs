@@ -424,7 +424,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                 }
                 // The timer fires once, 500 ms after the last keystroke; each new edit cancels and
                 // replaces the previous timer, so only a pause in typing saves the comment.
-                _commentTimer = new PclTimer(new TimerCallback(state =>
+                _commentTimer = new PclTimer(new System.Threading.TimerCallback(state =>
                 {
                     SaveComment();
                 }), null, 500, 0);

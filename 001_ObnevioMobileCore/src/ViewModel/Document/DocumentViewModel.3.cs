@@ -123,7 +123,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                         annotationrequests = rects
                     }
                 };
-                if ((await wsObj.SendAsync()) == EntryWSStatus.OK)
+                if ((await wsObj.SendAsync()) == false)
                 {
                     //Using coordinates to get Start AND End position. 
                     List<BlockAnnotationInfo> rangeInfos = wsObj.ResponseData;
@@ -188,7 +188,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             // On success, ClearChanges runs right after UnlockEntry is started and does not wait
             // for its callback. The progress dialog closes only when the annotation refresh inside
             // the callback completes.
-            if ((await wsSave.SendAsync()) == EntryWSStatus.OK)
+            if ((await wsSave.SendAsync()) == false)
             {
                 Action<bool> callback = (success) =>
                 {

@@ -189,7 +189,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
 				return;
 			}
 			
-			if (e is MetadataUpdateEventArgs && ((MetadataUpdateEventArgs)e).UpdateType == MetadataUpdateEventArgs.MetadataUpdateType.AllMetadata)
+			if (e is MetadataUpdateEventArgs && ((MetadataUpdateEventArgs)e).UpdateType == MetadataUpdateEventArgs.MetadataUpdateType.All)
 			{
 				Initialized = _metadata.Properties!=null;
 				RaisePropertyChanged(()=>Initialized);

@@ -103,7 +103,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
         {
             // Recomputes keep-history with the same rule as OldStart: the user setting wins over
             // the note flag.
-            if (e.PropertyName == nameof(AnnotationInfo.KeepHistory))
+            if (e.PropertyName == nameof(StickyNoteAnnotationInfo.KeepHistory))
             {
                 _keepHistory = Mvx.IoCProvider.Resolve<Model.BusinessLayer.Managers.Interfaces.IUserSettingsManager>().SaveStickyNoteHistory == true ||
                     ((StickyNoteAnnotationInfo)_annotationInfo.MoreInfoObject).KeepHistory;

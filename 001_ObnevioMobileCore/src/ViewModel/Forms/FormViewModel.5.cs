@@ -519,7 +519,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
 
             if (!folderListing.Initialized)
             {
-                folderListing.DownloadPage();
+                folderListing.DownloadPage(0);
             }
 
             folderPicker.Init(new EntryListingViewModelParameter

@@ -113,7 +113,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
             InternalListing = Mvx.IoCProvider.Resolve<IFormManager>().SharedMainInstanceListing;
             // The first time tabs are shown, the list opens on StartedByMe with that type's
             // default sort.
-            if (ShouldShowTabs && InternalListing.Type == MainInstanceListing.ListType.Unknown)
+            if (ShouldShowTabs && InternalListing.Type == MainInstanceListing.ListType.General)
             {
                 InternalListing.Type = MainInstanceListing.ListType.StartedByMe;
                 InternalListing.CurrentSortType = InternalListing.DefaultSortType;
