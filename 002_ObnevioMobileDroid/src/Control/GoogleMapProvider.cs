@@ -74,7 +74,7 @@ namespace Obnevio.Mobile.Droid.Control
 		{
 			get
 			{
-				return MapProviderType.GoogleMaps;
+				return MapProviderType.Google;
 			}
 		}
 

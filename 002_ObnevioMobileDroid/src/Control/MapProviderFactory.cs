@@ -14,7 +14,7 @@ namespace Obnevio.Mobile.Droid.Control
 
             switch (mapProviderType)
             {
-                case MapProviderType.GoogleMaps:
+                case MapProviderType.Google:
                     return new GoogleMapProvider(context);
                 case MapProviderType.Esri:
                     return new EsriMapsProvider(context);

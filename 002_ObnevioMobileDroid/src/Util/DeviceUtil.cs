@@ -397,16 +397,16 @@ namespace Obnevio.Mobile.Droid.Util
 
             switch (perm)
             {
-                case CorePermission.StorageWrite:
+                case CorePermission.WriteStorage:
                     permissionString = Android.Manifest.Permission.WriteExternalStorage;
                     break;
-                case CorePermission.Biometry:
+                case CorePermission.UseFingerprint:
                     permissionString = Android.Manifest.Permission.UseFingerprint;
                     break;
                 case CorePermission.Camera:
                     permissionString = Android.Manifest.Permission.Camera;
                     break;
-                case CorePermission.PhotoLibrary:
+                case CorePermission.ReadMediaImages:
                     // From API 33 (Tiramisu) on, photo access uses the media-images permission
                     // instead of external storage read.
                     permissionString = Build.VERSION.SdkInt >= BuildVersionCodes.Tiramisu ? Android.Manifest.Permission.ReadMediaImages : Android.Manifest.Permission.ReadExternalStorage;

@@ -113,13 +113,13 @@ namespace Obnevio.Mobile.Droid.Util
         {
             switch (font)
             {
-                case SignatureFont.Alex:
+                case SignatureFont.AlexBrush:
                     return "Fonts/AlexBrush-Regular.ttf";
-                case SignatureFont.Dashing:
+                case SignatureFont.Dashley:
                     return "Fonts/Dashley.ttf";
-                case SignatureFont.Grazing:
+                case SignatureFont.Graziano:
                     return "Fonts/Graziano.ttf";
-                case SignatureFont.Kristing:
+                case SignatureFont.Kristi:
                     return "Fonts/Kristi.ttf";
                 default:
                     return null;
@@ -130,19 +130,19 @@ namespace Obnevio.Mobile.Droid.Util
         {
             switch (font)
             {
-                case SignatureFont.Alex:
+                case SignatureFont.AlexBrush:
                 {
                     return "AlexBrush-Regular";
                 }
-                case SignatureFont.Dashing:
+                case SignatureFont.Dashley:
                 {
                     return "Dashley";
                 }
-                case SignatureFont.Grazing:
+                case SignatureFont.Graziano:
                 {
                     return "Graziano";
                 }
-                case SignatureFont.Kristing:
+                case SignatureFont.Kristi:
                 {
                     return "Kristi";
                 }

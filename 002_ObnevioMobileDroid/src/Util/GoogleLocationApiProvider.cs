@@ -17,7 +17,7 @@ namespace Obnevio.Mobile.Droid.Util
         public bool SupportGeoCoding => Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsConnectingToCloud ||
                             !string.IsNullOrWhiteSpace(Mvx.IoCProvider.Resolve<IUserSettingsManager>().GoogleAPIKey);
 
-        public MapProviderType ProviderType => MapProviderType.GoogleMaps;
+        public MapProviderType ProviderType => MapProviderType.Google;
 
         public async Task<Tuple<double, double, string>> DoGeoSearchAsync(string searchString, Tuple<double, double> referencePoint)
         {

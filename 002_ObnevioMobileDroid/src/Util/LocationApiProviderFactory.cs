@@ -16,7 +16,7 @@ namespace Obnevio.Mobile.Droid.Util
         public ILocationApiProvider GetLocationApiProvider()
         {
             var currentMapProviderType = Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurrentMapProvider;
-            if (currentMapProviderType == MapProviderType.GoogleMaps)
+            if (currentMapProviderType == MapProviderType.Google)
             {
                 // This uses the same condition as GoogleLocationApiProvider.SupportGeoCoding.
                 if(Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsConnectingToCloud || 

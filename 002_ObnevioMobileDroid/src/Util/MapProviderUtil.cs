@@ -16,8 +16,8 @@ namespace Obnevio.Mobile.Droid.Util
             var accessibleMapProviders = new List<MapProviderType>();
             if (SupportMapProvider(MapProviderType.Esri))
                 accessibleMapProviders.Add(MapProviderType.Esri);
-            if (SupportMapProvider(MapProviderType.GoogleMaps))
-                accessibleMapProviders.Add(MapProviderType.GoogleMaps);
+            if (SupportMapProvider(MapProviderType.Google))
+                accessibleMapProviders.Add(MapProviderType.Google);
             return accessibleMapProviders;
         }
 
@@ -30,7 +30,7 @@ namespace Obnevio.Mobile.Droid.Util
         {
             switch (type)
             {
-                case MapProviderType.GoogleMaps:
+                case MapProviderType.Google:
                     return true;
                 case MapProviderType.Esri:
                     // Esri also needs Jelly Bean or later and valid Esri settings.

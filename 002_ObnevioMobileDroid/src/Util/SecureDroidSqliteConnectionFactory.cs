@@ -20,7 +20,7 @@ namespace Obnevio.Mobile.Droid.Util
             string completeDatabasePath = appendPlatformPath ? GetPlattformDatabasePath(config.DatabaseName) : config.DatabaseName;
             // The password and cipher travel in the database path itself in the form
             // :ceAES:password:path, so the password must not contain a colon.
-            if (cerod_mode == OfflineLookupTableHeader.Cerod.cerodAES)
+            if (cerod_mode == OfflineLookupTableHeader.Cerod.AES)
             {
                 completeDatabasePath = ":ceAES:" + password + ":" + completeDatabasePath;
             }

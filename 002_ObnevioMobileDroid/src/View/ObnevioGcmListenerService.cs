@@ -87,7 +87,7 @@ namespace Obnevio.Mobile.Droid.View
                     // processing nor a tray entry.
                     if (viewModel.ShouldIgnoreNotification) return;
 
-                    viewModel.ProcessNotificationCommand.Execute();
+                    viewModel.ProcessNotificationCommand.Execute(null);
 
                     if (viewModel.NeedVisualNotification)
                     {

@@ -193,7 +193,7 @@ namespace Obnevio.Mobile.Droid.View
 
         private void BiometricsToggle_Clicked(object sender, EventArgs args)
         {
-            ViewModel.ToggleBiometricsCommand.Execute();
+            ViewModel.ToggleBiometricsCommand.Execute(null);
         }
 
         private void BiometricsToggle_IsCheckedChanged(object sender, EventArgs args)

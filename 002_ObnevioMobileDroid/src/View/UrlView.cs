@@ -205,7 +205,7 @@ namespace Obnevio.Mobile.Droid.View
                         UrlViewModel.Queue(new ImportEdocContext
                         {
                             FileName = filename,
-                            Type = ImportContextType.Briefcase,
+                            Type = ImportContextType.BriefCase,
                             Path = uri.ToString(),
                             ParentId = -1,
                             MimeType = mimeType,

@@ -261,7 +261,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                                             {
                                                 using (StreamReader reader = new StreamReader(memoryStream))
                                                 {
-                                                    _text = reader.GetTextWithinLimitFromStreamReader();
+                                                    _text = BaseStreamUtil.GetTextWithinLimitFromStreamReader(reader);
                                                 }
                                             }
                                         }
@@ -271,7 +271,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                                             {
                                                 using (var streamReader = new StreamReader(stream))
                                                 {
-                                                    _text = streamReader.GetTextWithinLimitFromStreamReader();
+                                                    _text = BaseStreamUtil.GetTextWithinLimitFromStreamReader(streamReader);
                                                 }
                                             }
                                         }

@@ -292,7 +292,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             }
 
             /// otherwise use Google
-            Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurrentMapProvider = MapProviderType.GoogleMap;
+            Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurrentMapProvider = MapProviderType.Google;
         }
 
         /// <summary>

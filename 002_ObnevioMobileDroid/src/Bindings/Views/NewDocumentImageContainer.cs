@@ -21,6 +21,7 @@ using static Android.Provider.MediaStore;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+    using View = Android.Views.View;
     using Context = Android.Content.Context;
     /// <summary>
     /// Holds the page image with the signature and cropping overlays stacked above it, all sized to

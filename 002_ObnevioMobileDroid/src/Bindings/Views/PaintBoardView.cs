@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
 using Android.Views;
+using PointF = System.Drawing.PointF;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {

@@ -22,6 +22,7 @@ using MvvmCross.Platforms.Android;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
+  using View = Android.Views.View;
   /// <summary>
   /// A ViewGroup that renders PDF document.
   /// </summary>

@@ -28,7 +28,7 @@ namespace Obnevio.Mobile.Droid.View.BusinessProcess
             {
                 // Reloads details on every resume, so changes made elsewhere appear when the panel
                 // returns.
-                ViewModel.RefreshCommand.Execute();
+                ViewModel.RefreshCommand.Execute(null);
             }
         }
     }

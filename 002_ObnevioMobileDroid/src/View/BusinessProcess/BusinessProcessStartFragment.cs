@@ -47,7 +47,7 @@ namespace Obnevio.Mobile.Droid.View.BusinessProcess
             // placements close the side panels through the parent container.
             if (Placement == FragmentPlacement.FullScreen || Placement == FragmentPlacement.Dialog)
             {
-                ViewModel.BPStartCloseCommand.Execute();
+                ViewModel.BPStartCloseCommand.Execute(null);
             }
             else if (Placement == FragmentPlacement.EmbeddedFullScreen || Placement == FragmentPlacement.Sidepanel)
             {

@@ -289,7 +289,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog
 
                     toast = new Toast(Application.Context)
                     {
-                        Duration = duration,
+                        Duration = (ToastLength)duration,
                         View = rootView
                     };
 

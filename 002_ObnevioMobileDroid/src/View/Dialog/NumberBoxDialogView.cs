@@ -64,7 +64,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog
                     {
                         var imm = (InputMethodManager)Application.Context.GetSystemService(Context.InputMethodService);
                         imm.HideSoftInputFromWindow(_editText.WindowToken, HideSoftInputFlags.None);
-                        ViewModel.OKCommand.Execute();
+                        ViewModel.OKCommand.Execute(null);
                     }
                     // Done is always consumed here, even when parsing failed, so the system does
                     // not act on it as well.

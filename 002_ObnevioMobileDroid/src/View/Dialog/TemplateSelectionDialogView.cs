@@ -34,7 +34,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog
             {
                 // Tapping the box is forwarded to the view model so it can react to the user
                 // starting to type.
-                this.ViewModel.FocusCommand.Execute();
+                this.ViewModel.FocusCommand.Execute(null);
             };
             textBox.EditorAction += (o, e) =>
             {

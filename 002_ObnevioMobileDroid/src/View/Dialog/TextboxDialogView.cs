@@ -37,7 +37,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog {
                 case TextboxType.Email:
                 _editText.InputType = InputTypes.TextVariationEmailAddress | InputTypes.ClassText;
                 break;
-                case TextboxType.Numeric:
+                case TextboxType.Number:
                 _editText.InputType = InputTypes.ClassNumber;
                 break;
                 case TextboxType.Password:
@@ -56,7 +56,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog {
             // Any editor action, including Enter, submits, but only while OK is enabled, so
             // invalid input cannot be confirmed from the keyboard.
             if (ViewModel.OKEnabled) {
-                ViewModel.OKCommand.Execute();
+                ViewModel.OKCommand.Execute(null);
             }
         }
 
@@ -86,11 +86,11 @@ namespace Obnevio.Mobile.Droid.View.Dialog {
 
             if (v == _cancelButton) {
                 if (ViewModel.CancelEnabled) {
-                    ViewModel.CancelCommand.Execute();
+                    ViewModel.CancelCommand.Execute(null);
                 }
             } else if (v == _okButton) {
                 if (ViewModel.OKEnabled) {
-                    ViewModel.OKCommand.Execute();
+                    ViewModel.OKCommand.Execute(null);
                 }
             }
         }

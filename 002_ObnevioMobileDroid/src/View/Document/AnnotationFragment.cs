@@ -142,7 +142,7 @@ namespace Obnevio.Mobile.Droid.View.Document
                 {
                     Activity.RunOnUiThread(() =>
                     {
-                        GetDocumentFragment()?.ViewModel.CreateAnnotationCommand.Execute();
+                        GetDocumentFragment()?.ViewModel.CreateAnnotationCommand.Execute(null);
                     });
                 };
 

@@ -800,8 +800,8 @@ if ($('.answers-forms-submit').length > 0)
                 captureAudioIntent.PutExtra(MediaStore.ExtraOutput, FileProvider.GetUriForFile(Application.Context, "com.obnevio.mobile.droid", new File(AudioPath)));
 
 
-                Intent FileIntent = new Intent(Intent.ActionGetContent);
-                FileIntent.AddCategory(Intent.CategoryOpenable);
+                Intent FileIntent = new Intent(Android.Content.Intent.ActionGetContent);
+                FileIntent.AddCategory(Android.Content.Intent.CategoryOpenable);
                 FileIntent.SetType("*/*");
                 Intent Intent = Intent.CreateChooser(FileIntent, BaseApp.GetString("UI_CHOOSE_AN_ACTION", ""));
 

@@ -106,7 +106,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 		/// </summary>
 		void ShowSortOption(object sender, EventArgs e)
 		{
-			ViewModel.ShowSortOptionsCommand.Execute();
+			ViewModel.ShowSortOptionsCommand.Execute(null);
 		}
 
 		/// <summary>
@@ -169,7 +169,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
 
 			_refreshButton = View.FindViewById<ImageButton>(Resource.Id.refreshImageButton);
-			_refreshButton.Click += (s, e) => ViewModel.RefreshCommand.Execute();
+			_refreshButton.Click += (s, e) => ViewModel.RefreshCommand.Execute(null);
 
 			var searchButton = View.FindViewById<ImageButton>(Resource.Id.searchImageButton);
 			_moreButton = View.FindViewById<ImageButton>(Resource.Id.moreImageButton);

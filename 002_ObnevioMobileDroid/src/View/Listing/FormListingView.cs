@@ -20,6 +20,7 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 
 namespace Obnevio.Mobile.Droid.View.Listing
 {
+	using Context = Android.Content.Context;
 	/// <summary>
 	/// Form listing screen with a search bar; it feeds a grid adapter and handles showing and
 	/// hiding the soft keyboard.

@@ -293,7 +293,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             if (ViewModel != null)
             {
                 ViewModel.GroupedListingRefreshed += ViewModelOnGroupedListingRefreshed;
-                ViewModel.RefreshCommand.Execute();
+                ViewModel.RefreshCommand.Execute(null);
                 ViewModel.EnsureAuthenticated();
             }
         }
@@ -440,7 +440,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
         }
         private void RefreshButtonOnClick(object s, EventArgs e)
         {
-            ViewModel?.RefreshCommand?.Execute();
+            ViewModel?.RefreshCommand?.Execute(null);
         }
 
         private void OnTakePhotoButtonClicked(object sender, EventArgs args)

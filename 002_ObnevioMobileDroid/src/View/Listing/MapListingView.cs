@@ -33,6 +33,7 @@ using Obnevio.Mobile.Core.Util;
 
 namespace Obnevio.Mobile.Droid.View.Listing
 {
+    using Context = Android.Content.Context;
     using View = Android.Views.View;
 
     public class MapListingView : EntryListingView<MapListingViewModel, SearchListing>, TextView.IOnEditorActionListener,AdapterView.IOnItemClickListener
@@ -292,7 +293,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
             private void SearchBoxOnItemClick(object sender, AdapterView.ItemClickEventArgs itemClickEventArgs)
             {
-                ViewModel.SearchSuggestionItemClickCommand.Execute();
+                ViewModel.SearchSuggestionItemClickCommand.Execute(null);
                 _searchBox.ClearFocus();
             }
 
@@ -495,12 +496,12 @@ namespace Obnevio.Mobile.Droid.View.Listing
                     {
                         if (v == _searchBox)
                         {
-                            ViewModel.StartSearchCommand.Execute();
+                            ViewModel.StartSearchCommand.Execute(null);
                             return true;
                         }
                         else if (v == _locationEditText)
                         {
-                            ViewModel.StartSearchCommand.Execute();
+                            ViewModel.StartSearchCommand.Execute(null);
                             return true;
                         }
                     }
@@ -515,7 +516,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
         /// </summary>
         public void OnItemClick(AdapterView parent, View view, int position, long id)
         {
-            ViewModel.StartSearchCommand.Execute();
+            ViewModel.StartSearchCommand.Execute(null);
         }
     }
 }

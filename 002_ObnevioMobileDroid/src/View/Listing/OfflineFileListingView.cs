@@ -13,6 +13,7 @@ using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using MvvmCross;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
 using System;
 using Application = Android.App.Application;
 
@@ -186,9 +187,9 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 _groupListView.AddFooterView(_footerView, null, false);
             }
 
-            if(Adapter != null)
+            if(ActiveAdapter != null)
             {
-                Adapter.NotifyDataSetChanged();
+                ActiveAdapter.NotifyDataSetChanged();
             }
         }
 

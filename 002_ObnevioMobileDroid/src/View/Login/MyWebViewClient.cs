@@ -195,7 +195,7 @@ namespace Obnevio.Mobile.Droid.View.Login
             // biometrics.
             if (url != null && url == ViewModel.BiometricEventHandlerUrl)
             {
-                ViewModel.BiometricLoginCommand.Execute();
+                ViewModel.BiometricLoginCommand.Execute(null);
                 return true;
             }
 
@@ -305,7 +305,7 @@ namespace Obnevio.Mobile.Droid.View.Login
                         && _currDomain != newDomain)
                     {
                         _currDomain = newDomain;
-                        ViewModel.BiometricLoginCommand.Execute();
+                        ViewModel.BiometricLoginCommand.Execute(null);
                     }
                 }
             }
@@ -329,7 +329,7 @@ namespace Obnevio.Mobile.Droid.View.Login
                     && _currDomain != newDomain)
                 {
                     _currDomain = newDomain;
-                    ViewModel.BiometricLoginCommand.Execute();
+                    ViewModel.BiometricLoginCommand.Execute(null);
                 }
             }
             else if (ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ForgotPasswordDSConnect
@@ -338,7 +338,7 @@ namespace Obnevio.Mobile.Droid.View.Login
                     && _currDomain != newDomain)
             {
                 _currDomain = newDomain;
-                ViewModel.BiometricLoginCommand.Execute();
+                ViewModel.BiometricLoginCommand.Execute(null);
             }
 
             // Cookies are cleared only after a session key is found, and only when no forms

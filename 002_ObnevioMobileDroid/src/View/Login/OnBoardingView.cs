@@ -90,7 +90,7 @@ namespace Obnevio.Mobile.Droid.View.Login
         }
         private void OnLoginButtonLongClick(object sender, Android.Views.View.LongClickEventArgs longClickEventArgs)
         {
-            ViewModel.OpenDebugWebViewCommand.Execute();
+            ViewModel.OpenDebugWebViewCommand.Execute(null);
         }
         protected override void OnViewModelSet()
         {
@@ -164,7 +164,7 @@ namespace Obnevio.Mobile.Droid.View.Login
             inputManager.HideSoftInputFromWindow(_loginButton.WindowToken, HideSoftInputFlags.None);
 
             if (ViewModel.CanNext)
-                ViewModel.NextCommand.Execute();
+                ViewModel.NextCommand.Execute(null);
         }
         #endregion
 
@@ -178,7 +178,7 @@ namespace Obnevio.Mobile.Droid.View.Login
                 inputManager.HideSoftInputFromWindow(v.WindowToken, HideSoftInputFlags.None);
 
                 if (ViewModel.CanNext)
-                    ViewModel.NextCommand.Execute();
+                    ViewModel.NextCommand.Execute(null);
 
                 return true;
             }

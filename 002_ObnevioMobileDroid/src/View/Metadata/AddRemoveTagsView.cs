@@ -128,7 +128,7 @@ namespace Obnevio.Mobile.Droid.View.Metadata
                             !this.ViewModel.FilterTags[0].Name.Equals(this.ViewModel.NewTag,
                                 StringComparison.OrdinalIgnoreCase))
                         {
-                            this.ViewModel.NewTagCommand.Execute();
+                            this.ViewModel.NewTagCommand.Execute(null);
                             if (this._popup != null)
                             {
                                 this._popup.Dismiss();

@@ -169,7 +169,7 @@ namespace Obnevio.Mobile.Droid.View.Metadata
                     // The chosen place name is written into the input, so suggestions are blocked
                     // before the search runs to keep that write from reopening the list.
                     this.ViewModel.PreventSearchSuggestions = true;
-                    this.ViewModel.SearchCommand.Execute();
+                    this.ViewModel.SearchCommand.Execute(null);
                 }
             }
 
@@ -193,7 +193,7 @@ namespace Obnevio.Mobile.Droid.View.Metadata
 
         private void SearchBoxOnItemClick(object sender, AdapterView.ItemClickEventArgs itemClickEventArgs)
         {
-            this.ViewModel.SearchSuggestionItemClickCommand.Execute();
+            this.ViewModel.SearchSuggestionItemClickCommand.Execute(null);
             this._searchBox.ClearFocus();
         }
 
@@ -259,7 +259,7 @@ namespace Obnevio.Mobile.Droid.View.Metadata
                 // action.
                 if (actionId == Android.Views.InputMethods.ImeAction.Search || actionId == Android.Views.InputMethods.ImeAction.ImeNull)
                 {
-                    this.ViewModel.SearchCommand.Execute();
+                    this.ViewModel.SearchCommand.Execute(null);
                     this._searchBox.ClearFocus();
                     return true;
                 }

@@ -88,7 +88,7 @@ namespace Obnevio.Mobile.Droid.View.Search
                     {
                         _inputMethodManager.HideSoftInputFromWindow(v.WindowToken, 0);
                         ViewModel.IsEditing = false;
-                        ViewModel.CreateSearchCommand.Execute();
+                        ViewModel.CreateSearchCommand.Execute(null);
                     }
                     else
                     {
