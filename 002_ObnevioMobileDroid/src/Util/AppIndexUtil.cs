@@ -181,7 +181,7 @@ namespace Obnevio.Mobile.Droid.Util
         /// </summary>
         private void InitializeAllOfflineProcesses()
         {
-            var allOfflineForms = Mvx.IoCProvider.Resolve<IOfflineFormManager>().GetOfflineForms();
+            var allOfflineForms = Mvx.IoCProvider.Resolve<IOfflineFormManager>().GetOfflineForms(true);
             foreach (var offlineForm in allOfflineForms)
             {
                 IIndexable offlineProcessItem = GetOfflineProcessItem(offlineForm);

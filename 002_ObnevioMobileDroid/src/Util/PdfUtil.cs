@@ -218,7 +218,7 @@ namespace Obnevio.Mobile.Droid.Util
                                 var colorInRGB = FontUtil.GetTextRGB(signature.Color);
                                 textDescent = baseFont.GetDescentPoint(signature.Text, fontSize);
                                 textHeight = baseFont.GetAscentPoint(signature.Text, fontSize) - textDescent;
-                                canvas.SetColorFill(new iTextSharp.text.Color(colorInRGB.Item1, colorInRGB.Item2, colorInRGB.Item3));
+                                canvas.SetColorFill(new iTextSharp.text.BaseColor(colorInRGB.Item1, colorInRGB.Item2, colorInRGB.Item3));
                                 canvas.SetFontAndSize(baseFont, fontSize);
                                 canvas.BeginText();
                                 // Centres the text horizontally and vertically; subtracting the

@@ -494,7 +494,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             {
                 var t = new Task(() =>
                 {
-                    var request = new HttpWebRequest(new Uri(Mvx.IoCProvider.Resolve<IUserSettingsManager>().WOPISetting.WOPIHost + "/wopihost/discovery"));
+                    var request = (HttpWebRequest)WebRequest.Create(new Uri(Mvx.IoCProvider.Resolve<IUserSettingsManager>().WOPISetting.WOPIHost + "/wopihost/discovery"));
                     request.Timeout = 4000;
                     try
                     {

@@ -242,7 +242,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
                         {
                             memStream.Seek(0, SeekOrigin.Begin);
                             var localPath = (await Mvx.IoCProvider.Resolve<IFileCacheManager>().StoreFileWithStreamAsync(
-                                new FileCacheRequest(databaseId: -1, FileCacheType.FormsCompletion,
+                                new FileCacheRequest(entryId: -1, FileCacheType.FormsCompletion,
                                                      key: Convert.ToString(DateTime.Now.Ticks)),
                                 memStream.CopyTo, name)).Path;
                             result = Android.Net.Uri.FromFile(new File(Mvx.IoCProvider.Resolve<IMvxFileStore>().NativePath(localPath)));
@@ -325,7 +325,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
 
                 memStream.Seek(0, SeekOrigin.Begin);
 
-                path = (await Mvx.IoCProvider.Resolve<IFileCacheManager>().StoreFileWithStreamAsync(new FileCacheRequest(databaseId: 0, FileCacheType.FormsCompletion, fileName),
+                path = (await Mvx.IoCProvider.Resolve<IFileCacheManager>().StoreFileWithStreamAsync(new FileCacheRequest(entryId: 0, FileCacheType.FormsCompletion, fileName),
                    memStream.CopyTo, "")).Path;
 
                 var fileinfo = new FileInfo() { FileName = fileName, ContentType = contentType, ContentPath = path };
@@ -380,7 +380,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
                 }
 
                 memStream.Seek(0, SeekOrigin.Begin);
-                path = (await Mvx.IoCProvider.Resolve<IFileCacheManager>().StoreFileWithStreamAsync(new FileCacheRequest(databaseId: 0, FileCacheType.FormsCompletion, fileName),
+                path = (await Mvx.IoCProvider.Resolve<IFileCacheManager>().StoreFileWithStreamAsync(new FileCacheRequest(entryId: 0, FileCacheType.FormsCompletion, fileName),
                    memStream.CopyTo, "")).Path;
 
                 var fileinfo = new FileInfo() { FileName = fileName, ContentType = contentType, ContentPath = path };

@@ -644,7 +644,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 				}
 
 				fileStoreToUse.TryReadBinaryFile(path,out byte[] data);
-				return (await Mvx.IoCProvider.Resolve<IFileCacheManager>().StoreFileWithContentAsync(new FileCacheRequest(folderId: 0, FileCacheType.Unfiled, fileName: name) { Extension = extension }, data, name)).Path;
+				return (await Mvx.IoCProvider.Resolve<IFileCacheManager>().StoreFileWithContentAsync(new FileCacheRequest(entryId: 0, FileCacheType.Unfiled, param: name) { Extension = extension }, data, name)).Path;
 
 			}
 			catch (Exception ex)
