@@ -113,6 +113,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
             }
         }
 
+        /// <summary>
+        /// Customer id claim of the current SAML token; null without a token or claim.
+        /// </summary>
+        public string CloudCustomerId => GetSamlValueByName("http://obnevio.com/identity/claims/catalyst/customerid");
+
         public bool IsFormsSupportInCloudRegion(string region) { 
             // Case-sensitive substring test: "us-west-2" passes, "eu-central-1" and "US-EAST-1" do
             // not.
