@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using MvvmCross.Plugin.Messenger;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer
@@ -14,8 +13,6 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
         {
         }
 
-        public List<int> EntryIds { get; set; }
-
-        public int DocumentId { get; set; }
+        public int[] EntryIds { get; set; }
     }
 }
