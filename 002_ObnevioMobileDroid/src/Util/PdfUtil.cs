@@ -292,5 +292,45 @@ namespace Obnevio.Mobile.Droid.Util
             // Only -1 is read as a failed open here.
             return openerror != -1;
         }
+
+        /// <summary>
+        /// Whether the PDF in the stream opens with the password (null tries without one). As
+        /// with the path overload, only -1 from the renderer counts as a failed open. A seekable
+        /// stream is put back at the position it was read from.
+        /// </summary>
+        public bool PDFPasswordCheck(Stream stream, string password)
+        {
+            Com.Lormevik.Pdf.Document doc = new Com.Lormevik.Pdf.Document();
+            int openerror = 1;
+            long position = stream.CanSeek ? stream.Position : 0;
+
+            try
+            {
+                byte[] data;
+                using (var memoryStream = new MemoryStream())
+                {
+                    stream.CopyTo(memoryStream);
+                    data = memoryStream.ToArray();
+                }
+
+                openerror = doc.OpenMem(data, password);
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                if (doc.IsOpened)
+                {
+                    doc.Close();
+                }
+                if (stream.CanSeek)
+                {
+                    stream.Position = position;
+                }
+            }
+
+            return openerror != -1;
+        }
     }
 }

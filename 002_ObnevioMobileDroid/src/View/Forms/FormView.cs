@@ -243,7 +243,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
                             memStream.Seek(0, SeekOrigin.Begin);
                             var localPath = (await Mvx.IoCProvider.Resolve<IFileCacheManager>().StoreFileWithStreamAsync(
                                 new FileCacheRequest(entryId: -1, FileCacheType.FormsCompletion,
-                                                     key: Convert.ToString(DateTime.Now.Ticks)),
+                                                     param: Convert.ToString(DateTime.Now.Ticks)),
                                 memStream.CopyTo, name)).Path;
                             result = Android.Net.Uri.FromFile(new File(Mvx.IoCProvider.Resolve<IMvxFileStore>().NativePath(localPath)));
                         }

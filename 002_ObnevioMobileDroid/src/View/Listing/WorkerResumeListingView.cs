@@ -11,6 +11,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Droid.Bindings.Views;
 using MvvmCross;
