@@ -196,6 +196,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces
         List<FileEntity> GetFiles(int parentId);
 
         /// <summary>
+        /// Get all files within the root directory
+        /// </summary>
+        /// <returns>a list of files</returns>
+        List<FileEntity> GetFiles();
+
+        /// <summary>
         /// Given image file, obtain its content of images
         /// JSON deserialized broken sharedInstance, therefore it couldn't be Enumerable<Image>
         /// because it will be deserialized as Eumerable but will be List<Image> after serialized

@@ -99,6 +99,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
             return _fileRepository.GetFiles(parentId);
         }
 
+        public List<FileEntity> GetFiles()
+        {
+            return GetFiles(RootId);
+        }
+
         public FileEntity GetParent(int fileId)
         {
             var file = GetFile(fileId);
