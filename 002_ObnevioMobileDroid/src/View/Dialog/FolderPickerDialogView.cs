@@ -16,7 +16,6 @@ using Obnevio.Mobile.Core.ViewModel.Listing.Entry;
 using Obnevio.Mobile.Droid.Bindings;
 using Obnevio.Mobile.Droid.Bindings.Views;
 using MvvmCross.Commands;
-using ListSelectedDialogEventArgs = Obnevio.Mobile.Core.ViewModel.Dialog.ListSelectedDialogEventArgs;
 
 namespace Obnevio.Mobile.Droid.View.Dialog
 {

@@ -8,7 +8,6 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using MvvmCross.Platforms.Android.Binding.Views;
-using ListSelectedDialogEventArgs = Obnevio.Mobile.Core.ViewModel.Dialog.ListSelectedDialogEventArgs;
 
 namespace Obnevio.Mobile.Droid.View.Dialog
 {

@@ -1,6 +1,7 @@
 using Android.App;
 using Android.OS;
 using Android.Views;
+using Obnevio.Mobile.Core.ViewModel.Document;
 using Obnevio.Mobile.Droid.Bindings.Views;
 using Obnevio.Mobile.Droid.View.Base;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
