@@ -195,13 +195,10 @@ namespace Obnevio.Mobile.Droid.View.Upload
 
             // The camera opens once the preview surface exists; when it already does the
             // listener is not called again, so the camera is opened here.
+            Camera2Preview.SurfaceView.SurfaceTextureListener = this;
             if (Camera2Preview.SurfaceView.IsAvailable)
             {
                 OpenCamera(Camera2Preview.SurfaceView.Width, Camera2Preview.SurfaceView.Height);
-            }
-            else
-            {
-                Camera2Preview.SurfaceView.SurfaceTextureListener = this;
             }
         }
 
