@@ -20,6 +20,12 @@ namespace Java.Lang
             thread = new System.Threading.Thread (Run) { IsBackground = true };
         }
 
+        public Thread (string threadName)
+            : this ()
+        {
+            Name = threadName;
+        }
+
         public Thread (IRunnable runnable)
             : this ()
         {

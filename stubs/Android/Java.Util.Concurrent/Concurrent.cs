@@ -110,6 +110,28 @@ namespace Java.Util.Concurrent
         }
     }
 
+    [Register ("java/util/concurrent/Semaphore", DoNotGenerateAcw = true)]
+    public class Semaphore : Java.Lang.Object
+    {
+        readonly System.Threading.SemaphoreSlim permits;
+
+        public Semaphore (int permits)
+        {
+            this.permits = new System.Threading.SemaphoreSlim (permits);
+        }
+
+        public Semaphore (int permits, bool fair)
+            : this (permits)
+        {
+        }
+
+        public int AvailablePermits () => permits.CurrentCount;
+        public void Acquire () => permits.Wait ();
+        public bool TryAcquire () => permits.Wait (0);
+        public bool TryAcquire (long timeout, TimeUnit unit) => permits.Wait ((int) unit.ToMillis (timeout));
+        public void Release () => permits.Release ();
+    }
+
     [Register ("java/util/concurrent/RejectedExecutionException", DoNotGenerateAcw = true)]
     public class RejectedExecutionException : Java.Lang.RuntimeException
     {
