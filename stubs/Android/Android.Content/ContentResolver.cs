@@ -70,9 +70,15 @@ namespace Android.Content
             return Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension (Path.GetExtension (path).TrimStart ('.').ToLowerInvariant ());
         }
 
-        /// <summary>For a file the resolver can reach: one row with its display name, size and type; otherwise no cursor.</summary>
+        /// <summary>
+        /// The media provider answers with no rows (the device has no pictures, videos or sounds);
+        /// a file the resolver can reach gives one row with its display name, size and type; any
+        /// other provider is not installed, so there is no cursor.
+        /// </summary>
         public ICursor Query (Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
+            if (uri?.Scheme == SchemeContent && uri.Authority == Android.Provider.MediaStore.Authority)
+                return new MatrixCursor (projection ?? new [] { "_id", "_display_name", "_data" });
             string path = uri == null ? null : FileOf (uri);
             if (path == null || !File.Exists (path))
                 return null;
