@@ -994,8 +994,8 @@ namespace Obnevio.Mobile.Core.Network
         }
 
         /// <summary>
-        /// A mobile server reply without "d" that carries an error object (Message with a Code or
-        /// Source) is a failure.
+        /// A mobile server reply without "d" that carries an error object (Message with a Code,
+        /// Source or exception details) is a failure.
         /// </summary>
         bool IsServerError(string json)
         {
@@ -1006,7 +1006,10 @@ namespace Obnevio.Mobile.Core.Network
                 var token = JToken.Parse(json) as JObject;
                 if (token == null || token.Property("d") != null)
                     return false;
-                return token.Property("Message") != null && (token.Property("Code") != null || token.Property("ExceptionType") != null);
+                return token.Property("Message") != null &&
+                       (token.Property("Code") != null || token.Property("CodeString") != null ||
+                        token.Property("Source") != null || token.Property("ExceptionType") != null ||
+                        token.Property("StackTrace") != null);
             }
             catch (Exception)
             {
