@@ -796,7 +796,16 @@ namespace Obnevio.Mobile.Core.Network
                 }
                 ForEachIndicator(indicator => indicator.StopIndicating(this));
                 if (first)
-                    SessionTimeoutOperation.HandleSesionTimeout();
+                {
+                    try
+                    {
+                        SessionTimeoutOperation.HandleSesionTimeout();
+                    }
+                    catch (Exception e)
+                    {
+                        Log(e);
+                    }
+                }
                 return;
             }
 
@@ -804,7 +813,16 @@ namespace Obnevio.Mobile.Core.Network
             ForEachIndicator(indicator => indicator.StopIndicating(this));
 
             if (HasError && ShouldShowAlert && Error != null && Mvx.IoCProvider.CanResolve<IErrorReporter>())
-                Mvx.IoCProvider.Resolve<IErrorReporter>().ReportError(Error, null);
+            {
+                try
+                {
+                    Mvx.IoCProvider.Resolve<IErrorReporter>().ReportError(Error, null);
+                }
+                catch (Exception e)
+                {
+                    Log(e);
+                }
+            }
         }
 
         /// <summary>
