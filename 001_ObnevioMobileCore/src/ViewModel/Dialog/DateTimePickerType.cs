@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Model.Resources;
 using System;
 
 namespace Obnevio.Mobile.Core.ViewModel.Dialog

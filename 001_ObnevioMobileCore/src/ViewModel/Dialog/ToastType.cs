@@ -1,4 +1,3 @@
-using Obnevio.Mobile.Core.Model.Resources;
 
 namespace Obnevio.Mobile.Core.ViewModel.Dialog
 {
