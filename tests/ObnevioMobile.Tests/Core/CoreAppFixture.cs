@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using MvvmCross;
+using MvvmCross.Base;
+using MvvmCross.Core;
+using MvvmCross.Plugin.File;
+using MvvmCross.ViewModels;
+using Obnevio.Mobile.Core;
+using Obnevio.Mobile.Core.Model.DataLayer;
+using Obnevio.Mobile.Core.Network;
+using Obnevio.Mobile.Core.Util;
+using Xunit;
+
+namespace ObnevioMobile.Tests.Core
+{
+  /// <summary>
+  /// The tests that start the core app share the process-wide container, so they run one at a time.
+  /// </summary>
+  [CollectionDefinition(Name)]
+  public class CoreAppCollection
+  {
+    public const string Name = "Core app";
+  }
+
+  /// <summary>
+  /// Starts the core app for each test as the Android setup does (primary and secondary setup,
+  /// CreateApp registering the database and the security util, then App.Initialize), on a fresh
+  /// container and a temporary app folder; the platform services the Android project would
+  /// register are test doubles. Disposing tears the container down and deletes the folder.
+  /// </summary>
+  [Collection(CoreAppCollection.Name)]
+  public abstract class CoreAppTest : IDisposable
+  {
+    protected readonly string Folder;
+    protected readonly RecordingHttpService Http = new RecordingHttpService();
+    private EntityDatabase _database;
+
+    protected CoreAppTest()
+    {
+      Folder = Path.Combine(Path.GetTempPath(), "obnevio-tests-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(Folder);
+      BaseWebService.ServerUri = null;
+      MvxSingleton.ClearAllSingletons();
+      var setup = new TestSetup(this);
+      setup.InitializePrimary();
+      setup.InitializeSecondary();
+    }
+
+    public void Dispose()
+    {
+      MvxSingleton.ClearAllSingletons();
+      _database?.Dispose();
+      try
+      {
+        Directory.Delete(Folder, true);
+      }
+      catch (IOException)
+      {
+      }
+    }
+
+    /// <summary>
+    /// Where the file store keeps its files: the test's own folder.
+    /// </summary>
+    private sealed class FolderFileStore : MvxIoFileStoreBase
+    {
+      public FolderFileStore(string folder) : base(true, folder)
+      {
+      }
+    }
+
+    private sealed class TestSetup : MvxSetup
+    {
+      private readonly CoreAppTest _test;
+
+      public TestSetup(CoreAppTest test)
+      {
+        _test = test;
+      }
+
+      protected override void InitializeFirstChance()
+      {
+        Mvx.IoCProvider.RegisterSingleton<IMvxFileStore>(new FolderFileStore(_test.Folder));
+      }
+
+      protected override IMvxApplication CreateApp()
+      {
+        Mvx.IoCProvider.RegisterSingleton<IEntityDatabase>(() => _test._database = new EntityDatabase(""));
+        Mvx.IoCProvider.RegisterSingleton<ISecurityUtil>(PlatformDouble.Create<ISecurityUtil>(new Dictionary<string, Func<object[], object>>
+        {
+          { "DeviceEncrypt", a => a[0] },
+          { "DeviceDecrypt", a => a[0] },
+          { "get_CanSetSecureValue", a => false },
+          { "Encrypt", a => Encoding.UTF8.GetBytes((string)a[0]) },
+          { "Decrypt", a => Encoding.UTF8.GetString((byte[])a[0]) },
+        }));
+        return new App();
+      }
+
+      protected override void InitializeLastChance()
+      {
+        base.InitializeLastChance();
+        Mvx.IoCProvider.RegisterSingleton<IHttpService>(_test.Http);
+        Mvx.IoCProvider.RegisterSingleton<IDeviceUtil>(PlatformDouble.Create<IDeviceUtil>(new Dictionary<string, Func<object[], object>>
+        {
+          { "ProduceHashCode", a => StableHash((string)a[0]) },
+          { "get_VersionString", a => "1.0" },
+          { "get_DeviceID", a => "device-7" },
+          { "get_IsWifiConnected", a => true },
+          { "get_IsNetworkConnected", a => true },
+        }));
+      }
+
+      private static int StableHash(string text)
+      {
+        unchecked
+        {
+          int hash = (int)2166136261;
+          foreach (var c in text)
+          {
+            hash = (hash ^ c) * 16777619;
+          }
+          return hash;
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Threading.Tasks;
+using MvvmCross;
+using Newtonsoft.Json.Linq;
+using Obnevio.Mobile.Core.Network;
+using Obnevio.Mobile.Core.Network.Document;
+using Obnevio.Mobile.Core.Network.Session;
+using Obnevio.Mobile.Core.Util;
+using Obnevio.Mobile.Core.ViewModel.Dialog;
+using Xunit;
+
+namespace ObnevioMobile.Tests.Core
+{
+  /// <summary>
+  /// Web services built from their attributes and requests, sent through the registered
+  /// IHttpService (a recording test double of the transport), and their replies mapped back.
+  /// </summary>
+  public class WebServiceTests : CoreAppTest
+  {
+    private readonly List<string> _dialogs = new List<string>();
+
+    public WebServiceTests()
+    {
+      BaseWebService.ServerUri = new Uri("https://docs.example.com/mobile/");
+      Mvx.IoCProvider.RegisterSingleton<IDialogViewPresenter>(PlatformDouble.Create<IDialogViewPresenter>(new Dictionary<string, Func<object[], object>>
+      {
+        { "ShowDialog", a => { _dialogs.Add(((MessageDialogViewModel)a[0]).Message); return "dialog"; } },
+      }));
+    }
+
+    private static async Task<bool> Send(BaseWebService service)
+    {
+      var sent = service.SendAsync();
+      Assert.Same(sent, await Task.WhenAny(sent, Task.Delay(TimeSpan.FromSeconds(10))));
+      return sent.Result;
+    }
+
+    [Fact]
+    public async Task MobileServerCallPostsArgsToItsPathUnderTheConfiguredDirectoryAndUnwrapsD()
+    {
+      Http.ReplyBody = "{\"d\":{\"WSVersion\":\"11.0.2\",\"SegmentAccessKey\":\"seg\"}}";
+      var service = new GetServerInfoWS { RequestData = new EmptyRequest() };
+      var typedCallbacks = 0;
+      service.AddResponseCallback((IWebService<GetServerInfoResponse> s) => typedCallbacks++);
+
+      Assert.False(await Send(service));
+
+      var request = Assert.Single(Http.Requests);
+      Assert.Equal("POST", request.Verb);
+      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Connection.ashx/GetServerInfo", request.Uri.AbsoluteUri);
+      Assert.Equal("application/json", request.ContentType);
+      Assert.Equal(JTokenType.Object, JObject.Parse(Http.Bodies[0])["args"].Type);
+      Assert.Equal("11.0.2", service.ResponseData.WSVersion);
+      Assert.Equal("seg", service.ResponseData.SegmentAccessKey);
+      Assert.Equal(1, typedCallbacks);
+      Assert.Empty(_dialogs);
+    }
+
+    [Fact]
+    public async Task ErrorReplyBecomesErrorWithCodeAndMessageAndIsAlertedAfterTheCallbacks()
+    {
+      Http.ReplyStatus = HttpStatusCode.InternalServerError;
+      Http.ReplyBody = "{\"Message\":\"The user name or password is incorrect.\",\"Code\":2,\"Source\":1}";
+      var service = new LoginWithDeviceTypeWS { RequestData = new LoginRequest { repository = "Sales", username = "jo", password = "secret" } };
+      var alertsSeenByCallback = -1;
+      service.AddResponseCallback((IWebService<LoginResponse> s) => alertsSeenByCallback = _dialogs.Count);
+
+      Assert.True(await Send(service));
+
+      var args = JObject.Parse(Http.Bodies[0])["args"];
+      Assert.Equal("Sales", (string)args["repository"]);
+      Assert.Equal("jo", (string)args["username"]);
+      Assert.Equal("secret", (string)args["password"]);
+      Assert.Equal("device-7", (string)args["uniqueID"]);
+      Assert.True(service.HasError);
+      Assert.Equal(2, service.Error.Code);
+      Assert.Equal("The user name or password is incorrect.", service.Error.Message);
+      Assert.Equal(Obnevio.Mobile.Core.Model.ErrorSource.AddOn, service.Error.Source);
+      Assert.Equal(0, alertsSeenByCallback);
+      Assert.Equal(new[] { "The user name or password is incorrect." }, _dialogs);
+    }
+
+    [Fact]
+    public async Task CallbackThatTurnsTheAlertOffSuppressesIt()
+    {
+      Http.Failure = new LfWebException("no route") { ExceptionStatus = LfWebExceptionStatus.DnsFailure };
+      var service = new GetServerInfoWS { RequestData = new EmptyRequest() };
+      service.AddResponseCallback((IWebService<GetServerInfoResponse> s) => ((BaseWebService)s).ShouldShowAlert = false);
+
+      Assert.True(await Send(service));
+
+      Assert.Equal(Obnevio.Mobile.Core.BaseApp.ResourceManager.GetString("MSG_SERVER_NOT_FOUND"), service.Error.Message);
+      Assert.Empty(_dialogs);
+    }
+
+    [Fact]
+    public async Task QueryServiceSendsItsRequestAsQueryParametersAndKeepsTheReplyText()
+    {
+      Http.ReplyContentType = "text/plain";
+      Http.ReplyBody = "done";
+      var service = new GetThumbnailWS
+      {
+        RequestData = new GetThumbnailRequest { RepositoryName = "Sales Repo", EntryID = 12, PageNumber = 3, ShowAnnotations = true, Width = 200 },
+      };
+      var callbacks = 0;
+      service.AddResponseCallback((IWebService s) => callbacks++);
+
+      Assert.False(await Send(service));
+
+      Assert.Equal("https://docs.example.com/mobile/thumbnail.aspx?r=Sales%20Repo&i=12&p=3&showanno=true&exanno=&w=200", Http.Requests[0].Uri.AbsoluteUri);
+      Assert.Equal("GET", Http.Requests[0].Verb);
+      Assert.Equal("done", service.ResponseData);
+      Assert.Equal(1, callbacks);
+    }
+  }
+}
