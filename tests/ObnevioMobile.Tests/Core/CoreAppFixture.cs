@@ -62,6 +62,16 @@ namespace ObnevioMobile.Tests.Core
     }
 
     /// <summary>
+    /// Closes the database and opens the same file again, as the next start of the app does.
+    /// </summary>
+    protected void ReopenDatabase()
+    {
+      Mvx.IoCProvider.Resolve<IEntityDatabase>();
+      _database.Dispose();
+      Mvx.IoCProvider.RegisterSingleton<IEntityDatabase>(() => _database = new EntityDatabase(""));
+    }
+
+    /// <summary>
     /// Where the file store keeps its files: the test's own folder.
     /// </summary>
     private sealed class FolderFileStore : MvxIoFileStoreBase

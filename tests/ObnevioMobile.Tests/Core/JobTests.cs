@@ -1,0 +1,100 @@
+using System.Linq;
+using MvvmCross;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Upload;
+using Xunit;
+
+namespace ObnevioMobile.Tests.Core
+{
+  /// <summary>
+  /// One short case per job that runs without a server, through the managers the app resolves;
+  /// a second manager built afterwards reads what the first stored, as after a restart.
+  /// </summary>
+  public class JobTests : CoreAppTest
+  {
+    [Fact]
+    public void SignInProfilesAreKeptPerServerAndRepositoryNewestFirst()
+    {
+      var profiles = Mvx.IoCProvider.Resolve<ILoginProfileManager>();
+      profiles.SaveLoginProfile(new LoginProfile { Server = "https://Docs.Example.com/mobile/", Repository = "Sales", Username = "jo", Password = new byte[] { 1 }, RememberMe = true, LoginTime = 1 });
+      profiles.SaveLoginProfile(new LoginProfile { Server = "https://other.example.com/mobile/", Repository = "HR", LoginTime = 2 });
+      profiles.SaveLoginProfile(new LoginProfile { Server = "https://demo.example.com/mobile/", Repository = "Demo", IsDemo = true, LoginTime = 3 });
+      profiles.SaveLoginProfile(new LoginProfile { Server = "https://docs.example.com/mobile/", Repository = "Sales", Username = "jo", Password = new byte[] { 2 }, RememberMe = true, LoginTime = 4 });
+      profiles.ClearLastLoginProfileCredential();
+
+      var reloaded = new LoginProfileManager();
+      Assert.Equal(3, reloaded.Repository.GetEntities().Count());
+      Assert.Equal(new[] { "https://docs.example.com/mobile/", "https://other.example.com/mobile/" }, reloaded.SavedServers);
+      var last = reloaded.GetLastLoginProfile("https://DOCS.example.com/other/path", "sales");
+      Assert.Equal(4, last.LoginTime);
+      Assert.Same(last, reloaded.LastNormalLoginProfile);
+      Assert.Null(last.Password);
+      Assert.False(last.RememberMe);
+    }
+
+    [Fact]
+    public void SavedProcessingProfilesFollowTheBuiltInOnesAndThePreviousOneIsKeptApart()
+    {
+      var manager = Mvx.IoCProvider.Resolve<IProcessingProfileManager>();
+      var receipts = new ProcessingProfile { Name = "Receipts", ColorConversion = ColorConversion.BlackAndWhite };
+      manager.SaveProfile(receipts);
+      manager.SaveProfile(manager.ForkProfile(manager.GetProfile(2)), true);
+      var scans = new ProcessingProfile { Name = "Scans", CreateTime = receipts.CreateTime.AddMinutes(1) };
+      scans.Id = scans.CreateTime.GetHashCode();
+      manager.SaveProfile(scans);
+      manager.DeleteProfile(scans.Id);
+
+      var reloaded = new ProcessingProfileManager();
+      Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, receipts.Id }, reloaded.SelectableProfiles.Select(p => p.Id));
+      Assert.Equal(ColorConversion.BlackAndWhite, reloaded.GetProfile(receipts.Id).ColorConversion);
+      Assert.True(reloaded.GetProfile(receipts.Id).CanDelete);
+      Assert.Equal(AutoCrop.FlatPage, reloaded.PreviousProcessingProfile.AutoCrop);
+      Assert.Equal("Receipts (1)", reloaded.GetSuggestedProfileName("Receipts"));
+    }
+
+    [Fact]
+    public void SettingsAreStoredByKeyAndTheStartClearsOnlyTheSignInState()
+    {
+      var settings = Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo;
+      Assert.True(settings.AutoSyncOfflineDocuments);
+      Assert.Equal(13, settings.DefaultTasksDraftsSort);
+      settings.UploadUsingWifiOnly = true;
+      settings.AutoSyncOfflineDocuments = false;
+      settings.DefaultTasksDraftsSort = 2;
+      settings.LoggedInRepositoryInformation = "{\"RepoGUID\":\"g\"}";
+      settings.UploadUsingWifiOnly = false;
+      settings.UploadUsingWifiOnly = true;
+
+      settings.ResetLoginInformation();
+
+      var reloaded = new UserSettingsManager().LocalRepo;
+      Assert.True(reloaded.UploadUsingWifiOnly);
+      Assert.False(reloaded.AutoSyncOfflineDocuments);
+      Assert.Equal(2, reloaded.DefaultTasksDraftsSort);
+      Assert.Equal("", reloaded.LoggedInRepositoryInformation);
+    }
+
+    [Fact]
+    public void RecentSearchesAreTrimmedRefreshedAndKeptPerRepositoryAndUser()
+    {
+      var user = Mvx.IoCProvider.Resolve<IUserSettingsManager>();
+      user.RepoGUID = "repo-1";
+      user.UserSID = "S-1";
+      var searches = Mvx.IoCProvider.Resolve<ISearchManager>();
+      for (var i = 1; i <= 11; i++)
+      {
+        searches.UpdateSearchTerm("term " + i);
+      }
+      searches.UpdateSearchTerm(" term 2 ");
+      searches.UpdateSearchTerm("   ");
+
+      var expected = new[] { "term 2", "term 11", "term 10", "term 9", "term 8", "term 7", "term 6", "term 5", "term 4", "term 3" };
+      Assert.Equal(expected, searches.RecentSearches);
+      Assert.Equal(expected, new SearchManager().RecentSearches);
+      user.UserSID = "S-2";
+      Assert.Empty(searches.RecentSearches);
+    }
+  }
+}
