@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
@@ -83,9 +84,11 @@ namespace ObnevioMobile.Tests.Core
       user.RepoGUID = "repo-1";
       user.UserSID = "S-1";
       var searches = Mvx.IoCProvider.Resolve<ISearchManager>();
+      // The database keeps search times to the millisecond, so the searches are a few apart.
       for (var i = 1; i <= 11; i++)
       {
         searches.UpdateSearchTerm("term " + i);
+        Thread.Sleep(3);
       }
       searches.UpdateSearchTerm(" term 2 ");
       searches.UpdateSearchTerm("   ");
