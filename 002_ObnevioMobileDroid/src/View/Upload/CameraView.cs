@@ -962,7 +962,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                     // sum is reduced modulo 360. Example: sensor 90 and degrees 90 give (90 + 360)
                     // % 360 = 90.
                     int orientationOffset = _cameraView._cameraFragment.mSensorOrientation + 270;
-                    await _cameraView.ViewModel.SavePicture(data, (degrees + orientationOffset) % 360);
+                    await _cameraView.ViewModel.SavePicture(data, (degrees + orientationOffset) % 360, -1);
                     _cameraView._cameraFragment.CanTakeNext = true;
                     _cameraView.SavePictureToGallery();
 
