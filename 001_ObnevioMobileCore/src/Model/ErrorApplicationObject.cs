@@ -21,7 +21,7 @@ namespace Obnevio.Mobile.Core.Model
 			{
 				Mvx.IoCProvider.Resolve<IDialogViewPresenter>().ShowDialog(new MessageDialogViewModel
 				{
-					Title = Core.Resources.Strings.UI_ERROR,
+					Title = Resources.Strings.UI_ERROR,
 					Message = error.Message,
 					ShowCancel = false
 				}, callback);

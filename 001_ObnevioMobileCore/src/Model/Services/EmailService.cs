@@ -5,7 +5,7 @@ namespace Obnevio.Mobile.Core.Model.Services
     using BusinessLayer.Listing.Entry;
     using BusinessLayer.Managers.Interfaces;
     using MvvmCross;
-    using Core.Resources;
+    using Resources;
     using System.Linq;
     using System.Text;
     using ViewModel.Listing;

@@ -54,7 +54,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
                 // draft has a name; otherwise the process name, or empty, is returned.
                 if(!String.IsNullOrEmpty(Draft.DraftName))
                 {
-                    return Draft.DraftName + (Expired ? Core.Resources.Strings.UI_OFFLINE_TASK_OUTDATED : "");
+                    return Draft.DraftName + (Expired ? Resources.Strings.UI_OFFLINE_TASK_OUTDATED : "");
                 }
                 else
                 {

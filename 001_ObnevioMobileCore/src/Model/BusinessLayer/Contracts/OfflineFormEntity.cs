@@ -84,7 +84,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
                     return string.Empty;
                 }
                 string dateString = CreateTime.ToLocalTime().GetTimeSpanString();
-                return string.Format(Core.Resources.Strings.UI_DOWNLOADED_FORMATTER, dateString);
+                return string.Format(Resources.Strings.UI_DOWNLOADED_FORMATTER, dateString);
             }
         }
 
@@ -142,7 +142,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
             get
             {
                 // With a null BusinessProcess, only the expired suffix or an empty string remains.
-                return BusinessProcess?.Name + (Expired ? Core.Resources.Strings.UI_OFFLINE_FORM_EXPIRED : "");
+                return BusinessProcess?.Name + (Expired ? Resources.Strings.UI_OFFLINE_FORM_EXPIRED : "");
             }
         }
 

@@ -53,7 +53,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
             get
             {
                 // WorkerResume must be set before reading, or this throws.
-                return WorkerResume.StepName + (Expired ? Core.Resources.Strings.UI_OFFLINE_TASK_OUTDATED : "");
+                return WorkerResume.StepName + (Expired ? Resources.Strings.UI_OFFLINE_TASK_OUTDATED : "");
             }
         }
     }

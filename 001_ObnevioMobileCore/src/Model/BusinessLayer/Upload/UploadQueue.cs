@@ -472,8 +472,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                                 .ShowDialogAsync<ListPickerDialogResult<ListPickerDialogItem>>(
                                     new TextRadioListDialogViewModel
                                     {
-                                        Title = Core.Resources.Strings.UI_ERROR,
-                                        Message = string.Format(Core.Resources.Strings.MSG_SEND_PAGE_ERROR_FORMAT,
+                                        Title = Resources.Strings.UI_ERROR,
+                                        Message = string.Format(Resources.Strings.MSG_SEND_PAGE_ERROR_FORMAT,
                                             Mvx.IoCProvider.Resolve<IEntryManager>().GetEntry(_upload.DocumentId).Entity.Name, errMsg),
                                         ShowCancel = false,
                                         Items = new List<ListPickerDialogItem>
@@ -714,8 +714,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                                 .ShowDialogAsync<ListPickerDialogResult<ListPickerDialogItem>>(
                                     new TextRadioListDialogViewModel
                                     {
-                                        Title = Core.Resources.Strings.UI_ERROR,
-                                        Message = string.Format(Core.Resources.Strings.MSG_SEND_PAGE_ERROR_FORMAT,
+                                        Title = Resources.Strings.UI_ERROR,
+                                        Message = string.Format(Resources.Strings.MSG_SEND_PAGE_ERROR_FORMAT,
                                             Mvx.IoCProvider.Resolve<IEntryManager>().GetEntry(_upload.DocumentId).Entity.Name, errMsg),
                                         ShowCancel = false,
                                         Items = new List<ListPickerDialogItem>

@@ -587,7 +587,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Form
         {
             if (dc.Topic == "TaskClaimable")
             {
-                return Core.Resources.Strings.UI_TASK_CLAIMABLE_TITLE;
+                return Resources.Strings.UI_TASK_CLAIMABLE_TITLE;
             }
             return dc.Topic;
         }
