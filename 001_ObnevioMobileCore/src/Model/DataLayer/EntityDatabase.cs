@@ -184,6 +184,7 @@ namespace Obnevio.Mobile.Core.Model.DataLayer
                             // stays if no copy was made.
                             var tmp = path + ".tmp";
                             var nonEncConn = new SQLiteConnection(path, false) { Trace = true };
+                            var exported = false;
 
                             try
                             {
@@ -192,6 +193,7 @@ namespace Obnevio.Mobile.Core.Model.DataLayer
                                 nonEncConn.Execute($"ATTACH DATABASE '{(tmp ?? "").Replace("'", "''")}' AS encrypted KEY '{(Passphrase ?? "").Replace("'", "''")}';"); //must be on its own, dont combine with next statement
                                 nonEncConn.Query<int>("SELECT sqlcipher_export('encrypted');");
                                 nonEncConn.Execute("DETACH DATABASE encrypted;");
+                                exported = true;
                             }
                             catch (Exception)
                             {
@@ -201,7 +203,12 @@ namespace Obnevio.Mobile.Core.Model.DataLayer
                                 nonEncConn.Close();
                             }
 
-                            fileStore.TryMove(tmp, path, true);
+                            // Only a finished export replaces the original; ATTACH alone leaves an
+                            // empty path.tmp behind.
+                            if (exported)
+                            {
+                                fileStore.TryMove(tmp, path, true);
+                            }
                         }
                         else
                         {
