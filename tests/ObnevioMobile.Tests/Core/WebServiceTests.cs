@@ -30,8 +30,13 @@ namespace ObnevioMobile.Tests.Core
       }));
     }
 
+    /// <summary>
+    /// Sends on the calling thread, so the alert that follows the callbacks has been raised too
+    /// when the call returns.
+    /// </summary>
     private static async Task<bool> Send(BaseWebService service)
     {
+      service.ShouldUseAsync = false;
       var sent = service.SendAsync();
       Assert.Same(sent, await Task.WhenAny(sent, Task.Delay(TimeSpan.FromSeconds(10))));
       return sent.Result;
@@ -102,14 +107,14 @@ namespace ObnevioMobile.Tests.Core
       Http.ReplyBody = "done";
       var service = new GetThumbnailWS
       {
-        RequestData = new GetThumbnailRequest { RepositoryName = "Sales Repo", EntryID = 12, PageNumber = 3, ShowAnnotations = true, Width = 200 },
+        RequestData = new GetThumbnailRequest { RepositoryName = "Sales & Co", EntryID = 12, PageNumber = 3, ShowAnnotations = true, Width = 200 },
       };
       var callbacks = 0;
       service.AddResponseCallback((IWebService s) => callbacks++);
 
       Assert.False(await Send(service));
 
-      Assert.Equal("https://docs.example.com/mobile/thumbnail.aspx?r=Sales%20Repo&i=12&p=3&showanno=true&exanno=&w=200", Http.Requests[0].Uri.AbsoluteUri);
+      Assert.Equal("https://docs.example.com/mobile/thumbnail.aspx?r=Sales%20%26%20Co&i=12&p=3&showanno=true&exanno=&w=200", Http.Requests[0].Uri.AbsoluteUri);
       Assert.Equal("GET", Http.Requests[0].Verb);
       Assert.Equal("done", service.ResponseData);
       Assert.Equal(1, callbacks);
