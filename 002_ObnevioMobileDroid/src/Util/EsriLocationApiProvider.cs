@@ -19,7 +19,7 @@ namespace Obnevio.Mobile.Droid.Util
         private LocatorTask _locatorTask;
         private Task _loadingTask;
 
-        public MapProviderType ProviderType => MapProviderType.Esri3d;
+        public MapProviderType ProviderType => MapProviderType.Esri;
 
         /// <summary>
         /// Always true while the service address is a non-empty constant.

@@ -199,7 +199,7 @@ namespace Obnevio.Mobile.Droid.Util
             }
 
             // if none mapProvider available, set it as native
-            Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurrentMapProvider = MapProviderType.Native;
+            Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurrentMapProvider = MapProviderType.Google;
         }
 
         private async Task<bool> CheckLicense()

@@ -283,7 +283,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             // fallback.
             foreach (var mapProvider in availableMapProviders)
             {
-                if (mapProvider != MapProviderType.Fake)
+                if (mapProvider != MapProviderType.None)
                 {
                     /// use the first non-Fake map provider
                     Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurrentMapProvider = mapProvider;

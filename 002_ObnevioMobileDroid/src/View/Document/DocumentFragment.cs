@@ -672,7 +672,7 @@ namespace Obnevio.Mobile.Droid.View.Document
                     iconResId = Resource.Drawable.AppBar_279_gear_white;
                     label = "BusinessProcess Button";
                     break;
-                case DocumentViewerToolbarAction.DocumentMetadata:
+                case DocumentViewerToolbarAction.Metadata:
                     cBinding = "CanDocumentMetadata";
                     cAction = "ShowDocumentMetadataCommand";
                     resId = Resource.Id.metadataButton;
@@ -693,7 +693,7 @@ namespace Obnevio.Mobile.Droid.View.Document
                     iconResId = Resource.Drawable.AppBar_269_edit_white;
                     label = "Annotation Button";
                     break;
-                case DocumentViewerToolbarAction.Download:
+                case DocumentViewerToolbarAction.Offline:
                     cBinding = "CanMakeOffline";
                     cAction = "MakeOfflineCommand";
                     resId = Resource.Id.makeOfflineButton;

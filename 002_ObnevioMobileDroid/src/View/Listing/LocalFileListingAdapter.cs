@@ -45,9 +45,9 @@ namespace Obnevio.Mobile.Droid.View.Listing
         {
             switch (ViewModel.ListingType)
             {
-                case LocalFileType.File:
+                case LocalFileType.OfflineFile:
                     return _offlineFileListingAdapter.GetEntryPosition(position);
-                case LocalFileType.Audio:
+                case LocalFileType.Offline:
                     return _offlineListingAdapter.GetEntryPosition(position);
                 default:
                     return base.GetItemViewType(position);
@@ -63,11 +63,11 @@ namespace Obnevio.Mobile.Droid.View.Listing
         {
             switch (ViewModel.ListingType)
             {
-                case LocalFileType.File:
+                case LocalFileType.OfflineFile:
                     // A null entry is shown as a busy cell, for example while that item is still
                     // loading.
                     return ViewModel.OfflineFileListingViewModel[GetEntryPosition(position)] != null ? (int)LocalFileListingCellType.OfflineFile : (int)LocalFileListingCellType.Busy;
-                case LocalFileType.Audio:
+                case LocalFileType.Offline:
                     return ViewModel.OfflineListingViewModel[GetEntryPosition(position)] != null ? (int)LocalFileListingCellType.Offline : (int)LocalFileListingCellType.Busy;
                 default:
                     return base.GetItemViewType(position);

@@ -183,7 +183,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             {
                 // This covers the state at creation. UpdateListing adds or removes the footer when
                 // the listing type changes later.
-                if (_offlineGroupListView.Visibility == ViewStates.Visible && ViewModel.ListingType == LocalFileType.File)
+                if (_offlineGroupListView.Visibility == ViewStates.Visible && ViewModel.ListingType == LocalFileType.OfflineFile)
                 {
                     _offlineGroupListView.AddFooterView(_footerView, null, false);
                 }
@@ -196,7 +196,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                     };
             }
 
-            if (_listView != null && _listView.Visibility == ViewStates.Visible && ViewModel.ListingType == LocalFileType.File)
+            if (_listView != null && _listView.Visibility == ViewStates.Visible && ViewModel.ListingType == LocalFileType.OfflineFile)
             {
                 _listView.AddFooterView(_footerView, null, false);
             }
@@ -237,11 +237,11 @@ namespace Obnevio.Mobile.Droid.View.Listing
             base.UpdateListing();
             if (_offlineGroupListView != null && _offlineGroupListView.Visibility == ViewStates.Visible)
             {
-                if (_offlineGroupListView.FooterViewsCount == 0 && ViewModel.ListingType == LocalFileType.File)
+                if (_offlineGroupListView.FooterViewsCount == 0 && ViewModel.ListingType == LocalFileType.OfflineFile)
                 {
                     _offlineGroupListView.AddFooterView(_footerView, null, false);
                 }
-                else if (_offlineGroupListView.FooterViewsCount > 0 && ViewModel.ListingType == LocalFileType.Audio)
+                else if (_offlineGroupListView.FooterViewsCount > 0 && ViewModel.ListingType == LocalFileType.Offline)
                 {
                     _offlineGroupListView.RemoveFooterView(_footerView);
                 }
@@ -249,11 +249,11 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
             if (_listView != null && _listView.Visibility == ViewStates.Visible)
             {
-                if (_listView.FooterViewsCount == 0 && ViewModel.ListingType == LocalFileType.File)
+                if (_listView.FooterViewsCount == 0 && ViewModel.ListingType == LocalFileType.OfflineFile)
                 {
                     _listView.AddFooterView(_footerView, null, false);
                 }
-                else if (_listView.FooterViewsCount > 0 && ViewModel.ListingType == LocalFileType.Audio)
+                else if (_listView.FooterViewsCount > 0 && ViewModel.ListingType == LocalFileType.Offline)
                 {
                     _listView.RemoveFooterView(_footerView);
                 }

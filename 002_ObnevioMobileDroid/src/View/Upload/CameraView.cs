@@ -238,7 +238,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
             {
                 // Any quads result other than NoDocument turns off the auto-crop post-processing
                 // for this one capture. OnPictureTaken resets the flag afterwards.
-                if (ViewModel.GetLastResult() != AddQuadsResult.NoDocument)
+                if (ViewModel.GetLastResult() != AddQuadsResult.InValid)
                 {
                     ShouldDisableAutoCropPostProcessing = true;
                 }
@@ -340,7 +340,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 _quadHintView.Rotation = deg;
                 _quadHintView.Invalidate();
             });
-            if (result != AddQuadsResult.NoDocument)
+            if (result != AddQuadsResult.InValid)
             {
                 // Once a document is found in any form, the detection spinner is stopped.
                 _docOverlayView.StopUpdateSpinner();

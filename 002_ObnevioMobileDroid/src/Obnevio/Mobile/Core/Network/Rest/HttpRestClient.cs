@@ -426,17 +426,17 @@ namespace Obnevio.Mobile.Core.Network.Rest
                 // A blacklisted result is allowed only for a host the user trusted; the error
                 // results always reject, and any other result falls back to standard hostname
                 // verification.
-                if (certPinningResult == CertPinningResult.Blacklisted &&
+                if (certPinningResult == CertPinningResult.SelfSignedCertCannotPass &&
                     Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsServerHostTrusted(hostname))
                 {
                     // if host is explicitly trusted, let it by regardless of thumbprint
                     return true;
                 }
-                else if (certPinningResult == CertPinningResult.Whitelisted)
+                else if (certPinningResult == CertPinningResult.PinPass)
                 {
                     return true;
                 }
-                else if (certPinningResult == CertPinningResult.LatmosDomainMismatchError || certPinningResult == CertPinningResult.BlacklistedError)
+                else if (certPinningResult == CertPinningResult.CloudDomainFail || certPinningResult == CertPinningResult.OnPremisePinFail)
                 {
                     return false;
                 }
@@ -510,7 +510,7 @@ namespace Obnevio.Mobile.Core.Network.Rest
                     CertPinningResult certPinningResult = appConfigUtil.CheckCertificate(thumbprint, isLatmosDomain);
                     // A pinned certificate is trusted at once and the error is reported as
                     // SslUnknownTrustError, so the caller can tell it apart from a plain SslError.
-                    if (certPinningResult == CertPinningResult.Whitelisted)
+                    if (certPinningResult == CertPinningResult.PinPass)
                     {
                         isHostTrustException = true;
                         TrustHost(url.Host.ToLower());
