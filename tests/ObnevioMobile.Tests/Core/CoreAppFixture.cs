@@ -35,6 +35,7 @@ namespace ObnevioMobile.Tests.Core
   {
     protected readonly string Folder;
     protected readonly RecordingHttpService Http = new RecordingHttpService();
+    protected bool WifiConnected = true;
     private EntityDatabase _database;
 
     protected CoreAppTest()
@@ -118,7 +119,7 @@ namespace ObnevioMobile.Tests.Core
           { "ProduceHashCode", a => StableHash((string)a[0]) },
           { "get_VersionString", a => "1.0" },
           { "get_DeviceID", a => "device-7" },
-          { "get_IsWifiConnected", a => true },
+          { "get_IsWifiConnected", a => _test.WifiConnected },
           { "get_IsNetworkConnected", a => true },
         }));
       }

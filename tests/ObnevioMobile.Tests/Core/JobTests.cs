@@ -5,6 +5,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Upload;
+using Obnevio.Mobile.Core.Model.DataAccessLayer;
 using Xunit;
 
 namespace ObnevioMobile.Tests.Core
@@ -75,6 +76,35 @@ namespace ObnevioMobile.Tests.Core
       Assert.False(reloaded.AutoSyncOfflineDocuments);
       Assert.Equal(2, reloaded.DefaultTasksDraftsSort);
       Assert.Equal("", reloaded.LoggedInRepositoryInformation);
+    }
+
+    [Fact]
+    public void UploadsOfTheSignedInUserAreLoadedAndWaitForWifiWhenAsked()
+    {
+      var repository = new UploadRepository();
+      repository.SaveEntity(new Upload("repo-1", "S-1", 101) { TotalCount = 3, UploadedCount = 3, ProcessedCount = 1 });
+      repository.SaveEntity(new Upload("repo-1", "S-1", 102) { TotalCount = 2, UploadedCount = 2, ProcessedCount = 2, CompletedCount = 2, Completed = true });
+      repository.SaveEntity(new Upload("repo-1", "S-2", 103) { TotalCount = 1, UploadedCount = 1 });
+      var uploads = Mvx.IoCProvider.Resolve<IUploadQueueManager>();
+      Assert.Empty(uploads.Uploads);
+
+      var user = Mvx.IoCProvider.Resolve<IUserSettingsManager>();
+      user.RepoGUID = "repo-1";
+      user.UserSID = "S-1";
+      user.RepositoryLoggedIn = true;
+      Assert.Equal(new[] { 101, 102 }, uploads.Uploads.Keys.OrderBy(k => k));
+      Assert.False(uploads.IsDocumentUploading(101));
+      Assert.True(uploads.IsDocumentInProgress(101));
+      Assert.False(uploads.IsDocumentInProgress(102));
+      Assert.True(uploads.RemoveDocument(102));
+      Assert.Equal(new[] { 101, 103 }, repository.GetEntities().Select(u => u.DocumentId).OrderBy(k => k));
+
+      uploads.DefaultUpdateIsPaused();
+      Assert.False(uploads.IsPaused);
+      user.LocalRepo.UploadUsingWifiOnly = true;
+      WifiConnected = false;
+      uploads.DefaultUpdateIsPaused();
+      Assert.True(uploads.IsPaused);
     }
 
     [Fact]
