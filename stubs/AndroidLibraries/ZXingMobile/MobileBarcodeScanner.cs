@@ -5,7 +5,6 @@
 // never reports a result.
 // Needs the ZXing.Net package (ZXing.Result) in AndroidLibraries.csproj; until the project has it
 // (and defines ZXING_NET), this file is left out of the build.
-#if ZXING_NET
 using System;
 using System.Threading.Tasks;
 using Android.App;
@@ -52,4 +51,3 @@ namespace ZXing.Mobile
         }
     }
 }
-#endif
