@@ -3,8 +3,6 @@
 // MobileBarcodeScanningOptions is in stubs/Libraries. Plain stand-in: there is no camera here, so a
 // scan finds nothing: Scan ends at once with no result (as when the user cancels), and the fragment
 // never reports a result.
-// Needs the ZXing.Net package (ZXing.Result) in AndroidLibraries.csproj; until the project has it
-// (and defines ZXING_NET), this file is left out of the build.
 using System;
 using System.Threading.Tasks;
 using Android.App;
