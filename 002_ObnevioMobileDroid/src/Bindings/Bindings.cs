@@ -40,7 +40,6 @@ using Java.Lang.Reflect;
 using MvvmCross.Plugin.Messenger;
 using Object = Java.Lang.Object;
 using AndroidX.Fragment.App;
-using AutoFocus = ZXing.Mobile.AutoFocus;
 using MvvmCross.Converters;
 
 namespace Obnevio.Mobile.Droid.Bindings
