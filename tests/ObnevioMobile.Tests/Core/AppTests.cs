@@ -31,5 +31,24 @@ namespace ObnevioMobile.Tests.Core
 
       Assert.IsType<AppStart<OnBoardingViewModel>>(Mvx.IoCProvider.Resolve<IMvxAppStart>());
     }
+
+    [Fact]
+    public void SecurityUpgradeMigratesSavedPasswordsOnceAndOnlyWhenMigrationIsPossible()
+    {
+      var profiles = Mvx.IoCProvider.Resolve<ILoginProfileManager>();
+      profiles.SaveLoginProfile(new LoginProfile { Server = "https://docs.example.com/mobile/", Repository = "Sales", Password = new byte[] { 7 }, LoginTime = 1 });
+      var app = (BaseApp)Mvx.IoCProvider.Resolve<IMvxApplication>();
+      var settings = Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo;
+
+      app.UpgradeSecurity();
+      Assert.False(settings.SecurityUpgraded);
+      Assert.Equal(new byte[] { 7 }, profiles.LastLoginProfile.Password);
+
+      CanMigrate = true;
+      app.UpgradeSecurity();
+      app.UpgradeSecurity();
+      Assert.True(settings.SecurityUpgraded);
+      Assert.Equal(new byte[] { 7, 0 }, profiles.LastLoginProfile.Password);
+    }
   }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using MvvmCross;
 using MvvmCross.Base;
@@ -36,6 +37,7 @@ namespace ObnevioMobile.Tests.Core
     protected readonly string Folder;
     protected readonly RecordingHttpService Http = new RecordingHttpService();
     protected bool WifiConnected = true;
+    protected bool CanMigrate;
     private EntityDatabase _database;
 
     protected CoreAppTest()
@@ -73,12 +75,24 @@ namespace ObnevioMobile.Tests.Core
     }
 
     /// <summary>
-    /// Where the file store keeps its files: the test's own folder.
+    /// The app's file stores (IMvxFileStore and the platform's ISecureFileStore) on the test's own
+    /// folder; "encrypted" files are kept as they are.
     /// </summary>
-    private sealed class FolderFileStore : MvxIoFileStoreBase
+    private sealed class FolderFileStore : MvxIoFileStoreBase, ISecureFileStore
     {
       public FolderFileStore(string folder) : base(true, folder)
       {
+      }
+
+      public bool TryReadBinaryEncryptedFile(string path, out byte[] contents, string iv)
+      {
+        return TryReadBinaryFile(path, out contents);
+      }
+
+      public bool TryWriteEncryptedFile(string path, IEnumerable<byte> contents, string iv)
+      {
+        WriteFile(path, contents);
+        return true;
       }
     }
 
@@ -86,6 +100,10 @@ namespace ObnevioMobile.Tests.Core
     {
       private readonly CoreAppTest _test;
 
+      /// <summary>
+      /// Like the Android setup's CreateApp: the database (built on first use) and the security
+      /// util, whose test double "encrypts" as UTF-8 and migrates by appending a zero byte.
+      /// </summary>
       public TestSetup(CoreAppTest test)
       {
         _test = test;
@@ -93,7 +111,9 @@ namespace ObnevioMobile.Tests.Core
 
       protected override void InitializeFirstChance()
       {
-        Mvx.IoCProvider.RegisterSingleton<IMvxFileStore>(new FolderFileStore(_test.Folder));
+        var files = new FolderFileStore(_test.Folder);
+        Mvx.IoCProvider.RegisterSingleton<IMvxFileStore>(files);
+        Mvx.IoCProvider.RegisterSingleton<ISecureFileStore>(files);
       }
 
       protected override IMvxApplication CreateApp()
@@ -104,6 +124,8 @@ namespace ObnevioMobile.Tests.Core
           { "DeviceEncrypt", a => a[0] },
           { "DeviceDecrypt", a => a[0] },
           { "get_CanSetSecureValue", a => false },
+          { "get_CanMigrate", a => _test.CanMigrate },
+          { "Migrate", a => ((byte[])a[0]).Concat(new byte[] { 0 }).ToArray() },
           { "Encrypt", a => Encoding.UTF8.GetBytes((string)a[0]) },
           { "Decrypt", a => Encoding.UTF8.GetString((byte[])a[0]) },
         }));
@@ -114,6 +136,7 @@ namespace ObnevioMobile.Tests.Core
       {
         base.InitializeLastChance();
         Mvx.IoCProvider.RegisterSingleton<IHttpService>(_test.Http);
+        Mvx.IoCProvider.RegisterSingleton<IStringUtil>(PlatformDouble.Create<IStringUtil>(new Dictionary<string, Func<object[], object>>()));
         Mvx.IoCProvider.RegisterSingleton<IDeviceUtil>(PlatformDouble.Create<IDeviceUtil>(new Dictionary<string, Func<object[], object>>
         {
           { "ProduceHashCode", a => StableHash((string)a[0]) },
