@@ -4,6 +4,7 @@ using System.Net;
 using System.Threading.Tasks;
 using MvvmCross;
 using Newtonsoft.Json.Linq;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Document;
 using Obnevio.Mobile.Core.Network.Session;
@@ -98,6 +99,31 @@ namespace ObnevioMobile.Tests.Core
 
       Assert.Equal(Obnevio.Mobile.Core.BaseApp.ResourceManager.GetString("MSG_SERVER_NOT_FOUND"), service.Error.Message);
       Assert.Empty(_dialogs);
+    }
+
+    [Fact]
+    public async Task InCloudModeOnlyACallWithAnAvailableHandlerGoesBareToItsRwsPath()
+    {
+      Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsConnectingToCloud = true;
+      Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepoGUID = "repo-guid";
+      Http.ReplyBody = "{\"d\":{\"IsWhiteList\":true,\"list\":{\"1572868\":\"/repositories/r1/GetEntryInfo\"}}}";
+      await Mvx.IoCProvider.Resolve<IRwsManager>().RetrieveApiList("customer-1");
+
+      Http.ReplyBody = "{\"d\":{\"Total\":0,\"Rows\":[]}}";
+      var service = new GetEntryInfoWS { RequestData = new GetEntryInfoRequest { entryIds = new List<int> { 1 } } };
+      Assert.False(await Send(service));
+
+      Assert.Equal("https://app.cloud.example/rws/BlueGreen/GetAvalibleHandlers", Http.Requests[0].Uri.AbsoluteUri);
+      Assert.Equal("customer-1", Http.Requests[0].Headers["X-Lf-Acs-CustomerId"]);
+      Assert.Equal("https://app.cloud.example/rws/repositories/r1/GetEntryInfo", Http.Requests[1].Uri.AbsoluteUri);
+      Assert.Equal("POST", Http.Requests[1].Verb);
+      Assert.Equal("repo-guid", Http.Requests[1].Headers["X-Lf-Repo-ID"]);
+      Assert.Equal(new[] { 1 }, JObject.Parse(Http.Bodies[1])["entryIds"].ToObject<int[]>());
+
+      Http.ReplyBody = "{\"d\":{\"Annotations\":[]}}";
+      Assert.False(await Send(new GetAnnotationsWS { RequestData = new GetAnnotationsRequest { documentId = 1 } }));
+      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Annotation.ashx/GetAnnotations", Http.Requests[2].Uri.AbsoluteUri);
+      Assert.Equal(1, (int)JObject.Parse(Http.Bodies[2])["args"]["documentId"]);
     }
 
     [Fact]
