@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using MvvmCross;
@@ -34,6 +35,24 @@ namespace ObnevioMobile.Tests.Core
       Assert.Same(last, reloaded.LastNormalLoginProfile);
       Assert.Null(last.Password);
       Assert.False(last.RememberMe);
+    }
+
+    [Fact]
+    public void ALinkFindsTheServerOfTheNewestProfileHoldingItsRepositoryOrFormsServer()
+    {
+      var profiles = Mvx.IoCProvider.Resolve<ILoginProfileManager>();
+      var both = profiles.GetRepoStringFrom(new List<string> { "Sales", "HR" }, new List<string> { "https://forms.example.com/Forms" });
+      profiles.SaveLoginProfile(new LoginProfile { Server = "https://old.example.com/mobile/", Repository = "HR", LoginTime = 1 });
+      profiles.SaveLoginProfile(new LoginProfile { Server = "https://docs.example.com/mobile/", Repository = both, LoginTime = 2 });
+      profiles.SaveLoginProfile(new LoginProfile { Server = "https://hr.example.com/mobile/", Repository = "HR", LoginTime = 3 });
+      Assert.Equal("Sales", profiles.GetRepoStringFrom(new List<string> { "Sales" }, new List<string>()));
+
+      var reloaded = new LoginProfileManager();
+      Assert.Equal(new[] { "Sales", "HR" }, reloaded.GetEntriesFromRepoString(both).Repositories);
+      Assert.Equal("https://hr.example.com/mobile/", reloaded.GetLastServer("HR"));
+      Assert.Equal("https://docs.example.com/mobile/", reloaded.GetLastServer("Sales"));
+      Assert.Equal("https://docs.example.com/mobile/", reloaded.GetLastServer(profiles.GetRepoStringFrom(null, new List<string> { "https://FORMS.example.com/other" })));
+      Assert.Null(reloaded.GetLastServer("Finance"));
     }
 
     [Fact]
