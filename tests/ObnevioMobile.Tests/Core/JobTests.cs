@@ -127,6 +127,17 @@ namespace ObnevioMobile.Tests.Core
     }
 
     [Fact]
+    public void OfflinePasscodeIsKeptAsAHashAndChecked()
+    {
+      Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.SetPasscode("1234");
+
+      var reloaded = new UserSettingsManager().LocalRepo;
+      Assert.True(reloaded.ValidatePasscode("1234"));
+      Assert.False(reloaded.ValidatePasscode("4321"));
+      Assert.DoesNotContain(new LocalRepository().GetEntities(), e => e.Value != null && e.Value.Contains("1234"));
+    }
+
+    [Fact]
     public void RecentSearchesAreTrimmedRefreshedAndKeptPerRepositoryAndUser()
     {
       var user = Mvx.IoCProvider.Resolve<IUserSettingsManager>();
