@@ -7,6 +7,8 @@ using Newtonsoft.Json.Linq;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Document;
+using Obnevio.Mobile.Core.Network.Forms;
+using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Network.Session;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
@@ -25,6 +27,7 @@ namespace ObnevioMobile.Tests.Core
     public WebServiceTests()
     {
       BaseWebService.ServerUri = new Uri("https://docs.example.com/mobile/");
+      BaseWebService.FormsServerUri = null;
       Mvx.IoCProvider.RegisterSingleton<IDialogViewPresenter>(PlatformDouble.Create<IDialogViewPresenter>(new Dictionary<string, Func<object[], object>>
       {
         { "ShowDialog", a => { _dialogs.Add(((MessageDialogViewModel)a[0]).Message); return "dialog"; } },
@@ -124,6 +127,27 @@ namespace ObnevioMobile.Tests.Core
       Assert.False(await Send(new GetAnnotationsWS { RequestData = new GetAnnotationsRequest { documentId = 1 } }));
       Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Annotation.ashx/GetAnnotations", Http.Requests[2].Uri.AbsoluteUri);
       Assert.Equal(1, (int)JObject.Parse(Http.Bodies[2])["args"]["documentId"]);
+    }
+
+    [Fact]
+    public async Task FormsCallPostsTheBareRequestReadsABareReplyAndTakesItsErrorFromTheErrorPage()
+    {
+      BaseWebService.FormsServerUri = new Uri("https://forms.example.com/Forms/");
+      Http.ReplyBody = "{\"Successes\":[\"12\"],\"Failures\":[]}";
+      var claim = new ClaimTasksWS { RequestData = new SimpleDC { Int = 12 } };
+      Assert.False(await Send(claim));
+      Assert.Equal("https://forms.example.com/Forms/webapi/v1/task/ClaimTasks", Http.Requests[0].Uri.AbsoluteUri);
+      Assert.Equal(12, (int)JObject.Parse(Http.Bodies[0])["int"]);
+      Assert.Equal(new[] { "12" }, claim.ResponseData.Successes);
+
+      Http.ReplyStatus = HttpStatusCode.InternalServerError;
+      Http.ReplyContentType = "text/html";
+      Http.ReplyBody = "<html><head><title>Error: the task is already claimed</title></head><body></body></html>";
+      var again = new ClaimTasksWS { RequestData = new SimpleDC { Int = 12 } };
+      Assert.True(await Send(again));
+      Assert.Equal("Error: the task is already claimed", again.Error.Message);
+      Assert.Equal(Obnevio.Mobile.Core.Model.ErrorSource.Forms, again.Error.Source);
+      Assert.Equal(500, again.Error.Code);
     }
 
     [Fact]
