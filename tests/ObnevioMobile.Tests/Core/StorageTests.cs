@@ -36,7 +36,7 @@ namespace ObnevioMobile.Tests.Core
       Assert.Empty(repository.GetEntities());
     }
 
-    [Fact(Skip = "Fault in EntityDatabase (reported): opening an existing plain SQLite file moves the empty path.tmp that ATTACH created over it, although sqlcipher_export failed, so every start loses the stored rows")]
+    [Fact]
     public void RowsSurviveReopeningTheDatabaseFile()
     {
       new RecentSearchRepository().SaveEntity(Search(7, "invoice", 1));
