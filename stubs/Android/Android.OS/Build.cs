@@ -73,9 +73,9 @@ namespace Android.OS
         [Register ("android/os/Build$VERSION", DoNotGenerateAcw = true)]
         public class VERSION : Java.Lang.Object
         {
-            public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
-            public static string Release => "10";
-            public static string Sdk => "29";
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.Tiramisu;
+            public static string Release => "13";
+            public static string Sdk => "33";
             public static string Codename => "REL";
             public static string Incremental => "0";
         }
