@@ -415,18 +415,18 @@ namespace Obnevio.Mobile.Droid.Bindings
 
             switch (_viewModel.Type)
             {
-                case FieldType.Text:
+                case FieldType.FIELD_TYPE_STRING:
                     _viewTarget.InputType = Android.Text.InputTypes.ClassText;
                     break;
-                case FieldType.Number:
+                case FieldType.FIELD_TYPE_LONG:
                     // Number fields use the phone keypad class, and Currency and Float use the
                     // plain number class.
                     _viewTarget.InputType = Android.Text.InputTypes.ClassPhone;
                     break;
-                case FieldType.Currency:
+                case FieldType.FIELD_TYPE_SHORT:
                     _viewTarget.InputType = Android.Text.InputTypes.ClassNumber;
                     break;
-                case FieldType.Float:
+                case FieldType.FIELD_TYPE_NUMBER:
                     _viewTarget.InputType = Android.Text.InputTypes.ClassNumber;
                     break;
                 default:

@@ -376,14 +376,14 @@ namespace Obnevio.Mobile.Droid.Util
 			// value give 0.
 			switch (orientation)
 			{
-				case ImageOrientation.RightTop:
-				case ImageOrientation.LeftBottom:
+				case ImageOrientation.Right:
+				case ImageOrientation.RightMirrored:
 					return 90;
-				case ImageOrientation.RightBottom:
-				case ImageOrientation.LeftTop:
+				case ImageOrientation.Down:
+				case ImageOrientation.DownMirrored:
 					return 180;
-				case ImageOrientation.LeftBottomMirror:
-				case ImageOrientation.RightTopMirror:
+				case ImageOrientation.Left:
+				case ImageOrientation.LeftMirrored:
 					return 270;
 				default:
 					return 0;

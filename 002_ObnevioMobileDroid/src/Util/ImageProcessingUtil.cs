@@ -330,16 +330,16 @@ namespace Obnevio.Mobile.Droid.Util
             {
                 switch (signature.Type)
                 {
-                    case SignatureType.Name:
+                    case SignatureType.Text:
                     case SignatureType.Date:
                         {
-                            var textPaint = FontUtil.GetTextPaint(FontUtil.GetFontColor(signature.Color, Android.App.Application.Context), FontUtil.GetTextTypeface(signature.Font, MvvmCross.Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity), signature.Type == SignatureType.Name ? 30f : 50f);
+                            var textPaint = FontUtil.GetTextPaint(FontUtil.GetFontColor(signature.Color, Android.App.Application.Context), FontUtil.GetTextTypeface(signature.Font, MvvmCross.Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity), signature.Type == SignatureType.Text ? 30f : 50f);
                             var bounds = new Rect();
                             textPaint.GetTextBounds(signature.Text, 0, signature.Text.Length, bounds);
                             taskCompleteSource.SetResult(new Tuple<float, float>(bounds.Width(), bounds.Height()));
                         }
                         break;
-                    case SignatureType.Check:
+                    case SignatureType.Image:
                         {
                             int width = 0, height = 0;
                             Bitmap bitmap = BitmapUtil.TryDecodeSampledBitmapFromBytes(signature.Data, out width, out height);

@@ -167,7 +167,7 @@ namespace Obnevio.Mobile.Droid.Util
                                 image.ScaleAbsolute(signature.Rectangle.Width, signature.Rectangle.Height);
                                 canvas.AddImage(image);
                             }
-                            else if (signature.Type == SignatureType.Text || signature.Type == SignatureType.Initials)
+                            else if (signature.Type == SignatureType.Text || signature.Type == SignatureType.Date)
                             {
                                 string fontAssetPath = FontUtil.GetFontAssetPath(signature.Font);
                                 BaseFont baseFont;

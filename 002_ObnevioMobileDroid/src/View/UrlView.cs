@@ -229,7 +229,7 @@ namespace Obnevio.Mobile.Droid.View
                     {
                         var autofill = new ImportEdocContext
                         {
-                            Type = ImportContextType.Autofill,
+                            Type = ImportContextType.Edoc,
                             Path = uri.ToString(),
                             FileBytes = byteArray,
                             MimeType = mimeType,
@@ -245,7 +245,7 @@ namespace Obnevio.Mobile.Droid.View
                             {
                                 ListingID = "Offline",
                                 ShowDocument = true,
-                                StackType = ViewModelStackType.Modal,
+                                StackType = ViewModelStackType.OfflineFiles,
                                 HighlightedGroupId = HomeViewModel.OfflineFilesPosition.Item1,
                                 HighlightedChildId = HomeViewModel.OfflineFilesPosition.Item2,
                             };

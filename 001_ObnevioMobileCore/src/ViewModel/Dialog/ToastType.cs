@@ -31,6 +31,19 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
         /// Add new toast kinds together with a matching resource key.
         /// </summary>
         [ResourceName("Notification_Description_Export")]
-        Export
+        Export,
+        // Toast kinds the Android presenter shows with their own icon.
+        [ResourceName("UI_WARNING")]
+        Warning,
+        [ResourceName("UI_ERROR")]
+        Error,
+        [ResourceName("Notification_Description_Read")]
+        Read,
+        [ResourceName("Notification_Description_Unread")]
+        Unread,
+        [ResourceName("UI_UPLOAD")]
+        Upload,
+        [ResourceName("UI_DOWNLOAD")]
+        Download
     }
 }

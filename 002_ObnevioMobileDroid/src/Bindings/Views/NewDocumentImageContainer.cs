@@ -337,15 +337,15 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             Matrix matrix = new Matrix();
             switch (Orientation)
             {
-                case ImageOrientation.Landscape:
-                case ImageOrientation.FlipHorizontalLandscape:
+                case ImageOrientation.Up:
+                case ImageOrientation.UpMirrored:
 
                     ImageWidth = UnrotatedImageWidth;
                     ImageHeight = UnrotatedImageHeight;
                     break;
 
-                case ImageOrientation.Portrait90:
-                case ImageOrientation.FlipHorizontalPortrait90:
+                case ImageOrientation.Right:
+                case ImageOrientation.RightMirrored:
 
                     // With the pivot at (h/2, h/2), rotating 90 degrees keeps the result in
                     // positive coordinates; for example w=400, h=300 maps the image to x 0..300, y
@@ -355,16 +355,16 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                     ImageHeight = UnrotatedImageWidth;
                     break;
 
-                case ImageOrientation.Landscape180:
-                case ImageOrientation.FlipHorizontalLandscape180:
+                case ImageOrientation.Down:
+                case ImageOrientation.DownMirrored:
 
                     matrix.SetRotate(180, UnrotatedImageWidth / 2f, UnrotatedImageHeight / 2f);
                     ImageWidth = UnrotatedImageWidth;
                     ImageHeight = UnrotatedImageHeight;
                     break;
 
-                case ImageOrientation.Portrait270:
-                case ImageOrientation.FlipHorizontalPortrait270:
+                case ImageOrientation.Left:
+                case ImageOrientation.LeftMirrored:
 
                     // With the pivot at (w/2, w/2), rotating 270 degrees maps the image to x 0..h,
                     // y 0..w.

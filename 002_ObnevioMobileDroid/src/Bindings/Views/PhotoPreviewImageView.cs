@@ -104,9 +104,9 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             }
         }
 
-        private ImageOrientation ImageOrientation => Image?.Orientation ?? ImageOrientation.PortraitTop;
+        private ImageOrientation ImageOrientation => Image?.Orientation ?? ImageOrientation.Up;
 
-        private bool IsPortrait => (ImageOrientation == ImageOrientation.PortraitTop || ImageOrientation == ImageOrientation.PortraitBottom || ImageOrientation == ImageOrientation.FlippedPortraitTop || ImageOrientation == ImageOrientation.FlippedPortraitBottom);
+        private bool IsPortrait => (ImageOrientation == ImageOrientation.Up || ImageOrientation == ImageOrientation.Down || ImageOrientation == ImageOrientation.UpMirrored || ImageOrientation == ImageOrientation.DownMirrored);
 
         private Bitmap LoadBitmap(string localPath)
         {

@@ -141,7 +141,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             //On different type of signatures
             switch (_signature.Type)
             {
-                case SignatureType.Picture:
+                case SignatureType.Image:
                     // The decoded bitmap is cached, so a later change to the Data does not show
                     // until a new view is made.
                     if (_bitmap == null)
@@ -154,7 +154,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                         return;
                     canvas.DrawBitmap(_bitmap, null, drawingRect, new Paint());
                     break;
-                case SignatureType.Signature:
+                case SignatureType.Date:
                 case SignatureType.Text:
                     var signaturePaint = FontUtil.GetTextPaint(FontUtil.GetFontColor(_signature.Color, Context), FontUtil.GetTextTypeface(_signature.Font, Context), 60f);
                     var bounds = new Rect();

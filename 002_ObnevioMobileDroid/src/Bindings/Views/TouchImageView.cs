@@ -31,8 +31,8 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
         /// </summary>
         protected Value Matrix = new Value();
         private int _viewWidth, _viewHeight;
-        private ImageOrientation _orientation = ImageOrientation.Normal;
-        private ImageOrientation _expectedOrientation = ImageOrientation.Normal;
+        private ImageOrientation _orientation = ImageOrientation.Up;
+        private ImageOrientation _expectedOrientation = ImageOrientation.Up;
         protected float SaveScale, OrigWidth, OrigHeight, ImageWidth, ImageHeight;
         protected bool IsPortrait
         {
@@ -426,7 +426,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
         /** Reset the Orientation to the initial state (Portrait) and the zoom center to the middle of the image. */
         protected void Reset()
         {
-            Orientation = ImageOrientation.Normal;
+            Orientation = ImageOrientation.Up;
             // Orientation is set while OrigWidth and OrigHeight are still non-zero, so the
             // rotation is applied to the matrix and not only recorded.
             SaveScale = _minScale;

@@ -15,16 +15,16 @@ namespace Obnevio.Mobile.Droid.Util.Converters
             {
                 // Date and time fields get the decimal-number keyboard flag rather than a date
                 // input.
-                case FieldType.DATETIME:
+                case FieldType.FIELD_TYPE_DATETIME:
                     {
                         return InputTypes.NumberFlagDecimal;
                     }
-                case FieldType.FLOAT:
+                case FieldType.FIELD_TYPE_NUMBER:
                     {
                         // Float and integer fields share the signed-number flag.
                         return InputTypes.NumberFlagSigned;
                     }
-                case FieldType.INTEGER:
+                case FieldType.FIELD_TYPE_LONG:
                     {
                         return InputTypes.NumberFlagSigned;
                     }

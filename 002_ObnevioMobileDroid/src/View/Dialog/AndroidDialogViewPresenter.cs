@@ -256,7 +256,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog
                     int typeDrawableResid = 0;
                     switch (tt)
                     {
-                        case ToastType.Information:
+                        case ToastType.Default:
                             typeDrawableResid = Resource.Drawable.btn_toast_information_selector;
                             break;
                         case ToastType.Warning:

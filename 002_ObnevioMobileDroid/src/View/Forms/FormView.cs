@@ -555,7 +555,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
                 CookieSyncManager.Instance.Sync();
                 SyncCookie(url);
                 Progress.Visibility = ViewStates.Gone;
-                if (ViewModel.IsOffline && ViewModel.Type == FormType.Offline)
+                if (ViewModel.IsOffline && ViewModel.Type == FormType.Start)
                 {
                     view.LoadUrl(@"javascript:function updateDefaultTime(item) {
             if (item.getAttribute(""timepattern"") == ""hh:mm:ss a"") {
@@ -601,7 +601,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
                 else
                 {
                     ViewModel.EvaluateJavascriptAction("window.external = lf;");
-                    if (ViewModel.Type == FormType.Task)
+                    if (ViewModel.Type == FormType.WorkerResume)
                     {
                         view.LoadUrl(@"javascript:if ($('button[ng-click=""claimTask()""]').length > 0)
                                                                     $('button[ng-click=""claimTask()""]').hide();

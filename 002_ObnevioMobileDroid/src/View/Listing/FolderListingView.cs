@@ -434,7 +434,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 								IsLoggedIn = Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn,
 								SuggestedFileName = null,
 								FileStream = null,
-								Type = ImportContextType.Url
+								Type = ImportContextType.Edoc
 							});
 							base.OnActivityResult(requestCode, resultCode, data);
 							return;
@@ -453,7 +453,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 						ParentId = parentId,
 						MimeType = mimeType,
 						LastModified = UrlUtil.GetLastModified(data.Data),
-						Type = ImportContextType.File
+						Type = ImportContextType.Edoc
 					});
 
 				}
@@ -593,7 +593,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 									SuggestedFileName = null,
 									FileStream = null,
 									MultiRequest = multiRequestNumber,
-									Type = ImportContextType.Url
+									Type = ImportContextType.Edoc
 								});
 								// Only the first queued context carries the total count. Every
 								// later context gets zero.
@@ -613,7 +613,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 							MimeType = mimeType,
 							MultiRequest = multiRequestNumber,
 							LastModified = UrlUtil.GetLastModified(uri),
-							Type = ImportContextType.File
+							Type = ImportContextType.Edoc
 						});
 
 						multiRequestNumber = 0;

@@ -336,7 +336,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                     // return the folder contents if the single file is a folder.
                     UrlViewModel.Queue(new ImportEdocContext
                     {
-                        Type = ImportContextType.File,
+                        Type = ImportContextType.EdocOffline,
                         ParentId = ViewModel.ParentId,
                         Path = data.DataString,
                         MimeType = selectedFileMimeType,
@@ -361,7 +361,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
                         UrlViewModel.Queue(new ImportEdocContext
                         {
-                            Type = ImportContextType.File,
+                            Type = ImportContextType.EdocOffline,
                             ParentId = ViewModel.ParentId,
                             Path = uri.Scheme + ":" + uri.EncodedSchemeSpecificPart,
                             MimeType = selectedFileMimeType,

@@ -259,7 +259,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 // URI string as its path.
                 UrlViewModel.Queue(new ImportEdocContext()
                 {
-                    Type = ImportContextType.Import,
+                    Type = ImportContextType.EdocOffline,
                     ParentId = ViewModel.ParentId,
                     Path = data.DataString,
                     MimeType = mimeType

@@ -283,11 +283,11 @@ namespace Obnevio.Mobile.Droid.View.Widget
                             Mvx.IoCProvider.Resolve<ITaskManager>().AddPrepareNum();
                         }
 
-                        UrlViewModel.Queue(new ImportEdocContext() { BringAppToFrontAction = bringAppToFrontAction, NeedsStart = !_useAsync, Type = ImportContextType.Io, Path = data.DataString, MimeType = type, LastModified = UrlUtil.GetLastModified(data.Data) });
+                        UrlViewModel.Queue(new ImportEdocContext() { BringAppToFrontAction = bringAppToFrontAction, NeedsStart = !_useAsync, Type = ImportContextType.Edoc, Path = data.DataString, MimeType = type, LastModified = UrlUtil.GetLastModified(data.Data) });
                     }
                     else
                     {
-                        UrlViewModel.Queue(new ImportEdocContext() { BringAppToFrontAction = bringAppToFrontAction, NeedsStart = !_useAsync, Type = ImportContextType.Remote, ParentId = 0, Path = data.DataString, MimeType = type, LastModified = UrlUtil.GetLastModified(data.Data), ShowRootListingView = true });
+                        UrlViewModel.Queue(new ImportEdocContext() { BringAppToFrontAction = bringAppToFrontAction, NeedsStart = !_useAsync, Type = ImportContextType.Edoc, ParentId = 0, Path = data.DataString, MimeType = type, LastModified = UrlUtil.GetLastModified(data.Data), ShowRootListingView = true });
                     }
                 }
                 else
@@ -442,7 +442,7 @@ namespace Obnevio.Mobile.Droid.View.Widget
                             Mvx.IoCProvider.Resolve<ITaskManager>().AddPrepareNum();
                         }
 
-                        UrlViewModel.Queue(new ImportEdocContext() { Path = uri.Scheme + ":" + uri.EncodedSchemeSpecificPart, MimeType = type, LastModified = UrlUtil.GetLastModified(uri), Type = ImportContextType.Io, BringAppToFrontAction = bringAppToFrontAction, NeedsStart = !_useAsync, MultiRequest = totalFiles });
+                        UrlViewModel.Queue(new ImportEdocContext() { Path = uri.Scheme + ":" + uri.EncodedSchemeSpecificPart, MimeType = type, LastModified = UrlUtil.GetLastModified(uri), Type = ImportContextType.Edoc, BringAppToFrontAction = bringAppToFrontAction, NeedsStart = !_useAsync, MultiRequest = totalFiles });
                         totalFiles = 0;
                     }
 
