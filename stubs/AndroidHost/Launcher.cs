@@ -8,6 +8,7 @@ using System.Threading;
 using Android.App;
 using Android.Content;
 using AndroidX.Fragment.App;
+using Fragment = AndroidX.Fragment.App.Fragment;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
 using MvvmCross.ViewModels;
