@@ -125,7 +125,10 @@ namespace Android.Views
                 if (plain != null)
                     return plain.Invoke (null) as T;
             } catch (TargetInvocationException e) when (e.InnerException != null) {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
+                // On a device the view would have been made while its layout was inflated; made
+                // later, outside that inflation, a view may fail to construct. FindViewById never
+                // throws on Android, so the view counts as not in the layout.
+                Android.Util.Log.Warn ("ViewLookup", "No " + type.Name + " could be made for the layout: " + e.InnerException.Message);
             }
             return null;
         }
