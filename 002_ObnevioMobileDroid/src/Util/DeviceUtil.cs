@@ -319,7 +319,17 @@ namespace Obnevio.Mobile.Droid.Util
 
         public int ProduceHashCode(string str)
         {
-            return str.GetHashCode();
+            // FNV-1a over the characters: stored ids must be the same in every run of the app, which
+            // string.GetHashCode does not promise on .NET.
+            unchecked
+            {
+                int hash = (int)2166136261;
+                foreach (char c in str)
+                {
+                    hash = (hash ^ c) * 16777619;
+                }
+                return hash;
+            }
         }
 
         public void CopyToClipboard(string text)

@@ -1,3 +1,6 @@
+using MvvmCross;
+using Obnevio.Mobile.Core.Util;
+
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
 {
     public class FormServerEntity : IEntity
@@ -19,7 +22,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
         public FormServerEntity(string url)
         {
             FormServerUrl = url;
-            Id = FormServerUrl.GetHashCode();
+            Id = Mvx.IoCProvider.Resolve<IDeviceUtil>().ProduceHashCode(FormServerUrl);
         }
     }
 }

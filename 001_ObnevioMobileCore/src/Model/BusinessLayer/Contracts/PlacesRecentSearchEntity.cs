@@ -1,6 +1,7 @@
 using System;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using MvvmCross;
+using Obnevio.Mobile.Core.Util;
 using SQLite;
 
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
@@ -32,7 +33,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
         /// </summary>
         public void UpdateId()
         {
-            Id = string.Format("{0}{1}{2}", RepositoryKey, UserKey, Text).GetHashCode();
+            Id = Mvx.IoCProvider.Resolve<IDeviceUtil>().ProduceHashCode(string.Format("{0}{1}{2}", RepositoryKey, UserKey, Text));
         }
 
         /// <summary>
@@ -41,7 +42,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
         /// </summary>
         public static int GetCurrentEntityId(string text)
         {
-           return string.Format("{0}{1}{2}", Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurRepoId, Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurUserId, text).GetHashCode();
+           return Mvx.IoCProvider.Resolve<IDeviceUtil>().ProduceHashCode(string.Format("{0}{1}{2}", Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurRepoId, Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurUserId, text));
         }
 
     }

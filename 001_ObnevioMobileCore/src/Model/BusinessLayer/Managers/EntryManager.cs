@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using MvvmCross;
+using Obnevio.Mobile.Core.Util;
 using MvvmCross.Plugin.Messenger;
 using Obnevio.Mobile.Core.Network.Listing;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
@@ -155,7 +156,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 
 		private int GetOfflineEntryCacheId(string repoGuid, int entryId)
 		{
-			return $"{repoGuid}_{entryId}".GetHashCode();
+			return Mvx.IoCProvider.Resolve<IDeviceUtil>().ProduceHashCode($"{repoGuid}_{entryId}");
 		}
 
 		public Entry GetOfflineEntry(string repoGuid, int entryId, EntryEntity entity)
@@ -362,7 +363,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 				repoId = Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepoGUID ?? Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepoName;
 			}
 			// The id is the hash of the repository id followed by the entry id as text.
-			return (repoId + entryId.ToString()).GetHashCode();
+			return Mvx.IoCProvider.Resolve<IDeviceUtil>().ProduceHashCode(repoId + entryId.ToString());
 		}
 
 		private int GetPermissionEntityIDForEntry(int entryId, string repoId = null, string userId = null)
@@ -378,7 +379,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 			}
 
 			// Adding the user id gives each user a separate permission row for the same entry.
-			return (repoId + entryId.ToString() + userId).GetHashCode();
+			return Mvx.IoCProvider.Resolve<IDeviceUtil>().ProduceHashCode(repoId + entryId.ToString() + userId);
 		}
 
 		public void GetAllStarredEntries()
