@@ -115,7 +115,7 @@ namespace Obnevio.Mobile.Droid.Util
                 // The ID is a hash of serial plus Android ID, formatted as eight hex digits, so it
                 // is 32 bits and not the raw identifiers. If both reads fail, the hash of the two
                 // empty parts is used.
-                return string.Format("{0:X8}", (serial + androidId).GetHashCode());
+                return string.Format("{0:X8}", ProduceHashCode(serial + androidId));
             }
             set
             {
