@@ -78,7 +78,7 @@ namespace Android.Content.Res
         public int ScreenWidthDp { get; set; } = 360;
         public int ScreenHeightDp { get; set; } = 640;
         public int SmallestScreenWidthDp { get; set; } = 360;
-        public int DensityDpi { get; set; } = 160;
+        public int DensityDpi { get; set; } = 480;
 
         public void SetLocale (Java.Util.Locale loc) => Locale = loc;
         public bool IsLayoutSizeAtLeast (ScreenLayout size) => (ScreenLayout & ScreenLayout.SizeMask) >= size;

@@ -1,5 +1,5 @@
 // Stands in for Mono.Android's Android.Util.DisplayMetrics, DisplayMetricsDensity, TypedValue and
-// ComplexUnitType (screen size and unit conversion). The screen is a 360x640 dp phone at density 1.
+// ComplexUnitType (screen size and unit conversion). The screen is a 5-inch 1080x1920 phone at 480 dpi.
 using Android.Runtime;
 
 namespace Android.Util
@@ -34,15 +34,16 @@ namespace Android.Util
         public float Xdpi { get; set; }
         public float Ydpi { get; set; }
 
+        /// <summary>A 5-inch phone: 1080 x 1920 pixels at 480 dpi (360 x 640 dp).</summary>
         public void SetToDefaults ()
         {
-            Density = 1f;
-            DensityDpi = DisplayMetricsDensity.Default;
-            ScaledDensity = 1f;
-            WidthPixels = 360;
-            HeightPixels = 640;
-            Xdpi = 160f;
-            Ydpi = 160f;
+            Density = 3f;
+            DensityDpi = DisplayMetricsDensity.Xxhigh;
+            ScaledDensity = 3f;
+            WidthPixels = 1080;
+            HeightPixels = 1920;
+            Xdpi = 440f;
+            Ydpi = 440f;
         }
 
         public void SetTo (DisplayMetrics o)

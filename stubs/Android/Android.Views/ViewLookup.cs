@@ -62,6 +62,11 @@ namespace Android.Views
                     return null;
                 view.Id = id;
                 made [id] = view;
+                // The made view stands in the inflated layout it was looked up in, with the size
+                // a layout pass would give it.
+                if (root is ViewGroup layout && layout.InflatedFrom != 0 && view.Parent == null)
+                    layout.AddView (view);
+                view.FrameQuietly ();
                 return view;
             }
         }
