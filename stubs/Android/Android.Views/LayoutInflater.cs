@@ -35,6 +35,7 @@ namespace Android.Views
         {
             var view = new Android.Widget.FrameLayout (Context ?? Android.App.Application.Context);
             view.InflatedFrom = resource;
+            view.InflatedBy = this;
             view.FrameQuietly ();
             view.OnFinishInflateOnce ();
             if (root != null && attachToRoot) {

@@ -57,7 +57,8 @@ namespace Android.Views
             lock (made) {
                 if (made.TryGetValue (id, out var kept) && kept is T keptView)
                     return keptView;
-                T view = Create<T> (context ?? owner?.Context ?? Android.App.Application.Context);
+                var viewContext = context ?? owner?.Context ?? Android.App.Application.Context;
+                T view = CreateThroughFactory<T> (root, viewContext) ?? Create<T> (viewContext);
                 if (view == null)
                     return null;
                 view.Id = id;
@@ -101,6 +102,24 @@ namespace Android.Views
                         return found;
                 }
             return null;
+        }
+
+        /// <summary>
+        /// As a device's inflater does, a layout's view is first offered to the factory of the
+        /// inflater that inflated the layout (named by its class), so whoever set the factory
+        /// makes it as during inflation.
+        /// </summary>
+        static T CreateThroughFactory<T> (View root, Context context) where T : View
+        {
+            var inflater = root?.InflatedBy;
+            if (inflater == null || typeof (T).IsAbstract)
+                return null;
+            View view = null;
+            if (inflater.Factory2 != null)
+                view = inflater.Factory2.OnCreateView (root, typeof (T).FullName, context, null);
+            else if (inflater.Factory != null)
+                view = inflater.Factory.OnCreateView (typeof (T).FullName, context, null);
+            return view as T;
         }
 
         /// <summary>Makes a view of the type: with (Context), (Context, IAttributeSet) or no arguments.</summary>
