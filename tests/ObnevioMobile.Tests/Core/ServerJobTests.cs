@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using MvvmCross;
+using Newtonsoft.Json.Linq;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using Obnevio.Mobile.Core.Network;
+using Obnevio.Mobile.Core.ViewModel.Dialog;
+using Xunit;
+
+namespace ObnevioMobile.Tests.Core
+{
+  /// <summary>
+  /// One short case per job that talks to the mobile server, through the listings, managers and
+  /// operations the app resolves; the server is the recording transport with a canned reply.
+  /// </summary>
+  public class ServerJobTests : CoreAppTest
+  {
+    private readonly List<string> _dialogs = new List<string>();
+
+    public ServerJobTests()
+    {
+      Mvx.IoCProvider.RegisterSingleton<IDialogViewPresenter>(PlatformDouble.Create<IDialogViewPresenter>(new Dictionary<string, Func<object[], object>>
+      {
+        { "ShowDialog", a => { _dialogs.Add(((MessageDialogViewModel)a[0]).Message); return "dialog"; } },
+      }));
+      BaseWebService.ServerUri = new Uri("https://docs.example.com/mobile/");
+      var user = Mvx.IoCProvider.Resolve<IUserSettingsManager>();
+      user.RepoGUID = "repo-1";
+      user.UserSID = "S-1";
+    }
+
+    /// <summary>
+    /// Waits for what the app does when the reply has arrived (calls are sent off the calling thread).
+    /// </summary>
+    private void WaitUntil(Func<bool> condition)
+    {
+      var clock = Stopwatch.StartNew();
+      while (!condition())
+      {
+        Assert.True(clock.Elapsed < TimeSpan.FromSeconds(10), "timed out; alerts: " + string.Join(" | ", _dialogs));
+        Thread.Sleep(10);
+      }
+    }
+
+    [Fact]
+    public void BrowsingAFolderAsksForItsFirstPageAndListsTheRowsAsCachedEntriesUnderIt()
+    {
+      Http.ReplyBody = "{\"d\":{\"Total\":2,\"Rows\":[{\"ID\":30,\"Name\":\"Invoices\"},{\"ID\":31,\"Name\":\"Scan.pdf\"}],"
+        + "\"FolderName\":\"Sales\",\"PermissionsString\":\"RW\",\"NewFolderNameSuggestion\":\"New Folder (2)\",\"Ancestors\":{\"Total\":1,\"Rows\":[{\"ID\":1,\"Name\":\"Repo\"}]}}}";
+      var entries = Mvx.IoCProvider.Resolve<IEntryManager>();
+      var listing = Mvx.IoCProvider.Resolve<IEntryListingManager>().GetListing<FolderListing>(FolderListing.GetListingID(12));
+      listing.ParentEntry = entries.GetEntry(12);
+
+      listing.DownloadPage(0);
+      WaitUntil(() => listing.SuggestedNewFolderName != null);
+
+      var request = Assert.Single(Http.Requests);
+      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Listing.ashx/GetFolderListingPage", request.Uri.AbsoluteUri);
+      var args = JObject.Parse(Http.Bodies[0])["args"];
+      Assert.Equal(12, (int)args["folderId"]);
+      Assert.Equal(0, (int)args["pageIndex"]);
+      Assert.Equal(2, listing.TotalRows);
+      Assert.Equal(new[] { "Invoices", "Scan.pdf" }, new[] { listing[0].Entity.Name, listing[1].Entity.Name });
+      Assert.Same(entries.GetEntry(30), listing[0]);
+      Assert.Equal(12, entries.GetEntry(31).Entity.ParentID);
+      Assert.Equal("Sales", entries.GetEntry(12).Entity.Name);
+      Assert.Equal(1, entries.GetEntry(12).Entity.ParentID);
+      Assert.Equal("New Folder (2)", listing.SuggestedNewFolderName);
+    }
+  }
+}
