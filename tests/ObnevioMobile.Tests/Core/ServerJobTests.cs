@@ -7,7 +7,9 @@ using MvvmCross;
 using Newtonsoft.Json.Linq;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using Obnevio.Mobile.Core;
 using Obnevio.Mobile.Core.Network;
+using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Xunit;
 
@@ -20,17 +22,35 @@ namespace ObnevioMobile.Tests.Core
   public class ServerJobTests : CoreAppTest
   {
     private readonly List<string> _dialogs = new List<string>();
+    private string _typedText;
 
     public ServerJobTests()
     {
       Mvx.IoCProvider.RegisterSingleton<IDialogViewPresenter>(PlatformDouble.Create<IDialogViewPresenter>(new Dictionary<string, Func<object[], object>>
       {
-        { "ShowDialog", a => { _dialogs.Add(((MessageDialogViewModel)a[0]).Message); return "dialog"; } },
+        { "ShowDialog", a => ShowDialog(a[0], (Delegate)a[1]) },
       }));
       BaseWebService.ServerUri = new Uri("https://docs.example.com/mobile/");
       var user = Mvx.IoCProvider.Resolve<IUserSettingsManager>();
       user.RepoGUID = "repo-1";
       user.UserSID = "S-1";
+    }
+
+    /// <summary>
+    /// The user types the prepared text into a text box dialog; message dialogs are recorded.
+    /// </summary>
+    private string ShowDialog(object dialog, Delegate callback)
+    {
+      if (dialog is TextboxDialogViewModel textbox)
+      {
+        _dialogs.Add(textbox.Title + ": " + textbox.Text);
+        callback.DynamicInvoke(new TextboxDialogResult { Text = _typedText });
+      }
+      else
+      {
+        _dialogs.Add(((MessageDialogViewModel)dialog).Message);
+      }
+      return "dialog";
     }
 
     /// <summary>
@@ -70,6 +90,28 @@ namespace ObnevioMobile.Tests.Core
       Assert.Equal("Sales", entries.GetEntry(12).Entity.Name);
       Assert.Equal(1, entries.GetEntry(12).Entity.ParentID);
       Assert.Equal("New Folder (2)", listing.SuggestedNewFolderName);
+    }
+
+    [Fact]
+    public void RenamingAnEntrySendsTheTrimmedNameAndGivesTheEntryTheNameTheServerKept()
+    {
+      Http.ReplyBody = "{\"d\":{\"Name\":\"Scan 2024.pdf\",\"RowNum\":3,\"Total\":9,\"Rows\":[]}}";
+      var entry = Mvx.IoCProvider.Resolve<IEntryManager>().GetEntry(31);
+      entry.ChangeName("Scan.pdf");
+      _typedText = "  Scan 2024 ";
+      var rows = new List<int>();
+
+      RenameEntryOperation.RenameEntry(entry, callback: rows.Add);
+      WaitUntil(() => rows.Count > 0);
+
+      Assert.Equal(new[] { BaseApp.ResourceManager.GetString("UI_RENAME") + ": Scan.pdf" }, _dialogs);
+      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Entry.ashx/RenameEntryReturnRow", Assert.Single(Http.Requests).Uri.AbsoluteUri);
+      var args = JObject.Parse(Http.Bodies[0])["args"];
+      Assert.Equal(31, (int)args["entryID"]);
+      Assert.Equal("Scan 2024", (string)args["newName"]);
+      Assert.False((bool)args["autoRename"]);
+      Assert.Equal("Scan 2024.pdf", entry.Entity.Name);
+      Assert.Equal(new[] { 3 }, rows);
     }
   }
 }
