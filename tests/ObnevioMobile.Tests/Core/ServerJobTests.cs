@@ -34,6 +34,7 @@ namespace ObnevioMobile.Tests.Core
       Mvx.IoCProvider.RegisterSingleton<IDialogViewPresenter>(PlatformDouble.Create<IDialogViewPresenter>(new Dictionary<string, Func<object[], object>>
       {
         { "ShowDialog", a => ShowDialog(a[0], (Delegate)a[1]) },
+        { "ShowToast", a => { _dialogs.Add("toast: " + a[0]); return null; } },
       }));
       BaseWebService.ServerUri = new Uri("https://docs.example.com/mobile/");
       var user = Mvx.IoCProvider.Resolve<IUserSettingsManager>();
@@ -161,6 +162,50 @@ namespace ObnevioMobile.Tests.Core
       Assert.Null(profile.Password);
       Assert.False(profile.RememberMe);
       GC.KeepAlive(token);
+    }
+
+    [Fact]
+    public void StarringEntriesSendsTheirIdsAndMarksThemStarredForTheSignedInUser()
+    {
+      Http.ReplyBody = "{\"d\":{}}";
+      Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn = true;
+      var entries = Mvx.IoCProvider.Resolve<IEntryManager>();
+      var starred = new[] { entries.GetEntry(30), entries.GetEntry(31) };
+
+      StarEntriesOperation.StarEntries(starred);
+      WaitUntil(() => _dialogs.Count > 0);
+
+      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Entry.ashx/AddEntriesToStarred", Assert.Single(Http.Requests).Uri.AbsoluteUri);
+      Assert.Equal(new[] { 30, 31 }, JObject.Parse(Http.Bodies[0])["args"]["entryIDs"].ToObject<int[]>());
+      Assert.Equal(new[] { true, true }, starred.Select(e => e.IsStarred));
+      Assert.False(entries.GetEntry(32).IsStarred);
+      Assert.Equal(new[] { "toast: " + BaseApp.ResourceManager.GetString("MSG_ITEM_ADDED_STAR") }, _dialogs);
+    }
+
+    [Fact]
+    public void TheRecycleBinListsTheDeletedEntriesTheServerReturnsWithTheServerTotal()
+    {
+      Http.ReplyBody = "{\"d\":{\"TotalRows\":41,\"Data\":[{\"EntryId\":70,\"Name\":\"Old contracts\",\"IsFolder\":true,\"OldParentPath\":\"\\\\Sales\",\"Deleted\":\"2026-03-01T10:00:00Z\"},"
+        + "{\"EntryId\":71,\"Name\":\"Draft\",\"Extension\":\"docx\",\"PageCount\":2,\"OldParentPath\":\"\\\\HR\",\"Deleted\":\"2026-03-02T10:00:00Z\"}]}}";
+      Mvx.IoCProvider.RegisterSingleton<IDateTimeUtil>(PlatformDouble.Create<IDateTimeUtil>(new Dictionary<string, Func<object[], object>>
+      {
+        { "FormatDateTime", a => ((DateTime)a[0]).ToString("u") },
+      }));
+      var listing = Mvx.IoCProvider.Resolve<IEntryListingManager>().GetListing<RecycleBinListing>(RecycleBinListing.ListingId);
+
+      listing.DownloadPage(0);
+      WaitUntil(() => listing.GetPage(0) != null);
+
+      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Listing.ashx/GetRecycleBinFolderListing", Assert.Single(Http.Requests).Uri.AbsoluteUri);
+      Assert.Equal(0, (int)JObject.Parse(Http.Bodies[0])["args"]["pageIndex"]);
+      Assert.Equal(41, listing.TotalRows);
+      var rows = listing.GetPage(0).Rows;
+      Assert.Equal(new[] { 70, 71 }, rows.Select(e => e.Entity.EntryID));
+      Assert.Equal(new[] { "Old contracts", "Draft" }, rows.Select(e => e.Entity.Name));
+      Assert.Equal(new[] { "\\Sales", "\\HR" }, rows.Select(e => e.Entity.OldParentPath));
+      Assert.True(rows[0].Entity.IsFolder);
+      Assert.Equal("docx", rows[1].Entity.Extension);
+      Assert.Equal("repo-1", rows[1].Entity.RepositoryID);
     }
   }
 }
