@@ -3,8 +3,10 @@ using System;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
+using Android.Views;
 using AndroidX.Fragment.App;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Platforms.Android.Binding.Binders;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Views;
 using MvvmCross.ViewModels;
@@ -28,6 +30,12 @@ namespace MvvmCross.Droid.Support.V4
         }
 
         public IMvxBindingContext BindingContext { get; set; }
+
+        /// <summary>
+        /// The activity's inflater makes views in the activity's binding context.
+        /// </summary>
+        public override LayoutInflater LayoutInflater =>
+            MvxLayoutInflaterFactory.WithBindingContext(base.LayoutInflater, () => BindingContext as IMvxAndroidBindingContext);
 
         public object DataContext
         {

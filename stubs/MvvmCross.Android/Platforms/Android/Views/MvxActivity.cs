@@ -4,7 +4,9 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
+using Android.Views;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Platforms.Android.Binding.Binders;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.ViewModels;
 
@@ -28,6 +30,12 @@ namespace MvvmCross.Platforms.Android.Views
         }
 
         public IMvxBindingContext BindingContext { get; set; }
+
+        /// <summary>
+        /// The activity's inflater makes views in the activity's binding context.
+        /// </summary>
+        public override LayoutInflater LayoutInflater =>
+            MvxLayoutInflaterFactory.WithBindingContext(base.LayoutInflater, () => BindingContext as IMvxAndroidBindingContext);
 
         public object DataContext
         {

@@ -2,13 +2,15 @@
 using Android.Content;
 using Android.Views;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Platforms.Android.Binding.Binders;
 
 namespace MvvmCross.Platforms.Android.Binding.BindingContext
 {
     /// <summary>
     /// The binding context of an Android view. BindingInflate inflates a layout through the
     /// owner's inflater; while it inflates, this context is the current one
-    /// (MvxAndroidBindingContextHelpers.Current), so adapters made during inflation find it.
+    /// (MvxAndroidBindingContextHelpers.Current), so adapters made during inflation find it; the
+    /// inflater's factory makes the layout's views in this context, also views made later.
     /// The host stand-in keeps no layout files, so inflated layouts carry no text bindings; the
     /// code binds views with AddBindings and custom target bindings.
     /// </summary>
@@ -34,7 +36,7 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
         {
             using (MvxAndroidBindingContextHelpers.Push(this))
             {
-                return CurrentInflater().Inflate(resourceId, viewGroup, attachToRoot);
+                return MvxLayoutInflaterFactory.WithBindingContext(CurrentInflater(), this).Inflate(resourceId, viewGroup, attachToRoot);
             }
         }
 
