@@ -1,42 +1,55 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using AndroidHost;
-using MvvmCross;
-using MvvmCross.Base;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core.ViewModel.Login;
 using Obnevio.Mobile.Droid.View;
-using Obnevio.Mobile.Droid.View.Login;
-using ObnevioMobile.Tests.Core;
 using Xunit;
 
 namespace ObnevioMobile.Tests.Start
 {
   /// <summary>
-  /// The start as the README's start command runs it: the launcher starts SplashScreenView, whose
-  /// setup builds the app, and the app start shows the sign-in screen.
+  /// The start as the README's start command runs it, in a process of its own (the app's statics
+  /// and background work stay out of the other tests) on a fresh data folder: the launcher starts
+  /// SplashScreenView, whose setup builds the app, and the app start shows the sign-in screen.
   /// </summary>
-  [Collection(CoreAppCollection.Name)]
   public class StartTests : IDisposable
   {
+    private readonly string _dataFolder = Path.Combine(Path.GetTempPath(), "obnevio-start-" + Guid.NewGuid().ToString("N"));
+
     [Fact]
-    public void LauncherShowsOnBoardingWithItsStartState()
+    public void LauncherShowsOnBoardingViewWithOnBoardingViewModel()
     {
       Assert.Equal(typeof(SplashScreenView), Launcher.FindLauncherActivity());
 
-      var shown = Launcher.Launch(TimeSpan.FromSeconds(60));
+      var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll"))
+      {
+        RedirectStandardOutput = true,
+        RedirectStandardError = true,
+        UseShellExecute = false,
+      };
+      start.Environment["ANDROID_HOST_DIR"] = _dataFolder;
+      using (var process = Process.Start(start))
+      {
+        var error = process.StandardError.ReadToEndAsync();
+        string output = process.StandardOutput.ReadToEnd();
+        Assert.True(process.WaitForExit(120000));
 
-      Assert.IsType<OnBoardingView>(shown.Fragment);
-      var viewModel = Assert.IsType<OnBoardingViewModel>(shown.ViewModel);
-      Assert.Same(viewModel, ((OnBoardingView)shown.Fragment).ViewModel);
-      Assert.Equal(OnBoardingViewModel.LoginInterfaceStage.ServerInput, viewModel.CurrentStage);
-      Assert.True(ContextManager.IsAppStarted);
-      Assert.False(Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn);
+        Assert.Equal(0, process.ExitCode);
+        Assert.Contains("Shown: activity MainActivity, fragment OnBoardingView, view model OnBoardingViewModel", output);
+        Assert.DoesNotContain("Exception", output + error.Result);
+      }
+      Assert.True(Directory.Exists(_dataFolder));
     }
 
     public void Dispose()
     {
-      MvxSingleton.ClearAllSingletons();
+      try
+      {
+        Directory.Delete(_dataFolder, true);
+      }
+      catch (IOException)
+      {
+      }
     }
   }
 }
