@@ -229,5 +229,27 @@ namespace ObnevioMobile.Tests.Core
       Assert.Equal(new[] { 31 }, checkedOut);
       GC.KeepAlive(token);
     }
+
+    [Fact]
+    public void CreatingALibrarySendsTheTrimmedNameAndReloadsTheLibraryList()
+    {
+      Http.ReplyBody = "{\"d\":{\"Rows\":[]}}";
+      var libraries = Mvx.IoCProvider.Resolve<ILibraryListManager>().GetLibraryList();
+      WaitUntil(() => libraries.Initialized);
+      Http.ReplyBody = "{\"d\":{\"Code\":0,\"NumOfEntries\":0,\"Rows\":[{\"ID\":7,\"Name\":\"Q3 reports\"}]}}";
+      _typedText = " Q3 reports ";
+
+      CreateLibraryOperation.CreateLibrary();
+      WaitUntil(() => libraries.TotalRows == 1);
+
+      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Entry.ashx/CreateNewLibrary", Http.Requests[1].Uri.AbsoluteUri);
+      var args = JObject.Parse(Http.Bodies[1])["args"];
+      Assert.Equal("Q3 reports", (string)args["newLibraryName"]);
+      Assert.False((bool)args["autoRename"]);
+      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Listing.ashx/GetLibraryList", Http.Requests[2].Uri.AbsoluteUri);
+      Assert.Equal(7, libraries[0].Entity.Id);
+      Assert.Equal("Q3 reports", libraries[0].Entity.Name);
+      Assert.Empty(_dialogs.Where(d => !d.StartsWith(BaseApp.ResourceManager.GetString("UI_NEW_LIBRARY") + ":")));
+    }
   }
 }
