@@ -10,6 +10,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Annotation;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core;
@@ -38,6 +39,7 @@ namespace ObnevioMobile.Tests.Core
         { "ShowToast", a => { _dialogs.Add("toast: " + a[0]); return null; } },
       }));
       BaseWebService.ServerUri = new Uri("https://docs.example.com/mobile/");
+      BaseWebService.FormsServerUri = null;
       var user = Mvx.IoCProvider.Resolve<IUserSettingsManager>();
       user.RepoGUID = "repo-1";
       user.UserSID = "S-1";
@@ -280,6 +282,36 @@ namespace ObnevioMobile.Tests.Core
       var highlight = Assert.IsType<BlockAnnotationInfo>(annotation.Annotations[2].MoreInfoObject);
       Assert.Equal(4, highlight.textStartPos);
       Assert.Equal(9, highlight.textEndPos);
+    }
+
+    [Fact]
+    public void TheFormsListAsksTheFormsServerForStartableProcessesAndLeavesOutThoseThatStartAutomatically()
+    {
+      BaseWebService.FormsServerUri = new Uri("https://forms.example.com/Forms/");
+      // The forms server answers the count and the page alike; each call reads its own part.
+      Http.ReplyBody = "{\"publishedBPCount\":3,\"totalCount\":3,\"businessProcesses\":["
+        + "{\"id\":5,\"name\":\"Expense claim\",\"processes\":[{\"startModes\":[{\"mode\":\"Manual\"}]}]},"
+        + "{\"id\":6,\"name\":\"Nightly sync\",\"processes\":[{\"startModes\":[{\"mode\":\"Auto\"}]}]},"
+        + "{\"id\":7,\"name\":\"Leave request\",\"processes\":[{\"startModes\":[{\"mode\":\"Manual\"}]}]}]}";
+      var forms = new FormListing();
+
+      try
+      {
+        forms.RedownloadListing(0, 20, "");
+        WaitUntil(() => Http.Requests.Count == 2 && forms.Rows.All(f => f.Status == DownloadStatus.Successful));
+      }
+      finally
+      {
+        BaseWebService.FormsServerUri = null;
+      }
+
+      Assert.Equal("https://forms.example.com/Forms/webapi/v1/businessprocess/count", Http.Requests[0].Uri.GetLeftPart(UriPartial.Path));
+      var page = Http.Requests[1].Uri;
+      Assert.Equal("https://forms.example.com/Forms/webapi/v1/businessprocess", page.GetLeftPart(UriPartial.Path));
+      Assert.Contains("accessRight=submitter", page.Query);
+      Assert.Contains("offset=0", page.Query);
+      Assert.Contains("limit=20", page.Query);
+      Assert.Equal(new[] { "Expense claim", "Leave request" }, forms.Rows.Select(f => f.Entity.Name));
     }
   }
 }
