@@ -313,5 +313,38 @@ namespace ObnevioMobile.Tests.Core
       Assert.Contains("limit=20", page.Query);
       Assert.Equal(new[] { "Expense claim", "Leave request" }, forms.Rows.Select(f => f.Entity.Name));
     }
+
+    [Fact]
+    public void ProcessHistoryStartedByTheUserIsAskedForAsSuchAndGroupedByInitiatorWithTheUserMarked()
+    {
+      BaseWebService.FormsServerUri = new Uri("https://forms.example.com/Forms/");
+      Mvx.IoCProvider.Resolve<IUserSettingsManager>().LoggedInFormServers["https://forms.example.com/Forms/"] = new FormServerSettings { FullName = "Jo Smith" };
+      Http.ReplyBody = "{\"totalCount\":3,\"instances\":["
+        + "{\"id\":40,\"bpName\":\"Expense claim\",\"initiator\":{\"fullName\":\"Jo Smith\",\"displayName\":\"Jo\"}},"
+        + "{\"id\":41,\"bpName\":\"Leave request\",\"initiator\":{\"fullName\":\"Al Jones\",\"displayName\":\"Al\"}},"
+        + "{\"id\":42,\"bpName\":\"Leave request\",\"initiator\":{\"fullName\":\"Jo Smith\",\"displayName\":\"Jo\"}}]}";
+      var history = new MainInstanceListing { Type = MainInstanceListing.ListType.StartedByMe, CurrentSortType = SortType.Initiator };
+
+      try
+      {
+        history.DownloadPage(0);
+        WaitUntil(() => history.GetPage(0) != null);
+      }
+      finally
+      {
+        BaseWebService.FormsServerUri = null;
+      }
+
+      var query = Http.Requests[0].Uri;
+      Assert.Equal("https://forms.example.com/Forms/webapi/v1/instance", query.GetLeftPart(UriPartial.Path));
+      Assert.Contains("startedBy=self", query.Query);
+      Assert.Contains("sort=initiator_asc", query.Query);
+      Assert.Equal(3, history.CompleteTotalRows);
+      Assert.True(history.ListingCompleted);
+      var me = "Jo " + BaseApp.ResourceManager.GetString("UI_PARENTHESIS_ME");
+      Assert.Equal(new[] { me, "Al" }, history.GroupedRows.Keys);
+      Assert.Equal(new int?[] { 40, 42 }, history.GroupedRows[me].Select(i => i.Entity.ID));
+      Assert.Equal(new int?[] { 41 }, history.GroupedRows["Al"].Select(i => i.Entity.ID));
+    }
   }
 }
