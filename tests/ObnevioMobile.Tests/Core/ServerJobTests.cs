@@ -4,8 +4,9 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using MvvmCross;
-using Newtonsoft.Json.Linq;
 using MvvmCross.Plugin.Messenger;
+using Newtonsoft.Json.Linq;
+using Obnevio.Mobile.Core;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Annotation;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
@@ -13,7 +14,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
-using Obnevio.Mobile.Core;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Util;
@@ -23,8 +23,9 @@ using Xunit;
 namespace ObnevioMobile.Tests.Core
 {
   /// <summary>
-  /// One short case per job that talks to the mobile server, through the listings, managers and
-  /// operations the app resolves; the server is the recording transport with a canned reply.
+  /// One short case per job that talks to the mobile or the forms server, through the listings,
+  /// managers and operations the app resolves; the server is the recording transport with a canned
+  /// reply, and the user's dialog answers are given by the test.
   /// </summary>
   public class ServerJobTests : CoreAppTest
   {
