@@ -29,7 +29,14 @@ namespace Xamarin.Android.Net
         public AndroidClientHandler ()
         {
             ServerCertificateCustomValidationCallback = CheckServerCertificate;
+            base.AllowAutoRedirect = false;
         }
+
+        /// <summary>
+        /// Whether redirects are followed; read for each request (as Java's connection does), so it
+        /// may change between requests.
+        /// </summary>
+        public new bool AllowAutoRedirect { get; set; } = true;
 
         /// <summary>How long to wait for a connection (Java's connect timeout).</summary>
         public TimeSpan ConnectTimeout { get; set; } = TimeSpan.FromHours (24);
@@ -49,11 +56,28 @@ namespace Xamarin.Android.Net
         protected override async Task<HttpResponseMessage> SendAsync (HttpRequestMessage request, CancellationToken cancellationToken)
         {
             try {
-                return await base.SendAsync (request, cancellationToken).ConfigureAwait (false);
+                var response = await base.SendAsync (request, cancellationToken).ConfigureAwait (false);
+                for (int hops = 0; AllowAutoRedirect && hops < 20 && IsRedirect (response) && response.Headers.Location != null; hops++) {
+                    var next = new HttpRequestMessage ((int)response.StatusCode == 307 || (int)response.StatusCode == 308 ? request.Method : HttpMethod.Get, new Uri (request.RequestUri, response.Headers.Location));
+                    foreach (var header in request.Headers)
+                        next.Headers.TryAddWithoutValidation (header.Key, header.Value);
+                    if (next.Method == request.Method)
+                        next.Content = request.Content;
+                    response.Dispose ();
+                    request = next;
+                    response = await base.SendAsync (request, cancellationToken).ConfigureAwait (false);
+                }
+                return response;
             } catch (HttpRequestException e) when (failures.TryGetValue (request, out var failure)) {
                 failures.Remove (request);
                 throw failure is Java.Lang.Throwable ? failure : new HttpRequestException (failure.Message, e);
             }
+        }
+
+        static bool IsRedirect (HttpResponseMessage response)
+        {
+            int status = (int)response.StatusCode;
+            return status == 301 || status == 302 || status == 303 || status == 307 || status == 308;
         }
 
         bool CheckServerCertificate (HttpRequestMessage request, X509Certificate2 certificate, X509Chain chain, SslPolicyErrors errors)

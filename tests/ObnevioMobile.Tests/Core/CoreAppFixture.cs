@@ -36,6 +36,10 @@ namespace ObnevioMobile.Tests.Core
   {
     protected readonly string Folder;
     protected readonly RecordingHttpService Http = new RecordingHttpService();
+    /// <summary>The transport the app is given: the recording one unless a test class uses another.</summary>
+    protected virtual IHttpService HttpService => Http;
+    /// <summary>Whether the device double lets the members no test answers do nothing (as a whole job calls many).</summary>
+    protected virtual bool QuietPlatform => false;
     protected bool WifiConnected = true;
     protected bool CanMigrate;
     private EntityDatabase _database;
@@ -51,7 +55,7 @@ namespace ObnevioMobile.Tests.Core
       setup.InitializeSecondary();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
       MvxSingleton.ClearAllSingletons();
       _database?.Dispose();
@@ -135,7 +139,7 @@ namespace ObnevioMobile.Tests.Core
       protected override void InitializeLastChance()
       {
         base.InitializeLastChance();
-        Mvx.IoCProvider.RegisterSingleton<IHttpService>(_test.Http);
+        Mvx.IoCProvider.RegisterSingleton<IHttpService>(_test.HttpService);
         Mvx.IoCProvider.RegisterSingleton<IStringUtil>(PlatformDouble.Create<IStringUtil>(new Dictionary<string, Func<object[], object>>()));
         Mvx.IoCProvider.RegisterSingleton<IDeviceUtil>(PlatformDouble.Create<IDeviceUtil>(new Dictionary<string, Func<object[], object>>
         {
@@ -144,7 +148,7 @@ namespace ObnevioMobile.Tests.Core
           { "get_DeviceID", a => "device-7" },
           { "get_IsWifiConnected", a => _test.WifiConnected },
           { "get_IsNetworkConnected", a => true },
-        }));
+        }, _test.QuietPlatform));
       }
 
       private static int StableHash(string text)

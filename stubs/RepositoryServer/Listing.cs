@@ -1,0 +1,83 @@
+// Part of the repository server stand-in: Listing.ashx, entry rows and folder pages.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Obnevio.Mobile.Core.Network;
+
+namespace RepositoryServer
+{
+    public class ListingArea : IArea
+    {
+        public void Register(Server server)
+        {
+            server.Mobile("Listing.ashx/GetEntryInfo", call =>
+            {
+                var repository = call.Session.Repository;
+                var rows = call.Arg<List<int>>("entryIds", new List<int>())
+                    .Where(id => repository.Entries.TryGetValue(id, out var e) && !e.IsDeleted)
+                    .Select(id => repository.Entries[id].ToRow()).ToList();
+                return new GetListingPageResponse { Total = rows.Count, Rows = rows };
+            });
+            server.Mobile("Listing.ashx/GetFolderListingPage", call =>
+            {
+                var request = call.ArgsAs<GetFolderListingPageRequest>();
+                var repository = call.Session.Repository;
+                var folder = repository.Get(request.folderId);
+                var children = Sort(repository.Children(folder.Id)
+                    .Where(e => e.IsFolder ? request.showFolder : request.showDocument), request.lsort).ToList();
+                return new GetFolderListingPageResponse
+                {
+                    Total = children.Count,
+                    RowCount = children.Count,
+                    Rows = Page(children, request.pageIndex, request.pageSize).Select(e => e.ToRow()).ToList(),
+                    FolderName = folder.Id == 1 ? "\\" : folder.Name,
+                    PermissionsString = "",
+                    DefaultVolumeID = 1,
+                    DefaultVolumeName = "DEFAULT",
+                    NewFolderNameSuggestion = FreeName(repository, folder.Id, "New Folder"),
+                    NewDocumentnameSuggestion = FreeName(repository, folder.Id, "New Document"),
+                    Ancestors = new GetListingPageResponse { Rows = repository.Ancestors(folder).Select(a => a.ToRow()).ToList() },
+                };
+            });
+        }
+
+        /// <summary>
+        /// Sorts by the client's lsort: 0/1 name, 2/3 modified, 4/5 created, 6/7 template (up/down);
+        /// folders come first.
+        /// </summary>
+        public static IEnumerable<Entry> Sort(IEnumerable<Entry> entries, int lsort)
+        {
+            Func<Entry, object> key = (lsort / 2) switch
+            {
+                1 => e => e.Modified,
+                2 => e => e.Created,
+                _ => e => e.Name,
+            };
+            var folders = entries.OrderBy(e => e.IsFolder ? 0 : 1);
+            return lsort % 2 == 1 && lsort < 8 ? folders.ThenByDescending(key, Comparer<object>.Create(CompareKeys)) : folders.ThenBy(key, Comparer<object>.Create(CompareKeys));
+        }
+
+        private static int CompareKeys(object a, object b)
+        {
+            return a is string x && b is string y ? string.Compare(x, y, StringComparison.OrdinalIgnoreCase) : Comparer<object>.Default.Compare(a, b);
+        }
+
+        /// <summary>The rows of a page; a page size of 0 means all rows.</summary>
+        public static IEnumerable<T> Page<T>(IEnumerable<T> rows, int pageIndex, int pageSize)
+        {
+            return pageSize <= 0 ? rows : rows.Skip(pageIndex * pageSize).Take(pageSize);
+        }
+
+        /// <summary>The name, or "Name (n)" with the first n no entry in the folder has.</summary>
+        public static string FreeName(Repository repository, int folderId, string name)
+        {
+            var taken = new HashSet<string>(repository.Children(folderId).Select(e => e.Name), StringComparer.OrdinalIgnoreCase);
+            if (!taken.Contains(name))
+                return name;
+            int n = 2;
+            while (taken.Contains(name + " (" + n + ")"))
+                n++;
+            return name + " (" + n + ")";
+        }
+    }
+}

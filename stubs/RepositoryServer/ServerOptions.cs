@@ -1,0 +1,57 @@
+// Part of the repository server stand-in: its command line.
+using System;
+using System.Collections.Generic;
+
+namespace RepositoryServer
+{
+    /// <summary>What the server is started with.</summary>
+    public class ServerOptions
+    {
+        /// <summary>The port to listen on; 0 takes a free one.</summary>
+        public int Port { get; set; }
+        /// <summary>The accounts, user name → password.</summary>
+        public Dictionary<string, string> Users { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>The repositories, the first one the default.</summary>
+        public List<string> Repositories { get; } = new List<string>();
+        /// <summary>A folder whose files fill the first repository at start; null for none.</summary>
+        public string Content { get; set; }
+        /// <summary>A JSON file of templates, tags, link types, reasons, teams and processes; null for none.</summary>
+        public string Definitions { get; set; }
+
+        public static ServerOptions Parse(string[] args)
+        {
+            var options = new ServerOptions();
+            for (int i = 0; i < args.Length; i++)
+            {
+                string value = i + 1 < args.Length ? args[i + 1] : throw new ArgumentException(args[i] + " needs a value");
+                switch (args[i])
+                {
+                    case "--port":
+                        options.Port = int.Parse(value);
+                        break;
+                    case "--user":
+                        int colon = value.IndexOf(':');
+                        if (colon <= 0)
+                            throw new ArgumentException("--user takes NAME:PASSWORD");
+                        options.Users[value.Substring(0, colon)] = value.Substring(colon + 1);
+                        break;
+                    case "--repository":
+                        options.Repositories.Add(value);
+                        break;
+                    case "--content":
+                        options.Content = value;
+                        break;
+                    case "--definitions":
+                        options.Definitions = value;
+                        break;
+                    default:
+                        throw new ArgumentException("unknown option " + args[i]);
+                }
+                i++;
+            }
+            if (options.Users.Count == 0 || options.Repositories.Count == 0)
+                throw new ArgumentException("at least one --user and one --repository are needed");
+            return options;
+        }
+    }
+}
