@@ -156,6 +156,8 @@ namespace RepositoryServer
         public string Extension { get; set; } = "";
         public DateTime EdocModified { get; set; } = DateTime.UtcNow;
         public int ShortcutTargetId { get; set; }
+        /// <summary>The user holding the entry's lock (LockEntry, a new document); null when unlocked.</summary>
+        public string LockedBy { get; set; }
 
         public bool IsFolder => Kind == EntryKind.Folder;
         public bool IsDocument => Kind == EntryKind.Document;
