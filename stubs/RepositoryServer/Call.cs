@@ -53,6 +53,10 @@ namespace RepositoryServer
         private List<PostedFile> _files;
         private bool _replied;
 
+        /// <summary>The call being answered on this thread (row parts read the caller's user from it).</summary>
+        [ThreadStatic]
+        public static Call Current;
+
         public Server Server { get; }
         public ServerState State => Server.State;
         public HttpListenerRequest Request => _context.Request;

@@ -167,7 +167,15 @@ namespace RepositoryServer
                         call.RouteValues[name] = Uri.UnescapeDataString(match.match.Groups[name].Value);
                     lock (State)
                     {
-                        match.route.Handler(call);
+                        Call.Current = call;
+                        try
+                        {
+                            match.route.Handler(call);
+                        }
+                        finally
+                        {
+                            Call.Current = null;
+                        }
                     }
                 }
             }
