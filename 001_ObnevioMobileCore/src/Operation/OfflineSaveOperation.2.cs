@@ -8,9 +8,9 @@ namespace Obnevio.Mobile.Core.Operation
         /// Makes one entry available offline. Saving raises no warning about out-of-sync offline
         /// content, so doNotWarnWhenOOSIsModified has nothing to suppress.
         /// </summary>
-        public static OfflineSaveOperation OfflineSave(Entry entry, bool doNotWarnWhenOOSIsModified)
+        public static OfflineSaveOperation OfflineSave(Entry entry, bool doNotWarnWhenOOSIsModified, bool manualAddToQueue = false)
         {
-            return OfflineSave(entry);
+            return OfflineSave(entry, manualAddToQueue: manualAddToQueue);
         }
     }
 }

@@ -938,7 +938,7 @@ namespace Obnevio.Mobile.Core.ViewModel
 
         protected override void CheckOut()
         {
-            var op = CheckOutEntryOperation.CheckOutEntry(First);
+            var op = CheckOutEntryOperation.CheckOutEntry(First, manualAddToQueue: true);
             if (MvvmCross.Mvx.CanResolve<IBackgroundUtil>())
             {
                 MvvmCross.Mvx.Resolve<IBackgroundUtil>().RunOperationBackgroundSafe(op);
@@ -1130,7 +1130,7 @@ namespace Obnevio.Mobile.Core.ViewModel
         {
             // The selection is copied before ClearAll below empties it, so the operation keeps its
             // entries.
-            var op = OfflineSaveOperation.OfflineSave(SelectedEntries.ToList());
+            var op = OfflineSaveOperation.OfflineSave(SelectedEntries.ToList(), manualAddToQueue: true);
             op.OperationCompleted += (object sender, EventArgs e) =>
             {
                 OperationCompletedHandler?.Invoke();
@@ -1152,7 +1152,7 @@ namespace Obnevio.Mobile.Core.ViewModel
         {
             // Same as MakeOffline, but passes iOSKeepDeviceAwake so the operation can keep the
             // device awake while it runs.
-            var op = OfflineSaveOperation.OfflineSave(SelectedEntries.ToList(), iOSKeepDeviceAwake);
+            var op = OfflineSaveOperation.OfflineSave(SelectedEntries.ToList(), iOSKeepDeviceAwake, manualAddToQueue: true);
             op.OperationCompleted += (object sender, EventArgs e) =>
             {
                 OperationCompletedHandler?.Invoke();
@@ -1340,7 +1340,7 @@ namespace Obnevio.Mobile.Core.ViewModel
         {
             // Saving a single entry from the context menu suppresses the warning about modified
             // out-of-sync content.
-            var op = OfflineSaveOperation.OfflineSave(entry, doNotWarnWhenOOSIsModified: true);
+            var op = OfflineSaveOperation.OfflineSave(entry, doNotWarnWhenOOSIsModified: true, manualAddToQueue: true);
             if (MvvmCross.Mvx.CanResolve<IBackgroundUtil>())
             {
                 MvvmCross.Mvx.Resolve<IBackgroundUtil>().RunOperationBackgroundSafe(op);
@@ -1460,7 +1460,7 @@ namespace Obnevio.Mobile.Core.ViewModel
 
         public override void CheckOut(Entry entry)
         {
-            var op = CheckOutEntryOperation.CheckOutEntry(entry);
+            var op = CheckOutEntryOperation.CheckOutEntry(entry, manualAddToQueue: true);
             if (MvvmCross.Mvx.CanResolve<IBackgroundUtil>())
             {
                 MvvmCross.Mvx.Resolve<IBackgroundUtil>().RunOperationBackgroundSafe(op);
