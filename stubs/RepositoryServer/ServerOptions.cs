@@ -17,12 +17,19 @@ namespace RepositoryServer
         public string Content { get; set; }
         /// <summary>A JSON file of templates, tags, link types, reasons, teams and processes; null for none.</summary>
         public string Definitions { get; set; }
+        /// <summary>Whether the repository list offers the forms server on this listener (--forms).</summary>
+        public bool Forms { get; set; }
 
         public static ServerOptions Parse(string[] args)
         {
             var options = new ServerOptions();
             for (int i = 0; i < args.Length; i++)
             {
+                if (args[i] == "--forms")
+                {
+                    options.Forms = true;
+                    continue;
+                }
                 string value = i + 1 < args.Length ? args[i + 1] : throw new ArgumentException(args[i] + " needs a value");
                 switch (args[i])
                 {
