@@ -64,10 +64,13 @@ namespace ObnevioMobile.Tests.Server
     /// <summary>The running server (started on first use).</summary>
     protected RepositoryServer.Server Server => _server ?? StartServer();
 
-    /// <summary>Starts the server with the content folder and, if given, a definitions file.</summary>
-    protected RepositoryServer.Server StartServer(string definitions = null)
+    /// <summary>
+    /// Starts the server with the content folder and, if given, a definitions file; with forms,
+    /// its repository list offers the forms server on the same listener (the app signs in to both).
+    /// </summary>
+    protected RepositoryServer.Server StartServer(string definitions = null, bool forms = false)
     {
-      var options = new ServerOptions { Port = 0, Content = Content, Definitions = definitions };
+      var options = new ServerOptions { Port = 0, Content = Content, Definitions = definitions, Forms = forms };
       options.Users[User] = Password;
       options.Repositories.Add(RepositoryName);
       _server = new RepositoryServer.Server(options);
