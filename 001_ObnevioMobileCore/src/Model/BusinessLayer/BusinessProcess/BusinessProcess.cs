@@ -1,10 +1,12 @@
+using System;
+
 namespace Obnevio.Mobile.Core.Model.BusinessLayer.BusinessProcess
 {
     /// <summary>
     /// A repository business process that can be started on entries, as the startable processes
-    /// service lists it.
+    /// service lists it. Processes sort by name, as the start list shows them.
     /// </summary>
-    public class BusinessProcess
+    public class BusinessProcess : IComparable<BusinessProcess>
     {
         public int Id { get; set; }
 
@@ -29,5 +31,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.BusinessProcess
         public bool CanStart { get; set; }
 
         public bool CanView { get; set; }
+
+        public int CompareTo(BusinessProcess other)
+        {
+            return string.Compare(Name, other?.Name, StringComparison.CurrentCultureIgnoreCase);
+        }
     }
 }

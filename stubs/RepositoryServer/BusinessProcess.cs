@@ -1,0 +1,129 @@
+// Part of the repository server stand-in: BusinessProcess.ashx, the workflows started on
+// repository entries (the processes of the --definitions file, started on entries; each start
+// makes an instance with its history and the instructions of the steps still to come), and the
+// forms-notification subscription of Connection.ashx.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Obnevio.Mobile.Core.Model.BusinessLayer.BusinessProcess;
+using Obnevio.Mobile.Core.Network.BusinessProcess;
+using Obnevio.Mobile.Core.Network.Forms;
+
+namespace RepositoryServer
+{
+    /// <summary>A workflow instance started on entries of a repository.</summary>
+    public class Workflow
+    {
+        public long Id { get; set; }
+        public FormProcess Process { get; set; }
+        public List<int> EntryIds { get; set; }
+        public string Initiator { get; set; }
+        public DateTime Started { get; set; }
+        public List<BpeHistoryItem> History { get; } = new List<BpeHistoryItem>();
+    }
+
+    public partial class Repository
+    {
+        /// <summary>The workflows started on this repository's entries.</summary>
+        public List<Workflow> Workflows { get; } = new List<Workflow>();
+    }
+
+    public partial class ServerState
+    {
+        /// <summary>The forms-notification subscriptions: device id → (token, forms server, sid).</summary>
+        public Dictionary<string, SubscribeFormsNotificationRequest> FormsSubscriptions { get; } = new Dictionary<string, SubscribeFormsNotificationRequest>();
+    }
+
+    public class BusinessProcessArea : IArea
+    {
+        public void Register(Server server)
+        {
+            server.Mobile("BusinessProcess.ashx/GetStartableProcesses", call =>
+            {
+                var request = call.ArgsAs<GetStartableProcessesRequest>();
+                foreach (var id in request.entryIDs ?? new List<int>())
+                    call.Session.Repository.Get(id);
+                var user = call.Session.User.Name;
+                return call.State.Forms.Processes.Select(p => new BusinessProcess
+                {
+                    Id = p.Id,
+                    Name = p.Name,
+                    Instructions = p.Instructions,
+                    IsFavorite = p.FavoriteOf.Contains(user),
+                    CanStart = true,
+                    CanView = true,
+                }).ToList();
+            });
+            server.Mobile("BusinessProcess.ashx/StartProcess", call =>
+            {
+                var request = call.ArgsAs<StartProcessRequest>();
+                var repository = call.Session.Repository;
+                var entries = (request.entryIDs ?? new List<int>()).Select(repository.Get).ToList();
+                if (entries.Count == 0)
+                    throw new ServerException("No entry to start the process on. [9035]", 9035);
+                var process = call.State.Forms.Processes.FirstOrDefault(p => p.Id == request.processId) ?? throw new ServerException("The business process does not exist. [9036]", 9036);
+                var now = DateTime.UtcNow;
+                var workflow = new Workflow { Id = call.State.Forms.NextId(), Process = process, EntryIds = entries.Select(e => e.Id).ToList(), Initiator = call.Session.User.Name, Started = now };
+                workflow.History.Add(new BpeHistoryItem
+                {
+                    StepName = process.FirstStep.Name,
+                    Description = "Started by " + workflow.Initiator + " on " + string.Join(", ", entries.Select(e => e.Name)),
+                    Date = now,
+                });
+                repository.Workflows.Add(workflow);
+                return "";
+            });
+            server.Mobile("BusinessProcess.ashx/GetBusinessProcessesByEntry", call =>
+            {
+                var entry = call.Session.Repository.Get(call.Arg<int>("entryId"));
+                return call.Session.Repository.Workflows.Where(w => w.EntryIds.Contains(entry.Id)).Select(w => new BpEntity
+                {
+                    BpeId = w.Id,
+                    Title = w.Process.Name,
+                    Status = w.Process.Steps.Count > 1 ? "Running" : "Completed",
+                    IconIndex = 0,
+                }).ToList();
+            });
+            server.Mobile("BusinessProcess.ashx/GetBpeHistory", call =>
+            {
+                var id = call.Arg<long>("bpeid");
+                var workflow = call.Session.Repository.Workflows.FirstOrDefault(w => w.Id == id) ?? throw new ServerException("The process instance does not exist. [9037]", 9037);
+                return new BpeInfo
+                {
+                    Id = workflow.Id,
+                    Title = workflow.Process.Name,
+                    History = workflow.History.ToArray(),
+                    Instructions = workflow.Process.Steps.Skip(1).Select(s => new BpStepInstructions
+                    {
+                        StepName = s.Name,
+                        Participants = new[] { s.User ?? s.Team?.Name }.Where(p => p != null).ToArray(),
+                        Children = new BpStepInstructions[0],
+                    }).ToArray(),
+                };
+            });
+            server.Mobile("BusinessProcess.ashx/AddFavoriteProcess", call => Favorite(call, true));
+            server.Mobile("BusinessProcess.ashx/RemoveFavoriteProcess", call => Favorite(call, false));
+
+            server.Mobile("Connection.ashx/SubscribeFormsNotification", call =>
+            {
+                var request = call.ArgsAs<SubscribeFormsNotificationRequest>();
+                if (string.IsNullOrEmpty(request.DeviceId) || string.IsNullOrEmpty(request.RegToken))
+                    throw new ServerException("The device id and registration token are needed.");
+                call.State.FormsSubscriptions[request.DeviceId] = request;
+                return true;
+            });
+            server.Mobile("Connection.ashx/UnsubscribeFormsNotification", call => call.State.FormsSubscriptions.Remove(call.Arg<string>("deviceid") ?? ""));
+        }
+
+        private static bool Favorite(Call call, bool favorite)
+        {
+            var id = call.Arg<int>("processId");
+            var process = call.State.Forms.Processes.FirstOrDefault(p => p.Id == id) ?? throw new ServerException("The business process does not exist. [9036]", 9036);
+            if (favorite)
+                process.FavoriteOf.Add(call.Session.User.Name);
+            else
+                process.FavoriteOf.Remove(call.Session.User.Name);
+            return true;
+        }
+    }
+}
