@@ -145,7 +145,7 @@ namespace Android.Views
         public virtual void RequestDisallowInterceptTouchEvent (bool disallowIntercept) { }
         public override bool OnInterceptTouchEvent (MotionEvent ev) => false;
         protected override void OnLayout (bool changed, int l, int t, int r, int b) { }
-        public virtual LayoutParams GenerateLayoutParams (IAttributeSet attrs) => new LayoutParams (LayoutParams.WrapContent, LayoutParams.WrapContent);
+        public virtual LayoutParams GenerateLayoutParams (IAttributeSet attrs) => new MarginLayoutParams (Context, attrs);
         protected virtual LayoutParams GenerateDefaultLayoutParams () => new LayoutParams (LayoutParams.WrapContent, LayoutParams.WrapContent);
 
         public override bool DispatchTouchEvent (MotionEvent e) => base.DispatchTouchEvent (e);
@@ -185,8 +185,18 @@ namespace Android.Views
             }
 
             public LayoutParams (Context c, IAttributeSet attrs)
-                : this (WrapContent, WrapContent)
+                : this (Size (c, attrs, "layout_width"), Size (c, attrs, "layout_height"))
             {
+            }
+
+            /// <summary>A layout file's size attribute: match_parent, wrap_content or a dimension in pixels.</summary>
+            static int Size (Context c, IAttributeSet attrs, string name)
+            {
+                string value = (attrs as LayoutAttributeSet)?.Android (name);
+                if (value == "match_parent" || value == "fill_parent")
+                    return MatchParent;
+                float? pixels = Android.Content.Res.AppResources.Dimension (value, (c ?? Android.App.Application.Context).Resources.DisplayMetrics);
+                return pixels.HasValue ? (int) pixels.Value : WrapContent;
             }
 
             public LayoutParams (LayoutParams source)
@@ -209,6 +219,11 @@ namespace Android.Views
             public MarginLayoutParams (Context c, IAttributeSet attrs)
                 : base (c, attrs)
             {
+                if (!(attrs is LayoutAttributeSet layout))
+                    return;
+                var metrics = (c ?? Android.App.Application.Context).Resources.DisplayMetrics;
+                int Margin (string side, string relative) => (int) (Android.Content.Res.AppResources.Dimension (layout.Android ("layout_margin" + side) ?? (relative == null ? null : layout.Android ("layout_margin" + relative)) ?? layout.Android ("layout_margin"), metrics) ?? 0);
+                SetMargins (Margin ("Left", "Start"), Margin ("Top", null), Margin ("Right", "End"), Margin ("Bottom", null));
             }
 
             public MarginLayoutParams (LayoutParams source)

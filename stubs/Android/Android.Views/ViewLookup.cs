@@ -1,7 +1,8 @@
-// Part of the Android.Views stand-in (not a Mono.Android type): how FindViewById finds a view with
-// no layout file behind it. A view already in the tree with that id is found first; otherwise a plain
-// view of the asked type is made (with a constructor taking a Context, if it has one), given the id,
-// and kept, so later look-ups of that id hand back the same view.
+// Part of the Android.Views stand-in (not a Mono.Android type): how FindViewById finds a view. A view
+// already in the tree with that id is found first. In a layout built from its file that is all: an
+// id the file lacks is not found (null, as on a device). A layout with no file yet gets a plain view
+// of the asked type (with a constructor taking a Context, if it has one), given the id, and kept,
+// so later look-ups of that id hand back the same view.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -53,6 +54,10 @@ namespace Android.Views
                 View found = FindInTree (root, id);
                 if (found is T inTree)
                     return inTree;
+                if (root.FromLayoutFile) {
+                    Android.Util.Log.Warn ("ViewLookup", "No " + typeof (T).Name + " with id " + (Android.Content.Res.AppResources.NameOf ("id", id) ?? id.ToString ()) + " in layout " + (Android.Content.Res.AppResources.NameOf ("layout", LayoutOf (root)) ?? "?"));
+                    return null;
+                }
             }
             lock (made) {
                 if (made.TryGetValue (id, out var kept) && kept is T keptView)
@@ -70,6 +75,15 @@ namespace Android.Views
                 view.FrameQuietly ();
                 return view;
             }
+        }
+
+        /// <summary>The layout a view of an inflated layout belongs to (its nearest inflated ancestor).</summary>
+        static int LayoutOf (View view)
+        {
+            for (; view != null; view = view.Parent as View)
+                if (view.InflatedFrom != 0)
+                    return view.InflatedFrom;
+            return 0;
         }
 
         public View FindWithTag (Java.Lang.Object tag)

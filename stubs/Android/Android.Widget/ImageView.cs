@@ -14,9 +14,19 @@ namespace Android.Widget
     public class ImageView : View
     {
         public ImageView (Context context) : base (context) { }
-        public ImageView (Context context, IAttributeSet attrs) : base (context, attrs) { }
-        public ImageView (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
+        public ImageView (Context context, IAttributeSet attrs) : base (context, attrs) { ReadAttributes (attrs as LayoutAttributeSet); }
+        public ImageView (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { ReadAttributes (attrs as LayoutAttributeSet); }
         protected ImageView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+        /// <summary>A layout file's android:src, read as a device's ImageView constructor reads it.</summary>
+        void ReadAttributes (LayoutAttributeSet attrs)
+        {
+            int src = attrs?.Reference ("src") ?? 0;
+            if (src != 0) {
+                Drawable = Resources.GetDrawable (src);
+                ImageResourceId = src;
+            }
+        }
 
         public Drawable Drawable { get; private set; }
         public int ImageResourceId { get; private set; }

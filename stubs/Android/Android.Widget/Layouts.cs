@@ -23,6 +23,7 @@ namespace Android.Widget
         public FrameLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr, defStyleRes) { }
         protected FrameLayout (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
+        public override ViewGroup.LayoutParams GenerateLayoutParams (IAttributeSet attrs) => new LayoutParams (Context, attrs);
         public bool MeasureAllChildren { get; set; }
         public Android.Graphics.Drawables.Drawable Foreground { get; set; }
         public GravityFlags ForegroundGravity { get; set; }
@@ -42,11 +43,18 @@ namespace Android.Widget
     public class LinearLayout : ViewGroup
     {
         public LinearLayout (Context context) : base (context) { }
-        public LinearLayout (Context context, IAttributeSet attrs) : base (context, attrs) { }
-        public LinearLayout (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
-        public LinearLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr, defStyleRes) { }
+        public LinearLayout (Context context, IAttributeSet attrs) : base (context, attrs) { ReadOrientation (attrs); }
+        public LinearLayout (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { ReadOrientation (attrs); }
+        public LinearLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr, defStyleRes) { ReadOrientation (attrs); }
         protected LinearLayout (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
+        void ReadOrientation (IAttributeSet attrs)
+        {
+            if ((attrs as LayoutAttributeSet)?.Android ("orientation") == "vertical")
+                Orientation = Orientation.Vertical;
+        }
+
+        public override ViewGroup.LayoutParams GenerateLayoutParams (IAttributeSet attrs) => new LayoutParams (Context, attrs);
         public Orientation Orientation { get; set; }
         public float WeightSum { get; set; }
         public bool BaselineAligned { get; set; } = true;
@@ -106,6 +114,7 @@ namespace Android.Widget
 
         public GravityFlags Gravity { get; private set; }
         public void SetGravity (GravityFlags gravity) => Gravity = gravity;
+        public override ViewGroup.LayoutParams GenerateLayoutParams (IAttributeSet attrs) => new LayoutParams (Context, attrs);
 
         [Register ("android/widget/RelativeLayout$LayoutParams", DoNotGenerateAcw = true)]
         public new class LayoutParams : ViewGroup.MarginLayoutParams

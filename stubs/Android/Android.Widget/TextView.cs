@@ -22,10 +22,19 @@ namespace Android.Widget
         IOnEditorActionListener editorActionListener;
 
         public TextView (Context context) : base (context) { }
-        public TextView (Context context, IAttributeSet attrs) : base (context, attrs) { }
-        public TextView (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
-        public TextView (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr, defStyleRes) { }
+        public TextView (Context context, IAttributeSet attrs) : base (context, attrs) { ReadAttributes (attrs as LayoutAttributeSet); }
+        public TextView (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { ReadAttributes (attrs as LayoutAttributeSet); }
+        public TextView (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr, defStyleRes) { ReadAttributes (attrs as LayoutAttributeSet); }
         protected TextView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
+
+        /// <summary>A layout file's text and hint, read as a device's TextView constructor reads them.</summary>
+        void ReadAttributes (LayoutAttributeSet attrs)
+        {
+            if (attrs?.Android ("text") is string text)
+                buffer.SetQuietly (text);
+            if (attrs?.Android ("hint") is string hint)
+                Hint = hint;
+        }
 
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
         public event EventHandler<TextChangedEventArgs> TextChanged;
@@ -268,8 +277,8 @@ namespace Android.Widget
         IOnCheckedChangeListener listener;
 
         protected CompoundButton (Context context) : base (context) { }
-        protected CompoundButton (Context context, IAttributeSet attrs) : base (context, attrs) { }
-        protected CompoundButton (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
+        protected CompoundButton (Context context, IAttributeSet attrs) : base (context, attrs) { isChecked = (attrs as LayoutAttributeSet)?.Android ("checked") == "true"; }
+        protected CompoundButton (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { isChecked = (attrs as LayoutAttributeSet)?.Android ("checked") == "true"; }
         protected CompoundButton (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
