@@ -4,9 +4,12 @@ using System.Linq;
 using System.Reflection;
 using Android.Content;
 using Android.Views;
+using Android.Widget;
 using MvvmCross.Base;
+using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Core;
 using MvvmCross.IoC;
+using MvvmCross.Platforms.Android.Binding.Target;
 using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Platforms.Android.Views;
 using MvvmCross.Presenters;
@@ -62,6 +65,20 @@ namespace MvvmCross.Platforms.Android.Core
             }
             Mvx.IoCProvider.RegisterSingleton<IMvxTypeCache<View>>(viewTypes);
             base.InitializeSecondary();
+        }
+
+        /// <summary>
+        /// The Android target bindings: Text on text views (two-way on edit texts), Checked on
+        /// compound buttons (two-way), Visible and Hidden on views. Properties and events of a
+        /// view (Visibility, Enabled, Click, ItemsSource, ItemClick) need no registration.
+        /// </summary>
+        protected override void FillTargetFactories(IMvxTargetBindingFactoryRegistry registry)
+        {
+            base.FillTargetFactories(registry);
+            registry.RegisterFactory(new MvxCustomBindingFactory<TextView>("Text", view => new MvxTextViewTextTargetBinding(view)));
+            registry.RegisterFactory(new MvxCustomBindingFactory<CompoundButton>("Checked", view => new MvxCompoundButtonCheckedTargetBinding(view)));
+            registry.RegisterFactory(new MvxCustomBindingFactory<View>("Visible", view => new MvxViewVisibleBinding(view)));
+            registry.RegisterFactory(new MvxCustomBindingFactory<View>("Hidden", view => new MvxViewHiddenBinding(view)));
         }
 
         protected override IMvxMainThreadDispatcher CreateMainThreadDispatcher()
