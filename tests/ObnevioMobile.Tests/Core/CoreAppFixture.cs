@@ -132,6 +132,7 @@ namespace ObnevioMobile.Tests.Core
           { "Migrate", a => ((byte[])a[0]).Concat(new byte[] { 0 }).ToArray() },
           { "Encrypt", a => Encoding.UTF8.GetBytes((string)a[0]) },
           { "Decrypt", a => Encoding.UTF8.GetString((byte[])a[0]) },
+          { "GetEdocIv", a => a[0].ToString() },
         }));
         return new App();
       }
@@ -148,6 +149,7 @@ namespace ObnevioMobile.Tests.Core
           { "get_DeviceID", a => "device-7" },
           { "get_IsWifiConnected", a => _test.WifiConnected },
           { "get_IsNetworkConnected", a => true },
+          { "EnsurePermission", a => System.Threading.Tasks.Task.FromResult(true) },
         }, _test.QuietPlatform));
       }
 
