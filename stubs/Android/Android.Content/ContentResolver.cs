@@ -1,6 +1,7 @@
 // Stands in for Mono.Android's Android.Content.ContentResolver, ContentValues and
-// Android.Database.ICursor (access to content providers). Plain: file: URIs open the file; no
-// content provider is installed, so queries find nothing.
+// Android.Database.ICursor (access to content providers). Plain: file: URIs open the file; the
+// media provider's images are those of the host's pictures folder (MediaLibrary); no other
+// content provider is installed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +39,8 @@ namespace Android.Content
                 throw new ArgumentNullException (nameof (uri));
             if (uri.Scheme == null || uri.Scheme == SchemeFile)
                 return uri.Path;
+            if (Android.Provider.MediaLibrary.IsImages (uri))
+                return Android.Provider.MediaLibrary.PathOf (uri);
             if (uri.Scheme == SchemeContent && uri.Authority != null && uri.Authority.StartsWith (Android.App.AndroidHost.PackageName, StringComparison.Ordinal)) {
                 var segments = uri.PathSegments;
                 if (segments.Count > 1 && segments [0] == "root")
@@ -71,12 +74,14 @@ namespace Android.Content
         }
 
         /// <summary>
-        /// The media provider answers with no rows (the device has no pictures, videos or sounds);
-        /// a file the resolver can reach gives one row with its display name, size and type; any
+        /// The media provider answers with the host's pictures (no videos or sounds); a file the
+        /// resolver can reach gives one row with its display name, size and type; any
         /// other provider is not installed, so there is no cursor.
         /// </summary>
         public ICursor Query (Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
+            if (Android.Provider.MediaLibrary.IsImages (uri))
+                return Android.Provider.MediaLibrary.Query (uri, projection);
             if (uri?.Scheme == SchemeContent && uri.Authority == Android.Provider.MediaStore.Authority)
                 return new MatrixCursor (projection ?? new [] { "_id", "_display_name", "_data" });
             string path = uri == null ? null : FileOf (uri);

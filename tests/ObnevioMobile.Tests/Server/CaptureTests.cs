@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -57,14 +58,55 @@ namespace ObnevioMobile.Tests.Server
       camera.SavePicture(Jpeg(640, 480), 0, 0).GetAwaiter().GetResult();
       camera.SavePicture(Jpeg(480, 640), 90, 0).GetAwaiter().GetResult();
       camera.ConfirmCommand.Execute(null);
+
+      var document = SaveNewDocument("Receipt", 2);
+      Assert.Equal(new[] { 640, 480 }, document.Pages.Select(p => p.Width));
+    }
+
+    /// <summary>Names the new document, saves it and waits until the server holds it with the pages and unlocked.</summary>
+    private RepositoryServer.Entry SaveNewDocument(string name, int pages)
+    {
       WaitUntil(() => ShownLast<NewDocumentViewModel>() != null);
       var newDocument = ShownLast<NewDocumentViewModel>();
-      newDocument.DocumentName = "Receipt";
+      newDocument.DocumentName = name;
       newDocument.SaveCommand.Execute(null);
+      WaitUntil(() => ServerEntry(name)?.Pages.Count == pages && ServerEntry(name).LockedBy == null, 60);
+      return ServerEntry(name);
+    }
 
-      WaitUntil(() => ServerEntry("Receipt")?.Pages.Count == 2 && ServerEntry("Receipt").LockedBy == null, 60);
-      var pages = ServerEntry("Receipt").Pages;
-      Assert.Equal(new[] { 640, 480 }, pages.Select(p => p.Width));
+    [Fact]
+    public void TwoPhotosPickedFromTheGalleryBecomeATwoPageDocument()
+    {
+      var pictures = Path.Combine(Folder, "pictures", "Camera");
+      Directory.CreateDirectory(pictures);
+      File.WriteAllBytes(Path.Combine(pictures, "a.jpg"), Jpeg(300, 200));
+      File.WriteAllBytes(Path.Combine(pictures, "b.jpg"), Jpeg(200, 300));
+      File.WriteAllBytes(Path.Combine(pictures, "c.jpg"), Jpeg(100, 100));
+      Environment.SetEnvironmentVariable("ANDROID_PICTURES_DIR", Path.GetDirectoryName(pictures));
+      try
+      {
+        var listing = Assert.IsType<FolderListingViewModel>(SignIn());
+        WaitUntil(() => listing.Initialized);
+        Thread.Sleep(600);
+
+        listing.NewPhotoCommand.Execute(null);
+        WaitUntil(() => ShownLast<AlbumListViewModel>()?.Albums?.Count == 1);
+        var album = ShownLast<AlbumListViewModel>().Albums[0];
+        Assert.Equal("Camera", album.Name);
+        ShownLast<AlbumListViewModel>().AlbumClickedCommand.Execute(album);
+        WaitUntil(() => ShownLast<PhotoListViewModel>()?.Photos?.Count == 3);
+        var photos = ShownLast<PhotoListViewModel>().Photos;
+        photos.First(p => p.Photo.Name == "a.jpg").IsSelected = true;
+        photos.First(p => p.Photo.Name == "b.jpg").IsSelected = true;
+        ShownLast<PhotoListViewModel>().ConfirmCommand.Execute(null);
+
+        var document = SaveNewDocument("Holiday", 2);
+        Assert.Equal(new[] { 300, 200 }, document.Pages.OrderBy(p => p.Id).Select(p => p.Width));
+      }
+      finally
+      {
+        Environment.SetEnvironmentVariable("ANDROID_PICTURES_DIR", null);
+      }
     }
   }
 }
