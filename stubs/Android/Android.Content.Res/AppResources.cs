@@ -311,6 +311,58 @@ namespace Android.Content.Res
             return float.TryParse (value, NumberStyles.Float, CultureInfo.InvariantCulture, out var plain) ? plain : (float?) null;
         }
 
+        /// <summary>
+        /// The values of a styleable's attributes (the app's Resource.Styleable array the code
+        /// passes) for a layout element: the element's attribute of that name, else its style's,
+        /// else the default style's. The attributes are the styleable's in attrs.xml, in order, else
+        /// those its Resource.Styleable index fields name (X_name, X_android_name).
+        /// </summary>
+        public static TypedArray Styled (Android.Util.IAttributeSet set, int[] attrs, int defStyleRes)
+        {
+            var names = StyleableAttributes (attrs);
+            var element = set as Android.Util.LayoutAttributeSet;
+            var defaults = defStyleRes == 0 ? null : StyleItems (NameOf ("style", defStyleRes));
+            var values = new string [names.Length];
+            for (int i = 0; i < names.Length; i++) {
+                if (names [i] == null)
+                    continue;
+                values [i] = element?.Any (names [i]);
+                if (values [i] == null && defaults != null)
+                    defaults.TryGetValue (names [i], out values [i]);
+            }
+            return new TypedArray (values);
+        }
+
+        static string[] StyleableAttributes (int[] attrs)
+        {
+            var names = new string [attrs?.Length ?? 0];
+            var styleable = ResourceClass?.GetNestedType ("Styleable");
+            if (styleable == null || attrs == null)
+                return names;
+            var arrays = styleable.GetFields (BindingFlags.Public | BindingFlags.Static).Where (f => f.FieldType == typeof (int[])).ToList ();
+            var own = arrays.FirstOrDefault (f => ReferenceEquals (f.GetValue (null), attrs))
+                ?? arrays.FirstOrDefault (f => f.GetValue (null) is int[] values && values.SequenceEqual (attrs));
+            if (own == null)
+                return names;
+            var declared = Value ("styleable", own.Name)?.Elements ("attr").Select (a => (string) a.Attribute ("name")).ToArray ();
+            if (declared != null) {
+                Array.Copy (declared, names, Math.Min (declared.Length, names.Length));
+                return names;
+            }
+            foreach (var field in styleable.GetFields (BindingFlags.Public | BindingFlags.Static)) {
+                if (field.FieldType != typeof (int) || !field.Name.StartsWith (own.Name + "_", StringComparison.Ordinal))
+                    continue;
+                // A longer styleable's index field (X_Y_name of styleable X_Y) is not X's.
+                if (arrays.Any (a => a.Name.Length > own.Name.Length && field.Name.StartsWith (a.Name + "_", StringComparison.Ordinal)))
+                    continue;
+                int index = (int) field.GetValue (null);
+                string name = field.Name.Substring (own.Name.Length + 1);
+                if (index >= 0 && index < names.Length)
+                    names [index] = name.StartsWith ("android_", StringComparison.Ordinal) ? name.Substring (8) : name;
+            }
+            return names;
+        }
+
         /// <summary>The items of a style of the value files, its parents' first ("parent" or the dotted name's start).</summary>
         public static Dictionary<string, string> StyleItems (string styleName)
         {

@@ -168,7 +168,7 @@ namespace Android.Content.Res
         public virtual Drawable GetDrawable (int id, Theme theme) => GetDrawable (id);
         public virtual Stream OpenRawResource (int id) => AppResources.Open (AppResources.FileOf ("raw", AppResources.NameOf ("raw", id))) ?? throw new NotFoundException ("Resource ID #0x" + id.ToString ("x"));
         public virtual TypedArray ObtainTypedArray (int id) => new TypedArray (0);
-        public virtual TypedArray ObtainAttributes (IAttributeSet set, int[] attrs) => new TypedArray (attrs?.Length ?? 0);
+        public virtual TypedArray ObtainAttributes (IAttributeSet set, int[] attrs) => AppResources.Styled (set, attrs, 0);
 
         [Register ("android/content/res/Resources$Theme", DoNotGenerateAcw = true)]
         public sealed class Theme : Java.Lang.Object
@@ -176,8 +176,8 @@ namespace Android.Content.Res
             internal Theme (Resources resources) { Resources = resources; }
             public Resources Resources { get; }
             public void ApplyStyle (int resId, bool force) { }
-            public TypedArray ObtainStyledAttributes (int[] attrs) => new TypedArray (attrs?.Length ?? 0);
-            public TypedArray ObtainStyledAttributes (IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new TypedArray (attrs?.Length ?? 0);
+            public TypedArray ObtainStyledAttributes (int[] attrs) => AppResources.Styled (null, attrs, 0);
+            public TypedArray ObtainStyledAttributes (IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => AppResources.Styled (set, attrs, defStyleRes);
             public bool ResolveAttribute (int resid, TypedValue outValue, bool resolveRefs) => false;
         }
 

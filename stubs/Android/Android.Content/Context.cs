@@ -73,9 +73,9 @@ namespace Android.Content
         public Java.Lang.ICharSequence GetText (int resId) => Resources.GetText (resId);
         public Android.Graphics.Drawables.Drawable GetDrawable (int id) => Resources.GetDrawable (id);
         public Android.Graphics.Color GetColor (int id) => Resources.GetColor (id);
-        public Android.Content.Res.TypedArray ObtainStyledAttributes (Android.Util.IAttributeSet set, int[] attrs) => new Android.Content.Res.TypedArray (attrs?.Length ?? 0);
-        public Android.Content.Res.TypedArray ObtainStyledAttributes (Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => new Android.Content.Res.TypedArray (attrs?.Length ?? 0);
-        public Android.Content.Res.TypedArray ObtainStyledAttributes (int[] attrs) => new Android.Content.Res.TypedArray (attrs?.Length ?? 0);
+        public Android.Content.Res.TypedArray ObtainStyledAttributes (Android.Util.IAttributeSet set, int[] attrs) => Android.Content.Res.AppResources.Styled (set, attrs, 0);
+        public Android.Content.Res.TypedArray ObtainStyledAttributes (Android.Util.IAttributeSet set, int[] attrs, int defStyleAttr, int defStyleRes) => Android.Content.Res.AppResources.Styled (set, attrs, defStyleRes);
+        public Android.Content.Res.TypedArray ObtainStyledAttributes (int[] attrs) => Android.Content.Res.AppResources.Styled (null, attrs, 0);
 
         // Files
 
