@@ -1,12 +1,20 @@
-// Stands in for the Android system's launcher: it reads the app's launcher activity from its
-// [Activity(MainLauncher = true)] attribute (what the manifest says on a device), starts it with the
-// MAIN/LAUNCHER intent and waits until the app has shown its first screen. Everything after that
-// is the app's own code on the Android and MvvmCross stand-ins.
+// Stands in for the Android system's launcher: it installs the app under the package its manifest
+// names, reads the app's launcher activity from its [Activity(MainLauncher = true)] attribute (what
+// the manifest says on a device), starts it with the MAIN/LAUNCHER intent and waits until the app
+// has shown its first screen. Everything after that is the app's own code on the Android and
+// MvvmCross stand-ins. Type and Click then act on the shown screen's views as a user would.
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
+using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content;
+using Android.Views;
+using Android.Widget;
 using AndroidX.Fragment.App;
 using Fragment = AndroidX.Fragment.App.Fragment;
 using MvvmCross;
@@ -39,9 +47,28 @@ namespace AndroidHost
                     && t.GetCustomAttributes(typeof(ActivityAttribute), false).Cast<ActivityAttribute>().Any(a => a.MainLauncher));
         }
 
-        /// <summary>Starts the launcher activity and waits (at most the timeout) until a view model is shown.</summary>
+        /// <summary>The package the app's manifest names; ANDROID_PACKAGE_NAME overrides it.</summary>
+        public static string PackageName()
+        {
+            var overridden = Environment.GetEnvironmentVariable("ANDROID_PACKAGE_NAME");
+            if (!string.IsNullOrEmpty(overridden))
+            {
+                return overridden;
+            }
+            using (var manifest = typeof(Obnevio.Mobile.Droid.Setup).Assembly.GetManifestResourceStream("Properties/AndroidManifest.xml"))
+            {
+                return manifest == null ? null : (string)XDocument.Load(manifest).Root.Attribute("package");
+            }
+        }
+
+        /// <summary>
+        /// Installs the app under the package its manifest names, starts the launcher activity and
+        /// waits (at most the timeout) until a view model is shown.
+        /// </summary>
         public static Shown Launch(TimeSpan timeout)
         {
+            // The Android stand-in takes the package from ANDROID_PACKAGE_NAME.
+            Environment.SetEnvironmentVariable("ANDROID_PACKAGE_NAME", PackageName());
             var intent = new Intent(Application.Context, FindLauncherActivity());
             intent.SetAction(Intent.ActionMain);
             intent.AddCategory(Intent.CategoryLauncher);
@@ -55,6 +82,90 @@ namespace AndroidHost
                 Thread.Sleep(50);
             }
             return shown;
+        }
+
+        /// <summary>Types the text into the shown screen's text field of that layout id, as a user would.</summary>
+        public static string Type(string idName, string text)
+        {
+            var field = FindView(idName) as TextView ?? throw new ArgumentException("No text field " + idName + " on the screen");
+            return Act(() => field.Text = text, "Typed \"" + text + "\" into " + idName);
+        }
+
+        /// <summary>Clicks the shown screen's view of that layout id, as a user would.</summary>
+        public static string Click(string idName)
+        {
+            var view = FindView(idName) ?? throw new ArgumentException("No view " + idName + " on the screen");
+            return Act(() => view.PerformClick(), "Clicked " + idName);
+        }
+
+        /// <summary>A view of the shown fragment (else of the activity) by its layout id's name.</summary>
+        private static View FindView(string idName)
+        {
+            var field = typeof(Obnevio.Mobile.Droid.Resource.Id).GetField(idName) ?? throw new ArgumentException("No layout id " + idName);
+            var shown = Current();
+            var id = (int)field.GetValue(null);
+            return shown.Fragment != null ? shown.Fragment.View?.FindViewById(id) : shown.Activity?.FindViewById(id);
+        }
+
+        /// <summary>
+        /// Does the action and waits until the shown view model has been quiet for a second (at most
+        /// 15); then tells what was done and each of the view model's plain properties (text, flags,
+        /// numbers, stages) that the action changed, with its value before and after.
+        /// </summary>
+        private static string Act(Action action, string done)
+        {
+            var viewModel = (INotifyPropertyChanged)Current().ViewModel;
+            var before = PlainProperties(viewModel);
+            var changes = 0;
+            PropertyChangedEventHandler handler = (sender, e) => Interlocked.Increment(ref changes);
+            viewModel.PropertyChanged += handler;
+            try
+            {
+                action();
+                var deadline = DateTime.UtcNow.AddSeconds(15);
+                var seen = -1;
+                while (seen != Volatile.Read(ref changes) && DateTime.UtcNow < deadline)
+                {
+                    seen = Volatile.Read(ref changes);
+                    Thread.Sleep(1000);
+                }
+            }
+            finally
+            {
+                viewModel.PropertyChanged -= handler;
+            }
+            var report = new StringBuilder(done);
+            foreach (var after in PlainProperties(viewModel))
+            {
+                if (before.TryGetValue(after.Key, out var old) && old != after.Value)
+                {
+                    report.AppendLine().Append("  ").Append(viewModel.GetType().Name).Append('.').Append(after.Key).Append(": ").Append(old).Append(" -> ").Append(after.Value);
+                }
+            }
+            return report.ToString();
+        }
+
+        /// <summary>The values of the view model's readable properties of plain types, by name.</summary>
+        private static SortedDictionary<string, string> PlainProperties(object viewModel)
+        {
+            var values = new SortedDictionary<string, string>(StringComparer.Ordinal);
+            foreach (var property in viewModel.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+            {
+                var type = property.PropertyType;
+                if (!property.CanRead || property.GetIndexParameters().Length > 0 || !(type == typeof(string) || type.IsPrimitive || type.IsEnum))
+                {
+                    continue;
+                }
+                try
+                {
+                    var value = property.GetValue(viewModel);
+                    values[property.Name] = value is string text ? "\"" + text + "\"" : value?.ToString() ?? "null";
+                }
+                catch (TargetInvocationException)
+                {
+                }
+            }
+            return values;
         }
 
         /// <summary>The top activity and the last visible fragment it holds, with the view model on screen.</summary>

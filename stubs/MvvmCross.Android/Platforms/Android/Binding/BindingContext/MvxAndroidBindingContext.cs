@@ -10,9 +10,8 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
     /// The binding context of an Android view. BindingInflate inflates a layout through the
     /// owner's inflater; while it inflates, this context is the current one
     /// (MvxAndroidBindingContextHelpers.Current), so adapters made during inflation find it; the
-    /// inflater's factory makes the layout's views in this context, also views made later.
-    /// The host stand-in keeps no layout files, so inflated layouts carry no text bindings; the
-    /// code binds views with AddBindings and custom target bindings.
+    /// inflater's factory makes the layout's views in this context, also views made later, and
+    /// binds the MvxBind attributes of the layout file's views in it.
     /// </summary>
     public class MvxAndroidBindingContext : MvxBindingContext, IMvxAndroidBindingContext
     {
