@@ -1,7 +1,15 @@
 // Stands in for Mono.Android's Android.Security.KeyChain, IKeyChainAliasCallback and
-// KeyPairGeneratorSpec (the system's client certificates). The device has no client certificate
-// installed: choosing one answers with no alias, and look-ups find nothing.
+// KeyPairGeneratorSpec (the system's client certificates). The device's one client certificate is
+// the PKCS#12 file the host names in ANDROID_KEYCHAIN_PKCS12 (its password in
+// ANDROID_KEYCHAIN_PASSWORD): choosing a certificate picks it (the alias is the file's name), and
+// its certificate authorities count as installed by the user (AndroidCAStore lists them). Without
+// the setting no certificate is installed: choosing one answers with no alias, and look-ups find
+// nothing. It makes no certificate itself.
 using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
@@ -19,17 +27,53 @@ namespace Android.Security
     {
         public static void ChoosePrivateKeyAlias (Activity activity, IKeyChainAliasCallback response, string[] keyTypes, Java.Security.IPrincipal[] issuers, string host, int port, string alias)
         {
-            response?.Alias (null);
+            response?.Alias (InstalledAlias);
         }
 
         public static void ChoosePrivateKeyAlias (Activity activity, IKeyChainAliasCallback response, string[] keyTypes, Java.Security.IPrincipal[] issuers, Android.Net.Uri uri, string alias)
         {
-            response?.Alias (null);
+            response?.Alias (InstalledAlias);
         }
 
-        public static Java.Security.Cert.X509Certificate[] GetCertificateChain (Context context, string alias) => null;
+        /// <summary>The installed certificate first, then the rest of its chain.</summary>
+        public static Java.Security.Cert.X509Certificate[] GetCertificateChain (Context context, string alias)
+        {
+            var certificates = alias != null && alias == InstalledAlias ? Load () : null;
+            if (certificates == null)
+                return null;
+            return certificates.OrderBy (c => c.HasPrivateKey ? 0 : 1).Select (c => new Java.Security.Cert.X509Certificate (c)).ToArray ();
+        }
 
-        public static Java.Security.IPrivateKey GetPrivateKey (Context context, string alias) => null;
+        public static Java.Security.IPrivateKey GetPrivateKey (Context context, string alias)
+        {
+            var rsa = alias != null && alias == InstalledAlias ? Load ()?.FirstOrDefault (c => c.HasPrivateKey)?.GetRSAPrivateKey () : null;
+            return rsa == null ? null : new Java.Security.RsaKey (rsa, true);
+        }
+
+        /// <summary>The certificate authorities of the installed PKCS#12 (a self-signed certificate is its own), which Android trusts as the user's.</summary>
+        internal static X509Certificate2[] UserCaCertificates ()
+        {
+            return Load ()?.Where (c => c.SubjectName.RawData.AsSpan ().SequenceEqual (c.IssuerName.RawData) || c.Extensions.OfType<X509BasicConstraintsExtension> ().Any (b => b.CertificateAuthority)).ToArray () ?? new X509Certificate2[0];
+        }
+
+        static string InstalledAlias {
+            get {
+                string file = System.Environment.GetEnvironmentVariable ("ANDROID_KEYCHAIN_PKCS12");
+                return string.IsNullOrEmpty (file) || !File.Exists (file) ? null : Path.GetFileNameWithoutExtension (file);
+            }
+        }
+
+        static X509Certificate2Collection Load ()
+        {
+            string file = System.Environment.GetEnvironmentVariable ("ANDROID_KEYCHAIN_PKCS12");
+            if (string.IsNullOrEmpty (file) || !File.Exists (file))
+                return null;
+            try {
+                return X509CertificateLoader.LoadPkcs12Collection (File.ReadAllBytes (file), System.Environment.GetEnvironmentVariable ("ANDROID_KEYCHAIN_PASSWORD"), X509KeyStorageFlags.Exportable);
+            } catch (CryptographicException) {
+                return null;
+            }
+        }
 
         public static Intent CreateInstallIntent () => new Intent ("android.credentials.INSTALL");
     }

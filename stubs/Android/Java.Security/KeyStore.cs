@@ -1,6 +1,7 @@
 // Stands in for Mono.Android's Java.Security.KeyStore (a store of keys and certificates). The
 // "AndroidKeyStore" keeps its keys in memory for the life of the process; "AndroidCAStore" holds the
-// system's trusted CA certificates (those of this machine).
+// system's trusted CA certificates (those of this machine) and the user's (those the key chain's
+// PKCS#12 brings).
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
@@ -65,6 +66,8 @@ namespace Java.Security
                     }
                 } catch (System.Security.Cryptography.CryptographicException) {
                 }
+                foreach (var cert in Android.Security.KeyChain.UserCaCertificates ())
+                    entries ["user:" + cert.Thumbprint.ToLowerInvariant ()] = new Java.Security.Cert.X509Certificate (cert);
             }
         }
 
