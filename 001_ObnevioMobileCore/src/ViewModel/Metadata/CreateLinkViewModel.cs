@@ -98,9 +98,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
 
         private LinksRelation _linkType;
 
-        public System.Collections.ObjectModel.ObservableCollection<CustomProperty> CustomPropertiesList { get; set; }
+        public System.Collections.ObjectModel.ObservableCollection<CustomProperty> CustomPropertiesList { get; set; } = new System.Collections.ObjectModel.ObservableCollection<CustomProperty>();
 
-        public Dictionary<string, string> ToSet { get; set; }
+        public Dictionary<string, string> ToSet { get; set; } = new Dictionary<string, string>();
 
         public void Prepare(CreateLinkViewModelParameter parameter)
         {
@@ -214,8 +214,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             // Validation stops at the first bad row and leaves nothing saved. Keys compare
             // case-sensitively and untrimmed, so "a" and "a " both pass as distinct keys.
             HashSet<string> hashSet = new HashSet<string>();
-            // ToSet is cleared, not replaced, so it must be assigned before SaveCommand runs; the
-            // dictionary handed to LinkChangeInfo is this same instance.
+            // ToSet is cleared, not replaced; the dictionary handed to LinkChangeInfo is this same
+            // instance.
             ToSet.Clear();
             foreach (CustomProperty item in CustomPropertiesList)
             {
