@@ -317,4 +317,376 @@ namespace RepositoryServer
             return resume;
         }
     }
+
+    public class FormsArea : IArea
+    {
+        public void Register(Server server)
+        {
+            server.Forms("GET", "webapi/v1/businessprocess/count", call =>
+            {
+                var user = FormsSignInArea.FormsUser(call);
+                var listed = Listed(call.State.Forms, call.Query("filter"), null).ToList();
+                call.ReplyJson(new BusinessProcessCountsDC
+                {
+                    CountOfAllBP = listed.Count,
+                    CountOfPublishedBP = listed.Count,
+                    CountOfFavoriteBP = listed.Count(p => p.FavoriteOf.Contains(user.Name)),
+                    CountOfFavoritePublishedBP = listed.Count(p => p.FavoriteOf.Contains(user.Name)),
+                });
+            });
+            server.Forms("GET", "webapi/v1/businessprocess", call =>
+            {
+                var user = FormsSignInArea.FormsUser(call);
+                var forms = call.State.Forms;
+                var listed = Listed(forms, call.Query("filter"), call.Query("offline"))
+                    .Where(p => call.Query("category") != "favorite" || p.FavoriteOf.Contains(user.Name))
+                    .OrderBy(p => call.Query("sort") == "favorites" && p.FavoriteOf.Contains(user.Name) ? 0 : 1)
+                    .ThenBy(p => p.Name, StringComparer.CurrentCultureIgnoreCase).ToList();
+                call.ReplyJson(new BusinessProcessDCListResponse
+                {
+                    TotalCount = listed.Count,
+                    BusinessProcessDCList = Page(listed, call).Select(p => ToDC(forms, p, user.Name)).ToList(),
+                });
+            });
+            server.Forms("GET", "webapi/v1/businessprocess/{id}/thumbnail", call =>
+            {
+                var process = call.State.Forms.Process(int.Parse(call.RouteValues["id"], CultureInfo.InvariantCulture));
+                call.ReplyBytes(Thumbnail(process), "image/png");
+            });
+            server.Forms("PUT", "webapi/v1/businessprocess/{id}/favorite", call =>
+            {
+                var user = FormsSignInArea.FormsUser(call);
+                var process = call.State.Forms.Process(int.Parse(call.RouteValues["id"], CultureInfo.InvariantCulture));
+                if (call.Json?.Type == JTokenType.Boolean && (bool)call.Json)
+                    process.FavoriteOf.Add(user.Name);
+                else if (call.Json?.Type == JTokenType.Boolean)
+                    process.FavoriteOf.Remove(user.Name);
+                else
+                    throw new ServerException("The body must be true or false.", 400, "Forms", 400);
+                call.ReplyJson(true);
+            });
+            server.Forms("POST", "BusinessProcess/ManualTrigger", call =>
+            {
+                var user = FormsSignInArea.FormsUser(call);
+                var forms = call.State.Forms;
+                var id = call.Arg<int>("mainProcessId");
+                var process = forms.Processes.FirstOrDefault(p => p.Id == id);
+                if (process == null)
+                {
+                    call.ReplyJson(new BusinessProcessManualTriggerResponse { Status = "error", Message = "The process " + id + " does not exist." });
+                    return;
+                }
+                forms.Start(process, user.Name, null);
+                call.ReplyJson(new BusinessProcessManualTriggerResponse { Status = "success", Message = process.Name + " started." });
+            });
+
+            // The form pages: a process's first step, a task, a submission, a draft.
+            server.Forms("GET", "{bp}", call =>
+            {
+                var user = FormsSignInArea.FormsUser(call);
+                var process = call.State.Forms.Process(call.RouteValues["bp"]);
+                call.ReplyText(FormPageHtml(call, NewPage(call.State.Forms, process, null, null), null), "text/html; charset=utf-8");
+            });
+            server.Forms("GET", "form/avsubmission", call =>
+            {
+                var user = FormsSignInArea.FormsUser(call);
+                var forms = call.State.Forms;
+                if (call.Query("submissionId") != null)
+                {
+                    var id = int.Parse(call.Query("submissionId"), CultureInfo.InvariantCulture);
+                    var submission = forms.Submissions.FirstOrDefault(s => s.Id == id && !s.IsDraft) ?? throw new ServerException("The submission does not exist.", 404, "Forms", 404);
+                    call.ReplyText(FormPageHtml(call, new FormPage { Process = submission.Instance.Process }, submission), "text/html; charset=utf-8");
+                    return;
+                }
+                var resume = TaskFor(forms, call.Query("routingResumeId"), user.Name);
+                call.ReplyText(FormPageHtml(call, NewPage(forms, resume.Instance.Process, resume, resume.Draft), resume.Draft), "text/html; charset=utf-8");
+            });
+            server.Forms("GET", "form/approval/{resumeId}", call =>
+            {
+                var user = FormsSignInArea.FormsUser(call);
+                var resume = TaskFor(call.State.Forms, call.RouteValues["resumeId"], user.Name);
+                call.ReplyText(FormPageHtml(call, NewPage(call.State.Forms, resume.Instance.Process, resume, resume.Draft), resume.Draft), "text/html; charset=utf-8");
+            });
+            server.Forms("GET", "form/resume/{formId}/{draftId}", call =>
+            {
+                var user = FormsSignInArea.FormsUser(call);
+                var forms = call.State.Forms;
+                var id = int.Parse(call.RouteValues["draftId"], CultureInfo.InvariantCulture);
+                var draft = forms.Submissions.FirstOrDefault(s => s.Id == id && s.IsDraft && string.Equals(s.User, user.Name, StringComparison.OrdinalIgnoreCase)) ?? throw new ServerException("The draft does not exist.", 404, "Forms", 404);
+                var resume = forms.Resumes.FirstOrDefault(r => r.Draft == draft);
+                call.ReplyText(FormPageHtml(call, NewPage(forms, draft.Step.Process, resume, draft), draft), "text/html; charset=utf-8");
+            });
+            server.Forms("GET", "home/{*rest}", call =>
+            {
+                FormsSignInArea.FormsUser(call);
+                call.ReplyText("<html><head><title>Forms</title></head><body><p>" + WebUtility.HtmlEncode(call.Query("message") ?? "Done.") + "</p></body></html>", "text/html; charset=utf-8");
+            });
+            server.Forms("POST", "form/submit", Submit);
+            server.Forms("GET", "Content/forms.css", call => call.ReplyText(".form-q { margin: 8px 0; } .err_page { color: #b00; }", "text/css"));
+
+            // Attachments.
+            server.Forms("POST", "handlers/fileupload.ashx", call =>
+            {
+                FormsSignInArea.FormsUser(call);
+                var forms = call.State.Forms;
+                var field = call.Query("field") ?? throw new ServerException("No field.", 400, "Forms", 400);
+                var modern = call.Query("uqid") == null;
+                FormPage page = null;
+                if (!modern && !forms.Pages.TryGetValue(call.Query("uqid"), out page))
+                    throw new ServerException("The form page has expired; load it again.", 400, "Forms", 400);
+                if (modern)
+                    forms.Process(int.Parse(call.Query("formId") ?? "0", CultureInfo.InvariantCulture));
+                var files = call.Files.Select(f => new FormFile { Id = forms.NextId(), Field = field, Name = f.FileName, ContentType = f.ContentType, Data = f.Data }).ToList();
+                if (files.Count == 0)
+                    throw new ServerException("No file was sent.", 400, "Forms", 400);
+                foreach (var file in files)
+                {
+                    forms.Files[file.Id] = file;
+                    page?.Files.Add(file);
+                }
+                if (modern)
+                    call.ReplyJson(files.Select(f => new { id = f.Id, name = f.Name, size = f.Data.Length, contentType = f.ContentType }).ToList());
+                else
+                    call.ReplyText(string.Concat(files.Select(f => "<li class=\"file\"><a aid=\"" + f.Id + "\" href=\"handlers/downloadattachment.ashx?req=DownLoad&amp;aid=" + f.Id + "\" target=\"_blank\">" + WebUtility.HtmlEncode(f.Name) + "</a> (" + f.Data.Length + " bytes)</li>")), "text/html; charset=utf-8");
+            });
+            server.Forms("GET", "handlers/downloadattachment.ashx", call =>
+            {
+                FormsSignInArea.FormsUser(call);
+                var id = int.Parse(call.Query("aid") ?? "0", CultureInfo.InvariantCulture);
+                var file = call.State.Forms.Files.TryGetValue(id, out var found) ? found : throw new ServerException("The attachment does not exist.", 404, "Forms", 404);
+                call.ReplyBytes(file.Data, file.ContentType ?? "application/octet-stream", file.Name);
+            });
+        }
+
+        /// <summary>The processes a user may start, by the name filter (and only those kept offline).</summary>
+        private static IEnumerable<FormProcess> Listed(FormsState forms, string filter, string offline)
+        {
+            return forms.Processes.Where(p => string.IsNullOrEmpty(filter) || (p.FriendlyName ?? p.Name).IndexOf(filter, StringComparison.CurrentCultureIgnoreCase) >= 0 || p.Name.IndexOf(filter, StringComparison.CurrentCultureIgnoreCase) >= 0)
+                .Where(p => offline != "onlyAutoOffline" || p.FirstStep.AutoOffline);
+        }
+
+        /// <summary>The rows of the query's offset and limit (-1 or none: all).</summary>
+        public static IEnumerable<T> Page<T>(IEnumerable<T> rows, Call call)
+        {
+            int offset = int.TryParse(call.Query("offset"), out var o) ? o : 0;
+            int limit = int.TryParse(call.Query("limit"), out var l) ? l : -1;
+            rows = rows.Skip(Math.Max(offset, 0));
+            return limit < 0 ? rows : rows.Take(limit);
+        }
+
+        public static StepDC StepDC(FormStep step)
+        {
+            return new StepDC
+            {
+                ProcessId = step.Process.Id,
+                Id = step.Id,
+                IsFirstStep = step.IsFirst,
+                Name = step.Name,
+                StepType = "UserTask",
+                AssociatedForm = step.Process.FormId,
+                IsReassignEnabled = !step.IsFirst,
+                DirectApproval = !step.IsFirst,
+                AutoOffline = step.AutoOffline,
+                SubmitString = "Submit",
+                ApprovalString = "Approve",
+                RejectString = "Reject",
+                SubmitBool = step.IsFirst,
+                ApprovalBool = !step.IsFirst,
+                RejectBool = !step.IsFirst,
+            };
+        }
+
+        public static BusinessProcessDC ToDC(FormsState forms, FormProcess process, string user)
+        {
+            var instances = forms.Instances.Where(i => i.Process == process).ToList();
+            return new BusinessProcessDC
+            {
+                Id = process.Id,
+                Name = process.Name,
+                FriendlyName = process.FriendlyName,
+                Description = process.Instructions,
+                IsFavorite = process.FavoriteOf.Contains(user),
+                IsActivated = true,
+                TotalMainInstanceCount = instances.Count,
+                MainInstanceInProgressCount = instances.Count(i => !i.IsComplete),
+                ProcessList = new List<TopLevelProcessDC>
+                {
+                    new TopLevelProcessDC
+                    {
+                        Id = process.Id,
+                        Name = process.Name,
+                        StartModeList = new List<ProcessStartMode> { new ProcessStartMode { Mode = process.StartMode, Thumbnail = "webapi/v1/businessprocess/" + process.Id + "/thumbnail" } },
+                        RoutingObjectList = new RoutingObjectDC { StepList = process.Steps.Select(StepDC).ToList(), TransitionList = new List<TransitionDC>() },
+                    },
+                },
+            };
+        }
+
+        /// <summary>A square of the process's colour with a lighter disc: its icon in the list.</summary>
+        private static byte[] Thumbnail(FormProcess process)
+        {
+            uint hash = 2166136261;
+            foreach (var c in process.Name)
+                hash = (hash ^ c) * 16777619;
+            using (var surface = SkiaSharp.SKSurface.Create(new SkiaSharp.SKImageInfo(64, 64)))
+            {
+                surface.Canvas.Clear(new SkiaSharp.SKColor((byte)hash, (byte)(hash >> 8), (byte)(hash >> 16)));
+                using (var paint = new SkiaSharp.SKPaint { Color = SkiaSharp.SKColors.White.WithAlpha(160), IsAntialias = true })
+                    surface.Canvas.DrawCircle(32, 32, 20, paint);
+                using (var image = surface.Snapshot())
+                using (var data = image.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
+                    return data.ToArray();
+            }
+        }
+
+        /// <summary>The task with the resume id, if the user may work on it (owner, or approver while unclaimed).</summary>
+        public static WorkerResume TaskFor(FormsState forms, string resumeId, string user)
+        {
+            var resume = forms.Resume(resumeId ?? "");
+            if (resume.Done)
+                throw new ServerException("The task has already been completed.", 410, "Forms", 410);
+            if (!string.Equals(resume.Owner, user, StringComparison.OrdinalIgnoreCase) && !(resume.Owner == null && resume.IsApprover(user)) && !(resume.Team != null && resume.Team.Admins.Contains(user, StringComparer.OrdinalIgnoreCase)))
+                throw new ServerException("You are not assigned to this task.", 403, "Forms", 403);
+            return resume;
+        }
+
+        /// <summary>A page load: a fresh uqid that names the files uploaded for it.</summary>
+        private static FormPage NewPage(FormsState forms, FormProcess process, WorkerResume resume, FormSubmission draft)
+        {
+            var page = new FormPage { Uqid = Guid.NewGuid().ToString(), Process = process, Resume = resume, Draft = draft };
+            forms.Pages[page.Uqid] = page;
+            return page;
+        }
+
+        /// <summary>
+        /// The form page: a plain HTML form of the process's fields (filled from the instance, a
+        /// draft or a submission), with the uqid input and the step's buttons.
+        /// </summary>
+        private static string FormPageHtml(Call call, FormPage page, FormSubmission values)
+        {
+            var process = page.Process;
+            var step = page.Resume?.Step ?? values?.Step ?? process.FirstStep;
+            var root = ConnectionArea.FormsUrl(call);
+            var html = new StringBuilder();
+            html.Append("<!DOCTYPE html><html><head><title>" + WebUtility.HtmlEncode(process.Name) + "</title>");
+            html.Append("<link rel=\"stylesheet\" href=\"/Forms/Content/forms.css\" /></head><body>");
+            html.Append("<div id=\"topnav\">" + WebUtility.HtmlEncode(step.Name) + "</div>");
+            html.Append("<form id=\"form1\" method=\"post\" action=\"" + root + "form/submit\" data-contentroot=\"" + root + "\">");
+            if (page.Uqid != null)
+                html.Append("<input type=\"hidden\" name=\"uqid\" value=\"" + page.Uqid + "\" />");
+            html.Append("<input type=\"hidden\" name=\"formId\" value=\"" + process.FormId + "\" />");
+            html.Append("<input type=\"hidden\" name=\"stepId\" value=\"" + step.Id + "\" />");
+            if (page.Resume != null)
+            {
+                html.Append("<input type=\"hidden\" name=\"routingResumeId\" value=\"" + page.Resume.Id + "\" />");
+                html.Append("<input type=\"hidden\" name=\"instanceId\" value=\"" + page.Resume.Instance.Id + "\" />");
+            }
+            var data = page.Resume?.Instance.Data ?? values?.Values ?? new Dictionary<string, string>();
+            if (values != null)
+                data = values.Values;
+            foreach (var field in process.Fields)
+            {
+                data.TryGetValue(field.InputName, out var value);
+                html.Append("<div class=\"form-q\"><label for=\"" + field.InputName + "\">" + WebUtility.HtmlEncode(field.Name) + (field.Required ? " *" : "") + "</label>");
+                if (field.Type == "file")
+                    html.Append("<input class=\"fileuploader\" type=\"file\" id=\"" + field.InputName + "\" name=\"File_" + field.InputName + "\" />");
+                else if (field.Type == "list")
+                    html.Append("<select id=\"" + field.InputName + "\" name=\"" + field.InputName + "\">" + string.Concat(field.Values.Select(v => "<option" + (v == value ? " selected" : "") + ">" + WebUtility.HtmlEncode(v) + "</option>")) + "</select>");
+                else
+                    html.Append("<input id=\"" + field.InputName + "\" name=\"" + field.InputName + "\" type=\"" + (field.Type == "number" ? "number" : field.Type == "date" ? "date" : "text") + "\" value=\"" + WebUtility.HtmlEncode(value ?? "") + "\"" + (field.Required ? " required" : "") + " />");
+                html.Append("</div>");
+            }
+            if (values == null || values.IsDraft)
+            {
+                if (step.IsFirst)
+                    html.Append("<input type=\"submit\" class=\"btn-primary\" name=\"action\" value=\"Submit\" />");
+                else
+                    html.Append("<input type=\"submit\" class=\"btn-primary\" name=\"action\" value=\"Approve\" /><input type=\"submit\" name=\"action\" value=\"Reject\" />");
+                html.Append("<input type=\"submit\" class=\"btn-primary\" name=\"action\" value=\"Retain\" />");
+            }
+            html.Append("</form></body></html>");
+            return html.ToString();
+        }
+
+        /// <summary>
+        /// form/submit: the page's fields by uqid. Submit/Approve/Reject complete the step (a start
+        /// makes an instance) and redirect: to the next task when it is the user's own, else home;
+        /// __SaveDraft/__SaveAction keep a draft and reply with its resume link. A missing
+        /// required value replies the error page.
+        /// </summary>
+        private static void Submit(Call call)
+        {
+            var user = FormsSignInArea.FormsUser(call);
+            var forms = call.State.Forms;
+            var uqid = call.Form.TryGetValue("uqid", out var u) ? u : null;
+            if (uqid == null || !forms.Pages.TryGetValue(uqid, out var page))
+            {
+                ErrorPage(call, "The form has expired. Load it again and resubmit.");
+                return;
+            }
+            var action = call.Form.TryGetValue("action", out var a) && !string.IsNullOrEmpty(a) ? a : "Submit";
+            var draft = action.StartsWith("__Save", StringComparison.OrdinalIgnoreCase);
+            var submission = page.Draft ?? new FormSubmission { Id = forms.NextId() };
+            submission.Values.Clear();
+            foreach (var field in page.Process.Fields)
+            {
+                if (call.Form.TryGetValue(field.InputName, out var value))
+                    submission.Values[field.InputName] = value;
+            }
+            submission.Files.Clear();
+            submission.Files.AddRange(page.Files);
+            if (call.Form.TryGetValue("tfa_draftname", out var draftName))
+                submission.Action = draftName;
+            if (!draft && action != "Reject")
+            {
+                var missing = page.Process.Fields.Where(f => f.Required && f.Type != "file" && string.IsNullOrWhiteSpace(submission.Values.TryGetValue(f.InputName, out var v) ? v : null)).Select(f => f.Name).ToList();
+                if (missing.Count > 0)
+                {
+                    ErrorPage(call, "A value is required: " + string.Join(", ", missing) + ".");
+                    return;
+                }
+            }
+            forms.Pages.Remove(uqid);
+            var root = ConnectionArea.FormsUrl(call);
+            if (draft)
+            {
+                submission.IsDraft = true;
+                submission.User = user.Name;
+                submission.Date = DateTime.UtcNow;
+                submission.Step = page.Resume?.Step ?? page.Process.FirstStep;
+                if (page.Resume != null)
+                {
+                    page.Resume.Draft = submission;
+                    page.Resume.Owner ??= user.Name;
+                }
+                if (!forms.Submissions.Contains(submission))
+                    forms.Submissions.Add(submission);
+                call.ReplyText("<html><head><title>Draft saved</title></head><body><p>Your draft was saved.</p><a href=\"" + root + "/form/resume/" + page.Process.FormId + "/" + submission.Id + "\">Resume</a></body></html>", "text/html; charset=utf-8");
+                return;
+            }
+            WorkerResume next;
+            FormInstance instance;
+            if (page.Resume == null)
+            {
+                next = forms.Start(page.Process, user.Name, submission);
+                instance = forms.Instances.Last();
+            }
+            else
+            {
+                var resume = TaskFor(forms, page.Resume.Id, user.Name);
+                instance = resume.Instance;
+                next = forms.Complete(instance, resume.Step, user.Name, submission, action);
+            }
+            if (next != null && string.Equals(next.Owner, user.Name, StringComparison.OrdinalIgnoreCase))
+                call.Redirect(root + "form/approval/" + next.Id + "?instanceId=" + instance.Id);
+            else
+                call.Redirect(root + "home/confirmation?instanceId=" + instance.Id + "&message=" + Uri.EscapeDataString("Thank you. Your form was submitted."));
+        }
+
+        /// <summary>The forms error page the app reads (title Error, div.err_page p.lf-body-1).</summary>
+        public static void ErrorPage(Call call, string message)
+        {
+            call.ReplyText("<html><head><title>Error</title></head><body><div class=\"err_page\"><p class=\"lf-body-1\">" + WebUtility.HtmlEncode(message) + "</p></div></body></html>", "text/html; charset=utf-8");
+        }
+    }
 }

@@ -1,8 +1,17 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using MvvmCross;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.BusinessProcess;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
+using Obnevio.Mobile.Core.ViewModel.Forms;
+using Obnevio.Mobile.Core.ViewModel.Listing;
+using ObnevioMobile.Tests.Core;
 using Xunit;
 
 namespace ObnevioMobile.Tests.Server
@@ -25,18 +34,56 @@ namespace ObnevioMobile.Tests.Server
   ]
 }";
 
-    private void StartWithDefinitions()
+    public FormsTests()
+    {
+      Mvx.IoCProvider.RegisterSingleton<IGalleryProxy>(PlatformDouble.Create<IGalleryProxy>(null));
+    }
+
+    private void StartWithDefinitions(bool forms = true)
     {
       var file = Path.Combine(Folder, "definitions.json");
       File.WriteAllText(file, Definitions);
-      StartServer(file);
+      StartServer(file, forms);
+    }
+
+    /// <summary>Signs in to both servers and opens the forms list, loaded.</summary>
+    private FormListingViewModel OpenFormsList()
+    {
+      StartWithDefinitions();
+      var listing = Assert.IsType<FolderListingViewModel>(SignIn());
+      listing.ShowFormsCommand.Execute(new MenuItemPosition(2, 0));
+      var forms = ShownLast<FormListingViewModel>();
+      WaitUntil(() => forms.Initialized && forms.TotalRows == 2 && Enumerable.Range(0, 2).All(i => forms[i]?.Entity != null));
+      return forms;
+    }
+
+    /// <summary>
+    /// The web view's part, which the stand-in web view does not do: loads the form page with the
+    /// forms cookie the app's client holds, fills the fields and posts the form; returns where the server redirects.
+    /// </summary>
+    private Uri SubmitPage(string url, Dictionary<string, string> values, string action = "Submit")
+    {
+      var ticket = HttpService.GetCookie(new Uri(url), ".LFFORMSAUTH");
+      using (var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false }))
+      {
+        client.DefaultRequestHeaders.Add("Cookie", ".LFFORMSAUTH=" + ticket);
+        var page = client.GetStringAsync(url).Result;
+        var form = new Dictionary<string, string>(values)
+        {
+          ["uqid"] = Regex.Match(page, "name=\"uqid\" value=\"([^\"]+)\"").Groups[1].Value,
+          ["action"] = action,
+        };
+        var target = Regex.Match(page, "<form id=\"form1\" method=\"post\" action=\"([^\"]+)\"").Groups[1].Value;
+        var reply = client.PostAsync(target, new FormUrlEncodedContent(form)).Result;
+        return reply.Headers.Location;
+      }
     }
 
     [Fact]
     public void AWorkflowStartedOnAnEntryShowsInTheEntrysProcessHistory()
     {
       File.WriteAllText(Path.Combine(Content, "invoice.txt"), "total 12");
-      StartWithDefinitions();
+      StartWithDefinitions(forms: false);
       var listing = Assert.IsType<FolderListingViewModel>(SignIn());
       WaitUntil(() => listing.Initialized && listing.TotalRows == 1);
 
@@ -54,6 +101,25 @@ namespace ObnevioMobile.Tests.Server
       WaitUntil(() => detail.Initialized && detail.CurrentInfo.Title == "Leave request");
       Assert.Equal(new[] { "Approval" }, detail.CurrentInfo.Instructions.Select(i => i.StepName));
       Assert.Contains("invoice", detail.HistoryItems.Single().Description);
+    }
+
+    [Fact]
+    public void AFormOpenedFromTheFormsListIsSubmittedAndTheServersRedirectClosesIt()
+    {
+      var forms = OpenFormsList();
+      Assert.Equal(new[] { "Leave request", "Sick note" }, Enumerable.Range(0, 2).Select(i => forms[i].Title));
+
+      forms.EntryClick(forms[0]);
+      var form = ShownLast<FormViewModel>();
+      WaitUntil(() => form.Url != null);
+      Assert.StartsWith("http://" + ServerAddress + "/Forms/2?t=", form.Url);
+      var redirect = SubmitPage(form.Url, new Dictionary<string, string> { ["Field1"] = "Holiday", ["Field2"] = "3" });
+
+      Assert.False(form.PageShouldLoad(redirect));
+      Assert.True(form.Submitted);
+      var instance = Server.State.Forms.Instances.Single();
+      Assert.Equal("3", instance.Data["Field2"]);
+      Assert.Equal("Approval", instance.Current.Name);
     }
   }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
@@ -71,12 +72,23 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
         }
 
         /// <summary>
-        /// The icon of the row. Processes carry no icon the app can fetch through the file cache,
-        /// so this is null and the view shows its default form icon.
+        /// The icon of the row: the thumbnail of the process's start mode, fetched from the forms
+        /// server through the file cache; null (the view's default form icon) when it has none.
         /// </summary>
         public FileCacheRequest ThumbnailRequest
         {
-            get { return null; }
+            get
+            {
+                var thumbnail = Entity?.ProcessList?.FirstOrDefault()?.StartModeList?.FirstOrDefault()?.Thumbnail;
+                if (string.IsNullOrWhiteSpace(thumbnail))
+                {
+                    return null;
+                }
+                return new FileCacheRequest(Entity.Id.GetValueOrDefault(), FileCacheType.FormThumbnail, thumbnail)
+                {
+                    HttpRequest = new GetFormResourceWS { ResourceRelativePath = thumbnail, AbsolutePath = thumbnail, ShouldShowAlert = false }
+                };
+            }
         }
 
         /// <summary>

@@ -219,7 +219,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                 if (IsOffline == false)
                 {
                     var ws = MvvmCross.Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsPA ? new PAFileUploadWS() : new FileUploadWS();
-                    ws.RequestData = new Network.Upload.FileUploadRequest() { Field = fieldId, Org = file.Org, Uqid = file.Uqid, FormId = FormId };
+                    ws.RequestData = new Network.Upload.FileUploadRequest() { Field = fieldId, Org = file.Org, Uqid = file.Uqid, FormId = FormId, IsModernForm = IsModernForm };
                     ws.ShouldShowAlert = false;
                     ws.RequestData.Files.Add(new Network.Upload.FileUploadRequestEntry()
                     {
