@@ -5,10 +5,12 @@ using System.Linq;
 using MvvmCross;
 using MvvmCross.Plugin.File;
 using MvvmCross.Plugin.Location;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Annotation;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.Util;
+using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Document;
 using ObnevioMobile.Tests.Core;
 using SkiaSharp;
@@ -27,6 +29,18 @@ namespace ObnevioMobile.Tests.Server
         { "ShouldShowEntry", a => true },
       }, quiet: true));
       Mvx.IoCProvider.RegisterSingleton<IMvxLocationWatcher>(PlatformDouble.Create<IMvxLocationWatcher>(null));
+      Mvx.IoCProvider.RegisterSingleton<IImageCacheManager>(PlatformDouble.Create<IImageCacheManager>(null));
+      // The device reads a cached picture's size from its header.
+      Mvx.IoCProvider.RegisterSingleton<IImageProcessingUtil>(PlatformDouble.Create<IImageProcessingUtil>(new Dictionary<string, Func<object[], object>>
+      {
+        { "GetImageSizeAsync", a =>
+          {
+            Mvx.IoCProvider.Resolve<IMvxFileStore>().TryReadBinaryFile((string)a[0], out var bytes);
+            using (var codec = SKCodec.Create(new MemoryStream(bytes)))
+              return System.Threading.Tasks.Task.FromResult(Tuple.Create(codec.Info.Width, codec.Info.Height));
+          }
+        },
+      }, quiet: true));
     }
 
     /// <summary>Writes a one-colour PNG of the size into the content folder.</summary>
@@ -40,7 +54,7 @@ namespace ObnevioMobile.Tests.Server
       }
     }
 
-    /// <summary>Signs in and taps the named document in the root folder; returns its screen once its pages are in.</summary>
+    /// <summary>Signs in and taps the named document in the root folder; returns its screen on its first page once its pages are in.</summary>
     private DocumentViewModel Open(string name, int rows)
     {
       var listing = Assert.IsType<FolderListingViewModel>(SignIn());
@@ -50,6 +64,8 @@ namespace ObnevioMobile.Tests.Server
       WaitUntil(() => ShownLast<DocumentViewModel>() != null);
       var document = ShownLast<DocumentViewModel>();
       WaitUntil(() => document.Initialized);
+      // The page pager shows the first page (its binding sets the current page).
+      document.CurrentPage = document.Pages[0];
       return document;
     }
 
@@ -73,6 +89,40 @@ namespace ObnevioMobile.Tests.Server
         Assert.Equal(SKColors.Red, bitmap.GetPixel(bitmap.Width / 2, bitmap.Height / 2));
         Assert.True(bitmap.Width <= 250 && bitmap.Height <= 250);
       }
+    }
+
+    [Fact]
+    public void AStickyNoteAndAStampSavedOnPageOneComeBackWithTheirDetailsWhenTheDocumentIsReopened()
+    {
+      Image("red.png", 300, 200, SKColors.Red);
+      var definitions = Path.Combine(Folder, "definitions.json");
+      File.WriteAllText(definitions, "{\"stamps\":[\"Approved\",{\"name\":\"Mine\",\"personal\":true}]}");
+      StartServer(definitions);
+      var document = Open("red", 1);
+      WaitUntil(() => document.Document.Annotation.AllStamps != null);
+
+      Dialogs.Answer<CreateStickyNoteDialogViewModel>(d => new CreateStickyNoteDialogResult { Text = "Check total" });
+      document.NewStickyNoteCommand.Execute(null);
+      WaitUntil(() => document.Document.Annotation.Annotations.Count == 1);
+      Dialogs.Answer<StampListPickerDialogViewModel>(d => new ListPickerDialogResult<StampListPickerDialogItem> { SelectedItem = d.Items.Single(i => i.ItemText == "Approved") });
+      document.NewStampCommand.Execute(null);
+      WaitUntil(() => document.Document.Annotation.Annotations.Count == 2);
+      document.SaveAnnotationsCommand.Execute(null);
+      WaitUntil(() => document.Document.Annotation.Annotations.All(a => a.AccumulatedChanges.Count == 0) && !document.Document.Entry.Entity.IsLocked);
+
+      var reopened = new DocumentAnnotation(document.Document.Entry.Entity.EntryID, 0);
+      var loaded = false;
+      reopened.RefreshAllAnnotations(() => loaded = true);
+      WaitUntil(() => loaded);
+      Assert.Equal(new[] { 1, 1 }, reopened.Annotations.Select(a => a.Page));
+      Assert.Equal(document.Document.Pages[0].PageId.ToString(), reopened.Annotations[0].PageID);
+      var note = Assert.IsType<StickyNoteAnnotationInfo>(reopened.Annotations.Single(a => a.Type == AnnotationType.Note).MoreInfoObject);
+      Assert.Equal("Check total", note.Text);
+      var stamp = Assert.IsType<StampAnnotationInfo>(reopened.Annotations.Single(a => a.Type == AnnotationType.Stamp).MoreInfoObject);
+      Assert.Equal("Approved", stamp.StampName);
+      Assert.True(stamp.IsCommon);
+      Assert.False(stamp.IsPersonal);
+      Assert.NotNull(stamp.Rectangle);
     }
   }
 }

@@ -80,7 +80,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Annotation
             {
                 StampId = item.StampID.ToString(),
                 StampName = item.StampName,
-                IsPersonal = string.IsNullOrEmpty(item.Data1),
+                IsPersonal = !item.IsPublic,
+                IsCommon = item.IsPublic,
                 Color = (item as ColorStampGridItem)?.Color ?? 0
             };
         }
