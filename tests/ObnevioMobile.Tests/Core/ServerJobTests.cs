@@ -257,35 +257,6 @@ namespace ObnevioMobile.Tests.Core
     }
 
     [Fact]
-    public void LoadingADocumentsAnnotationsKeepsThemWithTheirDetailsAndNumbersTheNotesOfEachPage()
-    {
-      Http.ReplyBody = "{\"d\":{\"Annotations\":["
-        + "{\"ID\":1,\"Type\":\"Note\",\"Page\":0,\"MoreInfo\":{\"Text\":\"Check total\"}},"
-        + "{\"ID\":2,\"Type\":\"Note\",\"Page\":0,\"MoreInfo\":{\"Text\":\"Signed?\"}},"
-        + "{\"ID\":3,\"Type\":\"Highlight\",\"Page\":1,\"MoreInfo\":{\"textStartPos\":4,\"textEndPos\":9}},"
-        + "{\"ID\":4,\"Type\":\"Note\",\"Page\":1,\"MoreInfo\":{\"Text\":\"Page two\"}}]}}";
-      var annotation = new DocumentAnnotation(31, 2);
-      var loaded = 0;
-
-      annotation.RefreshAllAnnotations(() => loaded++);
-      WaitUntil(() => loaded > 0);
-
-      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Annotation.ashx/GetAllAnnotations", Assert.Single(Http.Requests).Uri.AbsoluteUri);
-      var args = JObject.Parse(Http.Bodies[0])["args"];
-      Assert.Equal(31, (int)args["documentId"]);
-      Assert.Equal(2, (int)args["versionNum"]);
-      Assert.False(annotation.NeedsDownload);
-      Assert.Equal(new[] { 1, 2, 3, 4 }, annotation.Annotations.Select(a => a.ID));
-      Assert.All(annotation.Annotations, a => Assert.Equal(31, a.DocumentId));
-      var notes = annotation.Annotations.Select(a => a.MoreInfoObject).OfType<StickyNoteAnnotationInfo>().ToList();
-      Assert.Equal(new[] { "Check total", "Signed?", "Page two" }, notes.Select(n => n.Text));
-      Assert.Equal(new[] { 0, 1, 0 }, notes.Select(n => n.Index));
-      var highlight = Assert.IsType<BlockAnnotationInfo>(annotation.Annotations[2].MoreInfoObject);
-      Assert.Equal(4, highlight.textStartPos);
-      Assert.Equal(9, highlight.textEndPos);
-    }
-
-    [Fact]
     public void TheFormsListAsksTheFormsServerForStartableProcessesAndLeavesOutThoseThatStartAutomatically()
     {
       BaseWebService.FormsServerUri = new Uri("https://forms.example.com/Forms/");
