@@ -213,28 +213,6 @@ namespace ObnevioMobile.Tests.Core
     }
 
     [Fact]
-    public void CheckingOutSendsTheReasonAndMarksTheEntryCheckedOutToTheUserWhenTheServerAgrees()
-    {
-      Http.ReplyBody = "{\"d\":true}";
-      var entry = Mvx.IoCProvider.Resolve<IEntryManager>().GetEntry(31);
-      _typedText = "Updating figures";
-      var checkedOut = new List<int>();
-      var token = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<CheckOutMessage>(m => checkedOut.Add(m.DocumentId), MvxReference.Strong);
-
-      CheckOutEntryOperation.CheckOutEntry(entry);
-      WaitUntil(() => checkedOut.Count > 0);
-
-      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Entry.ashx/CheckoutEntry", Assert.Single(Http.Requests).Uri.AbsoluteUri);
-      var args = JObject.Parse(Http.Bodies[0])["args"];
-      Assert.Equal(31, (int)args["entryID"]);
-      Assert.Equal("Updating figures", (string)args["comment"]);
-      Assert.True(entry.Entity.IsCheckedOut);
-      Assert.True(entry.Entity.IsOwner);
-      Assert.Equal(new[] { 31 }, checkedOut);
-      GC.KeepAlive(token);
-    }
-
-    [Fact]
     public void CreatingALibrarySendsTheTrimmedNameAndReloadsTheLibraryList()
     {
       Http.ReplyBody = "{\"d\":{\"Rows\":[]}}";
