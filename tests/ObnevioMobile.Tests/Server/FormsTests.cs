@@ -121,5 +121,56 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal("3", instance.Data["Field2"]);
       Assert.Equal("Approval", instance.Current.Name);
     }
+
+    /// <summary>Opens the leave request from the forms list and submits it; returns the forms list.</summary>
+    private FormListingViewModel SubmitLeaveRequest()
+    {
+      var forms = OpenFormsList();
+      forms.EntryClick(forms[0]);
+      var form = ShownLast<FormViewModel>();
+      WaitUntil(() => form.Url != null);
+      SubmitPage(form.Url, new Dictionary<string, string> { ["Field1"] = "Holiday", ["Field2"] = "3" });
+      return forms;
+    }
+
+    [Fact]
+    public void TheApprovalTaskIsClaimedReleasedGivenADueDateAndApprovedFromTheTaskList()
+    {
+      var forms = SubmitLeaveRequest();
+      var resume = Server.State.Forms.Resumes.Single();
+      forms.ShowTasksCommand.Execute(new MenuItemPosition(3, 0));
+      var tasks = ShownLast<TaskListingViewModel>();
+      tasks.TaskAvailableTabCommand.Execute(null);
+      WaitUntil(() => tasks.Initialized && tasks.TotalRows == 1 && tasks[0]?.WorkerResume != null);
+
+      tasks.ToggleItemCommand.Execute(tasks[0]);
+      Assert.True(tasks.CanClaim);
+      tasks.ClaimTaskCommand.Execute(null);
+      WaitUntil(() => resume.Owner == User);
+
+      tasks.TaskOwnedTabCommand.Execute(null);
+      WaitUntil(() => tasks.Initialized && tasks.TotalRows == 1 && tasks[0]?.WorkerResume?.Owner != null);
+      Dialogs.Answer<ReleaseTaskConfirmDialogViewModel>(d => new ReleaseTaskConfirmDialogResult { KeepDraft = true });
+      tasks.ToggleItemCommand.Execute(tasks[0]);
+      tasks.UnclaimTaskCommand.Execute(null);
+      WaitUntil(() => resume.Owner == null);
+
+      tasks.TaskAvailableTabCommand.Execute(null);
+      WaitUntil(() => tasks.Initialized && tasks.TotalRows == 1 && tasks[0]?.WorkerResume?.Owner == null);
+      Dialogs.Answer<EditDueDateDialogViewModel>(d => new EditDueDateDialogResult { Date = new DateTime(2030, 5, 17), Time = new TimeSpan(14, 30, 0) });
+      tasks.ToggleItemCommand.Execute(tasks[0]);
+      Assert.True(tasks.CanEditDueDate);
+      tasks.EditDueDateTaskCommand.Execute(null);
+      WaitUntil(() => resume.DueDate != null);
+      Assert.Equal(new DateTime(2030, 5, 17, 14, 30, 0), resume.DueDate);
+
+      WaitUntil(() => tasks.Initialized && tasks.TotalRows == 1 && tasks[0]?.WorkerResume?.DueDate != null);
+      tasks.ToggleItemCommand.Execute(tasks[0]);
+      Assert.True(tasks.CanDirectApproveFor(tasks[0]));
+      tasks.DirectApproveCommand.Execute(null);
+      WaitUntil(() => resume.Done);
+      Assert.True(resume.Instance.IsComplete);
+      Assert.Equal("Approve", resume.Instance.History.Last().Action);
+    }
   }
 }
