@@ -3,7 +3,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
     /// <summary>
     /// Values of the sign-in type kept in LoginProfile.LoginType and LoginParameter.LoginType.
     /// Several names stand for the same kind: a sign-in with the user's own repository or forms
-    /// credentials is 0, a web (directory server) sign-in 1, a cloud (SAML) sign-in 2.
+    /// credentials is 0, a web (directory server) sign-in 1, which an SSO repository uses too, a
+    /// cloud (SAML) sign-in 2.
     /// </summary>
     public static class LoginType
     {
@@ -19,7 +20,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
 
         public const int CloudLogin = 2;
 
-        public const int SSO_LOGINTYPE = CloudLogin;
+        public const int SSO_LOGINTYPE = LFDS;
 
         /// <summary>
         /// 3 is a quick-launch sign-in (AuthenticationType.QuickLaunch).

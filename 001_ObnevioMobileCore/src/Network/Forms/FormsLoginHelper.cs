@@ -13,7 +13,7 @@ namespace Obnevio.Mobile.Core.Network.Forms
     /// <summary>
     /// Plain HTTP access to the forms server outside the web-service pipeline: reading a page
     /// with a given cookie jar, and signing in through the forms sign-in page to obtain the
-    /// session and forms authentication cookies.
+    /// session and forms authentication cookies (the latter also goes to the app's cookie jar).
     /// </summary>
     public static class FormsLoginHelper
     {
@@ -100,6 +100,8 @@ namespace Obnevio.Mobile.Core.Network.Forms
             {
                 throw new FormsLoginException(string.Format(Strings.MSG_ERROR_LOG_IN_TO_FORM_SERVER_FORMATTER, server.Host));
             }
+            // The app's own forms calls carry the sign-in from here on.
+            LoginCommon<LoginCommonRequest, LoginCommonResponse>.SetCookie(serverText, FormsAuthCookieName, formsAuthCookie);
             return Task.CompletedTask;
         }
 

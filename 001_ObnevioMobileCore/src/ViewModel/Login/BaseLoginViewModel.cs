@@ -193,8 +193,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
         }
 
         /// <summary>
-        /// Selects the forms server at <paramref name="index"/> and signs in to it with the
-        /// remembered profile. An index outside the list does nothing.
+        /// Selects the forms server at <paramref name="index"/> and signs in with the remembered
+        /// profile to it and to the selected repository, if any. Without a forms server (index -1)
+        /// the automatic sign-in goes to the selected repository.
         /// </summary>
         protected void OnFormsServerItemClicked(int index)
         {
@@ -202,6 +203,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
             var formServers = context.AllFormServers.Values.ToList();
             if (index < 0 || index >= formServers.Count)
             {
+                TryAutoLogin(index < 0, null, false);
                 return;
             }
             context.SelectedFormServers.Clear();
@@ -215,7 +217,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                 return;
             }
             LogInWithProfile(profile.FormsUsername ?? profile.Username, profile.FormsPassword ?? profile.Password, profile.GetIvString())
-                ?.SetFormsServer().Build().LogIn();
+                ?.SetFormsServer().SetRepository().Build().LogIn();
         }
 
         /// <summary>

@@ -381,9 +381,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
             BiometricsProfile = parameter.BiometricsProfile;
             ShouldShowBiometricOptIn = parameter.ShouldShowBiometricOptIn;
             RaisePropertyChanged(() => IsRememberMeVisible);
-            // This overrides the flag the setters above just set, so a parameter without a
-            // password is treated as saved credentials rather than user entry.
-            _isPasswordEnteredByUser = parameter.Password != null;
+            // This overrides the flag the setters above just set, so a remembered password (shown
+            // as the placeholder) or a parameter without one counts as saved credentials.
+            _isPasswordEnteredByUser = parameter.Password != null && !parameter.RememberMe;
             // A web-access profile takes priority over a normal auto-login. Both are skipped when
             // the context manager asks to cancel auto-login.
             if (tryAutoLogin && !string.IsNullOrWhiteSpace(parameter.WebAccessProfile) && !Mvx.IoCProvider.Resolve<IContextManager>().ShouldCancelAutoLogIn)

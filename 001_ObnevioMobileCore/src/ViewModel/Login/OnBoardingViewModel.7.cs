@@ -45,13 +45,6 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
             // Other
             CredentialInputReturning,
 
-            // Web view stages the Android sign-in view checks
-            ServerCredentials,
-            ForgotPasswordDSConnect,
-            ForgotUsernameDSConnect,
-            FormServerCredentials,
-            StageACS,
-
             // Biometric prompt stages
             FormsWebView,
             RepoLogin,

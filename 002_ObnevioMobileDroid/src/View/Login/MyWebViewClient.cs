@@ -20,11 +20,10 @@ namespace Obnevio.Mobile.Droid.View.Login
         {
             var serverContext = MvvmCross.Mvx.IoCProvider.Resolve<Core.Model.BusinessLayer.Managers.Interfaces.IContextManager>().ServerContext;
 
-            // On the directory sign-in and forgot-password or forgot-username stages, cookies for
-            // each navigated URL are recorded so they can later be copied to the forms server.
-            if (ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ServerCredentials
-                || ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ForgotPasswordDSConnect
-                || ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ForgotUsernameDSConnect)
+            // On the directory sign-in stages (with their forgot-password and forgot-username
+            // pages), cookies for each navigated URL are recorded so they can later be copied to
+            // the forms server.
+            if (ViewModel.CurrentStage is Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.LFDSWebView or Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.LFDSWebViewForms or Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.LFDSWebViewRepo)
             {
                 var uri = new Uri(request.Url.ToString());
 
@@ -37,7 +36,7 @@ namespace Obnevio.Mobile.Droid.View.Login
             // last cookie has been captured.
             SetLFDSCookies(view, serverContext);
 
-            if (ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.FormServerCredentials)
+            if (ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ACSWebView)
             {
                 var uri = new Uri(request.Url.ToString());
 
@@ -170,9 +169,9 @@ namespace Obnevio.Mobile.Droid.View.Login
         {
             var serverContext = MvvmCross.Mvx.IoCProvider.Resolve<Core.Model.BusinessLayer.Managers.Interfaces.IContextManager>().ServerContext;
 
-            // Unlike the request-based overload, this one records directory cookies only on the
-            // forgot-username stage.
-            if (ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ForgotUsernameDSConnect)
+            // As the request-based overload, this one records directory cookies on the directory
+            // sign-in stages.
+            if (ViewModel.CurrentStage is Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.LFDSWebView or Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.LFDSWebViewForms or Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.LFDSWebViewRepo)
             {
                 var uri = new Uri(url);
 
@@ -183,7 +182,7 @@ namespace Obnevio.Mobile.Droid.View.Login
 
             SetLFDSCookies(view, serverContext);
 
-            if (ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.FormServerCredentials)
+            if (ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ACSWebView)
             {
                 var uri = new Uri(url);
                 var cookie = Android.Webkit.CookieManager.Instance.GetCookie(url);
@@ -207,7 +206,7 @@ namespace Obnevio.Mobile.Droid.View.Login
         {
             // The view is hidden while a session key or SAML SSO response loads, so its raw text
             // is not shown before it is read and replaced.
-            var isSessionKeyPage = ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.FormServerCredentials &&
+            var isSessionKeyPage = ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ACSWebView &&
                                (url != null && url.ToLower().Contains("sessionkey") || url.ToLower().EndsWith("saml2/sso"));
             // This callback is not on the UI thread, so visibility must be changed through
             // RunOnUiThread.
@@ -222,7 +221,7 @@ namespace Obnevio.Mobile.Droid.View.Login
 
         public override Android.Webkit.WebResourceResponse ShouldInterceptRequest(Android.Webkit.WebView view, Android.Webkit.IWebResourceRequest request)
         {
-            var isSessionKeyPage = ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.FormServerCredentials
+            var isSessionKeyPage = ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ACSWebView
                                && (request.Url.ToString() != null && (request.Url.ToString().ToLower().Contains("sessionkey") || request.Url.ToString().ToLower().EndsWith("saml2/sso")));
             MvvmCross.Mvx.IoCProvider.Resolve<MvvmCross.Platforms.Android.IMvxAndroidCurrentTopActivity>().Activity.RunOnUiThread(() =>
             {
@@ -260,7 +259,7 @@ namespace Obnevio.Mobile.Droid.View.Login
 
             var currUri = new System.Uri(url);
             var newDomain = currUri.Host.ToString();
-            if (ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.FormServerCredentials)
+            if (ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ACSWebView)
             {
                 view.EvaluateJavascript(ViewModel.BiometricEventListenerJS, null);
 
@@ -309,7 +308,7 @@ namespace Obnevio.Mobile.Droid.View.Login
                     }
                 }
             }
-            else if (ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ServerCredentials)
+            else if (ViewModel.CurrentStage is Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.LFDSWebView or Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.LFDSWebViewForms or Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.LFDSWebViewRepo)
             {
                 // The base method runs again at the end of this method, so on this stage it runs
                 // twice.
@@ -331,14 +330,6 @@ namespace Obnevio.Mobile.Droid.View.Login
                     _currDomain = newDomain;
                     ViewModel.BiometricLoginCommand.Execute(null);
                 }
-            }
-            else if (ViewModel.CurrentStage == Core.ViewModel.Login.OnBoardingViewModel.LoginInterfaceStage.ForgotPasswordDSConnect
-            && ViewModel.LoginWithBiometrics
-                    && MvvmCross.Mvx.IoCProvider.Resolve<Core.Model.BusinessLayer.Managers.Interfaces.IWebViewCredentialManager>().ShouldPromptAutofill(url)
-                    && _currDomain != newDomain)
-            {
-                _currDomain = newDomain;
-                ViewModel.BiometricLoginCommand.Execute(null);
             }
 
             // Cookies are cleared only after a session key is found, and only when no forms

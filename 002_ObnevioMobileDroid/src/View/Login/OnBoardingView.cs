@@ -148,7 +148,7 @@ namespace Obnevio.Mobile.Droid.View.Login
             }
             else if (e.PropertyName == nameof(ViewModel.CurrentStage))
             {
-                _backButton.SetImageResource(ViewModel.CurrentStage == OnBoardingViewModel.LoginInterfaceStage.StageACS ? Resource.Drawable.back_button: Resource.Drawable.close_button);
+                _backButton.SetImageResource(ViewModel.CurrentStage == OnBoardingViewModel.LoginInterfaceStage.ACSWebView ? Resource.Drawable.back_button: Resource.Drawable.close_button);
             }
         }
 
