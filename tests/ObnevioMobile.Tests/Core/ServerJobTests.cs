@@ -125,50 +125,6 @@ namespace ObnevioMobile.Tests.Core
     }
 
     [Fact]
-    public void SigningOutTellsTheServerAndForgetsTheSessionAndTheSavedPassword()
-    {
-      var user = Mvx.IoCProvider.Resolve<IUserSettingsManager>();
-      user.RepositoryLoggedIn = true;
-      user.LocalRepo.LoggedInRepositoryInformation = "{\"RepoGUID\":\"repo-1\"}";
-      Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.CloudSessionKey = "session-key";
-      var profiles = Mvx.IoCProvider.Resolve<ILoginProfileManager>();
-      profiles.SaveLoginProfile(new LoginProfile { Server = "https://docs.example.com/mobile/", Repository = "Sales", Username = "jo", Password = new byte[] { 1 }, RememberMe = true, LoginTime = 1 });
-      var esriSignOuts = 0;
-      Mvx.IoCProvider.RegisterSingleton<IEsriUtil>(PlatformDouble.Create<IEsriUtil>(new Dictionary<string, Func<object[], object>>
-      {
-        { "SignOut", a => esriSignOuts++ },
-      }));
-      var loggedOut = new List<string>();
-      var token = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<LogoutMessage>(m => loggedOut.Add(m.RepoId), MvxReference.Strong);
-      var rws = Mvx.IoCProvider.Resolve<IRwsManager>();
-      rws.IsDoingCisUpload = true;
-
-      try
-      {
-        LogOutOperation.LogOut();
-        // The RWS state is the last the sign-out clears.
-        WaitUntil(() => loggedOut.Count > 0 && !rws.IsDoingCisUpload);
-      }
-      finally
-      {
-        // The sign-out marks the process as just signed out; the next test starts afresh.
-        ContextManager.JustLoggedOut = false;
-        ContextManager.ShouldPreventWindowsAuthAutologin = false;
-      }
-
-      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Connection.ashx/LogOut", Http.Requests[0].Uri.AbsoluteUri);
-      Assert.Equal(new[] { "repo-1" }, loggedOut);
-      Assert.False(user.RepositoryLoggedIn);
-      Assert.Equal("", user.LocalRepo.LoggedInRepositoryInformation);
-      Assert.Equal("", Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.CloudSessionKey);
-      Assert.Equal(1, esriSignOuts);
-      var profile = new LoginProfileManager().GetLastLoginProfile("https://docs.example.com/mobile/", "Sales");
-      Assert.Null(profile.Password);
-      Assert.False(profile.RememberMe);
-      GC.KeepAlive(token);
-    }
-
-    [Fact]
     public void StarringEntriesSendsTheirIdsAndMarksThemStarredForTheSignedInUser()
     {
       Http.ReplyBody = "{\"d\":{}}";

@@ -1,11 +1,29 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using MvvmCross;
+using MvvmCross.Plugin.Messenger;
+using Obnevio.Mobile.Core.Model.BusinessLayer;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using Obnevio.Mobile.Core.Network;
+using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
+using Obnevio.Mobile.Core.ViewModel.Dialog;
+using Obnevio.Mobile.Core.ViewModel.Login;
+using ObnevioMobile.Tests.Core;
+using RepositoryServer;
 using Xunit;
 
 namespace ObnevioMobile.Tests.Server
 {
-  /// <summary>Job 1: signing in on premises, typed on the sign-in screen, against the server stand-in.</summary>
+  /// <summary>
+  /// Jobs 1, 3 and 4 against the server stand-in: signing in on premises, signing out, an expired
+  /// session, changing an expired password and switching repository, through the sign-in screen,
+  /// the listing's menu commands and the app's dialogs.
+  /// </summary>
   public class SignInTests : ServerAppTest
   {
     [Fact]
@@ -18,6 +36,123 @@ namespace ObnevioMobile.Tests.Server
 
       WaitUntil(() => listing.Initialized && listing.TotalRows == 2);
       Assert.Equal(new[] { "Invoices", "readme" }, Enumerable.Range(0, 2).Select(i => listing[i].Entity.Name));
+    }
+
+    [Fact]
+    public void AWrongPasswordShowsTheServersRefusalAndStepsBackToTheServerAddress()
+    {
+      var onBoarding = StartApp();
+      onBoarding.ServerUrl = ServerAddress;
+      onBoarding.NextCommand.Execute(null);
+      WaitUntil(() => onBoarding.CurrentStage == OnBoardingViewModel.LoginInterfaceStage.CredentialInput);
+      onBoarding.Username = User;
+      onBoarding.Password = "not the password";
+
+      onBoarding.NextCommand.Execute(null);
+
+      WaitUntil(() => Dialogs.Log.Any(l => l.Contains("[9010]")) && onBoarding.CurrentStage == OnBoardingViewModel.LoginInterfaceStage.ServerInput);
+      Assert.Null(ShownLast<FolderListingViewModel>());
+    }
+
+    [Fact]
+    public void SigningInWithTheFormsServerListedSignsInToBothAndKeepsTheFormsTicketForTheFormsCalls()
+    {
+      StartServer(forms: true);
+      var syncMessages = 0;
+      var token = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<OfflineFormSyncNotificationMessage>(m => Interlocked.Increment(ref syncMessages), MvxReference.Strong);
+
+      Assert.IsType<FolderListingViewModel>(SignIn());
+
+      // The forms sign-in starts the offline forms sync; it has ended when it said so twice.
+      WaitUntil(() => syncMessages >= 2 && !Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsFormSyncRunning);
+      GC.KeepAlive(token);
+
+      var forms = new Uri(Server.BaseAddress, "Forms/");
+      Assert.Equal(forms, BaseWebService.FormsServerUri);
+      Assert.True(Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn);
+      Assert.Same(Server.State.Users[User], Server.State.FormsTickets[HttpService.GetCookie(forms, ".LFFORMSAUTH")]);
+    }
+
+    [Fact]
+    public void SigningOutTellsTheServerAndForgetsTheSessionAndTheSavedPassword()
+    {
+      Mvx.IoCProvider.RegisterSingleton<IEsriUtil>(PlatformDouble.Create<IEsriUtil>(null));
+      var listing = Assert.IsType<FolderListingViewModel>(SignIn());
+      var profiles = Mvx.IoCProvider.Resolve<ILoginProfileManager>();
+      Assert.Equal(Password, profiles.LastLoginProfile.PasswordString);
+      Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult());
+
+      try
+      {
+        listing.LogoutCommand.Execute(null);
+        WaitUntil(() => !Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn && profiles.LastLoginProfile.Password == null);
+      }
+      finally
+      {
+        // The sign-out marks the process as just signed out; the next test starts afresh.
+        ContextManager.JustLoggedOut = false;
+        ContextManager.ShouldPreventWindowsAuthAutologin = false;
+      }
+
+      Assert.Empty(Server.State.Sessions);
+      Assert.False(profiles.LastLoginProfile.RememberMe);
+    }
+
+    [Fact]
+    public void AnExpiredSessionAsksForThePasswordSignsInAgainAndResendsTheCall()
+    {
+      File.WriteAllText(Path.Combine(Content, "first.txt"), "1");
+      var listing = Assert.IsType<FolderListingViewModel>(SignIn());
+      WaitUntil(() => listing.Initialized && listing.TotalRows == 1);
+      Admin("EndSessions?user=" + User);
+      lock (Server.State)
+        Server.State.Repositories[0].Add(new RepositoryServer.Entry { Name = "Second", Kind = EntryKind.Folder, ParentId = 1 });
+      Dialogs.Answer<TextboxDialogViewModel>(d => new TextboxDialogResult { Text = Password });
+
+      listing.RefreshCommand.Execute(null);
+
+      WaitUntil(() => listing.TotalRows == 2);
+      Assert.Contains(Dialogs.Shown, d => d is TextboxDialogViewModel);
+    }
+
+    [Fact]
+    public void AnExpiredPasswordIsChangedInTheDialogAndTheSignInGoesOnWithTheNewOne()
+    {
+      Admin("ExpirePassword?user=" + User);
+      Dialogs.Answer<ChangePasswordDialogViewModel>(d => new ChangePasswordDialogResult { OldPassword = Password, NewPassword = "n3w secret" });
+
+      Assert.IsType<FolderListingViewModel>(SignIn());
+
+      Assert.Equal("n3w secret", Mvx.IoCProvider.Resolve<ILoginProfileManager>().LastLoginProfile.PasswordString);
+    }
+
+    [Fact]
+    public void SwitchingRepositoryAsksForThePasswordAgainWhenRefusedAndShowsTheOtherRoot()
+    {
+      var listing = Assert.IsType<FolderListingViewModel>(SignIn());
+      var other = new RepositoryServer.Repository("Repo2");
+      other.Add(new RepositoryServer.Entry { Name = "Plans", Kind = EntryKind.Folder, ParentId = 1 });
+      lock (Server.State)
+        Server.State.Repositories.Add(other);
+      Dialogs.Answer<TextListPickerDialogViewModel>(d => new ListPickerDialogResult<ListPickerDialogItem> { SelectedItem = d.Items.Single(i => i.ItemText == "Repo2") });
+      Dialogs.Answer<UserNamePasswordDialogViewModel>(d => new UserNamePasswordDialogResult { Username = User, Password = "not the password" });
+      Dialogs.Answer<TextboxDialogViewModel>(d => new TextboxDialogResult { Text = Password });
+      int before = Shown.Count;
+
+      listing.ShowRepoListInDialogCommand.Execute(null);
+
+      WaitUntil(() => Shown.Skip(before).OfType<FolderListingViewModel>().Any());
+      var root = ShownLast<FolderListingViewModel>();
+      WaitUntil(() => root.Initialized && root.TotalRows == 1 && root[0] != null);
+      Assert.Equal("Plans", root[0].Entity.Name);
+      Assert.Equal("Repo2", Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepoName);
+    }
+
+    /// <summary>Calls the server's /admin/ route, as whoever runs the server does.</summary>
+    private void Admin(string route)
+    {
+      using (var client = new HttpClient())
+        client.PostAsync(new Uri(Server.BaseAddress, "admin/" + route), null).GetAwaiter().GetResult().EnsureSuccessStatusCode();
     }
   }
 }
