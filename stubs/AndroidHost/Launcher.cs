@@ -91,20 +91,50 @@ namespace AndroidHost
             return Act(() => field.Text = text, "Typed \"" + text + "\" into " + idName);
         }
 
-        /// <summary>Clicks the shown screen's view of that layout id, as a user would.</summary>
+        /// <summary>
+        /// Taps the shown screen's view of that layout id, as a user would: the tap lands on the view
+        /// if it takes clicks, else on the first of its shown views that does, which is pressed
+        /// while it is clicked.
+        /// </summary>
         public static string Click(string idName)
         {
             var view = FindView(idName) ?? throw new ArgumentException("No view " + idName + " on the screen");
-            return Act(() => view.PerformClick(), "Clicked " + idName);
+            var target = Tappable(view) ?? view;
+            return Act(() =>
+            {
+                target.Pressed = true;
+                target.PerformClick();
+                target.Pressed = false;
+            }, "Clicked " + idName);
         }
 
-        /// <summary>A view of the shown fragment (else of the activity) by its layout id's name.</summary>
+        private static View Tappable(View view)
+        {
+            if (view.Clickable || view.HasOnClickListeners)
+            {
+                return view;
+            }
+            if (view is ViewGroup group)
+            {
+                for (var i = 0; i < group.ChildCount; i++)
+                {
+                    var child = group.GetChildAt(i);
+                    if (child.Visibility == ViewStates.Visible && Tappable(child) is View tappable)
+                    {
+                        return tappable;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>A view of the shown fragment, else of the activity (its menus too), by its layout id's name.</summary>
         private static View FindView(string idName)
         {
             var field = typeof(Obnevio.Mobile.Droid.Resource.Id).GetField(idName) ?? throw new ArgumentException("No layout id " + idName);
             var shown = Current();
             var id = (int)field.GetValue(null);
-            return shown.Fragment != null ? shown.Fragment.View?.FindViewById(id) : shown.Activity?.FindViewById(id);
+            return shown.Fragment?.View?.FindViewById(id) ?? shown.Activity?.FindViewById(id);
         }
 
         /// <summary>
