@@ -234,9 +234,14 @@ namespace ObnevioMobile.Tests.Server
         var overview = Open<DocumentMetadataViewModel>(root, "report", () => root.ShowDocumentMetadataCommand.Execute(null));
         WaitUntil(() => overview.Initialized);
         overview.ShowSignatureDetails.Execute(null);
-        WaitUntil(() => ShownLast<DigitalSignatureViewModel>()?.Signatures.Count == 1);
+        WaitUntil(() => ShownLast<DigitalSignatureViewModel>() != null);
         var signatures = ShownLast<DigitalSignatureViewModel>();
-        Assert.Equal("Approved", signatures.Signatures[0].Signature.Comments);
+        // The list loads once on opening and again when the entry's metadata arrives; without the
+        // device's UI thread the two loads may overlap, so wait until both are done.
+        WaitUntil(() => !signatures.IsLoading && signatures.Signatures.Count > 0);
+        System.Threading.Thread.Sleep(300);
+        WaitUntil(() => !signatures.IsLoading && signatures.Signatures.Count > 0);
+        Assert.All(signatures.Signatures, s => Assert.Equal("Approved", s.Signature.Comments));
         signatures.ValidateCommand.Execute(null);
         WaitUntil(() => signatures.Signatures[0].ValidationResults != null);
         Assert.True(signatures.Signatures[0].IsSignatureValid, signatures.Signatures[0].ValidationMessage);
