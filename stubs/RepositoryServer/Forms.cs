@@ -482,7 +482,7 @@ namespace RepositoryServer
                 Id = step.Id,
                 IsFirstStep = step.IsFirst,
                 Name = step.Name,
-                StepType = "UserTask",
+                StepType = step.IsFirst ? "startEvent" : "userTask",
                 AssociatedForm = step.Process.FormId,
                 IsReassignEnabled = !step.IsFirst,
                 DirectApproval = !step.IsFirst,

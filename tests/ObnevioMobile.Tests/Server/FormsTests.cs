@@ -6,11 +6,13 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
+using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.BusinessProcess;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Forms;
 using Obnevio.Mobile.Core.ViewModel.Listing;
+using Obnevio.Mobile.Droid.Util;
 using ObnevioMobile.Tests.Core;
 using Xunit;
 
@@ -37,6 +39,7 @@ namespace ObnevioMobile.Tests.Server
     public FormsTests()
     {
       Mvx.IoCProvider.RegisterSingleton<IGalleryProxy>(PlatformDouble.Create<IGalleryProxy>(null));
+      Mvx.IoCProvider.RegisterSingleton<IDateTimeUtil>(new DateTimeUtil());
     }
 
     private void StartWithDefinitions(bool forms = true)
@@ -171,6 +174,23 @@ namespace ObnevioMobile.Tests.Server
       WaitUntil(() => resume.Done);
       Assert.True(resume.Instance.IsComplete);
       Assert.Equal("Approve", resume.Instance.History.Last().Action);
+    }
+
+    [Fact]
+    public void TheHistoryListsTheSubmittedInstanceWithItsStartAndItsApprovalStep()
+    {
+      var forms = SubmitLeaveRequest();
+      forms.ShowHistoryCommand.Execute(new MenuItemPosition(4, 0));
+      var history = ShownLast<MainInstanceListingViewModel>();
+      WaitUntil(() => history.Initialized && history.TotalRows == 1 && history[0]?.Entity != null);
+      Assert.Equal("Leave request", history[0].Entity.BPName);
+
+      history.EntryClick(history[0]);
+      var information = ShownLast<InstanceInformationViewModel>();
+      WaitUntil(() => information.Histories.Count == 2);
+      Assert.Equal(new[] { "Approval", "Submit" }, information.Histories.Select(h => h.StepName));
+      Assert.True(information.Histories[0].IsRunning);
+      Assert.True(information.Histories[1].IsCompleted);
     }
   }
 }
