@@ -126,7 +126,7 @@ namespace MvvmCross.Platforms.Android.Binding.Binders
                 {
                     bindingContext.RegisterBinding(view, MvvmCross.Binding.BindingContext.MvxBindingContextOwnerExtensions.CreateBinding(view, description));
                 }
-                catch (MvxException e)
+                catch (Exception e) when (e is MvxException || e is AmbiguousMatchException)
                 {
                     Log.Warn("MvxBind", "\"" + description.TargetName + " " + description.SourcePath + "\" on " + view.GetType().Name + " left out: " + e.Message);
                 }
