@@ -244,12 +244,43 @@ namespace Android.App
                         found.Add (type);
                         continue;
                     }
-                    foreach (IntentFilterAttribute filter in Attribute.GetCustomAttributes (type, typeof (IntentFilterAttribute), false))
-                        if (filter.Actions != null && Array.IndexOf (filter.Actions, intent.Action) >= 0) {
-                            found.Add (type);
-                            break;
-                        }
+                    if (Takes (type, intent))
+                        found.Add (type);
                 }
+            }
+            return found;
+        }
+
+        /// <summary>An intent filter of the type lists the intent's action and, when it names a data scheme (and host), the intent's data has it.</summary>
+        static bool Takes (Type type, Intent intent)
+        {
+            var data = intent.Data;
+            foreach (IntentFilterAttribute filter in Attribute.GetCustomAttributes (type, typeof (IntentFilterAttribute), false))
+                if (filter.Actions != null && Array.IndexOf (filter.Actions, intent.Action) >= 0
+                    && (filter.DataScheme == null || (data != null && string.Equals (filter.DataScheme, data.Scheme, StringComparison.OrdinalIgnoreCase)))
+                    && (filter.DataHost == null || (data != null && string.Equals (filter.DataHost, data.Host, StringComparison.OrdinalIgnoreCase))))
+                    return true;
+            return false;
+        }
+
+        /// <summary>The receivers the app's manifest declares whose intent filter takes the intent.</summary>
+        static List<Type> ResolveReceivers (Intent intent)
+        {
+            var found = new List<Type> ();
+            if (intent?.Action == null)
+                return found;
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies ()) {
+                if (assembly.IsDynamic)
+                    continue;
+                Type[] types;
+                try {
+                    types = assembly.GetTypes ();
+                } catch (System.Reflection.ReflectionTypeLoadException e) {
+                    types = Array.FindAll (e.Types, t => t != null);
+                }
+                foreach (var type in types)
+                    if (!type.IsAbstract && typeof (BroadcastReceiver).IsAssignableFrom (type) && Attribute.IsDefined (type, typeof (BroadcastReceiverAttribute), false) && Takes (type, intent))
+                        found.Add (type);
             }
             return found;
         }
@@ -353,7 +384,10 @@ namespace Android.App
                 receivers.RemoveAll (pair => pair.Key == receiver);
         }
 
-        /// <summary>Hands the intent to every registered receiver whose filter matches its action, and to the receiver type it names.</summary>
+        /// <summary>
+        /// Hands the intent to every registered receiver whose filter matches its action, and to the
+        /// receiver type it names or, naming none, to the declared receivers whose filter takes it.
+        /// </summary>
         public static void SendBroadcast (Context from, Intent intent)
         {
             var targets = new List<BroadcastReceiver> ();
@@ -364,6 +398,9 @@ namespace Android.App
             Type type = intent.ComponentType;
             if (type != null && typeof (BroadcastReceiver).IsAssignableFrom (type))
                 targets.Add ((BroadcastReceiver) Activator.CreateInstance (type, true));
+            else if (type == null && intent.Component == null)
+                foreach (var declared in ResolveReceivers (intent))
+                    targets.Add ((BroadcastReceiver) Activator.CreateInstance (declared, true));
             foreach (var receiver in targets)
                 receiver.OnReceive (from, intent);
         }

@@ -1,5 +1,6 @@
 // Stands in for Mono.Android's Android.App notifications: Notification and its Builder,
-// NotificationManager, NotificationChannel, NotificationImportance, PendingIntent and
+// NotificationManager (with the status bar's StatusBarNotification), NotificationChannel,
+// NotificationImportance, PendingIntent and
 // PendingIntentFlags. Plain: posted notifications are kept in memory by id; a pending intent sent
 // by the code starts its activity, service or broadcast.
 using System;
@@ -120,6 +121,17 @@ namespace Android.App
             get { lock (posted) return new List<Notification> (posted.Values); }
         }
 
+        /// <summary>The notifications posted and not cancelled (the status bar's).</summary>
+        public Android.Service.Notification.StatusBarNotification[] GetActiveNotifications ()
+        {
+            lock (posted) {
+                var active = new List<Android.Service.Notification.StatusBarNotification> ();
+                foreach (var pair in posted)
+                    active.Add (new Android.Service.Notification.StatusBarNotification (pair.Key.Item1, pair.Key.Item2, pair.Value));
+                return active.ToArray ();
+            }
+        }
+
         public bool AreNotificationsEnabled () => true;
         public void CreateNotificationChannel (NotificationChannel channel) { lock (channels) channels [channel.Id] = channel; }
         public void DeleteNotificationChannel (string channelId) { lock (channels) channels.Remove (channelId); }
@@ -180,5 +192,24 @@ namespace Android.App
         }
 
         public void Cancel () { }
+    }
+}
+
+namespace Android.Service.Notification
+{
+    /// <summary>A notification in the status bar: its tag, id and the notification (opening it sends its content intent).</summary>
+    [Register ("android/service/notification/StatusBarNotification", DoNotGenerateAcw = true)]
+    public class StatusBarNotification : Java.Lang.Object
+    {
+        internal StatusBarNotification (string tag, int id, Android.App.Notification notification)
+        {
+            Tag = tag;
+            Id = id;
+            Notification = notification;
+        }
+
+        public string Tag { get; }
+        public int Id { get; }
+        public Android.App.Notification Notification { get; }
     }
 }

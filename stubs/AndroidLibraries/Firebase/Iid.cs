@@ -1,7 +1,7 @@
 // Stands in for Firebase Instance ID (Xamarin.Firebase.Iid): the instance id and its token, and the
-// service told when the token changes. Plain stand-in: cloud messaging is not available here, so
-// asking for the token fails with IllegalStateException (as when Firebase cannot give one), and the
-// refresh callback is never called.
+// service told when the token changes. Plain stand-in: the token is a fixed registration token of
+// this install (the host's FIREBASE_TOKEN overrides it), so the app can subscribe a server to push
+// messages; the refresh callback is never called, as the token never changes.
 using Android.App;
 
 namespace Firebase.Iid
@@ -16,8 +16,8 @@ namespace Firebase.Iid
 
         public static FirebaseInstanceId Instance => s_instance;
 
-        /// <summary>The registration token: none can be obtained, since cloud messaging is not available.</summary>
-        public string Token => throw new Java.Lang.IllegalStateException ("Firebase Cloud Messaging is not available: no registration token.");
+        /// <summary>The registration token of this install.</summary>
+        public string Token => System.Environment.GetEnvironmentVariable ("FIREBASE_TOKEN") ?? "host-registration-token";
     }
 
     /// <summary>A service told when the instance id token changes.</summary>
