@@ -193,6 +193,7 @@ namespace RepositoryServer
                 DefaultVolumeID = 1,
                 VolumeId = 1,
                 GeoFieldId = 0,
+                CloudImportServicesUrl = CloudImportArea.UrlFor(session),
             };
         }
 
