@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using MvvmCross;
 using MvvmCross.Plugin.Location;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Upload;
@@ -24,6 +26,8 @@ namespace ObnevioMobile.Tests.Server
       Mvx.IoCProvider.RegisterSingleton<IGalleryProxy>(new GalleryProxy());
       Mvx.IoCProvider.RegisterSingleton<IMvxLocationWatcher>(PlatformDouble.Create<IMvxLocationWatcher>(null));
       Mvx.IoCProvider.RegisterSingleton<IImageProcessingUtil>(new ImageProcessingUtil());
+      Mvx.IoCProvider.RegisterSingleton<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(PlatformDouble.Create<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(new Dictionary<string, Func<object[], object>> { { "get_ApplicationContext", a => Android.App.Application.Context } }));
+      Mvx.IoCProvider.RegisterSingleton<IAbsoluteFileStore>(new AbsoluteFileStore());
     }
 
     /// <summary>A plain JPEG frame as the camera delivers it.</summary>
@@ -64,13 +68,23 @@ namespace ObnevioMobile.Tests.Server
     }
 
     /// <summary>Names the new document, saves it and waits until the server holds it with the pages and unlocked.</summary>
-    private RepositoryServer.Entry SaveNewDocument(string name, int pages)
+    private RepositoryServer.Entry SaveNewDocument(string name, int pages, bool edoc = false)
     {
-      WaitUntil(() => ShownLast<NewDocumentViewModel>() != null);
-      var newDocument = ShownLast<NewDocumentViewModel>();
+      int shown = Shown.Count;
+      WaitUntil(() => Shown.Skip(shown - 1).OfType<NewDocumentViewModel>().Any());
+      var newDocument = Shown.Skip(shown - 1).OfType<NewDocumentViewModel>().Last();
+      return SaveNewDocument(newDocument, name, pages, edoc);
+    }
+
+    private RepositoryServer.Entry SaveNewDocument(NewDocumentViewModel newDocument, string name, int pages, bool edoc = false)
+    {
       newDocument.DocumentName = name;
       newDocument.SaveCommand.Execute(null);
-      WaitUntil(() => ServerEntry(name)?.Pages.Count == pages && ServerEntry(name).LockedBy == null, 60);
+      WaitUntil(() => ServerEntry(name)?.Pages.Count == pages && (ServerEntry(name).Edoc != null) == edoc && ServerEntry(name).LockedBy == null, 60);
+      // The app ends its own part too: the screen closes, the uploads list marks the upload done
+      // and, a second later, the next shared file is taken.
+      WaitUntil(() => newDocument.IsClosing && Mvx.IoCProvider.Resolve<IUploadQueueManager>().Uploads.Values.All(u => u.Completed));
+      Thread.Sleep(1500);
       return ServerEntry(name);
     }
 
@@ -107,6 +121,42 @@ namespace ObnevioMobile.Tests.Server
       {
         Environment.SetEnvironmentVariable("ANDROID_PICTURES_DIR", null);
       }
+    }
+  
+    [Fact]
+    public void ASharedTextFileAndANoteBecomeElectronicDocuments()
+    {
+      var listing = Assert.IsType<FolderListingViewModel>(SignIn());
+      WaitUntil(() => listing.Initialized);
+      var shared = Path.Combine(Folder, "minutes.txt");
+      File.WriteAllText(Path.Combine(Folder, "minutes.txt"), "Minutes of the meeting");
+
+      // What UrlView queues for a SEND intent with a file: URI.
+      int before = Shown.Count;
+      UrlViewModel.Queue(new ImportEdocContext
+      {
+        Type = ImportContextType.Edoc,
+        Path = "file://" + shared,
+        FileBytes = File.ReadAllBytes(shared),
+        MimeType = "text/plain",
+        SuggestedFileName = "minutes.txt",
+      });
+      var document = SaveNewDocument("Minutes", 0, true);
+      Assert.Equal("Minutes of the meeting", System.Text.Encoding.UTF8.GetString(document.Edoc));
+      Assert.Equal("txt", document.Extension);
+
+      Thread.Sleep(600);
+      before = Shown.Count;
+      listing.NewNoteCommand.Execute(null);
+      WaitUntil(() => Shown.Skip(before).OfType<NewDocumentViewModel>().Any());
+      var note = Shown.Skip(before).OfType<NewDocumentViewModel>().Last();
+      // The user has seen the once-per-install warning that a saved note is read-only.
+      Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.HasShownReadOnlyTextDocWarning = true;
+      // The note editor hands on its text as RTF, as NewDocumentView does.
+      note.GetRtfStringAction = () => System.Threading.Tasks.Task.FromResult(@"{\rtf1\ansi Call back}");
+      document = SaveNewDocument(note, "Call", 0, true);
+      Assert.Equal("rtf", document.Extension);
+      Assert.Contains("Call back", System.Text.Encoding.UTF8.GetString(document.Edoc));
     }
   }
 }
