@@ -128,13 +128,30 @@ namespace AndroidHost
             return null;
         }
 
-        /// <summary>A view of the shown fragment, else of the activity (its menus too), by its layout id's name.</summary>
+        /// <summary>A view of the shown fragment, else of the screen around it (the activity and its menus), by its layout id's name.</summary>
         private static View FindView(string idName)
         {
             var field = typeof(Obnevio.Mobile.Droid.Resource.Id).GetField(idName) ?? throw new ArgumentException("No layout id " + idName);
             var shown = Current();
             var id = (int)field.GetValue(null);
-            return shown.Fragment?.View?.FindViewById(id) ?? shown.Activity?.FindViewById(id);
+            var fragmentView = shown.Fragment?.View;
+            return fragmentView != null ? FindInTree(fragmentView, id) ?? FindInTree(fragmentView.RootView, id) : shown.Activity?.FindViewById(id);
+        }
+
+        private static View FindInTree(View view, int id)
+        {
+            if (view.Id == id)
+            {
+                return view;
+            }
+            for (var i = 0; view is ViewGroup group && i < group.ChildCount; i++)
+            {
+                if (FindInTree(group.GetChildAt(i), id) is View found)
+                {
+                    return found;
+                }
+            }
+            return null;
         }
 
         /// <summary>
