@@ -168,7 +168,7 @@ namespace RepositoryServer
             server.Mobile("Metadata.ashx/GetEntryMetadata", call =>
             {
                 var entry = call.Session.Repository.Get(call.Arg<int>("entryID"));
-                return EntryMetadata(call, entry, call.Arg<int>("flags"));
+                return EntryMetadata(call, entry, call.Arg<int>("flags"), call.Arg<int>("version"));
             });
             server.Mobile("Metadata.ashx/UpdateMetadata", call =>
             {
@@ -216,13 +216,18 @@ namespace RepositoryServer
             };
         }
 
-        /// <summary>The parts of the entry's metadata the flags ask for (1 fields, 2 tags, 4 links, 8 properties, 16 versions, 32 signatures, 64 check-out).</summary>
-        public static JObject EntryMetadata(Call call, Entry entry, int flags)
+        /// <summary>
+        /// The parts of the entry's metadata the flags ask for (1 fields, 2 tags, 4 links, 8
+        /// properties, 16 versions, 32 signatures, 64 check-out); the fields of an older version
+        /// as that version had them.
+        /// </summary>
+        public static JObject EntryMetadata(Call call, Entry entry, int flags, int version = 0)
         {
             var state = call.State;
             var reply = new JObject { ["CanEdit"] = entry.LockedBy == null || entry.LockedBy == call.Session.User.Name };
+            var old = version > 0 ? entry.Versions.FirstOrDefault(v => v.Number == version && v.FieldValues != null) : null;
             if ((flags & 1) != 0)
-                reply["Fields"] = JObject.FromObject(Fields(state, entry));
+                reply["Fields"] = JObject.FromObject(Fields(state, old?.TemplateId ?? entry.TemplateId, old?.FieldValues ?? entry.FieldValues));
             if ((flags & 2) != 0)
                 reply["Tags"] = JArray.FromObject(TagsArea.TagsOf(state, entry));
             if ((flags & 4) != 0)
@@ -238,14 +243,14 @@ namespace RepositoryServer
             return reply;
         }
 
-        private static GetEntryMetadataResponse.EntryFieldData Fields(ServerState state, Entry entry)
+        private static GetEntryMetadataResponse.EntryFieldData Fields(ServerState state, int templateId, Dictionary<int, List<string>> fieldValues)
         {
-            var template = entry.TemplateId > 0 ? state.Template(entry.TemplateId) : null;
+            var template = templateId > 0 ? state.Template(templateId) : null;
             var templateIds = template?.FieldIds ?? new List<int>();
             GetEntryMetadataResponse.EntryFieldData.FieldDataItem Item(int id)
             {
                 var field = state.Field(id);
-                var values = entry.FieldValues.TryGetValue(id, out var list) ? list : new List<string>();
+                var values = fieldValues.TryGetValue(id, out var list) ? list : new List<string>();
                 return new GetEntryMetadataResponse.EntryFieldData.FieldDataItem
                 {
                     FieldID = id,
@@ -274,7 +279,7 @@ namespace RepositoryServer
                 EntryRightsWriteFieldsOnce = true,
                 AllowTemplateChange = true,
                 TemplateFields = templateIds.Select(Item).ToList(),
-                SupplementalFields = entry.FieldValues.Keys.Where(id => !templateIds.Contains(id)).OrderBy(id => id).Select(Item).ToList(),
+                SupplementalFields = fieldValues.Keys.Where(id => !templateIds.Contains(id)).OrderBy(id => id).Select(Item).ToList(),
             };
         }
 

@@ -27,6 +27,9 @@ namespace RepositoryServer
         public byte[] Edoc;
         public string Extension = "";
         public string EdocMimeType;
+        /// <summary>The template and field values the version had when the next one was made (null while it is the current one).</summary>
+        public int TemplateId;
+        public Dictionary<int, List<string>> FieldValues;
     }
 
     public partial class Entry
@@ -223,6 +226,12 @@ namespace RepositoryServer
         private static DocumentVersion AddVersion(Entry entry, string user, string comment)
         {
             entry.IsVersioned = true;
+            var previous = entry.Versions.LastOrDefault();
+            if (previous != null)
+            {
+                previous.TemplateId = entry.TemplateId;
+                previous.FieldValues = entry.FieldValues.ToDictionary(f => f.Key, f => f.Value.ToList());
+            }
             var version = new DocumentVersion { Number = entry.Versions.Select(v => v.Number).DefaultIfEmpty(0).Max() + 1, Creator = user, Comment = comment };
             Snapshot(entry, version);
             entry.Versions.Add(version);

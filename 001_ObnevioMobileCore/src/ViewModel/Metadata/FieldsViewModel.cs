@@ -104,6 +104,15 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                     _metadata = Mvx.IoCProvider.Resolve<IMetadataManager>().MetadataCache[p.EntryId];
                     _metadata?.Fields?.ReloadAllFormLogicValuesAsync();
                 }
+                else if (p.VersionNum > 0)
+                {
+                    // A document version's fields, as the document screen asks for them.
+                    _metadata = new Model.BusinessLayer.Metadata.Metadata(_entry, p.VersionNum, Network.Metadata.MetadataFlags.FETCH_FIELDS |
+                                                     Network.Metadata.MetadataFlags.FETCH_TAGS |
+                                                     Network.Metadata.MetadataFlags.FETCH_LINKS |
+                                                     Network.Metadata.MetadataFlags.FETCH_PROPERTIES |
+                                                     Network.Metadata.MetadataFlags.FETCH_DIGITALSIGNATURE);
+                }
                 else
                 {
                     _metadata = new Model.BusinessLayer.Metadata.Metadata(_entry, Network.Metadata.MetadataFlags.FETCH_FIELDS |
