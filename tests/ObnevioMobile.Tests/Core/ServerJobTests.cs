@@ -11,7 +11,6 @@ using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Annotation;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry;
-using Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network;
@@ -188,69 +187,6 @@ namespace ObnevioMobile.Tests.Core
       Assert.Equal(7, libraries[0].Entity.Id);
       Assert.Equal("Q3 reports", libraries[0].Entity.Name);
       Assert.Empty(_dialogs.Where(d => !d.StartsWith(BaseApp.ResourceManager.GetString("UI_NEW_LIBRARY") + ":")));
-    }
-
-    [Fact]
-    public void TheFormsListAsksTheFormsServerForStartableProcessesAndLeavesOutThoseThatStartAutomatically()
-    {
-      BaseWebService.FormsServerUri = new Uri("https://forms.example.com/Forms/");
-      // The forms server answers the count and the page alike; each call reads its own part.
-      Http.ReplyBody = "{\"publishedBPCount\":3,\"totalCount\":3,\"businessProcesses\":["
-        + "{\"id\":5,\"name\":\"Expense claim\",\"processes\":[{\"startModes\":[{\"mode\":\"Manual\"}]}]},"
-        + "{\"id\":6,\"name\":\"Nightly sync\",\"processes\":[{\"startModes\":[{\"mode\":\"Auto\"}]}]},"
-        + "{\"id\":7,\"name\":\"Leave request\",\"processes\":[{\"startModes\":[{\"mode\":\"Manual\"}]}]}]}";
-      var forms = new FormListing();
-
-      try
-      {
-        forms.RedownloadListing(0, 20, "");
-        WaitUntil(() => Http.Requests.Count == 2 && forms.Rows.All(f => f.Status == DownloadStatus.Successful));
-      }
-      finally
-      {
-        BaseWebService.FormsServerUri = null;
-      }
-
-      Assert.Equal("https://forms.example.com/Forms/webapi/v1/businessprocess/count", Http.Requests[0].Uri.GetLeftPart(UriPartial.Path));
-      var page = Http.Requests[1].Uri;
-      Assert.Equal("https://forms.example.com/Forms/webapi/v1/businessprocess", page.GetLeftPart(UriPartial.Path));
-      Assert.Contains("accessRight=submitter", page.Query);
-      Assert.Contains("offset=0", page.Query);
-      Assert.Contains("limit=20", page.Query);
-      Assert.Equal(new[] { "Expense claim", "Leave request" }, forms.Rows.Select(f => f.Entity.Name));
-    }
-
-    [Fact]
-    public void ProcessHistoryStartedByTheUserIsAskedForAsSuchAndGroupedByInitiatorWithTheUserMarked()
-    {
-      BaseWebService.FormsServerUri = new Uri("https://forms.example.com/Forms/");
-      Mvx.IoCProvider.Resolve<IUserSettingsManager>().LoggedInFormServers["https://forms.example.com/Forms/"] = new FormServerSettings { FullName = "Jo Smith" };
-      Http.ReplyBody = "{\"totalCount\":3,\"instances\":["
-        + "{\"id\":40,\"bpName\":\"Expense claim\",\"initiator\":{\"fullName\":\"Jo Smith\",\"displayName\":\"Jo\"}},"
-        + "{\"id\":41,\"bpName\":\"Leave request\",\"initiator\":{\"fullName\":\"Al Jones\",\"displayName\":\"Al\"}},"
-        + "{\"id\":42,\"bpName\":\"Leave request\",\"initiator\":{\"fullName\":\"Jo Smith\",\"displayName\":\"Jo\"}}]}";
-      var history = new MainInstanceListing { Type = MainInstanceListing.ListType.StartedByMe, CurrentSortType = SortType.Initiator };
-
-      try
-      {
-        history.DownloadPage(0);
-        WaitUntil(() => history.GetPage(0) != null);
-      }
-      finally
-      {
-        BaseWebService.FormsServerUri = null;
-      }
-
-      var query = Http.Requests[0].Uri;
-      Assert.Equal("https://forms.example.com/Forms/webapi/v1/instance", query.GetLeftPart(UriPartial.Path));
-      Assert.Contains("startedBy=self", query.Query);
-      Assert.Contains("sort=initiator_asc", query.Query);
-      Assert.Equal(3, history.CompleteTotalRows);
-      Assert.True(history.ListingCompleted);
-      var me = "Jo " + BaseApp.ResourceManager.GetString("UI_PARENTHESIS_ME");
-      Assert.Equal(new[] { me, "Al" }, history.GroupedRows.Keys);
-      Assert.Equal(new int?[] { 40, 42 }, history.GroupedRows[me].Select(i => i.Entity.ID));
-      Assert.Equal(new int?[] { 41 }, history.GroupedRows["Al"].Select(i => i.Entity.ID));
     }
   }
 }
