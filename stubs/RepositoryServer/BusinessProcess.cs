@@ -1,13 +1,14 @@
 // Part of the repository server stand-in: BusinessProcess.ashx, the workflows started on
 // repository entries (the processes of the --definitions file, started on entries; each start
 // makes an instance with its history and the instructions of the steps still to come), and the
-// forms-notification subscription of Connection.ashx.
+// forms-notification subscription (Connection.ashx, or the forms server's own from 10.3).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Obnevio.Mobile.Core.Model.BusinessLayer.BusinessProcess;
 using Obnevio.Mobile.Core.Network.BusinessProcess;
 using Obnevio.Mobile.Core.Network.Forms;
+using Obnevio.Mobile.Core.Network.Forms.DataContract;
 
 namespace RepositoryServer
 {
@@ -113,6 +114,20 @@ namespace RepositoryServer
                 return true;
             });
             server.Mobile("Connection.ashx/UnsubscribeFormsNotification", call => call.State.FormsSubscriptions.Remove(call.Arg<string>("deviceid") ?? ""));
+            // Forms 10.3 and later: the device registers with the forms server itself.
+            server.Forms("POST", "webapi/v1/notification/GetPushNotificationTokenGeneral", call =>
+            {
+                var user = FormsSignInArea.FormsUser(call);
+                var sid = call.Arg<string>("Sid");
+                var deviceId = call.Arg<string>("DeviceId");
+                var token = call.Arg<string>("DeviceName");
+                if (sid != user.Sid)
+                    throw new ServerException("The sid is not the signed-in user's.", 403, "Forms", 403);
+                if (string.IsNullOrEmpty(deviceId) || string.IsNullOrEmpty(token))
+                    throw new ServerException("The device id and registration token are needed.", 400, "Forms", 400);
+                call.State.FormsSubscriptions[deviceId] = new SubscribeFormsNotificationRequest { DeviceId = deviceId, RegToken = token, Sid = sid, FormServer = ConnectionArea.FormsUrl(call) };
+                call.ReplyJson(new PushServiceRegisterResponse { Token = token, Application = "LFForms", GroupName = sid });
+            });
         }
 
         private static bool Favorite(Call call, bool favorite)
