@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Threading;
 using MvvmCross;
 using MvvmCross.Plugin.Location;
+using MvvmCross.Plugin.WebBrowser;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Util;
@@ -157,6 +159,38 @@ namespace ObnevioMobile.Tests.Server
       document = SaveNewDocument(note, "Call", 0, true);
       Assert.Equal("rtf", document.Extension);
       Assert.Contains("Call back", System.Text.Encoding.UTF8.GetString(document.Edoc));
+    }
+  
+    [Fact]
+    public void FilesChosenInACloudDriveBecomeElectronicDocuments()
+    {
+      var definitions = Path.Combine(Folder, "definitions.json");
+      File.WriteAllText(definitions, "{\"cloudDrives\": {\"OneDrive\": [{\"name\": \"report.txt\", \"text\": \"Quarterly report\"}, {\"name\": \"plan.txt\", \"text\": \"Plan\"}]}}");
+      StartServer(definitions);
+      string browsePage = null;
+      Mvx.IoCProvider.RegisterSingleton<IMvxWebBrowserTask>(PlatformDouble.Create<IMvxWebBrowserTask>(new Dictionary<string, Func<object[], object>> { { "ShowWebPage", a => browsePage = (string)a[0] } }));
+      var listing = Assert.IsType<FolderListingViewModel>(SignIn());
+      WaitUntil(() => listing.Initialized);
+      Thread.Sleep(600);
+
+      listing.NewOneDriveCommand.Execute(null);
+      WaitUntil(() => browsePage != null);
+      // The browser and the drive: the page lists the drive's files; the user picks one, the
+      // drive hands it to the upload link and the browser opens the return link.
+      using (var browser = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
+      {
+        var page = browser.GetStringAsync(browsePage).GetAwaiter().GetResult();
+        Assert.Contains("plan.txt", page);
+        var query = System.Web.HttpUtility.ParseQueryString(new Uri(browsePage).Query);
+        var reply = browser.PostAsync(browsePage, new FormUrlEncodedContent(new Dictionary<string, string> { ["UploadLink"] = query["UploadLink"], ["ReturnLink"] = query["ReturnLink"], ["file"] = "report.txt" })).GetAwaiter().GetResult();
+        Assert.StartsWith("lfmobile://CISUpload/", reply.Headers.Location.OriginalString);
+        new UrlViewModel().ProcessCustomUrl(reply.Headers.Location.OriginalString);
+      }
+
+      var document = SaveNewDocument("Report", 0, true);
+      Assert.Equal("Quarterly report", System.Text.Encoding.UTF8.GetString(document.Edoc));
+      lock (Server.State)
+        Assert.Empty(Server.State.ExternalImports);
     }
   }
 }
