@@ -1,4 +1,5 @@
-// Part of the repository server stand-in: Listing.ashx, entry rows and folder pages.
+// Part of the repository server stand-in: Listing.ashx, entry rows, folder pages, starred and
+// recent entries.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,6 +40,22 @@ namespace RepositoryServer
                     Ancestors = new GetListingPageResponse { Rows = repository.Ancestors(folder).Select(a => a.ToRow()).ToList() },
                 };
             });
+            server.Mobile("Listing.ashx/GetStarredEntryIds", call => LiveOf(call.Session.Repository, call.Session.Repository.StarredOf(call.Session.User)).Select(e => e.Id).ToList());
+            server.Mobile("Listing.ashx/GetStarredListingPage", call => ListPage(call, LiveOf(call.Session.Repository, call.Session.Repository.StarredOf(call.Session.User))));
+            server.Mobile("Listing.ashx/GetRecentListingPage", call => ListPage(call, LiveOf(call.Session.Repository, call.Session.Repository.RecentOf(call.Session.User))));
+        }
+
+        /// <summary>The live entries of the ids, in their order.</summary>
+        public static IEnumerable<Entry> LiveOf(Repository repository, IEnumerable<int> ids)
+        {
+            return ids.Where(id => repository.Entries.TryGetValue(id, out var e) && !e.IsDeleted).Select(id => repository.Entries[id]);
+        }
+
+        /// <summary>A page of the entries (pageIndex, pageSize, showDocument, showFolder): Total and Rows.</summary>
+        private static GetListingPageResponse ListPage(Call call, IEnumerable<Entry> entries)
+        {
+            var shown = entries.Where(e => e.IsFolder ? call.Arg("showFolder", true) : call.Arg("showDocument", true)).ToList();
+            return new GetListingPageResponse { Total = shown.Count, Rows = Page(shown, call.Arg<int>("pageIndex"), call.Arg<int>("pageSize")).Select(e => e.ToRow()).ToList() };
         }
 
         /// <summary>
@@ -78,6 +95,24 @@ namespace RepositoryServer
             while (taken.Contains(name + " (" + n + ")"))
                 n++;
             return name + " (" + n + ")";
+        }
+    }
+
+    public partial class Repository
+    {
+        private readonly Dictionary<string, List<int>> _starred = new Dictionary<string, List<int>>();
+        private readonly Dictionary<string, List<int>> _recent = new Dictionary<string, List<int>>();
+
+        /// <summary>The ids the user starred, in the order starred.</summary>
+        public List<int> StarredOf(User user)
+        {
+            return _starred.TryGetValue(user.Name, out var ids) ? ids : _starred[user.Name] = new List<int>();
+        }
+
+        /// <summary>The ids the user opened, newest first.</summary>
+        public List<int> RecentOf(User user)
+        {
+            return _recent.TryGetValue(user.Name, out var ids) ? ids : _recent[user.Name] = new List<int>();
         }
     }
 }

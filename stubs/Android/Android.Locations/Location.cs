@@ -1,6 +1,7 @@
 // Stands in for Mono.Android's Android.Locations: Location, LocationManager, ILocationListener,
-// Availability and Criteria (the device's position). The device has no location fix: the manager
-// knows no last location and never calls its listeners.
+// Availability and Criteria (the device's position). The device stands where the host setting
+// ANDROID_LOCATION ("latitude,longitude" in degrees) puts it and does not move; without the setting
+// it has no location fix: the manager knows no last location and never calls its listeners.
 using System;
 using System.Collections.Generic;
 using Android.OS;
@@ -123,15 +124,36 @@ namespace Android.Locations
         {
         }
 
+        /// <summary>The host's position (ANDROID_LOCATION "latitude,longitude"), or null when it gives none.</summary>
+        static Location HostLocation (string provider)
+        {
+            var parts = (System.Environment.GetEnvironmentVariable ("ANDROID_LOCATION") ?? "").Split (',');
+            if (parts.Length != 2
+                || !double.TryParse (parts [0].Trim (), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var latitude)
+                || !double.TryParse (parts [1].Trim (), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var longitude))
+                return null;
+            return new Location (provider ?? GpsProvider) { Latitude = latitude, Longitude = longitude, Accuracy = 5 };
+        }
+
         public IList<string> AllProviders => new List<string> { GpsProvider, NetworkProvider, PassiveProvider };
-        public IList<string> GetProviders (bool enabledOnly) => enabledOnly ? new List<string> () : AllProviders;
+        public IList<string> GetProviders (bool enabledOnly) => enabledOnly && HostLocation (null) == null ? new List<string> () : AllProviders;
         public IList<string> GetProviders (Criteria criteria, bool enabledOnly) => GetProviders (enabledOnly);
-        public string GetBestProvider (Criteria criteria, bool enabledOnly) => enabledOnly ? null : GpsProvider;
-        public bool IsProviderEnabled (string provider) => false;
-        public Location GetLastKnownLocation (string provider) => null;
-        public void RequestLocationUpdates (string provider, long minTime, float minDistance, ILocationListener listener) { lock (listeners) listeners.Add (listener); }
+        public string GetBestProvider (Criteria criteria, bool enabledOnly) => enabledOnly && HostLocation (null) == null ? null : GpsProvider;
+        public bool IsProviderEnabled (string provider) => HostLocation (provider) != null;
+        public Location GetLastKnownLocation (string provider) => HostLocation (provider);
+        /// <summary>The listener hears the host's position at once (it never changes after).</summary>
+        public void RequestLocationUpdates (string provider, long minTime, float minDistance, ILocationListener listener)
+        {
+            lock (listeners) listeners.Add (listener);
+            RequestSingleUpdate (provider, listener, null);
+        }
         public void RequestLocationUpdates (string provider, long minTime, float minDistance, ILocationListener listener, Looper looper) => RequestLocationUpdates (provider, minTime, minDistance, listener);
-        public void RequestSingleUpdate (string provider, ILocationListener listener, Looper looper) { }
+        public void RequestSingleUpdate (string provider, ILocationListener listener, Looper looper)
+        {
+            var location = HostLocation (provider);
+            if (location != null)
+                listener.OnLocationChanged (location);
+        }
         public void RemoveUpdates (ILocationListener listener) { lock (listeners) listeners.Remove (listener); }
     }
 }
