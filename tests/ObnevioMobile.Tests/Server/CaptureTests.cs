@@ -11,6 +11,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
+using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Upload;
 using Obnevio.Mobile.Droid.Util;
 using ObnevioMobile.Tests.Core;
@@ -191,6 +192,53 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal("Quarterly report", System.Text.Encoding.UTF8.GetString(document.Edoc));
       lock (Server.State)
         Assert.Empty(Server.State.ExternalImports);
+    }
+  
+    [Fact]
+    public void ABriefcaseImportedIntoAFolderAddsItsFiles()
+    {
+      Directory.CreateDirectory(Path.Combine(Content, "Imports"));
+      var listing = Assert.IsType<FolderListingViewModel>(SignIn());
+      WaitUntil(() => listing.Initialized);
+      var package = new MemoryStream();
+      using (var zip = new System.IO.Compression.ZipArchive(package, System.IO.Compression.ZipArchiveMode.Create, true))
+      {
+        using (var writer = new StreamWriter(zip.CreateEntry("letter.txt").Open()))
+          writer.Write("Dear reader");
+        using (var image = zip.CreateEntry("Scans/page.jpg").Open())
+          image.Write(Jpeg(50, 70));
+      }
+      var file = Path.Combine(Folder, "docs.lfb");
+      File.WriteAllBytes(file, package.ToArray());
+      int imports;
+      lock (Server.State)
+        imports = Server.State.Repositories[0].Children(1).Single(e => e.Name == "Imports").Id;
+      // The user picks the folder in the briefcase dialog.
+      Dialogs.Answer<BriefCasePropertyDialogViewModel>(d => { d.Property.ParentFolderID = imports; return d.Property; });
+
+      // What UrlView queues for a shared .lfb file.
+      UrlViewModel.Queue(new ImportEdocContext
+      {
+        FileName = "docs.lfb",
+        Type = ImportContextType.BriefCase,
+        Path = "file://" + file,
+        ParentId = -1,
+        MimeType = "lfb",
+        IsLoggedIn = true,
+        SuggestedFileName = "docs.lfb",
+        FileBytes = File.ReadAllBytes(file),
+      });
+
+      RepositoryServer.Entry[] Imported()
+      {
+        lock (Server.State)
+          return Server.State.Repositories[0].Entries.Values.Where(e => e.IsDocument).ToArray();
+      }
+      WaitUntil(() => Imported().Length == 2, 30);
+      Assert.Equal("Dear reader", System.Text.Encoding.UTF8.GetString(Imported().Single(e => e.Name == "letter").Edoc));
+      lock (Server.State)
+        Assert.Equal("Scans", Server.State.Repositories[0].Get(Imported().Single(e => e.Name == "page").ParentId).Name);
+      WaitUntil(() => !UrlViewModel.isRunning);
     }
   }
 }
