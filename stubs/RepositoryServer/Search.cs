@@ -49,7 +49,7 @@ namespace RepositoryServer
             server.Mobile("RunSearch.ashx/RunSearch", call =>
             {
                 var search = Find(call, call.Arg<string>("searchId"));
-                search.Results = Run(call.Session.Repository, search.Attributes).Select(e => e.Id).ToList();
+                search.Results = Run(call.State, call.Session.Repository, search.Attributes).Select(e => e.Id).ToList();
                 return new RunSearchResponse { SearchCacheId = search.Id, Streamed = false, NoResultsFound = search.Results.Count == 0, Status = "Completed" };
             });
             server.Mobile("Listing.ashx/GetSearchListingPage", call =>
@@ -130,8 +130,11 @@ namespace RepositoryServer
             }
         }
 
-        /// <summary>The live entries (not the root) that meet every attribute, folders first, by name.</summary>
-        public static List<Entry> Run(Repository repository, List<Dictionary<string, string>> attributes)
+        /// <summary>
+        /// The live entries (not the root) that meet every attribute, folders first, by name. Field
+        /// criteria are text (String) compared as "contains"; others of a field are not checked.
+        /// </summary>
+        public static List<Entry> Run(ServerState state, Repository repository, List<Dictionary<string, string>> attributes)
         {
             var found = repository.Entries.Values.Where(e => !e.IsDeleted && e.Id != 1);
             foreach (var attribute in attributes)
@@ -147,6 +150,15 @@ namespace RepositoryServer
                         var deep = Value(attribute, "Subfolders") != "0";
                         found = folder == null ? Enumerable.Empty<Entry>() : found.Where(e => Within(e, folder, deep)).ToList();
                         break;
+                    case "Template":
+                        if (int.TryParse(Value(attribute, "TemplateID"), out var templateId) && templateId > 0)
+                            found = found.Where(e => e.TemplateId == templateId).ToList();
+                        foreach (var criterion in attribute.Where(a => a.Key.StartsWith("f") && a.Key.EndsWith(".String", StringComparison.OrdinalIgnoreCase) && a.Value.Length > 0).ToList())
+                        {
+                            if (int.TryParse(criterion.Key.Substring(1, criterion.Key.IndexOf('.') - 1), out var fieldId))
+                                found = found.Where(e => FieldHas(e, fieldId, criterion.Value)).ToList();
+                        }
+                        break;
                     case "GeoLocation":
                         if (double.TryParse(Value(attribute, "PointLatitude"), NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude)
                             && double.TryParse(Value(attribute, "PointLongitude"), NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude))
@@ -159,9 +171,21 @@ namespace RepositoryServer
                             found = found.Where(e => e.GeoPoint != null).ToList();
                         }
                         break;
+                    default:
+                        // A field on its own: "f<type>:<field name>".
+                        var field = id != null && id.Length > 3 && id[0] == 'f' && id[2] == ':' ? state.Fields.FirstOrDefault(f => string.Equals(f.Name, id.Substring(3), StringComparison.OrdinalIgnoreCase)) : null;
+                        if (field != null && !string.IsNullOrEmpty(Value(attribute, "String")))
+                            found = found.Where(e => FieldHas(e, field.Id, Value(attribute, "String"))).ToList();
+                        break;
                 }
             }
             return ListingArea.Sort(found, 0).ToList();
+        }
+
+        private static bool FieldHas(Entry entry, int fieldId, string text)
+        {
+            text = text.Replace("*", "").Trim();
+            return entry.FieldValues.TryGetValue(fieldId, out var values) && values.Any(v => (v ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
         private static string Value(Dictionary<string, string> attribute, string key)
@@ -170,8 +194,8 @@ namespace RepositoryServer
         }
 
         /// <summary>
-        /// Each word of BasicString (quotes and wildcards dropped) is in the entry's name or its
-        /// pages' text, as the flags choose (none set: both).
+        /// Each word of BasicString (quotes and wildcards dropped) is in the entry's name, its pages'
+        /// text or its field values, as the flags choose (none set: all three).
         /// </summary>
         private static Func<Entry, bool> Basic(Dictionary<string, string> attribute)
         {
@@ -179,10 +203,12 @@ namespace RepositoryServer
                 .Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
             var names = Value(attribute, "SearchNames") == "1";
             var text = Value(attribute, "SearchText") == "1";
-            if (!names && !text && Value(attribute, "SearchFields") != "1" && Value(attribute, "SearchAnnotations") != "1")
-                names = text = true;
+            var fields = Value(attribute, "SearchFields") == "1";
+            if (!names && !text && !fields && Value(attribute, "SearchAnnotations") != "1")
+                names = text = fields = true;
             return entry => words.All(word =>
                 (names && entry.Name.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)
+                || (fields && entry.FieldValues.Values.Any(values => values.Any(v => (v ?? "").IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)))
                 || (text && entry.Pages.Any(p => (p.Text ?? "").IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)));
         }
 
