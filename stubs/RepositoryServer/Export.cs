@@ -37,7 +37,7 @@ namespace RepositoryServer
 
         /// <summary>"exportReasons": ["text", …] (ids 1, 2, …) or [{"id", "text"}].</summary>
         public List<AuditReason> ExportReasons => (Definitions["exportReasons"] as JArray ?? new JArray()).Select((item, i) => item.Type == JTokenType.Object
-            ? new AuditReason { ReasonID = (int?)item["id"] ?? i + 1, ReasonText = (string)item["text"] ?? "" }
+            ? new AuditReason { ReasonID = (int?)item["id"] ?? i + 1, ReasonText = (string)item["text"] ?? (string)item["name"] ?? "" }
             : new AuditReason { ReasonID = i + 1, ReasonText = (string)item }).ToList();
     }
 
