@@ -12,6 +12,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
+using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Core.ViewModel.Upload;
 using Obnevio.Mobile.Droid.Util;
 using ObnevioMobile.Tests.Core;
@@ -239,6 +240,50 @@ namespace ObnevioMobile.Tests.Server
       lock (Server.State)
         Assert.Equal("Scans", Server.State.Repositories[0].Get(Imported().Single(e => e.Name == "page").ParentId).Name);
       WaitUntil(() => !UrlViewModel.isRunning);
+    }
+  
+    /// <summary>Takes a picture in the camera opened from the folder and confirms it.</summary>
+    private void TakePicture(FolderListingViewModel listing)
+    {
+      Thread.Sleep(600);
+      int before = Shown.Count;
+      listing.NewCameraCommand.Execute(null);
+      WaitUntil(() => Shown.Skip(before).OfType<CameraViewModel>().Any());
+      var camera = Shown.Skip(before).OfType<CameraViewModel>().Last();
+      camera.SavePicture(Jpeg(320, 240), 0, 0).GetAwaiter().GetResult();
+      camera.ConfirmCommand.Execute(null);
+    }
+
+    [Fact]
+    public void TheUploadsListShowsEachUploadToTheEndAndPausingHoldsTheNextOneUntilResumed()
+    {
+      var listing = Assert.IsType<FolderListingViewModel>(SignIn());
+      WaitUntil(() => listing.Initialized);
+      TakePicture(listing);
+      SaveNewDocument("First", 1);
+
+      var home = Mvx.IoCProvider.IoCConstruct<HomeViewModel>();
+      home.ShowUploadsCommand.Execute(new MenuItemPosition(0, 3));
+      WaitUntil(() => ShownLast<UploadListingViewModel>() != null);
+      var uploads = ShownLast<UploadListingViewModel>();
+      WaitUntil(() => uploads.TotalRows == 1 && uploads[0].Entity.Name == "First" && uploads.AllDocumentsUploaded);
+
+      uploads.IsPaused = true;
+      TakePicture(listing);
+      var newDocument = Shown.OfType<NewDocumentViewModel>().Last();
+      newDocument.DocumentName = "Second";
+      newDocument.SaveCommand.Execute(null);
+      WaitUntil(() => ServerEntry("Second") != null && newDocument.IsClosing);
+      Thread.Sleep(5000);
+      Assert.Empty(ServerEntry("Second").Pages);
+      Assert.False(uploads.AllDocumentsUploaded);
+
+      uploads.IsPaused = false;
+      WaitUntil(() => ServerEntry("Second").Pages.Count == 1 && ServerEntry("Second").LockedBy == null, 30);
+      WaitUntil(() => uploads.AllDocumentsUploaded);
+      uploads.RefreshCommand.Execute(null);
+      WaitUntil(() => uploads.TotalRows == 2);
+      Thread.Sleep(1500);
     }
   }
 }
