@@ -23,8 +23,8 @@ namespace RepositoryServer
             {
                 var request = call.ArgsAs<SetEntryGeometryPropertyAsGeoPointRequest>();
                 var entry = call.Session.Repository.Get(request.entryId);
-                if (entry.LockedBy != null && entry.LockedBy != call.Session.User.Name)
-                    throw new ServerException("The entry is locked by " + entry.LockedBy + ". [9011]", 9011);
+                if (entry.LockedBy != null && entry.LockedBy != call.Session.User.Name || entry.IsCheckedOut && entry.CheckoutOwner != call.Session.User.Name)
+                    throw new ServerException("The entry is locked by " + (entry.LockedBy ?? entry.CheckoutOwner) + ". [9011]", 9011);
                 SetPoint(entry, request.y, request.x);
                 entry.GeometryText = string.IsNullOrWhiteSpace(request.text) ? null : request.text;
                 return new SetEntryGeometryPropertyAsGeoPointResponse { Success = true };

@@ -173,8 +173,10 @@ namespace RepositoryServer
             server.Mobile("Metadata.ashx/UpdateMetadata", call =>
             {
                 var entry = call.Session.Repository.Get(call.Arg<int>("entryID"));
-                if (entry.LockedBy != null && entry.LockedBy != call.Session.User.Name)
-                    throw new ServerException("The entry is locked by " + entry.LockedBy + ". [9011]", 9011);
+                if (entry.LockedBy != null && entry.LockedBy != call.Session.User.Name || entry.IsCheckedOut && entry.CheckoutOwner != call.Session.User.Name)
+                    throw new ServerException("The entry is locked by " + (entry.LockedBy ?? entry.CheckoutOwner) + ". [9011]", 9011);
+                if (entry.IsCheckedOut)
+                    entry.CheckoutSurvivesUnlock = true;
                 var changes = call.Args.GetValue("metadataChanges", StringComparison.OrdinalIgnoreCase) as JObject ?? new JObject();
                 ApplyFieldChanges(call.State, entry, changes.ToObject<UpdateMetadataRequest.MetadataChanges>());
                 TagsArea.Apply(call.State, entry, changes["tagChanges"]?.ToObject<List<UpdateMetadataRequest.MetadataChanges.TagChange>>());

@@ -3,7 +3,8 @@
 // document area keep) with a comment and a date; a check-in with an uploaded file makes a new
 // version (CheckinEntryasNewVersion puts the document under version control first, its old content
 // version 1); versions keep the pages and the electronic file; reverting makes a new version of an
-// old one.
+// old one. The owner may edit the metadata of a checked-out document: the unlock that ends the edit
+// keeps the check-out (so a check-in without a file after such an edit is not told apart from it).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,8 +43,17 @@ namespace RepositoryServer
         public string CheckoutComment { get; set; }
         public DateTime CheckoutDate { get; set; }
 
-        /// <summary>Checked out while its owner still holds the lock (a check-in or unlock ends it).</summary>
-        public bool IsCheckedOut => CheckoutOwner != null && LockedBy == CheckoutOwner;
+        /// <summary>
+        /// The owner edited the metadata of the checked-out document: the unlock that ends the edit
+        /// (Entry.ashx/UnlockEntry) leaves the check-out in place.
+        /// </summary>
+        public bool CheckoutSurvivesUnlock { get; set; }
+
+        /// <summary>
+        /// Checked out while its owner holds the lock, or after the owner's metadata edit unlocked
+        /// it; a check-in (which drops the lock) ends it.
+        /// </summary>
+        public bool IsCheckedOut => CheckoutOwner != null && (LockedBy == CheckoutOwner || LockedBy == null && CheckoutSurvivesUnlock);
     }
 
     public class VersionsArea : IArea
@@ -61,6 +71,8 @@ namespace RepositoryServer
             {
                 if (entry.IsVersioned)
                     AddVersion(entry, user.Name, comment);
+                entry.CheckoutOwner = null;
+                entry.CheckoutSurvivesUnlock = false;
             };
             server.Mobile("Entry.ashx/CheckoutEntry", call =>
             {
@@ -70,6 +82,7 @@ namespace RepositoryServer
                 if (entry.LockedBy != null && entry.LockedBy != user || entry.IsCheckedOut)
                     return false;
                 entry.LockedBy = entry.CheckoutOwner = user;
+                entry.CheckoutSurvivesUnlock = false;
                 entry.CheckoutComment = request.comment ?? "";
                 entry.CheckoutDate = DateTime.UtcNow;
                 return true;
@@ -93,6 +106,7 @@ namespace RepositoryServer
                 }
                 AddVersion(entry, call.Session.User.Name, request.comment ?? "");
                 entry.LockedBy = entry.CheckoutOwner = null;
+                entry.CheckoutSurvivesUnlock = false;
                 return true;
             });
             server.Mobile("Entry.ashx/UndoCheckoutEntry", call =>
@@ -102,7 +116,10 @@ namespace RepositoryServer
                 if (entries.Any(e => e.IsCheckedOut && e.CheckoutOwner != user))
                     return false;
                 foreach (var entry in entries.Where(e => e.IsCheckedOut))
+                {
                     entry.LockedBy = entry.CheckoutOwner = null;
+                    entry.CheckoutSurvivesUnlock = false;
+                }
                 return true;
             });
             server.Mobile("Entry.ashx/GetCheckOutDetail", call =>

@@ -181,6 +181,12 @@ namespace ObnevioMobile.Tests.Server
       WaitUntil(() => report.Entity.IsCheckedOut);
       Assert.True(report.Entity.IsOwner);
       Assert.Equal(("admin", "Updating figures"), (stored.CheckoutOwner, stored.CheckoutComment));
+      var tags = Open<AddRemoveTagsViewModel>(root, "report", () => root.TagsCommand.Execute(null));
+      WaitUntil(() => tags.AllTags?.Count == 2);
+      tags.ItemClickedCommand.Execute(tags.AllTags[0]);
+      tags.SaveCommand.Execute(null);
+      WaitUntil(() => stored.TagIds.Count == 1 && stored.LockedBy == null);
+      Assert.True(stored.IsCheckedOut);
 
       var file = Path.Combine(Folder, "report.txt");
       File.WriteAllText(file, "second draft");
