@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 using Obnevio.Mobile.Core.Model.BusinessLayer.BusinessProcess;
 using Obnevio.Mobile.Core.Network.BusinessProcess;
 using Obnevio.Mobile.Core.Network.Forms;
@@ -29,10 +30,64 @@ namespace RepositoryServer
         public List<Workflow> Workflows { get; } = new List<Workflow>();
     }
 
+    /// <summary>A push message for a subscribed device: what the cloud would deliver to its token.</summary>
+    public class PushMessage
+    {
+        public string Token { get; set; }
+        public string DeviceId { get; set; }
+        /// <summary>The data payload: "message" → the notification contract as JSON.</summary>
+        public Dictionary<string, string> Data { get; set; }
+    }
+
     public partial class ServerState
     {
         /// <summary>The forms-notification subscriptions: device id → (token, forms server, sid).</summary>
         public Dictionary<string, SubscribeFormsNotificationRequest> FormsSubscriptions { get; } = new Dictionary<string, SubscribeFormsNotificationRequest>();
+
+        /// <summary>The push messages sent to subscribed devices, in order (no cloud carries them; the host delivers them).</summary>
+        public List<PushMessage> Pushes { get; } = new List<PushMessage>();
+
+        /// <summary>
+        /// Tells the devices of the task's users (its owner, else its approving users) about it:
+        /// a forms notification contract with the task's parameters, topic Task.New or Task.Reassign.
+        /// </summary>
+        public void PushTask(WorkerResume resume, string topic)
+        {
+            var users = resume.Owner != null ? new List<string> { resume.Owner } : resume.ApproverUsers.Concat(resume.ApproverTeams.SelectMany(t => t.Members.Concat(t.Admins))).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+            foreach (var name in users)
+            {
+                var user = Forms.User(name);
+                if (user == null)
+                    continue;
+                var task = new FormsTaskParameters
+                {
+                    Event = topic,
+                    Task = new FormsTask
+                    {
+                        ResumeId = resume.Id,
+                        ResumeStatus = resume.Owner == null ? 0 : 1,
+                        StepName = resume.Step.Name,
+                        InstanceName = resume.Instance.Title,
+                        BusinessProcessName = resume.Instance.Process.Name,
+                        Priority = resume.Priority,
+                        DueDate = resume.DueDate,
+                        FormId = resume.Step.Process.FormId,
+                        TaskOwner = new FormsUser { Sid = user.Sid, DisplayName = user.Name, UserName = user.Name },
+                    },
+                };
+                var contract = new NotificationContract
+                {
+                    Id = Guid.NewGuid(),
+                    RecipientSid = user.Sid,
+                    Application = "LFForms",
+                    Topic = topic,
+                    Message = JsonConvert.SerializeObject(task, Call.JsonSettings),
+                    DateNotified = DateTime.UtcNow,
+                };
+                foreach (var subscription in FormsSubscriptions.Values.Where(s => s.Sid == user.Sid))
+                    Pushes.Add(new PushMessage { Token = subscription.RegToken, DeviceId = subscription.DeviceId, Data = new Dictionary<string, string> { ["message"] = JsonConvert.SerializeObject(contract, Call.JsonSettings) } });
+            }
+        }
     }
 
     public class BusinessProcessArea : IArea

@@ -314,6 +314,7 @@ namespace RepositoryServer
             if (next.Direct && next.User != null)
                 resume.Owner = next.User;
             Resumes.Add(resume);
+            Server.PushTask(resume, "Task.New");
             return resume;
         }
     }

@@ -324,6 +324,7 @@ namespace RepositoryServer
             if (!keepDraft && resume.Draft != null)
                 DropDraft(forms, resume.Draft);
             Record(forms, resume, user, "Reassign", comment);
+            forms.Server.PushTask(resume, "Task.Reassign");
         }
 
         /// <summary>"yyyy-MM-ddThh:mm tt" as the app sends it (also ISO); null or empty clears it.</summary>

@@ -4,8 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using Firebase.Iid;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.BusinessProcess;
@@ -191,6 +194,37 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal(new[] { "Approval", "Submit" }, information.Histories.Select(h => h.StepName));
       Assert.True(information.Histories[0].IsRunning);
       Assert.True(information.Histories[1].IsCompleted);
+    }
+
+    [Fact]
+    public void APushForTheNewApprovalTaskShowsANotificationThatOpensTheTask()
+    {
+      var forms = OpenFormsList();
+      // What the device util does at sign-in with the Firebase stand-in's registration token.
+      var token = FirebaseInstanceId.Instance.Token;
+      Mvx.IoCProvider.Resolve<IFormManager>().SubscribeNotification(token, error => { }, ClientType.DroidFl);
+      WaitUntil(() => Server.State.FormsSubscriptions.Values.Any(s => s.RegToken == token));
+      forms.EntryClick(forms[0]);
+      var form = ShownLast<FormViewModel>();
+      WaitUntil(() => form.Url != null);
+      SubmitPage(form.Url, new Dictionary<string, string> { ["Field1"] = "Holiday", ["Field2"] = "3" });
+      var resume = Server.State.Forms.Resumes.Single();
+      var push = Server.State.Pushes.Single(p => p.Token == token);
+
+      // What the messaging service does with the delivered message while the app runs, and what
+      // opening its notification does.
+      var notification = new NotificationViewModel();
+      notification.Initialize(push.Data["message"]);
+      Assert.True(notification.NeedVisualNotification);
+      Assert.Equal("Approval", notification.Title);
+      notification.ProcessNotificationCommand.Execute(null);
+      notification.OpenNotificationCommand.Execute(null);
+
+      var task = ShownLast<FormViewModel>();
+      Assert.NotSame(form, task);
+      WaitUntil(() => task.Url != null);
+      Assert.Contains("form/avsubmission?instanceId=", task.Url);
+      Assert.Contains("routingResumeId=" + resume.Id, task.Url);
     }
   }
 }
