@@ -43,6 +43,8 @@ namespace ObnevioMobile.Tests.Server
     {
       Mvx.IoCProvider.RegisterSingleton<IGalleryProxy>(PlatformDouble.Create<IGalleryProxy>(null));
       Mvx.IoCProvider.RegisterSingleton<IDateTimeUtil>(new DateTimeUtil());
+      // The Android project's screen lookup, with no activity on top.
+      Mvx.IoCProvider.RegisterSingleton<IViewModelUtil>(PlatformDouble.Create<IViewModelUtil>(new Dictionary<string, Func<object[], object>> { { "ShouldShowEntry", a => true } }, quiet: true));
     }
 
     private void StartWithDefinitions(bool forms = true)
@@ -225,6 +227,24 @@ namespace ObnevioMobile.Tests.Server
       WaitUntil(() => task.Url != null);
       Assert.Contains("form/avsubmission?instanceId=", task.Url);
       Assert.Contains("routingResumeId=" + resume.Id, task.Url);
+    }
+
+    [Fact]
+    public void ALinkToAFolderOpensItInTheSignedInRepository()
+    {
+      Directory.CreateDirectory(Path.Combine(Content, "Invoices"));
+      File.WriteAllText(Path.Combine(Content, "Invoices", "march.txt"), "total 12");
+      StartWithDefinitions(forms: false);
+      var root = Assert.IsType<FolderListingViewModel>(SignIn());
+      WaitUntil(() => root.Initialized && root.TotalRows == 1);
+      var folder = root[0].Entity.EntryID;
+
+      new UrlViewModel().ProcessCustomUrl("lfmobile://" + ServerAddress + "/mobile/browse.aspx?db=" + RepositoryName + "#id=" + folder + ";view=browser");
+
+      WaitUntil(() => Shown.OfType<FolderListingViewModel>().Count() > 1);
+      var opened = ShownLast<FolderListingViewModel>();
+      WaitUntil(() => opened.Initialized && opened.TotalRows == 1);
+      Assert.Equal("march", opened[0].Entity.Name);
     }
   }
 }
