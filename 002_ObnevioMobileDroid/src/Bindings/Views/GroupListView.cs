@@ -19,6 +19,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
         private IGroupListAdapter _groupAdapter;
         private SimpleDataSetObserver _observer;
         private FlatGroupAdapter _flatAdapter;
+        private System.Collections.IDictionary _itemsSource;
 
         public GroupListView(Context context, IAttributeSet attrs)
             : base(context, attrs)
@@ -69,6 +70,27 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                 _groupAdapter.RegisterDataSetObserver(_observer);
                 _flatAdapter = new FlatGroupAdapter(_groupAdapter);
                 Adapter = _flatAdapter;
+                if (_itemsSource != null && _groupAdapter is MvxExpandableListAdapter adapter)
+                {
+                    adapter.ItemsSource = _itemsSource;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The groups and their rows as a layout binds them (ItemsSource GroupedListing): handed to
+        /// the group adapter, also to one set later.
+        /// </summary>
+        public System.Collections.IDictionary ItemsSource
+        {
+            get { return _itemsSource; }
+            set
+            {
+                _itemsSource = value;
+                if (_groupAdapter is MvxExpandableListAdapter adapter)
+                {
+                    adapter.ItemsSource = value;
+                }
             }
         }
 
