@@ -2,7 +2,8 @@
 // names, reads the app's launcher activity from its [Activity(MainLauncher = true)] attribute (what
 // the manifest says on a device), starts it with the MAIN/LAUNCHER intent and waits until the app
 // has shown its first screen. Everything after that is the app's own code on the Android and
-// MvvmCross stand-ins. Type and Click then act on the shown screen's views as a user would.
+// MvvmCross stand-ins. Type, Click and ClickItem then act on the shown screen's views as a user
+// would; Rows tells what the shown lists show.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,6 +17,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
+using AndroidX.RecyclerView.Widget;
 using Fragment = AndroidX.Fragment.App.Fragment;
 using MvvmCross;
 using MvvmCross.Platforms.Android;
@@ -106,6 +108,100 @@ namespace AndroidHost
                 target.PerformClick();
                 target.Pressed = false;
             }, "Clicked " + idName);
+        }
+
+        /// <summary>
+        /// Taps the row at that position of the shown list of that layout id, as a user would: a
+        /// row that takes clicks itself gets the click, else the list's item click runs with the
+        /// row (a recycler view's row, or the first of its views that takes clicks, is clicked).
+        /// </summary>
+        public static string ClickItem(string idName, int position)
+        {
+            var list = FindView(idName) as ViewGroup;
+            if (!(list is AdapterView || list is RecyclerView))
+            {
+                throw new ArgumentException("No list " + idName + " on the screen");
+            }
+            var row = list.GetChildAt(position) ?? throw new ArgumentException("No row " + position + " in " + idName + " (it shows " + list.ChildCount + ")");
+            var target = list is AdapterView && !row.Clickable && !row.HasOnClickListeners ? null : Tappable(row) ?? row;
+            return Act(() =>
+            {
+                row.Pressed = true;
+                if (target != null)
+                {
+                    target.PerformClick();
+                }
+                else
+                {
+                    var adapterView = (AdapterView)list;
+                    adapterView.PerformItemClick(row, position, adapterView.GetItemIdAtPosition(position));
+                }
+                row.Pressed = false;
+            }, "Clicked row " + position + " of " + idName);
+        }
+
+        /// <summary>
+        /// The rows of each list the shown fragment shows (and its side menu's, while that is
+        /// open), a line a list: its layout id's name, then each row's texts (its shown text views').
+        /// </summary>
+        public static string Rows()
+        {
+            var fragmentView = Current().Fragment?.View;
+            var roots = new List<View> { fragmentView };
+            for (var parent = fragmentView?.Parent; parent != null; parent = parent.Parent)
+            {
+                if (parent is SlidingMenuSharp.SlidingMenu menu && menu.IsMenuShowing)
+                {
+                    roots.Insert(0, menu.GetMenu());
+                }
+            }
+            var report = new StringBuilder();
+            foreach (var list in roots.SelectMany(Lists))
+            {
+                var name = typeof(Obnevio.Mobile.Droid.Resource.Id).GetFields().FirstOrDefault(f => f.GetValue(null) is int id && id == list.Id)?.Name ?? list.GetType().Name;
+                var rows = Enumerable.Range(0, list.ChildCount).Select(i => "\"" + string.Join(" ", Texts(list.GetChildAt(i))) + "\"");
+                report.AppendLine().Append("  rows of ").Append(name).Append(": ").Append(string.Join(" | ", rows));
+            }
+            return report.ToString();
+        }
+
+        private static IEnumerable<ViewGroup> Lists(View view)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+            {
+                yield break;
+            }
+            if (view is AdapterView || view is RecyclerView)
+            {
+                yield return (ViewGroup)view;
+                yield break;
+            }
+            for (var i = 0; view is ViewGroup group && i < group.ChildCount; i++)
+            {
+                foreach (var list in Lists(group.GetChildAt(i)))
+                {
+                    yield return list;
+                }
+            }
+        }
+
+        private static IEnumerable<string> Texts(View view)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+            {
+                yield break;
+            }
+            if (view is TextView text && !string.IsNullOrWhiteSpace(text.Text))
+            {
+                yield return text.Text.Trim();
+            }
+            for (var i = 0; view is ViewGroup group && i < group.ChildCount; i++)
+            {
+                foreach (var inner in Texts(group.GetChildAt(i)))
+                {
+                    yield return inner;
+                }
+            }
         }
 
         private static View Tappable(View view)

@@ -1,8 +1,8 @@
 // The start command: runs the app headless from its launcher activity to its first screen and
 // prints what is shown. Then, as a user would, it can type into and click the shown screen's views,
 // named by their layout ids, in the order given: `--type <id>=<text>` sets a text field's text,
-// `--click <id>` clicks a view; after each it prints the view-model properties that changed and
-// what is shown.
+// `--click <id>` clicks a view, `--click-item <list id>=<position>` taps a list's row; after each
+// it prints the view-model properties that changed, what is shown and the shown lists' rows.
 using System;
 
 namespace AndroidHost
@@ -12,7 +12,7 @@ namespace AndroidHost
         public static int Main(string[] args)
         {
             var shown = Launcher.Launch(TimeSpan.FromSeconds(30));
-            Console.WriteLine("Shown: " + shown);
+            Console.WriteLine("Shown: " + shown + Launcher.Rows());
             if (shown.ViewModel == null)
             {
                 return 1;
@@ -31,10 +31,14 @@ namespace AndroidHost
                         case "--click":
                             Console.WriteLine(Launcher.Click(value));
                             break;
+                        case "--click-item":
+                            var at = value.IndexOf('=');
+                            Console.WriteLine(at < 0 || !int.TryParse(value.Substring(at + 1), out var position) ? throw new ArgumentException("--click-item needs <list id>=<position>") : Launcher.ClickItem(value.Substring(0, at), position));
+                            break;
                         default:
                             throw new ArgumentException("Unknown option " + args[i]);
                     }
-                    Console.WriteLine("Shown: " + Launcher.Current());
+                    Console.WriteLine("Shown: " + Launcher.Current() + Launcher.Rows());
                 }
             }
             catch (ArgumentException e)

@@ -1,9 +1,14 @@
 // Stands in for Mono.Android's Android.Widget.AdapterView, AdapterView<T>, AbsListView, ListView,
-// ChoiceMode and Filter (views showing an adapter's items). Plain: the list keeps its adapter and
-// raises item events when the code performs a click; no rows are laid out.
+// ChoiceMode and Filter (views showing an adapter's items). Plain: when its adapter is set or reports
+// a change, the list asks it for the views of its rows (every row, at most a screen-full of 50; a
+// spinner its selected row) and keeps them as its children, between a list's headers and footers;
+// a row view is recycled for the same position when its view type is the same. Nothing scrolls.
+// PerformItemClick raises the item events. The host has no layout pass of its own, so the rows are
+// laid out at once; an adapter failing then is logged, not thrown.
 using System;
 using System.Collections.Generic;
 using Android.Content;
+using Android.Database;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;
@@ -52,9 +57,144 @@ namespace Android.Widget
 
         public Java.Lang.Object GetItemAtPosition (int position) => CurrentAdapter == null || position < 0 || position >= CurrentAdapter.Count ? null : CurrentAdapter.GetItem (position);
         public long GetItemIdAtPosition (int position) => CurrentAdapter == null || position < 0 || position >= CurrentAdapter.Count ? InvalidRowId : CurrentAdapter.GetItemId (position);
-        public virtual int GetPositionForView (View view) => InvalidPosition;
+        public virtual int GetPositionForView (View view)
+        {
+            for (; view != null; view = view.Parent as View) {
+                int position = rows.IndexOf (view);
+                if (position >= 0)
+                    return position;
+            }
+            return InvalidPosition;
+        }
 
-        public bool PerformItemClick (View view, int position, long id)
+        /// <summary>The most rows a list lays out: a screen-full of the host's screen.</summary>
+        internal const int MaxRowsShown = 50;
+        readonly List<View> rows = new List<View> ();
+        readonly List<int> rowTypes = new List<int> ();
+        DataSetObserver rowsObserver;
+        bool layingOut, layOutAgain;
+
+        /// <summary>Lays the rows out again whenever the adapter it watches reports a change.</summary>
+        internal DataSetObserver RowsObserver => rowsObserver ??= new RowsChanged (this);
+
+        /// <summary>The row view shown at the position (null when that row is not laid out).</summary>
+        internal View RowAt (int position)
+        {
+            lock (rows)
+                return position >= 0 && position < rows.Count ? rows [position] : null;
+        }
+
+        /// <summary>
+        /// Asks the adapter for the views of the rows shown and makes them the children (a list's
+        /// headers above, its footers below). A change reported while the rows are made lays them
+        /// out once more.
+        /// </summary>
+        internal void LayoutRows ()
+        {
+            lock (rows) {
+                if (layingOut) {
+                    layOutAgain = true;
+                    return;
+                }
+                layingOut = true;
+                try {
+                    for (int pass = 0; pass < 3; pass++) {
+                        layOutAgain = false;
+                        var maker = new RowMaker (new List<View> (rows), new List<int> (rowTypes));
+                        RemoveAllViews ();
+                        try {
+                            MakeRows (maker);
+                        } catch (Exception e) {
+                            Log.Warn ("AdapterView", GetType ().Name + ": the adapter failed to give row " + maker.Views.Count + ": " + e.Message);
+                        }
+                        rows.Clear ();
+                        rows.AddRange (maker.Views);
+                        rowTypes.Clear ();
+                        rowTypes.AddRange (maker.Types);
+                        foreach (var view in ViewsAbove)
+                            Show (view);
+                        foreach (var view in rows)
+                            Show (view);
+                        foreach (var view in ViewsBelow)
+                            Show (view);
+                        if (!layOutAgain)
+                            break;
+                    }
+                } finally {
+                    layingOut = false;
+                }
+            }
+        }
+
+        void Show (View view)
+        {
+            if (view == null)
+                return;
+            (view.Parent as ViewGroup)?.RemoveView (view);
+            AddView (view);
+        }
+
+        /// <summary>The rows shown: every row of the adapter, at most MaxRowsShown.</summary>
+        internal virtual void MakeRows (RowMaker maker)
+        {
+            var adapter = CurrentAdapter;
+            int count = adapter == null ? 0 : Math.Min (adapter.Count, MaxRowsShown);
+            for (int position = 0; position < count; position++) {
+                int type = adapter.GetItemViewType (position);
+                maker.Add (adapter.GetView (position, maker.Recycled (type), this), type);
+            }
+        }
+
+        internal virtual IEnumerable<View> ViewsAbove => Array.Empty<View> ();
+        internal virtual IEnumerable<View> ViewsBelow => Array.Empty<View> ();
+
+        /// <summary>Collects the row views in order, offering the old row of the same position and view type for reuse.</summary>
+        internal sealed class RowMaker
+        {
+            readonly List<View> old;
+            readonly List<int> oldTypes;
+
+            public RowMaker (List<View> old, List<int> oldTypes)
+            {
+                this.old = old;
+                this.oldTypes = oldTypes;
+            }
+
+            public List<View> Views { get; } = new List<View> ();
+            public List<int> Types { get; } = new List<int> ();
+            public bool Full => Views.Count >= MaxRowsShown;
+
+            public View Recycled (int type)
+            {
+                int position = Views.Count;
+                return position < old.Count && oldTypes [position] == type ? old [position] : null;
+            }
+
+            public void Add (View view, int type)
+            {
+                Views.Add (view);
+                Types.Add (type);
+            }
+        }
+
+        sealed class RowsChanged : DataSetObserver
+        {
+            readonly AdapterView list;
+
+            public RowsChanged (AdapterView list)
+            {
+                this.list = list;
+            }
+
+            public override void OnChanged () => list.LayoutRows ();
+            public override void OnInvalidated () => list.LayoutRows ();
+        }
+
+        /// <summary>
+        /// What a tap on a row does: the item click listener and handlers run with the row's view,
+        /// position and id.
+        /// </summary>
+        public virtual bool PerformItemClick (View view, int position, long id)
         {
             bool handled = false;
             if (OnItemClickListener != null) {
@@ -175,7 +315,12 @@ namespace Android.Widget
 
         public override IListAdapter Adapter {
             get => adapter;
-            set => adapter = value;
+            set {
+                adapter?.UnregisterDataSetObserver (RowsObserver);
+                adapter = value;
+                adapter?.RegisterDataSetObserver (RowsObserver);
+                LayoutRows ();
+            }
         }
 
         public override View SelectedView => null;
@@ -276,12 +421,21 @@ namespace Android.Widget
         public int HeaderViewsCount => headers.Count;
         public int FooterViewsCount => footers.Count;
 
-        public void AddHeaderView (View v) => headers.Add (v);
-        public void AddHeaderView (View v, Java.Lang.Object data, bool isSelectable) => headers.Add (v);
-        public bool RemoveHeaderView (View v) => headers.Remove (v);
-        public void AddFooterView (View v) => footers.Add (v);
-        public void AddFooterView (View v, Java.Lang.Object data, bool isSelectable) => footers.Add (v);
-        public bool RemoveFooterView (View v) => footers.Remove (v);
+        public void AddHeaderView (View v) { headers.Add (v); LayoutRows (); }
+        public void AddHeaderView (View v, Java.Lang.Object data, bool isSelectable) => AddHeaderView (v);
+        public bool RemoveHeaderView (View v) => Removed (headers.Remove (v));
+        public void AddFooterView (View v) { footers.Add (v); LayoutRows (); }
+        public void AddFooterView (View v, Java.Lang.Object data, bool isSelectable) => AddFooterView (v);
+        public bool RemoveFooterView (View v) => Removed (footers.Remove (v));
+        internal override IEnumerable<View> ViewsAbove => headers;
+        internal override IEnumerable<View> ViewsBelow => footers;
+
+        bool Removed (bool removed)
+        {
+            if (removed)
+                LayoutRows ();
+            return removed;
+        }
         public void SetSelectionFromTop (int position, int y) => SetSelection (position);
         public void SmoothScrollByOffset (int offset) { }
     }

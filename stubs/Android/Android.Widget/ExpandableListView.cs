@@ -1,6 +1,8 @@
 // Stands in for Mono.Android's Android.Widget.ExpandableListView, IExpandableListAdapter and
-// BaseExpandableListAdapter (a two-level list). Plain: the list keeps which groups are expanded and
-// raises its group and child events when the code performs a click.
+// BaseExpandableListAdapter (a two-level list). Plain: the list keeps which groups are expanded, lays
+// out as its rows each group's view followed, when it is expanded, by its children's views (at most
+// a screen-full of 50, as AdapterView), again whenever the adapter reports a change or a group
+// expands or collapses, and raises its group and child events when a row is clicked.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -109,7 +111,54 @@ namespace Android.Widget
         public virtual IExpandableListAdapter ExpandableListAdapter => expandableAdapter;
         public Android.Graphics.Drawables.Drawable ChildDivider { get; set; }
 
-        public void SetAdapter (IExpandableListAdapter adapter) => expandableAdapter = adapter;
+        public void SetAdapter (IExpandableListAdapter adapter)
+        {
+            expandableAdapter?.UnregisterDataSetObserver (RowsObserver);
+            expandableAdapter = adapter;
+            adapter?.RegisterDataSetObserver (RowsObserver);
+            LayoutRows ();
+        }
+
+        const int GroupRow = -1, ChildRow = -2;
+
+        /// <summary>Each group's row, followed by its children's rows when it is expanded.</summary>
+        internal override void MakeRows (RowMaker maker)
+        {
+            var adapter = ExpandableListAdapter;
+            for (int group = 0; adapter != null && group < adapter.GroupCount && !maker.Full; group++) {
+                bool isExpanded = IsGroupExpanded (group);
+                maker.Add (adapter.GetGroupView (group, isExpanded, maker.Recycled (GroupRow), this), GroupRow);
+                int children = isExpanded ? adapter.GetChildrenCount (group) : 0;
+                for (int child = 0; child < children && !maker.Full; child++)
+                    maker.Add (adapter.GetChildView (group, child, child == children - 1, maker.Recycled (ChildRow), this), ChildRow);
+            }
+        }
+
+        /// <summary>The group and child (-1 for a group's own row) of a row's position.</summary>
+        bool GroupAndChild (int position, out int group, out int child)
+        {
+            var adapter = ExpandableListAdapter;
+            for (group = 0; adapter != null && position >= 0 && group < adapter.GroupCount; group++) {
+                child = position - 1;
+                if (position == 0)
+                    return true;
+                int children = IsGroupExpanded (group) ? adapter.GetChildrenCount (group) : 0;
+                if (child < children)
+                    return true;
+                position -= 1 + children;
+            }
+            child = -1;
+            return false;
+        }
+
+        /// <summary>A tap on a row: a group's row is a group click, a child's row a child click.</summary>
+        public override bool PerformItemClick (View view, int position, long id)
+        {
+            int row = position - HeaderViewsCount;
+            if (row < 0 || !GroupAndChild (row, out int group, out int child))
+                return base.PerformItemClick (view, position, id);
+            return child < 0 ? PerformGroupClick (group, view) : PerformChildClick (group, child, view);
+        }
         public void SetGroupIndicator (Android.Graphics.Drawables.Drawable groupIndicator) { }
         public void SetChildIndicator (Android.Graphics.Drawables.Drawable childIndicator) { }
         public bool IsGroupExpanded (int groupPosition) => expanded.Contains (groupPosition);
@@ -121,6 +170,7 @@ namespace Android.Widget
             if (!expanded.Add (groupPos))
                 return false;
             ExpandableListAdapter?.OnGroupExpanded (groupPos);
+            LayoutRows ();
             GroupExpand?.Invoke (this, new GroupExpandEventArgs (groupPos));
             return true;
         }
@@ -130,16 +180,17 @@ namespace Android.Widget
             if (!expanded.Remove (groupPos))
                 return false;
             ExpandableListAdapter?.OnGroupCollapsed (groupPos);
+            LayoutRows ();
             GroupCollapse?.Invoke (this, new GroupCollapseEventArgs (groupPos));
             return true;
         }
 
         /// <summary>What a tap on a group row does: the handler may take it, else the group toggles.</summary>
-        public bool PerformGroupClick (int groupPosition)
+        public bool PerformGroupClick (int groupPosition, View clickedView = null)
         {
             long id = ExpandableListAdapter?.GetGroupId (groupPosition) ?? groupPosition;
             if (GroupClick != null) {
-                var args = new GroupClickEventArgs (this, null, groupPosition, id);
+                var args = new GroupClickEventArgs (this, clickedView, groupPosition, id);
                 GroupClick (this, args);
                 if (args.Handled)
                     return true;
@@ -147,10 +198,10 @@ namespace Android.Widget
             return IsGroupExpanded (groupPosition) ? CollapseGroup (groupPosition) : ExpandGroup (groupPosition);
         }
 
-        public bool PerformChildClick (int groupPosition, int childPosition)
+        public bool PerformChildClick (int groupPosition, int childPosition, View clickedView = null)
         {
             long id = ExpandableListAdapter?.GetChildId (groupPosition, childPosition) ?? childPosition;
-            var args = new ChildClickEventArgs (this, null, groupPosition, childPosition, id);
+            var args = new ChildClickEventArgs (this, clickedView, groupPosition, childPosition, id);
             ChildClick?.Invoke (this, args);
             return args.Handled;
         }

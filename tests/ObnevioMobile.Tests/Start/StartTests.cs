@@ -30,30 +30,56 @@ namespace ObnevioMobile.Tests.Start
       var server = "localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
       listener.Stop();
 
+      var (output, error) = Launch("--type", "etServer=" + server, "--click", "btn_login");
+      Assert.Contains("Shown: activity MainActivity, fragment OnBoardingView, view model OnBoardingViewModel", output);
+      var typed = output.IndexOf("Typed \"" + server + "\" into etServer", StringComparison.Ordinal);
+      var clicked = output.IndexOf("Clicked btn_login", StringComparison.Ordinal);
+      Assert.True(typed >= 0 && clicked > typed, output);
+      Assert.Contains("OnBoardingViewModel.ServerUrl: \"\" -> \"" + server + "\"", output.Substring(typed, clicked - typed));
+      Assert.Contains("OnBoardingViewModel.ServerUrl: \"" + server + "\" -> \"http://" + server + "/mobile/\"", output.Substring(clicked));
+      Assert.DoesNotContain("Exception", output + error);
+      Assert.True(Directory.Exists(_dataFolder));
+    }
+
+    /// <summary>
+    /// Offline access shows the local file list; the home menu, opened from its toggle, lays out
+    /// its groups and items as rows from their templates, and tapping the offline tasks row runs
+    /// the item's command, which shows the offline task list.
+    /// </summary>
+    [Fact]
+    public void HomeMenuRowsAreLaidOutAndTappingOneShowsItsList()
+    {
+      var (output, error) = Launch("--click", "accessbutton", "--click", "menu_toggle", "--click-item", "expandableListView=14");
+      var tapped = output.IndexOf("Clicked row 14 of expandableListView", StringComparison.Ordinal);
+      Assert.True(tapped > 0, output);
+      Assert.Matches("rows of expandableListView: .*\\| \"UI_OFFLINE_COPIES\" \\| \"UI_TASKS\" \\|", output.Substring(0, tapped));
+      Assert.Contains("Shown: activity MainActivity, fragment OfflineFormInstanceListingView", output.Substring(tapped));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>Runs the start command with the options on the fresh data folder; its output and error once it has ended well.</summary>
+    private (string Output, string Error) Launch(params string[] options)
+    {
       var start = new ProcessStartInfo("dotnet")
       {
-        ArgumentList = { Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll"), "--type", "etServer=" + server, "--click", "btn_login" },
+        ArgumentList = { Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll") },
         RedirectStandardOutput = true,
         RedirectStandardError = true,
         UseShellExecute = false,
       };
+      foreach (var option in options)
+      {
+        start.ArgumentList.Add(option);
+      }
       start.Environment["ANDROID_HOST_DIR"] = _dataFolder;
       using (var process = Process.Start(start))
       {
         var error = process.StandardError.ReadToEndAsync();
         string output = process.StandardOutput.ReadToEnd();
         Assert.True(process.WaitForExit(120000));
-
         Assert.Equal(0, process.ExitCode);
-        Assert.Contains("Shown: activity MainActivity, fragment OnBoardingView, view model OnBoardingViewModel", output);
-        var typed = output.IndexOf("Typed \"" + server + "\" into etServer", StringComparison.Ordinal);
-        var clicked = output.IndexOf("Clicked btn_login", StringComparison.Ordinal);
-        Assert.True(typed >= 0 && clicked > typed, output);
-        Assert.Contains("OnBoardingViewModel.ServerUrl: \"\" -> \"" + server + "\"", output.Substring(typed, clicked - typed));
-        Assert.Contains("OnBoardingViewModel.ServerUrl: \"" + server + "\" -> \"http://" + server + "/mobile/\"", output.Substring(clicked));
-        Assert.DoesNotContain("Exception", output + error.Result);
+        return (output, error.Result);
       }
-      Assert.True(Directory.Exists(_dataFolder));
     }
 
     public void Dispose()

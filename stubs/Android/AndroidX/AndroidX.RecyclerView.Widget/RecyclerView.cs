@@ -1,7 +1,7 @@
 // Stands in for AndroidX.RecyclerView.Widget.RecyclerView (Xamarin.AndroidX.RecyclerView): a list view
 // that asks an adapter for view holders. Here nothing is recycled or scrolled: whenever the adapter
-// is set or reports a change, the view makes a holder for every item (OnCreateViewHolder) and binds
-// it (OnBindViewHolder), and its children are the items' views in order.
+// is set or reports a change, the view makes a holder for every item, at most a screen-full of 50
+// (OnCreateViewHolder) and binds it (OnBindViewHolder), and its children are the items' views in order.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -136,7 +136,7 @@ namespace AndroidX.RecyclerView.Widget
             RemoveAllViews ();
             if (adapter == null)
                 return;
-            int count = adapter.ItemCount;
+            int count = Math.Min (adapter.ItemCount, Android.Widget.AdapterView.MaxRowsShown);
             for (int position = 0; position < count; position++) {
                 int viewType = adapter.GetItemViewType (position);
                 var holder = adapter.OnCreateViewHolder (this, viewType);
@@ -175,7 +175,7 @@ namespace AndroidX.RecyclerView.Widget
 
             public override void OnItemRangeChanged (int positionStart, int itemCount)
             {
-                if (view.adapter != null && view.holders.Count != view.adapter.ItemCount) {
+                if (view.adapter != null && view.holders.Count != Math.Min (view.adapter.ItemCount, Android.Widget.AdapterView.MaxRowsShown)) {
                     view.Rebuild ();
                     return;
                 }
