@@ -9,6 +9,6 @@ namespace Obnevio.Mobile.Core.Network.Forms
     [BaseWebService.RelativePath("webapi/v1/user/current/signature/thumbnail?IsTriggerPublic=True")]
     public class GetSignatureThumbnailWS : BaseWebService<SignatureDC>
     {
-
+        public override bool IsFormsApiCall => true;
     }
 }
