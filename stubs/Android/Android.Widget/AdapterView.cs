@@ -105,7 +105,7 @@ namespace Android.Widget
                         try {
                             MakeRows (maker);
                         } catch (Exception e) {
-                            Log.Warn ("AdapterView", GetType ().Name + ": the adapter failed to give row " + maker.Views.Count + ": " + e.Message);
+                            Log.Warn ("AdapterView", GetType ().Name + ": the adapter failed to give row " + maker.Views.Count + ": " + e.GetType ().Name + ": " + e.Message);
                         }
                         rows.Clear ();
                         rows.AddRange (maker.Views);
