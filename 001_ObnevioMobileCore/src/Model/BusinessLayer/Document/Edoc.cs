@@ -233,7 +233,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
                         // print-image, RWS and plain downloads of the same version share one key.
                         // For example, entry 42 version 3 gives "repoId=R&id=42&version=3", and
                         // version 0 drops the version part.
-                        FileCacheRequest imagesObj = new FileCacheRequest(EntryId, IsOffline ? FileCacheType.Offline : FileCacheType.Document, "repoId=" + EntryRepositoryId + "&id=" + EntryId + (VersionNum > 0 ? "&version=" + VersionNum : ""))
+                        FileCacheRequest imagesObj = new FileCacheRequest(EntryId, IsOffline ? FileCacheType.OfflineEdoc : FileCacheType.Document, "repoId=" + EntryRepositoryId + "&id=" + EntryId + (VersionNum > 0 ? "&version=" + VersionNum : ""))
                         {
                             HttpRequest = imagesExport,
                             Extension = Extension,
@@ -251,7 +251,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
                                 Type = 2,
                             }
                         };
-                        FileCacheRequest imagesObj = new FileCacheRequest(EntryId, IsOffline ? FileCacheType.Offline : FileCacheType.Document, "repoId=" + EntryRepositoryId + "&id=" + EntryId + (VersionNum > 0 ? "&version=" + VersionNum : ""))
+                        FileCacheRequest imagesObj = new FileCacheRequest(EntryId, IsOffline ? FileCacheType.OfflineEdoc : FileCacheType.Document, "repoId=" + EntryRepositoryId + "&id=" + EntryId + (VersionNum > 0 ? "&version=" + VersionNum : ""))
                         {
                             HttpRequest = imagesExport,
                             Extension = Extension,
@@ -290,7 +290,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
                     };
                 }
 
-                FileCacheRequest obj = new FileCacheRequest(EntryId, IsOffline ? FileCacheType.Offline : FileCacheType.Document, "repoId=" + EntryRepositoryId + "&id=" + EntryId + (VersionNum > 0 ? "&version=" + VersionNum : ""))
+                FileCacheRequest obj = new FileCacheRequest(EntryId, IsOffline ? FileCacheType.OfflineEdoc : FileCacheType.Document, "repoId=" + EntryRepositoryId + "&id=" + EntryId + (VersionNum > 0 ? "&version=" + VersionNum : ""))
                 {
                     HttpRequest = export,
                     Extension = Extension,
@@ -314,7 +314,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
                     // The RWS check-out asks for a TIFF export, whatever Extension is.
                     DownloadFileWS downloadFile = MvvmCross.Mvx.IoCProvider.Resolve<IRwsManager>().GetExportRequest(new int[] { EntryId }, ExportType.EDOC, DocumentFormat.DOCUMENT_FORMAT_TIFF, -1, 100, null, null, false, this).Result;
 
-                    FileCacheRequest obj = new FileCacheRequest(EntryId, IsOffline ? FileCacheType.Offline : FileCacheType.Document, "repoId=" + EntryRepositoryId + "&id=" + EntryId + (VersionNum > 0 ? "&version=" + VersionNum : ""))
+                    FileCacheRequest obj = new FileCacheRequest(EntryId, IsOffline ? FileCacheType.OfflineEdoc : FileCacheType.Document, "repoId=" + EntryRepositoryId + "&id=" + EntryId + (VersionNum > 0 ? "&version=" + VersionNum : ""))
                     {
                         HttpRequest = downloadFile,
                         Extension = Extension,
