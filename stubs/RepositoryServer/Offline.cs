@@ -1,8 +1,10 @@
 // Part of the repository server stand-in: the entry checks of the uploads list and of offline
-// copies, and the whole folder listing an offline copy of a folder reads (jobs 31, 32).
+// copies, and what an offline copy reads that no other area serves: the whole folder listing, the
+// page sizes of older servers and the text of all pages (jobs 31, 32).
 using System.Collections.Generic;
 using System.Linq;
 using Obnevio.Mobile.Core.Network;
+using Obnevio.Mobile.Core.Network.Document;
 using Obnevio.Mobile.Core.Network.Listing.Entry;
 
 namespace RepositoryServer
@@ -23,6 +25,10 @@ namespace RepositoryServer
                     Error = ids.Except(live).Select(id => "Entry not found. [9001] (" + id + ")").ToList(),
                 };
             });
+            server.Mobile("Document.ashx/GetImageDimensions", call => call.Session.Repository.Get(call.Arg<int>("docID")).Pages
+                .Select(p => new GetImageDimensionResponse { IsEmpty = p.Image == null, Width = p.Rotation % 180 == 0 ? p.Width : p.Height, Height = p.Rotation % 180 == 0 ? p.Height : p.Width })
+                .ToList());
+            server.Mobile("Document.ashx/GetAllPagesText", call => string.Join("\n", call.Session.Repository.Get(call.Arg<int>("docID")).Pages.Select(p => p.Text ?? "")));
             server.Mobile("Listing.ashx/GetFolderListing", call =>
             {
                 var request = call.ArgsAs<GetFolderListingRequest>();

@@ -5,14 +5,18 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using MvvmCross;
+using MvvmCross.Plugin.File;
 using MvvmCross.Plugin.Location;
 using MvvmCross.Plugin.WebBrowser;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Listing;
+using Obnevio.Mobile.Core.ViewModel.Login;
 using Obnevio.Mobile.Core.ViewModel.Upload;
 using Obnevio.Mobile.Droid.Util;
 using ObnevioMobile.Tests.Core;
@@ -32,6 +36,7 @@ namespace ObnevioMobile.Tests.Server
       Mvx.IoCProvider.RegisterSingleton<IImageProcessingUtil>(new ImageProcessingUtil());
       Mvx.IoCProvider.RegisterSingleton<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(PlatformDouble.Create<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(new Dictionary<string, Func<object[], object>> { { "get_ApplicationContext", a => Android.App.Application.Context } }));
       Mvx.IoCProvider.RegisterSingleton<IAbsoluteFileStore>(new AbsoluteFileStore());
+      Mvx.IoCProvider.RegisterSingleton<IFileSystemUtil>(new FileSystemUtil());
     }
 
     /// <summary>A plain JPEG frame as the camera delivers it.</summary>
@@ -284,6 +289,49 @@ namespace ObnevioMobile.Tests.Server
       uploads.RefreshCommand.Execute(null);
       WaitUntil(() => uploads.TotalRows == 2);
       Thread.Sleep(1500);
+    }
+  
+    [Fact]
+    public void AnEntryMadeOfflineHasItsChangedFileCheckedInAndStaysOfflineAfterSigningOut()
+    {
+      File.WriteAllText(Path.Combine(Content, "report.txt"), "First draft");
+      var listing = Assert.IsType<FolderListingViewModel>(SignIn());
+      WaitUntil(() => listing.Initialized && listing.TotalRows == 1);
+      var entry = Mvx.IoCProvider.Resolve<IEntryManager>().GetEntry(listing[0].Entity.EntryID);
+      var offline = Mvx.IoCProvider.Resolve<IOfflineManager>();
+      var files = Mvx.IoCProvider.Resolve<IMvxFileStore>();
+
+      // Where to keep offline copies: on the device (not the SD card).
+      Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult { IsCanceled = true });
+      listing.MakeOffline(entry);
+      WaitUntil(() => offline.GetOfflineEntry(entry)?.OfflineFilePath != null && files.Exists(offline.GetOfflineEntry(entry).OfflineFilePath), 30);
+      var copy = offline.GetOfflineEntry(entry);
+      Assert.True(files.TryReadTextFile(copy.OfflineFilePath, out var text));
+      Assert.Equal("First draft", text);
+
+      // The user changes the copy; the upload of changes checks it in.
+      files.WriteFile(copy.OfflineFilePath, "Second draft");
+      Assert.True(Obnevio.Mobile.Core.Operation.OfflineOperation.OfflineUploadOperation.UploadFile(copy).WaitUntilFinished().GetAwaiter().GetResult());
+      WaitUntil(() => System.Text.Encoding.UTF8.GetString(ServerEntry("report").Edoc) == "Second draft");
+
+      Mvx.IoCProvider.RegisterSingleton<IEsriUtil>(PlatformDouble.Create<IEsriUtil>(null));
+      Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult());
+      try
+      {
+        listing.LogoutCommand.Execute(null);
+        WaitUntil(() => !Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn);
+        int before = Shown.Count;
+        ShownLast<OnBoardingViewModel>().OfflineCommand.Execute(null);
+        WaitUntil(() => Shown.Skip(before).OfType<LocalFileListingViewModel>().Any());
+        // The copy is kept while signed out.
+        Assert.True(files.TryReadTextFile(copy.OfflineFilePath, out text));
+        Assert.Equal("Second draft", text);
+      }
+      finally
+      {
+        ContextManager.JustLoggedOut = false;
+        ContextManager.ShouldPreventWindowsAuthAutologin = false;
+      }
     }
   }
 }
