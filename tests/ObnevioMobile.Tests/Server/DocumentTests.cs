@@ -12,6 +12,7 @@ using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Document;
+using Obnevio.Mobile.Droid.Util;
 using ObnevioMobile.Tests.Core;
 using SkiaSharp;
 using Xunit;
@@ -30,6 +31,10 @@ namespace ObnevioMobile.Tests.Server
       }, quiet: true));
       Mvx.IoCProvider.RegisterSingleton<IMvxLocationWatcher>(PlatformDouble.Create<IMvxLocationWatcher>(null));
       Mvx.IoCProvider.RegisterSingleton<IImageCacheManager>(PlatformDouble.Create<IImageCacheManager>(null));
+      Mvx.IoCProvider.RegisterSingleton<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(PlatformDouble.Create<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(new Dictionary<string, Func<object[], object>> { { "get_ApplicationContext", a => Android.App.Application.Context } }));
+      Mvx.IoCProvider.RegisterSingleton<IAbsoluteFileStore>(new AbsoluteFileStore());
+      // Handing a file to another app of the device.
+      Mvx.IoCProvider.RegisterType<IOpenEdocTask>(() => PlatformDouble.Create<IOpenEdocTask>(null));
       // The device reads a cached picture's size from its header.
       Mvx.IoCProvider.RegisterSingleton<IImageProcessingUtil>(PlatformDouble.Create<IImageProcessingUtil>(new Dictionary<string, Func<object[], object>>
       {
@@ -65,7 +70,8 @@ namespace ObnevioMobile.Tests.Server
       var document = ShownLast<DocumentViewModel>();
       WaitUntil(() => document.Initialized);
       // The page pager shows the first page (its binding sets the current page).
-      document.CurrentPage = document.Pages[0];
+      if (document.NumPages > 0)
+        document.CurrentPage = document.Pages[0];
       return document;
     }
 
@@ -123,6 +129,67 @@ namespace ObnevioMobile.Tests.Server
       Assert.True(stamp.IsCommon);
       Assert.False(stamp.IsPersonal);
       Assert.NotNull(stamp.Rectangle);
+    }
+
+    [Fact]
+    public void RotatingMovingAndDeletingPagesTurnsReordersAndRemovesThemOnTheServer()
+    {
+      Image("red.png", 300, 200, SKColors.Red);
+      Image("blue.png", 100, 120, SKColors.Blue);
+      // A document of two pages: the blue image's page joins the red one.
+      var repository = Server.State.Repositories[0];
+      var red = repository.Entries.Values.Single(e => e.Name == "red");
+      var blue = repository.Entries.Values.Single(e => e.Name == "blue");
+      red.Pages.AddRange(blue.Pages);
+      blue.Pages.Clear();
+      var document = Open("red", 2);
+      var ids = document.Document.Pages.Select(p => p.PageId).ToArray();
+      Assert.Equal(red.Pages.Select(p => (long)p.Id), ids);
+
+      document.EditImageCommand.Execute(null);
+      Assert.Equal(DocumentViewModel.ViewMode.ViewImage, document.CurrentViewMode);
+      document.RotateCommand.Execute(null);
+      WaitUntil(() => document.Document.Pages[0].Rotation == 90);
+      Assert.Equal(200, document.Document.Pages[0].Width);
+      Assert.Equal(300, document.Document.Pages[0].Height);
+
+      document.CurrentPage = document.Pages[1];
+      Dialogs.Answer<NumberBoxDialogViewModel>(d => new NumberBoxDialogResult { Number = 1 });
+      document.RearrangeCommand.Execute(null);
+      WaitUntil(() => document.Document.Pages.Count == 2 && document.Document.Pages[0].PageId == ids[1]);
+      Assert.Equal(ids[0], document.Document.Pages[1].PageId);
+      Assert.Equal(90, document.Document.Pages[1].Rotation);
+
+      document.CurrentPage = document.Pages[0];
+      Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult());
+      document.DeleteCommand.Execute(null);
+      WaitUntil(() => document.Document.Pages.Count == 1 && document.Document.Pages[0].PageId == ids[0]);
+      Assert.Equal(new[] { (long)ids[0] }, red.Pages.Select(p => (long)p.Id));
+    }
+
+    [Fact]
+    public void EditingAnElectronicPdfDownloadsItIntoTheCacheAndShowsItInTheElectronicFileMode()
+    {
+      var pdf = Path.Combine(Content, "contract.pdf");
+      using (var stream = File.Create(pdf))
+      {
+        var file = new iTextSharp.text.Document();
+        iTextSharp.text.pdf.PdfWriter.GetInstance(file, stream);
+        file.Open();
+        file.Add(new iTextSharp.text.Paragraph("Contract"));
+        file.Close();
+      }
+      var document = Open("contract", 1);
+      // A document with only an electronic file opens in the electronic-file mode.
+      WaitUntil(() => document.Mode == DocumentViewMode.Edoc && document.Edoc?.LocalLocation != null);
+      var viewed = document.Edoc;
+
+      document.EditPdfCommand.Execute(null);
+      WaitUntil(() => document.Mode == DocumentViewMode.Edoc && document.Edoc != viewed && document.Edoc.LocalLocation != null);
+
+      // The PDF view (the PDF library, whose licence no stand-in activates) opens this file.
+      Assert.True(Mvx.IoCProvider.Resolve<IMvxFileStore>().TryReadBinaryFile(document.Edoc.LocalLocation, out var bytes));
+      Assert.Equal(File.ReadAllBytes(pdf), bytes);
     }
   }
 }

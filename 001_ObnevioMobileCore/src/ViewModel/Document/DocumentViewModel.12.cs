@@ -36,8 +36,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             Edit,
             FreehandCreate,
             TextViewEdit,
-            TextEdit,
-            Highlight
+            TextEdit
         }
     }
 

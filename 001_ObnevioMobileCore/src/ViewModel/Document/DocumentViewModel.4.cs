@@ -183,12 +183,6 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                         // the local collections.
                         if (await PushChangedAnnotation(info))
                         {
-                            // Highlight mode is dropped back to Edit after any successful delete,
-                            // whether or not the deleted annotation was the selected one.
-                            if (CurrentAnnotationMode == AnnotationMode.Highlight)
-                            {
-                                CurrentAnnotationMode = AnnotationMode.Edit;
-                            }
                             if (SelectedAnnotationInfo == info)
                             {
                                 SelectedAnnotationInfo = null;

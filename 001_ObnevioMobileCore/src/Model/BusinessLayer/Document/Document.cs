@@ -103,7 +103,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
         public bool IsDownloading { get; set; }
 
         /// <summary>
-        /// Guards against overlapping rotations. It is set after the request is sent and cleared in
+        /// Guards against overlapping rotations. It is set before the request is sent and cleared in
         /// the response callback, whether the request failed or not.
         /// </summary>
         public bool _isRotating { get; set; } = false;
@@ -195,10 +195,9 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
                 _isRotating = false;
             });
 
-            ws.Send();
-            // This is set after Send. If the request answers synchronously, the callback's reset
-            // to false is overwritten and the page stays marked as rotating.
+            // Set before Send, so a reply that arrives at once clears it.
             _isRotating = true;
+            ws.Send();
         }
 
         /// <summary>
