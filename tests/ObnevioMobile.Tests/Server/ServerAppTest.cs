@@ -9,6 +9,7 @@ using MvvmCross;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
 using Obnevio.Mobile.Core.Network;
+using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Login;
@@ -46,6 +47,9 @@ namespace ObnevioMobile.Tests.Server
 
     protected ServerAppTest()
     {
+      // As in a new process, no operation of an earlier test holds a queue (the queues are static;
+      // one whose end ran after its test's container was gone never freed its slot).
+      ConcurrentOperation.CancelAllOperationsRecursive(true);
       Content = Path.Combine(Folder, "content");
       Directory.CreateDirectory(Content);
       Mvx.IoCProvider.RegisterSingleton<IDialogViewPresenter>(Dialogs);
