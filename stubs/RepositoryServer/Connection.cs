@@ -222,24 +222,28 @@ namespace RepositoryServer
         /// <summary>
         /// Signs in to the repositories and forms servers named at once: each server reports its
         /// own result; a refused one has LoggedIn false and the error. Any sign-in makes the
-        /// session, with the first repository signed in to.
+        /// session, with the first repository signed in to. An expired password refuses the
+        /// repositories only (the forms server's own sign-in still takes it), so the app asks for
+        /// a new one.
         /// </summary>
         private static LoginToServersResponse LoginToServers(Call call, LoginToServersRequest request)
         {
             var state = call.State;
             User user = null;
-            ServerException refused = null;
+            ServerException refused = null, formsRefused = null;
             try
             {
-                user = CheckPassword(state, request.username, request.password);
+                user = CheckPassword(state, request.username, request.password, allowExpired: true);
+                CheckPassword(state, request.username, request.password);
             }
             catch (ServerException e)
             {
                 refused = e;
+                formsRefused = user == null ? e : null;
             }
             var repositories = (request.repositories ?? new List<string>()).Select(name => (name, repository: refused == null ? state.Repository(name) : null)).ToList();
             var signedIn = repositories.FirstOrDefault(r => r.repository != null).repository;
-            var formsOk = refused == null && call.Server.Options.Forms;
+            var formsOk = formsRefused == null && call.Server.Options.Forms;
             Session session = null;
             if (user != null && (signedIn != null || (request.formServers ?? new List<string>()).Any(url => formsOk && SameUrl(url, FormsUrl(call)))))
             {
@@ -261,7 +265,7 @@ namespace RepositoryServer
                 var dc = ok ? JObject.FromObject(FormsReply(state, session)).ToObject<LoginToServersResponse.FormServerDC>() : new LoginToServersResponse.FormServerDC();
                 dc.FormServer = url;
                 if (!ok)
-                    dc.Errors = new List<Obnevio.Mobile.Core.Model.Error> { ToError(refused ?? new ServerException("The forms server \"" + url + "\" was not found.", 6, "Forms")) };
+                    dc.Errors = new List<Obnevio.Mobile.Core.Model.Error> { ToError(formsRefused ?? new ServerException("The forms server \"" + url + "\" was not found.", 6, "Forms")) };
                 reply.FormServers.Add(dc);
             }
             return reply;
