@@ -5,6 +5,7 @@ using System.Net.Http;
 using System.Threading;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
+using MvvmCross.ViewModels;
 using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
@@ -20,9 +21,10 @@ using Xunit;
 namespace ObnevioMobile.Tests.Server
 {
   /// <summary>
-  /// Jobs 1, 3 and 4 against the server stand-in: signing in on premises, signing out, an expired
-  /// session, changing an expired password and switching repository, through the sign-in screen,
-  /// the listing's menu commands and the app's dialogs.
+  /// Jobs 1–4 against the server stand-in: signing in on premises, signing in again with the
+  /// remembered profile, signing out, an expired session, changing an expired password and
+  /// switching repository, through the sign-in screen, the listing's menu commands and the app's
+  /// dialogs.
   /// </summary>
   public class SignInTests : ServerAppTest
   {
@@ -74,6 +76,42 @@ namespace ObnevioMobile.Tests.Server
     }
 
     [Fact]
+    public void ARememberedRepositoryProfileSignsInByItselfOnTheNextStart()
+    {
+      File.WriteAllText(Path.Combine(Content, "readme.txt"), "hello");
+      SignIn();
+      int before = Shown.Count;
+
+      // The next start of the app: the sign-in screen appears and signs in with the saved profile.
+      Mvx.IoCProvider.Resolve<IMvxAppStart>().ResetStart();
+      StartApp().ViewAppearing();
+
+      WaitUntil(() => Shown.Skip(before).OfType<FolderListingViewModel>().Any());
+      var listing = ShownLast<FolderListingViewModel>();
+      WaitUntil(() => listing.Initialized && listing.TotalRows == 1);
+      Assert.Equal(2, Server.State.Sessions.Count);
+    }
+
+    [Fact]
+    public void ARememberedPasswordShownAsThePlaceholderIsSentAsTheSavedOne()
+    {
+      SignIn();
+      int before = Shown.Count;
+      // The next start without the automatic sign-in (as when a link opens the app): the returning
+      // screen shows the remembered password as the placeholder and the user taps Next.
+      Mvx.IoCProvider.Resolve<IContextManager>().ShouldCancelAutoLogIn = true;
+      Mvx.IoCProvider.Resolve<IMvxAppStart>().ResetStart();
+      var onBoarding = StartApp();
+      onBoarding.ViewAppearing();
+      WaitUntil(() => onBoarding.CurrentStage == OnBoardingViewModel.LoginInterfaceStage.CredentialInputReturning);
+      Assert.Equal(BaseLoginViewModel.PASSWORD_PLACEHOLDER, onBoarding.Password);
+
+      onBoarding.NextCommand.Execute(null);
+
+      WaitUntil(() => Shown.Skip(before).OfType<FolderListingViewModel>().Any());
+    }
+
+    [Fact]
     public void SigningOutTellsTheServerAndForgetsTheSessionAndTheSavedPassword()
     {
       Mvx.IoCProvider.RegisterSingleton<IEsriUtil>(PlatformDouble.Create<IEsriUtil>(null));
@@ -81,11 +119,14 @@ namespace ObnevioMobile.Tests.Server
       var profiles = Mvx.IoCProvider.Resolve<ILoginProfileManager>();
       Assert.Equal(Password, profiles.LastLoginProfile.PasswordString);
       Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult());
+      var rws = Mvx.IoCProvider.Resolve<IRwsManager>();
+      rws.IsDoingCisUpload = true;
 
       try
       {
         listing.LogoutCommand.Execute(null);
-        WaitUntil(() => !Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn && profiles.LastLoginProfile.Password == null);
+        // The RWS state is the last the sign-out clears.
+        WaitUntil(() => !rws.IsDoingCisUpload);
       }
       finally
       {
@@ -95,6 +136,8 @@ namespace ObnevioMobile.Tests.Server
       }
 
       Assert.Empty(Server.State.Sessions);
+      Assert.False(Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn);
+      Assert.Null(profiles.LastLoginProfile.Password);
       Assert.False(profiles.LastLoginProfile.RememberMe);
     }
 
