@@ -922,6 +922,9 @@ namespace Obnevio.Mobile.Droid {
       // aapt resource value: 0x7f080497
       public const int NewDocumentView_MainLayout = 2131231895;
 
+      // aapt resource value: 0x7f0806f0
+      public const int NoteEditText = 2131232496;
+
       // aapt resource value: 0x7f080498
       public const int Obnevio_Droid_combolistview = 2131231896;
 

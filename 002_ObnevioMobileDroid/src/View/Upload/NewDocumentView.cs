@@ -134,6 +134,13 @@ namespace Obnevio.Mobile.Droid.View.Upload
 				return !_isKeyboardShown;
 			};
 
+			// The note editor holds a note's text and hands it on as RTF when the note is saved.
+			var noteEditText = FindViewById<EditText>(Resource.Id.NoteEditText);
+			if (noteEditText != null)
+			{
+				ViewModel.GetRtfStringAction = () => System.Threading.Tasks.Task.FromResult(RtfOf(noteEditText.Text ?? ""));
+			}
+
 			_bindableEdocView = FindViewById<BindableEdocView>(Resource.Id.BindableEdocView_NewDocumentView);
 			if (_bindableEdocView != null)
 			{
@@ -160,6 +167,24 @@ namespace Obnevio.Mobile.Droid.View.Upload
 			{
 				mainLayout.SetOnTouchListener(this);
 			}
+		}
+
+		/// <summary>Plain text as an RTF document: braces and backslashes escaped, lines as paragraphs, other characters as \u escapes.</summary>
+		private static string RtfOf(string text)
+		{
+			var rtf = new System.Text.StringBuilder(@"{\rtf1\ansi\deff0 ");
+			foreach (var c in text.Replace("\r\n", "\n"))
+			{
+				if (c == '\\' || c == '{' || c == '}')
+					rtf.Append('\\').Append(c);
+				else if (c == '\n')
+					rtf.Append(@"\par ");
+				else if (c > 127)
+					rtf.Append(@"\u").Append((int)c).Append('?');
+				else
+					rtf.Append(c);
+			}
+			return rtf.Append('}').ToString();
 		}
 
 		private void OnNotifyChange(object sender, EventArgs args)
