@@ -316,7 +316,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
         /// </summary>
         protected override void NewFolder()
         {
-            var dialog = new TextboxDialogViewModel<TextboxDialogResult>
+            var dialog = new TextboxDialogViewModel
             {
                 Title = Strings.UI_NEW_FOLDER,
                 Hint = Strings.UI_NEW_FOLDER_NAME,
@@ -345,7 +345,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
                 return;
             }
             var file = First;
-            var dialog = new TextboxDialogViewModel<TextboxDialogResult>
+            var dialog = new TextboxDialogViewModel
             {
                 Title = Strings.UI_RENAME,
                 Text = file.Entity.Name,
