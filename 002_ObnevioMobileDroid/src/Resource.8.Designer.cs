@@ -2371,6 +2371,15 @@ namespace Obnevio.Mobile.Droid {
       // aapt resource value: 0x7f0b01d1
       public const int cell_document = 2131427793;
 
+      // aapt resource value: 0x7f0b0247
+      public const int cell_docpage = 2131427911;
+
+      // aapt resource value: 0x7f0b0248
+      public const int cell_docthumbnail = 2131427912;
+
+      // aapt resource value: 0x7f0b0249
+      public const int cell_doctile = 2131427913;
+
       // aapt resource value: 0x7f0b01d2
       public const int cell_docviewpager = 2131427794;
 
@@ -2646,6 +2655,9 @@ namespace Obnevio.Mobile.Droid {
 
       // aapt resource value: 0x7f0b022d
       public const int uploadlisting_view = 2131427885;
+
+      // aapt resource value: 0x7f0b02f0
+      public const int dialog_audio_recorder = 2131428080;
 
       // aapt resource value: 0x7f0b022e
       public const int v_fragment_container = 2131427886;
