@@ -69,7 +69,7 @@ namespace RepositoryServer
             server.Mobile("Document.ashx/GetPageTextwithOffset", call =>
             {
                 var text = PageOf(call, "docID", "pagenum").Text ?? "";
-                var terms = SearchTerms?.Invoke(call.State, call.Arg<string>("searchID")) ?? new string[0];
+                var terms = SearchWords(call.State, call.Arg<string>("searchID"));
                 return new GetPageTextwithOffsetResponse
                 {
                     Text = WebUtility.HtmlEncode(text),
@@ -205,10 +205,16 @@ namespace RepositoryServer
         }
 
         /// <summary>
-        /// The words of a search (by its id), for the hits of GetPageTextwithOffset; the search
-        /// area sets it.
+        /// The words of a search's text criteria (BasicString, quotes and wildcards dropped), for
+        /// the hits of GetPageTextwithOffset; none for an unknown search.
         /// </summary>
-        public static Func<ServerState, string, IEnumerable<string>> SearchTerms;
+        private static IEnumerable<string> SearchWords(ServerState state, string searchId)
+        {
+            if (searchId == null || !state.Searches.TryGetValue(searchId, out var search))
+                return new string[0];
+            return search.Attributes.Where(a => a.TryGetValue("ID", out var id) && id == "Basic" && a.ContainsKey("BasicString"))
+                .SelectMany(a => a["BasicString"].Replace("\"", " ").Replace("*", " ").Replace("?", " ").Split(' ', StringSplitOptions.RemoveEmptyEntries));
+        }
 
         /// <summary>
         /// Told of each check-in that replaced an entry's electronic file (the entry area keeps
