@@ -2641,6 +2641,9 @@ namespace Obnevio.Mobile.Droid {
       // aapt resource value: 0x7f0b0228
       public const int stickynote_history = 2131427880;
 
+      // aapt resource value: 0x7f0b024a
+      public const int stickynote_history_item = 2131427914;
+
       // aapt resource value: 0x7f0b0229
       public const int suggestion_dropdown_item = 2131427881;
 
