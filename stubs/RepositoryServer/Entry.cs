@@ -179,7 +179,10 @@ namespace RepositoryServer
                 Extension = entry.Extension,
                 ShortcutTargetId = entry.ShortcutTargetId,
                 GeoPoint = entry.GeoPoint,
+                TemplateId = entry.TemplateId,
             };
+            foreach (var field in entry.FieldValues)
+                copy.FieldValues[field.Key] = new List<string>(field.Value);
             copy.Pages.AddRange(entry.Pages.Select(p => new Page { Image = p.Image, ImageType = p.ImageType, Width = p.Width, Height = p.Height, Resolution = p.Resolution, Rotation = p.Rotation, Text = p.Text }));
             entry.Repository.Add(copy);
             foreach (var child in entry.Repository.Children(entry.Id).ToList())
