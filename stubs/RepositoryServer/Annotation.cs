@@ -247,6 +247,22 @@ namespace RepositoryServer
                     if (parts.Length == 5 && int.TryParse(parts[0], out var index) && index >= 1 && index <= list.Count)
                         list[index - 1] = Rectangle(string.Join(";", parts.Skip(1)));
                     break;
+                case "Translate":
+                    // "dx;dy": the annotation moved by that much.
+                    var offset = ((string)value ?? "").Split(';').Select(int.Parse).ToArray();
+                    foreach (var point in (more["Points"] as JArray ?? new JArray()).OfType<JObject>())
+                    {
+                        point["X"] = (int)point["X"] + offset[0];
+                        point["Y"] = (int)point["Y"] + offset[1];
+                    }
+                    foreach (var rect in (more["Rectangles"] as JArray ?? new JArray()).OfType<JObject>().Concat(more["Rectangle"] is JObject one ? new[] { one } : new JObject[0]))
+                    {
+                        rect["Left"] = (int)rect["Left"] + offset[0];
+                        rect["Right"] = (int)rect["Right"] + offset[0];
+                        rect["Top"] = (int)rect["Top"] + offset[1];
+                        rect["Bottom"] = (int)rect["Bottom"] + offset[1];
+                    }
+                    break;
                 case "TextSection":
                     var section = ((string)value ?? "").Split(';');
                     more["textStartPos"] = int.Parse(section[0]);
