@@ -168,7 +168,7 @@ namespace ObnevioMobile.Tests.Server
     }
 
     [Fact]
-    public void EditingAnElectronicPdfDownloadsItIntoTheCacheAndShowsItInTheElectronicFileMode()
+    public void EditingAnElectronicPdfDownloadsItIntoTheCacheInTheElectronicFileModeAndSavingChecksItBackIn()
     {
       var pdf = Path.Combine(Content, "contract.pdf");
       using (var stream = File.Create(pdf))
@@ -190,6 +190,14 @@ namespace ObnevioMobile.Tests.Server
       // The PDF view (the PDF library, whose licence no stand-in activates) opens this file.
       Assert.True(Mvx.IoCProvider.Resolve<IMvxFileStore>().TryReadBinaryFile(document.Edoc.LocalLocation, out var bytes));
       Assert.Equal(File.ReadAllBytes(pdf), bytes);
+
+      // Saving uploads the cached file and checks it in as the document's electronic file.
+      var contract = Server.State.Repositories[0].Entries.Values.Single(e => e.Name == "contract");
+      var before = contract.EdocModified;
+      document.SavePdfCommand.Execute(null);
+      WaitUntil(() => Dialogs.Log.Contains("toast: " + string.Format(Obnevio.Mobile.Core.BaseApp.ResourceManager.GetString("MSG_DOCUMENT_HAS_BEEN_SAVED"), "contract")));
+      Assert.True(contract.EdocModified > before);
+      Assert.Equal(bytes, contract.Edoc);
     }
   }
 }
