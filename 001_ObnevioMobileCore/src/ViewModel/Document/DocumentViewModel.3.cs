@@ -76,7 +76,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                         }
                         changes[annInfo.Page].AnnChanges.AddRange(infos);
                     }
-                    if (changes[annInfo.Page].AnnChanges != null)
+                    if (changes.ContainsKey(annInfo.Page) && changes[annInfo.Page].AnnChanges != null)
                     {
                         // Only new block annotations whose position has no text start or end are
                         // queued for the position lookup.
