@@ -109,10 +109,11 @@ namespace ObnevioMobile.Tests.Server
 
       Dialogs.Answer<CreateStickyNoteDialogViewModel>(d => new CreateStickyNoteDialogResult { Text = "Check total" });
       document.NewStickyNoteCommand.Execute(null);
-      WaitUntil(() => document.Document.Annotation.Annotations.Count == 1);
+      // The new annotation is selected, then pushed as a change, which locks the document.
+      WaitUntil(() => document.SelectedAnnotationInfo?.Type == AnnotationType.Note && document.IsEntryLocked);
       Dialogs.Answer<StampListPickerDialogViewModel>(d => new ListPickerDialogResult<StampListPickerDialogItem> { SelectedItem = d.Items.Single(i => i.ItemText == "Approved") });
       document.NewStampCommand.Execute(null);
-      WaitUntil(() => document.Document.Annotation.Annotations.Count == 2);
+      WaitUntil(() => document.SelectedAnnotationInfo?.Type == AnnotationType.Stamp && document.Document.Annotation.Annotations.Count == 2);
       document.SaveAnnotationsCommand.Execute(null);
       WaitUntil(() => document.Document.Annotation.Annotations.All(a => a.AccumulatedChanges.Count == 0) && !document.Document.Entry.Entity.IsLocked);
 
