@@ -22,6 +22,11 @@ namespace ObnevioMobile.Tests.Server
   /// <summary>Jobs 10–13: viewing a document, annotating it, editing its pages, its electronic PDF.</summary>
   public class DocumentTests : ServerAppTest
   {
+    /// <summary>
+    /// The device services the Android setup registers on these jobs' path: 002's own file store and
+    /// image util on the Android stand-in, and plain doubles where the platform shows or hands on
+    /// (the screen lookup, the image cache of decoded bitmaps, location, opening in another app).
+    /// </summary>
     public DocumentTests()
     {
       // The Android project's screen lookup, with no activity on top: every entry may be shown.
@@ -33,19 +38,9 @@ namespace ObnevioMobile.Tests.Server
       Mvx.IoCProvider.RegisterSingleton<IImageCacheManager>(PlatformDouble.Create<IImageCacheManager>(null));
       Mvx.IoCProvider.RegisterSingleton<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(PlatformDouble.Create<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(new Dictionary<string, Func<object[], object>> { { "get_ApplicationContext", a => Android.App.Application.Context } }));
       Mvx.IoCProvider.RegisterSingleton<IAbsoluteFileStore>(new AbsoluteFileStore());
+      Mvx.IoCProvider.RegisterSingleton<IImageProcessingUtil>(new ImageProcessingUtil());
       // Handing a file to another app of the device.
       Mvx.IoCProvider.RegisterType<IOpenEdocTask>(() => PlatformDouble.Create<IOpenEdocTask>(null));
-      // The device reads a cached picture's size from its header.
-      Mvx.IoCProvider.RegisterSingleton<IImageProcessingUtil>(PlatformDouble.Create<IImageProcessingUtil>(new Dictionary<string, Func<object[], object>>
-      {
-        { "GetImageSizeAsync", a =>
-          {
-            Mvx.IoCProvider.Resolve<IMvxFileStore>().TryReadBinaryFile((string)a[0], out var bytes);
-            using (var codec = SKCodec.Create(new MemoryStream(bytes)))
-              return System.Threading.Tasks.Task.FromResult(Tuple.Create(codec.Info.Width, codec.Info.Height));
-          }
-        },
-      }, quiet: true));
     }
 
     /// <summary>Writes a one-colour PNG of the size into the content folder.</summary>
