@@ -74,12 +74,13 @@ namespace ObnevioMobile.Tests.Server
     }
 
     /// <summary>
-    /// The task manager drops every task a second after the last one ends (tasks started in that
-    /// second too), as a user's next step comes later.
+    /// Waits until the task manager has closed its progress, which it does a second after the last
+    /// task ends, dropping tasks started in that second too; a user's next step comes later.
     /// </summary>
-    private static void TasksEnded()
+    private void TasksEnded()
     {
-      Thread.Sleep(1500);
+      var tasks = (Obnevio.Mobile.Core.Model.BusinessLayer.Managers.TaskManager.TaskManager)Mvx.IoCProvider.Resolve<ITaskManager>();
+      WaitUntil(() => tasks._detailprogressViewModel == null);
     }
 
     private Entry Row<TListing>(BaseListingViewModel<TListing, Entry> listing, string name) where TListing : BaseListing<Entry>
