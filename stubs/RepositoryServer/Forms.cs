@@ -424,6 +424,12 @@ namespace RepositoryServer
             });
             server.Forms("POST", "form/submit", Submit);
             server.Forms("GET", "Content/forms.css", call => call.ReplyText(".form-q { margin: 8px 0; } .err_page { color: #b00; }", "text/css"));
+            // What a form page needs offline (its application cache manifest): the page's stylesheet.
+            server.Forms("GET", "Content/manifest/{form}.appcache", call =>
+            {
+                var process = call.State.Forms.Process(int.Parse(call.RouteValues["form"], CultureInfo.InvariantCulture));
+                call.ReplyText("CACHE MANIFEST\n# " + process.Name + "\nCACHE:\n/Forms/Content/forms.css\n", "text/cache-manifest");
+            });
 
             // Attachments.
             server.Forms("POST", "handlers/fileupload.ashx", call =>
@@ -569,7 +575,7 @@ namespace RepositoryServer
             var step = page.Resume?.Step ?? values?.Step ?? process.FirstStep;
             var root = ConnectionArea.FormsUrl(call);
             var html = new StringBuilder();
-            html.Append("<!DOCTYPE html><html><head><title>" + WebUtility.HtmlEncode(process.Name) + "</title>");
+            html.Append("<!DOCTYPE html><html manifest=\"/Forms/Content/manifest/" + process.FormId + ".appcache\"><head><title>" + WebUtility.HtmlEncode(process.Name) + "</title>");
             html.Append("<link rel=\"stylesheet\" href=\"/Forms/Content/forms.css\" /></head><body>");
             html.Append("<div id=\"topnav\">" + WebUtility.HtmlEncode(step.Name) + "</div>");
             html.Append("<form id=\"form1\" method=\"post\" action=\"" + root + "form/submit\" data-contentroot=\"" + root + "\">");
