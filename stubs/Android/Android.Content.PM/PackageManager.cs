@@ -1,6 +1,7 @@
 // Stands in for Mono.Android's Android.Content.PM.PackageManager, PackageInfo, ApplicationInfo,
 // ResolveInfo and ActivityInfo (what the system knows of installed packages). Only this app is
-// installed; no other app resolves an intent; the device has no optional hardware features.
+// installed; no other app resolves an intent; of the optional hardware features the device has
+// only a back camera with autofocus (no flash, no front camera).
 using System;
 using System.Collections.Generic;
 using Android.Runtime;
@@ -72,7 +73,7 @@ namespace Android.Content.PM
 
         public string GetApplicationLabel (ApplicationInfo info) => GetApplicationLabelFormatted (info)?.ToString ();
 
-        public virtual bool HasSystemFeature (string name) => false;
+        public virtual bool HasSystemFeature (string name) => name == FeatureCamera || name == FeatureCameraAny || name == "android.hardware.camera.autofocus";
 
 
         [Register ("android/content/pm/PackageManager$NameNotFoundException", DoNotGenerateAcw = true)]

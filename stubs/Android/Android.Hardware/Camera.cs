@@ -1,6 +1,7 @@
 // Stands in for Mono.Android's Android.Hardware.Camera (the old camera API) with its nested
-// Parameters, Size, CameraInfo and callbacks. The device has no camera: NumberOfCameras is 0 and
-// Open fails as Android does when no camera can be reached.
+// Parameters, Size, CameraInfo and callbacks. The device's camera is reached through Camera2 only
+// (Camera2.cs): through this API NumberOfCameras is 0 and Open fails as Android does when no camera
+// can be reached.
 using System;
 using System.Collections.Generic;
 using Android.Runtime;

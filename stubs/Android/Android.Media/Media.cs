@@ -1,6 +1,7 @@
 // Stands in for Mono.Android's Android.Media types: Image, ImageReader, RingtoneManager,
-// RingtoneType, MediaScannerConnection and ExifInterface. Plain: no camera produces images, the
-// default ringtone is a settings URI, scanning a file tells the callback at once, and EXIF tags are
+// RingtoneType, MediaScannerConnection and ExifInterface. Plain: an image reader holds the JPEG
+// frames the camera stand-in puts into its surface and tells its listener of each; the default
+// ringtone is a settings URI, scanning a file tells the callback at once, and EXIF tags are
 // read from nothing (defaults).
 using System;
 using Android.Content;
@@ -33,25 +34,101 @@ namespace Android.Media
     [Register ("android/media/ImageReader", DoNotGenerateAcw = true)]
     public class ImageReader : Java.Lang.Object
     {
+        readonly System.Collections.Generic.Queue<byte[]> frames = new System.Collections.Generic.Queue<byte[]> ();
+        IOnImageAvailableListener listener;
+        Handler handler;
+
         ImageReader (int width, int height, ImageFormatType format, int maxImages)
         {
             Width = width;
             Height = height;
             ImageFormat = format;
             MaxImages = maxImages;
+            Surface = new Surface (this);
         }
 
         public int Width { get; }
         public int Height { get; }
         public ImageFormatType ImageFormat { get; }
         public int MaxImages { get; }
-        public Surface Surface => null;
+        public Surface Surface { get; }
 
         public static ImageReader NewInstance (int width, int height, [GeneratedEnum] ImageFormatType format, int maxImages) => new ImageReader (width, height, format, maxImages);
-        public void SetOnImageAvailableListener (IOnImageAvailableListener listener, Handler handler) { }
-        public Image AcquireLatestImage () => null;
-        public Image AcquireNextImage () => null;
-        public void Close () { }
+
+        public void SetOnImageAvailableListener (IOnImageAvailableListener listener, Handler handler)
+        {
+            this.listener = listener;
+            this.handler = handler;
+        }
+
+        /// <summary>The newest frame; older ones are dropped.</summary>
+        public Image AcquireLatestImage ()
+        {
+            lock (frames) {
+                while (frames.Count > 1)
+                    frames.Dequeue ();
+            }
+            return AcquireNextImage ();
+        }
+
+        public Image AcquireNextImage ()
+        {
+            lock (frames)
+                return frames.Count == 0 ? null : new JpegImage (Width, Height, frames.Dequeue ());
+        }
+
+        public void Close ()
+        {
+            lock (frames)
+                frames.Clear ();
+            listener = null;
+        }
+
+        /// <summary>A frame written into the reader's surface: kept (at most MaxImages) and told to the listener.</summary>
+        internal void Deliver (byte[] jpeg)
+        {
+            lock (frames) {
+                if (frames.Count >= MaxImages)
+                    return;
+                frames.Enqueue (jpeg);
+            }
+            var told = listener;
+            if (told == null)
+                return;
+            if (handler != null)
+                handler.Post (() => told.OnImageAvailable (this));
+            else
+                told.OnImageAvailable (this);
+        }
+
+        sealed class JpegImage : Image
+        {
+            readonly Plane[] planes;
+
+            public JpegImage (int width, int height, byte[] jpeg)
+            {
+                Width = width;
+                Height = height;
+                Timestamp = Java.Lang.JavaSystem.NanoTime ();
+                planes = new Plane[] { new JpegPlane (jpeg) };
+            }
+
+            public override int Width { get; }
+            public override int Height { get; }
+            public override ImageFormatType Format => ImageFormatType.Jpeg;
+            public override long Timestamp { get; }
+            public override Plane[] GetPlanes () => planes;
+            public override void Close () { }
+        }
+
+        sealed class JpegPlane : Image.Plane
+        {
+            public JpegPlane (byte[] jpeg) { Buffer = Java.Nio.ByteBuffer.Wrap (jpeg); }
+
+            public override Java.Nio.ByteBuffer Buffer { get; }
+            public override int PixelStride => 0;
+            public override int RowStride => 0;
+        }
 
         [Register ("android/media/ImageReader$OnImageAvailableListener", "", "Android.Media.ImageReader/IOnImageAvailableListenerInvoker")]
         public interface IOnImageAvailableListener : IJavaObject

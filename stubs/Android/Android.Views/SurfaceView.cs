@@ -1,7 +1,8 @@
 // Stands in for Mono.Android's Android.Views surfaces and gestures: SurfaceView, ISurfaceHolder,
 // ISurfaceHolderCallback, Surface, TextureView, GestureDetector, ScaleGestureDetector,
-// ViewConfiguration, OrientationEventListener and TouchDelegate. Plain: no surface is ever created
-// (the host has no screen); detectors hand the events the code feeds them to their listeners.
+// ViewConfiguration, OrientationEventListener and TouchDelegate. Plain: the host has no screen, so
+// nothing is drawn into a surface; a TextureView in a view tree has its surface texture at once, and
+// an image reader's surface takes the camera's frames; detectors hand the events the code feeds them to their listeners.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -15,7 +16,11 @@ namespace Android.Views
     public class Surface : Java.Lang.Object, Android.OS.IParcelable
     {
         public Surface (SurfaceTexture surfaceTexture) { }
-        public bool IsValid => false;
+        internal Surface (Android.Media.ImageReader reader) { Reader = reader; }
+
+        /// <summary>The image reader whose surface this is, if any.</summary>
+        internal Android.Media.ImageReader Reader { get; }
+        public bool IsValid => Reader != null;
         public void Release () { }
     }
 
@@ -89,9 +94,25 @@ namespace Android.Views
         public TextureView (Context context, IAttributeSet attrs, int defStyleAttr) : base (context, attrs, defStyleAttr) { }
         protected TextureView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
+        SurfaceTexture texture;
+
         public ISurfaceTextureListener SurfaceTextureListener { get; set; }
-        public SurfaceTexture SurfaceTexture => null;
-        public bool IsAvailable => false;
+        public SurfaceTexture SurfaceTexture => Parent == null ? null : texture ??= new SurfaceTexture (0);
+        public bool IsAvailable => SurfaceTexture != null;
+
+        protected override void OnAttachedToWindow ()
+        {
+            base.OnAttachedToWindow ();
+            SurfaceTextureListener?.OnSurfaceTextureAvailable (SurfaceTexture, Width, Height);
+        }
+
+        protected override void OnDetachedFromWindow ()
+        {
+            base.OnDetachedFromWindow ();
+            if (texture != null)
+                SurfaceTextureListener?.OnSurfaceTextureDestroyed (texture);
+            texture = null;
+        }
         public Bitmap Bitmap => null;
         public Bitmap GetBitmap (int width, int height) => null;
         public void SetTransform (Matrix transform) { }
