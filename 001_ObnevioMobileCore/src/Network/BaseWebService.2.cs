@@ -844,8 +844,8 @@ namespace Obnevio.Mobile.Core.Network
         #region Response
 
         /// <summary>
-        /// Reads the reply: a Download goes to a temp file, DownloadResponseBody to ResponseBody,
-        /// anything else is read whole; text replies go to ResponseData and JSON replies through
+        /// Reads the reply: a Download goes to a temp file, DownloadResponseBody to ResponseBody
+        /// (and text to ResponseData when the call expects text), anything else is read whole; text replies go to ResponseData and JSON replies through
         /// ParseResponseJsonData.
         /// </summary>
         protected virtual void HandleStream(RestResponse restResponse)
@@ -863,7 +863,13 @@ namespace Obnevio.Mobile.Core.Network
             byte[] body = restResponse.Stream == null ? new byte[0] : ReadAll(restResponse.Stream, restResponse.ContentLength);
             ResponseBody = body;
             if (requestType == RequestType.DownloadResponseBody)
+            {
+                // A page or script fetched whole for a text-reading caller (the offline form
+                // download) is also kept as text.
+                if (ExpectTextResponse && IsText(restResponse.ContentType))
+                    ResponseData = Encoding.UTF8.GetString(body, 0, body.Length);
                 return;
+            }
 
             bool isJson = IsJson(restResponse.ContentType, body);
             bool typed = IsTypedService;
