@@ -45,19 +45,22 @@ namespace ObnevioMobile.Tests.Server
       Mvx.IoCProvider.RegisterSingleton<IDateTimeUtil>(new DateTimeUtil());
       // The Android project's screen lookup, with no activity on top.
       Mvx.IoCProvider.RegisterSingleton<IViewModelUtil>(PlatformDouble.Create<IViewModelUtil>(new Dictionary<string, Func<object[], object>> { { "ShouldShowEntry", a => true } }, quiet: true));
+      // The Android project's file store, for the saved pages of offline forms.
+      Mvx.IoCProvider.RegisterSingleton<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(PlatformDouble.Create<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(new Dictionary<string, Func<object[], object>> { { "get_ApplicationContext", a => Android.App.Application.Context } }));
+      Mvx.IoCProvider.RegisterSingleton<IAbsoluteFileStore>(new AbsoluteFileStore());
     }
 
-    private void StartWithDefinitions(bool forms = true)
+    private void StartWithDefinitions(bool forms = true, string definitions = Definitions)
     {
       var file = Path.Combine(Folder, "definitions.json");
-      File.WriteAllText(file, Definitions);
+      File.WriteAllText(file, definitions);
       StartServer(file, forms);
     }
 
     /// <summary>Signs in to both servers and opens the forms list, loaded.</summary>
-    private FormListingViewModel OpenFormsList()
+    private FormListingViewModel OpenFormsList(string definitions = Definitions)
     {
-      StartWithDefinitions();
+      StartWithDefinitions(true, definitions);
       var listing = Assert.IsType<FolderListingViewModel>(SignIn());
       listing.ShowFormsCommand.Execute(new MenuItemPosition(2, 0));
       var forms = ShownLast<FormListingViewModel>();
@@ -245,6 +248,40 @@ namespace ObnevioMobile.Tests.Server
       var opened = ShownLast<FolderListingViewModel>();
       WaitUntil(() => opened.Initialized && opened.TotalRows == 1);
       Assert.Equal("march", opened[0].Entity.Name);
+    }
+
+    [Fact]
+    public void AFormMadeOfflineIsFilledFromItsSavedPageAndItsSubmissionIsSent()
+    {
+      var forms = OpenFormsList(Definitions.Replace("\"name\": \"Leave request\",", "\"name\": \"Leave request\", \"autoOffline\": true,"));
+      var offline = Mvx.IoCProvider.Resolve<IOfflineFormManager>();
+      var formsUrl = Mvx.IoCProvider.Resolve<IUserSettingsManager>().FormUrl;
+      Assert.True(forms.CanMakeOfflineFor(forms[0]));
+      // Where offline copies go, asked once: the device, not an SD card.
+      Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult { IsCanceled = true });
+      forms.MakeOffline(new[] { forms[0] });
+      WaitUntil(() => offline.HasOfflineData(2, formsUrl));
+
+      forms.NewInstanceCommand.Execute(null);
+      var saved = ShownLast<OfflineFormListingViewModel>();
+      WaitUntil(() => saved.Initialized && saved.TotalRows == 1 && saved[0] != null);
+      saved.EntryClick(saved[0]);
+      var form = ShownLast<FormViewModel>();
+      WaitUntil(() => form.Url != null);
+      Assert.True(form.IsOffline);
+      Assert.EndsWith("index.html", form.Url);
+
+      // The saved page's script: the filled form goes to the app through the lf bridge.
+      form.Notified(Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, object>
+      {
+        ["method"] = "submit",
+        ["formData"] = "Field1=Conference&Field2=2",
+        ["formHtml"] = "<form id=\"form1\"></form>",
+        ["validated"] = true,
+      }));
+
+      WaitUntil(() => Server.State.Forms.Instances.Count == 1, 30);
+      Assert.Equal("Conference", Server.State.Forms.Instances[0].Data["Field1"]);
     }
   }
 }
