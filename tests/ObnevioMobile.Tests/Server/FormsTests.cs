@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Firebase.Iid;
+using Firebase.Messaging;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
@@ -216,17 +217,22 @@ namespace ObnevioMobile.Tests.Server
       var resume = Server.State.Forms.Resumes.Single();
       var push = Server.State.Pushes.Single(p => p.Token == token);
 
-      // What the messaging service does with the delivered message while the app runs, and what
-      // opening its notification does.
+      // The cloud delivers the message; the app's messaging service posts a notification that
+      // keeps its content intent.
+      Assert.True(FirebaseMessaging.Deliver(new RemoteMessage("forms", push.Data)));
+      var manager = (Android.App.NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
+      var posted = manager.GetActiveNotifications().Select(n => n.Notification).Single(n => n.Text == resume.Instance.Title);
+      Assert.Equal("Approval", posted.Title);
+      Assert.NotNull(posted.ContentIntent);
+
+      // What the notification's activity does with the message when it is opened.
       var notification = new NotificationViewModel();
       notification.Initialize(push.Data["message"]);
-      Assert.True(notification.NeedVisualNotification);
       Assert.Equal("Approval", notification.Title);
-      notification.ProcessNotificationCommand.Execute(null);
       notification.OpenNotificationCommand.Execute(null);
 
+      WaitUntil(() => ShownLast<FormViewModel>() != form);
       var task = ShownLast<FormViewModel>();
-      Assert.NotSame(form, task);
       WaitUntil(() => task.Url != null);
       Assert.Contains("form/avsubmission?instanceId=", task.Url);
       Assert.Contains("routingResumeId=" + resume.Id, task.Url);
