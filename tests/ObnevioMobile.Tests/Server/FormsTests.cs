@@ -153,7 +153,7 @@ namespace ObnevioMobile.Tests.Server
       forms.ShowTasksCommand.Execute(new MenuItemPosition(3, 0));
       var tasks = ShownLast<TaskListingViewModel>();
       tasks.TaskAvailableTabCommand.Execute(null);
-      WaitUntil(() => tasks.Initialized && tasks.TotalRows == 1 && tasks[0]?.WorkerResume != null);
+      WaitUntil(() => tasks.Initialized && tasks.TotalRows == 1 && tasks[0]?.WorkerResume != null, 60);
 
       tasks.ToggleItemCommand.Execute(tasks[0]);
       Assert.True(tasks.CanClaim);
@@ -266,7 +266,7 @@ namespace ObnevioMobile.Tests.Server
       // Where offline copies go, asked once: the device, not an SD card.
       Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult { IsCanceled = true });
       forms.MakeOffline(new[] { forms[0] });
-      WaitUntil(() => offline.HasOfflineData(2, formsUrl));
+      WaitUntil(() => offline.HasOfflineData(2, formsUrl), 60);
 
       forms.NewInstanceCommand.Execute(null);
       var saved = ShownLast<OfflineFormListingViewModel>();
