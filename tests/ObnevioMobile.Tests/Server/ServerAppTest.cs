@@ -9,6 +9,7 @@ using MvvmCross;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
 using Obnevio.Mobile.Core.Network;
+using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
@@ -32,7 +33,7 @@ namespace ObnevioMobile.Tests.Server
     protected const string Password = "secret";
     protected const string RepositoryName = "Repo1";
 
-    private readonly RestClient _restClient = new RestClient();
+    private readonly ClosingTransport _transport = new ClosingTransport();
     private RepositoryServer.Server _server;
 
     /// <summary>The view models the app has shown, in order.</summary>
@@ -42,7 +43,7 @@ namespace ObnevioMobile.Tests.Server
     /// <summary>The folder the server's first repository is filled from; tests add files before StartServer.</summary>
     protected readonly string Content;
 
-    protected override IHttpService HttpService => _restClient;
+    protected override IHttpService HttpService => _transport;
     protected override bool QuietPlatform => true;
 
     protected ServerAppTest()
@@ -130,10 +131,65 @@ namespace ObnevioMobile.Tests.Server
       return onBoarding;
     }
 
+    /// <summary>
+    /// The app's background work outlives the test: its transport closes first, the server stops,
+    /// and the replies in flight are handled before the app's container goes.
+    /// </summary>
     public override void Dispose()
     {
-      base.Dispose();
+      _transport.Close();
       _server?.Dispose();
+      _transport.WaitForReplies(TimeSpan.FromSeconds(10));
+      base.Dispose();
+    }
+
+    /// <summary>
+    /// 002's RestClient, which the test closes when it ends: what the app sends after that is not
+    /// sent, and the requests in flight can be waited for.
+    /// </summary>
+    private sealed class ClosingTransport : IHttpService
+    {
+      private readonly RestClient _client = new RestClient();
+      private int _inFlight;
+      private volatile bool _closed;
+
+      public void Close()
+      {
+        _closed = true;
+      }
+
+      public void WaitForReplies(TimeSpan timeout)
+      {
+        var clock = Stopwatch.StartNew();
+        while (Volatile.Read(ref _inFlight) > 0 && clock.Elapsed < timeout)
+          Thread.Sleep(20);
+      }
+
+      public void MakeRequest(RestRequest restRequest, Action<RestResponse> successAction, Action<Exception> errorAction, Action<DownloadProgressChangedEventArgs> progressAction)
+      {
+        if (_closed)
+          return;
+        Interlocked.Increment(ref _inFlight);
+        _client.MakeRequest(restRequest,
+          response => { try { successAction(response); } finally { Interlocked.Decrement(ref _inFlight); } },
+          error => { try { errorAction(error); } finally { Interlocked.Decrement(ref _inFlight); } },
+          progressAction);
+      }
+
+      public void Cancel(RestRequest restRequest) => _client.Cancel(restRequest);
+      public void SetCookie(Uri uri, string name, string value) => _client.SetCookie(uri, name, value);
+      public string GetCookie(Uri uri, string name) => _client.GetCookie(uri, name);
+      public void SetCookies(Uri uri, string cookieHeader) => _client.SetCookies(uri, cookieHeader);
+      public string GetCookies(Uri uri) => _client.GetCookies(uri);
+      public void TrustHost(string host) => _client.TrustHost(host);
+      public void ResetTrustHost() => _client.ResetTrustHost();
+      public void SyncASPSessionCookie() => _client.SyncASPSessionCookie();
+
+      public event Action<HttpProgress> Progress
+      {
+        add => _client.Progress += value;
+        remove => _client.Progress -= value;
+      }
     }
 
     /// <summary>

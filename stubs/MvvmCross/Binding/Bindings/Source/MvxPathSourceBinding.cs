@@ -49,7 +49,15 @@ namespace MvvmCross.Binding.Bindings.Source
             {
                 return MvxBindingConstant.UnsetValue;
             }
-            return property.GetValue(owner);
+            try
+            {
+                return property.GetValue(owner);
+            }
+            catch (TargetInvocationException)
+            {
+                // A getter that throws leaves the target as it is, as MvvmCross's source bindings do.
+                return MvxBindingConstant.UnsetValue;
+            }
         }
 
         public void SetValue(object value)
@@ -79,7 +87,14 @@ namespace MvvmCross.Binding.Bindings.Source
                 {
                     return (current, property);
                 }
-                current = property.GetValue(current);
+                try
+                {
+                    current = property.GetValue(current);
+                }
+                catch (TargetInvocationException)
+                {
+                    return (null, null);
+                }
             }
             return (current, null);
         }
