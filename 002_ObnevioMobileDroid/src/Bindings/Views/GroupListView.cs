@@ -35,7 +35,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
         private void Initialize()
         {
-            ItemClick += OnFlatItemClick;
+            base.ItemClick += OnFlatItemClick;
         }
 
         /// <summary>
@@ -95,10 +95,15 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
         }
 
         /// <summary>
-        /// Runs with the bound group object when a section header is tapped. Taps on child rows
-        /// reach ItemClick as usual.
+        /// Runs with the bound group object when a section header is tapped.
         /// </summary>
         public ICommand GroupItemClick { get; set; }
+
+        /// <summary>
+        /// Runs with the bound child object when a child row is tapped (a layout binds it, e.g.
+        /// ItemClick GroupEntryClickCommand); the list's ItemClick event still fires.
+        /// </summary>
+        public new ICommand ItemClick { get; set; }
 
         /// <summary>
         /// Scrolls so that the given row of the given section is at the top. A row of -1 selects
@@ -163,21 +168,16 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
         private void OnFlatItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            if (_flatAdapter == null || GroupItemClick == null)
+            if (_flatAdapter == null || !_flatAdapter.TryGetGroupChild(e.Position - HeaderViewsCount, out var group, out var child))
             {
                 return;
             }
 
-            var position = e.Position - HeaderViewsCount;
-            if (!_flatAdapter.TryGetGroupChild(position, out var group, out var child) || child >= 0)
+            var command = child < 0 ? GroupItemClick : ItemClick;
+            var raw = child < 0 ? _groupAdapter.GetRawGroup(group) : _groupAdapter.GetRawChild(group, child);
+            if (command != null && command.CanExecute(raw))
             {
-                return;
-            }
-
-            var rawGroup = _groupAdapter.GetRawGroup(group);
-            if (GroupItemClick.CanExecute(rawGroup))
-            {
-                GroupItemClick.Execute(rawGroup);
+                command.Execute(raw);
             }
         }
 
