@@ -149,7 +149,24 @@ namespace RepositoryServer
             }
         }
 
+        /// <summary>
+        /// Answers one request; a failure to reply (the client gone, the listener stopped) ends
+        /// that request only, never the server.
+        /// </summary>
         private void Answer(HttpListenerContext context)
+        {
+            try
+            {
+                AnswerCall(context);
+            }
+            catch (Exception e) when (e is ObjectDisposedException || e is HttpListenerException || e is InvalidOperationException || e is IOException)
+            {
+                lock (_log)
+                    _log.WriteLine("Not answered: " + e.Message);
+            }
+        }
+
+        private void AnswerCall(HttpListenerContext context)
         {
             var call = new Call(this, context);
             try

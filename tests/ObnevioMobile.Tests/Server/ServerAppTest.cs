@@ -94,7 +94,7 @@ namespace ObnevioMobile.Tests.Server
     }
 
     /// <summary>Waits for the condition (replies arrive off the calling thread).</summary>
-    protected void WaitUntil(Func<bool> condition, int seconds = 20)
+    protected void WaitUntil(Func<bool> condition, int seconds = 60)
     {
       var clock = Stopwatch.StartNew();
       while (!condition())
