@@ -3,7 +3,8 @@
 // the manifest says on a device), starts it with the MAIN/LAUNCHER intent and waits until the app
 // has shown its first screen. Everything after that is the app's own code on the Android and
 // MvvmCross stand-ins. Type, Click and ClickItem then act on the shown screen's views as a user
-// would; Rows tells what the shown lists show.
+// would; Widget, Push and OpenNotification do what the home screen, the cloud messaging service
+// and the status bar do; Rows tells what the shown lists show.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -138,6 +139,56 @@ namespace AndroidHost
                 }
                 row.Pressed = false;
             }, "Clicked row " + position + " of " + idName);
+        }
+
+        /// <summary>
+        /// Taps the app's launcher shortcut of that data, as the home screen does: the shortcut's
+        /// intent (VIEW with the data, to WidgetActionReceiver, which reads add_camera, add_image,
+        /// add_document, offline and start_process) starts in a new task; then waits until the
+        /// screen has settled.
+        /// </summary>
+        public static string Widget(string data)
+        {
+            var intent = new Intent(Application.Context, typeof(Obnevio.Mobile.Droid.View.Widget.WidgetActionReceiver));
+            intent.SetAction(Intent.ActionView);
+            intent.SetData(Android.Net.Uri.Parse(data));
+            intent.AddFlags(ActivityFlags.NewTask);
+            return Settle(() => Application.Context.StartActivity(intent), "Tapped the shortcut " + data);
+        }
+
+        /// <summary>Delivers a push with that data to the app's messaging service, as the cloud messaging service does.</summary>
+        public static string Push(IDictionary<string, string> data)
+        {
+            return Settle(() =>
+            {
+                if (!Firebase.Messaging.FirebaseMessaging.Deliver(new Firebase.Messaging.RemoteMessage("host", data)))
+                {
+                    throw new ArgumentException("The app has no messaging service");
+                }
+            }, "Delivered a push with " + string.Join(", ", data.Keys));
+        }
+
+        /// <summary>Opens the newest notification of the status bar, as a tap on it does: its content intent is sent.</summary>
+        public static string OpenNotification()
+        {
+            var manager = (NotificationManager)Application.Context.GetSystemService(Context.NotificationService);
+            var newest = manager.GetActiveNotifications().LastOrDefault() ?? throw new ArgumentException("No notification is shown");
+            var content = newest.Notification.ContentIntent ?? throw new ArgumentException("The notification " + newest.Id + " has no content intent");
+            return Settle(content.Send, "Opened the notification " + newest.Id);
+        }
+
+        /// <summary>Does the action and waits until what is shown has stayed the same for a second (at most 15).</summary>
+        private static string Settle(Action action, string done)
+        {
+            action();
+            var deadline = DateTime.UtcNow.AddSeconds(15);
+            string seen = null;
+            for (var now = Current().ToString(); now != seen && DateTime.UtcNow < deadline; now = Current().ToString())
+            {
+                seen = now;
+                Thread.Sleep(1000);
+            }
+            return done;
         }
 
         /// <summary>

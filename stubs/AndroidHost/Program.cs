@@ -1,9 +1,13 @@
 // The start command: runs the app headless from its launcher activity to its first screen and
 // prints what is shown. Then, as a user would, it can type into and click the shown screen's views,
 // named by their layout ids, in the order given: `--type <id>=<text>` sets a text field's text,
-// `--click <id>` clicks a view, `--click-item <list id>=<position>` taps a list's row; after each
+// `--click <id>` clicks a view, `--click-item <list id>=<position>` taps a list's row,
+// `--widget <data>` taps the app's launcher shortcut of that data (add_camera, …),
+// `--push <key>=<value>` delivers a push with that data pair to the app's messaging service,
+// `--open-notification` opens the newest notification of the status bar; after each
 // it prints the view-model properties that changed, what is shown and the shown lists' rows.
 using System;
+using System.Collections.Generic;
 
 namespace AndroidHost
 {
@@ -21,6 +25,13 @@ namespace AndroidHost
             {
                 for (var i = 0; i < args.Length; i += 2)
                 {
+                    if (args[i] == "--open-notification")
+                    {
+                        Console.WriteLine(Launcher.OpenNotification());
+                        Console.WriteLine("Shown: " + Launcher.Current() + Launcher.Rows());
+                        i--;
+                        continue;
+                    }
                     var value = i + 1 < args.Length ? args[i + 1] : throw new ArgumentException(args[i] + " needs a value");
                     switch (args[i])
                     {
@@ -34,6 +45,13 @@ namespace AndroidHost
                         case "--click-item":
                             var at = value.IndexOf('=');
                             Console.WriteLine(at < 0 || !int.TryParse(value.Substring(at + 1), out var position) ? throw new ArgumentException("--click-item needs <list id>=<position>") : Launcher.ClickItem(value.Substring(0, at), position));
+                            break;
+                        case "--widget":
+                            Console.WriteLine(Launcher.Widget(value));
+                            break;
+                        case "--push":
+                            var pair = value.IndexOf('=');
+                            Console.WriteLine(pair < 0 ? throw new ArgumentException("--push needs <key>=<value>") : Launcher.Push(new Dictionary<string, string> { [value.Substring(0, pair)] = value.Substring(pair + 1) }));
                             break;
                         default:
                             throw new ArgumentException("Unknown option " + args[i]);

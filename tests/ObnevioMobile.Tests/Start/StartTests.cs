@@ -57,6 +57,21 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// The camera shortcut, tapped while signed out, opens offline access (the local files) and
+    /// then the camera screen, as the widget's view model does.
+    /// </summary>
+    [Fact]
+    public void CameraShortcutOpensTheCameraScreenSignedOut()
+    {
+      var (output, error) = Launch("--widget", "add_camera");
+      var tapped = output.IndexOf("Tapped the shortcut add_camera", StringComparison.Ordinal);
+      Assert.True(tapped > 0, output);
+      Assert.Contains("LocalFileListingView", output.Substring(0, tapped));
+      Assert.Contains("Shown: activity CameraView, fragment none, view model CameraViewModel", output.Substring(tapped));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     /// <summary>Runs the start command with the options on the fresh data folder; its output and error once it has ended well.</summary>
     private (string Output, string Error) Launch(params string[] options)
     {
