@@ -73,6 +73,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
     // override parent
     protected override void BeginSaveEdoc()
     {
+      _saveEDocStarted = false;
       // The empty document is requested before the file upload starts, so both run concurrently
       // and meet in CheckToSaveEDoc.
       CreateEmptyDocument();
@@ -275,6 +276,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
 
     private bool _edocUploaded { get; set; }
 
+    private readonly object _saveEDocLock = new object();
+
+    private bool _saveEDocStarted;
+
     private FileUploadWS _eDocUploadWs { get; set; }
 
     public string TempFileToken { get; set; }
@@ -285,9 +290,15 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
     /// </summary>
     public void CheckToSaveEDoc()
     {
-      if ( !MetaDataUpdated || !_edocUploaded )
+      // The two halves end on different threads; only the one that finds both done starts the
+      // import, once per round.
+      lock ( _saveEDocLock )
       {
-        return;
+        if ( !MetaDataUpdated || !_edocUploaded || _saveEDocStarted )
+        {
+          return;
+        }
+        _saveEDocStarted = true;
       }
 
       this.NewDocument.EdocUploaded = false;
@@ -514,6 +525,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
     {
       base.Reset();
       _edocUploaded = false;
+      _saveEDocStarted = false;
       _emptyDocCreated = false;
       _operationToken = null;
       _statusToken = null;
