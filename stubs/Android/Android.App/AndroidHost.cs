@@ -225,28 +225,18 @@ namespace Android.App
             if (intent?.Action == null)
                 return found;
             bool launcher = intent.Action == Intent.ActionMain && intent.HasCategory (Intent.CategoryLauncher);
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies ()) {
-                if (assembly.IsDynamic)
+            foreach (var type in LoadedTypes ()) {
+                if (type.IsAbstract || !typeof (Activity).IsAssignableFrom (type))
                     continue;
-                Type[] types;
-                try {
-                    types = assembly.GetTypes ();
-                } catch (System.Reflection.ReflectionTypeLoadException e) {
-                    types = Array.FindAll (e.Types, t => t != null);
+                var activity = (ActivityAttribute) Attribute.GetCustomAttribute (type, typeof (ActivityAttribute), false);
+                if (activity == null)
+                    continue;
+                if (launcher && activity.MainLauncher) {
+                    found.Add (type);
+                    continue;
                 }
-                foreach (var type in types) {
-                    if (type.IsAbstract || !typeof (Activity).IsAssignableFrom (type))
-                        continue;
-                    var activity = (ActivityAttribute) Attribute.GetCustomAttribute (type, typeof (ActivityAttribute), false);
-                    if (activity == null)
-                        continue;
-                    if (launcher && activity.MainLauncher) {
-                        found.Add (type);
-                        continue;
-                    }
-                    if (Takes (type, intent))
-                        found.Add (type);
-                }
+                if (Takes (type, intent))
+                    found.Add (type);
             }
             return found;
         }
@@ -269,6 +259,15 @@ namespace Android.App
             var found = new List<Type> ();
             if (intent?.Action == null)
                 return found;
+            foreach (var type in LoadedTypes ())
+                if (!type.IsAbstract && typeof (BroadcastReceiver).IsAssignableFrom (type) && Attribute.IsDefined (type, typeof (BroadcastReceiverAttribute), false) && Takes (type, intent))
+                    found.Add (type);
+            return found;
+        }
+
+        /// <summary>The types of every loaded assembly (those of a partly loadable one that load).</summary>
+        internal static IEnumerable<Type> LoadedTypes ()
+        {
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies ()) {
                 if (assembly.IsDynamic)
                     continue;
@@ -279,10 +278,8 @@ namespace Android.App
                     types = Array.FindAll (e.Types, t => t != null);
                 }
                 foreach (var type in types)
-                    if (!type.IsAbstract && typeof (BroadcastReceiver).IsAssignableFrom (type) && Attribute.IsDefined (type, typeof (BroadcastReceiverAttribute), false) && Takes (type, intent))
-                        found.Add (type);
+                    yield return type;
             }
-            return found;
         }
 
         static Type FindComponentType (string className)

@@ -198,22 +198,12 @@ namespace Android.Views
                 return null;
             if (viewTypes.TryGetValue (name, out var known))
                 return known;
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies ()) {
-                if (assembly.IsDynamic)
+            foreach (var type in Android.App.AndroidHost.LoadedTypes ()) {
+                if (!typeof (View).IsAssignableFrom (type))
                     continue;
-                Type[] types;
-                try {
-                    types = assembly.GetTypes ();
-                } catch (ReflectionTypeLoadException e) {
-                    types = Array.FindAll (e.Types, t => t != null);
-                }
-                foreach (var type in types) {
-                    if (!typeof (View).IsAssignableFrom (type))
-                        continue;
-                    string javaName = type.GetCustomAttribute<RegisterAttribute> (false)?.Name?.Replace ('/', '.').Replace ('$', '.');
-                    if (string.Equals (type.FullName?.Replace ('+', '.'), name, StringComparison.OrdinalIgnoreCase) || string.Equals (javaName, name, StringComparison.OrdinalIgnoreCase))
-                        return viewTypes [name] = type;
-                }
+                string javaName = type.GetCustomAttribute<RegisterAttribute> (false)?.Name?.Replace ('/', '.').Replace ('$', '.');
+                if (string.Equals (type.FullName?.Replace ('+', '.'), name, StringComparison.OrdinalIgnoreCase) || string.Equals (javaName, name, StringComparison.OrdinalIgnoreCase))
+                    return viewTypes [name] = type;
             }
             return null;
         }
