@@ -1,7 +1,8 @@
 // Stands in for Mono.Android's Android.Webkit.WebView, WebSettings, WebViewClient, WebChromeClient and
 // their helper types (an embedded browser). Plain: no page is fetched or rendered and no script
-// runs. Loading a URL or data records it in the history and tells the clients that the page started
-// and finished; a script evaluation answers "null"; script bridges are kept by name.
+// runs. Loading a URL or data records it in the history and, as a device does once the caller has
+// returned, tells the clients that the page started and finished; a script evaluation answers
+// "null"; script bridges are kept by name.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -396,7 +397,7 @@ namespace Android.Webkit
                 history.RemoveRange (current + 1, history.Count - current - 1);
             history.Add (url);
             current = history.Count - 1;
-            ReportLoad (url);
+            new Android.OS.Handler ().PostDelayed (() => ReportLoad (url), 50);
         }
 
         void ReportLoad (string url)
