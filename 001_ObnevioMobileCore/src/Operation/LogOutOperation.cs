@@ -8,6 +8,7 @@ using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using MvvmCross;
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Obnevio.Mobile.Core.Operation
@@ -122,16 +123,17 @@ namespace Obnevio.Mobile.Core.Operation
                 BaseWebService.FormsServerUri = null;
 
                 // thenAction runs once the file store is cleared, either right away or on
-                // completion, so the caller's logout messages follow the file cleanup.
+                // completion, so the caller's logout messages follow the file cleanup. The handler
+                // is added before the check, so a clear that ends in between is not missed, and
+                // thenAction runs only once.
                 var clearFileStoreOperation = ClearFileStoreOperation.ClearFileStore();
-                if (!clearFileStoreOperation.IsCompleted)
+                int thenActionStarted = 0;
+                clearFileStoreOperation.OperationCompleted += (object sender, EventArgs e) =>
                 {
-                    clearFileStoreOperation.OperationCompleted += (object sender, EventArgs e) =>
-                    {
+                    if (Interlocked.Exchange(ref thenActionStarted, 1) == 0)
                         thenAction?.Invoke();
-                    };
-                }
-                else
+                };
+                if (clearFileStoreOperation.IsCompleted && Interlocked.Exchange(ref thenActionStarted, 1) == 0)
                 {
                     thenAction?.Invoke();
                 }

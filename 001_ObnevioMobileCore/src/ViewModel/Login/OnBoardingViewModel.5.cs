@@ -647,7 +647,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
             else if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.DefaultOfflineSection ==
                 (int)Model.DataAccessLayer.OfflineSection.File)
             {
-                var listing = Mvx.IoCProvider.Resolve<IEntryListingManager>().GetListing<OfflineListing>(OfflineListing.GetListingID(0), true);
+                var listing = Mvx.IoCProvider.Resolve<IEntryListingManager>().GetListing<OfflineListing>(OfflineListing.GetListingID(0), true, false);
                 listing.ShowAllEntries = true;
                 listing.DownloadPage(0);
                 NavigatePublic<LocalFileListingViewModel, LocalFileListingViewModelParameter>(new LocalFileListingViewModelParameter()
