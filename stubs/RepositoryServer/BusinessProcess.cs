@@ -168,7 +168,8 @@ namespace RepositoryServer
                 call.State.FormsSubscriptions[request.DeviceId] = request;
                 return true;
             });
-            server.Mobile("Connection.ashx/UnsubscribeFormsNotification", call => call.State.FormsSubscriptions.Remove(call.Arg<string>("deviceid") ?? ""));
+            // Keyed by the device, and sent once the app has signed out.
+            server.Mobile("Connection.ashx/UnsubscribeFormsNotification", call => call.State.FormsSubscriptions.Remove(call.Arg<string>("deviceid") ?? ""), anonymous: true);
             // Forms 10.3 and later: the device registers with the forms server itself.
             server.Forms("POST", "webapi/v1/notification/GetPushNotificationTokenGeneral", call =>
             {

@@ -93,7 +93,8 @@ namespace RepositoryServer
                 call.State.RepoNotificationDevices[request.DeviceId ?? ""] = new NotificationDevice { Token = request.RegToken, User = call.Session.User, Repository = call.State.Repository(request.Repo) ?? call.Session.Repository };
                 return true;
             });
-            server.Mobile("Connection.ashx/UnsubscribeRepoNotification", call => call.State.RepoNotificationDevices.Remove(call.Arg<string>("deviceid") ?? ""));
+            // Keyed by the device, and sent once the app has signed out (on its logout message).
+            server.Mobile("Connection.ashx/UnsubscribeRepoNotification", call => call.State.RepoNotificationDevices.Remove(call.Arg<string>("deviceid") ?? ""), anonymous: true);
 
             // Ends the sessions of ?user=NAME (of every user without it): the app's next call
             // gets the session timeout error.
