@@ -7,7 +7,9 @@ using System.Threading;
 using MvvmCross;
 using MvvmCross.Plugin.File;
 using MvvmCross.Plugin.Location;
+using MvvmCross.Plugin.Messenger;
 using MvvmCross.Plugin.WebBrowser;
+using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
@@ -15,6 +17,7 @@ using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
+using Obnevio.Mobile.Core.ViewModel.Document;
 using Obnevio.Mobile.Core.ViewModel.Listing;
 using Obnevio.Mobile.Core.ViewModel.Login;
 using Obnevio.Mobile.Core.ViewModel.Upload;
@@ -22,6 +25,7 @@ using Obnevio.Mobile.Droid.Util;
 using ObnevioMobile.Tests.Core;
 using SkiaSharp;
 using Xunit;
+using LocalFileType = Obnevio.Mobile.Core.Model.BusinessLayer.Offline.LocalFileType;
 
 namespace ObnevioMobile.Tests.Server
 {
@@ -37,6 +41,8 @@ namespace ObnevioMobile.Tests.Server
       Mvx.IoCProvider.RegisterSingleton<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(PlatformDouble.Create<MvvmCross.Platforms.Android.IMvxAndroidGlobals>(new Dictionary<string, Func<object[], object>> { { "get_ApplicationContext", a => Android.App.Application.Context } }));
       Mvx.IoCProvider.RegisterSingleton<IAbsoluteFileStore>(new AbsoluteFileStore());
       Mvx.IoCProvider.RegisterSingleton<IFileSystemUtil>(new FileSystemUtil());
+      // The Android project's screen lookup, with no activity on top.
+      Mvx.IoCProvider.RegisterSingleton<IViewModelUtil>(PlatformDouble.Create<IViewModelUtil>(new Dictionary<string, Func<object[], object>> { { "ShouldShowEntry", a => true } }, quiet: true));
     }
 
     /// <summary>A plain JPEG frame as the camera delivers it.</summary>
@@ -133,7 +139,7 @@ namespace ObnevioMobile.Tests.Server
     }
   
     [Fact]
-    public void ASharedTextFileAndANoteBecomeElectronicDocuments()
+    public void ASharedTextFileANoteAndARecordingBecomeElectronicDocuments()
     {
       var listing = Assert.IsType<FolderListingViewModel>(SignIn());
       WaitUntil(() => listing.Initialized);
@@ -166,6 +172,18 @@ namespace ObnevioMobile.Tests.Server
       document = SaveNewDocument(note, "Call", 0, true);
       Assert.Equal("rtf", document.Extension);
       Assert.Contains("Call back", System.Text.Encoding.UTF8.GetString(document.Edoc));
+
+      // A recording: what the recorder dialog view hands back when its recording stops.
+      Thread.Sleep(600);
+      var recording = Path.Combine(Folder, "Recording_20261214_090000.amr");
+      File.WriteAllBytes(recording, System.Text.Encoding.ASCII.GetBytes("#!AMR\n"));
+      Dialogs.Answer<AudioRecorderDialogViewModel>(d => new AudioRecorderDialogResult { Path = recording, Filename = Path.GetFileName(recording), Extension = "amr", MimeType = "audio/amr" });
+      before = Shown.Count;
+      listing.NewAudioCommand.Execute(null);
+      WaitUntil(() => Shown.Skip(before).OfType<NewDocumentViewModel>().Any());
+      document = SaveNewDocument(Shown.Skip(before).OfType<NewDocumentViewModel>().Last(), "Voice memo", 0, true);
+      Assert.Equal("amr", document.Extension);
+      Assert.Equal(File.ReadAllBytes(recording), document.Edoc);
     }
   
     [Fact]
@@ -292,7 +310,7 @@ namespace ObnevioMobile.Tests.Server
     }
   
     [Fact]
-    public void AnEntryMadeOfflineHasItsChangedFileCheckedInAndStaysOfflineAfterSigningOut()
+    public void AnEntryMadeOfflineOpensSignedOutAndItsChangedFileIsCheckedInAfterSigningInAgain()
     {
       File.WriteAllText(Path.Combine(Content, "report.txt"), "First draft");
       var listing = Assert.IsType<FolderListingViewModel>(SignIn());
@@ -309,23 +327,43 @@ namespace ObnevioMobile.Tests.Server
       Assert.True(files.TryReadTextFile(copy.OfflineFilePath, out var text));
       Assert.Equal("First draft", text);
 
-      // The user changes the copy; the upload of changes checks it in.
-      files.WriteFile(copy.OfflineFilePath, "Second draft");
-      Assert.True(Obnevio.Mobile.Core.Operation.OfflineOperation.OfflineUploadOperation.UploadFile(copy).WaitUntilFinished().GetAwaiter().GetResult());
-      WaitUntil(() => System.Text.Encoding.UTF8.GetString(ServerEntry("report").Edoc) == "Second draft");
-
       Mvx.IoCProvider.RegisterSingleton<IEsriUtil>(PlatformDouble.Create<IEsriUtil>(null));
       Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult());
       try
       {
+        // Signing out ends when the app closes its screens, back to the sign-in screen.
+        int closed = 0;
+        var token = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ClearContentViewMessage>(m => Interlocked.Increment(ref closed), MvxReference.Strong);
         listing.LogoutCommand.Execute(null);
-        WaitUntil(() => !Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn);
+        WaitUntil(() => closed > 0 && !Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn);
+        // Signed out, offline access lists the copy, and it opens.
+        var onBoarding = ShownLast<OnBoardingViewModel>();
         int before = Shown.Count;
-        ShownLast<OnBoardingViewModel>().OfflineCommand.Execute(null);
+        onBoarding.OfflineCommand.Execute(null);
         WaitUntil(() => Shown.Skip(before).OfType<LocalFileListingViewModel>().Any());
-        // The copy is kept while signed out.
-        Assert.True(files.TryReadTextFile(copy.OfflineFilePath, out text));
-        Assert.Equal("Second draft", text);
+        var local = Shown.Skip(before).OfType<LocalFileListingViewModel>().Last();
+        local.ListingType = LocalFileType.Offline;
+        WaitUntil(() => local.OfflineGroupedListing?.Values.SelectMany(g => g).Any() == true);
+        var kept = local.OfflineGroupedListing.Values.SelectMany(g => g).Single();
+        Assert.Equal("report", kept.Entity.Name);
+        // The Android project's part where the viewer hands a file to another app.
+        Mvx.IoCProvider.RegisterSingleton<IOpenEdocTask>(PlatformDouble.Create<IOpenEdocTask>(null));
+        before = Shown.Count;
+        local.OfflineEntryClickCommand.Execute(kept);
+        WaitUntil(() => Shown.Skip(before).OfType<DocumentViewModel>().Any());
+        var document = Shown.Skip(before).OfType<DocumentViewModel>().Last();
+        WaitUntil(() => document.Edoc?.LocalLocation != null);
+        Assert.True(files.TryReadTextFile(document.Edoc.LocalLocation, out text));
+        Assert.Equal("First draft", text);
+
+        // The user changes the copy, goes back to the sign-in screen (the menu's sign-in, then
+        // back to the server address) and signs in again; the upload of changes checks it in.
+        files.WriteFile(copy.OfflineFilePath, "Second draft");
+        local.LogoutCommand.Execute(null);
+        onBoarding.Back();
+        Assert.IsType<FolderListingViewModel>(SignIn(onBoarding: onBoarding));
+        Obnevio.Mobile.Core.Operation.OfflineOperation.OfflineUploadOperation.UploadFile(offline.GetOfflineEntry(entry));
+        WaitUntil(() => System.Text.Encoding.UTF8.GetString(ServerEntry("report").Edoc) == "Second draft");
       }
       finally
       {

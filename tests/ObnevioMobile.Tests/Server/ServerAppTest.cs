@@ -106,11 +106,12 @@ namespace ObnevioMobile.Tests.Server
 
     /// <summary>
     /// Starts the app and signs in as a user does on the sign-in screen: the server address,
-    /// Next, the user name and password, Next; returns the view model shown after sign-in.
+    /// Next, the user name and password, Next; returns the view model shown after sign-in. Without
+    /// a sign-in screen given, the app is started first.
     /// </summary>
-    protected IMvxViewModel SignIn(string password = Password)
+    protected IMvxViewModel SignIn(string password = Password, OnBoardingViewModel onBoarding = null)
     {
-      var onBoarding = StartApp();
+      onBoarding ??= StartApp();
       onBoarding.ServerUrl = ServerAddress;
       onBoarding.NextCommand.Execute(null);
       WaitUntil(() => onBoarding.CurrentStage == OnBoardingViewModel.LoginInterfaceStage.CredentialInput);

@@ -59,16 +59,20 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// The camera shortcut, tapped while signed out, opens offline access (the local files) and
-    /// then the camera screen, as the widget's view model does.
+    /// then the camera screen, as the widget's view model does; two pictures taken there and
+    /// confirmed open the new document screen (job 24 through the camera view).
     /// </summary>
     [Fact]
-    public void CameraShortcutOpensTheCameraScreenSignedOut()
+    public void CameraShortcutOpensTheCameraScreenSignedOutWhosePicturesGoToANewDocument()
     {
-      var (output, error) = Launch("--widget", "add_camera");
+      var (output, error) = Launch("--widget", "add_camera", "--click", "takePictureButton", "--click", "takePictureButton", "--click", "pictureCountLayout");
       var tapped = output.IndexOf("Tapped the shortcut add_camera", StringComparison.Ordinal);
       Assert.True(tapped > 0, output);
       Assert.Contains("LocalFileListingView", output.Substring(0, tapped));
       Assert.Contains("Shown: activity CameraView, fragment none, view model CameraViewModel", output.Substring(tapped));
+      // The camera screen's button takes a picture from the camera stand-in each time; the count confirms them.
+      Assert.Contains("CameraViewModel.Count: 1 -> 2", output);
+      Assert.EndsWith("Shown: activity NewDocumentView, fragment none, view model NewDocumentViewModel", output.TrimEnd());
       Assert.DoesNotContain("Exception", output + error);
     }
 
