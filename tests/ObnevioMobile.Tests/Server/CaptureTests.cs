@@ -333,7 +333,7 @@ namespace ObnevioMobile.Tests.Server
       {
         // Signing out ends when the app closes its screens, back to the sign-in screen.
         int closed = 0;
-        var token = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ClearContentViewMessage>(m => Interlocked.Increment(ref closed), MvxReference.Strong);
+        Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ClearContentViewMessage>(m => Interlocked.Increment(ref closed), MvxReference.Strong);
         listing.LogoutCommand.Execute(null);
         WaitUntil(() => closed > 0 && !Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn);
         // Signed out, offline access lists the copy, and it opens.
@@ -361,6 +361,10 @@ namespace ObnevioMobile.Tests.Server
         files.WriteFile(copy.OfflineFilePath, "Second draft");
         local.LogoutCommand.Execute(null);
         onBoarding.Back();
+        // Going back cancels the sign-in that ended: the app signs out of it and clears the
+        // selection once the reply is in, before the user types the address again.
+        WaitForReplies();
+        Thread.Sleep(500);
         Assert.IsType<FolderListingViewModel>(SignIn(onBoarding: onBoarding));
         Obnevio.Mobile.Core.Operation.OfflineOperation.OfflineUploadOperation.UploadFile(offline.GetOfflineEntry(entry));
         WaitUntil(() => System.Text.Encoding.UTF8.GetString(ServerEntry("report").Edoc) == "Second draft");

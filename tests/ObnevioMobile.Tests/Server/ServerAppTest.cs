@@ -123,6 +123,12 @@ namespace ObnevioMobile.Tests.Server
       return Shown.Last();
     }
 
+    /// <summary>Waits until the app's requests in flight have their replies (ten seconds at most).</summary>
+    protected void WaitForReplies()
+    {
+      _transport.WaitForReplies(TimeSpan.FromSeconds(10));
+    }
+
     /// <summary>Runs the app start, which shows the sign-in screen; returns its view model.</summary>
     protected OnBoardingViewModel StartApp()
     {

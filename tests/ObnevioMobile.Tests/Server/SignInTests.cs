@@ -124,9 +124,11 @@ namespace ObnevioMobile.Tests.Server
 
       try
       {
+        int closed = 0;
+        Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ClearContentViewMessage>(m => Interlocked.Increment(ref closed), MvxReference.Strong);
         listing.LogoutCommand.Execute(null);
-        // The RWS state is the last the sign-out clears.
-        WaitUntil(() => !rws.IsDoingCisUpload);
+        // The RWS state is the last the sign-out clears; it ends when the app closes its screens.
+        WaitUntil(() => !rws.IsDoingCisUpload && closed > 0);
       }
       finally
       {
