@@ -7,9 +7,7 @@ using System.Threading;
 using MvvmCross;
 using MvvmCross.Plugin.File;
 using MvvmCross.Plugin.Location;
-using MvvmCross.Plugin.Messenger;
 using MvvmCross.Plugin.WebBrowser;
-using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
@@ -331,11 +329,8 @@ namespace ObnevioMobile.Tests.Server
       Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult());
       try
       {
-        // Signing out ends when the app closes its screens, back to the sign-in screen.
-        int closed = 0;
-        Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ClearContentViewMessage>(m => Interlocked.Increment(ref closed), MvxReference.Strong);
-        listing.LogoutCommand.Execute(null);
-        WaitUntil(() => closed > 0 && !Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn);
+        SignOut(listing.LogoutCommand);
+        Assert.False(Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn);
         // Signed out, offline access lists the copy, and it opens.
         var onBoarding = ShownLast<OnBoardingViewModel>();
         int before = Shown.Count;

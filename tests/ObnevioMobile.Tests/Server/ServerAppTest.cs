@@ -6,8 +6,10 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using MvvmCross;
+using MvvmCross.Plugin.Messenger;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
+using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Operation;
@@ -121,6 +123,20 @@ namespace ObnevioMobile.Tests.Server
       onBoarding.NextCommand.Execute(null);
       WaitUntil(() => Shown.Count > before);
       return Shown.Last();
+    }
+
+    /// <summary>
+    /// Runs a screen's sign-out command (its confirmation answered by the test) and waits until
+    /// the app has signed out and closed its screens, back to the sign-in screen.
+    /// </summary>
+    protected void SignOut(System.Windows.Input.ICommand logoutCommand)
+    {
+      int closed = 0;
+      using (Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ClearContentViewMessage>(m => Interlocked.Increment(ref closed), MvxReference.Strong))
+      {
+        logoutCommand.Execute(null);
+        WaitUntil(() => closed > 0);
+      }
     }
 
     /// <summary>Waits until the app's requests in flight have their replies (ten seconds at most).</summary>

@@ -124,11 +124,9 @@ namespace ObnevioMobile.Tests.Server
 
       try
       {
-        int closed = 0;
-        Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<ClearContentViewMessage>(m => Interlocked.Increment(ref closed), MvxReference.Strong);
-        listing.LogoutCommand.Execute(null);
-        // The RWS state is the last the sign-out clears; it ends when the app closes its screens.
-        WaitUntil(() => !rws.IsDoingCisUpload && closed > 0);
+        SignOut(listing.LogoutCommand);
+        // The RWS state is the last the sign-out clears.
+        WaitUntil(() => !rws.IsDoingCisUpload);
       }
       finally
       {
