@@ -411,7 +411,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing
 
         protected virtual void CancelOnFlightDownloadingWebServices()
         {
-            foreach (var webService in WebServices)
+            // A copy is walked: the calls' callbacks remove them from the list meanwhile.
+            foreach (var webService in WebServices.ToList())
             {
                 webService.Cancel();
             }
