@@ -262,6 +262,8 @@ namespace ObnevioMobile.Tests.Server
       var forms = OpenFormsList(Definitions.Replace("\"name\": \"Leave request\",", "\"name\": \"Leave request\", \"autoOffline\": true,"));
       var offline = Mvx.IoCProvider.Resolve<IOfflineFormManager>();
       var formsUrl = Mvx.IoCProvider.Resolve<IUserSettingsManager>().FormUrl;
+      // The sync the sign-in starts ends first (its toast), as a user sees before choosing.
+      WaitUntil(() => Dialogs.Log.ToArray().Contains("toast: UI_SYNC_DONE"));
       Assert.True(forms.CanMakeOfflineFor(forms[0]));
       // Where offline copies go, asked once: the device, not an SD card.
       Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult { IsCanceled = true });
