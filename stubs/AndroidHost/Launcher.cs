@@ -66,7 +66,7 @@ namespace AndroidHost
 
         /// <summary>
         /// Installs the app under the package its manifest names, starts the launcher activity and
-        /// waits (at most the timeout) until a view model is shown.
+        /// waits (at most the timeout) until a view model is shown and the screen has settled.
         /// </summary>
         public static Shown Launch(TimeSpan timeout)
         {
@@ -84,7 +84,9 @@ namespace AndroidHost
             {
                 Thread.Sleep(50);
             }
-            return shown;
+            // What the app does on its own at the start (a remembered sign-in) ends before the user acts.
+            Settle(() => { }, null);
+            return Current();
         }
 
         /// <summary>Types the text into the shown screen's text field of that layout id, as a user would.</summary>

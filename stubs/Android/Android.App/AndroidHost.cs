@@ -35,6 +35,9 @@ namespace Android.App
             }
         }
 
+        /// <summary>Where the device's key store keeps the app's keys: beside its data folder, as long as the app is installed.</summary>
+        public static string KeyStoreFolder => Path.Combine (Path.GetDirectoryName (DataFolder), "keystore", PackageName);
+
         public static Java.IO.File Folder (params string[] parts)
         {
             string path = DataFolder;

@@ -1,6 +1,7 @@
 // Stands in for Mono.Android's Android.Net.ConnectivityManager, NetworkInfo and ConnectivityType,
-// and Android.Net.Wifi.WifiManager (network state). The host reports itself connected through
-// Wi-Fi when the machine has a network interface up.
+// and Android.Net.Wifi.WifiManager (network state). The device is connected as ANDROID_NETWORK
+// says: `wifi` (the default, when the machine has a network interface up), `mobile` or `none`.
+using System;
 using System.Linq;
 using System.Net.NetworkInformation;
 using Android.Runtime;
@@ -23,15 +24,25 @@ namespace Android.Net
         {
         }
 
+        /// <summary>The connection ANDROID_NETWORK names: mobile, none, else wifi.</summary>
+        internal static string Network {
+            get {
+                var network = Environment.GetEnvironmentVariable ("ANDROID_NETWORK")?.Trim ().ToLowerInvariant ();
+                return network == "mobile" || network == "none" ? network : "wifi";
+            }
+        }
+
         public NetworkInfo ActiveNetworkInfo {
             get {
+                if (Network == "none")
+                    return null;
                 bool up;
                 try {
                     up = NetworkInterface.GetIsNetworkAvailable ();
                 } catch (NetworkInformationException) {
                     up = false;
                 }
-                return up ? new NetworkInfo (ConnectivityType.Wifi, true) : null;
+                return up ? new NetworkInfo (Network == "mobile" ? ConnectivityType.Mobile : ConnectivityType.Wifi, true) : null;
             }
         }
 
@@ -41,7 +52,7 @@ namespace Android.Net
             return new NetworkInfo (networkType, active != null && active.Type == networkType);
         }
 
-        public bool IsActiveNetworkMetered => false;
+        public bool IsActiveNetworkMetered => Network == "mobile";
     }
 
     [Register ("android/net/NetworkInfo", DoNotGenerateAcw = true)]
@@ -74,6 +85,6 @@ namespace Android.Net.Wifi
         {
         }
 
-        public bool IsWifiEnabled => true;
+        public bool IsWifiEnabled => ConnectivityManager.Network == "wifi";
     }
 }

@@ -1,9 +1,12 @@
 // Stands in for Mono.Android's Java.Security.KeyStore (a store of keys and certificates). The
-// "AndroidKeyStore" keeps its keys in memory for the life of the process; "AndroidCAStore" holds the
+// "AndroidKeyStore" keeps its keys as a device does, across starts: a file a key under the host's
+// folder (ANDROID_HOST_DIR/keystore/<package>); "AndroidCAStore" holds the
 // system's trusted CA certificates (those of this machine) and the user's (those the key chain's
 // PKCS#12 brings).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using Android.Runtime;
 
@@ -16,6 +19,7 @@ namespace Java.Security
 
         readonly Dictionary<string, object> entries = new Dictionary<string, object> ();
         bool loaded;
+        string keptIn;
 
         protected KeyStore (string type)
         {
@@ -75,12 +79,54 @@ namespace Java.Security
         {
             if (!loaded && this != AndroidKeyStore)
                 throw new KeyStoreException ("KeyStore not initialized");
+            if (this == AndroidKeyStore)
+                ReadKept ();
         }
+
+        /// <summary>The Android key store's keys are those of the host's key folder (read again when the folder changes).</summary>
+        void ReadKept ()
+        {
+            string folder = Android.App.AndroidHost.KeyStoreFolder;
+            lock (entries) {
+                if (folder == keptIn)
+                    return;
+                keptIn = folder;
+                entries.Clear ();
+                if (!Directory.Exists (folder))
+                    return;
+                foreach (var file in Directory.GetFiles (folder, "*.key")) {
+                    string[] kept = File.ReadAllText (file).Split (' ');
+                    byte[] bytes = Convert.FromBase64String (kept [2]);
+                    string alias = Uri.UnescapeDataString (Path.GetFileNameWithoutExtension (file));
+                    if (kept [0] == "secret") {
+                        entries [alias] = new Javax.Crypto.Spec.SecretKeySpec (bytes, kept [1]);
+                    } else {
+                        var rsa = RSA.Create ();
+                        rsa.ImportPkcs8PrivateKey (bytes, out _);
+                        entries [alias] = new KeyPair (new RsaKey (rsa, false), new RsaKey (rsa, true));
+                    }
+                }
+            }
+        }
+
+        static string KeyFile (string alias) => Path.Combine (Android.App.AndroidHost.KeyStoreFolder, Uri.EscapeDataString (alias) + ".key");
 
         internal void SetKey (string alias, object key)
         {
-            lock (entries)
+            if (this == AndroidKeyStore)
+                ReadKept ();
+            lock (entries) {
                 entries [alias] = key;
+                if (this != AndroidKeyStore)
+                    return;
+                string kept = key is KeyPair pair ? "pair RSA " + Convert.ToBase64String (pair.Private.GetEncoded ())
+                    : key is Javax.Crypto.ISecretKey secret ? "secret " + secret.Algorithm + " " + Convert.ToBase64String (secret.GetEncoded ())
+                    : null;
+                if (kept != null) {
+                    Directory.CreateDirectory (Android.App.AndroidHost.KeyStoreFolder);
+                    File.WriteAllText (KeyFile (alias), kept);
+                }
+            }
         }
 
         public bool IsKeyEntry (string alias)
@@ -130,8 +176,11 @@ namespace Java.Security
         public void DeleteEntry (string alias)
         {
             EnsureLoaded ();
-            lock (entries)
+            lock (entries) {
                 entries.Remove (alias);
+                if (this == AndroidKeyStore)
+                    File.Delete (KeyFile (alias));
+            }
         }
 
         public IList<string> Aliases ()
