@@ -3,8 +3,9 @@
 // the manifest says on a device), starts it with the MAIN/LAUNCHER intent and waits until the app
 // has shown its first screen. Everything after that is the app's own code on the Android and
 // MvvmCross stand-ins. Type, Click and ClickItem then act on the shown screen's views as a user
-// would; Widget, Push and OpenNotification do what the home screen, the cloud messaging service
-// and the status bar do; Rows tells what the shown lists show.
+// would, WebType and WebSubmit on the shown web view's page; Widget, Push and OpenNotification do
+// what the home screen, the cloud messaging service and the status bar do; Rows tells what the
+// shown lists show.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -158,6 +159,54 @@ namespace AndroidHost
             return Settle(() => Application.Context.StartActivity(intent), "Tapped the shortcut " + data);
         }
 
+        /// <summary>
+        /// Opens a link or a file in the app as another app on the device does: a VIEW intent with
+        /// the link (a file's path goes as its content URI with its MIME type) to the activity whose
+        /// intent filter takes it; then waits until the screen has settled.
+        /// </summary>
+        public static string View(string target)
+        {
+            var intent = new Intent(Intent.ActionView);
+            if (System.IO.File.Exists(target))
+            {
+                intent.SetDataAndType(Android.Provider.DeviceDocuments.UriOf(target), Android.Provider.DeviceDocuments.MimeTypeOf(target));
+                intent.AddFlags(ActivityFlags.GrantReadUriPermission);
+            }
+            else
+            {
+                intent.SetData(Android.Net.Uri.Parse(target));
+            }
+            return StartFromOtherApp(intent, "Viewed " + intent.Data);
+        }
+
+        /// <summary>
+        /// Shares a file with the app as another app on the device does: a SEND intent of the file's
+        /// MIME type with its content URI as the stream, to the activity whose intent filter takes
+        /// it; then waits until the screen has settled.
+        /// </summary>
+        public static string Send(string file)
+        {
+            if (!System.IO.File.Exists(file))
+            {
+                throw new ArgumentException("No file " + file);
+            }
+            var intent = new Intent(Intent.ActionSend);
+            intent.SetType(Android.Provider.DeviceDocuments.MimeTypeOf(file));
+            intent.PutExtra(Intent.ExtraStream, Android.Provider.DeviceDocuments.UriOf(file));
+            intent.AddFlags(ActivityFlags.GrantReadUriPermission);
+            return StartFromOtherApp(intent, "Shared " + file + " as " + intent.Type);
+        }
+
+        private static string StartFromOtherApp(Intent intent, string done)
+        {
+            intent.AddFlags(ActivityFlags.NewTask);
+            if (Application.Context.PackageManager.QueryIntentActivities(intent, 0).Count == 0)
+            {
+                throw new ArgumentException("No activity of the app takes " + intent);
+            }
+            return Settle(() => Application.Context.StartActivity(intent), done);
+        }
+
         /// <summary>Delivers a push with that data to the app's messaging service, as the cloud messaging service does.</summary>
         public static string Push(IDictionary<string, string> data)
         {
@@ -177,6 +226,48 @@ namespace AndroidHost
             var newest = manager.GetActiveNotifications().LastOrDefault() ?? throw new ArgumentException("No notification is shown");
             var content = newest.Notification.ContentIntent ?? throw new ArgumentException("The notification " + newest.Id + " has no content intent");
             return Settle(content.Send, "Opened the notification " + newest.Id);
+        }
+
+        /// <summary>Sets the input (by name or id) of the page the shown web view holds, as a user typing into it does; a file input takes a path.</summary>
+        public static string WebType(string input, string text)
+        {
+            var webView = ShownWebView();
+            return Act(() => webView.TypeIntoPage(input, text), "Typed \"" + text + "\" into the page's " + input);
+        }
+
+        /// <summary>Submits the form of the page the shown web view holds, as its submit button does; then waits until the screen has settled.</summary>
+        public static string WebSubmit()
+        {
+            var webView = ShownWebView();
+            string action = null;
+            return Settle(() => action = webView.SubmitPage(), "Submitted the page's form") + " to " + action;
+        }
+
+        private static Android.Webkit.WebView ShownWebView()
+        {
+            var shown = Current();
+            var root = shown.Fragment?.View ?? shown.Activity?.Window?.DecorView;
+            return Find<Android.Webkit.WebView>(root) ?? throw new ArgumentException("No web view on the screen");
+        }
+
+        private static T Find<T>(View view) where T : View
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+            {
+                return null;
+            }
+            if (view is T found)
+            {
+                return found;
+            }
+            for (var i = 0; view is ViewGroup group && i < group.ChildCount; i++)
+            {
+                if (Find<T>(group.GetChildAt(i)) is T inner)
+                {
+                    return inner;
+                }
+            }
+            return null;
         }
 
         /// <summary>Does the action and waits until what is shown has stayed the same for a second (at most 15).</summary>

@@ -3,8 +3,10 @@
 // named by their layout ids, in the order given: `--type <id>=<text>` sets a text field's text,
 // `--click <id>` clicks a view, `--click-item <list id>=<position>` taps a list's row,
 // `--widget <data>` taps the app's launcher shortcut of that data (add_camera, …),
+// `--view <link or file>` and `--send <file>` open a link or a file in the app as another app does,
 // `--push <key>=<value>` delivers a push with that data pair to the app's messaging service,
-// `--open-notification` opens the newest notification of the status bar; after each
+// `--open-notification` opens the newest notification of the status bar, `--web-type <input>=<text>`
+// sets an input of the shown web view's page and `--web-submit` submits its form; after each
 // it prints the view-model properties that changed, what is shown and the shown lists' rows.
 using System;
 using System.Collections.Generic;
@@ -25,9 +27,9 @@ namespace AndroidHost
             {
                 for (var i = 0; i < args.Length; i += 2)
                 {
-                    if (args[i] == "--open-notification")
+                    if (args[i] == "--open-notification" || args[i] == "--web-submit")
                     {
-                        Console.WriteLine(Launcher.OpenNotification());
+                        Console.WriteLine(args[i] == "--web-submit" ? Launcher.WebSubmit() : Launcher.OpenNotification());
                         Console.WriteLine("Shown: " + Launcher.Current() + Launcher.Rows());
                         i--;
                         continue;
@@ -45,6 +47,16 @@ namespace AndroidHost
                         case "--click-item":
                             var at = value.IndexOf('=');
                             Console.WriteLine(at < 0 || !int.TryParse(value.Substring(at + 1), out var position) ? throw new ArgumentException("--click-item needs <list id>=<position>") : Launcher.ClickItem(value.Substring(0, at), position));
+                            break;
+                        case "--web-type":
+                            var set = value.IndexOf('=');
+                            Console.WriteLine(set < 0 ? throw new ArgumentException("--web-type needs <input>=<text>") : Launcher.WebType(value.Substring(0, set), value.Substring(set + 1)));
+                            break;
+                        case "--view":
+                            Console.WriteLine(Launcher.View(value));
+                            break;
+                        case "--send":
+                            Console.WriteLine(Launcher.Send(value));
                             break;
                         case "--widget":
                             Console.WriteLine(Launcher.Widget(value));

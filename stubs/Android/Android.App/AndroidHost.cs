@@ -244,16 +244,28 @@ namespace Android.App
             return found;
         }
 
-        /// <summary>An intent filter of the type lists the intent's action and, when it names a data scheme (and host), the intent's data has it.</summary>
+        /// <summary>
+        /// An intent filter of the type lists the intent's action and, when it names a data scheme
+        /// (and host), the intent's data has it; when it names a MIME type, the intent's type
+        /// matches it (`*/*`, `image/*`).
+        /// </summary>
         static bool Takes (Type type, Intent intent)
         {
             var data = intent.Data;
             foreach (IntentFilterAttribute filter in Attribute.GetCustomAttributes (type, typeof (IntentFilterAttribute), false))
                 if (filter.Actions != null && Array.IndexOf (filter.Actions, intent.Action) >= 0
                     && (filter.DataScheme == null || (data != null && string.Equals (filter.DataScheme, data.Scheme, StringComparison.OrdinalIgnoreCase)))
-                    && (filter.DataHost == null || (data != null && string.Equals (filter.DataHost, data.Host, StringComparison.OrdinalIgnoreCase))))
+                    && (filter.DataHost == null || (data != null && string.Equals (filter.DataHost, data.Host, StringComparison.OrdinalIgnoreCase)))
+                    && (filter.DataMimeType == null || (intent.Type != null && MimeMatches (filter.DataMimeType, intent.Type))))
                     return true;
             return false;
+        }
+
+        static bool MimeMatches (string pattern, string type)
+        {
+            if (pattern == "*/*" || string.Equals (pattern, type, StringComparison.OrdinalIgnoreCase))
+                return true;
+            return pattern.EndsWith ("/*", StringComparison.Ordinal) && type.StartsWith (pattern.Substring (0, pattern.Length - 1), StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>The receivers the app's manifest declares whose intent filter takes the intent.</summary>

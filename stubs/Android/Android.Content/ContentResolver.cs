@@ -1,7 +1,8 @@
 // Stands in for Mono.Android's Android.Content.ContentResolver, ContentValues and
 // Android.Database.ICursor (access to content providers). Plain: file: URIs open the file; the
-// media provider's images are those of the host's pictures folder (MediaLibrary); no other
-// content provider is installed.
+// media provider's images are those of the host's pictures folder (MediaLibrary); the documents
+// provider's documents are the files other apps share (DeviceDocuments); no other content provider
+// is installed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,6 +42,8 @@ namespace Android.Content
                 return uri.Path;
             if (Android.Provider.MediaLibrary.IsImages (uri))
                 return Android.Provider.MediaLibrary.PathOf (uri);
+            if (Android.Provider.DeviceDocuments.PathOf (uri) is string document)
+                return document;
             if (uri.Scheme == SchemeContent && uri.Authority != null && uri.Authority.StartsWith (Android.App.AndroidHost.PackageName, StringComparison.Ordinal)) {
                 var segments = uri.PathSegments;
                 if (segments.Count > 1 && segments [0] == "root")
@@ -74,8 +77,9 @@ namespace Android.Content
         }
 
         /// <summary>
-        /// The media provider answers with the host's pictures (no videos or sounds); a file the
-        /// resolver can reach gives one row with its display name, size and type; any
+        /// The media provider answers with the host's pictures (no videos or sounds); a document
+        /// with the document's columns; a file the resolver can reach gives one row with its
+        /// display name, size and type; any
         /// other provider is not installed, so there is no cursor.
         /// </summary>
         public ICursor Query (Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
@@ -87,6 +91,8 @@ namespace Android.Content
             string path = uri == null ? null : FileOf (uri);
             if (path == null || !File.Exists (path))
                 return null;
+            if (uri.Authority == Android.Provider.DeviceDocuments.Authority)
+                return Android.Provider.DeviceDocuments.Query (path, projection);
             var all = new [] { "_display_name", "_size", "mime_type", "_data", "date_modified" };
             var columns = projection ?? all;
             var row = new object [columns.Length];

@@ -61,10 +61,11 @@ namespace Android.Net
             public override string Authority => parsed?.Authority;
             public override IList<string> PathSegments {
                 get {
+                    // Split where the encoded path has a '/', then decode each segment (an encoded '/' stays in its segment).
                     var segments = new List<string> ();
-                    foreach (var part in (Path ?? string.Empty).Split ('/'))
+                    foreach (var part in (parsed != null ? parsed.AbsolutePath : Path ?? string.Empty).Split ('/'))
                         if (part.Length > 0)
-                            segments.Add (part);
+                            segments.Add (parsed != null ? System.Uri.UnescapeDataString (part) : part);
                     return segments;
                 }
             }

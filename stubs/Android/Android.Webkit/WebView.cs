@@ -1,11 +1,13 @@
 // Stands in for Mono.Android's Android.Webkit.WebView, WebSettings, WebViewClient, WebChromeClient and
-// their helper types (an embedded browser). Plain: no page is fetched or rendered and no script
-// runs. Loading a URL or data records it in the history and, as a device does once the caller has
-// returned, tells the clients that the page started and finished; a script evaluation answers
-// "null"; script bridges are kept by name.
+// their helper types (an embedded browser). No page is rendered and no script runs. Loading a URL
+// or data records it in the history, loads the page as WebPage does (the client may intercept it
+// or take a redirect over) once the caller has returned, as a device does, and tells the clients
+// that the page started and finished (or the error); a script evaluation answers "null"; script
+// bridges are kept by name. TypeIntoPage and SubmitPage are what a user does on the page's form.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
 using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
@@ -74,18 +76,20 @@ namespace Android.Webkit
     /// <summary>A request the web view reports to its client.</summary>
     internal sealed class PlainWebResourceRequest : Java.Lang.Object, IWebResourceRequest
     {
-        public PlainWebResourceRequest (string url, bool mainFrame)
+        public PlainWebResourceRequest (string url, bool mainFrame, string method = "GET", bool redirect = false)
         {
             Url = Android.Net.Uri.Parse (url);
             IsForMainFrame = mainFrame;
+            Method = method;
+            IsRedirect = redirect;
         }
 
         public Android.Net.Uri Url { get; }
         public bool IsForMainFrame { get; }
         public bool HasGesture => false;
-        public string Method => "GET";
+        public string Method { get; }
         public IDictionary<string, string> RequestHeaders { get; } = new Dictionary<string, string> ();
-        public bool IsRedirect => false;
+        public bool IsRedirect { get; }
     }
 
     [Register ("android/webkit/WebResourceError", DoNotGenerateAcw = true)]
@@ -383,13 +387,16 @@ namespace Android.Webkit
         public void AddJavascriptInterface (Java.Lang.Object @object, string name) => bridges [name] = @object;
         public void RemoveJavascriptInterface (string name) => bridges.Remove (name);
 
-        public void LoadUrl (string url) => Navigate (url);
-        public void LoadUrl (string url, IDictionary<string, string> additionalHttpHeaders) => Navigate (url);
-        public void PostUrl (string url, byte[] postData) => Navigate (url);
-        public void LoadData (string data, string mimeType, string encoding) => Navigate ("data:" + mimeType + "," + data);
-        public void LoadDataWithBaseURL (string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Navigate (historyUrl ?? baseUrl ?? "about:blank");
+        public void LoadUrl (string url) => Navigate (url, null, null);
+        public void LoadUrl (string url, IDictionary<string, string> additionalHttpHeaders) => Navigate (url, null, additionalHttpHeaders);
+        public void PostUrl (string url, byte[] postData) => Navigate (url, new ByteArrayContent (postData ?? new byte [0]), null);
+        public void LoadData (string data, string mimeType, string encoding) => Navigate ("data:" + mimeType + "," + data, null, null, data);
+        public void LoadDataWithBaseURL (string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Navigate (historyUrl ?? baseUrl ?? "about:blank", null, null, data);
 
-        void Navigate (string url)
+        WebPage page;
+        int loads;
+
+        void Navigate (string url, HttpContent post, IDictionary<string, string> headers, string data = null)
         {
             if (url != null && url.StartsWith ("javascript:", StringComparison.OrdinalIgnoreCase))
                 return;
@@ -397,7 +404,41 @@ namespace Android.Webkit
                 history.RemoveRange (current + 1, history.Count - current - 1);
             history.Add (url);
             current = history.Count - 1;
-            new Android.OS.Handler ().PostDelayed (() => ReportLoad (url), 50);
+            Load (url, post, headers, data);
+        }
+
+        /// <summary>Loads the page once the caller has returned; a newer load drops this one's result.</summary>
+        void Load (string url, HttpContent post, IDictionary<string, string> headers, string data = null)
+        {
+            int load = System.Threading.Interlocked.Increment (ref loads);
+            int entry = current;
+            new Android.OS.Handler ().PostDelayed (() => {
+                WebPage loaded;
+                try {
+                    loaded = data != null ? WebPage.Of (url, data) : WebPage.Load (this, url, post, headers);
+                } catch (WebPageException e) {
+                    if (load != loads)
+                        return;
+                    WebViewClient.OnReceivedError (this, e.Request, e.Error);
+                    ReportLoad (url);
+                    return;
+                }
+                if (load != loads)
+                    return;
+                if (loaded == null) {
+                    // The client took the load over: it leaves no history entry.
+                    if (entry == current && entry == history.Count - 1) {
+                        history.RemoveAt (entry);
+                        current--;
+                    }
+                    return;
+                }
+                if (entry < history.Count)
+                    history [entry] = loaded.Url;
+                page = loaded;
+                Title = loaded.Title;
+                ReportLoad (loaded.Url);
+            }, 50);
         }
 
         void ReportLoad (string url)
@@ -409,6 +450,20 @@ namespace Android.Webkit
             WebViewClient.OnPageFinished (this, url);
         }
 
+        /// <summary>The host's part (not Android's): sets an input of the shown page's form, as a user typing into it does.</summary>
+        public void TypeIntoPage (string input, string text)
+        {
+            (page ?? throw new ArgumentException ("The web view shows no page")).Type (input, text);
+        }
+
+        /// <summary>The host's part (not Android's): submits the shown page's form, as a user pressing its submit button does; its reply loads here.</summary>
+        public string SubmitPage ()
+        {
+            var (url, post) = (page ?? throw new ArgumentException ("The web view shows no page")).Submission ();
+            Navigate (url, post, null);
+            return url;
+        }
+
         public void EvaluateJavascript (string script, IValueCallback resultCallback)
         {
             resultCallback?.OnReceiveValue (new Java.Lang.String ("null"));
@@ -417,9 +472,9 @@ namespace Android.Webkit
         public bool CanGoBack () => current > 0;
         public bool CanGoForward () => current < history.Count - 1;
         public bool CanGoBackOrForward (int steps) => current + steps >= 0 && current + steps < history.Count;
-        public void GoBack () { if (CanGoBack ()) ReportLoad (history [--current]); }
-        public void GoForward () { if (CanGoForward ()) ReportLoad (history [++current]); }
-        public void Reload () { if (current >= 0) ReportLoad (history [current]); }
+        public void GoBack () { if (CanGoBack ()) Load (history [--current], null, null); }
+        public void GoForward () { if (CanGoForward ()) Load (history [++current], null, null); }
+        public void Reload () { if (current >= 0) Load (history [current], null, null); }
         public void StopLoading () { }
         public void ClearHistory () { if (current >= 0) { string url = history [current]; history.Clear (); history.Add (url); current = 0; } }
         public void ClearCache (bool includeDiskFiles) { }

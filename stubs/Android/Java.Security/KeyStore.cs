@@ -124,7 +124,9 @@ namespace Java.Security
                     : null;
                 if (kept != null) {
                     Directory.CreateDirectory (Android.App.AndroidHost.KeyStoreFolder);
-                    File.WriteAllText (KeyFile (alias), kept);
+                    string written = KeyFile (alias) + "." + Guid.NewGuid ().ToString ("N");
+                    File.WriteAllText (written, kept);
+                    File.Move (written, KeyFile (alias), true);
                 }
             }
         }
