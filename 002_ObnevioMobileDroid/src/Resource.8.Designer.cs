@@ -2124,6 +2124,159 @@ namespace Obnevio.Mobile.Droid {
 
       // aapt resource value: 0x7f080627
       public const int wv_first_hits = 2131232295;
+
+      // aapt resource value: 0x7f080628
+      public const int albumListCancel = 2131232296;
+
+      // aapt resource value: 0x7f080629
+      public const int albumListConfirm = 2131232297;
+
+      // aapt resource value: 0x7f08062a
+      public const int albumListTitle = 2131232298;
+
+      // aapt resource value: 0x7f08062b
+      public const int audioRecorderStop = 2131232299;
+
+      // aapt resource value: 0x7f08062c
+      public const int audioRecorderToggle = 2131232300;
+
+      // aapt resource value: 0x7f08062d
+      public const int audit_comment_text = 2131232301;
+
+      // aapt resource value: 0x7f08062e
+      public const int audit_reason_text = 2131232302;
+
+      // aapt resource value: 0x7f08062f
+      public const int briefcaseBrowse = 2131232303;
+
+      // aapt resource value: 0x7f080630
+      public const int briefcaseFolderPath = 2131232304;
+
+      // aapt resource value: 0x7f080631
+      public const int briefcaseMerge = 2131232305;
+
+      // aapt resource value: 0x7f080632
+      public const int briefcaseVolume = 2131232306;
+
+      // aapt resource value: 0x7f080633
+      public const int cameraBottomBar = 2131232307;
+
+      // aapt resource value: 0x7f080634
+      public const int cameraTopBar = 2131232308;
+
+      // aapt resource value: 0x7f080635
+      public const int editText_newSearchName = 2131232309;
+
+      // aapt resource value: 0x7f080636
+      public const int folderListingContent = 2131232310;
+
+      // aapt resource value: 0x7f080637
+      public const int imgAddCamera = 2131232311;
+
+      // aapt resource value: 0x7f080638
+      public const int imgAddNote = 2131232312;
+
+      // aapt resource value: 0x7f080639
+      public const int imgAddPhoto = 2131232313;
+
+      // aapt resource value: 0x7f08063a
+      public const int libraryMoreButton = 2131232314;
+
+      // aapt resource value: 0x7f08063b
+      public const int locationName = 2131232315;
+
+      // aapt resource value: 0x7f08063c
+      public const int locationRow = 2131232316;
+
+      // aapt resource value: 0x7f08063d
+      public const int locationVolumeConfirm = 2131232317;
+
+      // aapt resource value: 0x7f08063e
+      public const int locationVolumeTitle = 2131232318;
+
+      // aapt resource value: 0x7f08063f
+      public const int newDocumentLocation = 2131232319;
+
+      // aapt resource value: 0x7f080640
+      public const int newDocumentMetadata = 2131232320;
+
+      // aapt resource value: 0x7f080641
+      public const int newDocumentOptions = 2131232321;
+
+      // aapt resource value: 0x7f080642
+      public const int newDocumentProfile = 2131232322;
+
+      // aapt resource value: 0x7f080643
+      public const int newDocumentToolbar = 2131232323;
+
+      // aapt resource value: 0x7f080644
+      public const int photoListCancel = 2131232324;
+
+      // aapt resource value: 0x7f080645
+      public const int photoListConfirm = 2131232325;
+
+      // aapt resource value: 0x7f080646
+      public const int photoListTitle = 2131232326;
+
+      // aapt resource value: 0x7f080647
+      public const int photoPreviewConfirm = 2131232327;
+
+      // aapt resource value: 0x7f080648
+      public const int pictureCount = 2131232328;
+
+      // aapt resource value: 0x7f080649
+      public const int profileAutoCropRow = 2131232329;
+
+      // aapt resource value: 0x7f08064a
+      public const int profileAutoCropValue = 2131232330;
+
+      // aapt resource value: 0x7f08064b
+      public const int profileBlurDetectionRow = 2131232331;
+
+      // aapt resource value: 0x7f08064c
+      public const int profileBlurDetectionValue = 2131232332;
+
+      // aapt resource value: 0x7f08064d
+      public const int profileCancel = 2131232333;
+
+      // aapt resource value: 0x7f08064e
+      public const int profileColorConversionRow = 2131232334;
+
+      // aapt resource value: 0x7f08064f
+      public const int profileColorConversionValue = 2131232335;
+
+      // aapt resource value: 0x7f080650
+      public const int profileCompressionRow = 2131232336;
+
+      // aapt resource value: 0x7f080651
+      public const int profileCompressionValue = 2131232337;
+
+      // aapt resource value: 0x7f080652
+      public const int profileDelete = 2131232338;
+
+      // aapt resource value: 0x7f080653
+      public const int profileGenerateTextRow = 2131232339;
+
+      // aapt resource value: 0x7f080654
+      public const int profileGenerateTextValue = 2131232340;
+
+      // aapt resource value: 0x7f080655
+      public const int profileProfileRow = 2131232341;
+
+      // aapt resource value: 0x7f080656
+      public const int profileProfileValue = 2131232342;
+
+      // aapt resource value: 0x7f080657
+      public const int profileSave = 2131232343;
+
+      // aapt resource value: 0x7f080658
+      public const int uploadsPauseToggle = 2131232344;
+
+      // aapt resource value: 0x7f080659
+      public const int volumeName = 2131232345;
+
+      // aapt resource value: 0x7f08065a
+      public const int volumeRow = 2131232346;
     }
 
     public partial class Layout {

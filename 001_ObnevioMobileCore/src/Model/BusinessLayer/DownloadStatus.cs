@@ -9,6 +9,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
         Running,
         Successful,
         Failed,
-        Downloaded
+        /// <summary>
+        /// The same state as Successful: the listings set Successful when a row's details have
+        /// arrived, the form rows are drawn once it is Downloaded.
+        /// </summary>
+        Downloaded = Successful
     }
 }

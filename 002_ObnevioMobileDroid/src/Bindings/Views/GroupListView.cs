@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
+using MvvmCross.Platforms.Android.Binding.Views;
 
 namespace Obnevio.Mobile.Droid.Bindings.Views
 {
@@ -20,16 +21,19 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
         private SimpleDataSetObserver _observer;
         private FlatGroupAdapter _flatAdapter;
         private System.Collections.IDictionary _itemsSource;
+        private readonly int _itemTemplateId;
 
         public GroupListView(Context context, IAttributeSet attrs)
             : base(context, attrs)
         {
+            _itemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
             Initialize();
         }
 
         public GroupListView(Context context, IAttributeSet attrs, int defStyle)
             : base(context, attrs, defStyle)
         {
+            _itemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs);
             Initialize();
         }
 
@@ -70,6 +74,12 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                 _groupAdapter.RegisterDataSetObserver(_observer);
                 _flatAdapter = new FlatGroupAdapter(_groupAdapter);
                 Adapter = _flatAdapter;
+                // The layout's MvxItemTemplate is the child rows' template of a group adapter that
+                // has none of its own.
+                if (_groupAdapter is MvxExpandableListAdapter templated && templated.ItemTemplateId == 0)
+                {
+                    templated.ItemTemplateId = _itemTemplateId;
+                }
                 if (_itemsSource != null && _groupAdapter is MvxExpandableListAdapter adapter)
                 {
                     adapter.ItemsSource = _itemsSource;

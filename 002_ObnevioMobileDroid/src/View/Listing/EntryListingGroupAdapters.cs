@@ -29,7 +29,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
         public void SelectCheckBoxOnClick(object sender, EventArgs e)
         {
             var parent = ((Button)sender).Parent as RelativeLayout;
-            var checkbox = parent?.FindViewById<CheckBox>(Resource.Id.check_cell);
+            var checkbox = parent?.FindViewById<CheckBox>(Resource.Id.CheckBox);
             if (checkbox != null)
             {
                 // The second argument to ToggleEntrySelection is passed as false in both adapters.
