@@ -96,7 +96,8 @@ namespace RepositoryServer
                 var pageId = call.Arg<string>("strPageId");
                 var note = entry.Annotations.FirstOrDefault(a => a.PageId.ToString() == pageId && a.Id == call.Arg<int>("stickyNoteId"));
                 var history = note?.History.AsEnumerable().Reverse().ToArray() ?? new StickyNoteHistoryEntry[0];
-                return new GetStickyNoteHistoryListingResponse { ResultLength = history.Length, Result = history };
+                // The entries' fields only: their DateString is the client's, formatted through the app's container.
+                return new { ResultLength = history.Length, Result = history.Select(h => new { h.User, h.Date, h.Text }) };
             });
             server.MobilePage("StampImage.aspx", call =>
             {

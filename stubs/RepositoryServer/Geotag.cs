@@ -21,12 +21,13 @@ namespace RepositoryServer
         {
             server.Mobile("Metadata.ashx/SetEntryGeometryPropertyAsGeoPoint", call =>
             {
-                var request = call.ArgsAs<SetEntryGeometryPropertyAsGeoPointRequest>();
-                var entry = call.Session.Repository.Get(request.entryId);
+                // Read by name: the request class's repository default asks the app's container.
+                var entry = call.Session.Repository.Get(call.Arg<int>("entryId"));
                 if (entry.LockedBy != null && entry.LockedBy != call.Session.User.Name || entry.IsCheckedOut && entry.CheckoutOwner != call.Session.User.Name)
                     throw new ServerException("The entry is locked by " + (entry.LockedBy ?? entry.CheckoutOwner) + ". [9011]", 9011);
-                SetPoint(entry, request.y, request.x);
-                entry.GeometryText = string.IsNullOrWhiteSpace(request.text) ? null : request.text;
+                SetPoint(entry, call.Arg<double>("y"), call.Arg<double>("x"));
+                var text = call.Arg<string>("text");
+                entry.GeometryText = string.IsNullOrWhiteSpace(text) ? null : text;
                 return new SetEntryGeometryPropertyAsGeoPointResponse { Success = true };
             });
             server.Mobile("Entry.ashx/GetEntryAncestors", call =>
