@@ -251,7 +251,11 @@ namespace RepositoryServer
                 session = state.NewSession(user, signedIn);
                 call.SetCookie("ASP.NET_SessionId", session.Id);
             }
-            var reply = new LoginToServersResponse { Repositories = new List<LoginToServersResponse.RepositoryDC>(), FormServers = new List<LoginToServersResponse.FormServerDC>() };
+            // The mobile server's own settings (web-service version, cloud import address, …), as
+            // the sign-in to the first repository gives them; the app reads them from the top.
+            var reply = signedIn != null ? JObject.FromObject(LoginReply(session)).ToObject<LoginToServersResponse>() : new LoginToServersResponse { WSVersion = WSVersion };
+            reply.Repositories = new List<LoginToServersResponse.RepositoryDC>();
+            reply.FormServers = new List<LoginToServersResponse.FormServerDC>();
             foreach (var (name, repository) in repositories)
             {
                 var dc = repository != null ? JObject.FromObject(LoginReply(new Session { User = user, Repository = repository })).ToObject<LoginToServersResponse.RepositoryDC>() : new LoginToServersResponse.RepositoryDC();

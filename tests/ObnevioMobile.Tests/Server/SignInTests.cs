@@ -72,6 +72,8 @@ namespace ObnevioMobile.Tests.Server
       var forms = new Uri(Server.BaseAddress, "Forms/");
       Assert.Equal(forms, BaseWebService.FormsServerUri);
       Assert.True(Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn);
+      // The mobile server's version comes with the sign-in to both (the menu and pushes depend on it).
+      Assert.Equal(ConnectionArea.WSVersion, Mvx.IoCProvider.Resolve<IUserSettingsManager>().WSVersion);
       Assert.Same(Server.State.Users[User], Server.State.FormsTickets[HttpService.GetCookie(forms, ".LFFORMSAUTH")]);
     }
 
