@@ -1,6 +1,7 @@
 // Part of the repository server stand-in: new documents from the device (jobs 24-26): a new
 // locked document, pages appended from uploaded images, an electronic file
-// attached, each as a task the client polls through Task.ashx.
+// attached, each as a task the client polls through Task.ashx (the page imports also through
+// ImportStatus.ashx).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +39,7 @@ namespace RepositoryServer
                 var token = call.Arg<string>("token");
                 return token != null && call.State.Tasks.ContainsKey(token) ? token : null;
             });
+            server.Mobile("ImportStatus.ashx/GetImportJobStatuses", call => ImportStatuses(call.State));
             server.Mobile("Document.ashx/GetGenerationParameter", call => new GetGenerationParameterResponse { GenerateImages = false, GenerateTexts = false });
             server.Mobile("Document.ashx/CreateEmptyDocument", call =>
             {
@@ -146,6 +148,24 @@ namespace RepositoryServer
                 document.LockedBy = null;
             var info = new ImportImageStatusExtraInfo { Param = request, Jobstatus = jobs, ParentFolderId = document.ParentId, DocumentName = document.Name, Volume = "DEFAULT" };
             return AddTask(state, null, "Import", info).Token;
+        }
+
+        /// <summary>
+        /// The page imports the server still keeps (their tasks), by document: every page's
+        /// processing and upload state; a document is made before its pages are appended.
+        /// </summary>
+        private static Dictionary<int, ImportJobStatus> ImportStatuses(ServerState state)
+        {
+            var statuses = new Dictionary<int, ImportJobStatus>();
+            foreach (var task in state.Tasks.Values.Where(t => t.OperationType == "Import"))
+            {
+                var info = JsonConvert.DeserializeObject<ImportImageStatusExtraInfo>(task.ExtraInfo);
+                if (!statuses.TryGetValue(info.Param.DocumentId, out var status))
+                    statuses[info.Param.DocumentId] = status = new ImportJobStatus { DocumentCreationComplete = true, PageImageProcessingStatuses = new List<ImageProcessingState>(), PageUploadToLFStatuses = new List<UploadState>() };
+                status.PageImageProcessingStatuses.AddRange(info.Jobstatus.Select(j => j.imageprocessstate));
+                status.PageUploadToLFStatuses.AddRange(info.Jobstatus.Select(j => j.uploadstate));
+            }
+            return statuses;
         }
 
         /// <summary>Makes the file the document's electronic file.</summary>
