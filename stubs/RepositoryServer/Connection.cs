@@ -16,8 +16,6 @@ namespace RepositoryServer
         /// <summary>The web-service version the server reports (the jobs' branches need 10.4.2).</summary>
         public const string WSVersion = "10.4.2";
         public const string ServerVersion = "10.4.0";
-        /// <summary>The version the forms server reports.</summary>
-        public const string FormsVersion = "11.0";
 
         public void Register(Server server)
         {
@@ -36,7 +34,7 @@ namespace RepositoryServer
                 CheckFormsUrl(call, request.formServer);
                 var session = call.State.NewSession(CheckPassword(call.State, request.username, request.password), null);
                 call.SetCookie("ASP.NET_SessionId", session.Id);
-                return FormsReply(call.State, session);
+                return FormsReply(call, session);
             }, anonymous: true);
             server.Mobile("Connection.ashx/LoginToServers", call => LoginToServers(call, call.ArgsAs<LoginToServersRequest>()), anonymous: true);
             server.Mobile("Connection.ashx/IsFormAccountAllowed", call =>
@@ -66,7 +64,7 @@ namespace RepositoryServer
                 if (!string.IsNullOrEmpty(request.password))
                     CheckPassword(call.State, session.User.Name, request.password);
                 call.SetCookie("ASP.NET_SessionId", session.Id);
-                return FormsReply(call.State, session);
+                return FormsReply(call, session);
             }, anonymous: true);
             server.Mobile("Connection.ashx/ChangePassword", call =>
             {
@@ -202,8 +200,9 @@ namespace RepositoryServer
         /// Signs the session in to the forms server: a new forms ticket, which the app keeps as
         /// the .LFFORMSAUTH cookie of the forms address (the session cookie it copies there itself).
         /// </summary>
-        public static LoginToFormsResponse FormsReply(ServerState state, Session session)
+        public static LoginToFormsResponse FormsReply(Call call, Session session)
         {
+            var state = call.State;
             if (session.FormsTicket != null)
                 state.FormsTickets.Remove(session.FormsTicket);
             session.FormsTicket = ServerState.NewToken();
@@ -212,7 +211,7 @@ namespace RepositoryServer
             {
                 LoggedIn = true,
                 AuthCookie = session.FormsTicket,
-                Version = FormsVersion,
+                Version = call.Server.Options.FormsVersion,
                 DisplayName = session.User.Name,
                 FullName = session.User.Name,
                 Email = "",
@@ -267,7 +266,7 @@ namespace RepositoryServer
             foreach (var url in request.formServers ?? new List<string>())
             {
                 var ok = formsOk && SameUrl(url, FormsUrl(call));
-                var dc = ok ? JObject.FromObject(FormsReply(state, session)).ToObject<LoginToServersResponse.FormServerDC>() : new LoginToServersResponse.FormServerDC();
+                var dc = ok ? JObject.FromObject(FormsReply(call, session)).ToObject<LoginToServersResponse.FormServerDC>() : new LoginToServersResponse.FormServerDC();
                 dc.FormServer = url;
                 if (!ok)
                     dc.Errors = new List<Obnevio.Mobile.Core.Model.Error> { ToError(formsRefused ?? new ServerException("The forms server \"" + url + "\" was not found.", 6, "Forms")) };

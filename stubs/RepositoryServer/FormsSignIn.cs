@@ -27,7 +27,7 @@ namespace RepositoryServer
                 else
                     call.ReplyText("<html><head><title>Forms</title></head><body></body></html>", "text/html; charset=utf-8");
             });
-            server.Forms("GET", "Home/About", call => call.ReplyText("<html><head><title>About</title></head><body>Forms Version " + ConnectionArea.FormsVersion + ".0</body></html>", "text/html; charset=utf-8"));
+            server.Forms("GET", "Home/About", call => call.ReplyText("<html><head><title>About</title></head><body>Forms Version " + call.Server.Options.FormsVersion + ".0</body></html>", "text/html; charset=utf-8"));
             server.Forms("GET", "webapi/v1/csrftoken", call =>
             {
                 var token = ServerState.NewToken();

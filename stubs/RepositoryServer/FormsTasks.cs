@@ -205,7 +205,7 @@ namespace RepositoryServer
                 foreach (var field in process.Fields)
                 {
                     if (data.TryGetValue(field.InputName, out var value))
-                        set[field.Name] = new JObject { ["@type"] = field.Type == "number" ? "number" : "text", ["#text"] = value, ["@a_id"] = field.Id.ToString(CultureInfo.InvariantCulture) };
+                        set[field.Name] = new JObject { ["@type"] = field.Type == "number" ? "float" : "text", ["#text"] = value, ["@a_id"] = field.Id.ToString(CultureInfo.InvariantCulture) };
                 }
                 call.ReplyJson(new JObject { ["dataSet"] = set });
             });

@@ -19,6 +19,8 @@ namespace RepositoryServer
         public string Definitions { get; set; }
         /// <summary>Whether the repository list offers the forms server on this listener (--forms).</summary>
         public bool Forms { get; set; }
+        /// <summary>The version the forms server reports (--forms-version); 11.0 without it.</summary>
+        public string FormsVersion { get; set; } = "11.0";
 
         public static ServerOptions Parse(string[] args)
         {
@@ -50,6 +52,9 @@ namespace RepositoryServer
                         break;
                     case "--definitions":
                         options.Definitions = value;
+                        break;
+                    case "--forms-version":
+                        options.FormsVersion = Version.TryParse(value, out _) ? value : throw new ArgumentException("--forms-version takes a version such as 10.2");
                         break;
                     default:
                         throw new ArgumentException("unknown option " + args[i]);
