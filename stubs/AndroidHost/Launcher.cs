@@ -2,10 +2,10 @@
 // names, reads the app's launcher activity from its [Activity(MainLauncher = true)] attribute (what
 // the manifest says on a device), starts it with the MAIN/LAUNCHER intent and waits until the app
 // has shown its first screen. Everything after that is the app's own code on the Android and
-// MvvmCross stand-ins. Type, Click and ClickItem then act on the shown screen's views as a user
-// would, WebType and WebSubmit on the shown web view's page; Widget, Push and OpenNotification do
-// what the home screen, the cloud messaging service and the status bar do; Rows tells what the
-// shown lists show.
+// MvvmCross stand-ins. Type, Click and ClickItem then act on the shown views as a user would (the
+// top dialog's first, then the screen's), WebType and WebSubmit on the shown web view's page;
+// Widget, Push and OpenNotification do what the home screen, the cloud messaging service and the
+// status bar do; Rows tells what the shown dialog and lists show.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -36,10 +36,12 @@ namespace AndroidHost
             public Activity Activity;
             public Fragment Fragment;
             public IMvxViewModel ViewModel;
+            public Dialog Dialog;
 
             public override string ToString()
             {
-                return $"activity {Activity?.GetType().Name ?? "none"}, fragment {Fragment?.GetType().Name ?? "none"}, view model {ViewModel?.GetType().Name ?? "none"}";
+                return $"activity {Activity?.GetType().Name ?? "none"}, fragment {Fragment?.GetType().Name ?? "none"}, view model {ViewModel?.GetType().Name ?? "none"}"
+                    + (Dialog == null ? "" : ", dialog " + DialogName(Dialog));
             }
         }
 
@@ -90,43 +92,113 @@ namespace AndroidHost
             return Current();
         }
 
-        /// <summary>Types the text into the shown screen's text field of that layout id, as a user would.</summary>
-        public static string Type(string idName, string text)
+        /// <summary>Types the text into the shown text field of that name, as a user would.</summary>
+        public static string Type(string name, string text)
         {
-            var field = FindView(idName) as TextView ?? throw new ArgumentException("No text field " + idName + " on the screen");
-            return Act(() => field.Text = text, "Typed \"" + text + "\" into " + idName);
+            var field = FindView(name) as TextView ?? throw new ArgumentException("No text field " + name + " on the screen");
+            return Act(() => field.Text = text, "Typed \"" + text + "\" into " + name);
         }
 
         /// <summary>
-        /// Taps the shown screen's view of that layout id, as a user would: the tap lands on the view
-        /// if it takes clicks, else on the first of its shown views that does, which is pressed
-        /// while it is clicked.
+        /// Taps the shown view of that name, as a user would: the tap lands on the view if it takes
+        /// clicks, else on the first of its shown views that does, else on the nearest view around
+        /// it that does (a list's row, whose item click then runs); that view is pressed while it
+        /// is clicked.
         /// </summary>
-        public static string Click(string idName)
+        public static string Click(string name)
         {
-            var view = FindView(idName) ?? throw new ArgumentException("No view " + idName + " on the screen");
-            var target = Tappable(view) ?? view;
+            var view = FindView(name) ?? throw new ArgumentException("No view " + name + " on the screen");
+            var target = Tappable(view);
+            for (var inner = view; target == null && inner.Parent is View outer; inner = outer)
+            {
+                if (outer is AdapterView || outer is RecyclerView)
+                {
+                    return TapRow((ViewGroup)outer, ((ViewGroup)outer).IndexOfChild(inner), "Clicked " + name);
+                }
+                if (outer.Clickable || outer.HasOnClickListeners)
+                {
+                    target = outer;
+                }
+            }
+            target = target ?? view;
             return Act(() =>
             {
                 target.Pressed = true;
                 target.PerformClick();
                 target.Pressed = false;
-            }, "Clicked " + idName);
+            }, "Clicked " + name);
         }
 
         /// <summary>
-        /// Taps the row at that position of the shown list of that layout id, as a user would: a
-        /// row that takes clicks itself gets the click, else the list's item click runs with the
-        /// row (a recycler view's row, or the first of its views that takes clicks, is clicked).
+        /// Taps a row of the shown list of that name (its layout id's, else the name its rows are
+        /// printed under), as a user would: the row at that position (counted from 0 as shown), or
+        /// the first that shows that text.
         /// </summary>
-        public static string ClickItem(string idName, int position)
+        public static string ClickItem(string listName, string row)
         {
-            var list = FindView(idName) as ViewGroup;
+            var list = FindView(listName) as ViewGroup;
             if (!(list is AdapterView || list is RecyclerView))
             {
-                throw new ArgumentException("No list " + idName + " on the screen");
+                list = ShownLists().FirstOrDefault(l => ListName(l) == listName) ?? throw new ArgumentException("No list " + listName + " on the screen");
             }
-            var row = list.GetChildAt(position) ?? throw new ArgumentException("No row " + position + " in " + idName + " (it shows " + list.ChildCount + ")");
+            var position = int.TryParse(row, out var at) ? at
+                : Enumerable.Range(0, list.ChildCount).FirstOrDefault(i => Texts(list.GetChildAt(i)).Contains(row), -1);
+            if (list.GetChildAt(position) == null)
+            {
+                throw new ArgumentException("No row " + row + " in " + listName + " (it shows " + list.ChildCount + ")");
+            }
+            return TapRow(list, position, "Clicked row " + position + " of " + listName);
+        }
+
+        /// <summary>
+        /// Presses the device's back key, as a user would: its press and release go to the top
+        /// dialog, else to the shown activity (whose own handling, else its OnBackPressed, runs).
+        /// </summary>
+        public static string Back()
+        {
+            var shown = Current();
+            var down = new KeyEvent(KeyEventActions.Down, Keycode.Back);
+            var up = new KeyEvent(KeyEventActions.Up, Keycode.Back);
+            if (shown.Dialog != null)
+            {
+                return Act(() =>
+                {
+                    shown.Dialog.DispatchKeyEvent(down);
+                    shown.Dialog.DispatchKeyEvent(up);
+                }, "Pressed back on the dialog " + DialogName(shown.Dialog));
+            }
+            var activity = shown.Activity ?? throw new ArgumentException("No activity is shown");
+            return Act(() =>
+            {
+                activity.DispatchKeyEvent(down);
+                activity.DispatchKeyEvent(up);
+            }, "Pressed back");
+        }
+
+        /// <summary>
+        /// Presses the keyboard's action key while the text field of that name has the focus, as a
+        /// user would: the field's editor action (its ImeOptions' search, go, done …, else done)
+        /// goes to its listener.
+        /// </summary>
+        public static string EditorAction(string name)
+        {
+            var field = FindView(name) as TextView ?? throw new ArgumentException("No text field " + name + " on the screen");
+            var action = field.ImeOptions & Android.Views.InputMethods.ImeAction.ImeMaskAction;
+            if (action == Android.Views.InputMethods.ImeAction.Unspecified || action == Android.Views.InputMethods.ImeAction.None)
+            {
+                action = Android.Views.InputMethods.ImeAction.Done;
+            }
+            return Act(() => field.OnEditorAction(action), "Pressed the keyboard's " + action + " in " + name);
+        }
+
+        /// <summary>
+        /// Taps the list's row at that position: a row that takes clicks itself gets the click,
+        /// else the list's item click runs with the row (a recycler view's row, or the first of its
+        /// views that takes clicks, is clicked).
+        /// </summary>
+        private static string TapRow(ViewGroup list, int position, string done)
+        {
+            var row = list.GetChildAt(position);
             var target = list is AdapterView && !row.Clickable && !row.HasOnClickListeners ? null : Tappable(row) ?? row;
             return Act(() =>
             {
@@ -141,7 +213,7 @@ namespace AndroidHost
                     adapterView.PerformItemClick(row, position, adapterView.GetItemIdAtPosition(position));
                 }
                 row.Pressed = false;
-            }, "Clicked row " + position + " of " + idName);
+            }, done);
         }
 
         /// <summary>
@@ -285,28 +357,83 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// The rows of each list the shown fragment shows (and its side menu's, while that is
-        /// open), a line a list: its layout id's name, then each row's texts (its shown text views').
+        /// What the top dialog shows (its texts, text fields and buttons, a line), then the rows of
+        /// each list it shows and of each list the screen shows (the fragment's, and its side
+        /// menu's while that is open; the activity's when it shows no fragment), a line a list:
+        /// its name, then each row's texts (its shown text views').
         /// </summary>
         public static string Rows()
         {
-            var fragmentView = Current().Fragment?.View;
-            var roots = new List<View> { fragmentView };
+            var report = new StringBuilder();
+            var dialog = Current().Dialog;
+            if (dialog != null)
+            {
+                report.AppendLine().Append("  dialog ").Append(DialogName(dialog)).Append(": ").Append(string.Join(" ", Describe(dialog.Window.DecorView)));
+            }
+            foreach (var list in ShownLists())
+            {
+                var rows = Enumerable.Range(0, list.ChildCount).Select(i => "\"" + string.Join(" ", Texts(list.GetChildAt(i))) + "\"");
+                report.AppendLine().Append("  rows of ").Append(ListName(list)).Append(": ").Append(string.Join(" | ", rows));
+            }
+            return report.ToString();
+        }
+
+        /// <summary>The lists of the top dialog, then of the screen (see Rows).</summary>
+        private static IEnumerable<ViewGroup> ShownLists()
+        {
+            var shown = Current();
+            var fragmentView = shown.Fragment?.View;
+            var roots = new List<View> { shown.Dialog?.Window.DecorView, fragmentView ?? shown.Activity?.Window.DecorView };
             for (var parent = fragmentView?.Parent; parent != null; parent = parent.Parent)
             {
                 if (parent is SlidingMenuSharp.SlidingMenu menu && menu.IsMenuShowing)
                 {
-                    roots.Insert(0, menu.GetMenu());
+                    roots.Insert(1, menu.GetMenu());
                 }
             }
-            var report = new StringBuilder();
-            foreach (var list in roots.SelectMany(Lists))
+            return roots.SelectMany(Lists);
+        }
+
+        /// <summary>A list's name: its layout id's, else its kind.</summary>
+        private static string ListName(View list)
+        {
+            return IdName(list.Id) ?? list.GetType().Name;
+        }
+
+        private static string IdName(int id)
+        {
+            return typeof(Obnevio.Mobile.Droid.Resource.Id).GetFields().FirstOrDefault(f => f.GetValue(null) is int value && value == id)?.Name;
+        }
+
+        /// <summary>A dialog's name: the dialog fragment's kind that shows it, else its own.</summary>
+        private static string DialogName(Dialog dialog)
+        {
+            var fragments = (Current().Activity as FragmentActivity)?.SupportFragmentManager.Fragments ?? new List<Fragment>();
+            return (fragments.OfType<DialogFragment>().FirstOrDefault(f => f.Dialog == dialog)?.GetType() ?? dialog.GetType()).Name;
+        }
+
+        /// <summary>A view's shown texts as a user sees them: "text", a text field as name="text", a button as [text]; lists aside.</summary>
+        private static IEnumerable<string> Describe(View view)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible || view is AdapterView || view is RecyclerView)
             {
-                var name = typeof(Obnevio.Mobile.Droid.Resource.Id).GetFields().FirstOrDefault(f => f.GetValue(null) is int id && id == list.Id)?.Name ?? list.GetType().Name;
-                var rows = Enumerable.Range(0, list.ChildCount).Select(i => "\"" + string.Join(" ", Texts(list.GetChildAt(i))) + "\"");
-                report.AppendLine().Append("  rows of ").Append(name).Append(": ").Append(string.Join(" | ", rows));
+                yield break;
             }
-            return report.ToString();
+            if (view is EditText field)
+            {
+                yield return (IdName(field.Id) ?? "field") + "=\"" + field.Text + "\"";
+            }
+            else if (view is TextView text && !string.IsNullOrWhiteSpace(text.Text))
+            {
+                yield return view is Button ? "[" + text.Text.Trim() + "]" : "\"" + text.Text.Trim() + "\"";
+            }
+            for (var i = 0; view is ViewGroup group && i < group.ChildCount; i++)
+            {
+                foreach (var inner in Describe(group.GetChildAt(i)))
+                {
+                    yield return inner;
+                }
+            }
         }
 
         private static IEnumerable<ViewGroup> Lists(View view)
@@ -368,25 +495,45 @@ namespace AndroidHost
             return null;
         }
 
-        /// <summary>A view of the shown fragment, else of the screen around it (the activity and its menus), by its layout id's name.</summary>
-        private static View FindView(string idName)
+        /// <summary>
+        /// A shown view by the name a user gives it: its layout id's name, else the text it shows,
+        /// else its content description; looked for in the top dialog, then in the shown fragment,
+        /// then in the screen around it (the activity and its menus).
+        /// </summary>
+        private static View FindView(string name)
         {
-            var field = typeof(Obnevio.Mobile.Droid.Resource.Id).GetField(idName) ?? throw new ArgumentException("No layout id " + idName);
             var shown = Current();
-            var id = (int)field.GetValue(null);
+            var idField = typeof(Obnevio.Mobile.Droid.Resource.Id).GetField(name);
+            var id = idField == null ? 0 : (int)idField.GetValue(null);
             var fragmentView = shown.Fragment?.View;
-            return fragmentView != null ? FindInTree(fragmentView, id) ?? FindInTree(fragmentView.RootView, id) : shown.Activity?.FindViewById(id);
+            foreach (var root in new[] { shown.Dialog?.Window.DecorView, fragmentView, fragmentView?.RootView ?? shown.Activity?.Window.DecorView })
+            {
+                var found = root == null ? null
+                    : (id != 0 ? FindInTree(root, v => v.Id == id, false) : null)
+                    ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name, true)
+                    ?? FindInTree(root, v => v.ContentDescription == name, true);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return fragmentView == null && id != 0 ? shown.Activity?.FindViewById(id) : null;
         }
 
-        private static View FindInTree(View view, int id)
+        /// <summary>The first view of the tree that matches (of its shown views only, if asked).</summary>
+        private static View FindInTree(View view, Func<View, bool> match, bool shownOnly)
         {
-            if (view.Id == id)
+            if (shownOnly && view.Visibility != ViewStates.Visible)
+            {
+                return null;
+            }
+            if (match(view))
             {
                 return view;
             }
             for (var i = 0; view is ViewGroup group && i < group.ChildCount; i++)
             {
-                if (FindInTree(group.GetChildAt(i), id) is View found)
+                if (FindInTree(group.GetChildAt(i), match, shownOnly) is View found)
                 {
                     return found;
                 }
@@ -395,38 +542,44 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Does the action and waits until the shown view model has been quiet for a second (at most
-        /// 15); then tells what was done and each of the view model's plain properties (text, flags,
-        /// numbers, stages) that the action changed, with its value before and after.
+        /// Does the action and waits until the shown view models (the screen's and the top
+        /// dialog's) have been quiet and what is shown has stayed the same for a second (at most
+        /// 15); then tells what was done and each of their plain properties (text, flags, numbers,
+        /// stages) that the action changed, with its value before and after.
         /// </summary>
         private static string Act(Action action, string done)
         {
-            var viewModel = (INotifyPropertyChanged)Current().ViewModel;
-            var before = PlainProperties(viewModel);
+            var shown = Current();
+            var dialogFragment = (Current().Activity as FragmentActivity)?.SupportFragmentManager.Fragments.OfType<DialogFragment>().FirstOrDefault(f => f.Dialog != null && f.Dialog == shown.Dialog);
+            var viewModels = new[] { shown.ViewModel, (dialogFragment as IMvxView)?.ViewModel }.OfType<INotifyPropertyChanged>().ToList();
+            var before = viewModels.Select(PlainProperties).ToList();
             var changes = 0;
             PropertyChangedEventHandler handler = (sender, e) => Interlocked.Increment(ref changes);
-            viewModel.PropertyChanged += handler;
+            viewModels.ForEach(viewModel => viewModel.PropertyChanged += handler);
             try
             {
-                action();
+                Android.OS.Looper.MainLooper.Dispatch(action);
                 var deadline = DateTime.UtcNow.AddSeconds(15);
-                var seen = -1;
-                while (seen != Volatile.Read(ref changes) && DateTime.UtcNow < deadline)
+                var seen = "";
+                for (var now = Volatile.Read(ref changes) + " " + Current(); now != seen && DateTime.UtcNow < deadline; now = Volatile.Read(ref changes) + " " + Current())
                 {
-                    seen = Volatile.Read(ref changes);
+                    seen = now;
                     Thread.Sleep(1000);
                 }
             }
             finally
             {
-                viewModel.PropertyChanged -= handler;
+                viewModels.ForEach(viewModel => viewModel.PropertyChanged -= handler);
             }
             var report = new StringBuilder(done);
-            foreach (var after in PlainProperties(viewModel))
+            for (var i = 0; i < viewModels.Count; i++)
             {
-                if (before.TryGetValue(after.Key, out var old) && old != after.Value)
+                foreach (var after in PlainProperties(viewModels[i]))
                 {
-                    report.AppendLine().Append("  ").Append(viewModel.GetType().Name).Append('.').Append(after.Key).Append(": ").Append(old).Append(" -> ").Append(after.Value);
+                    if (before[i].TryGetValue(after.Key, out var old) && old != after.Value)
+                    {
+                        report.AppendLine().Append("  ").Append(viewModels[i].GetType().Name).Append('.').Append(after.Key).Append(": ").Append(old).Append(" -> ").Append(after.Value);
+                    }
                 }
             }
             return report.ToString();
@@ -455,7 +608,7 @@ namespace AndroidHost
             return values;
         }
 
-        /// <summary>The top activity and the last visible fragment it holds, with the view model on screen.</summary>
+        /// <summary>The top activity and the last visible fragment it holds, with the view model on screen, and the top dialog.</summary>
         public static Shown Current()
         {
             var shown = new Shown();
@@ -469,6 +622,7 @@ namespace AndroidHost
                 shown.Fragment = fragmentActivity.SupportFragmentManager.Fragments.LastOrDefault(f => f.IsVisible);
             }
             shown.ViewModel = (shown.Fragment as IMvxView)?.ViewModel ?? (shown.Activity as IMvxView)?.ViewModel;
+            shown.Dialog = Dialog.Showing.LastOrDefault();
             return shown;
         }
     }

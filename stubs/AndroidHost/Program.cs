@@ -1,13 +1,17 @@
 // The start command: runs the app headless from its launcher activity to its first screen and
-// prints what is shown. Then, as a user would, it can type into and click the shown screen's views,
-// named by their layout ids, in the order given: `--type <id>=<text>` sets a text field's text,
-// `--click <id>` clicks a view, `--click-item <list id>=<position>` taps a list's row,
+// prints what is shown. Then, as a user would, it can act on the shown views (the top dialog's
+// first, then the fragment's, then the activity's and its menus'), each named by its layout id,
+// else the text it shows, else its content description, in the order given: `--type <view>=<text>`
+// sets a text field's text, `--click <view>` clicks a view, `--click-item <list>=<position or
+// text>` taps a list's row, `--back` presses the back key, `--action <view>` presses the
+// keyboard's action key (the field's search, go, done …) in a text field,
 // `--widget <data>` taps the app's launcher shortcut of that data (add_camera, …),
 // `--view <link or file>` and `--send <file>` open a link or a file in the app as another app does,
 // `--push <key>=<value>` delivers a push with that data pair to the app's messaging service,
 // `--open-notification` opens the newest notification of the status bar, `--web-type <input>=<text>`
 // sets an input of the shown web view's page and `--web-submit` submits its form; after each
-// it prints the view-model properties that changed, what is shown and the shown lists' rows.
+// it prints the view-model properties that changed, what is shown, the shown dialog's texts and
+// the shown lists' rows.
 using System;
 using System.Collections.Generic;
 
@@ -27,9 +31,9 @@ namespace AndroidHost
             {
                 for (var i = 0; i < args.Length; i += 2)
                 {
-                    if (args[i] == "--open-notification" || args[i] == "--web-submit")
+                    if (args[i] == "--open-notification" || args[i] == "--web-submit" || args[i] == "--back")
                     {
-                        Console.WriteLine(args[i] == "--web-submit" ? Launcher.WebSubmit() : Launcher.OpenNotification());
+                        Console.WriteLine(args[i] == "--web-submit" ? Launcher.WebSubmit() : args[i] == "--back" ? Launcher.Back() : Launcher.OpenNotification());
                         Console.WriteLine("Shown: " + Launcher.Current() + Launcher.Rows());
                         i--;
                         continue;
@@ -46,7 +50,10 @@ namespace AndroidHost
                             break;
                         case "--click-item":
                             var at = value.IndexOf('=');
-                            Console.WriteLine(at < 0 || !int.TryParse(value.Substring(at + 1), out var position) ? throw new ArgumentException("--click-item needs <list id>=<position>") : Launcher.ClickItem(value.Substring(0, at), position));
+                            Console.WriteLine(at < 0 ? throw new ArgumentException("--click-item needs <list>=<position or text>") : Launcher.ClickItem(value.Substring(0, at), value.Substring(at + 1)));
+                            break;
+                        case "--action":
+                            Console.WriteLine(Launcher.EditorAction(value));
                             break;
                         case "--web-type":
                             var set = value.IndexOf('=');

@@ -198,11 +198,45 @@ namespace Android.App
         public virtual bool OnCreateOptionsMenu (IMenu menu) => true;
         public virtual bool OnPrepareOptionsMenu (IMenu menu) => true;
         public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
-        public virtual bool OnKeyDown ([GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
-        public virtual bool OnKeyUp ([GeneratedEnum] Keycode keyCode, KeyEvent e) => false;
         public virtual bool OnTouchEvent (MotionEvent e) => false;
         public virtual bool DispatchTouchEvent (MotionEvent ev) => OnTouchEvent (ev);
-        public virtual bool DispatchKeyEvent (KeyEvent e) => false;
+
+        /// <summary>The back key's press starts tracking it, so that its release goes back.</summary>
+        public virtual bool OnKeyDown ([GeneratedEnum] Keycode keyCode, KeyEvent e)
+        {
+            if (keyCode != Keycode.Back)
+                return false;
+            e.StartTracking ();
+            return true;
+        }
+
+        public virtual bool OnKeyUp ([GeneratedEnum] Keycode keyCode, KeyEvent e)
+        {
+            if (keyCode != Keycode.Back || !e.IsTracking || e.IsCanceled)
+                return false;
+            OnBackPressed ();
+            return true;
+        }
+
+        Keycode? trackedKey;
+
+        /// <summary>
+        /// A key the user presses, as a device hands it to the activity: the activity hears of the
+        /// interaction, then its OnKeyDown or OnKeyUp runs; a release is tracked when its press was.
+        /// </summary>
+        public virtual bool DispatchKeyEvent (KeyEvent e)
+        {
+            OnUserInteraction ();
+            if (e.Action == KeyEventActions.Down) {
+                bool handled = OnKeyDown (e.KeyCode, e);
+                trackedKey = e.IsTracking ? e.KeyCode : (Keycode?) null;
+                return handled;
+            }
+            if (trackedKey == e.KeyCode)
+                e.StartTracking ();
+            trackedKey = null;
+            return OnKeyUp (e.KeyCode, e);
+        }
         public virtual void OnAttachFragment (Fragment fragment) { }
 
         // Finishing and results
@@ -278,19 +312,29 @@ namespace Android.App
 
         public virtual void SetContentView (int layoutResID)
         {
-            views.SetContent (LayoutInflater.Inflate (layoutResID, null));
+            SetContent (LayoutInflater.Inflate (layoutResID, null));
         }
 
         public virtual void SetContentView (View view)
         {
-            views.SetContent (view);
+            SetContent (view);
         }
 
         public virtual void SetContentView (View view, ViewGroup.LayoutParams @params)
         {
             if (view != null)
                 view.LayoutParameters = @params;
+            SetContent (view);
+        }
+
+        /// <summary>The content goes into the activity's window (its decor view) and is where FindViewById looks.</summary>
+        void SetContent (View view)
+        {
             views.SetContent (view);
+            var decor = (ViewGroup) Window.DecorView;
+            decor.RemoveAllViews ();
+            if (view != null)
+                decor.AddView (view);
         }
 
         public virtual void AddContentView (View view, ViewGroup.LayoutParams @params)

@@ -1,6 +1,9 @@
 // Stands in for Mono.Android's Android.App.Dialog, AlertDialog, AlertDialog.Builder and
 // Android.Content.IDialogInterface with its listeners (dialog windows). Plain: Show and Dismiss run
-// the dialog's callbacks and listeners; its buttons are plain buttons whose click runs the handler.
+// the dialog's callbacks and listeners and add its window to the dialogs on the screen (Showing) or
+// take it away; its window's decor view holds its content (an alert dialog's title, message, custom
+// view, list and buttons, as a device lays them out); its buttons are plain buttons whose click
+// runs the handler.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -80,7 +83,9 @@ namespace Android.App
     [Register ("android/app/Dialog", DoNotGenerateAcw = true)]
     public class Dialog : Java.Lang.Object, IDialogInterface
     {
+        static readonly List<Dialog> showing = new List<Dialog> ();
         readonly ViewLookupHolder views;
+        TextView titleView;
         IDialogInterfaceOnDismissListener dismissListener;
         IDialogInterfaceOnCancelListener cancelListener;
         IDialogInterfaceOnShowListener showListener;
@@ -141,6 +146,23 @@ namespace Android.App
         public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
         public ActionBar ActionBar => null;
 
+        /// <summary>
+        /// Not a Mono.Android member: the dialogs on the screen, the one shown last (the top one)
+        /// last, as the device's window manager keeps their windows. The host's launcher acts on them.
+        /// </summary>
+        public static IList<Dialog> Showing {
+            get { lock (showing) return showing.ToArray (); }
+        }
+
+        void OnScreen (bool shown)
+        {
+            lock (showing) {
+                showing.Remove (this);
+                if (shown)
+                    showing.Add (this);
+            }
+        }
+
         public virtual void Show ()
         {
             if (IsShowing)
@@ -150,6 +172,7 @@ namespace Android.App
                 OnCreate (null);
             }
             IsShowing = true;
+            OnScreen (true);
             OnStart ();
             OnAttachedToWindow ();
             showListener?.OnShow (this);
@@ -161,6 +184,7 @@ namespace Android.App
             if (!IsShowing)
                 return;
             IsShowing = false;
+            OnScreen (false);
             OnStop ();
             OnDetachedFromWindow ();
             dismissListener?.OnDismiss (this);
@@ -174,10 +198,19 @@ namespace Android.App
             Dismiss ();
         }
 
-        public void Hide () => IsShowing = false;
+        public void Hide ()
+        {
+            IsShowing = false;
+            OnScreen (false);
+        }
 
         public void SetTitle (int titleId) => SetTitle (Context?.GetString (titleId));
-        public virtual void SetTitle (string title) => Title = title;
+        public virtual void SetTitle (string title)
+        {
+            Title = title;
+            if (titleView != null)
+                titleView.Text = title;
+        }
         public void SetTitle (Java.Lang.ICharSequence title) => Title = title?.ToString ();
         public string Title { get; private set; }
         public void SetCancelable (bool flag) => Cancelable = flag;
@@ -188,9 +221,39 @@ namespace Android.App
         public void SetOnKeyListener (IDialogInterfaceOnKeyListener onKeyListener) => keyListener = onKeyListener;
         public bool RequestWindowFeature (int featureId) => true;
 
-        public virtual void SetContentView (int layoutResID) => views.Lookup.SetContent (LayoutInflater.Inflate (layoutResID, null));
-        public virtual void SetContentView (View view) => views.Lookup.SetContent (view);
-        public virtual void SetContentView (View view, ViewGroup.LayoutParams @params) => views.Lookup.SetContent (view);
+        public virtual void SetContentView (int layoutResID) => SetContentView (LayoutInflater.Inflate (layoutResID, null));
+        public virtual void SetContentView (View view, ViewGroup.LayoutParams @params) => SetContentView (view);
+
+        /// <summary>The content goes into the dialog's window (its decor view) and is where FindViewById looks.</summary>
+        public virtual void SetContentView (View view)
+        {
+            views.Lookup.SetContent (view);
+            var decor = (ViewGroup) Window.DecorView;
+            decor.RemoveAllViews ();
+            if (view != null)
+                decor.AddView (view);
+        }
+
+        /// <summary>
+        /// As a device's alert dialog fills its window when it is first shown: the title, the
+        /// message, the custom view and the list, then the button bar (neutral, negative, positive).
+        /// </summary>
+        internal void InstallAlertContent (TextView message, View custom, ListView list, params Button[] buttons)
+        {
+            var content = new LinearLayout (Context) { Orientation = Orientation.Vertical };
+            titleView = new TextView (Context) { Text = Title };
+            content.AddView (titleView);
+            content.AddView (message);
+            if (custom != null)
+                content.AddView (custom);
+            if (list != null)
+                content.AddView (list);
+            var bar = new LinearLayout (Context);
+            foreach (var button in buttons)
+                bar.AddView (button);
+            content.AddView (bar);
+            SetContentView (content);
+        }
         public View FindViewById (int id) => views.Lookup.Find<View> (id);
         public T FindViewById<T> (int id) where T : View => views.Lookup.Find<T> (id);
 
@@ -237,12 +300,20 @@ namespace Android.App
         protected AlertDialog (Context context, int themeResId) : base (context, themeResId) { }
         protected AlertDialog (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
+        TextView messageView;
+
         public string Message { get; private set; }
         public View View { get; private set; }
         public ListView ListView { get; private set; }
 
-        public void SetMessage (string message) => Message = message;
-        public void SetMessage (Java.Lang.ICharSequence message) => Message = message?.ToString ();
+        public void SetMessage (string message)
+        {
+            Message = message;
+            if (messageView != null)
+                messageView.Text = message;
+        }
+
+        public void SetMessage (Java.Lang.ICharSequence message) => SetMessage (message?.ToString ());
         public void SetView (View view) => View = view;
         public void SetIcon (int resId) { }
         public void SetIcon (Android.Graphics.Drawables.Drawable icon) { }
@@ -251,6 +322,7 @@ namespace Android.App
         {
             var button = GetButton (whichButton);
             button.Text = text;
+            button.Visibility = ViewStates.Visible;
             handlers [whichButton] = handler;
         }
 
@@ -261,19 +333,42 @@ namespace Android.App
 
         public void SetButton (int whichButton, Java.Lang.ICharSequence text, IDialogInterfaceOnClickListener listener) => SetButton (whichButton, text?.ToString (), listener);
 
-        /// <summary>A plain button; clicking it runs its handler and closes the dialog.</summary>
+        /// <summary>
+        /// The button (positive -1, negative -2, neutral -3), hidden until it is set; its click
+        /// listener runs its handler and closes the dialog (a listener the code sets replaces it).
+        /// </summary>
         public Button GetButton (int whichButton)
         {
             if (!buttons.TryGetValue (whichButton, out var button)) {
-                button = new Button (Context ?? Application.Context);
-                button.Click += (s, e) => {
+                button = new Button (Context ?? Application.Context) { Visibility = ViewStates.Gone };
+                button.SetOnClickListener (new ButtonHandler (() => {
                     if (handlers.TryGetValue (whichButton, out var handler))
                         handler?.Invoke (this, new DialogClickEventArgs (whichButton));
                     Dismiss ();
-                };
+                }));
                 buttons [whichButton] = button;
             }
             return button;
+        }
+
+        protected override void OnCreate (Bundle savedInstanceState)
+        {
+            base.OnCreate (savedInstanceState);
+            messageView = new TextView (Context ?? Application.Context) { Text = Message };
+            InstallAlertContent (messageView, View, ListView, GetButton ((int) DialogButtonType.Neutral), GetButton ((int) DialogButtonType.Negative), GetButton ((int) DialogButtonType.Positive));
+        }
+
+        /// <summary>An alert dialog's own click handling of its buttons.</summary>
+        internal sealed class ButtonHandler : Java.Lang.Object, View.IOnClickListener
+        {
+            readonly Action click;
+
+            public ButtonHandler (Action click)
+            {
+                this.click = click;
+            }
+
+            public void OnClick (View v) => click ();
         }
 
         internal void SetList (ListView list) => ListView = list;

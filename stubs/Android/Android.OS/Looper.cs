@@ -1,6 +1,7 @@
 // Stands in for Mono.Android's Android.OS.Looper and Handler (the main thread's message queue).
 // Plain: there is no separate UI thread, so posted work runs at once on the caller's thread, and
-// delayed work runs on a timer.
+// delayed work runs on a timer; while the host hands the main thread a user's input (Dispatch), a
+// fragment transaction committed meanwhile runs once the input has been handled.
 using System;
 using System.Threading;
 using Android.Runtime;
@@ -11,9 +12,41 @@ namespace Android.OS
     public sealed class Looper : Java.Lang.Object
     {
         static readonly Looper main = new Looper ();
+        [ThreadStatic]
+        static System.Collections.Generic.Queue<Action> messageQueue;
 
         Looper ()
         {
+        }
+
+        /// <summary>
+        /// Not a Mono.Android member: the host hands a user's input to the main thread as one
+        /// message. Work the app posts to follow it (a fragment transaction's commit) runs once the
+        /// message has been handled, in order, as the device's main looper runs it.
+        /// </summary>
+        public void Dispatch (Action message)
+        {
+            if (messageQueue != null) {
+                message ();
+                return;
+            }
+            messageQueue = new System.Collections.Generic.Queue<Action> ();
+            try {
+                message ();
+                while (messageQueue.Count > 0)
+                    messageQueue.Dequeue () ();
+            } finally {
+                messageQueue = null;
+            }
+        }
+
+        /// <summary>Queues the work after the message the host is dispatching on this thread; false when it dispatches none.</summary>
+        internal static bool PostAfterMessage (Action work)
+        {
+            if (messageQueue == null)
+                return false;
+            messageQueue.Enqueue (work);
+            return true;
         }
 
         public static Looper MainLooper => main;

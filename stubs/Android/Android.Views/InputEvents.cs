@@ -114,8 +114,8 @@ namespace Android.Views
         public bool IsAltPressed => false;
         public bool IsLongPress => false;
         public bool IsCanceled => false;
-        public bool IsTracking => false;
-        public void StartTracking () { }
+        public bool IsTracking { get; private set; }
+        public void StartTracking () => IsTracking = true;
     }
 
     public enum Keycode

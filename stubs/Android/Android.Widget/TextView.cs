@@ -27,13 +27,16 @@ namespace Android.Widget
         public TextView (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base (context, attrs, defStyleAttr, defStyleRes) { ReadAttributes (attrs as LayoutAttributeSet); }
         protected TextView (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
-        /// <summary>A layout file's text and hint, read as a device's TextView constructor reads them.</summary>
+        /// <summary>A layout file's text, hint and keyboard action, read as a device's TextView constructor reads them.</summary>
         void ReadAttributes (LayoutAttributeSet attrs)
         {
             if (attrs?.Android ("text") is string text)
                 buffer.SetQuietly (text);
             if (attrs?.Android ("hint") is string hint)
                 Hint = hint;
+            foreach (var option in (attrs?.Android ("imeOptions") ?? "").Split ('|'))
+                if (option.StartsWith ("action", StringComparison.Ordinal) && Enum.TryParse (option.Substring (6), out ImeAction action))
+                    ImeOptions = action;
         }
 
         public event EventHandler<TextChangedEventArgs> BeforeTextChanged;

@@ -2,7 +2,7 @@
 // dialog with a title, a message or custom view, a list of items and up to three buttons. Plain:
 // its buttons are plain buttons (present even when not set, as on a device, where they are only
 // hidden); clicking one runs its handler and closes the dialog. A list's item click runs the item
-// handler or listener.
+// handler or listener. Shown, it lays these out in its window as Android.App.AlertDialog does.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -32,15 +32,22 @@ namespace AndroidX.AppCompat.App
         {
         }
 
+        TextView messageView;
+
         public string Message { get; private set; }
 
         public Android.Views.View View { get; private set; }
 
         public ListView ListView { get; private set; }
 
-        public void SetMessage (string message) => Message = message;
+        public void SetMessage (string message)
+        {
+            Message = message;
+            if (messageView != null)
+                messageView.Text = message;
+        }
 
-        public void SetMessage (Java.Lang.ICharSequence message) => Message = message?.ToString ();
+        public void SetMessage (Java.Lang.ICharSequence message) => SetMessage (message?.ToString ());
 
         public void SetView (Android.Views.View view) => View = view;
 
@@ -54,20 +61,30 @@ namespace AndroidX.AppCompat.App
             handlers [whichButton] = handler;
         }
 
-        /// <summary>The button (positive -1, negative -2, neutral -3); hidden until it is set.</summary>
+        /// <summary>
+        /// The button (positive -1, negative -2, neutral -3), hidden until it is set; its click
+        /// listener runs its handler and closes the dialog (a listener the code sets replaces it).
+        /// </summary>
         public Button GetButton (int whichButton)
         {
             if (!buttons.TryGetValue (whichButton, out var button)) {
                 button = new Button (Context ?? Android.App.Application.Context);
                 button.Visibility = Android.Views.ViewStates.Gone;
-                button.Click += (s, e) => {
+                button.SetOnClickListener (new Android.App.AlertDialog.ButtonHandler (() => {
                     if (handlers.TryGetValue (whichButton, out var handler))
                         handler?.Invoke (this, new DialogClickEventArgs (whichButton));
                     Dismiss ();
-                };
+                }));
                 buttons [whichButton] = button;
             }
             return button;
+        }
+
+        protected override void OnCreate (Android.OS.Bundle savedInstanceState)
+        {
+            base.OnCreate (savedInstanceState);
+            messageView = new TextView (Context ?? Android.App.Application.Context) { Text = Message };
+            InstallAlertContent (messageView, View, ListView, GetButton ((int) DialogButtonType.Neutral), GetButton ((int) DialogButtonType.Negative), GetButton ((int) DialogButtonType.Positive));
         }
 
         internal void SetList (ListView list) => ListView = list;

@@ -2,7 +2,7 @@
 // holds AndroidX fragments. Its SupportFragmentManager follows the activity's lifecycle: fragments
 // are created with the activity, get their views and start when it starts, resume after it
 // resumes, and go back down as it pauses, stops and is destroyed. Results of activities a fragment
-// started come back to that fragment.
+// started come back to that fragment. Back pops the fragments' back stack before it finishes the activity.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -81,6 +81,13 @@ namespace AndroidX.Fragment.App
         }
 
         public virtual void OnAttachFragment (Fragment fragment) { }
+
+        /// <summary>Back pops the fragments' back stack first; with none left the activity finishes.</summary>
+        public override void OnBackPressed ()
+        {
+            if (!SupportFragmentManager.PopBackStackImmediate ())
+                base.OnBackPressed ();
+        }
 
         /// <summary>
         /// What to keep across a configuration change. The activity is never recreated for one

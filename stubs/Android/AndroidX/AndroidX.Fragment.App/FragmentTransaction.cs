@@ -1,7 +1,8 @@
 // Stands in for AndroidX.Fragment.App.FragmentTransaction (Xamarin.AndroidX.Fragment): a set of
 // fragment operations (add, replace, remove, attach, detach, show, hide) carried out together when
-// committed. Here every commit is carried out at once (Commit behaves like CommitNow); animations
-// and transitions are recorded but not played.
+// committed. Here a commit is carried out at once (Commit behaves like CommitNow), except while the
+// host dispatches a user's input (Looper.Dispatch), after which it runs, as a device's main looper
+// runs it; animations and transitions are recorded but not played.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -116,9 +117,19 @@ namespace AndroidX.Fragment.App
             return this;
         }
 
-        public int Commit () => CommitInternal ();
+        public int Commit () => CommitLater ();
 
-        public int CommitAllowingStateLoss () => CommitInternal ();
+        public int CommitAllowingStateLoss () => CommitLater ();
+
+        int CommitLater ()
+        {
+            if (committed)
+                throw new Java.Lang.IllegalStateException ("commit already called");
+            // The back stack entry's id is not known until the transaction runs.
+            if (Android.OS.Looper.PostAfterMessage (() => CommitInternal ()))
+                return -1;
+            return CommitInternal ();
+        }
 
         public void CommitNow ()
         {
