@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using MvvmCross;
@@ -10,6 +11,8 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.ViewModel.Document;
+using Obnevio.Mobile.Core.ViewModel.Listing;
+using Obnevio.Mobile.Core.ViewModel.Login;
 using Obnevio.Mobile.Core.ViewModel.Upload;
 using SkiaSharp;
 using Obnevio.Mobile.Core.Util;
@@ -302,6 +305,48 @@ namespace ObnevioMobile.Tests.Server
       using (var zip = new System.IO.Compression.ZipArchive(new MemoryStream(briefcase)))
       using (var reader = new StreamReader(zip.GetEntry("report.txt").Open()))
         Assert.Equal("first draft", reader.ReadToEnd());
+    }
+
+    // Job 21
+    [Fact]
+    public void ADocumentSharedSecurelyWithTwoRecipientsIsListedAndOneShareIsRevoked()
+    {
+      var onBoarding = StartApp();
+      var root = Assert.IsType<FolderListingViewModel>(SignIn(onBoarding: onBoarding));
+      WaitUntil(() => root.Initialized && root.TotalRows == 2 && root[0] != null && root[1] != null);
+      // What the cloud sign-in (its page is not rebuilt) takes from its claims, then the feature
+      // flags it asks for before showing the first screen; the menu then offers the shares.
+      var profile = Mvx.IoCProvider.Resolve<ILoginProfileManager>().LastLoginProfile;
+      profile.CustomerId = "customer-1";
+      profile.CustomerEmail = "admin@example.com";
+      ((System.Threading.Tasks.Task)typeof(OnBoardingViewModel).GetMethod("GetRequiredFeatureFlags", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(onBoarding, null)).Wait();
+      root.UpdateMenuItems();
+      var sharedItem = root.MenuItems.Values.SelectMany(items => items).Single(item => item.StackType == ViewModelStackType.Shared);
+
+      Dialogs.Answer<SecureShareDialogViewModel>(d =>
+      {
+        d.Email = "ann@example.com; bob@example.com";
+        d.Subject = "The report";
+        d.OKCommand.Execute(null);
+        return new SecureShareDialogResult();
+      });
+      Dialogs.Answer<AuditReasonDialogViewModel>(d => new AuditReasonDialogResult { AuditReason = new System.Collections.Generic.KeyValuePair<int, string>(0, "Audit"), AuditComment = "" });
+      root.ClearAll();
+      root.ToggleEntrySelection(Row(root, "report"));
+      Assert.True(root.CanSecureShare);
+      root.SecureShareCommand.Execute(null);
+      WaitUntil(() => Server.State.Shares.Count == 2);
+      Assert.All(Server.State.Shares, s => Assert.Equal(new[] { Row(root, "report").Entity.EntryID }, s.EntryIds));
+
+      sharedItem.Command.Execute(null);
+      var shared = ShownLast<SharedListingViewModel>();
+      WaitUntil(() => shared != null && shared.Initialized && shared.GroupedListing.Values.Sum(rows => rows.Count) == 2);
+      var bob = shared.GroupedListing.Values.SelectMany(rows => rows).Single(e => e.Recipient == "bob@example.com");
+      shared.ToggleItemCommand.Execute(bob);
+      Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult());
+      shared.RevokeEntriesCommand.Execute(null);
+      WaitUntil(() => bob.IsExpired);
+      Assert.Equal(new[] { "ann@example.com" }, Server.State.Shares.Where(s => !s.Revoked).Select(s => s.Recipient));
     }
 
     private static FieldValueViewModel Value(FieldsViewModel fields, string name)
