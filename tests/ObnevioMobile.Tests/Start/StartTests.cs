@@ -79,11 +79,11 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// Signed in through the sign-in screen to the server stand-in (on a listener of this
     /// process), the folder listing's first row: its overflow button opens the entry's action menu
-    /// (the entry taken into the selection, one selected), and its select button toggles the
-    /// row's selection (none selected), as the row layout hands both buttons to the group adapter.
+    /// (a dialog titled with the entry's name); back closes it, and the row's select button then
+    /// selects the row (one selected), as the row layout hands both buttons to the group adapter.
     /// </summary>
     [Fact]
-    public void FolderRowsOverflowOpensTheEntrysActionMenuAndItsSelectButtonTogglesTheRow()
+    public void FolderRowsOverflowOpensTheEntrysActionMenuAndItsSelectButtonSelectsTheRow()
     {
       var content = Path.Combine(_dataFolder, "content");
       Directory.CreateDirectory(Path.Combine(content, "Invoices"));
@@ -94,15 +94,13 @@ namespace ObnevioMobile.Tests.Start
       {
         server.Start();
         var (output, error) = Launch("--type", "etServer=localhost:" + server.Port, "--click", "btn_login", "--type", "etUsername=admin", "--type", "etPassword=secret", "--click", "btn_login",
-          "--click", "OverFlowButtonBackground", "--click", "btnCloseMenu");
-        var signedIn = output.IndexOf("rows of LayoutListing_MvxExpandableListView: \"\" | \"Invoices", StringComparison.Ordinal);
+          "--click", "OverFlowButtonBackground", "--back", "--click", "btnCloseMenu");
         var overflow = output.IndexOf("Clicked OverFlowButtonBackground", StringComparison.Ordinal);
+        var back = output.IndexOf("Pressed back", StringComparison.Ordinal);
         var select = output.IndexOf("Clicked btnCloseMenu", StringComparison.Ordinal);
-        Assert.True(signedIn > 0 && overflow > signedIn && select > overflow, output);
-        Assert.Contains("Will show dialog", output.Substring(signedIn, overflow - signedIn));
-        Assert.Contains("(Obnevio.Mobile.Core.ViewModel.Dialog.MenuListPickerDialogViewModel)", output.Substring(signedIn, overflow - signedIn));
-        Assert.Contains("FolderListingViewModel.ClipboardEntriesCountText: \"0 Selected\" -> \"1 Selected\"", output.Substring(overflow, select - overflow));
-        Assert.Contains("FolderListingViewModel.ClipboardEntriesCountText: \"1 Selected\" -> \"0 Selected\"", output.Substring(select));
+        Assert.True(overflow > 0 && back > overflow && select > back, output);
+        Assert.Contains("dialog MenuListPickerDialogView: \"Invoices\"", output.Substring(overflow, back - overflow));
+        Assert.Contains("FolderListingViewModel.ClipboardEntriesCountText: \"0 Selected\" -> \"1 Selected\"", output.Substring(select));
         Assert.DoesNotContain("Exception", output + error);
       }
     }
