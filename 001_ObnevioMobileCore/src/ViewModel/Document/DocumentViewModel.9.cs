@@ -159,8 +159,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                 // exactly 0, so points on the equator or prime meridian are not offered.
                 if (docLat != 0 && docLng != 0)
                 {
-                    var address = await _locationApiProvider.DoAddressSearchAsync(
-                        new Tuple<double, double>(docLat, docLng));
+                    var address = _locationApiProvider != null ? await _locationApiProvider.DoAddressSearchAsync(
+                        new Tuple<double, double>(docLat, docLng)) : null;
 
                     coordinateList.Add(new Tuple<double, double>(docLat, docLng));
                     locationList.Add(new ListPickerDialogItem { ItemText = address ?? "" });
@@ -172,7 +172,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                 {
                     if (CurrentLocation != null)
                     {
-                        var address = await _locationApiProvider.DoAddressSearchAsync(CurrentLocation);
+                        var address = _locationApiProvider != null ? await _locationApiProvider.DoAddressSearchAsync(CurrentLocation) : null;
 
                         coordinateList.Add(CurrentLocation);
                         // The picker list and coordinateList are filled in step, so a selected
