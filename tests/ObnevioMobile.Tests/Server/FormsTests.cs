@@ -188,8 +188,10 @@ namespace ObnevioMobile.Tests.Server
     [Fact]
     public void TheHistoryListsTheSubmittedInstanceWithItsStartAndItsApprovalStep()
     {
+      // The menu lists the history for forms servers below 10.3.
+      FormsVersion = "10.2";
       var forms = SubmitLeaveRequest();
-      forms.ShowHistoryCommand.Execute(new MenuItemPosition(4, 0));
+      forms.MenuItems.Values.SelectMany(items => items).Single(item => item.StackType == ViewModelStackType.History).Command.Execute(null);
       var history = ShownLast<MainInstanceListingViewModel>();
       WaitUntil(() => history.Initialized && history.TotalRows == 1 && history[0]?.Entity != null);
       Assert.Equal("Leave request", history[0].Entity.BPName);
@@ -200,6 +202,8 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal(new[] { "Approval", "Submit" }, information.Histories.Select(h => h.StepName));
       Assert.True(information.Histories[0].IsRunning);
       Assert.True(information.Histories[1].IsCompleted);
+      WaitUntil(() => information.Summary.Count == 2);
+      Assert.Equal("3", information.Summary.Single(s => s.Name == "Days").Values.Single().PlainText);
     }
 
     [Fact]

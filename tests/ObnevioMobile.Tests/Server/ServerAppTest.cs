@@ -44,6 +44,8 @@ namespace ObnevioMobile.Tests.Server
     protected readonly DialogAnswers Dialogs = new DialogAnswers();
     /// <summary>The folder the server's first repository is filled from; tests add files before StartServer.</summary>
     protected readonly string Content;
+    /// <summary>The version the forms server reports (--forms-version); its default when null.</summary>
+    protected string FormsVersion;
 
     protected override IHttpService HttpService => _transport;
     protected override bool QuietPlatform => true;
@@ -80,6 +82,7 @@ namespace ObnevioMobile.Tests.Server
       var options = new ServerOptions { Port = 0, Content = Content, Definitions = definitions, Forms = forms };
       options.Users[User] = Password;
       options.Repositories.Add(RepositoryName);
+      options.FormsVersion = FormsVersion ?? options.FormsVersion;
       _server = new RepositoryServer.Server(options);
       _server.Start();
       return _server;
