@@ -172,6 +172,13 @@ namespace Android.App
                 caller.OnActivityResult (requestCode, resultCode, resultData);
         }
 
+        /// <summary>The result of a request of this activity that a system app answers.</summary>
+        internal void ReceiveResult (int requestCode, Result resultCode, Intent data)
+        {
+            if (!IsDestroyed)
+                OnActivityResult (requestCode, resultCode, data);
+        }
+
         protected virtual void OnCreate (Bundle savedInstanceState) { }
         protected virtual void OnPostCreate (Bundle savedInstanceState) { }
         protected virtual void OnStart () { }

@@ -158,6 +158,8 @@ namespace Android.App
             if (intent == null)
                 throw new ArgumentNullException (nameof (intent));
             Type type = intent.ComponentType ?? FindComponentType (intent.Component?.ClassName);
+            if (type == null && intent.Component == null && SystemApps.Start (from as Activity, intent, requestCode))
+                return;
             if (type == null && intent.Component == null) {
                 var matches = ResolveActivities (intent);
                 type = matches.Count > 0 ? matches [0] : null;
@@ -261,7 +263,7 @@ namespace Android.App
             return false;
         }
 
-        static bool MimeMatches (string pattern, string type)
+        internal static bool MimeMatches (string pattern, string type)
         {
             if (pattern == "*/*" || string.Equals (pattern, type, StringComparison.OrdinalIgnoreCase))
                 return true;

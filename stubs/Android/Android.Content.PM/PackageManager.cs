@@ -1,6 +1,7 @@
 // Stands in for Mono.Android's Android.Content.PM.PackageManager, PackageInfo, ApplicationInfo,
-// ResolveInfo and ActivityInfo (what the system knows of installed packages). Only this app is
-// installed; no other app resolves an intent; of the optional hardware features the device has
+// ResolveInfo and ActivityInfo (what the system knows of installed packages). Only this app and the
+// system apps of SystemApps (documents UI, sound recorder) are installed; no other app resolves an
+// intent; of the optional hardware features the device has
 // only a back camera with autofocus (no flash, no front camera).
 using System;
 using System.Collections.Generic;
@@ -39,10 +40,12 @@ namespace Android.Content.PM
 
         public PackageInfo GetPackageInfo (string packageName, int flags) => GetPackageInfo (packageName, (PackageInfoFlags) flags);
 
-        /// <summary>The app's own activities that handle the intent (no other app is installed).</summary>
+        /// <summary>The system app and the app's own activities that handle the intent (no other app is installed).</summary>
         public virtual IList<ResolveInfo> QueryIntentActivities (Intent intent, PackageInfoFlags flags)
         {
             var list = new List<ResolveInfo> ();
+            if (Android.App.SystemApps.LabelOf (intent) is string system)
+                list.Add (new ResolveInfo { ActivityInfo = new ActivityInfo { Name = system, PackageName = "android" } });
             foreach (var type in Android.App.AndroidHost.ResolveActivities (intent))
                 list.Add (new ResolveInfo {
                     ActivityInfo = new ActivityInfo {

@@ -36,6 +36,7 @@ namespace Android.Content
         public const string ActionSendto = "android.intent.action.SENDTO";
         public const string ActionSendMultiple = "android.intent.action.SEND_MULTIPLE";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
+        public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
         public const string ActionPick = "android.intent.action.PICK";
         public const string ActionChooser = "android.intent.action.CHOOSER";
         public const string ActionEdit = "android.intent.action.EDIT";

@@ -12,7 +12,7 @@ namespace Android.Webkit
             { "xml", "text/xml" }, { "csv", "text/comma-separated-values" }, { "json", "application/json" },
             { "jpg", "image/jpeg" }, { "jpeg", "image/jpeg" }, { "png", "image/png" }, { "gif", "image/gif" },
             { "bmp", "image/x-ms-bmp" }, { "webp", "image/webp" }, { "tif", "image/tiff" }, { "tiff", "image/tiff" },
-            { "svg", "image/svg+xml" }, { "mp3", "audio/mpeg" }, { "wav", "audio/x-wav" }, { "m4a", "audio/mpeg" },
+            { "svg", "image/svg+xml" }, { "mp3", "audio/mpeg" }, { "wav", "audio/x-wav" }, { "m4a", "audio/mpeg" }, { "amr", "audio/amr" },
             { "mp4", "video/mp4" }, { "3gp", "video/3gpp" }, { "mov", "video/quicktime" }, { "zip", "application/zip" },
             { "doc", "application/msword" }, { "docx", "application/vnd.openxmlformats-officedocument.wordprocessingml.document" },
             { "xls", "application/vnd.ms-excel" }, { "xlsx", "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" },

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using AndroidHost;
@@ -15,7 +16,8 @@ namespace ObnevioMobile.Tests.Start
   /// SplashScreenView, whose setup builds the app, and the app start shows the sign-in screen,
   /// inflated from its layout; the server address typed into its server field reaches the view
   /// model through the layout's binding, and its next button runs the next step on it (which
-  /// completes the address before it calls the server, here a closed port).
+  /// completes the address before it calls the server, here a closed port). The jobs that need a
+  /// server run against the server stand-in started in the test process.
   /// </summary>
   public class StartTests : IDisposable
   {
@@ -105,6 +107,102 @@ namespace ObnevioMobile.Tests.Start
       }
     }
 
+    /// <summary>
+    /// A start signed in once with remember-me (the sign-in screen keeps the password, encrypted
+    /// with a key of the device's key store) signs in by itself on the next start with the same
+    /// data folder (job 1).
+    /// </summary>
+    [Fact]
+    public void NextStartSignsInWithTheRememberedPassword()
+    {
+      Launch(SignInOptions());
+      var (output, error) = Launch();
+      Assert.StartsWith("Shown: activity MainActivity, fragment FolderListingView", output.Substring(output.IndexOf("Shown:", StringComparison.Ordinal)));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
+    /// A file another app shares (SEND with its content URI) opens the new document screen, whose
+    /// save uploads it as the document's electronic file (job 26).
+    /// </summary>
+    [Fact]
+    public void SharedFileOpensTheNewDocumentScreenWhoseSaveUploadsIt()
+    {
+      var file = Path.Combine(_dataFolder, "minutes.txt");
+      Directory.CreateDirectory(_dataFolder);
+      File.WriteAllText(file, "Minutes of the meeting");
+      var (output, error) = Launch(SignInOptions("--send", file, "--click", "imageButton_save"));
+      Assert.Contains("Shared " + file + " as text/plain" + Environment.NewLine + "Shown: activity NewDocumentView", output);
+      var document = Server.State.Repositories[0].Children(1).Single(e => e.Name == "minutes.txt");
+      Assert.Equal("Minutes of the meeting", System.Text.Encoding.UTF8.GetString(document.Edoc));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
+    /// With uploads on Wi-Fi only (the settings' switch) and a mobile connection, saving a shared
+    /// file uploads nothing (job 31).
+    /// </summary>
+    [Fact]
+    public void WifiOnlyHoldsTheUploadOnAMobileConnection()
+    {
+      var file = Path.Combine(_dataFolder, "held.txt");
+      Directory.CreateDirectory(_dataFolder);
+      File.WriteAllText(file, "Not yet");
+      _environment["ANDROID_NETWORK"] = "mobile";
+      var (output, error) = Launch(SignInOptions("--click", "sidemenu_btn", "--click", "settings", "--click", "usewifi_switch", "--send", file, "--click", "imageButton_save"));
+      Assert.Contains("SettingsViewModel.UploadUsingWifiOnly: False -> True", output);
+      Assert.EndsWith("Shown: activity NewDocumentView, fragment none, view model NewDocumentViewModel", output.TrimEnd());
+      Assert.DoesNotContain(Server.State.Repositories[0].Children(1), e => e.Name == "held.txt");
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
+    /// A process's form, opened from the forms list, is filled in and submitted in the web view as
+    /// a browser does; the server's redirect to its confirmation closes the form and the server
+    /// holds the new instance with the typed values (job 34).
+    /// </summary>
+    [Fact]
+    public void FormSubmittedInTheWebViewClosesAndStartsTheProcess()
+    {
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      Directory.CreateDirectory(_dataFolder);
+      File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" }, { \"name\": \"Days\", \"type\": \"number\", \"required\": true } ] } ] }");
+      StartServer(definitions, true);
+      var (output, error) = Launch(SignInOptions("--click", "sidemenu_btn", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0", "--web-type", "Field1=Holiday", "--web-type", "Field2=3", "--web-submit"));
+      var submitted = output.IndexOf("Submitted the page's form to " + ServerUrl + "Forms/form/submit", StringComparison.Ordinal);
+      Assert.True(submitted > 0, output);
+      Assert.Contains("Shown: activity MainActivity, fragment FormView", output.Substring(0, submitted));
+      Assert.Contains("Shown: activity MainActivity, fragment FormListingView", output.Substring(submitted));
+      var instance = Server.State.Forms.Instances.Single();
+      Assert.Equal("Holiday", instance.Data["Field1"]);
+      Assert.Equal("3", instance.Data["Field2"]);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    private RepositoryServer.Server _server;
+    private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
+
+    /// <summary>The server stand-in in the test process (user admin, password secret, repository Repo1), started on first use.</summary>
+    private RepositoryServer.Server Server => _server ?? StartServer(null, false);
+
+    private RepositoryServer.Server StartServer(string definitions, bool forms)
+    {
+      var options = new RepositoryServer.ServerOptions { Port = 0, Definitions = definitions, Forms = forms };
+      options.Users["admin"] = "secret";
+      options.Repositories.Add("Repo1");
+      _server = new RepositoryServer.Server(options);
+      _server.Start();
+      return _server;
+    }
+
+    private string ServerUrl => "http://localhost:" + Server.Port + "/";
+
+    /// <summary>Signing in on the sign-in screen as the README does, then the further options.</summary>
+    private string[] SignInOptions(params string[] then)
+    {
+      return new[] { "--type", "etServer=localhost:" + Server.Port, "--click", "btn_login", "--type", "etUsername=admin", "--type", "etPassword=secret", "--click", "btn_login" }.Concat(then).ToArray();
+    }
+
     /// <summary>Runs the start command with the options on the fresh data folder; its output and error once it has ended well.</summary>
     private (string Output, string Error) Launch(params string[] options)
     {
@@ -120,6 +218,10 @@ namespace ObnevioMobile.Tests.Start
         start.ArgumentList.Add(option);
       }
       start.Environment["ANDROID_HOST_DIR"] = _dataFolder;
+      foreach (var variable in _environment)
+      {
+        start.Environment[variable.Key] = variable.Value;
+      }
       using (var process = Process.Start(start))
       {
         var error = process.StandardError.ReadToEndAsync();
@@ -132,6 +234,7 @@ namespace ObnevioMobile.Tests.Start
 
     public void Dispose()
     {
+      _server?.Dispose();
       try
       {
         Directory.Delete(_dataFolder, true);

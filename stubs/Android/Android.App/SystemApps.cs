@@ -1,0 +1,157 @@
+// Stands in for the device's system apps that the app starts by intent: the chooser
+// (ACTION_CHOOSER), the documents UI (GET_CONTENT, OPEN_DOCUMENT: the files of the folder
+// ANDROID_FILES_DIR names, none without it) and the sound recorder (RECORD_SOUND: a short silent
+// recording as the MediaRecorder stand-in writes it). Not a type of Mono.Android: AndroidHost and
+// PackageManager hand such intents to it. The chooser and the documents UI show as dialogs over the
+// caller. A chosen entry is started with the caller's request (its result goes to the caller, as
+// the chooser forwards it); a chosen file or the recording goes back to the caller's
+// OnActivityResult as a content URI of the device's documents provider; cancelling gives Canceled.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Android.Content;
+
+namespace Android.App
+{
+    internal static class SystemApps
+    {
+        const string ActionRecordSound = "android.provider.MediaStore.RECORD_SOUND";
+
+        /// <summary>The label of the system app that takes the intent; null when none does.</summary>
+        public static string LabelOf (Intent intent)
+        {
+            switch (intent?.Action) {
+            case Intent.ActionGetContent:
+            case Intent.ActionOpenDocument:
+                return "Files";
+            case ActionRecordSound:
+                return "Sound Recorder";
+            default:
+                return null;
+            }
+        }
+
+        /// <summary>Starts the system app that takes the intent for the caller's request; false when none does.</summary>
+        public static bool Start (Activity caller, Intent intent, int requestCode)
+        {
+            switch (intent.Action) {
+            case Intent.ActionChooser:
+                Choose (caller, intent, requestCode);
+                return true;
+            case Intent.ActionGetContent:
+            case Intent.ActionOpenDocument:
+                PickDocument (caller, intent, requestCode);
+                return true;
+            case ActionRecordSound:
+                Record (caller, requestCode);
+                return true;
+            default:
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The chooser: the apps that take its target, then its initial intents that an app takes,
+        /// each by its label. With one entry and no initial intents it starts that one at once, as
+        /// a device's chooser does; else it shows them as a list dialog.
+        /// </summary>
+        static void Choose (Activity caller, Intent chooser, int requestCode)
+        {
+            var entries = new List<KeyValuePair<string, Intent>> ();
+            var target = chooser.GetParcelableExtra (Intent.ExtraIntent) as Intent;
+            if (target != null) {
+                if (LabelOf (target) is string system)
+                    entries.Add (new KeyValuePair<string, Intent> (system, target));
+                foreach (var type in AndroidHost.ResolveActivities (target))
+                    entries.Add (new KeyValuePair<string, Intent> (LabelOf (type), new Intent (target).SetClass (Application.Context, type)));
+            }
+            var initial = (chooser.GetParcelableArrayExtra (Intent.ExtraInitialIntents) ?? new Android.OS.IParcelable [0]).OfType<Intent> ().ToList ();
+            foreach (var intent in initial) {
+                var type = intent.ComponentType ?? (intent.Component == null ? AndroidHost.ResolveActivities (intent).FirstOrDefault () : null);
+                if (type != null)
+                    entries.Add (new KeyValuePair<string, Intent> (LabelOf (type), intent));
+                else if (LabelOf (intent) is string system)
+                    entries.Add (new KeyValuePair<string, Intent> (system, intent));
+            }
+            if (entries.Count == 1 && initial.Count == 0) {
+                After (() => StartFor (caller, entries [0].Value, requestCode));
+                return;
+            }
+            var builder = new AlertDialog.Builder (caller ?? Application.Context)
+                .SetTitle (entries.Count == 0 ? "No apps can perform this action." : chooser.GetStringExtra (Intent.ExtraTitle) ?? "Choose an action");
+            if (entries.Count > 0)
+                builder.SetItems (entries.Select (e => e.Key).ToArray (), (s, e) => StartFor (caller, entries [e.Which].Value, requestCode));
+            Show (builder, caller, requestCode);
+        }
+
+        /// <summary>The documents UI: the files of ANDROID_FILES_DIR of the type asked for, by name; a tapped one goes back as a content URI.</summary>
+        static void PickDocument (Activity caller, Intent intent, int requestCode)
+        {
+            string folder = System.Environment.GetEnvironmentVariable ("ANDROID_FILES_DIR");
+            var files = string.IsNullOrEmpty (folder) || !Directory.Exists (folder) ? new List<string> ()
+                : Directory.GetFiles (folder).Where (f => intent.Type == null || AndroidHost.MimeMatches (intent.Type, Android.Provider.DeviceDocuments.MimeTypeOf (f)))
+                    .OrderBy (f => f, StringComparer.Ordinal).ToList ();
+            var builder = new AlertDialog.Builder (caller ?? Application.Context)
+                .SetTitle (string.IsNullOrEmpty (folder) ? "Files" : Path.GetFileName (Path.GetFullPath (folder).TrimEnd ('/')))
+                .SetItems (files.Select (Path.GetFileName).ToArray (), (s, e) => {
+                    var data = new Intent ();
+                    data.SetData (Android.Provider.DeviceDocuments.UriOf (files [e.Which]));
+                    data.AddFlags (ActivityFlags.GrantReadUriPermission);
+                    Deliver (caller, requestCode, Result.Ok, data);
+                });
+            Show (builder, caller, requestCode);
+        }
+
+        /// <summary>The sound recorder: records half a second of silence into the device's recordings and hands it back.</summary>
+        static void Record (Activity caller, int requestCode)
+        {
+            var folder = new Java.IO.File (Android.OS.Environment.GetExternalStoragePublicDirectory (Android.OS.Environment.DirectoryMusic), "Recordings");
+            folder.Mkdirs ();
+            string path = Path.Combine (folder.AbsolutePath, "Recording " + DateTime.Now.ToString ("yyyyMMdd-HHmmss") + ".amr");
+            var recorder = new Android.Media.MediaRecorder ();
+            recorder.SetAudioSource (Android.Media.AudioSource.Mic);
+            recorder.SetOutputFormat (Android.Media.OutputFormat.AmrNb);
+            recorder.SetAudioEncoder (Android.Media.AudioEncoder.AmrNb);
+            recorder.SetOutputFile (path);
+            recorder.Prepare ();
+            recorder.Start ();
+            new Android.OS.Handler ().PostDelayed (() => {
+                recorder.Stop ();
+                recorder.Release ();
+                Deliver (caller, requestCode, Result.Ok, new Intent ().SetData (Android.Provider.DeviceDocuments.UriOf (path)));
+            }, 500);
+        }
+
+        /// <summary>Shows the system app's dialog over the caller; going back from it hands back Canceled.</summary>
+        static void Show (AlertDialog.Builder builder, Activity caller, int requestCode)
+        {
+            var dialog = builder.Create ();
+            dialog.CancelEvent += (s, e) => Deliver (caller, requestCode, Result.Canceled, null);
+            dialog.Show ();
+        }
+
+        static void StartFor (Activity caller, Intent intent, int requestCode)
+        {
+            if (intent.Component == null && Start (caller, intent, requestCode))
+                return;
+            AndroidHost.StartActivity ((Context) caller ?? Application.Context, intent, caller == null ? -1 : requestCode, null);
+        }
+
+        /// <summary>The result of the caller's request, as the system hands it back once the caller's call has returned.</summary>
+        static void Deliver (Activity caller, int requestCode, Result resultCode, Intent data)
+        {
+            if (caller != null && requestCode >= 0)
+                After (() => caller.ReceiveResult (requestCode, resultCode, data));
+        }
+
+        static void After (Action action) => new Android.OS.Handler ().PostDelayed (action, 50);
+
+        /// <summary>An activity's label as its manifest gives it (its Activity attribute's, resolved), else the app's.</summary>
+        static string LabelOf (Type activity)
+        {
+            var attribute = (ActivityAttribute) Attribute.GetCustomAttribute (activity, typeof (ActivityAttribute), false);
+            return Android.Content.Res.AppResources.Resolve (attribute?.Label) ?? activity.Name;
+        }
+    }
+}
