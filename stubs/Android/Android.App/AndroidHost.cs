@@ -192,10 +192,18 @@ namespace Android.App
             });
         }
 
-        /// <summary>Called by Activity.Finish: the activity ends now, or when the running transition ends.</summary>
+        /// <summary>
+        /// Called by Activity.Finish: as on a device, the activity ends once the caller's work has
+        /// returned: when the running transition ends, after the input being handled, else a
+        /// moment later (the code that finished it closes its dialogs first).
+        /// </summary>
         public static void RequestFinish (Activity activity)
         {
-            Transition (() => { });
+            lock (gate)
+                if (transitionDepth > 0)
+                    return;
+            if (!Android.OS.Looper.PostAfterMessage (() => Transition (() => { })))
+                new Android.OS.Handler ().PostDelayed (() => Transition (() => { }), 50);
         }
 
         /// <summary>Ends a finishing activity: pauses, stops and destroys it, hands its result back and resumes the one below.</summary>

@@ -139,6 +139,31 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
+    /// The add menu's file button opens the system's chooser over the listing, listing the
+    /// documents UI and the cloud drive the app adds; the documents UI lists the device's files,
+    /// and the tapped one reaches the app's result handling, whose new document screen uploads it
+    /// (job 26).
+    /// </summary>
+    [Fact]
+    public void FilePickedThroughTheChooserIsUploaded()
+    {
+      var files = Path.Combine(_dataFolder, "files");
+      Directory.CreateDirectory(files);
+      File.WriteAllText(Path.Combine(files, "budget.txt"), "Budget 2027");
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"cloudDrives\": { \"OneDrive\": [ { \"name\": \"plan.txt\", \"text\": \"Plan\" } ] } }");
+      StartServer(definitions, false);
+      _environment["ANDROID_FILES_DIR"] = files;
+      var (output, error) = Launch(SignInOptions("--click", "addImageButton", "--click", "imgAddToRepo", "--click-item", "ListView=Files", "--click-item", "ListView=budget.txt", "--click", "imageButton_save"));
+      Assert.Contains("Clicked imgAddToRepo" + Environment.NewLine + "Shown: activity MainActivity, fragment FolderListingView, view model FolderListingViewModel, dialog AlertDialog", output);
+      Assert.Contains("rows of ListView: \"Files\" | \"Open OneDrive\"", output);
+      Assert.Contains("rows of ListView: \"budget.txt\"", output);
+      var document = Server.State.Repositories[0].Children(1).Single(e => e.Name == "budget.txt");
+      Assert.Equal("Budget 2027", System.Text.Encoding.UTF8.GetString(document.Edoc));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// With uploads on Wi-Fi only (the settings' switch) and a mobile connection, saving a shared
     /// file uploads nothing (job 31).
     /// </summary>
@@ -149,9 +174,10 @@ namespace ObnevioMobile.Tests.Start
       Directory.CreateDirectory(_dataFolder);
       File.WriteAllText(file, "Not yet");
       _environment["ANDROID_NETWORK"] = "mobile";
-      var (output, error) = Launch(SignInOptions("--click", "sidemenu_btn", "--click", "settings", "--click", "usewifi_switch", "--send", file, "--click", "imageButton_save"));
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click", "settings", "--click", "usewifi_switch", "--send", file, "--click", "imageButton_save"));
       Assert.Contains("SettingsViewModel.UploadUsingWifiOnly: False -> True", output);
-      Assert.EndsWith("Shown: activity NewDocumentView, fragment none, view model NewDocumentViewModel", output.TrimEnd());
+      Assert.EndsWith("Shown: activity NewDocumentView, fragment none, view model NewDocumentViewModel, dialog MessageDialogView" + Environment.NewLine
+        + "  dialog MessageDialogView: \"UI_UPLOAD\" \"MSG_NO_WIFI_TO_UPLOAD\" [UI_CANCEL] [Setting]", output.TrimEnd());
       Assert.DoesNotContain(Server.State.Repositories[0].Children(1), e => e.Name == "held.txt");
       Assert.DoesNotContain("Exception", output + error);
     }
@@ -168,7 +194,7 @@ namespace ObnevioMobile.Tests.Start
       Directory.CreateDirectory(_dataFolder);
       File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" }, { \"name\": \"Days\", \"type\": \"number\", \"required\": true } ] } ] }");
       StartServer(definitions, true);
-      var (output, error) = Launch(SignInOptions("--click", "sidemenu_btn", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0", "--web-type", "Field1=Holiday", "--web-type", "Field2=3", "--web-submit"));
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0", "--web-type", "Field1=Holiday", "--web-type", "Field2=3", "--web-submit"));
       var submitted = output.IndexOf("Submitted the page's form to " + ServerUrl + "Forms/form/submit", StringComparison.Ordinal);
       Assert.True(submitted > 0, output);
       Assert.Contains("Shown: activity MainActivity, fragment FormView", output.Substring(0, submitted));
