@@ -24,7 +24,7 @@ namespace RepositoryServer
 
     /// <summary>
     /// The HTTP listener: finds the route of each request, runs its handler under the state's lock
-    /// and prints the request with its status.
+    /// and prints the request with its status and the pushes it made (token and data).
     /// </summary>
     public class Server : IDisposable
     {
@@ -169,6 +169,7 @@ namespace RepositoryServer
         private void AnswerCall(HttpListenerContext context)
         {
             var call = new Call(this, context);
+            var pushed = new List<PushMessage>();
             try
             {
                 var path = context.Request.Url.AbsolutePath;
@@ -185,6 +186,7 @@ namespace RepositoryServer
                     lock (State)
                     {
                         Call.Current = call;
+                        var pushes = State.Pushes.Count;
                         try
                         {
                             match.route.Handler(call);
@@ -192,6 +194,7 @@ namespace RepositoryServer
                         finally
                         {
                             Call.Current = null;
+                            pushed.AddRange(State.Pushes.Skip(pushes));
                         }
                     }
                 }
@@ -211,6 +214,8 @@ namespace RepositoryServer
                 lock (_log)
                 {
                     _log.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + " " + context.Response.StatusCode);
+                    foreach (var push in pushed)
+                        _log.WriteLine("  push to " + push.Token + ": message=" + push.Data["message"]);
                     _log.Flush();
                 }
             }

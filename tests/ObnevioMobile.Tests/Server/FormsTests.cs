@@ -207,12 +207,33 @@ namespace ObnevioMobile.Tests.Server
     }
 
     [Fact]
+    public void TheMenuOfBothServersHasTheTeamRowWhichListsTheUsersTeam()
+    {
+      StartWithDefinitions();
+      Assert.IsType<FolderListingViewModel>(SignIn());
+
+      var home = Mvx.IoCProvider.IoCConstruct<HomeViewModel>();
+      home.UpdateMenuItems();
+      var team = home.MenuItems.Values.SelectMany(items => items).Single(item => item.StackType == ViewModelStackType.Team);
+      team.Command.Execute(team.Position);
+
+      WaitUntil(() => ShownLast<TeamListingViewModel>() != null);
+      var teams = ShownLast<TeamListingViewModel>();
+      WaitUntil(() => teams.Listing.Any());
+      Assert.Equal("Approvers", Assert.Single(teams.Listing).Name);
+    }
+
+    [Fact]
     public void APushForTheNewApprovalTaskShowsANotificationThatOpensTheTask()
     {
+      // The sign-in starts 002's notification service, which subscribes the forms server with the
+      // Firebase stand-in's registration token; the test's device double answers the rest.
+      var device = Mvx.IoCProvider.Resolve<IDeviceUtil>();
+      var answers = typeof(IDeviceUtil).GetMethods().GroupBy(m => m.Name).ToDictionary(g => g.Key, g => (Func<object[], object>)(a => g.First().Invoke(device, a)));
+      answers["StartFormNotificationService"] = a => { new DeviceUtil().StartFormNotificationService(); return null; };
+      Mvx.IoCProvider.RegisterSingleton<IDeviceUtil>(PlatformDouble.Create<IDeviceUtil>(answers));
       var forms = OpenFormsList();
-      // What the device util does at sign-in with the Firebase stand-in's registration token.
       var token = FirebaseInstanceId.Instance.Token;
-      Mvx.IoCProvider.Resolve<IFormManager>().SubscribeNotification(token, error => { }, ClientType.DroidFl);
       WaitUntil(() => Server.State.FormsSubscriptions.Values.Any(s => s.RegToken == token));
       forms.EntryClick(forms[0]);
       var form = ShownLast<FormViewModel>();

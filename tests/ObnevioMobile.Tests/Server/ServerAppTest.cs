@@ -55,6 +55,8 @@ namespace ObnevioMobile.Tests.Server
       // As in a new process, no operation of an earlier test holds a queue (the queues are static;
       // one whose end ran after its test's container was gone never freed its slot).
       ConcurrentOperation.CancelAllOperationsRecursive(true);
+      // Nor polls the task count (a static until sign-out), so a forms sign-in starts its own.
+      Obnevio.Mobile.Core.Operation.FormOperation.PollTaskCountOperation.StopPolling();
       Content = Path.Combine(Folder, "content");
       Directory.CreateDirectory(Content);
       Mvx.IoCProvider.RegisterSingleton<IDialogViewPresenter>(Dialogs);
