@@ -164,6 +164,22 @@ namespace ObnevioMobile.Tests.Server
     }
 
     [Fact]
+    public void ATextDocumentWithOnlyAnElectronicFileOpensInTheAppNotInAnotherApp()
+    {
+      File.WriteAllText(Path.Combine(Content, "notes.txt"), "Hello");
+      var handedOn = 0;
+      Mvx.IoCProvider.RegisterType<IOpenEdocTask>(() => PlatformDouble.Create<IOpenEdocTask>(new Dictionary<string, Func<object[], object>> { { "Open", a => handedOn++ } }, quiet: true));
+
+      var document = Open("notes", 1);
+
+      // Both downloads the screen starts have ended, each on the file it exported.
+      WaitUntil(() => document.Mode == DocumentViewMode.Edoc && document.Edoc.LocalLocation != null);
+      WaitForReplies();
+      Assert.True(document.Edoc.IsText);
+      Assert.Equal(0, handedOn);
+    }
+
+    [Fact]
     public void EditingAnElectronicPdfDownloadsItIntoTheCacheInTheElectronicFileModeAndSavingChecksItBackIn()
     {
       var pdf = Path.Combine(Content, "contract.pdf");

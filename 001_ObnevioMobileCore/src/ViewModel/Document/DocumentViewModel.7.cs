@@ -291,7 +291,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                         // stream path, extension or PDF password on the document is replaced. It
                         // is stored encrypted whenever the document is in offline mode or the user
                         // settings ask for encryption.
-                        _document.Edoc = new Edoc(_document.Entry, string.Empty, _document.OfflineMode || Mvx.IoCProvider.Resolve<IUserSettingsManager>().EncryptEdoc, _document.OfflineMode, true);
+                        var edoc = _document.Edoc = new Edoc(_document.Entry, string.Empty, _document.OfflineMode || Mvx.IoCProvider.Resolve<IUserSettingsManager>().EncryptEdoc, _document.OfflineMode, true);
                         
                         // Streaming asks the server for a linearized copy of the file in two
                         // steps. Step 1 here only learns whether the PDF is password protected;
@@ -371,9 +371,11 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                         {
                             //First time visiting this entry
                             //or retry after being offline
+                            // The export checks the file it downloads: a later request replaces
+                            // _document.Edoc before its type is known.
                             _exportEdocOperation = ExportEdocOperation.Export(
                                 _document.Edoc,
-                                () => { return CanViewEdocLocally; },
+                                () => { return IsFromSearchResult || (CanViewEdoc && edoc.CanViewLocally); },
                                 () => { }, _document.OfflineMode, _isExportClosed, _document.VersionNumber);
                             // The view switches to Edoc only after a successful export. A failed
                             // or cancelled export leaves the earlier mode in place.
