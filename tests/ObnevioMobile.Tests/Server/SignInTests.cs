@@ -40,9 +40,13 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal(new[] { "Invoices", "readme" }, Enumerable.Range(0, 2).Select(i => listing[i].Entity.Name));
     }
 
-    [Fact]
-    public void AWrongPasswordShowsTheServersRefusalAndStepsBackToTheServerAddress()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AWrongPasswordShowsTheServersRefusalAndStepsBackToTheServerAddress(bool forms)
     {
+      // With the forms server listed, the app signs in to both at once and tells each refusal.
+      StartServer(forms: forms);
       var onBoarding = StartApp();
       onBoarding.ServerUrl = ServerAddress;
       onBoarding.NextCommand.Execute(null);

@@ -98,7 +98,9 @@ namespace Obnevio.Mobile.Core.Network.Forms
             formsAuthCookie = FindCookie(cookies, postUri, FormsAuthCookieName);
             if (string.IsNullOrEmpty(formsAuthCookie))
             {
-                throw new FormsLoginException(string.Format(Strings.MSG_ERROR_LOG_IN_TO_FORM_SERVER_FORMATTER, server.Host));
+                // The formatter's second place holds the server's reason, which its sign-in page
+                // does not give the app.
+                throw new FormsLoginException(string.Format(Strings.MSG_ERROR_LOG_IN_TO_FORM_SERVER_FORMATTER, server.Host, string.Empty));
             }
             // The app's own forms calls carry the sign-in from here on.
             LoginCommon<LoginCommonRequest, LoginCommonResponse>.SetCookie(serverText, FormsAuthCookieName, formsAuthCookie);
