@@ -26,7 +26,7 @@ namespace RepositoryServer
                 var repository = FindRepository(call.State, request.repository);
                 var session = call.State.NewSession(CheckPassword(call.State, request.username, request.password), repository);
                 call.SetCookie("ASP.NET_SessionId", session.Id);
-                return LoginReply(session);
+                return LoginReply(session, call.State);
             }, anonymous: true);
             server.Mobile("Connection.ashx/LoginToFormServer", call =>
             {
@@ -52,7 +52,7 @@ namespace RepositoryServer
                     session = call.State.NewSession(user, repository);
                 session.Repository = repository;
                 call.SetCookie("ASP.NET_SessionId", session.Id);
-                return LoginReply(session);
+                return LoginReply(session, call.State);
             }, anonymous: true);
             server.Mobile("Connection.ashx/SwitchForms", call =>
             {
@@ -171,8 +171,11 @@ namespace RepositoryServer
             return user;
         }
 
-        /// <summary>What a sign-in to a repository replies: the account and every right.</summary>
-        public static LoginResponse LoginReply(Session session)
+        /// <summary>
+        /// What a sign-in to a repository replies: the account, every right and the document
+        /// viewer's toolbar of the --definitions section "documentToolbar" (the app's own without it).
+        /// </summary>
+        public static LoginResponse LoginReply(Session session, ServerState state)
         {
             return new LoginResponse
             {
@@ -193,6 +196,7 @@ namespace RepositoryServer
                 VolumeId = 1,
                 GeoFieldId = 0,
                 CloudImportServicesUrl = CloudImportArea.UrlFor(session),
+                CustomizedDocumentViewerToolbarActions = state.Definitions["documentToolbar"]?.ToObject<string[]>(),
             };
         }
 
@@ -252,12 +256,12 @@ namespace RepositoryServer
             }
             // The mobile server's own settings (web-service version, cloud import address, …), as
             // the sign-in to the first repository gives them; the app reads them from the top.
-            var reply = signedIn != null ? JObject.FromObject(LoginReply(session)).ToObject<LoginToServersResponse>() : new LoginToServersResponse { WSVersion = WSVersion };
+            var reply = signedIn != null ? JObject.FromObject(LoginReply(session, state)).ToObject<LoginToServersResponse>() : new LoginToServersResponse { WSVersion = WSVersion };
             reply.Repositories = new List<LoginToServersResponse.RepositoryDC>();
             reply.FormServers = new List<LoginToServersResponse.FormServerDC>();
             foreach (var (name, repository) in repositories)
             {
-                var dc = repository != null ? JObject.FromObject(LoginReply(new Session { User = user, Repository = repository })).ToObject<LoginToServersResponse.RepositoryDC>() : new LoginToServersResponse.RepositoryDC();
+                var dc = repository != null ? JObject.FromObject(LoginReply(new Session { User = user, Repository = repository }, state)).ToObject<LoginToServersResponse.RepositoryDC>() : new LoginToServersResponse.RepositoryDC();
                 dc.Repository = name;
                 if (repository == null)
                     dc.Errors = new List<Obnevio.Mobile.Core.Model.Error> { ToError(refused ?? new ServerException("The repository \"" + name + "\" was not found. [9002]", 6)) };
