@@ -342,6 +342,34 @@ namespace AndroidHost
             return null;
         }
 
+        /// <summary>
+        /// Measures and lays out the shown windows at the screen's size, as the device's screen does
+        /// for each frame: the activity's (its decor view) and each shown dialog's (as wide as the
+        /// screen, as tall as it needs within it), so that OnMeasure, OnLayout and OnSizeChanged run.
+        /// </summary>
+        private static void LayOut()
+        {
+            var metrics = Application.Context.Resources.DisplayMetrics;
+            var windows = new List<KeyValuePair<View, bool>>();
+            if (Current().Activity?.Window.DecorView is View screen)
+            {
+                windows.Add(new KeyValuePair<View, bool>(screen, false));
+            }
+            windows.AddRange(Dialog.Showing.Select(d => new KeyValuePair<View, bool>(d.Window.DecorView, true)));
+            foreach (var window in windows)
+            {
+                try
+                {
+                    window.Key.Measure(Android.Views.View.MeasureSpec.MakeMeasureSpec(metrics.WidthPixels, MeasureSpecMode.Exactly), Android.Views.View.MeasureSpec.MakeMeasureSpec(metrics.HeightPixels, window.Value ? MeasureSpecMode.AtMost : MeasureSpecMode.Exactly));
+                    window.Key.Layout(0, 0, window.Key.MeasuredWidth, window.Key.MeasuredHeight);
+                }
+                catch (InvalidOperationException)
+                {
+                    // The app changed the views while they were laid out (from a worker thread); the next frame lays them out again.
+                }
+            }
+        }
+
         /// <summary>Does the action and waits until what is shown has stayed the same for a second (at most 15).</summary>
         private static string Settle(Action action, string done)
         {
@@ -350,6 +378,7 @@ namespace AndroidHost
             string seen = null;
             for (var now = Current().ToString(); now != seen && DateTime.UtcNow < deadline; now = Current().ToString())
             {
+                LayOut();
                 seen = now;
                 Thread.Sleep(1000);
             }
@@ -563,6 +592,7 @@ namespace AndroidHost
                 var seen = "";
                 for (var now = Volatile.Read(ref changes) + " " + Current(); now != seen && DateTime.UtcNow < deadline; now = Volatile.Read(ref changes) + " " + Current())
                 {
+                    LayOut();
                     seen = now;
                     Thread.Sleep(1000);
                 }

@@ -1,5 +1,6 @@
 // Stands in for Mono.Android's Android.Views.ViewGroup, its LayoutParams and MarginLayoutParams, and
-// IViewParent (a view holding child views). Plain: it keeps its children in order.
+// IViewParent (a view holding child views). Plain: it keeps its children in order; the layouts
+// measure and lay them out as a frame or a line (MeasureAsFrame, MeasureAsLine).
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -84,8 +85,8 @@ namespace Android.Views
                 throw new Java.Lang.IllegalArgumentException ("Cannot add a null child view to a ViewGroup");
             if (child.Parent != null)
                 throw new Java.Lang.IllegalStateException ("The specified child already has a parent. You must call removeView() on the child's parent first.");
-            if (@params != null)
-                child.LayoutParameters = @params;
+            // A child without layout parameters gets the group's defaults, as on a device.
+            child.LayoutParameters = @params ?? child.LayoutParameters ?? GenerateDefaultLayoutParams ();
             if (index < 0 || index > children.Count)
                 children.Add (child);
             else
@@ -114,11 +115,122 @@ namespace Android.Views
         protected bool AddViewInLayout (View child, int index, LayoutParams @params, bool preventRequestLayout) => AddViewInLayout (child, index, @params);
         protected virtual LayoutParams GenerateLayoutParams (LayoutParams p) => p;
         protected virtual bool CheckLayoutParams (LayoutParams p) => p != null;
-        protected void MeasureChild (View child, int parentWidthMeasureSpec, int parentHeightMeasureSpec) => child.Measure (parentWidthMeasureSpec, parentHeightMeasureSpec);
+        protected void MeasureChild (View child, int parentWidthMeasureSpec, int parentHeightMeasureSpec)
+        {
+            var lp = child.LayoutParameters;
+            child.Measure (GetChildMeasureSpec (parentWidthMeasureSpec, PaddingLeft + PaddingRight, lp?.Width ?? LayoutParams.WrapContent),
+                GetChildMeasureSpec (parentHeightMeasureSpec, PaddingTop + PaddingBottom, lp?.Height ?? LayoutParams.WrapContent));
+        }
+
         protected void MeasureChildren (int widthMeasureSpec, int heightMeasureSpec)
         {
-            foreach (var child in children)
-                child.Measure (widthMeasureSpec, heightMeasureSpec);
+            foreach (var child in ShownChildren ())
+                MeasureChild (child, widthMeasureSpec, heightMeasureSpec);
+        }
+
+        protected virtual void MeasureChildWithMargins (View child, int parentWidthMeasureSpec, int widthUsed, int parentHeightMeasureSpec, int heightUsed)
+        {
+            var lp = child.LayoutParameters;
+            var m = lp as MarginLayoutParams;
+            child.Measure (GetChildMeasureSpec (parentWidthMeasureSpec, PaddingLeft + PaddingRight + (m?.LeftMargin ?? 0) + (m?.RightMargin ?? 0) + widthUsed, lp?.Width ?? LayoutParams.WrapContent),
+                GetChildMeasureSpec (parentHeightMeasureSpec, PaddingTop + PaddingBottom + (m?.TopMargin ?? 0) + (m?.BottomMargin ?? 0) + heightUsed, lp?.Height ?? LayoutParams.WrapContent));
+        }
+
+        /// <summary>A child's measure spec from its parent's, the room already taken and the child's own size, as a device works it out.</summary>
+        public static int GetChildMeasureSpec (int spec, int padding, int childDimension)
+        {
+            var mode = MeasureSpec.GetMode (spec);
+            int size = Math.Max (0, MeasureSpec.GetSize (spec) - padding);
+            if (childDimension >= 0)
+                return MeasureSpec.MakeMeasureSpec (childDimension, MeasureSpecMode.Exactly);
+            if (mode == MeasureSpecMode.Unspecified)
+                return MeasureSpec.MakeMeasureSpec (0, MeasureSpecMode.Unspecified);
+            return MeasureSpec.MakeMeasureSpec (size, childDimension == LayoutParams.MatchParent ? mode : MeasureSpecMode.AtMost);
+        }
+
+        internal List<View> ShownChildren () => children.FindAll (c => c.Visibility != ViewStates.Gone);
+
+        /// <summary>As a FrameLayout measures: each shown child within the padding and its margins; the group is as large as its largest.</summary>
+        internal void MeasureAsFrame (int widthMeasureSpec, int heightMeasureSpec)
+        {
+            int width = 0, height = 0;
+            foreach (var child in ShownChildren ()) {
+                MeasureChildWithMargins (child, widthMeasureSpec, 0, heightMeasureSpec, 0);
+                var m = child.LayoutParameters as MarginLayoutParams;
+                width = Math.Max (width, child.MeasuredWidth + (m?.LeftMargin ?? 0) + (m?.RightMargin ?? 0));
+                height = Math.Max (height, child.MeasuredHeight + (m?.TopMargin ?? 0) + (m?.BottomMargin ?? 0));
+            }
+            SetMeasuredDimension (ResolveSize (Math.Max (width + PaddingLeft + PaddingRight, SuggestedMinimumWidth), widthMeasureSpec),
+                ResolveSize (Math.Max (height + PaddingTop + PaddingBottom, SuggestedMinimumHeight), heightMeasureSpec));
+        }
+
+        /// <summary>As a FrameLayout lays out: each shown child at the top left inside the padding and its margins, at its measured size.</summary>
+        internal void LayoutAsFrame ()
+        {
+            foreach (var child in ShownChildren ()) {
+                var m = child.LayoutParameters as MarginLayoutParams;
+                int left = PaddingLeft + (m?.LeftMargin ?? 0), top = PaddingTop + (m?.TopMargin ?? 0);
+                child.Layout (left, top, left + child.MeasuredWidth, top + child.MeasuredHeight);
+            }
+        }
+
+        /// <summary>A child's weight in a line (a LinearLayout's layout weight).</summary>
+        internal virtual float WeightOf (View child) => 0;
+
+        /// <summary>
+        /// As a LinearLayout measures: the shown children one after another along the line, each in
+        /// the room the ones before it left (a list's rows with no limit along it), then the
+        /// children with a weight, sharing the room the others left by their weights.
+        /// </summary>
+        internal void MeasureAsLine (bool vertical, int widthMeasureSpec, int heightMeasureSpec, bool unlimited)
+        {
+            int alongSpec = unlimited ? MeasureSpec.MakeMeasureSpec (0, MeasureSpecMode.Unspecified) : vertical ? heightMeasureSpec : widthMeasureSpec;
+            int acrossSpec = vertical ? widthMeasureSpec : heightMeasureSpec;
+            int alongPadding = vertical ? PaddingTop + PaddingBottom : PaddingLeft + PaddingRight;
+            int acrossPadding = vertical ? PaddingLeft + PaddingRight : PaddingTop + PaddingBottom;
+            int used = 0, across = 0;
+            float weights = 0;
+            var shown = ShownChildren ();
+            foreach (var pass in new [] { false, true }) {
+                int room = Math.Max (0, MeasureSpec.GetSize (alongSpec) - alongPadding - used);
+                foreach (var child in shown) {
+                    float weight = WeightOf (child);
+                    if ((weight > 0) != pass) {
+                        weights += pass ? 0 : weight;
+                        continue;
+                    }
+                    var lp = child.LayoutParameters;
+                    var m = lp as MarginLayoutParams;
+                    int alongMargins = vertical ? (m?.TopMargin ?? 0) + (m?.BottomMargin ?? 0) : (m?.LeftMargin ?? 0) + (m?.RightMargin ?? 0);
+                    int acrossMargins = vertical ? (m?.LeftMargin ?? 0) + (m?.RightMargin ?? 0) : (m?.TopMargin ?? 0) + (m?.BottomMargin ?? 0);
+                    int along = pass && MeasureSpec.GetMode (alongSpec) != MeasureSpecMode.Unspecified
+                        ? MeasureSpec.MakeMeasureSpec (Math.Max (0, (int) (room * weight / weights) - alongMargins), MeasureSpecMode.Exactly)
+                        : GetChildMeasureSpec (alongSpec, alongPadding + used + alongMargins, (vertical ? lp?.Height : lp?.Width) ?? LayoutParams.WrapContent);
+                    int acrossChild = GetChildMeasureSpec (acrossSpec, acrossPadding + acrossMargins, (vertical ? lp?.Width : lp?.Height) ?? LayoutParams.WrapContent);
+                    if (vertical)
+                        child.Measure (acrossChild, along);
+                    else
+                        child.Measure (along, acrossChild);
+                    used += (vertical ? child.MeasuredHeight : child.MeasuredWidth) + alongMargins;
+                    across = Math.Max (across, (vertical ? child.MeasuredWidth : child.MeasuredHeight) + acrossMargins);
+                }
+            }
+            int width = (vertical ? across + acrossPadding : used + alongPadding);
+            int height = (vertical ? used + alongPadding : across + acrossPadding);
+            SetMeasuredDimension (ResolveSize (Math.Max (width, SuggestedMinimumWidth), widthMeasureSpec), ResolveSize (Math.Max (height, SuggestedMinimumHeight), heightMeasureSpec));
+        }
+
+        /// <summary>As a LinearLayout lays out: the shown children one after another along the line, at their measured sizes.</summary>
+        internal void LayoutAsLine (bool vertical)
+        {
+            int offset = vertical ? PaddingTop : PaddingLeft;
+            foreach (var child in ShownChildren ()) {
+                var m = child.LayoutParameters as MarginLayoutParams;
+                int left = vertical ? PaddingLeft + (m?.LeftMargin ?? 0) : offset + (m?.LeftMargin ?? 0);
+                int top = vertical ? offset + (m?.TopMargin ?? 0) : PaddingTop + (m?.TopMargin ?? 0);
+                child.Layout (left, top, left + child.MeasuredWidth, top + child.MeasuredHeight);
+                offset = vertical ? top + child.MeasuredHeight + (m?.BottomMargin ?? 0) : left + child.MeasuredWidth + (m?.RightMargin ?? 0);
+            }
         }
 
         public virtual void RemoveAllViews ()

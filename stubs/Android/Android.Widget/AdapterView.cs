@@ -2,7 +2,8 @@
 // ChoiceMode and Filter (views showing an adapter's items). Plain: when its adapter is set or reports
 // a change, the list asks it for the views of its rows (every row, at most a screen-full of 50; a
 // spinner its selected row) and keeps them as its children, between a list's headers and footers;
-// a row view is recycled for the same position when its view type is the same. Nothing scrolls.
+// a row view is recycled for the same position when its view type is the same; a list measures and
+// lays its rows out one under another. Nothing scrolls.
 // PerformItemClick raises the item events. The host has no layout pass of its own, so the rows are
 // laid out at once; an adapter failing then is logged, not thrown.
 using System;
@@ -325,6 +326,16 @@ namespace Android.Widget
 
         public override View SelectedView => null;
         public override void SetSelection (int position) => SelectItem (position);
+
+        /// <summary>The rows one under another, each as tall as it makes itself.</summary>
+        protected override void OnMeasure (int widthMeasureSpec, int heightMeasureSpec)
+        {
+            MeasureAsLine (true, widthMeasureSpec, heightMeasureSpec, true);
+            SetMeasuredDimension (GetDefaultSize (SuggestedMinimumWidth, widthMeasureSpec), GetDefaultSize (SuggestedMinimumHeight, heightMeasureSpec));
+        }
+
+        protected override void OnLayout (bool changed, int l, int t, int r, int b) => LayoutAsLine (true);
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams () => new ViewGroup.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
         public ChoiceMode ChoiceMode { get; set; }
         public bool FastScrollEnabled { get; set; }
         public bool ScrollingCacheEnabled { get; set; } = true;

@@ -1,5 +1,5 @@
 // Stands in for Mono.Android's Android.Widget.ImageView and ImageButton (views showing an image).
-// Plain: they keep the image they are given.
+// Plain: they keep the image they are given and measure to its size.
 using System;
 using Android.Content;
 using Android.Graphics;
@@ -44,7 +44,16 @@ namespace Android.Widget
         public int MaxHeight { get; set; }
         public bool CropToPadding { get; set; }
 
-        public virtual void SetImageBitmap (Bitmap bm) { Drawable = bm == null ? null : new BitmapDrawable (bm); ImageResourceId = 0; }
+        /// <summary>As large as its picture (and padding), within what its parent gives.</summary>
+        protected override void OnMeasure (int widthMeasureSpec, int heightMeasureSpec)
+        {
+            int width = PaddingLeft + PaddingRight + Math.Max (0, Drawable?.IntrinsicWidth ?? 0);
+            int height = PaddingTop + PaddingBottom + Math.Max (0, Drawable?.IntrinsicHeight ?? 0);
+            SetMeasuredDimension (ResolveSize (Math.Max (width, SuggestedMinimumWidth), widthMeasureSpec), ResolveSize (Math.Max (height, SuggestedMinimumHeight), heightMeasureSpec));
+        }
+
+        /// <summary>As on a device, the picture is a bitmap drawable, with no bitmap when it is cleared.</summary>
+        public virtual void SetImageBitmap (Bitmap bm) { Drawable = new BitmapDrawable (bm); ImageResourceId = 0; }
         public virtual void SetImageDrawable (Drawable drawable) { Drawable = drawable; ImageResourceId = 0; }
         public virtual void SetImageResource (int resId) { Drawable = resId == 0 ? null : Resources.GetDrawable (resId); ImageResourceId = resId; }
         public virtual void SetImageURI (Android.Net.Uri uri) { ImageUri = uri; Drawable = uri == null ? null : Drawable.CreateFromPath (uri.Path); }

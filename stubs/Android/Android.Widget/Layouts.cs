@@ -1,5 +1,7 @@
 // Stands in for Mono.Android's Android.Widget layouts: FrameLayout, LinearLayout, RelativeLayout and
-// their LayoutParams, and Orientation. Plain: they keep their children and settings; nothing is measured.
+// their LayoutParams, and Orientation. Plain: they keep their children and settings; a frame (and a
+// relative layout, whose rules are not applied) lays its children out at its top left, a linear
+// layout one after another, sharing the room left by their weights.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -24,6 +26,9 @@ namespace Android.Widget
         protected FrameLayout (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) { }
 
         public override ViewGroup.LayoutParams GenerateLayoutParams (IAttributeSet attrs) => new LayoutParams (Context, attrs);
+        protected override void OnMeasure (int widthMeasureSpec, int heightMeasureSpec) => MeasureAsFrame (widthMeasureSpec, heightMeasureSpec);
+        protected override void OnLayout (bool changed, int left, int top, int right, int bottom) => LayoutAsFrame ();
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams () => new LayoutParams (LayoutParams.MatchParent, LayoutParams.MatchParent);
         public bool MeasureAllChildren { get; set; }
         public Android.Graphics.Drawables.Drawable Foreground { get; set; }
         public GravityFlags ForegroundGravity { get; set; }
@@ -55,6 +60,10 @@ namespace Android.Widget
         }
 
         public override ViewGroup.LayoutParams GenerateLayoutParams (IAttributeSet attrs) => new LayoutParams (Context, attrs);
+        protected override void OnMeasure (int widthMeasureSpec, int heightMeasureSpec) => MeasureAsLine (Orientation == Orientation.Vertical, widthMeasureSpec, heightMeasureSpec, false);
+        protected override void OnLayout (bool changed, int left, int top, int right, int bottom) => LayoutAsLine (Orientation == Orientation.Vertical);
+        internal override float WeightOf (View child) => (child.LayoutParameters as LayoutParams)?.Weight ?? 0;
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams () => Orientation == Orientation.Vertical ? new LayoutParams (LayoutParams.MatchParent, LayoutParams.WrapContent) : new LayoutParams (LayoutParams.WrapContent, LayoutParams.WrapContent);
         public Orientation Orientation { get; set; }
         public float WeightSum { get; set; }
         public bool BaselineAligned { get; set; } = true;
@@ -69,7 +78,11 @@ namespace Android.Widget
             public LayoutParams (int width, int height) : base (width, height) { }
             public LayoutParams (int width, int height, float weight) : base (width, height) { Weight = weight; }
             public LayoutParams (ViewGroup.LayoutParams p) : base (p) { }
-            public LayoutParams (Context c, IAttributeSet attrs) : base (c, attrs) { }
+            public LayoutParams (Context c, IAttributeSet attrs) : base (c, attrs)
+            {
+                if (float.TryParse ((attrs as LayoutAttributeSet)?.Android ("layout_weight"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var weight))
+                    Weight = weight;
+            }
             public float Weight { get; set; }
             public GravityFlags Gravity { get; set; }
         }
@@ -115,6 +128,8 @@ namespace Android.Widget
         public GravityFlags Gravity { get; private set; }
         public void SetGravity (GravityFlags gravity) => Gravity = gravity;
         public override ViewGroup.LayoutParams GenerateLayoutParams (IAttributeSet attrs) => new LayoutParams (Context, attrs);
+        protected override void OnMeasure (int widthMeasureSpec, int heightMeasureSpec) => MeasureAsFrame (widthMeasureSpec, heightMeasureSpec);
+        protected override void OnLayout (bool changed, int left, int top, int right, int bottom) => LayoutAsFrame ();
 
         [Register ("android/widget/RelativeLayout$LayoutParams", DoNotGenerateAcw = true)]
         public new class LayoutParams : ViewGroup.MarginLayoutParams

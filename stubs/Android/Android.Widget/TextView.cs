@@ -138,6 +138,17 @@ namespace Android.Widget
         public int MinLines { get; set; }
         public int LineCount => Text.Split ('\n').Length;
         public int LineHeight => (int) (TextSize * 1.2f);
+
+        /// <summary>As a device measures its text: a line height a line, about half the text size a character.</summary>
+        protected override void OnMeasure (int widthMeasureSpec, int heightMeasureSpec)
+        {
+            int longest = 0;
+            foreach (var line in Text.Split ('\n'))
+                longest = Math.Max (longest, line.Length);
+            int width = PaddingLeft + PaddingRight + (int) (longest * TextSize * 0.55f);
+            int height = PaddingTop + PaddingBottom + Math.Min (MaxLines, LineCount) * LineHeight;
+            SetMeasuredDimension (ResolveSize (Math.Max (width, SuggestedMinimumWidth), widthMeasureSpec), ResolveSize (Math.Max (height, SuggestedMinimumHeight), heightMeasureSpec));
+        }
         public TextUtils.TruncateAt Ellipsize { get; set; }
         public bool AllCaps { get; private set; }
         public bool LinksClickable { get; set; } = true;

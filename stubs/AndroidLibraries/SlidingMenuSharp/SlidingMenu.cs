@@ -1,7 +1,7 @@
 // Stands in for SlidingMenuSharp (a C# port of Jeremy Feinstein's SlidingMenu): a layout holding a
 // content view and a menu view behind it that slides in. Plain stand-in: no sliding is drawn; the
 // menu is either showing or not, ShowMenu/ShowContent switch between the two and raise the
-// Open/Opened and Close/Closed events, and the views are kept as children.
+// Open/Opened and Close/Closed events, and the views are kept as children, each filling the layout.
 using System;
 using Android.Content;
 using Android.Util;
@@ -53,6 +53,8 @@ namespace SlidingMenuSharp
         public int BehindWidth { get; set; }
 
         public bool IsMenuShowing { get; private set; }
+
+        protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams () => new ViewGroup.LayoutParams (ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 
         public void SetContent (Android.Views.View view)
         {

@@ -1,7 +1,8 @@
 // Stands in for AndroidX.RecyclerView.Widget.RecyclerView (Xamarin.AndroidX.RecyclerView): a list view
 // that asks an adapter for view holders. Here nothing is recycled or scrolled: whenever the adapter
 // is set or reports a change, the view makes a holder for every item, at most a screen-full of 50
-// (OnCreateViewHolder) and binds it (OnBindViewHolder), and its children are the items' views in order.
+// (OnCreateViewHolder) and binds it (OnBindViewHolder), and its children are the items' views in order,
+// laid out one under another.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -121,9 +122,14 @@ namespace AndroidX.RecyclerView.Widget
 
         public int GetChildLayoutPosition (Android.Views.View child) => GetChildAdapterPosition (child);
 
-        protected override void OnLayout (bool changed, int l, int t, int r, int b)
+        /// <summary>The items one under another, each as tall as it makes itself.</summary>
+        protected override void OnMeasure (int widthSpec, int heightSpec)
         {
+            MeasureAsLine (true, widthSpec, heightSpec, true);
+            SetMeasuredDimension (GetDefaultSize (SuggestedMinimumWidth, widthSpec), GetDefaultSize (SuggestedMinimumHeight, heightSpec));
         }
+
+        protected override void OnLayout (bool changed, int l, int t, int r, int b) => LayoutAsLine (true);
 
         /// <summary>Makes and binds a holder for every item of the adapter.</summary>
         void Rebuild ()

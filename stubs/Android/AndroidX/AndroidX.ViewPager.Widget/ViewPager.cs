@@ -1,7 +1,7 @@
 // Stands in for AndroidX.ViewPager.Widget.ViewPager and PagerAdapter (Xamarin.AndroidX.ViewPager): a
 // view showing one page of an adapter at a time. Here no swiping is drawn: the current page (and the
 // pages within the off-screen limit on either side) are instantiated from the adapter, and changing
-// the current item raises PageScrolled and PageSelected as a finished scroll would.
+// the current item raises PageScrolled and PageSelected as a finished scroll would; each page fills the pager.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -98,9 +98,16 @@ namespace AndroidX.ViewPager.Widget
 
         public void ClearOnPageChangeListeners () => listeners.Clear ();
 
-        protected override void OnLayout (bool changed, int l, int t, int r, int b)
+        /// <summary>Each page fills the pager.</summary>
+        protected override void OnMeasure (int widthMeasureSpec, int heightMeasureSpec)
         {
+            int width = GetDefaultSize (SuggestedMinimumWidth, widthMeasureSpec), height = GetDefaultSize (SuggestedMinimumHeight, heightMeasureSpec);
+            SetMeasuredDimension (width, height);
+            foreach (var child in ShownChildren ())
+                child.Measure (MeasureSpec.MakeMeasureSpec (Math.Max (0, width - PaddingLeft - PaddingRight), MeasureSpecMode.Exactly), MeasureSpec.MakeMeasureSpec (Math.Max (0, height - PaddingTop - PaddingBottom), MeasureSpecMode.Exactly));
         }
+
+        protected override void OnLayout (bool changed, int l, int t, int r, int b) => LayoutAsFrame ();
 
         void Dispatch (Action<IOnPageChangeListener> action)
         {
