@@ -205,6 +205,26 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// Signed in to the server stand-in, the add menu's new-folder button shows the new-folder text
+    /// dialog; the name typed into the dialog's field and its OK button, named by its text, create
+    /// the folder on the server, and the listing shows it once the dialog has closed (job 6).
+    /// </summary>
+    [Fact]
+    public void TheNewFolderDialogsFieldAndOkButtonCreateTheFolderItNames()
+    {
+      var (output, error) = Launch(SignInOptions("--click", "addImageButton", "--click", "newfolder_btn", "--type", "dialog_edit_text=Reports", "--click", "UI_OK"));
+      var typed = output.IndexOf("Typed \"Reports\" into dialog_edit_text", StringComparison.Ordinal);
+      var ok = output.IndexOf("Clicked UI_OK", StringComparison.Ordinal);
+      Assert.True(typed > 0 && ok > typed, output);
+      Assert.Contains("dialog TextboxDialogView: \"UI_NEW_FOLDER\" dialog_edit_text=\"Reports\" [UI_CANCEL] [UI_OK]", output.Substring(typed, ok - typed));
+      Assert.Contains(Server.State.Repositories[0].Children(1), e => e.Name == "Reports");
+      var shown = output.Substring(ok);
+      Assert.DoesNotContain("dialog TextboxDialogView", shown);
+      Assert.Matches("rows of LayoutListing_MvxExpandableListView: .*\"Reports ", shown);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
