@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -92,11 +93,32 @@ namespace AndroidHost
             return Current();
         }
 
-        /// <summary>Types the text into the shown text field of that name, as a user would.</summary>
+        /// <summary>
+        /// Types the text into the shown text field of that name, as a user would; a date picker
+        /// takes a date (yyyy-MM-dd) and a time picker a time (HH:mm), as a user turns them to it.
+        /// </summary>
         public static string Type(string name, string text)
         {
-            var field = FindView(name) as TextView ?? throw new ArgumentException("No text field " + name + " on the screen");
-            return Act(() => field.Text = text, "Typed \"" + text + "\" into " + name);
+            var view = FindView(name);
+            Action type;
+            if (view is DatePicker datePicker && DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+            {
+                type = () => datePicker.UpdateDate(date.Year, date.Month - 1, date.Day);
+            }
+            else if (view is TimePicker timePicker && TimeSpan.TryParseExact(text, "h\\:mm", CultureInfo.InvariantCulture, out var time))
+            {
+                type = () =>
+                {
+                    timePicker.Hour = time.Hours;
+                    timePicker.Minute = time.Minutes;
+                };
+            }
+            else
+            {
+                var field = view as TextView ?? throw new ArgumentException("No text field, date (yyyy-MM-dd) or time (HH:mm) picker " + name + " on the screen");
+                type = () => field.Text = text;
+            }
+            return Act(type, "Typed \"" + text + "\" into " + name);
         }
 
         /// <summary>
@@ -452,6 +474,16 @@ namespace AndroidHost
             {
                 yield return (IdName(field.Id) ?? "field") + "=\"" + field.Text + "\"";
             }
+            else if (view is DatePicker date)
+            {
+                yield return (IdName(date.Id) ?? "DatePicker") + "=" + new DateTime(date.Year, date.Month + 1, date.DayOfMonth).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+                yield break;
+            }
+            else if (view is TimePicker time)
+            {
+                yield return (IdName(time.Id) ?? "TimePicker") + "=" + time.Hour.ToString("00", CultureInfo.InvariantCulture) + ":" + time.Minute.ToString("00", CultureInfo.InvariantCulture);
+                yield break;
+            }
             else if (view is TextView text && !string.IsNullOrWhiteSpace(text.Text))
             {
                 yield return view is Button ? "[" + text.Text.Trim() + "]" : "\"" + text.Text.Trim() + "\"";
@@ -540,7 +572,8 @@ namespace AndroidHost
                 var found = root == null ? null
                     : (id != 0 ? FindInTree(root, v => v.Id == id, false) : null)
                     ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name, true)
-                    ?? FindInTree(root, v => v.ContentDescription == name, true);
+                    ?? FindInTree(root, v => v.ContentDescription == name, true)
+                    ?? FindInTree(root, v => v.Id <= 0 && v.GetType().Name == name, true);
                 if (found != null)
                 {
                     return found;
@@ -580,7 +613,7 @@ namespace AndroidHost
         {
             var shown = Current();
             var dialogFragment = (Current().Activity as FragmentActivity)?.SupportFragmentManager.Fragments.OfType<DialogFragment>().FirstOrDefault(f => f.Dialog != null && f.Dialog == shown.Dialog);
-            var viewModels = new[] { shown.ViewModel, (dialogFragment as IMvxView)?.ViewModel }.OfType<INotifyPropertyChanged>().ToList();
+            var viewModels = new[] { shown.ViewModel, (dialogFragment as IMvxView)?.ViewModel }.OfType<INotifyPropertyChanged>().Distinct().ToList();
             var before = viewModels.Select(PlainProperties).ToList();
             var changes = 0;
             PropertyChangedEventHandler handler = (sender, e) => Interlocked.Increment(ref changes);

@@ -1,5 +1,6 @@
 // Stands in for Mono.Android's Android.App.TimePickerDialog and DatePickerDialog (dialogs picking a
-// time or a date). Plain: the positive button reports the picker's current value.
+// time or a date). Plain: the dialog shows its picker; the positive button reports the picker's
+// current value.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -18,6 +19,7 @@ namespace Android.App
             this.callBack = callBack;
             Picker = new TimePicker (context) { Hour = hourOfDay, Minute = minute };
             Picker.SetIs24HourView (new Java.Lang.Boolean (is24HourView));
+            SetView (Picker);
             SetButton ((int) DialogButtonType.Positive, "OK", (s, e) => ReportTime ());
         }
 
@@ -60,6 +62,7 @@ namespace Android.App
             this.callBack = callBack;
             DatePicker = new DatePicker (context);
             DatePicker.Init (year, monthOfYear, dayOfMonth, this);
+            SetView (DatePicker);
             SetButton ((int) DialogButtonType.Positive, "OK", (s, e) => ReportDate ());
         }
 
