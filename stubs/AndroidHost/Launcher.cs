@@ -408,7 +408,8 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// What the top dialog shows (its texts, text fields and buttons, a line), then the rows of
+        /// What the top dialog shows (its texts, text fields and buttons, a line), then what the
+        /// shown fragment shows (the same, a line), then the rows of
         /// each list it shows and of each list the screen shows (the fragment's, and its side
         /// menu's while that is open; the activity's when it shows no fragment), a line a list:
         /// its name, then each row's texts (its shown text views').
@@ -420,6 +421,10 @@ namespace AndroidHost
             if (dialog != null)
             {
                 report.AppendLine().Append("  dialog ").Append(DialogName(dialog)).Append(": ").Append(string.Join(" ", Describe(dialog.Window.DecorView)));
+            }
+            if (Current().Fragment?.View is View screen)
+            {
+                report.AppendLine().Append("  screen: ").Append(string.Join(" ", Describe(screen)));
             }
             foreach (var list in ShownLists())
             {

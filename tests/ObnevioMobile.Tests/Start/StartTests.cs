@@ -108,6 +108,30 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
+    /// Signed in to the server stand-in, a document that holds only a text file, opened from the
+    /// listing, shows the file's text in the document screen's text view (job 10).
+    /// </summary>
+    [Fact]
+    public void ADocumentsTextFileShowsInTheTextView()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "memo.txt"), "Quarterly budget notes");
+      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content };
+      options.Users["admin"] = "secret";
+      options.Repositories.Add("Repo1");
+      using (var server = new RepositoryServer.Server(options))
+      {
+        server.Start();
+        var (output, error) = Launch("--type", "etServer=localhost:" + server.Port, "--click", "btn_login", "--type", "etUsername=admin", "--type", "etPassword=secret", "--click", "btn_login",
+          "--click-item", "LayoutListing_MvxExpandableListView=memo");
+        Assert.Contains("fragment DocumentFragment, view model DocumentViewModel" + Environment.NewLine + "  screen: titleEditText=\"memo\" [UI_SWITCH_VIEW] \"UI_EDOC_PREVIEW\" \"Quarterly budget notes\"", output);
+        Assert.DoesNotContain("MSG_NO_APP_CAN_OPEN_EDOC", output);
+        Assert.DoesNotContain("Exception", output + error);
+      }
+    }
+
+    /// <summary>
     /// A start signed in once with remember-me (the sign-in screen keeps the password, encrypted
     /// with a key of the device's key store) signs in by itself on the next start with the same
     /// data folder (job 1).
