@@ -477,7 +477,7 @@ namespace AndroidHost
             }
             if (view is EditText field)
             {
-                yield return (IdName(field.Id) ?? "field") + "=\"" + field.Text + "\"";
+                yield return (IdName(field.Id) ?? (string.IsNullOrEmpty(field.Hint) ? "field" : field.Hint)) + "=\"" + field.Text + "\"";
             }
             else if (view is DatePicker date)
             {
@@ -562,9 +562,11 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// A shown view by the name a user gives it: its layout id's name, else the text it shows,
-        /// else its content description; looked for in the top dialog, then in the shown fragment,
-        /// then in the screen around it (the activity and its menus).
+        /// A shown view by the name a user gives it: its layout id's name, else the text it shows
+        /// (one that takes clicks first: a dialog's button before its title of the same text),
+        /// else the hint an empty text field shows, else its content description; looked for in the
+        /// top dialog, then in the shown fragment, then in the screen around it (the activity and
+        /// its menus).
         /// </summary>
         private static View FindView(string name)
         {
@@ -576,7 +578,9 @@ namespace AndroidHost
             {
                 var found = root == null ? null
                     : (id != 0 ? FindInTree(root, v => v.Id == id, false) : null)
+                    ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name && (v.Clickable || v.HasOnClickListeners), true)
                     ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name, true)
+                    ?? FindInTree(root, v => v is EditText field && string.IsNullOrEmpty(field.Text) && field.Hint == name, true)
                     ?? FindInTree(root, v => v.ContentDescription == name, true)
                     ?? FindInTree(root, v => v.Id <= 0 && v.GetType().Name == name, true);
                 if (found != null)
