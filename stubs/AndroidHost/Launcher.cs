@@ -566,29 +566,54 @@ namespace AndroidHost
         /// (one that takes clicks first: a dialog's button before its title of the same text),
         /// else the hint an empty text field shows, else its content description; looked for in the
         /// top dialog, then in the shown fragment, then in the screen around it (the activity and
-        /// its menus).
+        /// its menus). <c>name@row</c> names the view in a shown list's row (by its position or a
+        /// text it shows), e.g. a row's overflow button.
         /// </summary>
         private static View FindView(string name)
         {
             var shown = Current();
-            var idField = typeof(Obnevio.Mobile.Droid.Resource.Id).GetField(name);
-            var id = idField == null ? 0 : (int)idField.GetValue(null);
+            var at = name.LastIndexOf('@');
+            if (at > 0 && at < name.Length - 1)
+            {
+                var rowName = name.Substring(at + 1);
+                foreach (var list in ShownLists())
+                {
+                    var row = int.TryParse(rowName, out var position) ? list.GetChildAt(position)
+                        : Enumerable.Range(0, list.ChildCount).Select(list.GetChildAt).FirstOrDefault(r => Texts(r).Contains(rowName));
+                    if (row != null && FindIn(row, name.Substring(0, at)) is View inRow)
+                    {
+                        return inRow;
+                    }
+                }
+            }
             var fragmentView = shown.Fragment?.View;
             foreach (var root in new[] { shown.Dialog?.Window.DecorView, fragmentView, fragmentView?.RootView ?? shown.Activity?.Window.DecorView })
             {
-                var found = root == null ? null
-                    : (id != 0 ? FindInTree(root, v => v.Id == id, false) : null)
-                    ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name && (v.Clickable || v.HasOnClickListeners), true)
-                    ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name, true)
-                    ?? FindInTree(root, v => v is EditText field && string.IsNullOrEmpty(field.Text) && field.Hint == name, true)
-                    ?? FindInTree(root, v => v.ContentDescription == name, true)
-                    ?? FindInTree(root, v => v.Id <= 0 && v.GetType().Name == name, true);
-                if (found != null)
+                if (root != null && FindIn(root, name) is View found)
                 {
                     return found;
                 }
             }
+            var id = IdOf(name);
             return fragmentView == null && id != 0 ? shown.Activity?.FindViewById(id) : null;
+        }
+
+        private static int IdOf(string name)
+        {
+            var idField = typeof(Obnevio.Mobile.Droid.Resource.Id).GetField(name);
+            return idField == null ? 0 : (int)idField.GetValue(null);
+        }
+
+        /// <summary>The view of that name under root (see FindView).</summary>
+        private static View FindIn(View root, string name)
+        {
+            var id = IdOf(name);
+            return (id != 0 ? FindInTree(root, v => v.Id == id, false) : null)
+                ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name && (v.Clickable || v.HasOnClickListeners), true)
+                ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name, true)
+                ?? FindInTree(root, v => v is EditText field && string.IsNullOrEmpty(field.Text) && field.Hint == name, true)
+                ?? FindInTree(root, v => v.ContentDescription == name, true)
+                ?? FindInTree(root, v => v.Id <= 0 && v.GetType().Name == name, true);
         }
 
         /// <summary>The first view of the tree that matches (of its shown views only, if asked).</summary>

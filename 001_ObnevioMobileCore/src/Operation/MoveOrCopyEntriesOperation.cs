@@ -136,7 +136,8 @@ namespace Obnevio.Mobile.Core.Operation
                                         RequestData = new RWSTaskListingRequest()
                                         {
                                             tokenDict = client
-                                        }
+                                        },
+                                        ShouldShowAlert = false
                                     };
                                     dd.AddResponseCallback((res) =>
                                     {
@@ -212,7 +213,8 @@ namespace Obnevio.Mobile.Core.Operation
                                         RequestData = new RWSTaskListingRequest()
                                         {
                                             tokenDict = client
-                                        }
+                                        },
+                                        ShouldShowAlert = false
                                     };
                                     dd.AddResponseCallback((res) =>
                                     {

@@ -17,9 +17,17 @@ namespace Obnevio.Mobile.Core.Util
                 return 0;
             }
 
-            if (enumerable is System.Collections.ICollection genericCollection)
+            if (enumerable is System.Collections.ICollection collection)
             {
-                return genericCollection.Count;
+                return collection.Count;
+            }
+
+            // A generic collection that is not a non-generic one (the folder picker's view model
+            // is its own IList<T> and enumerator) reports its Count as well.
+            var genericCollection = enumerable.GetType().GetInterface("ICollection`1");
+            if (genericCollection != null)
+            {
+                return (int)genericCollection.GetProperty("Count").GetValue(enumerable);
             }
 
             System.Collections.IEnumerator enumerator = enumerable.GetEnumerator();

@@ -355,9 +355,9 @@ namespace Android.App
 
         public bool RequestWindowFeature ([GeneratedEnum] WindowFeatures featureId) => true;
 
-        public void RunOnUiThread (Action action) => action?.Invoke ();
+        public void RunOnUiThread (Action action) => Android.OS.Looper.RunAfterMessage (() => action?.Invoke ());
 
-        public void RunOnUiThread (Java.Lang.IRunnable action) => action?.Run ();
+        public void RunOnUiThread (Java.Lang.IRunnable action) => Android.OS.Looper.RunAfterMessage (() => action?.Run ());
 
         public virtual void InvalidateOptionsMenu () { }
 

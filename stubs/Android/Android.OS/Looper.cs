@@ -1,7 +1,8 @@
 // Stands in for Mono.Android's Android.OS.Looper and Handler (the main thread's message queue).
 // Plain: there is no separate UI thread, so posted work runs at once on the caller's thread, and
 // delayed work runs on a timer; while the host hands the main thread a user's input (Dispatch), a
-// fragment transaction committed meanwhile runs once the input has been handled.
+// fragment transaction committed meanwhile runs once the input has been handled, and work another
+// thread runs on the UI thread waits for that.
 using System;
 using System.Threading;
 using Android.Runtime;
@@ -30,14 +31,34 @@ namespace Android.OS
                 message ();
                 return;
             }
-            messageQueue = new System.Collections.Generic.Queue<Action> ();
-            try {
-                message ();
-                while (messageQueue.Count > 0)
-                    messageQueue.Dequeue () ();
-            } finally {
-                messageQueue = null;
+            lock (dispatching) {
+                messageQueue = new System.Collections.Generic.Queue<Action> ();
+                try {
+                    message ();
+                    while (messageQueue.Count > 0)
+                        messageQueue.Dequeue () ();
+                } finally {
+                    messageQueue = null;
+                }
             }
+        }
+
+        static readonly object dispatching = new object ();
+
+        /// <summary>
+        /// Runs work another thread hands the main thread (Activity.RunOnUiThread): at once, but
+        /// after the input the host is dispatching and the work queued after it (a dialog the
+        /// input shows is made before a reply's work reaches its views), as the device's main
+        /// looper runs posted work after the message it is handling.
+        /// </summary>
+        internal static void RunAfterMessage (Action work)
+        {
+            if (messageQueue != null) {
+                work ();
+                return;
+            }
+            lock (dispatching)
+                work ();
         }
 
         /// <summary>Queues the work after the message the host is dispatching on this thread; false when it dispatches none.</summary>
