@@ -249,6 +249,32 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// Signed in to the server stand-in, a document row's overflow, Move or copy, the picker's
+    /// folder row and OK move the document into that folder (job 6): the picker lists the
+    /// folders it reads (its view model is its own list).
+    /// </summary>
+    [Fact]
+    public void TheMovePickerListsTheFoldersAndMovesTheDocumentIntoTheOneTapped()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(Path.Combine(content, "Archive"));
+      File.WriteAllText(Path.Combine(content, "note.txt"), "moved");
+      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content };
+      options.Users["admin"] = "secret";
+      options.Repositories.Add("Repo1");
+      using (var server = new RepositoryServer.Server(options))
+      {
+        server.Start();
+        var (output, error) = Launch("--type", "etServer=localhost:" + server.Port, "--click", "btn_login", "--type", "etUsername=admin", "--type", "etPassword=secret", "--click", "btn_login",
+          "--click", "OverFlowButtonBackground@note", "--click-item", "listView=UI_MOVE_OR_COPY", "--click-item", "listview=Archive", "--click", "UI_OK");
+        Assert.Contains("rows of listview: \"Archive\" | \"note\"", output);
+        var archive = server.State.Repositories[0].Children(1).Single(e => e.Name == "Archive");
+        Assert.Contains(server.State.Repositories[0].Children(archive.Id), e => e.Name == "note");
+        Assert.DoesNotContain("Exception", output + error);
+      }
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
