@@ -127,6 +127,28 @@ namespace ObnevioMobile.Tests.Server
       Assert.NotNull(stamp.Rectangle);
     }
 
+    /// <summary>In the image view the annotation button offers the image's blocks; a highlight block saved is on the page on the server.</summary>
+    [Fact]
+    public void TheAnnotationButtonInTheImageViewOffersBlocksAndASavedHighlightIsOnThePage()
+    {
+      Image("red.png", 300, 200, SKColors.Red);
+      var document = Open("red", 1);
+
+      document.ModifyAnnotationCommand.Execute(null);
+      Assert.True(document.ShouldShowCreateAnnotationBar);
+      Dialogs.Answer<TextListPickerDialogViewModel>(d => new ListPickerDialogResult<ListPickerDialogItem> { SelectedItem = d.Items[0], SelectedIndex = 0 });
+      document.NewBlockCommand.Execute(null);
+      WaitUntil(() => document.HasAnnotationChanges);
+      document.SaveAnnotationsCommand.Execute(null);
+      WaitUntil(() => !document.HasAnnotationChanges && !document.Document.Entry.Entity.IsLocked);
+
+      var reopened = new DocumentAnnotation(document.Document.Entry.Entity.EntryID, 0);
+      var loaded = false;
+      reopened.RefreshAllAnnotations(() => loaded = true);
+      WaitUntil(() => loaded);
+      Assert.Equal(AnnotationType.Highlight, Assert.Single(reopened.Annotations).Type);
+    }
+
     [Fact]
     public void RotatingMovingAndDeletingPagesTurnsReordersAndRemovesThemOnTheServer()
     {

@@ -179,13 +179,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
 
         /// <summary>
         /// Only moves out of None. Calling it while already editing has no effect. The edit mode
-        /// depends on the view: Edit for the electronic file, TextViewEdit for everything else.
+        /// depends on the view: Edit for the image view, TextViewEdit for the text view.
         /// </summary>
         public ICommand ModifyAnnotationCommand => new MvxCommand(() =>
         {
             if (CanModifyAnnotation && CurrentAnnotationMode == AnnotationMode.None)
             {
-                if (Mode == DocumentViewMode.Edoc)
+                if (Mode == DocumentViewMode.Image)
                 {
                     CurrentAnnotationMode = AnnotationMode.Edit;
                 }
