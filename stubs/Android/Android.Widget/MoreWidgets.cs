@@ -446,13 +446,24 @@ namespace Android.Widget
         public void SetText (int resId) => Text = Context.GetString (resId);
         public void SetGravity (GravityFlags gravity, int xOffset, int yOffset) { Gravity = gravity; XOffset = xOffset; YOffset = yOffset; }
 
-        /// <summary>Writes the toast's text to the log (the host has no screen).</summary>
+        /// <summary>Writes the toast's text (a custom view's first text) to the log (the host has no screen).</summary>
         public virtual void Show ()
         {
             lock (shown)
                 shown.Add (this);
-            string text = Text ?? (View as TextView)?.Text ?? View?.FindViewById<TextView> (Android.Resource.Id.Message)?.Text;
+            string text = Text ?? TextOf (View);
             Android.Util.Log.Info ("Toast", text ?? "(custom view)");
+        }
+
+        /// <summary>The first text a custom view shows (its own, else its children's in order).</summary>
+        static string TextOf (View view)
+        {
+            if (view is TextView textView && !string.IsNullOrEmpty (textView.Text))
+                return textView.Text;
+            for (int i = 0; view is ViewGroup group && i < group.ChildCount; i++)
+                if (TextOf (group.GetChildAt (i)) is string text)
+                    return text;
+            return null;
         }
 
         public virtual void Cancel ()
