@@ -2277,6 +2277,12 @@ namespace Obnevio.Mobile.Droid {
 
       // aapt resource value: 0x7f08065a
       public const int volumeRow = 2131232346;
+
+      // aapt resource value: 0x7f080700
+      public const int fieldValueList = 2131232512;
+
+      // aapt resource value: 0x7f080701
+      public const int fieldValueDate = 2131232513;
     }
 
     public partial class Layout {

@@ -562,7 +562,7 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// A shown view by the name a user gives it: its layout id's name, else the text it shows
+        /// A shown view by the name a user gives it: its layout id's name (a shown one first), else the text it shows
         /// (one that takes clicks first: a dialog's button before its title of the same text),
         /// else the hint an empty text field shows, else its content description; looked for in the
         /// top dialog, then in the shown fragment, then in the screen around it (the activity and
@@ -608,7 +608,7 @@ namespace AndroidHost
         private static View FindIn(View root, string name)
         {
             var id = IdOf(name);
-            return (id != 0 ? FindInTree(root, v => v.Id == id, false) : null)
+            return (id != 0 ? FindInTree(root, v => v.Id == id, true) ?? FindInTree(root, v => v.Id == id, false) : null)
                 ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name && (v.Clickable || v.HasOnClickListeners), true)
                 ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name, true)
                 ?? FindInTree(root, v => v is EditText field && string.IsNullOrEmpty(field.Text) && field.Hint == name, true)
