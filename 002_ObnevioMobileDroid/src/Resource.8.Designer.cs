@@ -2283,6 +2283,9 @@ namespace Obnevio.Mobile.Droid {
 
       // aapt resource value: 0x7f080701
       public const int fieldValueDate = 2131232513;
+
+      // aapt resource value: 0x7f080702
+      public const int linkRelation = 2131232514;
     }
 
     public partial class Layout {

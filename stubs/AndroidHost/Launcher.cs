@@ -409,7 +409,7 @@ namespace AndroidHost
 
         /// <summary>
         /// What the top dialog shows (its texts, text fields and buttons, a line), then what the
-        /// shown fragment shows (the same, a line), then the rows of
+        /// shown fragment shows when it is not that dialog (the same, a line), then the rows of
         /// each list it shows and of each list the screen shows (the fragment's, and its side
         /// menu's while that is open; the activity's when it shows no fragment), a line a list:
         /// its name, then each row's texts (its shown text views').
@@ -422,7 +422,7 @@ namespace AndroidHost
             {
                 report.AppendLine().Append("  dialog ").Append(DialogName(dialog)).Append(": ").Append(string.Join(" ", Describe(dialog.Window.DecorView)));
             }
-            if (Current().Fragment?.View is View screen)
+            if (Current().Fragment?.View is View screen && screen.RootView != dialog?.Window.DecorView)
             {
                 report.AppendLine().Append("  screen: ").Append(string.Join(" ", Describe(screen)));
             }
@@ -447,7 +447,7 @@ namespace AndroidHost
                     roots.Insert(1, menu.GetMenu());
                 }
             }
-            return roots.SelectMany(Lists);
+            return roots.SelectMany(Lists).Distinct();
         }
 
         /// <summary>A list's name: its layout id's, else its kind.</summary>

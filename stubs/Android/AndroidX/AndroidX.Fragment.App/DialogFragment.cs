@@ -83,11 +83,12 @@ namespace AndroidX.Fragment.App
             manager.BeginTransaction ().Add (this, tag).CommitNow ();
         }
 
-        public virtual void Dismiss () => DismissInternal ();
+        public virtual void Dismiss () => DismissInternal (false);
 
-        public virtual void DismissAllowingStateLoss () => DismissInternal ();
+        public virtual void DismissAllowingStateLoss () => DismissInternal (false);
 
-        void DismissInternal ()
+        /// <summary>As AndroidX does, a dismissal the code asks for calls OnDismiss itself (the dialog's listener is taken off first).</summary>
+        void DismissInternal (bool fromOnDismiss)
         {
             if (dismissed)
                 return;
@@ -96,6 +97,8 @@ namespace AndroidX.Fragment.App
             if (dialog != null) {
                 dialog.SetOnDismissListener (null);
                 dialog.Dismiss ();
+                if (!fromOnDismiss)
+                    OnDismiss (dialog);
             }
             viewDestroyed = true;
             var manager = FragmentManager;
@@ -113,7 +116,7 @@ namespace AndroidX.Fragment.App
         public virtual void OnDismiss (IDialogInterface dialog)
         {
             if (!viewDestroyed)
-                DismissInternal ();
+                DismissInternal (true);
         }
 
         public override LayoutInflater OnGetLayoutInflater (Bundle savedInstanceState)
