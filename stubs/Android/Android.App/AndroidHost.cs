@@ -235,7 +235,7 @@ namespace Android.App
         public static List<Type> ResolveActivities (Intent intent)
         {
             var found = new List<Type> ();
-            if (intent?.Action == null)
+            if (intent?.Action == null || (intent.Package != null && intent.Package != PackageName))
                 return found;
             bool launcher = intent.Action == Intent.ActionMain && intent.HasCategory (Intent.CategoryLauncher);
             foreach (var type in LoadedTypes ()) {
@@ -282,7 +282,7 @@ namespace Android.App
         static List<Type> ResolveReceivers (Intent intent)
         {
             var found = new List<Type> ();
-            if (intent?.Action == null)
+            if (intent?.Action == null || (intent.Package != null && intent.Package != PackageName))
                 return found;
             foreach (var type in LoadedTypes ())
                 if (!type.IsAbstract && typeof (BroadcastReceiver).IsAssignableFrom (type) && Attribute.IsDefined (type, typeof (BroadcastReceiverAttribute), false) && Takes (type, intent))

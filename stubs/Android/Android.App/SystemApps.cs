@@ -1,7 +1,10 @@
 // Stands in for the device's system apps that the app starts by intent: the chooser
 // (ACTION_CHOOSER), the documents UI (GET_CONTENT, OPEN_DOCUMENT: the files of the folder
-// ANDROID_FILES_DIR names, none without it) and the sound recorder (RECORD_SOUND: a short silent
-// recording as the MediaRecorder stand-in writes it). Not a type of Mono.Android: AndroidHost and
+// ANDROID_FILES_DIR names, none without it), the sound recorder (RECORD_SOUND: a short silent
+// recording as the MediaRecorder stand-in writes it), a viewer (VIEW of a file or content URI) and
+// an email app (SENDTO mailto, SEND, SEND_MULTIPLE); the last two read what they are handed and log
+// it. They take an intent meant for them (their package, as the chooser or the app's own package
+// query names it), so another app's VIEW or SEND still reaches this app. Not a type of Mono.Android: AndroidHost and
 // PackageManager hand such intents to it. The chooser and the documents UI show as dialogs over the
 // caller. A chosen entry is started with the caller's request (its result goes to the caller, as
 // the chooser forwards it); a chosen file or the recording goes back to the caller's
@@ -18,6 +21,9 @@ namespace Android.App
     {
         const string ActionRecordSound = "android.provider.MediaStore.RECORD_SOUND";
 
+        /// <summary>The system apps' package.</summary>
+        public const string Package = "android";
+
         /// <summary>The label of the system app that takes the intent; null when none does.</summary>
         public static string LabelOf (Intent intent)
         {
@@ -27,6 +33,13 @@ namespace Android.App
                 return "Files";
             case ActionRecordSound:
                 return "Sound Recorder";
+            case Intent.ActionView:
+                return intent.Data?.Scheme == ContentResolver.SchemeContent || intent.Data?.Scheme == ContentResolver.SchemeFile ? "Viewer" : null;
+            case Intent.ActionSend:
+            case Intent.ActionSendMultiple:
+                return "Email";
+            case Intent.ActionSendto:
+                return intent.Data?.Scheme == "mailto" ? "Email" : null;
             default:
                 return null;
             }
@@ -46,9 +59,35 @@ namespace Android.App
             case ActionRecordSound:
                 Record (caller, requestCode);
                 return true;
+            case Intent.ActionView:
+            case Intent.ActionSend:
+            case Intent.ActionSendMultiple:
+            case Intent.ActionSendto:
+                if (intent.Package != Package || LabelOf (intent) == null)
+                    return false;
+                Receive (intent);
+                return true;
             default:
                 return false;
             }
+        }
+
+        /// <summary>The viewer or the email app: reads each file it is handed and logs what it got.</summary>
+        static void Receive (Intent intent)
+        {
+            var uris = intent.Action == Intent.ActionView ? new List<Android.Net.Uri> { intent.Data }
+                : intent.Action == Intent.ActionSendMultiple ? (intent.GetParcelableArrayListExtra (Intent.ExtraStream) ?? new List<Android.OS.IParcelable> ()).OfType<Android.Net.Uri> ().ToList ()
+                : new List<Android.Net.Uri> { intent.GetParcelableExtra (Intent.ExtraStream) as Android.Net.Uri };
+            var files = uris.Where (u => u != null).Select (u => {
+                using (var stream = Application.Context.ContentResolver.OpenInputStream (u))
+                using (var bytes = new MemoryStream ()) {
+                    stream.CopyTo (bytes);
+                    return Uri.UnescapeDataString (u.LastPathSegment ?? u.ToString ()) + " (" + (intent.Type ?? Application.Context.ContentResolver.GetType (u)) + ", " + bytes.Length + " bytes)";
+                }
+            });
+            var to = intent.GetStringArrayExtra (Intent.ExtraEmail);
+            Android.Util.Log.Info (LabelOf (intent), (intent.Action == Intent.ActionView ? "opened " : "to " + (to == null ? "" : string.Join (", ", to)) + ", subject \"" + intent.GetStringExtra (Intent.ExtraSubject) + "\", text \"" + intent.GetStringExtra (Intent.ExtraText) + "\", files: ")
+                + string.Join ("; ", files));
         }
 
         /// <summary>
@@ -62,7 +101,7 @@ namespace Android.App
             var target = chooser.GetParcelableExtra (Intent.ExtraIntent) as Intent;
             if (target != null) {
                 if (LabelOf (target) is string system)
-                    entries.Add (new KeyValuePair<string, Intent> (system, target));
+                    entries.Add (new KeyValuePair<string, Intent> (system, new Intent (target).SetPackage (Package)));
                 foreach (var type in AndroidHost.ResolveActivities (target))
                     entries.Add (new KeyValuePair<string, Intent> (LabelOf (type), new Intent (target).SetClass (Application.Context, type)));
             }
@@ -72,7 +111,7 @@ namespace Android.App
                 if (type != null)
                     entries.Add (new KeyValuePair<string, Intent> (LabelOf (type), intent));
                 else if (LabelOf (intent) is string system)
-                    entries.Add (new KeyValuePair<string, Intent> (system, intent));
+                    entries.Add (new KeyValuePair<string, Intent> (system, new Intent (intent).SetPackage (Package)));
             }
             if (entries.Count == 1 && initial.Count == 0) {
                 After (() => StartFor (caller, entries [0].Value, requestCode));

@@ -1,6 +1,6 @@
 // Stands in for Mono.Android's Android.Content.PM.PackageManager, PackageInfo, ApplicationInfo,
 // ResolveInfo and ActivityInfo (what the system knows of installed packages). Only this app and the
-// system apps of SystemApps (documents UI, sound recorder) are installed; no other app resolves an
+// system apps of SystemApps (documents UI, sound recorder, viewer, email) are installed; no other app resolves an
 // intent; of the optional hardware features the device has
 // only a back camera with autofocus (no flash, no front camera).
 using System;
@@ -45,7 +45,7 @@ namespace Android.Content.PM
         {
             var list = new List<ResolveInfo> ();
             if (Android.App.SystemApps.LabelOf (intent) is string system)
-                list.Add (new ResolveInfo { ActivityInfo = new ActivityInfo { Name = system, PackageName = "android" } });
+                list.Add (new ResolveInfo { ActivityInfo = new ActivityInfo { Name = system, PackageName = Android.App.SystemApps.Package } });
             foreach (var type in Android.App.AndroidHost.ResolveActivities (intent))
                 list.Add (new ResolveInfo {
                     ActivityInfo = new ActivityInfo {
