@@ -925,6 +925,9 @@ namespace Obnevio.Mobile.Droid {
       // aapt resource value: 0x7f0806f0
       public const int NoteEditText = 2131232496;
 
+      // aapt resource value: 0x7f080740
+      public const int bpStartButton = 2131232576;
+
       // aapt resource value: 0x7f080498
       public const int Obnevio_Droid_combolistview = 2131231896;
 

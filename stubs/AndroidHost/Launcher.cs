@@ -158,6 +158,13 @@ namespace AndroidHost
         /// </summary>
         public static string ClickItem(string listName, string row)
         {
+            var (list, position) = FindRow(listName, row);
+            return TapRow(list, position, "Clicked row " + position + " of " + listName);
+        }
+
+        /// <summary>The shown list of that name and the position of its row (by position or text).</summary>
+        private static (ViewGroup List, int Position) FindRow(string listName, string row)
+        {
             var list = FindView(listName) as ViewGroup;
             if (!(list is AdapterView || list is RecyclerView))
             {
@@ -169,7 +176,31 @@ namespace AndroidHost
             {
                 throw new ArgumentException("No row " + row + " in " + listName + " (it shows " + list.ChildCount + ")");
             }
-            return TapRow(list, position, "Clicked row " + position + " of " + listName);
+            return (list, position);
+        }
+
+        /// <summary>
+        /// Long-presses a row of the shown list of that name, as a user would: a row that takes
+        /// long clicks itself gets the long click (a recycler view's rows), else the list's item
+        /// long click runs with the row.
+        /// </summary>
+        public static string LongClickItem(string listName, string row)
+        {
+            var (list, position) = FindRow(listName, row);
+            var view = list.GetChildAt(position);
+            return Act(() =>
+            {
+                view.Pressed = true;
+                if (list is AdapterView adapterView && !view.LongClickable)
+                {
+                    adapterView.PerformItemLongClick(view, position, adapterView.GetItemIdAtPosition(position));
+                }
+                else
+                {
+                    view.PerformLongClick();
+                }
+                view.Pressed = false;
+            }, "Long-clicked row " + position + " of " + listName);
         }
 
         /// <summary>
@@ -337,11 +368,13 @@ namespace AndroidHost
             return Settle(() => action = webView.SubmitPage(), "Submitted the page's form") + " to " + action;
         }
 
+        /// <summary>The web view of the top dialog (the browser's), else of the screen.</summary>
         private static Android.Webkit.WebView ShownWebView()
         {
             var shown = Current();
             var root = shown.Fragment?.View ?? shown.Activity?.Window?.DecorView;
-            return Find<Android.Webkit.WebView>(root) ?? throw new ArgumentException("No web view on the screen");
+            return Find<Android.Webkit.WebView>(shown.Dialog?.Window.DecorView) ?? Find<Android.Webkit.WebView>(root)
+                ?? throw new ArgumentException("No web view on the screen");
         }
 
         private static T Find<T>(View view) where T : View

@@ -3,7 +3,8 @@
 // first, then the fragment's, then the activity's and its menus'), each named by its layout id,
 // else the text it shows, else its content description, in the order given: `--type <view>=<text>`
 // sets a text field's text, `--click <view>` clicks a view, `--click-item <list>=<position or
-// text>` taps a list's row, `--back` presses the back key, `--action <view>` presses the
+// text>` taps a list's row, `--long-click-item <list>=<position or text>` long-presses it,
+// `--back` presses the back key, `--action <view>` presses the
 // keyboard's action key (the field's search, go, done …) in a text field,
 // `--widget <data>` taps the app's launcher shortcut of that data (add_camera, …),
 // `--view <link or file>` and `--send <file>` open a link or a file in the app as another app does,
@@ -51,6 +52,10 @@ namespace AndroidHost
                         case "--click-item":
                             var at = value.IndexOf('=');
                             Console.WriteLine(at < 0 ? throw new ArgumentException("--click-item needs <list>=<position or text>") : Launcher.ClickItem(value.Substring(0, at), value.Substring(at + 1)));
+                            break;
+                        case "--long-click-item":
+                            var row = value.IndexOf('=');
+                            Console.WriteLine(row < 0 ? throw new ArgumentException("--long-click-item needs <list>=<position or text>") : Launcher.LongClickItem(value.Substring(0, row), value.Substring(row + 1)));
                             break;
                         case "--action":
                             Console.WriteLine(Launcher.EditorAction(value));

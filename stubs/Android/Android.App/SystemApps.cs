@@ -1,14 +1,19 @@
 // Stands in for the device's system apps that the app starts by intent: the chooser
 // (ACTION_CHOOSER), the documents UI (GET_CONTENT, OPEN_DOCUMENT: the files of the folder
 // ANDROID_FILES_DIR names, none without it), the sound recorder (RECORD_SOUND: a short silent
-// recording as the MediaRecorder stand-in writes it), a viewer (VIEW of a file or content URI) and
-// an email app (SENDTO mailto, SEND, SEND_MULTIPLE); the last two read what they are handed and log
-// it. They take an intent meant for them (their package, as the chooser or the app's own package
-// query names it), so another app's VIEW or SEND still reaches this app. Not a type of Mono.Android: AndroidHost and
-// PackageManager hand such intents to it. The chooser and the documents UI show as dialogs over the
-// caller. A chosen entry is started with the caller's request (its result goes to the caller, as
-// the chooser forwards it); a chosen file or the recording goes back to the caller's
-// OnActivityResult as a content URI of the device's documents provider; cancelling gives Canceled.
+// recording as the MediaRecorder stand-in writes it), a viewer (VIEW of a file or content URI), an
+// email app (SENDTO mailto, SEND, SEND_MULTIPLE) and the browser (VIEW of an http or https link);
+// the viewer and the email app read what they are handed and log it. They take an intent meant for
+// them (their package, as the chooser or the app's own package query names it), so another app's
+// VIEW or SEND still reaches this app; the browser also takes a link no activity of the app takes.
+// Not a type of Mono.Android: AndroidHost and PackageManager hand such intents to it. The chooser,
+// the documents UI and the browser show as dialogs over the caller. A chosen entry is started with
+// the caller's request (its result goes to the caller, as the chooser forwards it); a chosen file or
+// the recording goes back to the caller's OnActivityResult as a content URI of the device's
+// documents provider; cancelling gives Canceled. The browser holds a web view with the page (the web
+// view stand-in: no script runs); a link it is sent to that is not a web page (the app's own scheme)
+// goes out as a VIEW intent to the app that takes it, as a browser hands it on, and the browser
+// closes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,7 +39,8 @@ namespace Android.App
             case ActionRecordSound:
                 return "Sound Recorder";
             case Intent.ActionView:
-                return intent.Data?.Scheme == ContentResolver.SchemeContent || intent.Data?.Scheme == ContentResolver.SchemeFile ? "Viewer" : null;
+                return intent.Data?.Scheme == ContentResolver.SchemeContent || intent.Data?.Scheme == ContentResolver.SchemeFile ? "Viewer"
+                    : IsWebPage (intent.Data) ? "Browser" : null;
             case Intent.ActionSend:
             case Intent.ActionSendMultiple:
                 return "Email";
@@ -44,6 +50,8 @@ namespace Android.App
                 return null;
             }
         }
+
+        static bool IsWebPage (Android.Net.Uri uri) => uri?.Scheme == "http" || uri?.Scheme == "https";
 
         /// <summary>Starts the system app that takes the intent for the caller's request; false when none does.</summary>
         public static bool Start (Activity caller, Intent intent, int requestCode)
@@ -58,6 +66,9 @@ namespace Android.App
                 return true;
             case ActionRecordSound:
                 Record (caller, requestCode);
+                return true;
+            case Intent.ActionView when IsWebPage (intent.Data) && (intent.Package == Package || intent.Package == null && AndroidHost.ResolveActivities (intent).Count == 0):
+                Browse (caller, intent.DataString);
                 return true;
             case Intent.ActionView:
             case Intent.ActionSend:
@@ -160,6 +171,37 @@ namespace Android.App
                 recorder.Release ();
                 Deliver (caller, requestCode, Result.Ok, new Intent ().SetData (Android.Provider.DeviceDocuments.UriOf (path)));
             }, 500);
+        }
+
+        /// <summary>The browser: a web view with the page; a link to another scheme goes out as a VIEW intent and closes it.</summary>
+        static void Browse (Activity caller, string url)
+        {
+            var dialog = new Dialog (caller ?? Application.Context);
+            dialog.SetTitle ("Browser");
+            var webView = new Android.Webkit.WebView (dialog.Context);
+            webView.SetWebViewClient (new BrowserClient (dialog));
+            dialog.SetContentView (webView);
+            dialog.Show ();
+            webView.LoadUrl (url);
+        }
+
+        sealed class BrowserClient : Android.Webkit.WebViewClient
+        {
+            readonly Dialog browser;
+
+            public BrowserClient (Dialog browser) => this.browser = browser;
+
+            public override bool ShouldOverrideUrlLoading (Android.Webkit.WebView view, string url)
+            {
+                var uri = Android.Net.Uri.Parse (url);
+                if (IsWebPage (uri))
+                    return false;
+                browser.Dismiss ();
+                var intent = new Intent (Intent.ActionView, uri);
+                intent.AddFlags (ActivityFlags.NewTask);
+                AndroidHost.StartActivity (Application.Context, intent, -1, null);
+                return true;
+            }
         }
 
         /// <summary>Shows the system app's dialog over the caller; going back from it hands back Canceled.</summary>

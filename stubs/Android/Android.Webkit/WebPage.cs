@@ -2,8 +2,8 @@
 // no script: a main-frame load asks the client for the page first (ShouldInterceptRequest), else
 // fetches it (http, https, file), sending the CookieManager's cookies and keeping those the reply
 // sets; each redirect goes to the client's ShouldOverrideUrlLoading, which may take it over. The
-// page's HTML is read with HtmlAgilityPack; its form's inputs can be set, and the form is submitted
-// to its action as pressing its default (first) submit button does.
+// page's HTML is read with HtmlAgilityPack; its form's inputs can be set (boxes checked), and the
+// form is submitted to its action as pressing its default (first) submit button does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,9 +91,25 @@ namespace Android.Webkit
 
         IEnumerable<HtmlNode> Controls (HtmlNode within) => within.Descendants ().Where (n => n.Name == "input" || n.Name == "select" || n.Name == "textarea");
 
-        /// <summary>Sets the page's input, list or text area of that name (or id) to the text, as a user typing or choosing does; a file input takes a file's path.</summary>
+        /// <summary>
+        /// Sets the page's input, list or text area of that name (or id) to the text, as a user
+        /// typing or choosing does; a file input takes a file's path; of check boxes and radio
+        /// buttons of that name the one of that value is checked (a radio button's others cleared).
+        /// </summary>
         public void Type (string name, string text)
         {
+            var boxes = Controls (Document.DocumentNode).Where (n => n.GetAttributeValue ("name", null) == name
+                && (n.GetAttributeValue ("type", "").ToLowerInvariant () == "checkbox" || n.GetAttributeValue ("type", "").ToLowerInvariant () == "radio")).ToList ();
+            if (boxes.Count > 0) {
+                var box = boxes.FirstOrDefault (b => HtmlEntity.DeEntitize (b.GetAttributeValue ("value", "on")) == text)
+                    ?? throw new ArgumentException ("The page " + Url + " has no " + name + " of value " + text);
+                if (box.GetAttributeValue ("type", "").ToLowerInvariant () == "radio")
+                    foreach (var other in boxes)
+                        other.Attributes.Remove ("checked");
+                box.SetAttributeValue ("checked", "checked");
+                lastTyped = box;
+                return;
+            }
             var control = Controls (Document.DocumentNode).FirstOrDefault (n => n.GetAttributeValue ("name", null) == name)
                 ?? Controls (Document.DocumentNode).FirstOrDefault (n => n.Id == name)
                 ?? throw new ArgumentException ("No input " + name + " on the page " + Url);

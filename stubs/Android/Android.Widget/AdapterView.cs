@@ -4,8 +4,8 @@
 // spinner its selected row) and keeps them as its children, between a list's headers and footers;
 // a row view is recycled for the same position when its view type is the same; a list measures and
 // lays its rows out one under another. Nothing scrolls.
-// PerformItemClick raises the item events. The host has no layout pass of its own, so the rows are
-// laid out at once; an adapter failing then is logged, not thrown.
+// PerformItemClick and PerformItemLongClick raise the item events. The host has no layout pass of
+// its own, so the rows are laid out at once; an adapter failing then is logged, not thrown.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -209,7 +209,11 @@ namespace Android.Widget
             return handled;
         }
 
-        internal bool PerformItemLongClick (View view, int position, long id)
+        /// <summary>
+        /// The host's part (not Android's): what a long press on a row does: the item long click
+        /// listener and handlers run with the row's view, position and id.
+        /// </summary>
+        public bool PerformItemLongClick (View view, int position, long id)
         {
             bool handled = OnItemLongClickListener?.OnItemLongClick (this, view, position, id) ?? false;
             if (ItemLongClick != null) {

@@ -188,6 +188,80 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
+    /// The chooser's cloud drive opens the drive's page in the device's browser; the file checked
+    /// there and submitted comes back through the app's return link, whose new document screen
+    /// uploads it (job 27).
+    /// </summary>
+    [Fact]
+    public void AFileCheckedOnTheCloudDrivesPageInTheBrowserIsUploaded()
+    {
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      Directory.CreateDirectory(_dataFolder);
+      File.WriteAllText(definitions, "{ \"cloudDrives\": { \"OneDrive\": [ { \"name\": \"plan.txt\", \"text\": \"Plan\" }, { \"name\": \"notes.txt\", \"text\": \"Notes\" } ] } }");
+      StartServer(definitions, false);
+      var (output, error) = Launch(SignInOptions("--click", "addImageButton", "--click", "imgAddToRepo", "--click-item", "ListView=Open OneDrive",
+        "--web-type", "file=plan.txt", "--web-submit", "--click", "imageButton_save"));
+      Assert.Contains("Clicked row 1 of ListView" + Environment.NewLine + "Shown: activity MainActivity, fragment FolderListingView, view model FolderListingViewModel, dialog Dialog", output);
+      Assert.Contains("Submitted the page's form to " + ServerUrl + "CIS/Home/OneDrive/Browse", output);
+      var document = Server.State.Repositories[0].Children(1).Single(e => e.Name == "plan.txt");
+      Assert.Equal("Plan", System.Text.Encoding.UTF8.GetString(document.Edoc));
+      Assert.DoesNotContain(Server.State.Repositories[0].Children(1), e => e.Name == "notes.txt");
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
+    /// A briefcase chosen in the documents UI opens the briefcase dialog; its browse button shows
+    /// the folder picker over it (the listing answered before the picker was attached), the picked
+    /// folder comes back to the dialog, and its OK imports the briefcase's files there (job 28).
+    /// </summary>
+    [Fact]
+    public void ABriefcaseChosenInTheDocumentsUiIsImportedIntoThePickedFolder()
+    {
+      var files = Path.Combine(_dataFolder, "files");
+      Directory.CreateDirectory(files);
+      using (var zip = System.IO.Compression.ZipFile.Open(Path.Combine(files, "pack.lfb"), System.IO.Compression.ZipArchiveMode.Create))
+      using (var writer = new StreamWriter(zip.CreateEntry("top.txt").Open()))
+      {
+        writer.Write("Top");
+      }
+      _environment["ANDROID_FILES_DIR"] = files;
+      var (output, error) = Launch(SignInOptions("--click", "addImageButton", "--click", "imgAddToRepo", "--click-item", "ListView=pack.lfb",
+        "--click", "UI_BROWSEBUTTON", "--click", "UI_OK", "--click", "UI_OK"));
+      var browse = output.IndexOf("Clicked UI_BROWSEBUTTON", StringComparison.Ordinal);
+      Assert.True(browse > 0, output);
+      Assert.Contains("dialog BriefCasePropertyDialogView: \"pack.lfb\"", output.Substring(0, browse));
+      Assert.Contains("dialog FolderPickerDialogView", output.Substring(browse));
+      Assert.Contains("dialog BriefCasePropertyDialogView: \"pack.lfb\" \"Repo1\"", output.Substring(browse));
+      Assert.Contains(Server.State.Repositories[0].Children(1), e => e.Name == "top");
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
+    /// A library made in the library list gets the row selected in the folder listing through the
+    /// selection's add-to-library button, and a long press on the library's row renames it
+    /// (job 23).
+    /// </summary>
+    [Fact]
+    public void ASelectedRowIsAddedToANewLibraryWhichALongPressRenames()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(Path.Combine(content, "Invoices"));
+      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content };
+      options.Users["admin"] = "secret";
+      options.Repositories.Add("Repo1");
+      _server = new RepositoryServer.Server(options);
+      _server.Start();
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click", "library_menu_layout", "--click", "ImageButton", "--type", "dialog_edit_text=Projects", "--click", "UI_OK",
+        "--click", "MenuButton", "--click-item", "expandableListView=UI_ALL_FILES", "--click", "btnCloseMenu", "--click", "UI_ADD_TO_LIBRARY", "--click-item", "MvxListView=Projects", "--click", "UI_ADD",
+        "--click", "backImageButton", "--click", "library_menu_layout", "--long-click-item", "MvxListView=Projects", "--click-item", "listView=Rename library", "--type", "dialog_edit_text=Clients", "--click", "UI_OK"));
+      var library = Server.State.Repositories[0].Libraries.Single();
+      Assert.Equal("Clients", library.Name);
+      Assert.Equal(new[] { Server.State.Repositories[0].Children(1).Single(e => e.Name == "Invoices").Id }, library.EntryIds);
+      Assert.Contains("rows of listView: \"Rename library\" | \"Remove library\"", output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// With uploads on Wi-Fi only (the settings' switch) and a mobile connection, saving a shared
     /// file uploads nothing (job 31).
     /// </summary>

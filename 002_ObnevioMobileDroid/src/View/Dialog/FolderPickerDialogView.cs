@@ -72,8 +72,9 @@ namespace Obnevio.Mobile.Droid.View.Dialog
 
         private void ViewModel_ListingUpdated(object sender, EventArgs e)
         {
-            // ListingUpdated may arrive off the UI thread, and the adapter must be notified on it.
-            Activity.RunOnUiThread(() => { ((MvvmCross.Platforms.Android.Binding.Views.MvxAdapter)_listView.Adapter).NotifyDataSetChanged(); });
+            // ListingUpdated may arrive off the UI thread, and the adapter must be notified on it;
+            // before the dialog is attached there is no adapter yet (it takes the listing then).
+            Activity?.RunOnUiThread(() => { ((MvvmCross.Platforms.Android.Binding.Views.MvxAdapter)_listView.Adapter).NotifyDataSetChanged(); });
         }
 
         private void ViewModelOnScrollListToPosition(object sender, Core.ViewModel.ScollListToPositionEventArgs scollListToPositionEventArgs)

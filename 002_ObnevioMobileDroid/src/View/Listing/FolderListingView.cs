@@ -434,7 +434,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 								IsLoggedIn = Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn,
 								SuggestedFileName = null,
 								FileStream = null,
-								Type = ImportContextType.Edoc
+								Type = ImportContextType.BriefCase
 							});
 							base.OnActivityResult(requestCode, resultCode, data);
 							return;
@@ -593,7 +593,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 									SuggestedFileName = null,
 									FileStream = null,
 									MultiRequest = multiRequestNumber,
-									Type = ImportContextType.Edoc
+									Type = ImportContextType.BriefCase
 								});
 								// Only the first queued context carries the total count. Every
 								// later context gets zero.

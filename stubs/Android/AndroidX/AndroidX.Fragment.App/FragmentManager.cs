@@ -145,6 +145,8 @@ namespace AndroidX.Fragment.App
 
         internal void Commit (BackStackRecord record)
         {
+            if (destroyed && record.AllowingStateLoss)
+                return;
             if (destroyed)
                 throw new Java.Lang.IllegalStateException ("FragmentManager has been destroyed");
             if (record.AddToBackStackRequested)

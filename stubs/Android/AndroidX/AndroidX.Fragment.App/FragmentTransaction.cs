@@ -119,7 +119,14 @@ namespace AndroidX.Fragment.App
 
         public int Commit () => CommitLater ();
 
-        public int CommitAllowingStateLoss () => CommitLater ();
+        public int CommitAllowingStateLoss ()
+        {
+            AllowingStateLoss = true;
+            return CommitLater ();
+        }
+
+        /// <summary>Committed allowing state loss: dropped, as AndroidX drops it, when its manager is destroyed by the time it runs.</summary>
+        internal bool AllowingStateLoss { get; private set; }
 
         int CommitLater ()
         {

@@ -211,7 +211,9 @@ namespace MvvmCross.Platforms.Android.Presenters
 
         /// <summary>
         /// Removes the fragment that shows the view model from the top activity, or else finishes
-        /// the activity that shows it.
+        /// the activity that shows it. A dialog fragment is found by the tag this presenter shows
+        /// it under (its view type's name), as MvvmCross finds it: one the app showed under a tag
+        /// of its own stays.
         /// </summary>
         public virtual Task<bool> Close(IMvxViewModel viewModel)
         {
@@ -224,6 +226,10 @@ namespace MvvmCross.Platforms.Android.Presenters
                     {
                         if (fragment is DialogFragment dialog)
                         {
+                            if (dialog.Tag != dialog.GetType().Name)
+                            {
+                                return Task.FromResult(false);
+                            }
                             dialog.DismissAllowingStateLoss();
                         }
                         else
