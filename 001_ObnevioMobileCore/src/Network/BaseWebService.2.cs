@@ -844,7 +844,7 @@ namespace Obnevio.Mobile.Core.Network
         #region Response
 
         /// <summary>
-        /// Reads the reply: a Download goes to a temp file, DownloadResponseBody to ResponseBody
+        /// Reads the reply: a Download goes to a temp file (and ResponseBody), DownloadResponseBody to ResponseBody
         /// (and text to ResponseData when the call expects text), anything else is read whole; text replies go to ResponseData and JSON replies through
         /// ParseResponseJsonData.
         /// </summary>
@@ -857,6 +857,9 @@ namespace Obnevio.Mobile.Core.Network
             if (requestType == RequestType.Download || requestType.HasFlag(RequestType.BackgroundToFile) || requestType.HasFlag(RequestType.ForegroundToFile))
             {
                 SaveToTempFile(restResponse);
+                // A plain download's body is kept too: Android's briefcase export writes ResponseBody.
+                if (requestType == RequestType.Download)
+                    ResponseBody = File.ReadAllBytes(DownloadTempFilePath);
                 return;
             }
 

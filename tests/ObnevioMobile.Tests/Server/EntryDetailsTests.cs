@@ -281,7 +281,7 @@ namespace ObnevioMobile.Tests.Server
       }, true));
       Mvx.IoCProvider.RegisterSingleton<IExportBriefCaseAction>(PlatformDouble.Create<IExportBriefCaseAction>(new System.Collections.Generic.Dictionary<string, Func<object[], object>>
       {
-        { "GetExportAction", a => new Action<string, string, byte[], string, Action, Action, string>((token, name, bytes, path, done, failed, folder) => briefcase = bytes ?? File.ReadAllBytes(path)) },
+        { "GetExportAction", a => new Action<string, string, byte[], string, Action, Action, string>((token, name, bytes, path, done, failed, folder) => briefcase = bytes) },
       }));
       var root = Root();
       var stored = Server.State.Repositories[0].Entries.Values.First(e => e.Name == "receipt");
