@@ -158,6 +158,12 @@ namespace AndroidHost
         /// </summary>
         public static string ClickItem(string listName, string row)
         {
+            if (FindView(listName) is AutoCompleteTextView field && field.Adapter != null)
+            {
+                var suggestion = int.TryParse(row, out var index) ? index : Suggestions(field).IndexOf(row);
+                return suggestion < 0 || suggestion >= field.Adapter.Count ? throw new ArgumentException("No suggestion " + row + " of " + listName)
+                    : Act(() => field.OnItemPicked(suggestion), "Picked suggestion " + suggestion + " of " + listName);
+            }
             var (list, position) = FindRow(listName, row);
             return TapRow(list, position, "Clicked row " + position + " of " + listName);
         }
@@ -464,7 +470,22 @@ namespace AndroidHost
                 var rows = Enumerable.Range(0, list.ChildCount).Select(i => "\"" + string.Join(" ", Texts(list.GetChildAt(i))) + "\"");
                 report.AppendLine().Append("  rows of ").Append(ListName(list)).Append(": ").Append(string.Join(" | ", rows));
             }
+            var fields = new List<AutoCompleteTextView>();
+            FindInTree(dialog?.Window.DecorView ?? Current().Fragment?.View ?? new View(Application.Context), v => { if (v is AutoCompleteTextView field && field.Adapter?.Count > 0 && string.IsNullOrEmpty(field.Text)) fields.Add(field); return false; }, true);
+            foreach (var field in fields)
+            {
+                report.AppendLine().Append("  suggestions of ").Append(IdName(field.Id) ?? "AutoCompleteTextView").Append(": ").Append(string.Join(" | ", Suggestions(field).Select(text => "\"" + text + "\"")));
+            }
             return report.ToString();
+        }
+
+        /// <summary>
+        /// The drop-down an empty completing field offers when tapped (its adapter's items; the
+        /// search field's recent searches).
+        /// </summary>
+        private static List<string> Suggestions(AutoCompleteTextView field)
+        {
+            return Enumerable.Range(0, field.Adapter.Count).Select(i => field.Adapter.GetItem(i)?.ToString()).ToList();
         }
 
         /// <summary>The lists of the top dialog, then of the screen (see Rows).</summary>
