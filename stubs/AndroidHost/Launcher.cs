@@ -3,7 +3,7 @@
 // the manifest says on a device), starts it with the MAIN/LAUNCHER intent and waits until the app
 // has shown its first screen. Everything after that is the app's own code on the Android and
 // MvvmCross stand-ins. Type, Click and ClickItem then act on the shown views as a user would (the
-// top dialog's first, then the screen's), WebType and WebSubmit on the shown web view's page;
+// top dialog's first, then the screen's), WebType, WebFile and WebSubmit on the shown web view's page;
 // Widget, Push and OpenNotification do what the home screen, the cloud messaging service and the
 // status bar do; Rows tells what the shown dialog and lists show.
 using System;
@@ -367,6 +367,16 @@ namespace AndroidHost
         }
 
         /// <summary>Submits the form of the page the shown web view holds, as its submit button does; then waits until the screen has settled.</summary>
+        /// <summary>
+        /// Taps a file input of the shown web view's page: the app's chooser (its file chooser for
+        /// the web view) shows, and the file picked there is the input's.
+        /// </summary>
+        public static string WebFile(string input)
+        {
+            var webView = ShownWebView();
+            return Act(() => webView.TapFileInput(input), "Tapped the page's file input " + input);
+        }
+
         public static string WebSubmit()
         {
             var webView = ShownWebView();
@@ -667,7 +677,20 @@ namespace AndroidHost
                 ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name, true)
                 ?? FindInTree(root, v => v is EditText field && string.IsNullOrEmpty(field.Text) && field.Hint == name, true)
                 ?? FindInTree(root, v => v.ContentDescription == name, true)
-                ?? FindInTree(root, v => v.Id <= 0 && v.GetType().Name == name, true);
+                ?? FindInTree(root, v => v.Id <= 0 && IsKind(v, name), true);
+        }
+
+        /// <summary>Whether the view is of the kind of that name (its class or a class it derives from: an MvxDatePicker is a DatePicker).</summary>
+        private static bool IsKind(View view, string name)
+        {
+            for (var type = view.GetType(); type != null && type != typeof(View); type = type.BaseType)
+            {
+                if (type.Name == name)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>The first view of the tree that matches (of its shown views only, if asked).</summary>

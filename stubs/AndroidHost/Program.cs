@@ -64,6 +64,9 @@ namespace AndroidHost
                             var set = value.IndexOf('=');
                             Console.WriteLine(set < 0 ? throw new ArgumentException("--web-type needs <input>=<text>") : Launcher.WebType(value.Substring(0, set), value.Substring(set + 1)));
                             break;
+                        case "--web-file":
+                            Console.WriteLine(Launcher.WebFile(value));
+                            break;
                         case "--view":
                             Console.WriteLine(Launcher.View(value));
                             break;

@@ -578,7 +578,7 @@ namespace RepositoryServer
             html.Append("<!DOCTYPE html><html manifest=\"/Forms/Content/manifest/" + process.FormId + ".appcache\"><head><title>" + WebUtility.HtmlEncode(process.Name) + "</title>");
             html.Append("<link rel=\"stylesheet\" href=\"/Forms/Content/forms.css\" /></head><body>");
             html.Append("<div id=\"topnav\">" + WebUtility.HtmlEncode(step.Name) + "</div>");
-            html.Append("<form id=\"form1\" method=\"post\" action=\"" + root + "form/submit\" data-contentroot=\"" + root + "\">");
+            html.Append("<form id=\"form1\" method=\"post\" action=\"" + root + "form/submit\" data-contentroot=\"" + root + "\"" + (process.Fields.Any(f => f.Type == "file") ? " enctype=\"multipart/form-data\"" : "") + ">");
             if (page.Uqid != null)
                 html.Append("<input type=\"hidden\" name=\"uqid\" value=\"" + page.Uqid + "\" />");
             html.Append("<input type=\"hidden\" name=\"formId\" value=\"" + process.FormId + "\" />");
@@ -616,10 +616,11 @@ namespace RepositoryServer
         }
 
         /// <summary>
-        /// form/submit: the page's fields by uqid. Submit/Approve/Reject complete the step (a start
-        /// makes an instance) and redirect: to the next task when it is the user's own, else home;
-        /// __SaveDraft/__SaveAction keep a draft and reply with its resume link. A missing
-        /// required value replies the error page.
+        /// form/submit: the page's fields by uqid, with the files uploaded for it and those posted
+        /// with it. Submit/Approve/Reject complete the step (a start makes an instance) and
+        /// redirect: to the next task when it is the user's own, else home; __SaveDraft/__SaveAction
+        /// keep a draft and reply with its resume link. A missing required value replies the error
+        /// page.
         /// </summary>
         private static void Submit(Call call)
         {
@@ -642,6 +643,13 @@ namespace RepositoryServer
             }
             submission.Files.Clear();
             submission.Files.AddRange(page.Files);
+            // A file input's file sent with the form (a browser with no script posts it so).
+            foreach (var posted in call.Files.Where(f => f.Data.Length > 0))
+            {
+                var file = new FormFile { Id = forms.NextId(), Field = posted.FieldName.StartsWith("File_", StringComparison.Ordinal) ? posted.FieldName.Substring(5) : posted.FieldName, Name = posted.FileName, ContentType = posted.ContentType, Data = posted.Data };
+                forms.Files[file.Id] = file;
+                submission.Files.Add(file);
+            }
             if (call.Form.TryGetValue("tfa_draftname", out var draftName))
                 submission.Action = draftName;
             if (!draft && action != "Reject")

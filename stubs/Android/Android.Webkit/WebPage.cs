@@ -130,6 +130,13 @@ namespace Android.Webkit
             lastTyped = control;
         }
 
+        /// <summary>Throws unless the page has a file input of that name (or id).</summary>
+        public void CheckFileInput (string name)
+        {
+            if (!Controls (Document.DocumentNode).Any (n => (n.GetAttributeValue ("name", null) == name || n.Id == name) && n.GetAttributeValue ("type", "text").ToLowerInvariant () == "file"))
+                throw new ArgumentException ("No file input " + name + " on the page " + Url);
+        }
+
         /// <summary>
         /// The submission of the page's form (the one last typed into, else the first) as its
         /// default button sends it: the action's URL and, for a POST, the form's controls
@@ -180,7 +187,13 @@ namespace Android.Webkit
                 var file = new ByteArrayContent (field.Value == "" ? new byte [0] : File.ReadAllBytes (field.Value));
                 string mime = MimeTypeMap.Singleton.GetMimeTypeFromExtension (Path.GetExtension (field.Value).TrimStart ('.').ToLowerInvariant ());
                 file.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue (field.Value == "" || mime == null ? "application/octet-stream" : mime);
-                content.Add (file, field.Name, Path.GetFileName (field.Value));
+                if (field.Value == "") {
+                    // An empty file input goes as an empty part with an empty file name, as a browser sends it.
+                    file.Headers.ContentDisposition = new System.Net.Http.Headers.ContentDispositionHeaderValue ("form-data") { Name = "\"" + field.Name + "\"", FileName = "\"\"" };
+                    content.Add (file);
+                } else {
+                    content.Add (file, field.Name, Path.GetFileName (field.Value));
+                }
             }
             return (action.ToString (), content);
         }

@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using Android.Content;
 using Android.Graphics;
@@ -454,6 +455,33 @@ namespace Android.Webkit
         public void TypeIntoPage (string input, string text)
         {
             (page ?? throw new ArgumentException ("The web view shows no page")).Type (input, text);
+        }
+
+        /// <summary>
+        /// The host's part (not Android's): taps a file input of the shown page, as a user does; as
+        /// in a browser with no script, the web view asks its chrome client for the file
+        /// (OnShowFileChooser), and a file the client hands back is the input's, sent with the form.
+        /// </summary>
+        public void TapFileInput (string input)
+        {
+            var shown = page ?? throw new ArgumentException ("The web view shows no page");
+            shown.CheckFileInput (input);
+            if (chromeClient == null || !chromeClient.OnShowFileChooser (this, new ChosenFile (path => shown.Type (input, path)), null))
+                throw new ArgumentException ("The web view's client offers no file chooser");
+        }
+
+        sealed class ChosenFile : Java.Lang.Object, IValueCallback
+        {
+            readonly Action<string> chosen;
+
+            public ChosenFile (Action<string> chosen) => this.chosen = chosen;
+
+            public void OnReceiveValue (Java.Lang.Object value)
+            {
+                var uri = ((value as Android.Runtime.JavaObjectArray)?.Items ?? new [] { value }).OfType<Android.Net.Uri> ().FirstOrDefault ();
+                if (uri != null && uri.Scheme == "file")
+                    chosen (uri.Path);
+            }
         }
 
         /// <summary>The host's part (not Android's): submits the shown page's form, as a user pressing its submit button does; its reply loads here.</summary>
