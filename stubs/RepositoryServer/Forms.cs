@@ -578,7 +578,9 @@ namespace RepositoryServer
             html.Append("<!DOCTYPE html><html manifest=\"/Forms/Content/manifest/" + process.FormId + ".appcache\"><head><title>" + WebUtility.HtmlEncode(process.Name) + "</title>");
             html.Append("<link rel=\"stylesheet\" href=\"/Forms/Content/forms.css\" /></head><body>");
             html.Append("<div id=\"topnav\">" + WebUtility.HtmlEncode(step.Name) + "</div>");
-            html.Append("<form id=\"form1\" method=\"post\" action=\"" + root + "form/submit\" data-contentroot=\"" + root + "\"" + (process.Fields.Any(f => f.Type == "file") ? " enctype=\"multipart/form-data\"" : "") + ">");
+            // The action is root-relative: the app turns the /Forms/ paths of a page it keeps
+            // offline into paths of its saved copy.
+            html.Append("<form id=\"form1\" method=\"post\" action=\"/Forms/form/submit\" data-contentroot=\"" + root + "\"" + (process.Fields.Any(f => f.Type == "file") ? " enctype=\"multipart/form-data\"" : "") + ">");
             if (page.Uqid != null)
                 html.Append("<input type=\"hidden\" name=\"uqid\" value=\"" + page.Uqid + "\" />");
             html.Append("<input type=\"hidden\" name=\"formId\" value=\"" + process.FormId + "\" />");

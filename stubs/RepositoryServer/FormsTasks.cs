@@ -185,12 +185,14 @@ namespace RepositoryServer
                 var user = FormsSignInArea.FormsUser(call);
                 var forms = call.State.Forms;
                 Dictionary<string, string> data;
+                List<FormFile> files;
                 FormProcess process;
                 if (call.Query("submissionId") != null)
                 {
                     var id = int.Parse(call.Query("submissionId"), CultureInfo.InvariantCulture);
                     var submission = forms.Submissions.FirstOrDefault(s => s.Id == id) ?? throw new ServerException("The submission does not exist.", 404, "Forms", 404);
                     data = submission.Values;
+                    files = submission.Files;
                     process = submission.Step.Process;
                 }
                 else
@@ -199,6 +201,7 @@ namespace RepositoryServer
                     if (!Involved(forms, instance, user.Name))
                         throw new ServerException("You may not see this instance.", 403, "Forms", 403);
                     data = instance.Data;
+                    files = instance.Files;
                     process = instance.Process;
                 }
                 var set = new JObject();
@@ -206,6 +209,15 @@ namespace RepositoryServer
                 {
                     if (data.TryGetValue(field.InputName, out var value))
                         set[field.Name] = new JObject { ["@type"] = field.Type == "number" ? "float" : "text", ["#text"] = value, ["@a_id"] = field.Id.ToString(CultureInfo.InvariantCulture) };
+                    // A file field: its attachments by attachment id, each with its id and name.
+                    var attached = files.Where(f => f.Field == field.InputName).ToList();
+                    if (field.Type == "file" && attached.Count > 0)
+                    {
+                        var answer = new JObject { ["@type"] = "file", ["@a_id"] = field.Id.ToString(CultureInfo.InvariantCulture) };
+                        foreach (var file in attached)
+                            answer[file.Id.ToString(CultureInfo.InvariantCulture)] = new JObject { ["@attachment_id"] = file.Id.ToString(CultureInfo.InvariantCulture), ["#text"] = file.Name };
+                        set[field.Name] = answer;
+                    }
                 }
                 call.ReplyJson(new JObject { ["dataSet"] = set });
             });
