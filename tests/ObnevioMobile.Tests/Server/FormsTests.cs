@@ -86,7 +86,7 @@ namespace ObnevioMobile.Tests.Server
           ["action"] = action,
         };
         var target = Regex.Match(page, "<form id=\"form1\" method=\"post\" action=\"([^\"]+)\"").Groups[1].Value;
-        var reply = client.PostAsync(target, new FormUrlEncodedContent(form)).Result;
+        var reply = client.PostAsync(new Uri(new Uri(url), target), new FormUrlEncodedContent(form)).Result;
         return reply.Headers.Location;
       }
     }

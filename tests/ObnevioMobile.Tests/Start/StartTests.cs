@@ -349,6 +349,34 @@ namespace ObnevioMobile.Tests.Start
       }
     }
 
+    /// <summary>
+    /// Signed in to both servers (forms 10.2, which lists the history), a form whose file input
+    /// takes a file picked through the app's chooser is submitted with it (job 34), and the
+    /// instance's summary in the history shows its values and the attachment (job 36).
+    /// </summary>
+    [Fact]
+    public void AFormsAttachmentAndValuesShowInItsHistorysSummary()
+    {
+      var files = Path.Combine(_dataFolder, "files");
+      Directory.CreateDirectory(files);
+      File.WriteAllText(Path.Combine(files, "note.txt"), "Back on Monday");
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" }, { \"name\": \"Note\", \"type\": \"file\" } ] } ] }");
+      var options = new RepositoryServer.ServerOptions { Port = 0, Definitions = definitions, Forms = true, FormsVersion = "10.2" };
+      options.Users["admin"] = "secret";
+      options.Repositories.Add("Repo1");
+      _server = new RepositoryServer.Server(options);
+      _server.Start();
+      _environment["ANDROID_FILES_DIR"] = files;
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0",
+        "--web-type", "Field1=Holiday", "--web-file", "Field2", "--click-item", "ListView=Files", "--click-item", "ListView=note.txt", "--web-submit",
+        "--click", "backImageButton", "--click-item", "expandableListView=UI_HISTORY", "--click-item", "group_list_view=1"));
+      var file = Server.State.Forms.Instances.Single().Files.Single();
+      Assert.Equal("Back on Monday", System.Text.Encoding.UTF8.GetString(file.Data));
+      Assert.Contains("rows of MvxListView: \"Note note.txt note.txt\" | \"Reason Holiday\"", output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
