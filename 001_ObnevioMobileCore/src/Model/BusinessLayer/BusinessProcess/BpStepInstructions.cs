@@ -15,6 +15,14 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.BusinessProcess
             get { return Participants != null && Participants.Length > 0; }
         }
 
+        /// <summary>
+        /// The participants as one text ("admin, Approvers"), as a step's row shows them.
+        /// </summary>
+        public string ParticipantsText
+        {
+            get { return HasParticipants ? string.Join(", ", Participants) : ""; }
+        }
+
         public BpStepInstructions[] Children { get; set; }
 
         public bool Collapse { get; set; }
