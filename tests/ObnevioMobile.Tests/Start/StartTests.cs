@@ -377,6 +377,29 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// A workflow started on a document from its row's processes panel shows its next step with
+    /// the step's assignee, not the array's type name (job 33).
+    /// </summary>
+    [Fact]
+    public void AWorkflowsNextStepShowsItsAssignee()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "budget.txt"), "Numbers");
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"steps\": [ { \"name\": \"Approval\", \"user\": \"admin\" } ] } ] }");
+      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content, Definitions = definitions };
+      options.Users["admin"] = "secret";
+      options.Repositories.Add("Repo1");
+      _server = new RepositoryServer.Server(options);
+      _server.Start();
+      var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@budget", "--click-item", "listView=UI_PROCESSES", "--click", "bpStartButton",
+        "--click", "UI_START_BP_TITLE@Leave request", "--click", "UI_OK"));
+      Assert.Contains("rows of MvxListView: \"Approval admin\"", output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
