@@ -33,7 +33,7 @@ namespace ObnevioMobile.Tests.Start
       listener.Stop();
 
       var (output, error) = Launch("--type", "etServer=" + server, "--click", "btn_login");
-      Assert.Contains("Shown: activity MainActivity, fragment OnBoardingView, view model OnBoardingViewModel", output);
+      Assert.Contains("Shown: activity FragmentContainerView, fragment OnBoardingView, view model OnBoardingViewModel", output);
       var typed = output.IndexOf("Typed \"" + server + "\" into etServer", StringComparison.Ordinal);
       var clicked = output.IndexOf("Clicked btn_login", StringComparison.Ordinal);
       Assert.True(typed >= 0 && clicked > typed, output);
@@ -129,6 +129,31 @@ namespace ObnevioMobile.Tests.Start
         Assert.DoesNotContain("MSG_NO_APP_CAN_OPEN_EDOC", output);
         Assert.DoesNotContain("Exception", output + error);
       }
+    }
+
+    /// <summary>
+    /// Signed in on the sign-in screen, an entry's Fields screen (a full-screen panel, opened from
+    /// the overview its overflow shows) closes back to the overview, and back from that to the
+    /// listing; the sign-in screen stays in its own activity, not under the panels (job 14).
+    /// </summary>
+    [Fact]
+    public void AFullScreenPanelClosesBackToTheListingNotToTheSignInScreen()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "memo.txt"), "Memo");
+      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content };
+      options.Users["admin"] = "secret";
+      options.Repositories.Add("Repo1");
+      _server = new RepositoryServer.Server(options);
+      _server.Start();
+      var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@memo", "--click-item", "listView=UI_METADATA", "--click", "UI_TEMPLATE", "--click", "fields_close_button", "--back"));
+      var closed = output.IndexOf("Clicked fields_close_button", StringComparison.Ordinal);
+      Assert.True(closed > 0, output);
+      Assert.Contains("Shown: activity MainActivity, fragment FieldsView", output.Substring(0, closed));
+      Assert.DoesNotContain("OnBoardingView", output.Substring(closed));
+      Assert.Contains("Shown: activity MainActivity, fragment FolderListingView", output.Substring(output.IndexOf("Pressed back", closed, StringComparison.Ordinal)));
+      Assert.DoesNotContain("Exception", output + error);
     }
 
     /// <summary>

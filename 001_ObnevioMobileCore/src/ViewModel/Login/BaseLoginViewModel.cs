@@ -19,7 +19,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
     /// server items a user picks to sign in, the automatic sign-in with a remembered profile, and
     /// the scripts sent to the embedded cloud sign-in page.
     /// </summary>
-    public abstract class BaseLoginViewModel : ContentViewModel, IWebServiceIndicator
+    public abstract class BaseLoginViewModel : BaseViewModel, IWebServiceIndicator
     {
         /// <summary>
         /// Shown in a password box in place of a remembered password. The real password never
