@@ -425,6 +425,32 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// A document made offline while signed in is listed under its repository's header (row 1) by
+    /// the offline access of a start that cannot reach the server, and opens from there (job 2; the grouped list bound no listing and its header and row layouts
+    /// were missing, so it showed no rows).
+    /// </summary>
+    [Fact]
+    public void OfflineAccessListsTheOfflineCopiesByRepositoryAndOpensOne()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "budget.txt"), "Numbers");
+      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content };
+      options.Users["admin"] = "secret";
+      options.Repositories.Add("Repo1");
+      _server = new RepositoryServer.Server(options);
+      _server.Start();
+      var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@budget", "--click-item", "listView=UI_MAKE_OFFLINE", "--click", "UI_DEVICE"));
+      Assert.Contains("I/Toast: MSG_DOCUMENT_OFFLINE_DONE", output);
+      _server.Dispose();
+      (output, error) = Launch("--click", "accessbutton", "--click-item", "offline_group=budget");
+      var tapped = output.IndexOf("Clicked row 1 of offline_group", StringComparison.Ordinal);
+      Assert.True(tapped > 0, output);
+      Assert.Matches("screen: titleEditText=\"budget\" .*\"Numbers\"", output.Substring(tapped));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
