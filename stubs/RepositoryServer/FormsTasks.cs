@@ -332,6 +332,8 @@ namespace RepositoryServer
             resume.ApproverUsers.AddRange(users);
             resume.ApproverTeams.Clear();
             resume.ApproverTeams.AddRange(teams);
+            if (teams.Count == 1)
+                resume.Team = teams[0];
             resume.Owner = users.Count == 1 && teams.Count == 0 ? users[0] : null;
             if (!keepDraft && resume.Draft != null)
                 DropDraft(forms, resume.Draft);

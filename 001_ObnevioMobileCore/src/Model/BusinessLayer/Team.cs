@@ -30,11 +30,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
         }
 
         /// <summary>
-        /// Id of a process automation team; empty for a forms server team.
+        /// The team's id as a Guid, by which the reassign screen's team picker finds the row picked:
+        /// a process automation team's own, a forms server team's id in its first four bytes.
         /// </summary>
         public Guid Guid
         {
-            get { return PATeamDC?.Id ?? Guid.Empty; }
+            get { return PATeamDC?.Id ?? new Guid(FormTeamDC?.Id ?? 0, 0, 0, new byte[8]); }
         }
 
         public int? MyTaskOwnedCount
