@@ -451,6 +451,27 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// A team's task, reassigned from its row's overflow to another team picked in the reassign
+    /// screen's team picker, goes to that team (job 35): the picker lists the teams, the task's
+    /// own first, and takes the one tapped.
+    /// </summary>
+    [Fact]
+    public void ATaskReassignedToTheTeamPickedGoesToThatTeam()
+    {
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      Directory.CreateDirectory(_dataFolder);
+      File.WriteAllText(definitions, "{ \"teams\": [ { \"name\": \"Approvers\", \"members\": [ \"admin\" ], \"admins\": [ \"admin\" ] }, { \"name\": \"Reviewers\", \"members\": [ \"admin\" ] } ], " +
+        "\"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" } ], \"steps\": [ { \"name\": \"Approval\", \"user\": \"admin\", \"team\": \"Approvers\" } ] } ] }");
+      StartServer(definitions, true);
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0", "--web-type", "Field1=Holiday", "--web-submit",
+        "--click", "backImageButton", "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click", "ib_taskitem_overflow@Approval",
+        "--click-item", "listView=UI_REASSIGN_TASK", "--click", "UI_TEAM", "--click", "formsReassignTeamButton", "--click-item", "listView=Reviewers", "--click", "confirm_button"));
+      Assert.Contains("rows of listView: \"Approvers (UI_CURRENT_TEAM)\" | \"Reviewers\"", output);
+      Assert.Equal("Reviewers", Server.State.Forms.Resumes.Single().ApproverTeams.Single().Name);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
