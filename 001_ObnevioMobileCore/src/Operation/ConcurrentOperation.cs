@@ -24,7 +24,7 @@ namespace Obnevio.Mobile.Core.Operation
         protected static OperationQueue DefaultTaskScheduler = new OperationQueue(1);
         protected static Dictionary<Type, OperationQueue> TaskSchedulerCache = new Dictionary<Type, OperationQueue>();
         private bool _isDone;
-        private TaskCompletionSource<bool> _waitTask;
+        private readonly TaskCompletionSource<bool> _waitTask = new TaskCompletionSource<bool>();
 
         protected abstract void Start();
 
@@ -156,29 +156,21 @@ namespace Obnevio.Mobile.Core.Operation
 
         public event EventHandler OperationEndBackgroundTaskEvent;
 
-        /// <summary>
-        /// The task only finishes if it was asked for before the operation ends. A task that is
-        /// created later is never resolved.
-        /// </summary>
         public Task<bool> WaitUntilFinished()
         {
-            if (_waitTask == null)
-                _waitTask = new TaskCompletionSource<bool>();
             return _waitTask.Task;
         }
 
         protected virtual void OnOperationCompleted()
         {
-            // SetResult throws if the source already holds a result. A completion after a cancel,
-            // or a second completion, would throw here.
-            _waitTask?.SetResult(true);
+            _waitTask.TrySetResult(true);
             OperationCompleted?.Invoke(this, EventArgs.Empty);
             OperationEndBackgroundTaskEvent?.Invoke(this, EventArgs.Empty);
         }
 
         protected virtual void OnOperationCanceled()
         {
-            _waitTask?.SetResult(false);
+            _waitTask.TrySetResult(false);
             OperationCanceled?.Invoke(this, EventArgs.Empty);
             OperationEndBackgroundTaskEvent?.Invoke(this, EventArgs.Empty);
         }
