@@ -74,9 +74,11 @@ namespace Obnevio.Mobile.Core.Operation
             if (_currentOperation == null)
             {
                 _currentOperation = new PollTaskStatusOperation();
+                _currentOperation.AddToken(token);
                 _currentOperation.AddToDefaultQueue();
             }
-            _currentOperation.AddToken(token);
+            else
+                _currentOperation.AddToken(token);
             // A new token triggers a poll after one second instead of waiting out the current
             // delay.
             if (_currentOperation._timer != null)
