@@ -644,7 +644,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.TaskManager
 				_tokenActionDict.Clear();
 				// A cancel request is sent for each token before the list is cleared. Their
 				// callbacks call EndTask later, after the local state is already gone.
-				foreach(string token in tokenlist)
+				foreach(string token in tokenlist.ToList())
 				{
 					CancelAllTaskCommand(token);
 				}
