@@ -160,8 +160,9 @@ namespace ObnevioMobile.Tests.Server
     }
 
     /// <summary>
-    /// The app's background work outlives the test: its transport closes first, the server stops,
-    /// and the replies in flight are handled before the app's container goes.
+    /// The app's background work outlives the test: its transport closes first (the replies still
+    /// in flight reach the app no more), the server stops, and the requests end before the app's
+    /// container goes.
     /// </summary>
     public override void Dispose()
     {
@@ -173,7 +174,8 @@ namespace ObnevioMobile.Tests.Server
 
     /// <summary>
     /// 002's RestClient, which the test closes when it ends: what the app sends after that is not
-    /// sent, and the requests in flight can be waited for.
+    /// sent, a reply that comes after that is not handed to the app, and the requests in flight
+    /// can be waited for.
     /// </summary>
     private sealed class ClosingTransport : IHttpService
     {
@@ -199,8 +201,8 @@ namespace ObnevioMobile.Tests.Server
           return;
         Interlocked.Increment(ref _inFlight);
         _client.MakeRequest(restRequest,
-          response => { try { successAction(response); } finally { Interlocked.Decrement(ref _inFlight); } },
-          error => { try { errorAction(error); } finally { Interlocked.Decrement(ref _inFlight); } },
+          response => { try { if (!_closed) successAction(response); } finally { Interlocked.Decrement(ref _inFlight); } },
+          error => { try { if (!_closed) errorAction(error); } finally { Interlocked.Decrement(ref _inFlight); } },
           progressAction);
       }
 
