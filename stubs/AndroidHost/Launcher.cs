@@ -99,7 +99,7 @@ namespace AndroidHost
         /// </summary>
         public static string Type(string name, string text)
         {
-            var view = FindView(name);
+            var view = Awaited(() => FindView(name) ?? throw new ArgumentException("No text field, date (yyyy-MM-dd) or time (HH:mm) picker " + name + " on the screen"));
             Action type;
             if (view is DatePicker datePicker && DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
             {
@@ -129,7 +129,7 @@ namespace AndroidHost
         /// </summary>
         public static string Click(string name)
         {
-            var view = FindView(name) ?? throw new ArgumentException("No view " + name + " on the screen");
+            var view = Awaited(() => FindView(name) ?? throw new ArgumentException("No view " + name + " on the screen"));
             var target = Tappable(view);
             for (var inner = view; target == null && inner.Parent is View outer; inner = outer)
             {
@@ -170,6 +170,11 @@ namespace AndroidHost
 
         /// <summary>The shown list of that name and the position of its row (by position or text).</summary>
         private static (ViewGroup List, int Position) FindRow(string listName, string row)
+        {
+            return Awaited(() => FindShownRow(listName, row));
+        }
+
+        private static (ViewGroup List, int Position) FindShownRow(string listName, string row)
         {
             var list = FindView(listName) as ViewGroup;
             if (!(list is AdapterView || list is RecyclerView))
@@ -241,7 +246,7 @@ namespace AndroidHost
         /// </summary>
         public static string EditorAction(string name)
         {
-            var field = FindView(name) as TextView ?? throw new ArgumentException("No text field " + name + " on the screen");
+            var field = Awaited(() => FindView(name) as TextView ?? throw new ArgumentException("No text field " + name + " on the screen"));
             var action = field.ImeOptions & Android.Views.InputMethods.ImeAction.ImeMaskAction;
             if (action == Android.Views.InputMethods.ImeAction.Unspecified || action == Android.Views.InputMethods.ImeAction.None)
             {
@@ -387,6 +392,11 @@ namespace AndroidHost
         /// <summary>The web view of the top dialog (the browser's), else of the screen.</summary>
         private static Android.Webkit.WebView ShownWebView()
         {
+            return Awaited(ShownWebViewNow);
+        }
+
+        private static Android.Webkit.WebView ShownWebViewNow()
+        {
             var shown = Current();
             var root = shown.Fragment?.View ?? shown.Activity?.Window?.DecorView;
             return Find<Android.Webkit.WebView>(shown.Dialog?.Window.DecorView) ?? Find<Android.Webkit.WebView>(root)
@@ -438,6 +448,38 @@ namespace AndroidHost
                 {
                     // The app changed the views while they were laid out (from a worker thread); the next frame lays them out again.
                 }
+            }
+        }
+
+        /// <summary>Whether a lookup takes only a shown view (a step waits for one; see Awaited).</summary>
+        private static bool _shownOnly;
+
+        /// <summary>
+        /// What a step names, looked for as a user waits for the screen to show it: again after each
+        /// frame while no shown view answers, for 30 seconds at most; then a view not shown is taken
+        /// too, else the lookup's refusal stands.
+        /// </summary>
+        private static T Awaited<T>(Func<T> find)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            try
+            {
+                for (_shownOnly = true; ; _shownOnly = DateTime.UtcNow < deadline)
+                {
+                    try
+                    {
+                        return find();
+                    }
+                    catch (ArgumentException) when (_shownOnly)
+                    {
+                        Thread.Sleep(200);
+                        LayOut();
+                    }
+                }
+            }
+            finally
+            {
+                _shownOnly = false;
             }
         }
 
@@ -659,7 +701,7 @@ namespace AndroidHost
                 }
             }
             var id = IdOf(name);
-            return fragmentView == null && id != 0 ? shown.Activity?.FindViewById(id) : null;
+            return fragmentView == null && id != 0 && !_shownOnly ? shown.Activity?.FindViewById(id) : null;
         }
 
         private static int IdOf(string name)
@@ -672,7 +714,7 @@ namespace AndroidHost
         private static View FindIn(View root, string name)
         {
             var id = IdOf(name);
-            return (id != 0 ? FindInTree(root, v => v.Id == id, true) ?? FindInTree(root, v => v.Id == id, false) : null)
+            return (id != 0 ? FindInTree(root, v => v.Id == id, true) ?? (_shownOnly ? null : FindInTree(root, v => v.Id == id, false)) : null)
                 ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name && (v.Clickable || v.HasOnClickListeners), true)
                 ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name, true)
                 ?? FindInTree(root, v => v is EditText field && string.IsNullOrEmpty(field.Text) && field.Hint == name, true)
