@@ -371,10 +371,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                         {
                             //First time visiting this entry
                             //or retry after being offline
-                            // The export checks the file it downloads: a later request replaces
-                            // _document.Edoc before its type is known.
+                            // The export downloads and checks the Edoc made above: a request on
+                            // another thread can replace _document.Edoc before its type is known.
                             _exportEdocOperation = ExportEdocOperation.Export(
-                                _document.Edoc,
+                                edoc,
                                 () => { return IsFromSearchResult || (CanViewEdoc && edoc.CanViewLocally); },
                                 () => { }, _document.OfflineMode, _isExportClosed, _document.VersionNumber);
                             // The view switches to Edoc only after a successful export. A failed
