@@ -456,12 +456,12 @@ namespace AndroidHost
 
         /// <summary>
         /// What a step names, looked for as a user waits for the screen to show it: again after each
-        /// frame while no shown view answers, for 30 seconds at most; then a view not shown is taken
+        /// frame while no shown view answers, for 10 seconds at most; then a view not shown is taken
         /// too, else the lookup's refusal stands.
         /// </summary>
         private static T Awaited<T>(Func<T> find)
         {
-            var deadline = DateTime.UtcNow.AddSeconds(30);
+            var deadline = DateTime.UtcNow.AddSeconds(10);
             try
             {
                 for (_shownOnly = true; ; _shownOnly = DateTime.UtcNow < deadline)
