@@ -89,22 +89,15 @@ namespace ObnevioMobile.Tests.Start
     {
       var content = Path.Combine(_dataFolder, "content");
       Directory.CreateDirectory(Path.Combine(content, "Invoices"));
-      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content };
-      options.Users["admin"] = "secret";
-      options.Repositories.Add("Repo1");
-      using (var server = new RepositoryServer.Server(options))
-      {
-        server.Start();
-        var (output, error) = Launch("--type", "etServer=localhost:" + server.Port, "--click", "btn_login", "--type", "etUsername=admin", "--type", "etPassword=secret", "--click", "btn_login",
-          "--click", "OverFlowButtonBackground", "--back", "--click", "btnCloseMenu");
-        var overflow = output.IndexOf("Clicked OverFlowButtonBackground", StringComparison.Ordinal);
-        var back = output.IndexOf("Pressed back", StringComparison.Ordinal);
-        var select = output.IndexOf("Clicked btnCloseMenu", StringComparison.Ordinal);
-        Assert.True(overflow > 0 && back > overflow && select > back, output);
-        Assert.Contains("dialog MenuListPickerDialogView: \"Invoices\"", output.Substring(overflow, back - overflow));
-        Assert.Contains("FolderListingViewModel.ClipboardEntriesCountText: \"0 Selected\" -> \"1 Selected\"", output.Substring(select));
-        Assert.DoesNotContain("Exception", output + error);
-      }
+      StartServer(null, false, content);
+      var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground", "--back", "--click", "btnCloseMenu"));
+      var overflow = output.IndexOf("Clicked OverFlowButtonBackground", StringComparison.Ordinal);
+      var back = output.IndexOf("Pressed back", StringComparison.Ordinal);
+      var select = output.IndexOf("Clicked btnCloseMenu", StringComparison.Ordinal);
+      Assert.True(overflow > 0 && back > overflow && select > back, output);
+      Assert.Contains("dialog MenuListPickerDialogView: \"Invoices\"", output.Substring(overflow, back - overflow));
+      Assert.Contains("FolderListingViewModel.ClipboardEntriesCountText: \"0 Selected\" -> \"1 Selected\"", output.Substring(select));
+      Assert.DoesNotContain("Exception", output + error);
     }
 
     /// <summary>
@@ -117,18 +110,11 @@ namespace ObnevioMobile.Tests.Start
       var content = Path.Combine(_dataFolder, "content");
       Directory.CreateDirectory(content);
       File.WriteAllText(Path.Combine(content, "memo.txt"), "Quarterly budget notes");
-      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content };
-      options.Users["admin"] = "secret";
-      options.Repositories.Add("Repo1");
-      using (var server = new RepositoryServer.Server(options))
-      {
-        server.Start();
-        var (output, error) = Launch("--type", "etServer=localhost:" + server.Port, "--click", "btn_login", "--type", "etUsername=admin", "--type", "etPassword=secret", "--click", "btn_login",
-          "--click-item", "LayoutListing_MvxExpandableListView=memo");
-        Assert.Contains("fragment DocumentFragment, view model DocumentViewModel" + Environment.NewLine + "  screen: titleEditText=\"memo\" [UI_SWITCH_VIEW] \"UI_EDOC_PREVIEW\" \"Quarterly budget notes\"", output);
-        Assert.DoesNotContain("MSG_NO_APP_CAN_OPEN_EDOC", output);
-        Assert.DoesNotContain("Exception", output + error);
-      }
+      StartServer(null, false, content);
+      var (output, error) = Launch(SignInOptions("--click-item", "LayoutListing_MvxExpandableListView=memo"));
+      Assert.Contains("fragment DocumentFragment, view model DocumentViewModel" + Environment.NewLine + "  screen: titleEditText=\"memo\" [UI_SWITCH_VIEW] \"UI_EDOC_PREVIEW\" \"Quarterly budget notes\"", output);
+      Assert.DoesNotContain("MSG_NO_APP_CAN_OPEN_EDOC", output);
+      Assert.DoesNotContain("Exception", output + error);
     }
 
     /// <summary>
@@ -142,11 +128,7 @@ namespace ObnevioMobile.Tests.Start
       var content = Path.Combine(_dataFolder, "content");
       Directory.CreateDirectory(content);
       File.WriteAllText(Path.Combine(content, "memo.txt"), "Memo");
-      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content };
-      options.Users["admin"] = "secret";
-      options.Repositories.Add("Repo1");
-      _server = new RepositoryServer.Server(options);
-      _server.Start();
+      StartServer(null, false, content);
       var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@memo", "--click-item", "listView=UI_METADATA", "--click", "UI_TEMPLATE", "--click", "fields_close_button", "--back"));
       var closed = output.IndexOf("Clicked fields_close_button", StringComparison.Ordinal);
       Assert.True(closed > 0, output);
@@ -271,11 +253,7 @@ namespace ObnevioMobile.Tests.Start
     {
       var content = Path.Combine(_dataFolder, "content");
       Directory.CreateDirectory(Path.Combine(content, "Invoices"));
-      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content };
-      options.Users["admin"] = "secret";
-      options.Repositories.Add("Repo1");
-      _server = new RepositoryServer.Server(options);
-      _server.Start();
+      StartServer(null, false, content);
       var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click", "library_menu_layout", "--click", "ImageButton", "--type", "dialog_edit_text=Projects", "--click", "UI_OK",
         "--click", "MenuButton", "--click-item", "expandableListView=UI_ALL_FILES", "--click", "btnCloseMenu", "--click", "UI_ADD_TO_LIBRARY", "--click-item", "MvxListView=Projects", "--click", "UI_ADD",
         "--click", "backImageButton", "--click", "library_menu_layout", "--long-click-item", "MvxListView=Projects", "--click-item", "listView=Rename library", "--type", "dialog_edit_text=Clients", "--click", "UI_OK"));
@@ -359,19 +337,12 @@ namespace ObnevioMobile.Tests.Start
       var content = Path.Combine(_dataFolder, "content");
       Directory.CreateDirectory(Path.Combine(content, "Archive"));
       File.WriteAllText(Path.Combine(content, "note.txt"), "moved");
-      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content };
-      options.Users["admin"] = "secret";
-      options.Repositories.Add("Repo1");
-      using (var server = new RepositoryServer.Server(options))
-      {
-        server.Start();
-        var (output, error) = Launch("--type", "etServer=localhost:" + server.Port, "--click", "btn_login", "--type", "etUsername=admin", "--type", "etPassword=secret", "--click", "btn_login",
-          "--click", "OverFlowButtonBackground@note", "--click-item", "listView=UI_MOVE_OR_COPY", "--click-item", "listview=Archive", "--click", "UI_OK");
-        Assert.Contains("rows of listview: \"Archive\" | \"note\"", output);
-        var archive = server.State.Repositories[0].Children(1).Single(e => e.Name == "Archive");
-        Assert.Contains(server.State.Repositories[0].Children(archive.Id), e => e.Name == "note");
-        Assert.DoesNotContain("Exception", output + error);
-      }
+      StartServer(null, false, content);
+      var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@note", "--click-item", "listView=UI_MOVE_OR_COPY", "--click-item", "listview=Archive", "--click", "UI_OK"));
+      Assert.Contains("rows of listview: \"Archive\" | \"note\"", output);
+      var archive = Server.State.Repositories[0].Children(1).Single(e => e.Name == "Archive");
+      Assert.Contains(Server.State.Repositories[0].Children(archive.Id), e => e.Name == "note");
+      Assert.DoesNotContain("Exception", output + error);
     }
 
     /// <summary>
@@ -387,11 +358,7 @@ namespace ObnevioMobile.Tests.Start
       File.WriteAllText(Path.Combine(files, "note.txt"), "Back on Monday");
       var definitions = Path.Combine(_dataFolder, "definitions.json");
       File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" }, { \"name\": \"Note\", \"type\": \"file\" } ] } ] }");
-      var options = new RepositoryServer.ServerOptions { Port = 0, Definitions = definitions, Forms = true, FormsVersion = "10.2" };
-      options.Users["admin"] = "secret";
-      options.Repositories.Add("Repo1");
-      _server = new RepositoryServer.Server(options);
-      _server.Start();
+      StartServer(definitions, true, null, "10.2");
       _environment["ANDROID_FILES_DIR"] = files;
       var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0",
         "--web-type", "Field1=Holiday", "--web-file", "Field2", "--click-item", "ListView=Files", "--click-item", "ListView=note.txt", "--web-submit",
@@ -414,11 +381,7 @@ namespace ObnevioMobile.Tests.Start
       File.WriteAllText(Path.Combine(content, "budget.txt"), "Numbers");
       var definitions = Path.Combine(_dataFolder, "definitions.json");
       File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"steps\": [ { \"name\": \"Approval\", \"user\": \"admin\" } ] } ] }");
-      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content, Definitions = definitions };
-      options.Users["admin"] = "secret";
-      options.Repositories.Add("Repo1");
-      _server = new RepositoryServer.Server(options);
-      _server.Start();
+      StartServer(definitions, false, content);
       var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@budget", "--click-item", "listView=UI_PROCESSES", "--click", "bpStartButton",
         "--click", "UI_START_BP_TITLE@Leave request", "--click", "UI_OK"));
       Assert.Contains("rows of MvxListView: \"Approval admin\"", output);
@@ -436,11 +399,7 @@ namespace ObnevioMobile.Tests.Start
       var content = Path.Combine(_dataFolder, "content");
       Directory.CreateDirectory(content);
       File.WriteAllText(Path.Combine(content, "budget.txt"), "Numbers");
-      var options = new RepositoryServer.ServerOptions { Port = 0, Content = content };
-      options.Users["admin"] = "secret";
-      options.Repositories.Add("Repo1");
-      _server = new RepositoryServer.Server(options);
-      _server.Start();
+      StartServer(null, false, content);
       var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@budget", "--click-item", "listView=UI_MAKE_OFFLINE", "--click", "UI_DEVICE"));
       Assert.Contains("I/Toast: MSG_DOCUMENT_OFFLINE_DONE", output);
       _server.Dispose();
@@ -478,9 +437,9 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>The server stand-in in the test process (user admin, password secret, repository Repo1), started on first use.</summary>
     private RepositoryServer.Server Server => _server ?? StartServer(null, false);
 
-    private RepositoryServer.Server StartServer(string definitions, bool forms)
+    private RepositoryServer.Server StartServer(string definitions, bool forms, string content = null, string formsVersion = "11.0")
     {
-      var options = new RepositoryServer.ServerOptions { Port = 0, Definitions = definitions, Forms = forms };
+      var options = new RepositoryServer.ServerOptions { Port = 0, Definitions = definitions, Forms = forms, Content = content, FormsVersion = formsVersion };
       options.Users["admin"] = "secret";
       options.Repositories.Add("Repo1");
       _server = new RepositoryServer.Server(options);
