@@ -198,7 +198,7 @@ namespace Obnevio.Mobile.Droid.Util
                 }
             }
 
-            // if none mapProvider available, set it as native
+            // if none mapProvider available, set it as Google
             Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurrentMapProvider = MapProviderType.Google;
         }
 

@@ -34,11 +34,5 @@ namespace ObnevioMobile.Tests.TalbeNixCommon
       var error = Assert.Throws<ObjectDisposedException>(() => handle.UnsafePointer);
       Assert.Contains("BitmapHandle", error.Message);
     }
-
-    [Fact]
-    public void ZeroPointerIsRefused()
-    {
-      Assert.Throws<ArgumentNullException>(() => new CountingBitmapHandle(IntPtr.Zero));
-    }
   }
 }

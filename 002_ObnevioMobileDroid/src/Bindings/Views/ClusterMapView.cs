@@ -279,13 +279,13 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             /// get all available map providers
             var availableMapProviders = Mvx.IoCProvider.Resolve<IUserSettingsManager>().AvailableMapProviders;
 
-            // The Fake provider is skipped; if the list holds nothing else, GoogleMap becomes the
+            // The None provider is skipped; if the list holds nothing else, Google becomes the
             // fallback.
             foreach (var mapProvider in availableMapProviders)
             {
                 if (mapProvider != MapProviderType.None)
                 {
-                    /// use the first non-Fake map provider
+                    /// use the first non-None map provider
                     Mvx.IoCProvider.Resolve<IUserSettingsManager>().CurrentMapProvider = mapProvider;
                     return;
                 }

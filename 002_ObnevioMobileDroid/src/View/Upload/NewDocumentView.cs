@@ -19,6 +19,8 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using System;
 using System.Collections.Generic;
+using System.Text;
+using System.Threading.Tasks;
 
 namespace Obnevio.Mobile.Droid.View.Upload
 {
@@ -138,7 +140,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
 			var noteEditText = FindViewById<EditText>(Resource.Id.NoteEditText);
 			if (noteEditText != null)
 			{
-				ViewModel.GetRtfStringAction = () => System.Threading.Tasks.Task.FromResult(RtfOf(noteEditText.Text ?? ""));
+				ViewModel.GetRtfStringAction = () => Task.FromResult(RtfOf(noteEditText.Text ?? ""));
 			}
 
 			_bindableEdocView = FindViewById<BindableEdocView>(Resource.Id.BindableEdocView_NewDocumentView);
@@ -172,7 +174,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
 		/// <summary>Plain text as an RTF document: braces and backslashes escaped, lines as paragraphs, other characters as \u escapes.</summary>
 		private static string RtfOf(string text)
 		{
-			var rtf = new System.Text.StringBuilder(@"{\rtf1\ansi\deff0 ");
+			var rtf = new StringBuilder(@"{\rtf1\ansi\deff0 ");
 			foreach (var c in text.Replace("\r\n", "\n"))
 			{
 				if (c == '\\' || c == '{' || c == '}')

@@ -384,9 +384,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 			}
 			else
 			{
-				// Only segments that name a FeatureRight value, compared without case, are kept:
-				// "A||B|" yields two entries, and a feature this app does not know is skipped.
-				FeatureInfos = (from feature in responseData.FeatureArray where Enum.TryParse(feature, true, out FeatureRight _) select new FeatureInfo { Id = (FeatureRight)Enum.Parse(typeof(FeatureRight), feature, true), Feature = feature }).ToList();
+				// Empty segments are skipped, so "A||B|" yields two entries. Each non-empty
+				// segment must name a FeatureRight value, compared without case; any other name
+				// makes Enum.Parse throw and aborts the rest of this method.
+				FeatureInfos = (from feature in responseData.FeatureArray where feature != "" select new FeatureInfo { Id = (FeatureRight)Enum.Parse(typeof(FeatureRight), feature, true), Feature = feature }).ToList();
 			}
 
 			// The volume list comes from LoginCommon.ParseVolumesString above. The dictionary is
