@@ -86,6 +86,7 @@ namespace Obnevio.Mobile.Droid.View
             typeof(StarredListingViewModel),
             typeof(MapListingViewModel),
             typeof(OfflineFormInstanceListingViewModel),
+            typeof(OfflineFormListingViewModel),
             typeof(RecycleBinListingViewModel)
         };
 
@@ -759,8 +760,9 @@ namespace Obnevio.Mobile.Droid.View
         /// <summary>
         /// Placement rules, checked in order: document view models go right, then the special cases
         /// for forms and instance info, then the left-list set, then fixed full screen types, and
-        /// anything else is a dialog. Order matters because OfflineFormInstanceListingViewModel is
-        /// in the left set, so its later full screen check is never reached.
+        /// anything else is a dialog. Order matters because OfflineFormInstanceListingViewModel and
+        /// OfflineFormListingViewModel are in the left set, so their later full screen checks are
+        /// never reached.
         /// </summary>
         public override FragmentPlacement GetPreferredFragmentPlacement(MvxViewModelRequest request)
         {
