@@ -148,6 +148,24 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
         }
 
         /// <summary>
+        /// A long press, or the row's menu button, shows the pressed file's menu.
+        /// </summary>
+        public override void EntryLongClick(File entry)
+        {
+            DialogViewPresenter.ShowDialog<ListPickerDialogResult<MenuListPickerDialogItem>>(new MenuListPickerDialogViewModel
+            {
+                Title = entry.Entity.Name,
+                Items = AvailableMenuItemsFor(entry)
+            }, result =>
+            {
+                if (result != null && !result.IsCanceled)
+                {
+                    result.SelectedItem.ItemCommand.Execute(null);
+                }
+            });
+        }
+
+        /// <summary>
         /// Walks up one folder; at the root the screen itself goes back.
         /// </summary>
         public override void Back()

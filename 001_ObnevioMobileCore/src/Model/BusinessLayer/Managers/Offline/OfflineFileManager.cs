@@ -198,12 +198,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
         }
 
         /// <summary>
-        /// Copies the electronic document's local file into the documents folder as a new file of
-        /// parentId.
+        /// Copies the electronic document's local file (a path of the app's file store) into the
+        /// documents folder as a new file of parentId.
         /// </summary>
         public FileEntity CreateDocumentFile(int parentId, string name, Edoc edoc)
         {
-            if (edoc == null || string.IsNullOrEmpty(edoc.LocalLocation) || !System.IO.File.Exists(edoc.LocalLocation) || !IsFileDirectory(parentId))
+            if (edoc == null || string.IsNullOrEmpty(edoc.LocalLocation) || !Mvx.IoCProvider.Resolve<IMvxFileStore>().Exists(edoc.LocalLocation) || !IsFileDirectory(parentId))
             {
                 return null;
             }
@@ -214,7 +214,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
             entity.Extension = extension;
 
             string path = Path.Combine(DocumentFolderFullPath, entity.Id + (string.IsNullOrEmpty(extension) ? string.Empty : "." + extension));
-            System.IO.File.Copy(edoc.LocalLocation, path, true);
+            System.IO.File.Copy(Mvx.IoCProvider.Resolve<IMvxFileStore>().NativePath(edoc.LocalLocation), path, true);
 
             _fileRepository.SaveEntity(entity);
             _documentRepository.SaveEntity(new DocumentEntity
