@@ -411,6 +411,31 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
+    /// A file picked in offline access through the documents UI and saved becomes a device file;
+    /// its row's menu button shows its menu, whose Rename renames it, and a long press shows the
+    /// menu again, whose Delete deletes it (job 32; the menu was never shown and the picked file
+    /// was never stored).
+    /// </summary>
+    [Fact]
+    public void ADeviceFileIsRenamedFromItsRowsMenuAndDeletedFromItsLongPress()
+    {
+      var files = Path.Combine(_dataFolder, "files");
+      Directory.CreateDirectory(files);
+      File.WriteAllText(Path.Combine(files, "budget.txt"), "Budget 2027");
+      _environment["ANDROID_FILES_DIR"] = files;
+      var (output, error) = Launch("--click", "accessbutton", "--click", "reposAddButton", "--click", "addEdocButton", "--click-item", "ListView=budget.txt", "--click", "imageButton_save",
+        "--click", "btn_long_select@budget.txt", "--click-item", "listView=Rename", "--type", "dialog_edit_text=plan.txt", "--click", "UI_OK",
+        "--long-click-item", "LayoutListing_ListView=plan.txt", "--click-item", "listView=UI_DELETE", "--click", "UI_OK");
+      var deleted = output.IndexOf("Long-clicked row 0 of LayoutListing_ListView", StringComparison.Ordinal);
+      Assert.True(deleted > 0, output);
+      Assert.Contains("dialog MenuListPickerDialogView: \"budget.txt\"", output.Substring(0, deleted));
+      Assert.Contains("rows of LayoutListing_ListView: \"plan.txt ", output.Substring(0, deleted));
+      Assert.Contains("dialog MenuListPickerDialogView: \"plan.txt\"", output.Substring(deleted));
+      Assert.EndsWith("rows of LayoutListing_ListView:", output.TrimEnd());
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// A team's task, reassigned from its row's overflow to another team picked in the reassign
     /// screen's team picker, goes to that team (job 35): the picker lists the teams, the task's
     /// own first, and takes the one tapped.
