@@ -165,8 +165,12 @@ namespace RepositoryServer
             return Finish(call.State, operation, info);
         }
 
-        /// <summary>A copy of the entry (a folder with all it holds) in the folder.</summary>
-        private static Entry Copy(Entry entry, int folderId, string name, string creator)
+        /// <summary>
+        /// A copy of the entry (a folder with all it held before the copy: the entries from
+        /// firstCopyId on are the copy's own, so a folder copied into itself or below it ends) in
+        /// the folder.
+        /// </summary>
+        private static Entry Copy(Entry entry, int folderId, string name, string creator, int firstCopyId = 0)
         {
             var copy = new Entry
             {
@@ -185,8 +189,10 @@ namespace RepositoryServer
                 copy.FieldValues[field.Key] = new List<string>(field.Value);
             copy.Pages.AddRange(entry.Pages.Select(p => new Page { Image = p.Image, ImageType = p.ImageType, Width = p.Width, Height = p.Height, Resolution = p.Resolution, Rotation = p.Rotation, Text = p.Text }));
             entry.Repository.Add(copy);
-            foreach (var child in entry.Repository.Children(entry.Id).ToList())
-                Copy(child, copy.Id, child.Name, creator);
+            if (firstCopyId == 0)
+                firstCopyId = copy.Id;
+            foreach (var child in entry.Repository.Children(entry.Id).Where(c => c.Id < firstCopyId).ToList())
+                Copy(child, copy.Id, child.Name, creator, firstCopyId);
             return copy;
         }
 
