@@ -1,8 +1,9 @@
 // Part of the repository server stand-in: exports. Print.ashx and GetExportFilePrint.aspx give a
-// document's pages as one PDF or TIFF file (rendered from the page images, with the chosen
-// watermark) or as text; Document.ashx/ExportBriefCase packs entries' files into a zip through a
-// task token, fetched from ExportBriefcase.ashx; export reasons ("exportReasons" of the
-// --definitions file) are reported and kept in an audit log.
+// document's pages as one PDF or TIFF file (rendered from the page images, with the watermark of
+// the print started, none without one: an offline copy's pages) or as text;
+// Document.ashx/ExportBriefCase packs entries' files into a zip through a task token, fetched from
+// ExportBriefcase.ashx; export reasons ("exportReasons" of the --definitions file) are reported
+// and kept in an audit log.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -82,8 +83,7 @@ namespace RepositoryServer
             server.MobilePage("GetExportFilePrint.aspx", call =>
             {
                 var entry = Document(call, int.TryParse(call.Query("docId"), out var id) ? id : 0);
-                if (!call.Session.Prints.TryGetValue(entry.Id, out var watermark))
-                    throw new ServerException("No print was started for the document. [9070]", 9070);
+                call.Session.Prints.TryGetValue(entry.Id, out var watermark);
                 var pages = entry.Pages.ToList();
                 if (call.Query("pageId") != null)
                     pages = pages.Where(p => p.Id.ToString() == call.Query("pageId")).ToList();
