@@ -8,8 +8,9 @@ using SkiaSharp;
 namespace RepositoryServer
 {
     /// <summary>
-    /// Each subfolder becomes a folder, each image file a one-page image document, each other file
-    /// a document with that file as its electronic file.
+    /// Each subfolder becomes a folder, each image file a one-page image document (its page text
+    /// the text file of its name and ".txt", scan.png.txt for scan.png), each other file a
+    /// document with that file as its electronic file.
     /// </summary>
     public static class ContentLoader
     {
@@ -48,11 +49,15 @@ namespace RepositoryServer
             }
             foreach (var file in Directory.GetFiles(folder).OrderBy(f => f, StringComparer.Ordinal))
             {
+                if (IsPageText(file))
+                    continue;
                 var bytes = File.ReadAllBytes(file);
                 var document = new Entry { Name = Path.GetFileNameWithoutExtension(file), Kind = EntryKind.Document, ParentId = parent.Id };
                 var page = Images.PageOf(bytes);
                 if (page != null)
                 {
+                    if (File.Exists(file + ".txt"))
+                        page.Text = File.ReadAllText(file + ".txt");
                     document.Pages.Add(page);
                 }
                 else
@@ -63,6 +68,13 @@ namespace RepositoryServer
                 }
                 repository.Add(document);
             }
+        }
+
+        /// <summary>Whether the file is an image file's page text (scan.png.txt beside scan.png).</summary>
+        private static bool IsPageText(string file)
+        {
+            var image = file.Substring(0, file.Length - Path.GetExtension(file).Length);
+            return Path.GetExtension(file) == ".txt" && File.Exists(image) && Images.PageOf(File.ReadAllBytes(image)) != null;
         }
 
         /// <summary>The MIME type of a file name by its extension.</summary>
