@@ -398,7 +398,7 @@ namespace Obnevio.Mobile.Core.Network
             if (string.IsNullOrEmpty(path))
                 return baseUri;
             path = path.TrimStart('/');
-            if (_realServerUri == null && baseUri == ServerUri)
+            if (_realServerUri != null || baseUri == ServerUri)
                 MapToVirtualDirectory(ref baseUri, ref path);
             return new Uri(AsBase(baseUri), path);
         }
@@ -406,7 +406,8 @@ namespace Obnevio.Mobile.Core.Network
         /// <summary>
         /// The first segment of the mobile server paths names the default virtual directory
         /// ("WebAccessMobile/…"); a server configured under another one ("https://host/mobile/")
-        /// serves them under that one instead: "https://host/mobile/WebAccessMobileService/…".
+        /// serves them under that one instead: "https://host/mobile/WebAccessMobileService/…". So
+        /// does a mobile server the call is sent to by address (RealServerUri: the app logs' server).
         /// </summary>
         static void MapToVirtualDirectory(ref Uri baseUri, ref string path)
         {
