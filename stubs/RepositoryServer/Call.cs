@@ -62,6 +62,8 @@ namespace RepositoryServer
         public HttpListenerRequest Request => _context.Request;
         public HttpListenerResponse Response => _context.Response;
         public Dictionary<string, string> RouteValues { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>Lines the server prints under the request (what the call kept).</summary>
+        public List<string> Notes { get; } = new List<string>();
 
         public Call(Server server, HttpListenerContext context)
         {

@@ -173,7 +173,8 @@ namespace RepositoryServer
 
         /// <summary>
         /// What a sign-in to a repository replies: the account, every right and the document
-        /// viewer's toolbar of the --definitions section "documentToolbar" (the app's own without it).
+        /// viewer's toolbar of the --definitions section "documentToolbar" (the app's own without it)
+        /// and app logging, on for the users --app-logging names.
         /// </summary>
         public static LoginResponse LoginReply(Session session, ServerState state)
         {
@@ -197,6 +198,7 @@ namespace RepositoryServer
                 GeoFieldId = 0,
                 CloudImportServicesUrl = CloudImportArea.UrlFor(session),
                 CustomizedDocumentViewerToolbarActions = state.Definitions["documentToolbar"]?.ToObject<string[]>(),
+                AppLoggingEnabled = session.User.AppLogging,
             };
         }
 

@@ -216,6 +216,8 @@ namespace RepositoryServer
                     _log.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + " " + context.Response.StatusCode);
                     foreach (var push in pushed)
                         _log.WriteLine("  push to " + push.Token + ": message=" + push.Data["message"]);
+                    foreach (var note in call.Notes)
+                        _log.WriteLine("  " + note);
                     _log.Flush();
                 }
             }

@@ -21,6 +21,8 @@ namespace RepositoryServer
         public bool Forms { get; set; }
         /// <summary>The version the forms server reports (--forms-version); 11.0 without it.</summary>
         public string FormsVersion { get; set; } = "11.0";
+        /// <summary>The users whose sign-in turns app logging on (--app-logging, repeatable).</summary>
+        public HashSet<string> AppLogging { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         public static ServerOptions Parse(string[] args)
         {
@@ -52,6 +54,9 @@ namespace RepositoryServer
                         break;
                     case "--definitions":
                         options.Definitions = value;
+                        break;
+                    case "--app-logging":
+                        options.AppLogging.Add(value);
                         break;
                     case "--forms-version":
                         options.FormsVersion = Version.TryParse(value, out _) ? value : throw new ArgumentException("--forms-version takes a version such as 10.2");

@@ -24,7 +24,7 @@ namespace RepositoryServer
         public ServerState(ServerOptions options)
         {
             foreach (var user in options.Users)
-                Users[user.Key] = new User { Name = user.Key, Password = user.Value, Sid = "S-1-5-21-" + (Users.Count + 1000) };
+                Users[user.Key] = new User { Name = user.Key, Password = user.Value, Sid = "S-1-5-21-" + (Users.Count + 1000), AppLogging = options.AppLogging.Contains(user.Key) };
             foreach (var name in options.Repositories)
                 Repositories.Add(new Repository(name));
             Definitions = string.IsNullOrEmpty(options.Definitions) ? new JObject() : JObject.Parse(File.ReadAllText(options.Definitions));
