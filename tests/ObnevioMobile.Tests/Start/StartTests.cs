@@ -411,6 +411,36 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
+    /// An image document made offline while signed in keeps its page as the PDF the server exports
+    /// without a started print (it refused that, so the copy had no file), and the copy opens
+    /// signed out from the offline access (job 32).
+    /// </summary>
+    [Fact]
+    public void AnImageDocumentMadeOfflineKeepsItsPageAsAPdfAndOpensSignedOut()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      using (var bitmap = new SkiaSharp.SKBitmap(40, 30))
+      using (var image = SkiaSharp.SKImage.FromBitmap(bitmap))
+      using (var data = image.Encode(SkiaSharp.SKEncodedImageFormat.Png, 90))
+      {
+        File.WriteAllBytes(Path.Combine(content, "scan.png"), data.ToArray());
+      }
+      StartServer(null, false, content);
+      var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@scan", "--click-item", "listView=UI_MAKE_OFFLINE", "--click", "UI_DEVICE"));
+      Assert.Contains("I/Toast: MSG_DOCUMENT_OFFLINE_DONE", output);
+      var copy = Directory.GetFiles(_dataFolder, "scan.pdf", SearchOption.AllDirectories);
+      Assert.True(copy.Length == 1, output);
+      Assert.Equal(1, new iTextSharp.text.pdf.PdfReader(copy[0]).NumberOfPages);
+      _server.Dispose();
+      (output, error) = Launch("--click", "accessbutton", "--click-item", "offline_group=scan");
+      var tapped = output.IndexOf("Clicked row 1 of offline_group", StringComparison.Ordinal);
+      Assert.True(tapped > 0, output);
+      Assert.Contains("fragment DocumentFragment, view model DocumentViewModel" + Environment.NewLine + "  screen: titleEditText=\"scan\"", output.Substring(tapped));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// A team's task, reassigned from its row's overflow to another team picked in the reassign
     /// screen's team picker, goes to that team (job 35): the picker lists the teams, the task's
     /// own first, and takes the one tapped.
