@@ -386,7 +386,7 @@ namespace AndroidHost
         {
             var webView = ShownWebView();
             string action = null;
-            return Settle(() => action = webView.SubmitPage(), "Submitted the page's form") + " to " + action;
+            return Settle(() => action = webView.SubmitPage(), "Submitted the page's form") + (action == null ? ", which the page's script took" : " to " + action);
         }
 
         /// <summary>The web view of the top dialog (the browser's), else of the screen.</summary>

@@ -1,5 +1,5 @@
-// Stands in for the loader and the HTML forms of Android's web view, as far as a browser goes with
-// no script: a main-frame load asks the client for the page first (ShouldInterceptRequest), else
+// Stands in for the loader and the HTML forms of Android's web view (its scripts run in
+// PageScript): a main-frame load asks the client for the page first (ShouldInterceptRequest), else
 // fetches it (http, https, file), sending the CookieManager's cookies and keeping those the reply
 // sets; each redirect goes to the client's ShouldOverrideUrlLoading, which may take it over. The
 // page's HTML is read with HtmlAgilityPack; its form's inputs can be set (boxes checked), and the
@@ -137,6 +137,13 @@ namespace Android.Webkit
                 throw new ArgumentException ("No file input " + name + " on the page " + Url);
         }
 
+        /// <summary>The form a submit sends: the one last typed into, else the first.</summary>
+        public HtmlNode SubmittedForm () => lastTyped?.Ancestors ("form").FirstOrDefault () ?? Document.DocumentNode.Descendants ("form").FirstOrDefault ()
+            ?? throw new ArgumentException ("The page " + Url + " has no form");
+
+        /// <summary>The form's default (first) submit button, if it has one.</summary>
+        public HtmlNode DefaultButton (HtmlNode form) => Controls (form).FirstOrDefault (n => n.GetAttributeValue ("type", "text").ToLowerInvariant () == "submit");
+
         /// <summary>
         /// The submission of the page's form (the one last typed into, else the first) as its
         /// default button sends it: the action's URL and, for a POST, the form's controls
@@ -144,8 +151,7 @@ namespace Android.Webkit
         /// </summary>
         public (string Url, HttpContent Post) Submission ()
         {
-            var form = lastTyped?.Ancestors ("form").FirstOrDefault () ?? Document.DocumentNode.Descendants ("form").FirstOrDefault ()
-                ?? throw new ArgumentException ("The page " + Url + " has no form");
+            var form = SubmittedForm ();
             var action = new System.Uri (new System.Uri (Url), HtmlEntity.DeEntitize (form.GetAttributeValue ("action", "")));
             bool multipart = form.GetAttributeValue ("enctype", "").Equals ("multipart/form-data", StringComparison.OrdinalIgnoreCase);
             var fields = new List<(string Name, string Value, bool IsFile)> ();

@@ -1,9 +1,11 @@
 // Stands in for Mono.Android's Android.Webkit.WebView, WebSettings, WebViewClient, WebChromeClient and
-// their helper types (an embedded browser). No page is rendered and no script runs. Loading a URL
-// or data records it in the history, loads the page as WebPage does (the client may intercept it
-// or take a redirect over) once the caller has returned, as a device does, and tells the clients
-// that the page started and finished (or the error); a script evaluation answers "null"; script
-// bridges are kept by name. TypeIntoPage and SubmitPage are what a user does on the page's form.
+// their helper types (an embedded browser). No page is rendered. Loading a URL or data records it
+// in the history, loads the page as WebPage does (the client may intercept it or take a redirect
+// over) once the caller has returned, as a device does, runs its scripts (PageScript, when the
+// settings enable JavaScript) with the script bridges added before the load, and tells the clients
+// that the page started and finished (or the error); a script evaluation (or a javascript: URL)
+// runs in the shown page, its value handed to the callback as JSON. TypeIntoPage and SubmitPage
+// are what a user does on the page's form; a submit listener of the page may cancel the submit.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -395,12 +397,15 @@ namespace Android.Webkit
         public void LoadDataWithBaseURL (string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Navigate (historyUrl ?? baseUrl ?? "about:blank", null, null, data);
 
         WebPage page;
+        PageScript script;
         int loads;
 
         void Navigate (string url, HttpContent post, IDictionary<string, string> headers, string data = null)
         {
-            if (url != null && url.StartsWith ("javascript:", StringComparison.OrdinalIgnoreCase))
+            if (url != null && url.StartsWith ("javascript:", StringComparison.OrdinalIgnoreCase)) {
+                script?.Run (url.Substring ("javascript:".Length));
                 return;
+            }
             if (current < history.Count - 1)
                 history.RemoveRange (current + 1, history.Count - current - 1);
             history.Add (url);
@@ -437,6 +442,8 @@ namespace Android.Webkit
                 if (entry < history.Count)
                     history [entry] = loaded.Url;
                 page = loaded;
+                script = Settings.JavaScriptEnabled ? new PageScript (this, loaded) : null;
+                script?.RunPageScripts ();
                 Title = loaded.Title;
                 ReportLoad (loaded.Url);
             }, 50);
@@ -484,17 +491,28 @@ namespace Android.Webkit
             }
         }
 
-        /// <summary>The host's part (not Android's): submits the shown page's form, as a user pressing its submit button does; its reply loads here.</summary>
+        /// <summary>
+        /// The host's part (not Android's): submits the shown page's form, as a user pressing its
+        /// submit button does: the page's submit listeners run first; unless one cancelled it, the
+        /// reply loads here. Null when cancelled, else the URL submitted to.
+        /// </summary>
         public string SubmitPage ()
         {
-            var (url, post) = (page ?? throw new ArgumentException ("The web view shows no page")).Submission ();
+            var shown = page ?? throw new ArgumentException ("The web view shows no page");
+            var form = shown.SubmittedForm ();
+            if (script != null && !script.Submitting (form, shown.DefaultButton (form)))
+                return null;
+            var (url, post) = shown.Submission ();
             Navigate (url, post, null);
             return url;
         }
 
+        /// <summary>Runs the script in the shown page; its value (JSON, "null" for none) reaches the callback once the caller has returned.</summary>
         public void EvaluateJavascript (string script, IValueCallback resultCallback)
         {
-            resultCallback?.OnReceiveValue (new Java.Lang.String ("null"));
+            string result = this.script?.Evaluate (script) ?? "null";
+            if (resultCallback != null)
+                new Android.OS.Handler ().Post (() => resultCallback.OnReceiveValue (new Java.Lang.String (result)));
         }
 
         public bool CanGoBack () => current > 0;
