@@ -566,8 +566,37 @@ namespace RepositoryServer
         }
 
         /// <summary>
+        /// The form page's script for the app: in the app's form screen offline (the saved copy,
+        /// a file, with the app's bridge lf) a submit hands the form to the app, which stores it
+        /// for the sync: lf.notify({method:"submit", formData (url-encoded, as a post sends it),
+        /// formHtml (the form's inner HTML with the values typed), validated (no required value
+        /// missing), action (the button's)}). Online the form posts as it is.
+        /// </summary>
+        private const string OfflineSubmitScript = @"<script>
+document.getElementById('form1').addEventListener('submit', function (event) {
+    if (typeof lf === 'undefined' || location.protocol !== 'file:')
+        return;
+    event.preventDefault();
+    var form = event.target, data = [], validated = true;
+    for (var i = 0; i < form.elements.length; i++) {
+        var control = form.elements[i];
+        if (!control.name || control.disabled || ['file', 'submit', 'button', 'reset'].indexOf(control.type) >= 0
+            || ((control.type === 'checkbox' || control.type === 'radio') && !control.checked))
+            continue;
+        if (control.required && !control.value)
+            validated = false;
+        data.push(encodeURIComponent(control.name) + '=' + encodeURIComponent(control.value));
+    }
+    var submitter = event.submitter;
+    lf.notify(JSON.stringify({ method: 'submit', formData: data.join('&'), formHtml: form.innerHTML, validated: validated,
+        action: submitter && submitter.name === 'action' ? submitter.value : 'Submit' }));
+});
+</script>";
+
+        /// <summary>
         /// The form page: a plain HTML form of the process's fields (filled from the instance, a
-        /// draft or a submission), with the uqid input and the step's buttons.
+        /// draft or a submission), with the uqid input, the step's buttons and the offline submit
+        /// script.
         /// </summary>
         private static string FormPageHtml(Call call, FormPage page, FormSubmission values)
         {
@@ -613,7 +642,9 @@ namespace RepositoryServer
                     html.Append("<input type=\"submit\" class=\"btn-primary\" name=\"action\" value=\"Approve\" /><input type=\"submit\" name=\"action\" value=\"Reject\" />");
                 html.Append("<input type=\"submit\" class=\"btn-primary\" name=\"action\" value=\"Retain\" />");
             }
-            html.Append("</form></body></html>");
+            html.Append("</form>");
+            html.Append(OfflineSubmitScript);
+            html.Append("</body></html>");
             return html.ToString();
         }
 
