@@ -5,7 +5,8 @@
 // GetSSLHostnameVerifier hands back (by .NET's name check when it hands back none). A failed check
 // ends the request with the exception Java would throw: an SSLException caused by a
 // CertificateException caused by a CertPathValidatorException with the server's chain, or an
-// IOException "Hostname ... not verified". ConnectTimeout and ReadTimeout are kept as set.
+// IOException "Hostname ... not verified". ConnectTimeout and ReadTimeout are kept as set. With no
+// connection (ANDROID_NETWORK=none) a request fails with UnknownHostException, as Java's does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -55,6 +56,8 @@ namespace Xamarin.Android.Net
 
         protected override async Task<HttpResponseMessage> SendAsync (HttpRequestMessage request, CancellationToken cancellationToken)
         {
+            if (Environment.GetEnvironmentVariable ("ANDROID_NETWORK")?.Trim ().ToLowerInvariant () == "none")
+                throw new Java.Net.UnknownHostException ("Unable to resolve host \"" + request.RequestUri?.Host + "\": No address associated with hostname");
             try {
                 var response = await base.SendAsync (request, cancellationToken).ConfigureAwait (false);
                 for (int hops = 0; AllowAutoRedirect && hops < 20 && IsRedirect (response) && response.Headers.Location != null; hops++) {

@@ -411,6 +411,36 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
+    /// A form kept offline, filled and submitted in a start with no connection, goes through the
+    /// saved page's script to the app's lf bridge and is listed in the offline outbox; the next
+    /// start on Wi-Fi sends it and the server holds the instance with its values (job 37).
+    /// </summary>
+    [Fact]
+    public void AnOfflineFormSubmittedWithNoConnectionIsInTheOutboxAndSentOnTheNextStart()
+    {
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      Directory.CreateDirectory(_dataFolder);
+      File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"autoOffline\": true, \"fields\": [ { \"name\": \"Reason\" }, { \"name\": \"Days\", \"type\": \"number\", \"required\": true } ] } ] }");
+      StartServer(definitions, true, null, "10.2");
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=UI_ALL_BP", "--back",
+        "--long-click-item", "LayoutListing_ListView=Leave request", "--click-item", "listView=UI_MAKE_OFFLINE", "--click", "UI_DEVICE"));
+      _environment["ANDROID_NETWORK"] = "none";
+      (output, error) = Launch("--click", "UI_OK", "--click", "accessbutton", "--click", "menu_toggle", "--click-item", "expandableListView=15",
+        "--click-item", "entryListView=Leave request", "--web-type", "Field1=Conference", "--web-type", "Field2=2", "--web-submit",
+        "--click", "menu_toggle", "--click-item", "expandableListView=14", "--click", "UI_OK", "--click", "UI_OUTBOX");
+      Assert.Contains("Submitted the page's form, which the page's script took", output);
+      Assert.Contains("rows of entryListView: \"UI_TODAY UI_PROPERTY_LASTMODIFIED\" | \"Leave request", output);
+      Assert.Empty(Server.State.Forms.Instances);
+      _environment.Remove("ANDROID_NETWORK");
+      (output, error) = Launch();
+      Assert.Contains("I/Toast: MSG_OFFLINE_FORM_SUBMISSION_SUCCESS", output);
+      var instance = Server.State.Forms.Instances.Single();
+      Assert.Equal("Conference", instance.Data["Field1"]);
+      Assert.Equal("2", instance.Data["Field2"]);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// A team's task, reassigned from its row's overflow to another team picked in the reassign
     /// screen's team picker, goes to that team (job 35): the picker lists the teams, the task's
     /// own first, and takes the one tapped.
