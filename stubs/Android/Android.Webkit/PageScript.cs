@@ -57,7 +57,7 @@ namespace Android.Webkit
                 try {
                     return engine.Evaluate (script);
                 } catch (Exception e) {
-                    Log ("Uncaught " + (e is JavaScriptException js ? js.Error.ToString () : e.Message), ConsoleMessage.MessageLevel.Error);
+                    Log ("Uncaught " + (e is JavaScriptException js ? js.Error.ToString () : e.GetBaseException ().Message), ConsoleMessage.MessageLevel.Error);
                     return JsValue.Undefined;
                 }
             }
@@ -93,7 +93,7 @@ namespace Android.Webkit
                             if (engine.Invoke (listener.Listener, Element (node), new object [] { e }) is JsBoolean result && !result.AsBoolean ())
                                 e.PreventDefault ();
                         } catch (Exception x) {
-                            Log ("Uncaught " + (x is JavaScriptException js ? js.Error.ToString () : x.Message), ConsoleMessage.MessageLevel.Error);
+                            Log ("Uncaught " + (x is JavaScriptException js ? js.Error.ToString () : x.GetBaseException ().Message), ConsoleMessage.MessageLevel.Error);
                         }
                     }
                 }
@@ -136,7 +136,8 @@ namespace Android.Webkit
                     var method = overloads.FirstOrDefault (m => m.GetParameters ().Length == args.Length) ?? overloads [0];
                     var parameters = method.GetParameters ();
                     var values = parameters.Select ((p, i) => Argument (i < args.Length ? args [i] : JsValue.Undefined, p.ParameterType)).ToArray ();
-                    return JsValue.FromObject (engine, method.Invoke (target, values)?.ToString ());
+                    var result = method.Invoke (target, values);
+                    return JsValue.FromObject (engine, result is Java.Lang.Object ? result.ToString () : result);
                 }));
             }
             return bridge;
