@@ -431,6 +431,38 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// The search screen's template check box, tapped, turns the template search on (it toggled
+    /// twice, through its binding and a toggle command); the chosen template's fields then show in
+    /// the fields screen, and a value typed there finds only that template's entries holding it
+    /// (job 8).
+    /// </summary>
+    [Fact]
+    public void ATemplateSearchWithAFieldValueFindsOnlyThatTemplatesEntriesHoldingIt()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      foreach (var name in new[] { "east1", "east2", "east3" })
+      {
+        File.WriteAllText(Path.Combine(content, name + ".txt"), name);
+      }
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"templates\": [ { \"name\": \"Invoice\", \"fields\": [ { \"name\": \"Vendor\", \"type\": \"FIELD_TYPE_STRING\" } ] } ] }");
+      StartServer(definitions, false, content);
+      foreach (var (name, vendor) in new[] { ("east1", "Acme"), ("east2", "Bolt") })
+      {
+        var entry = Server.State.Repositories[0].Children(1).Single(e => e.Name == name);
+        entry.TemplateId = 1;
+        entry.FieldValues[1] = new System.Collections.Generic.List<string> { vendor };
+      }
+      var (output, error) = Launch(SignInOptions("--click", "searchImageButton", "--type", "search_main_edittext=east", "--click", "Search Template",
+        "--click", "UI_NO_TEMPLATE_ASSIGNED", "--click-item", "listview=Invoice", "--click", "UI_OK", "--click", "UI_FIELDS", "--type", "EditText@Vendor=Acme", "--back", "--click", "Search"));
+      Assert.Contains("CreateSearchViewModel.TemplateSearchChecked: False -> True", output);
+      Assert.Contains("rows of MvxListView: \"Vendor Acme\"", output);
+      Assert.Contains("rows of lv_generic_listing: \"east1\"" + Environment.NewLine, output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
