@@ -463,6 +463,28 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// A task tapped in the pending task list (available to its user) opens its page (the list
+    /// bound no item click), and the page's Approve completes the instance (job 35).
+    /// </summary>
+    [Fact]
+    public void ATaskOpenedFromItsRowIsApprovedOnItsPage()
+    {
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      Directory.CreateDirectory(_dataFolder);
+      File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" } ], \"steps\": [ { \"name\": \"Approval\", \"user\": \"admin\" } ] } ] }");
+      StartServer(definitions, true);
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0", "--web-type", "Field1=Holiday", "--web-submit",
+        "--click", "backImageButton", "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click-item", "tl_listView=1", "--web-submit"));
+      var tapped = output.IndexOf("Clicked row 1 of tl_listView", StringComparison.Ordinal);
+      Assert.True(tapped > 0, output);
+      Assert.Contains("Shown: activity MainActivity, fragment FormView, view model FormViewModel" + Environment.NewLine + "  screen: \"Approval\"", output.Substring(tapped));
+      var instance = Server.State.Forms.Instances.Single();
+      Assert.True(instance.IsComplete);
+      Assert.Equal("Approve", instance.History.Last().Action);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
