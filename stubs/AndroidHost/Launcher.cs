@@ -523,7 +523,7 @@ namespace AndroidHost
                 report.AppendLine().Append("  rows of ").Append(ListName(list)).Append(": ").Append(string.Join(" | ", rows));
             }
             var fields = new List<AutoCompleteTextView>();
-            FindInTree(dialog?.Window.DecorView ?? Current().Fragment?.View ?? new View(Application.Context), v => { if (v is AutoCompleteTextView field && field.Adapter?.Count > 0 && string.IsNullOrEmpty(field.Text)) fields.Add(field); return false; }, true);
+            FindInTree(dialog?.Window.DecorView ?? Current().Fragment?.View ?? new View(Application.Context), v => { if (v is AutoCompleteTextView field && field.Adapter?.Count > 0 && (string.IsNullOrEmpty(field.Text) || field.IsPopupShowing)) fields.Add(field); return false; }, true);
             foreach (var field in fields)
             {
                 report.AppendLine().Append("  suggestions of ").Append(IdName(field.Id) ?? "AutoCompleteTextView").Append(": ").Append(string.Join(" | ", Suggestions(field).Select(text => "\"" + text + "\"")));
@@ -532,12 +532,13 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// The drop-down an empty completing field offers when tapped (its adapter's items; the
-        /// search field's recent searches).
+        /// The drop-down an empty completing field offers when tapped, or shows while typed text
+        /// filters it: the texts of its adapter's rows (the search field's recent searches, the
+        /// tags screen's tag names).
         /// </summary>
         private static List<string> Suggestions(AutoCompleteTextView field)
         {
-            return Enumerable.Range(0, field.Adapter.Count).Select(i => field.Adapter.GetItem(i)?.ToString()).ToList();
+            return Enumerable.Range(0, field.Adapter.Count).Select(i => string.Join(" ", Texts(field.Adapter.GetView(i, null, null)))).ToList();
         }
 
         /// <summary>The lists of the top dialog, then of the screen (see Rows).</summary>

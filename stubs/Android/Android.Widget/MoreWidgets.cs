@@ -125,6 +125,36 @@ namespace Android.Widget
         public virtual bool EnoughToFilter () => Length () >= threshold;
         public void ShowDropDown () => IsPopupShowing = true;
 
+        bool blockCompletion;
+
+        /// <summary>
+        /// Text typed into the field (enough of it) goes to the adapter's filter, and the drop-down
+        /// shows when the filtered adapter has rows, else it closes; as a device's filter runs on
+        /// its own thread, its results reach the main thread after the input (the field's text
+        /// bindings have run by then). Text put in by picking a row is not filtered.
+        /// </summary>
+        protected override void OnTextChanged (Java.Lang.ICharSequence text, int start, int lengthBefore, int lengthAfter)
+        {
+            base.OnTextChanged (text, start, lengthBefore, lengthAfter);
+            if (blockCompletion)
+                return;
+            if (!EnoughToFilter ()) {
+                DismissDropDown ();
+                return;
+            }
+            if (!(Adapter is IFilterable filterable) || filterable.Filter == null)
+                return;
+            Action filter = () => {
+                filterable.Filter.InvokeFilter (text);
+                if (Adapter.Count > 0)
+                    ShowDropDown ();
+                else
+                    DismissDropDown ();
+            };
+            if (!Android.OS.Looper.PostAfterMessage (filter))
+                filter ();
+        }
+
         public void DismissDropDown ()
         {
             if (!IsPopupShowing)
@@ -138,12 +168,19 @@ namespace Android.Widget
         public void PerformValidation () { if (Validator != null && !Validator.IsValid (TextFormatted)) TextFormatted = Validator.FixTextFormatted (TextFormatted); }
         public void PerformCompletion () => DismissDropDown ();
 
-        /// <summary>What happens when the user picks the item at that position from the drop-down.</summary>
+        /// <summary>
+        /// What happens when the user picks the item at that position from the drop-down: the
+        /// field gets the item's text as the adapter's filter gives it (else the item's own), then
+        /// the item click runs.
+        /// </summary>
         public void OnItemPicked (int position)
         {
             var item = Adapter?.GetItem (position);
-            if (item != null)
-                Text = item.ToString ();
+            if (item != null) {
+                blockCompletion = true;
+                Text = ((Adapter as IFilterable)?.Filter?.ConvertResultToStringFormatted (item) ?? new Java.Lang.String (item.ToString ())).ToString ();
+                blockCompletion = false;
+            }
             OnItemClickListener?.OnItemClick (null, null, position, Adapter?.GetItemId (position) ?? position);
             ItemClick?.Invoke (this, new AdapterView.ItemClickEventArgs (null, null, position, Adapter?.GetItemId (position) ?? position));
             DismissDropDown ();

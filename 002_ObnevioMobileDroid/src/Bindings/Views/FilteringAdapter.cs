@@ -10,7 +10,9 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
     /// <summary>
     /// Bound adapter for NoFilterAutoCompleteTextView. Its filter never narrows the list: whatever
     /// is typed, the drop-down shows every item of ItemsSource, which the view model is expected to
-    /// have chosen already.
+    /// have chosen already. A picked item leaves the typed text in the field, so the view model's
+    /// list, chosen from that text, still holds the item where it was picked when the item click
+    /// reads it.
     /// </summary>
     public class FilteringAdapter : MvxAdapter, IFilterable
     {
@@ -42,6 +44,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
         private class PassThroughFilter : Filter
         {
             private readonly FilteringAdapter _owner;
+            private string _constraint = "";
 
             public PassThroughFilter(FilteringAdapter owner)
             {
@@ -50,7 +53,13 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
             protected override FilterResults PerformFiltering(ICharSequence constraint)
             {
+                _constraint = constraint?.ToString() ?? "";
                 return new FilterResults { Count = _owner.Count };
+            }
+
+            public override ICharSequence ConvertResultToStringFormatted(Object resultValue)
+            {
+                return new String(_constraint);
             }
 
             protected override void PublishResults(ICharSequence constraint, FilterResults results)
