@@ -516,6 +516,60 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// The search screen's template check box, tapped, turns the template search on (it toggled
+    /// twice, through its binding and a toggle command); the chosen template's fields then show in
+    /// the fields screen, and a value typed there finds only that template's entries holding it
+    /// (job 8).
+    /// </summary>
+    [Fact]
+    public void ATemplateSearchWithAFieldValueFindsOnlyThatTemplatesEntriesHoldingIt()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      foreach (var name in new[] { "east1", "east2", "east3" })
+      {
+        File.WriteAllText(Path.Combine(content, name + ".txt"), name);
+      }
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"templates\": [ { \"name\": \"Invoice\", \"fields\": [ { \"name\": \"Vendor\", \"type\": \"FIELD_TYPE_STRING\" } ] } ] }");
+      StartServer(definitions, false, content);
+      foreach (var (name, vendor) in new[] { ("east1", "Acme"), ("east2", "Bolt") })
+      {
+        var entry = Server.State.Repositories[0].Children(1).Single(e => e.Name == name);
+        entry.TemplateId = 1;
+        entry.FieldValues[1] = new System.Collections.Generic.List<string> { vendor };
+      }
+      var (output, error) = Launch(SignInOptions("--click", "searchImageButton", "--type", "search_main_edittext=east", "--click", "Search Template",
+        "--click", "UI_NO_TEMPLATE_ASSIGNED", "--click-item", "listview=Invoice", "--click", "UI_OK", "--click", "UI_FIELDS", "--type", "EditText@Vendor=Acme", "--back", "--click", "Search"));
+      Assert.Contains("CreateSearchViewModel.TemplateSearchChecked: False -> True", output);
+      Assert.Contains("rows of MvxListView: \"Vendor Acme\"", output);
+      Assert.Contains("rows of lv_generic_listing: \"east1\"" + Environment.NewLine, output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
+    /// A task tapped in the pending task list (available to its user) opens its page (the list
+    /// bound no item click), and the page's Approve completes the instance (job 35).
+    /// </summary>
+    [Fact]
+    public void ATaskOpenedFromItsRowIsApprovedOnItsPage()
+    {
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      Directory.CreateDirectory(_dataFolder);
+      File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" } ], \"steps\": [ { \"name\": \"Approval\", \"user\": \"admin\" } ] } ] }");
+      StartServer(definitions, true);
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0", "--web-type", "Field1=Holiday", "--web-submit",
+        "--click", "backImageButton", "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click-item", "tl_listView=1", "--web-submit"));
+      var tapped = output.IndexOf("Clicked row 1 of tl_listView", StringComparison.Ordinal);
+      Assert.True(tapped > 0, output);
+      Assert.Contains("Shown: activity MainActivity, fragment FormView, view model FormViewModel" + Environment.NewLine + "  screen: \"Approval\"", output.Substring(tapped));
+      var instance = Server.State.Forms.Instances.Single();
+      Assert.True(instance.IsComplete);
+      Assert.Equal("Approve", instance.History.Last().Action);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
