@@ -22,9 +22,6 @@ namespace RepositoryServer
         public bool MultiValued;
         public string DefaultValue;
         public string Constraint;
-        /// <summary>Form logic: the field whose value picks this list field's choices, and the choices for each of its values.</summary>
-        public string DependsOn;
-        public Dictionary<string, List<string>> ListValuesBy;
     }
 
     /// <summary>A template of the definitions: its fields in order.</summary>
@@ -75,7 +72,7 @@ namespace RepositoryServer
 
         /// <summary>
         /// "templates": [{"name", "color", "fields": [{"name", "type" (FIELD_TYPE_…), "listValues",
-        /// "required", "multiValued", "default", "constraint", "dependsOn", "listValuesBy"}]}]; a field named in two templates
+        /// "required", "multiValued", "default", "constraint"}]}]; a field named in two templates
         /// is one field.
         /// </summary>
         private void ReadTemplates()
@@ -103,8 +100,6 @@ namespace RepositoryServer
                             MultiValued = (bool?)field["multiValued"] ?? false,
                             DefaultValue = (string)field["default"] ?? "",
                             Constraint = (string)field["constraint"] ?? "",
-                            DependsOn = (string)field["dependsOn"],
-                            ListValuesBy = field["listValuesBy"]?.ToObject<Dictionary<string, List<string>>>() ?? new Dictionary<string, List<string>>(),
                         };
                         _fields.Add(known);
                     }
@@ -168,21 +163,6 @@ namespace RepositoryServer
                     Groups = new List<TemplateGroupEntry>(),
                 }).ToList());
             server.Mobile("Metadata.ashx/GetFieldList", call => call.State.Field(call.Arg<int>("id")).ListValues.ToArray());
-            // Form logic: each list field of the template that depends on a changed field gets the
-            // choices its definition gives for that field's new value.
-            server.Mobile("Metadata.ashx/GetFormLogicValues", call =>
-            {
-                var changes = call.Arg<List<GetFormLogicValuesRequest.FieldChange>>("fieldChanges", new List<GetFormLogicValuesRequest.FieldChange>());
-                var template = call.State.Templates.FirstOrDefault(t => t.Id == call.Arg<int>("templateId"));
-                var reply = new Dictionary<int, List<string>>();
-                foreach (var field in (template?.FieldIds ?? new List<int>()).Select(call.State.Field).Where(f => f.DependsOn != null))
-                {
-                    var change = changes.FirstOrDefault(c => string.Equals(c.name, field.DependsOn, StringComparison.OrdinalIgnoreCase));
-                    if (change != null && field.ListValuesBy.TryGetValue(change.value?.FirstOrDefault() ?? "", out var choices))
-                        reply[field.Id] = choices;
-                }
-                return reply;
-            });
             server.Mobile("Metadata.ashx/GetEntryMetadata", call =>
             {
                 var entry = call.Session.Repository.Get(call.Arg<int>("entryID"));
