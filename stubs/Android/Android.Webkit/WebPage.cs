@@ -3,7 +3,9 @@
 // fetches it (http, https, file), sending the CookieManager's cookies and keeping those the reply
 // sets; each redirect goes to the client's ShouldOverrideUrlLoading, which may take it over. The
 // page's HTML is read with HtmlAgilityPack; its form's inputs can be set (boxes checked), and the
-// form is submitted to its action as pressing its default (first) submit button does.
+// form is submitted to its action as pressing its default (first) submit button does. A page is
+// fetched from the address the device's network gives its host (ANDROID_HOSTS, DeviceHosts); its
+// URL and cookies stay those of its host name.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,7 +56,7 @@ namespace Android.Webkit
                     return new WebPage (url, "");
                 if (hops > 20)
                     throw new WebPageException (request, ClientError.RedirectLoop, "net::ERR_TOO_MANY_REDIRECTS");
-                using (var message = new HttpRequestMessage (post == null ? HttpMethod.Get : HttpMethod.Post, uri) { Content = post }) {
+                using (var message = new HttpRequestMessage (post == null ? HttpMethod.Get : HttpMethod.Post, Android.Net.DeviceHosts.Map (uri)) { Content = post }) {
                     if (headers != null)
                         foreach (var header in headers)
                             message.Headers.TryAddWithoutValidation (header.Key, header.Value);

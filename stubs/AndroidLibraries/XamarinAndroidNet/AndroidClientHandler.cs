@@ -5,7 +5,8 @@
 // GetSSLHostnameVerifier hands back (by .NET's name check when it hands back none). A failed check
 // ends the request with the exception Java would throw: an SSLException caused by a
 // CertificateException caused by a CertPathValidatorException with the server's chain, or an
-// IOException "Hostname ... not verified". ConnectTimeout and ReadTimeout are kept as set.
+// IOException "Hostname ... not verified". ConnectTimeout and ReadTimeout are kept as set. A request
+// goes to the address the device's network gives its host (ANDROID_HOSTS, Android.Net.DeviceHosts).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -56,7 +57,7 @@ namespace Xamarin.Android.Net
         protected override async Task<HttpResponseMessage> SendAsync (HttpRequestMessage request, CancellationToken cancellationToken)
         {
             try {
-                var response = await base.SendAsync (request, cancellationToken).ConfigureAwait (false);
+                var response = await SendMappedAsync (request, cancellationToken).ConfigureAwait (false);
                 for (int hops = 0; AllowAutoRedirect && hops < 20 && IsRedirect (response) && response.Headers.Location != null; hops++) {
                     var next = new HttpRequestMessage ((int)response.StatusCode == 307 || (int)response.StatusCode == 308 ? request.Method : HttpMethod.Get, new Uri (request.RequestUri, response.Headers.Location));
                     foreach (var header in request.Headers)
@@ -65,13 +66,19 @@ namespace Xamarin.Android.Net
                         next.Content = request.Content;
                     response.Dispose ();
                     request = next;
-                    response = await base.SendAsync (request, cancellationToken).ConfigureAwait (false);
+                    response = await SendMappedAsync (request, cancellationToken).ConfigureAwait (false);
                 }
                 return response;
             } catch (HttpRequestException e) when (failures.TryGetValue (request, out var failure)) {
                 failures.Remove (request);
                 throw failure is Java.Lang.Throwable ? failure : new HttpRequestException (failure.Message, e);
             }
+        }
+
+        Task<HttpResponseMessage> SendMappedAsync (HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            request.RequestUri = global::Android.Net.DeviceHosts.Map (request.RequestUri);
+            return base.SendAsync (request, cancellationToken);
         }
 
         static bool IsRedirect (HttpResponseMessage response)
