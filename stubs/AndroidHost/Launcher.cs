@@ -595,6 +595,10 @@ namespace AndroidHost
                 yield return (IdName(time.Id) ?? "TimePicker") + "=" + time.Hour.ToString("00", CultureInfo.InvariantCulture) + ":" + time.Minute.ToString("00", CultureInfo.InvariantCulture);
                 yield break;
             }
+            else if (view is Android.Webkit.WebView web && !string.IsNullOrEmpty(web.PageText))
+            {
+                yield return "page \"" + web.PageText + "\"";
+            }
             else if (view is TextView text && !string.IsNullOrWhiteSpace(text.Text))
             {
                 yield return view is Button ? "[" + text.Text.Trim() + "]" : "\"" + text.Text.Trim() + "\"";

@@ -1,11 +1,17 @@
 // Part of the repository server stand-in: stands in for the cloud sign-in service (ACS) and the
 // cloud's handler list, on the same listener, so that the app's cloud sign-in code runs when its
-// CloudUrl setting is http://localhost:PORT/Mobile/ (the app derives /acs/, /ACS/ and /rws/ from
-// it). No sign-in page is served: the page's sign-in hands the app a session key; here session
-// keys come from /acs/loginwithuserkey. Every server user is a trustee whose global id is its SID.
+// cloud address reaches this listener (the device's ANDROID_HOSTS maps the cloud's host name here,
+// or its CloudUrl setting is http://localhost:PORT/Mobile/; the app derives /embedded/, /acs/,
+// /ACS/ and /rws/ from it). The embedded sign-in page is a plain form of user name and password;
+// a sign-in opens a session of the page, whose /embedded/callback page gives the app, by script,
+// the session key, the service endpoints and a SAML assertion of the user's claims. Every server
+// user is a trustee of one customer whose global id is its SID.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Xml.Linq;
+using Newtonsoft.Json;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Session;
 
@@ -13,8 +19,63 @@ namespace RepositoryServer
 {
     public class AcsArea : IArea
     {
+        /// <summary>The cloud customer every server user belongs to.</summary>
+        public const long CustomerId = 1;
+        /// <summary>The cloud region of the customer.</summary>
+        public const string Region = "us-local";
+        private const string Claims = "http://obnevio.com/identity/claims/catalyst/";
+
         public void Register(Server server)
         {
+            // The embedded sign-in page; a wrong user name or password shows it again with the refusal.
+            server.Map("GET", "/embedded", call => call.ReplyText(SignInPage(null), "text/html; charset=utf-8"));
+            server.Map("POST", "/embedded", call =>
+            {
+                call.Form.TryGetValue("username", out var name);
+                call.Form.TryGetValue("password", out var password);
+                if (name == null || !call.State.Users.TryGetValue(name, out var user) || user.Password != password)
+                {
+                    call.ReplyText(SignInPage("The user name or password is incorrect."), "text/html; charset=utf-8");
+                    return;
+                }
+                call.SetCookie("AcsSession", NewSessionKey(call.State, user), "/embedded");
+                call.Redirect("/embedded/callback");
+            });
+            // The page the sign-in ends on: its script gives the page session's key, the service
+            // endpoints and the SAML assertion of the user's claims.
+            server.Map("GET", "/embedded/callback", call =>
+            {
+                var key = call.Cookie("AcsSession") ?? "";
+                if (!call.State.AcsSessionKeys.TryGetValue(key, out var user))
+                {
+                    call.Redirect("/embedded/");
+                    return;
+                }
+                var root = "http://" + call.Request.Url.Authority + "/";
+                var endpoints = JsonConvert.SerializeObject(new { ACS = root + "ACS/", SignOut = root + "embedded/signout", Mobile = root + "Mobile/", LFS = new Dictionary<string, object>() });
+                XNamespace saml = "urn:oasis:names:tc:SAML:2.0:assertion";
+                var assertion = new XElement(saml + "Assertion", new XAttribute("Version", "2.0"), new XAttribute("IssueInstant", DateTime.UtcNow.ToString("o")),
+                    new XElement(saml + "Issuer", root + "ACS/"),
+                    new XElement(saml + "Subject", new XElement(saml + "NameID", user.Name)),
+                    new XElement(saml + "AttributeStatement",
+                        Claim(saml, Claims + "globalid", user.Sid),
+                        Claim(saml, Claims + "customerid", CustomerId.ToString()),
+                        Claim(saml, Claims + "awsregion", Region),
+                        Claim(saml, "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/emailaddress", user.Name + "@" + call.Request.Url.Host),
+                        new XElement(saml + "Attribute", new XAttribute("Name", Claims + "roles"), call.State.Repositories.Select(r => new XElement(saml + "AttributeValue", "r-CreateSession:" + r.Name)))));
+                var js = new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeHtml };
+                call.ReplyText("<html><head><title>Signed in</title><script>"
+                    + "function getSessionKey() { return " + JsonConvert.SerializeObject(key, js) + "; }"
+                    + "function getServiceEndpoints() { return " + JsonConvert.SerializeObject(endpoints, js) + "; }"
+                    + "function getSamlToken() { return " + JsonConvert.SerializeObject(assertion.ToString(SaveOptions.DisableFormatting), js) + "; }"
+                    + "</script></head><body><p>Signed in as " + WebUtility.HtmlEncode(user.Name) + ".</p></body></html>", "text/html; charset=utf-8");
+            });
+            // Signing out of the page ends its session (the session key stays the app's).
+            server.Map("GET", "/embedded/signout", call =>
+            {
+                call.Response.Headers.Add("Set-Cookie", "AcsSession=; Path=/embedded; Expires=Thu, 01 Jan 1970 00:00:00 GMT");
+                call.Redirect("/embedded/");
+            });
             // The region's address of a service: the mobile server and the sign-in service are
             // both this listener.
             server.Map("GET", "/acs/regionresolver", call =>
@@ -62,6 +123,38 @@ namespace RepositoryServer
             // The cloud's own handlers (none), so every call goes to the mobile server.
             server.Map("POST", "/rws/BlueGreen/GetAvalibleHandlers", call =>
                 call.ReplyJson(new RWSAvailableHandlersResponse { IsWhiteList = true, list = new Dictionary<int, string>() }));
+        }
+
+        /// <summary>
+        /// The cloud's forms sign a web view in that carries the cloud sign-in's cookie (WAMACSAuth,
+        /// a session key): a forms ticket and the cookies of the cloud's forms session (APPSTS,
+        /// APIKEY, APIID), then back to the forms address. False when the cookie is not a session key.
+        /// </summary>
+        public static bool SignInToCloudForms(Call call)
+        {
+            var key = call.Cookie("WAMACSAuth");
+            if (key == null || !call.State.AcsSessionKeys.TryGetValue(Uri.UnescapeDataString(key), out var user))
+                return false;
+            var ticket = ServerState.NewToken();
+            call.State.FormsTickets[ticket] = user;
+            call.SetCookie(FormsSignInArea.TicketCookie, ticket, "/Forms");
+            call.SetCookie("APPSTS", ticket);
+            call.SetCookie("APIKEY", ServerState.NewToken());
+            call.SetCookie("APIID", user.Sid);
+            call.Redirect("/Forms/");
+            return true;
+        }
+
+        private static string SignInPage(string refusal)
+        {
+            return "<html><head><title>Sign in</title></head><body>"
+                + (refusal == null ? "" : "<p id=\"error\">" + WebUtility.HtmlEncode(refusal) + "</p>")
+                + "<form method=\"post\" action=\"/embedded/\"><input type=\"text\" name=\"username\"/><input type=\"password\" name=\"password\"/><input type=\"submit\" value=\"Sign in\"/></form></body></html>";
+        }
+
+        private static XElement Claim(XNamespace saml, string name, string value)
+        {
+            return new XElement(saml + "Attribute", new XAttribute("Name", name), new XElement(saml + "AttributeValue", value));
         }
 
         private static User Trustee(Call call, string globalId)

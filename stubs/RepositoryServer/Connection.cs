@@ -160,10 +160,13 @@ namespace RepositoryServer
         /// <summary>
         /// The account, or the error a wrong user name or password gets; a password the
         /// administrator expired gets Code 8 (the app then asks for a new one). A cloud sign-in
-        /// sends a session key of the cloud sign-in stand-in as the password.
+        /// sends a session key of the cloud sign-in stand-in as the password, without a user name
+        /// after the cloud's sign-in page (the key's user then).
         /// </summary>
         public static User CheckPassword(ServerState state, string username, string password, bool allowExpired = false)
         {
+            if (string.IsNullOrEmpty(username) && password != null && state.AcsSessionKeys.TryGetValue(Uri.UnescapeDataString(password), out var owner))
+                username = owner.Name;
             if (username == null || !state.Users.TryGetValue(username, out var user) || (user.Password != password && !AcsArea.IsSessionKeyOf(state, user, password)))
                 throw new ServerException("Invalid user name or password. [9010]", 6, "AddOn");
             if (user.PasswordExpired && !allowExpired)

@@ -22,7 +22,7 @@ namespace RepositoryServer
             // its own (no directory server) means no single sign-on.
             server.Forms("GET", "", call =>
             {
-                if (SignedIn(call) == null)
+                if (SignedIn(call) == null && !AcsArea.SignInToCloudForms(call))
                     call.Redirect("/Forms/account/login?ReturnUrl=%2fForms%2f");
                 else
                     call.ReplyText("<html><head><title>Forms</title></head><body></body></html>", "text/html; charset=utf-8");

@@ -1,7 +1,7 @@
 // Part of the repository server stand-in: secure share (reached after a cloud sign-in). The
-// feature flag that turns file sharing on, the audit reasons of an export (the "exportReasons" of
-// the --definitions file), shares of documents with recipients by e-mail (one share per
-// recipient, with an expiry), their listing and their revocation.
+// feature flag that turns file sharing on (off with --file-sharing off), the audit reasons of an
+// export (the "exportReasons" of the --definitions file), shares of documents with recipients by
+// e-mail (one share per recipient, with an expiry), their listing and their revocation.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,15 +30,15 @@ namespace RepositoryServer
 
     public class SecureShareArea : IArea
     {
-        /// <summary>The feature toggles the server has on, by application and toggle name.</summary>
-        private static readonly HashSet<string> Toggles = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { BaseFeatureFlagWS.AvailableFeatureFlags.FileShare + "/Enabled" };
+        /// <summary>The feature toggle the server has, by application and toggle name: file sharing, on as --file-sharing says.</summary>
+        private static readonly string FileShareToggle = BaseFeatureFlagWS.AvailableFeatureFlags.FileShare + "/Enabled";
 
         public void Register(Server server)
         {
             server.Mobile("FeatureFlagHandler.ashx", call =>
             {
                 var name = call.Arg<string>("ToggleName");
-                return new BaseFeatureFlagResponse { ToggleName = name, ToggleValue = Toggles.Contains(call.Arg<string>("ApplicationName") + "/" + name) ? "true" : "false" };
+                return new BaseFeatureFlagResponse { ToggleName = name, ToggleValue = call.Server.Options.FileSharing && string.Equals(call.Arg<string>("ApplicationName") + "/" + name, FileShareToggle, StringComparison.OrdinalIgnoreCase) ? "true" : "false" };
             });
             server.Mobile("AuditReasons.ashx/GetAuditReasons", call => new GetSecureShareReasonsResponse
             {

@@ -21,6 +21,8 @@ namespace RepositoryServer
         public bool Forms { get; set; }
         /// <summary>The version the forms server reports (--forms-version); 11.0 without it.</summary>
         public string FormsVersion { get; set; } = "11.0";
+        /// <summary>Whether the cloud's file-sharing feature flag is on (--file-sharing on|off); on without it.</summary>
+        public bool FileSharing { get; set; } = true;
 
         public static ServerOptions Parse(string[] args)
         {
@@ -55,6 +57,9 @@ namespace RepositoryServer
                         break;
                     case "--forms-version":
                         options.FormsVersion = Version.TryParse(value, out _) ? value : throw new ArgumentException("--forms-version takes a version such as 10.2");
+                        break;
+                    case "--file-sharing":
+                        options.FileSharing = value == "on" || (value == "off" ? false : throw new ArgumentException("--file-sharing takes on or off"));
                         break;
                     default:
                         throw new ArgumentException("unknown option " + args[i]);

@@ -492,6 +492,9 @@ namespace Android.Webkit
             return url;
         }
 
+        /// <summary>The host's part (not Android's): the text the shown page shows (its body's text, white space collapsed); null without a page.</summary>
+        public string PageText => page == null ? null : System.Text.RegularExpressions.Regex.Replace (HtmlAgilityPack.HtmlEntity.DeEntitize (page.Document.DocumentNode.SelectSingleNode ("//body")?.InnerText ?? ""), @"\s+", " ").Trim ();
+
         public void EvaluateJavascript (string script, IValueCallback resultCallback)
         {
             resultCallback?.OnReceiveValue (new Java.Lang.String ("null"));

@@ -457,7 +457,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 		public FormServerSettings GetSettingsForFormServer(string formServer)
 		{
 			// formServer must not be null because ToLower runs on it. An unknown server returns
-			// null, and FormUsername then dereferences that result.
+			// null.
 			if(!LoggedInFormServers.ContainsKey(formServer.ToLower()))
 			{
 				return null;
@@ -486,7 +486,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 		}
 
 		/// <summary>
-		/// Get the user's display name on forms.
+		/// Get the user's display name on forms; null while the forms server has no settings (the
+		/// cloud's forms after a cloud sign-in).
 		/// </summary>
 		public string FormUsername
 		{
@@ -497,7 +498,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 					return String.Empty;
 				}
 
-				return GetSettingsForFormServer(FormUrl).FullName;
+				return GetSettingsForFormServer(FormUrl)?.FullName;
 			}
 		}
 		/// <summary>
