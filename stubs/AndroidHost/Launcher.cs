@@ -94,7 +94,8 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Types the text into the shown text field of that name, as a user would; a date picker
+        /// Types the text into the shown text field of that name, as a user would (tapping it
+        /// gives it the focus, which the field of its window that had it loses); a date picker
         /// takes a date (yyyy-MM-dd) and a time picker a time (HH:mm), as a user turns them to it.
         /// </summary>
         public static string Type(string name, string text)
@@ -116,7 +117,15 @@ namespace AndroidHost
             else
             {
                 var field = view as TextView ?? throw new ArgumentException("No text field, date (yyyy-MM-dd) or time (HH:mm) picker " + name + " on the screen");
-                type = () => field.Text = text;
+                type = () =>
+                {
+                    if (!field.IsFocused && field.Focusable)
+                    {
+                        ClearFocus(field.RootView);
+                        field.RequestFocus();
+                    }
+                    field.Text = text;
+                };
             }
             return Act(type, "Typed \"" + text + "\" into " + name);
         }
@@ -401,6 +410,18 @@ namespace AndroidHost
             var root = shown.Fragment?.View ?? shown.Activity?.Window?.DecorView;
             return Find<Android.Webkit.WebView>(shown.Dialog?.Window.DecorView) ?? Find<Android.Webkit.WebView>(root)
                 ?? throw new ArgumentException("No web view on the screen");
+        }
+
+        private static void ClearFocus(View view)
+        {
+            if (view.IsFocused)
+            {
+                view.ClearFocus();
+            }
+            for (var i = 0; view is ViewGroup group && i < group.ChildCount; i++)
+            {
+                ClearFocus(group.GetChildAt(i));
+            }
         }
 
         private static T Find<T>(View view) where T : View

@@ -3,7 +3,8 @@
 // the dialog's callbacks and listeners and add its window to the dialogs on the screen (Showing) or
 // take it away; its window's decor view holds its content (an alert dialog's title, message, custom
 // view, list and buttons, as a device lays them out); its buttons are plain buttons whose click
-// runs the handler.
+// runs the handler. A dialog that asks for an action bar shows its options menu's items above its
+// content as buttons, whose click selects the item.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -92,6 +93,7 @@ namespace Android.App
         IDialogInterfaceOnKeyListener keyListener;
         bool created;
         Window window;
+        LinearLayout actionBar;
 
         public Dialog (Context context)
         {
@@ -170,6 +172,13 @@ namespace Android.App
             if (!created) {
                 created = true;
                 OnCreate (null);
+                if (actionBar != null) {
+                    var menu = new PlainMenu ();
+                    menu.Changed = () => ShowActions (menu);
+                    OnCreateOptionsMenu (menu);
+                    OnPrepareOptionsMenu (menu);
+                    ShowActions (menu);
+                }
             }
             IsShowing = true;
             OnScreen (true);
@@ -219,7 +228,26 @@ namespace Android.App
         public void SetOnCancelListener (IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
         public void SetOnShowListener (IDialogInterfaceOnShowListener listener) => showListener = listener;
         public void SetOnKeyListener (IDialogInterfaceOnKeyListener onKeyListener) => keyListener = onKeyListener;
-        public bool RequestWindowFeature (int featureId) => true;
+        public bool RequestWindowFeature (int featureId)
+        {
+            if (featureId == (int) WindowFeatures.ActionBar)
+                actionBar ??= new LinearLayout (Context);
+            return true;
+        }
+
+        /// <summary>The action bar's buttons: one a visible item of the options menu.</summary>
+        void ShowActions (IMenu menu)
+        {
+            actionBar.RemoveAllViews ();
+            for (int i = 0; i < menu.Size (); i++) {
+                var item = menu.GetItem (i);
+                if (!item.IsVisible)
+                    continue;
+                var button = new Button (Context) { Text = item.TitleFormatted?.ToString (), Enabled = item.IsEnabled };
+                button.Click += (sender, e) => OnMenuItemSelected ((int) WindowFeatures.OptionsPanel, item);
+                actionBar.AddView (button);
+            }
+        }
 
         public virtual void SetContentView (int layoutResID) => SetContentView (LayoutInflater.Inflate (layoutResID, null));
         public virtual void SetContentView (View view, ViewGroup.LayoutParams @params) => SetContentView (view);
@@ -230,6 +258,13 @@ namespace Android.App
             views.Lookup.SetContent (view);
             var decor = (ViewGroup) Window.DecorView;
             decor.RemoveAllViews ();
+            if (actionBar != null) {
+                var content = new LinearLayout (Context) { Orientation = Orientation.Vertical };
+                (actionBar.Parent as ViewGroup)?.RemoveView (actionBar);
+                content.AddView (actionBar);
+                decor.AddView (content);
+                decor = content;
+            }
             if (view != null)
                 decor.AddView (view);
         }

@@ -68,10 +68,12 @@ namespace Android.Views
         View ActionView { get; }
     }
 
-    /// <summary>A plain menu kept in memory.</summary>
+    /// <summary>A plain menu kept in memory; Changed runs when an item is added, removed or changed.</summary>
     internal sealed class PlainMenu : Java.Lang.Object, IContextMenu
     {
         readonly List<PlainMenuItem> items = new List<PlainMenuItem> ();
+
+        public Action Changed { get; set; }
 
         public int Size () => items.Count;
         public IMenuItem GetItem (int index) => items [index];
@@ -80,15 +82,16 @@ namespace Android.Views
 
         public IMenuItem Add (int groupId, int itemId, int order, string title)
         {
-            var item = new PlainMenuItem (groupId, itemId, order, title);
+            var item = new PlainMenuItem (groupId, itemId, order, title) { Changed = () => Changed?.Invoke () };
             items.Add (item);
+            Changed?.Invoke ();
             return item;
         }
 
         public IMenuItem Add (int groupId, int itemId, int order, Java.Lang.ICharSequence title) => Add (groupId, itemId, order, title?.ToString ());
         public IMenuItem Add (int groupId, int itemId, int order, int titleRes) => Add (groupId, itemId, order, Android.App.Application.Context.GetString (titleRes));
-        public void RemoveItem (int id) => items.RemoveAll (i => i.ItemId == id);
-        public void Clear () => items.Clear ();
+        public void RemoveItem (int id) { items.RemoveAll (i => i.ItemId == id); Changed?.Invoke (); }
+        public void Clear () { items.Clear (); Changed?.Invoke (); }
         public bool HasVisibleItems => items.Exists (i => i.IsVisible);
 
         public void SetGroupVisible (int group, bool visible)
@@ -109,6 +112,7 @@ namespace Android.Views
             SetTitle (title);
         }
 
+        public Action Changed { get; set; }
         public int ItemId { get; }
         public int GroupId { get; }
         public int Order { get; }
@@ -120,11 +124,11 @@ namespace Android.Views
         public Drawable Icon { get; private set; }
         public View ActionView { get; private set; }
 
-        public IMenuItem SetTitle (string title) { TitleFormatted = title == null ? null : new Java.Lang.String (title); return this; }
-        public IMenuItem SetTitle (Java.Lang.ICharSequence title) { TitleFormatted = title; return this; }
+        public IMenuItem SetTitle (string title) { TitleFormatted = title == null ? null : new Java.Lang.String (title); Changed?.Invoke (); return this; }
+        public IMenuItem SetTitle (Java.Lang.ICharSequence title) { TitleFormatted = title; Changed?.Invoke (); return this; }
         public IMenuItem SetTitle (int title) => SetTitle (Android.App.Application.Context.GetString (title));
-        public IMenuItem SetVisible (bool visible) { IsVisible = visible; return this; }
-        public IMenuItem SetEnabled (bool enabled) { IsEnabled = enabled; return this; }
+        public IMenuItem SetVisible (bool visible) { IsVisible = visible; Changed?.Invoke (); return this; }
+        public IMenuItem SetEnabled (bool enabled) { IsEnabled = enabled; Changed?.Invoke (); return this; }
         public IMenuItem SetIcon (int iconRes) { Icon = iconRes == 0 ? null : Android.App.Application.Context.Resources.GetDrawable (iconRes); return this; }
         public IMenuItem SetIcon (Drawable icon) { Icon = icon; return this; }
         public IMenuItem SetChecked (bool @checked) { IsChecked = @checked; return this; }
