@@ -461,6 +461,48 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// The cloud sign-in (job 1), the cloud's host name mapped to the server stand-in by the
+    /// device's network: a wrong password shows the sign-in page's refusal; the right one goes
+    /// through the app's cloud path (the callback page's script, region, user key, resources) to a
+    /// session-key sign-in and the listing, whose document is shared securely with two recipients
+    /// (job 21); the side menu's shared list lists both shares, and the one revoked is inactive.
+    /// With file sharing off the share menu offers no secure share.
+    /// </summary>
+    [Fact]
+    public void TheCloudSignInShowsTheListingWhoseDocumentIsSharedSecurelyAndOneShareRevoked()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "report.txt"), "first draft");
+      StartServer(null, false, content);
+      _environment["ANDROID_HOSTS"] = "app.cloud.example=" + ServerUrl.TrimEnd('/');
+      var (output, error) = Launch("--click", "Sign in to cloud", "--web-type", "username=admin", "--web-type", "password=wrong", "--web-submit");
+      Assert.Contains("screen: \"UI_AUTHORIZATION\" [UI_CONTINUE_SIGN_IN] page \"The user name or password is incorrect.\"", output);
+      Assert.Empty(Server.State.AcsSessionKeys);
+
+      (output, error) = Launch("--click", "Sign in to cloud", "--web-type", "username=admin", "--web-type", "password=secret", "--web-submit",
+        "--click", "OverFlowButtonBackground@report", "--click-item", "listView=Share", "--click-item", "listView=Secure share",
+        "--type", "dialog_secure_share_email=ann@example.com; bob@example.com", "--type", "dialog_secure_share_subject=The report", "--click", "Send",
+        "--click", "backImageButton", "--click-item", "expandableListView=Shared", "--click", "select_button@2", "--click", "Disable link", "--click", "Disable link", "--click", "Inactive");
+      var submitted = output.IndexOf("Submitted the page's form", StringComparison.Ordinal);
+      Assert.True(submitted > 0, output);
+      Assert.Contains("Shown: activity MainActivity, fragment FolderListingView, view model FolderListingViewModel", output.Substring(submitted));
+      Assert.Single(Server.State.AcsUserKeys);
+      Assert.Contains("I/Toast: Secure Share link successfully shared", output);
+      Assert.Matches("rows of glv_shared: \"#,A-F Shared with\" \\| \"ann@example.com [^|]*\" \\| \"bob@example.com [^|]*\"\r?\n", output);
+      Assert.Matches("Clicked Inactive(\r?\n.*)*\r?\n  rows of glv_shared: \"#,A-F Shared with\" \\| \"bob@example.com [^|]*\"\r?\n", output);
+      Assert.Equal(new[] { "ann@example.com" }, Server.State.Shares.Where(share => !share.Revoked).Select(share => share.Recipient));
+      Assert.DoesNotContain("Exception", output + error);
+
+      _server.Options.FileSharing = false;
+      _environment["ANDROID_HOST_DIR"] = Path.Combine(_dataFolder, "second");
+      (output, error) = Launch("--click", "Sign in to cloud", "--web-type", "username=admin", "--web-type", "password=secret", "--web-submit",
+        "--click", "OverFlowButtonBackground@report", "--click-item", "listView=Share");
+      Assert.Contains("rows of listView: \"Send as email\" | \"Share Document\"", output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
