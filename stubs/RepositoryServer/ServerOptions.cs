@@ -23,6 +23,8 @@ namespace RepositoryServer
         public string FormsVersion { get; set; } = "11.0";
         /// <summary>The users whose sign-in turns app logging on (--app-logging, repeatable).</summary>
         public HashSet<string> AppLogging { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>Whether the cloud's file-sharing feature flag is on (--file-sharing on|off); on without it.</summary>
+        public bool FileSharing { get; set; } = true;
 
         public static ServerOptions Parse(string[] args)
         {
@@ -60,6 +62,9 @@ namespace RepositoryServer
                         break;
                     case "--forms-version":
                         options.FormsVersion = Version.TryParse(value, out _) ? value : throw new ArgumentException("--forms-version takes a version such as 10.2");
+                        break;
+                    case "--file-sharing":
+                        options.FileSharing = value == "on" || (value == "off" ? false : throw new ArgumentException("--file-sharing takes on or off"));
                         break;
                     default:
                         throw new ArgumentException("unknown option " + args[i]);

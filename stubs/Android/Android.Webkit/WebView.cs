@@ -507,6 +507,9 @@ namespace Android.Webkit
             return url;
         }
 
+        /// <summary>The host's part (not Android's): the text the shown page shows (its body's text, white space collapsed); null without a page.</summary>
+        public string PageText => page == null ? null : System.Text.RegularExpressions.Regex.Replace (HtmlAgilityPack.HtmlEntity.DeEntitize (page.Document.DocumentNode.SelectSingleNode ("//body")?.InnerText ?? ""), @"\s+", " ").Trim ();
+
         /// <summary>Runs the script in the shown page; its value (JSON, "null" for none) reaches the callback once the caller has returned.</summary>
         public void EvaluateJavascript (string script, IValueCallback resultCallback)
         {
