@@ -1,5 +1,6 @@
 // Stands in for Mono.Android's system managers in Android.App and Android.Content: KeyguardManager
-// (the lock screen: no secure lock is set), RestrictionsManager (managed app configuration: none is
+// (the lock screen: a secure lock is set only on a device with an enrolled finger, ANDROID_FINGERPRINT=enrolled,
+// as Android asks for one before a finger is enrolled), RestrictionsManager (managed app configuration: none is
 // set), ActivityManager (memory facts of the host process).
 using System;
 using Android.OS;
@@ -14,8 +15,8 @@ namespace Android.App
         {
         }
 
-        public bool IsKeyguardSecure => false;
-        public bool IsDeviceSecure => false;
+        public bool IsKeyguardSecure => Android.Hardware.Fingerprints.FingerprintManager.Reader == "enrolled";
+        public bool IsDeviceSecure => IsKeyguardSecure;
         public bool IsKeyguardLocked => false;
         public bool IsDeviceLocked => false;
         public Android.Content.Intent CreateConfirmDeviceCredentialIntent (Java.Lang.ICharSequence title, Java.Lang.ICharSequence description) => null;

@@ -1,7 +1,10 @@
 // Stands in for AndroidX.Core.Hardware.Fingerprint.FingerprintManagerCompat (Xamarin.AndroidX.Core):
-// fingerprint authentication. Plain stand-in: there is no fingerprint hardware here, so no hardware
-// is detected, no fingerprints are enrolled, and Authenticate answers at once with the "hardware
-// unavailable" error.
+// fingerprint authentication on the device's reader (Android.Hardware.Fingerprints.FingerprintManager,
+// which ANDROID_FINGERPRINT sets up). Without a reader Authenticate answers at once with the
+// "hardware unavailable" error, without an enrolled finger with "no fingerprints"; else the reader
+// listens, and the finger laid on it ends in the callback's succeeded method (the enrolled finger,
+// with the crypto object it was given) or its failed method (an unknown finger; it listens on), on
+// the handler's thread (the main thread without one).
 using System;
 using Android.Content;
 using Android.OS;
@@ -14,6 +17,9 @@ namespace AndroidX.Core.Hardware.Fingerprint
     {
         /// <summary>Error code: the hardware is unavailable.</summary>
         const int FingerprintErrorHwUnavailable = 1;
+
+        /// <summary>Error code: no fingerprint is enrolled.</summary>
+        const int FingerprintErrorNoFingerprints = 11;
 
         readonly Context context;
 
@@ -29,9 +35,11 @@ namespace AndroidX.Core.Hardware.Fingerprint
             return new FingerprintManagerCompat (context);
         }
 
-        public bool IsHardwareDetected => false;
+        public bool IsHardwareDetected => Reader.IsHardwareDetected;
 
-        public bool HasEnrolledFingerprints => false;
+        public bool HasEnrolledFingerprints => Reader.HasEnrolledFingerprints;
+
+        static Android.Hardware.Fingerprints.FingerprintManager Reader => new Android.Hardware.Fingerprints.FingerprintManager ();
 
         public void Authenticate (CryptoObject crypto, int flags, AndroidX.Core.OS.CancellationSignal cancel, AuthenticationCallback callback, Handler handler)
         {
@@ -39,7 +47,22 @@ namespace AndroidX.Core.Hardware.Fingerprint
                 throw new ArgumentNullException (nameof (callback));
             if (cancel != null && cancel.IsCanceled)
                 return;
-            callback.OnAuthenticationError (FingerprintErrorHwUnavailable, new Java.Lang.String ("Fingerprint hardware not available."));
+            if (!IsHardwareDetected) {
+                callback.OnAuthenticationError (FingerprintErrorHwUnavailable, new Java.Lang.String ("Fingerprint hardware not available."));
+                return;
+            }
+            if (!HasEnrolledFingerprints) {
+                callback.OnAuthenticationError (FingerprintErrorNoFingerprints, new Java.Lang.String ("No fingerprints enrolled."));
+                return;
+            }
+            var thread = handler ?? new Handler (Looper.MainLooper);
+            Android.Hardware.Fingerprints.FingerprintManager.Listen (enrolled => {
+                if (enrolled)
+                    thread.Post (() => callback.OnAuthenticationSucceeded (new AuthenticationResult (crypto)));
+                else
+                    thread.Post (callback.OnAuthenticationFailed);
+                return enrolled;
+            }, () => cancel != null && cancel.IsCanceled);
         }
 
         /// <summary>The cipher, signature or MAC an authentication unlocks.</summary>
