@@ -232,8 +232,9 @@ namespace RepositoryServer
                     more["Rectangle"] = Rectangle(value);
                     break;
                 case "SetPoints":
-                    var numbers = ((string)value ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
-                    more["Points"] = new JArray(Enumerable.Range(0, numbers.Count / 2).Select(i => new JObject { ["X"] = numbers[2 * i], ["Y"] = numbers[2 * i + 1] }));
+                    // "X,Y;X,Y;…", a stroke break written as "0;" (kept as a null point).
+                    var points = ((string)value ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split(','));
+                    more["Points"] = new JArray(points.Select(xy => xy.Length == 2 ? new JObject { ["X"] = int.Parse(xy[0]), ["Y"] = int.Parse(xy[1]) } : (JToken)JValue.CreateNull()));
                     break;
                 case "AddRectangle":
                     var rectangles = more["Rectangles"] as JArray ?? new JArray();
