@@ -6,6 +6,7 @@
 // top dialog's first, then the screen's), WebType, WebFile and WebSubmit on the shown web view's page;
 // Widget, Push and OpenNotification do what the home screen, the cloud messaging service and the
 // status bar do; Rows tells what the shown dialog and lists show.
+// TouchSensor lays a finger on the fingerprint reader, Draw draws a stroke on a view.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -362,6 +363,49 @@ namespace AndroidHost
             var newest = manager.GetActiveNotifications().LastOrDefault() ?? throw new ArgumentException("No notification is shown");
             var content = newest.Notification.ContentIntent ?? throw new ArgumentException("The notification " + newest.Id + " has no content intent");
             return Settle(content.Send, "Opened the notification " + newest.Id);
+        }
+
+        /// <summary>
+        /// Lays a finger on the device's fingerprint reader (ANDROID_FINGERPRINT), as a user does
+        /// when the app asks for one: the enrolled finger or an unknown one. It waits (as a step
+        /// waits for its view) until the app listens for a finger, then until the screen has settled.
+        /// </summary>
+        public static string TouchSensor(string finger)
+        {
+            if (finger != "enrolled" && finger != "unknown")
+            {
+                throw new ArgumentException("--touch-sensor needs enrolled or unknown");
+            }
+            Awaited(() => Android.Hardware.Fingerprints.FingerprintManager.IsListening ? true : throw new ArgumentException("The app asks for no fingerprint"));
+            return Act(() => Android.Hardware.Fingerprints.FingerprintManager.Touch(finger == "enrolled"), "Touched the fingerprint reader with " + (finger == "enrolled" ? "the enrolled" : "an unknown") + " finger");
+        }
+
+        /// <summary>
+        /// Draws one stroke on the shown view of that name, as a finger does: it touches down at the
+        /// first point, moves through the others and lifts at the last, each a touch event at that
+        /// point of the view (pixels from its top left) handed to the view.
+        /// </summary>
+        public static string Draw(string name, string points)
+        {
+            var stroke = points.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(point => point.Split(',')).Select(xy =>
+                xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var y)
+                    ? (X: x, Y: y) : throw new ArgumentException("--draw needs <view>=x1,y1 x2,y2 … (pixels of the view)")).ToList();
+            if (stroke.Count == 0)
+            {
+                throw new ArgumentException("--draw needs <view>=x1,y1 x2,y2 … (pixels of the view)");
+            }
+            var view = Awaited(() => FindView(name) ?? throw new ArgumentException("No view " + name + " on the screen"));
+            return Act(() =>
+            {
+                var down = Android.OS.SystemClock.UptimeMillis();
+                for (var i = 0; i <= stroke.Count; i++)
+                {
+                    var action = i == 0 ? MotionEventActions.Down : i == stroke.Count ? MotionEventActions.Up : MotionEventActions.Move;
+                    var touch = MotionEvent.Obtain(down, down + i * 16, action, stroke[Math.Min(i, stroke.Count - 1)].X, stroke[Math.Min(i, stroke.Count - 1)].Y, 0);
+                    view.DispatchTouchEvent(touch);
+                    touch.Recycle();
+                }
+            }, "Drew a stroke of " + stroke.Count + " points on " + name);
         }
 
         /// <summary>Sets the input (by name or id) of the page the shown web view holds, as a user typing into it does; a file input takes a path.</summary>

@@ -10,7 +10,9 @@
 // `--view <link or file>` and `--send <file>` open a link or a file in the app as another app does,
 // `--push <key>=<value>` delivers a push with that data pair to the app's messaging service,
 // `--open-notification` opens the newest notification of the status bar, `--web-type <input>=<text>`
-// sets an input of the shown web view's page and `--web-submit` submits its form; after each
+// sets an input of the shown web view's page and `--web-submit` submits its form,
+// `--touch-sensor enrolled|unknown` lays a finger on the fingerprint reader and
+// `--draw <view>=x1,y1 x2,y2 …` draws one stroke on a view; after each
 // it prints the view-model properties that changed, what is shown, the shown dialog's texts and
 // the shown lists' rows.
 using System;
@@ -79,6 +81,13 @@ namespace AndroidHost
                         case "--push":
                             var pair = value.IndexOf('=');
                             Console.WriteLine(pair < 0 ? throw new ArgumentException("--push needs <key>=<value>") : Launcher.Push(new Dictionary<string, string> { [value.Substring(0, pair)] = value.Substring(pair + 1) }));
+                            break;
+                        case "--touch-sensor":
+                            Console.WriteLine(Launcher.TouchSensor(value));
+                            break;
+                        case "--draw":
+                            var points = value.IndexOf('=');
+                            Console.WriteLine(points < 0 ? throw new ArgumentException("--draw needs <view>=x1,y1 x2,y2 …") : Launcher.Draw(value.Substring(0, points), value.Substring(points + 1)));
                             break;
                         default:
                             throw new ArgumentException("Unknown option " + args[i]);
