@@ -369,6 +369,8 @@ namespace AndroidHost
         /// Lays a finger on the device's fingerprint reader (ANDROID_FINGERPRINT), as a user does
         /// when the app asks for one: the enrolled finger or an unknown one. It waits (as a step
         /// waits for its view) until the app listens for a finger, then until the screen has settled.
+        /// The reader reports outside an input the host hands the main thread: the app's callback
+        /// waits on a task whose work runs on the main thread (the offline unlock's navigation).
         /// </summary>
         public static string TouchSensor(string finger)
         {
@@ -377,7 +379,7 @@ namespace AndroidHost
                 throw new ArgumentException("--touch-sensor needs enrolled or unknown");
             }
             Awaited(() => Android.Hardware.Fingerprints.FingerprintManager.IsListening ? true : throw new ArgumentException("The app asks for no fingerprint"));
-            return Act(() => Android.Hardware.Fingerprints.FingerprintManager.Touch(finger == "enrolled"), "Touched the fingerprint reader with " + (finger == "enrolled" ? "the enrolled" : "an unknown") + " finger");
+            return Settle(() => Android.Hardware.Fingerprints.FingerprintManager.Touch(finger == "enrolled"), "Touched the fingerprint reader with " + (finger == "enrolled" ? "the enrolled" : "an unknown") + " finger");
         }
 
         /// <summary>

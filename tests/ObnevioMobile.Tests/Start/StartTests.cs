@@ -431,6 +431,24 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// On a device with an enrolled finger (ANDROID_FINGERPRINT=enrolled) the sign-in offers
+    /// fingerprint sign-in; taken, with the terms accepted, the app asks for the finger: an unknown
+    /// finger turns nothing on, the enrolled one turns it on (jobs 1, 40).
+    /// </summary>
+    [Fact]
+    public void SignInWithTheEnrolledFingerTurnsFingerprintSignInOn()
+    {
+      _environment["ANDROID_FINGERPRINT"] = "enrolled";
+      var (output, error) = Launch(SignInOptions("--click", "UI_YES", "--click", "UI_ACCEPT", "--touch-sensor", "unknown", "--touch-sensor", "enrolled"));
+      Assert.Contains("dialog MessageDialogView: \"UI_FINGERPRINT_TITLE\" \"UI_FINGERPRINT_OPTIN\" [UI_NO] [UI_YES]", output);
+      var unknown = output.IndexOf("Touched the fingerprint reader with an unknown finger", StringComparison.Ordinal);
+      var enrolled = output.IndexOf("Touched the fingerprint reader with the enrolled finger", StringComparison.Ordinal);
+      var enabled = output.IndexOf("I/Toast: UI_FINGERPRINT_OPTION_ENABLE", StringComparison.Ordinal);
+      Assert.True(unknown > 0 && enabled > unknown && enrolled > enabled, output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
