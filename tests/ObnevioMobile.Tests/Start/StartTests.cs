@@ -449,6 +449,31 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// A stroke drawn on the page in freehand mode is saved as a freehand annotation of its points
+    /// in the page's coordinates (the screen has three pixels a point) with the stroke's end (job 11).
+    /// </summary>
+    [Fact]
+    public void AStrokeDrawnInFreehandModeIsSavedAsAFreehandAnnotationOfItsPoints()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      using (var bitmap = new SkiaSharp.SKBitmap(800, 1000))
+      {
+        bitmap.Erase(SkiaSharp.SKColors.White);
+        using (var data = bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
+          File.WriteAllBytes(Path.Combine(content, "scan.png"), data.ToArray());
+      }
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"documentToolbar\": [ \"Freehand\" ] }");
+      StartServer(definitions, false, content);
+      var (output, error) = Launch(SignInOptions("--click-item", "LayoutListing_MvxExpandableListView=scan", "--click", "Freehand Button", "--draw", "TileView=120,90 180,130 240,200", "--click", "Save"));
+      var annotation = Server.State.Repository("Repo1").Entries.Values.Single(e => e.Name == "scan").Annotations.Single();
+      Assert.Equal("FreeHand", annotation.Type.ToString());
+      Assert.Equal("[{\"X\":40,\"Y\":30},{\"X\":60,\"Y\":43},{\"X\":80,\"Y\":66},null]", annotation.MoreInfo["Points"].ToString(Newtonsoft.Json.Formatting.None));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
