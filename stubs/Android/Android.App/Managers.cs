@@ -1,7 +1,8 @@
 // Stands in for Mono.Android's system managers in Android.App and Android.Content: KeyguardManager
-// (the lock screen: a secure lock is set only on a device with an enrolled finger, ANDROID_FINGERPRINT=enrolled,
-// as Android asks for one before a finger is enrolled), RestrictionsManager (managed app configuration: none is
-// set), ActivityManager (memory facts of the host process).
+// (the lock screen: a secure lock is set only on a device with an enrolled finger,
+// ANDROID_FINGERPRINT=enrolled, as Android asks for one before a finger is enrolled),
+// RestrictionsManager (managed app configuration: none is set), ActivityManager (memory facts of
+// the host process).
 using System;
 using Android.OS;
 using Android.Runtime;

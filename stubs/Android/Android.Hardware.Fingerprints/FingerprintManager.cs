@@ -3,8 +3,8 @@
 // The device has a reader when ANDROID_FINGERPRINT says so: `enrolled` (a finger enrolled, and so
 // a secure lock screen, as Android asks one before a finger is enrolled) or `none` (no finger
 // enrolled); without it, no reader. An authentication listens until a finger the host lays on the
-// reader (Touch) is recognised or it is cancelled: the enrolled finger ends it as succeeded with
-// the crypto object it was given, an unknown finger is reported as failed and it listens on.
+// reader (Touch) is recognised or it is cancelled: the enrolled finger ends it as succeeded, an
+// unknown finger is reported as failed and it listens on.
 using System;
 using Android.Runtime;
 
