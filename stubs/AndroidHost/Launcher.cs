@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics.Metrics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -76,6 +77,7 @@ namespace AndroidHost
         {
             // The Android stand-in takes the package from ANDROID_PACKAGE_NAME.
             Environment.SetEnvironmentVariable("ANDROID_PACKAGE_NAME", PackageName());
+            CountCalls();
             var intent = new Intent(Application.Context, FindLauncherActivity());
             intent.SetAction(Intent.ActionMain);
             intent.AddCategory(Intent.CategoryLauncher);
@@ -425,10 +427,16 @@ namespace AndroidHost
 
         /// <summary>
         /// Measures and lays out the shown windows at the screen's size, as the device's screen does
-        /// for each frame: the activity's (its decor view) and each shown dialog's (as wide as the
-        /// screen, as tall as it needs within it), so that OnMeasure, OnLayout and OnSizeChanged run.
+        /// for each frame on the main thread (after the work other threads posted to it: a list's
+        /// rows): the activity's (its decor view) and each shown dialog's (as wide as the screen, as
+        /// tall as it needs within it), so that OnMeasure, OnLayout and OnSizeChanged run.
         /// </summary>
         private static void LayOut()
+        {
+            Android.OS.Looper.MainLooper.Dispatch(LayOutWindows);
+        }
+
+        private static void LayOutWindows()
         {
             var metrics = Application.Context.Resources.DisplayMetrics;
             var windows = new List<KeyValuePair<View, bool>>();
@@ -483,19 +491,73 @@ namespace AndroidHost
             }
         }
 
-        /// <summary>Does the action and waits until what is shown has stayed the same for a second (at most 15).</summary>
+        /// <summary>Does the action and waits until the app has settled (see AwaitSettled).</summary>
         private static string Settle(Action action, string done)
         {
             action();
+            AwaitSettled(() => Current().ToString());
+            return done;
+        }
+
+        /// <summary>
+        /// Waits until the app has settled, 15 seconds at most: until for a whole second what is
+        /// shown (the state) has stayed the same and no call to a server has started or ended, and
+        /// then none is in flight, no background work runs and no work waits for the main thread (a
+        /// remembered sign-in's calls and the replies' work end before its screen counts as shown);
+        /// meanwhile the shown windows are laid out each second, as the device draws frames.
+        /// </summary>
+        private static void AwaitSettled(Func<string> state)
+        {
             var deadline = DateTime.UtcNow.AddSeconds(15);
             string seen = null;
-            for (var now = Current().ToString(); now != seen && DateTime.UtcNow < deadline; now = Current().ToString())
+            for (var now = Calls() + state(); (now != seen || Volatile.Read(ref _callsInFlight) > 0 || BusyThreads() > 0 || !Android.OS.Looper.MainLooper.IsIdle) && DateTime.UtcNow < deadline; now = Calls() + state())
             {
                 LayOut();
                 seen = now;
                 Thread.Sleep(1000);
             }
-            return done;
+        }
+
+        /// <summary>The thread pool's threads running work (the app's background work: replies, operations, page loads).</summary>
+        private static int BusyThreads()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available;
+        }
+
+        /// <summary>The app's calls to servers started since the launch and those in flight, as .NET's HTTP stack counts them (http.client.active_requests).</summary>
+        private static int _callsStarted, _callsInFlight;
+
+        private static MeterListener _calls;
+
+        private static string Calls()
+        {
+            return Volatile.Read(ref _callsStarted) + " calls, " + Volatile.Read(ref _callsInFlight) + " in flight, ";
+        }
+
+        /// <summary>Counts the calls the app's HTTP clients make from now on (see _callsStarted).</summary>
+        private static void CountCalls()
+        {
+            _calls = new MeterListener
+            {
+                InstrumentPublished = (instrument, listener) =>
+                {
+                    if (instrument.Meter.Name == "System.Net.Http" && instrument.Name == "http.client.active_requests")
+                    {
+                        listener.EnableMeasurementEvents(instrument);
+                    }
+                },
+            };
+            _calls.SetMeasurementEventCallback<long>((instrument, change, tags, state) =>
+            {
+                if (change > 0)
+                {
+                    Interlocked.Increment(ref _callsStarted);
+                }
+                Interlocked.Add(ref _callsInFlight, (int)change);
+            });
+            _calls.Start();
         }
 
         /// <summary>
@@ -757,10 +819,10 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Does the action and waits until the shown view models (the screen's and the top
-        /// dialog's) have been quiet and what is shown has stayed the same for a second (at most
-        /// 15); then tells what was done and each of their plain properties (text, flags, numbers,
-        /// stages) that the action changed, with its value before and after.
+        /// Does the action and waits until the app has settled (see AwaitSettled) and the shown
+        /// view models (the screen's and the top dialog's) have been quiet for that second; then
+        /// tells what was done and each of their plain properties (text, flags, numbers, stages)
+        /// that the action changed, with its value before and after.
         /// </summary>
         private static string Act(Action action, string done)
         {
@@ -774,14 +836,7 @@ namespace AndroidHost
             try
             {
                 Android.OS.Looper.MainLooper.Dispatch(action);
-                var deadline = DateTime.UtcNow.AddSeconds(15);
-                var seen = "";
-                for (var now = Volatile.Read(ref changes) + " " + Current(); now != seen && DateTime.UtcNow < deadline; now = Volatile.Read(ref changes) + " " + Current())
-                {
-                    LayOut();
-                    seen = now;
-                    Thread.Sleep(1000);
-                }
+                AwaitSettled(() => Volatile.Read(ref changes) + " " + Current());
             }
             finally
             {

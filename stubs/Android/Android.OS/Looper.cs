@@ -2,7 +2,8 @@
 // Plain: there is no separate UI thread, so posted work runs at once on the caller's thread, and
 // delayed work runs on a timer; while the host hands the main thread a user's input (Dispatch), a
 // fragment transaction committed meanwhile runs once the input has been handled, and work another
-// thread runs on the UI thread waits for that.
+// thread runs on the UI thread waits for that. A list's rows are made on the main thread only: a
+// change another thread reports waits for the host's next message (Post).
 using System;
 using System.Threading;
 using Android.Runtime;
@@ -34,9 +35,13 @@ namespace Android.OS
             lock (dispatching) {
                 messageQueue = new System.Collections.Generic.Queue<Action> ();
                 try {
-                    message ();
-                    while (messageQueue.Count > 0)
-                        messageQueue.Dequeue () ();
+                    lock (posted) {
+                        while (posted.Count > 0)
+                            messageQueue.Enqueue (posted.Dequeue ());
+                    }
+                    messageQueue.Enqueue (message);
+                    for (var work = Next (); work != null; work = Next ())
+                        work ();
                 } finally {
                     messageQueue = null;
                 }
@@ -44,6 +49,38 @@ namespace Android.OS
         }
 
         static readonly object dispatching = new object ();
+        static readonly System.Collections.Generic.Queue<Action> posted = new System.Collections.Generic.Queue<Action> ();
+
+        /// <summary>The next work of the message being dispatched: queued after it, else posted from another thread meanwhile.</summary>
+        static Action Next ()
+        {
+            if (messageQueue.Count > 0)
+                return messageQueue.Dequeue ();
+            lock (posted)
+                return posted.Count > 0 ? posted.Dequeue () : null;
+        }
+
+        /// <summary>
+        /// Posts the work to the main thread when this thread is not handling the host's message:
+        /// it runs with the next message (before it), as the device's main looper runs work other
+        /// threads post to it; true when posted, false on the main thread, which does the work itself.
+        /// </summary>
+        internal static bool PostFromOtherThread (Action work)
+        {
+            if (messageQueue != null)
+                return false;
+            lock (posted)
+                posted.Enqueue (work);
+            return true;
+        }
+
+        /// <summary>Not a Mono.Android member (a device's MessageQueue.isIdle): whether no posted work waits for the main thread.</summary>
+        public bool IsIdle {
+            get {
+                lock (posted)
+                    return posted.Count == 0;
+            }
+        }
 
         /// <summary>
         /// Runs work another thread hands the main thread (Activity.RunOnUiThread): at once, but

@@ -4,8 +4,9 @@
 // spinner its selected row) and keeps them as its children, between a list's headers and footers;
 // a row view is recycled for the same position when its view type is the same; a list measures and
 // lays its rows out one under another. Nothing scrolls.
-// PerformItemClick and PerformItemLongClick raise the item events. The host has no layout pass of
-// its own, so the rows are laid out at once; an adapter failing then is logged, not thrown.
+// PerformItemClick and PerformItemLongClick raise the item events. The rows are made at once on the
+// main thread (the host's message), else with its next message, as a device makes them in its
+// layout pass; an adapter failing then is logged, not thrown.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -87,11 +88,14 @@ namespace Android.Widget
 
         /// <summary>
         /// Asks the adapter for the views of the rows shown and makes them the children (a list's
-        /// headers above, its footers below). A change reported while the rows are made lays them
-        /// out once more.
+        /// headers above, its footers below), on the main thread: a change another thread reports
+        /// lays them out with the main thread's next message. A change reported while the rows are
+        /// made lays them out once more.
         /// </summary>
         internal void LayoutRows ()
         {
+            if (Android.OS.Looper.PostFromOtherThread (LayoutRows))
+                return;
             lock (rows) {
                 if (layingOut) {
                     layOutAgain = true;

@@ -391,7 +391,8 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// A document made offline while signed in is listed under its repository's header (row 1) by
     /// the offline access of a start that cannot reach the server, and opens from there (job 2; the grouped list bound no listing and its header and row layouts
-    /// were missing, so it showed no rows).
+    /// were missing, so it showed no rows): the remembered sign-in's refusal dismissed, back on the
+    /// server's screen offers offline access, whose repository tab lists the copies.
     /// </summary>
     [Fact]
     public void OfflineAccessListsTheOfflineCopiesByRepositoryAndOpensOne()
@@ -403,7 +404,7 @@ namespace ObnevioMobile.Tests.Start
       var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@budget", "--click-item", "listView=UI_MAKE_OFFLINE", "--click", "UI_DEVICE"));
       Assert.Contains("I/Toast: MSG_DOCUMENT_OFFLINE_DONE", output);
       _server.Dispose();
-      (output, error) = Launch("--click", "accessbutton", "--click-item", "offline_group=budget");
+      (output, error) = Launch("--click", "UI_OK", "--back", "--click", "accessbutton", "--click", "Repo", "--click-item", "offline_group=budget");
       var tapped = output.IndexOf("Clicked row 1 of offline_group", StringComparison.Ordinal);
       Assert.True(tapped > 0, output);
       Assert.Matches("screen: titleEditText=\"budget\" .*\"Numbers\"", output.Substring(tapped));

@@ -1,8 +1,8 @@
 // Stands in for AndroidX.RecyclerView.Widget.RecyclerView (Xamarin.AndroidX.RecyclerView): a list view
 // that asks an adapter for view holders. Here nothing is recycled or scrolled: whenever the adapter
 // is set or reports a change, the view makes a holder for every item, at most a screen-full of 50
-// (OnCreateViewHolder) and binds it (OnBindViewHolder), and its children are the items' views in order,
-// laid out one under another.
+// (OnCreateViewHolder) and binds it (OnBindViewHolder), on the main thread, and its children are the
+// items' views in order, laid out one under another.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -131,9 +131,11 @@ namespace AndroidX.RecyclerView.Widget
 
         protected override void OnLayout (bool changed, int l, int t, int r, int b) => LayoutAsLine (true);
 
-        /// <summary>Makes and binds a holder for every item of the adapter.</summary>
+        /// <summary>Makes and binds a holder for every item of the adapter, on the main thread (see AdapterView.LayoutRows).</summary>
         void Rebuild ()
         {
+            if (Android.OS.Looper.PostFromOtherThread (Rebuild))
+                return;
             foreach (var holder in holders) {
                 adapter?.OnViewRecycled (holder);
                 holder.position = NoPosition;
