@@ -459,35 +459,25 @@ namespace AndroidHost
             }
         }
 
-        /// <summary>Whether a lookup takes only a shown view (a step waits for one; see Awaited).</summary>
-        private static bool _shownOnly;
-
         /// <summary>
         /// What a step names, looked for as a user waits for the screen to show it: again after each
-        /// frame while no shown view answers, for 10 seconds at most; then a view not shown is taken
-        /// too, else the lookup's refusal stands.
+        /// frame while no shown view answers, for 10 seconds at most; then the lookup's refusal
+        /// stands (a view the app keeps hidden is not tapped, as a user can't tap it).
         /// </summary>
         private static T Awaited<T>(Func<T> find)
         {
             var deadline = DateTime.UtcNow.AddSeconds(10);
-            try
+            while (true)
             {
-                for (_shownOnly = true; ; _shownOnly = DateTime.UtcNow < deadline)
+                try
                 {
-                    try
-                    {
-                        return find();
-                    }
-                    catch (ArgumentException) when (_shownOnly)
-                    {
-                        Thread.Sleep(200);
-                        LayOut();
-                    }
+                    return find();
                 }
-            }
-            finally
-            {
-                _shownOnly = false;
+                catch (ArgumentException) when (DateTime.UtcNow < deadline)
+                {
+                    Thread.Sleep(200);
+                    LayOut();
+                }
             }
         }
 
@@ -730,7 +720,7 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// A shown view by the name a user gives it: its layout id's name (a shown one first), else the text it shows
+        /// A shown view by the name a user gives it: its layout id's name, else the text it shows
         /// (one that takes clicks first: a dialog's button before its title of the same text),
         /// else the hint an empty text field shows, else its content description; looked for in the
         /// top dialog, then in the shown fragment, then in the screen around it (the activity and
@@ -762,8 +752,7 @@ namespace AndroidHost
                     return found;
                 }
             }
-            var id = IdOf(name);
-            return fragmentView == null && id != 0 && !_shownOnly ? shown.Activity?.FindViewById(id) : null;
+            return null;
         }
 
         private static int IdOf(string name)
@@ -776,7 +765,7 @@ namespace AndroidHost
         private static View FindIn(View root, string name)
         {
             var id = IdOf(name);
-            return (id != 0 ? FindInTree(root, v => v.Id == id, true) ?? (_shownOnly ? null : FindInTree(root, v => v.Id == id, false)) : null)
+            return (id != 0 ? FindInTree(root, v => v.Id == id, true) : null)
                 ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name && (v.Clickable || v.HasOnClickListeners), true)
                 ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name, true)
                 ?? FindInTree(root, v => v is EditText field && string.IsNullOrEmpty(field.Text) && field.Hint == name, true)

@@ -432,6 +432,18 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// A step naming a view the app keeps hidden (the sign-in screen's back button, with nothing to
+    /// go back to) fails with its message after the wait, as a user can't tap it; it is not tapped.
+    /// </summary>
+    [Fact]
+    public void AStepNamingAHiddenViewFailsWithItsMessage()
+    {
+      var (output, error) = Launch(2, "--click", "back_button");
+      Assert.DoesNotContain("Clicked back_button", output);
+      Assert.Equal("No view back_button on the screen", error.Trim());
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
@@ -459,6 +471,12 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>Runs the start command with the options on the fresh data folder; its output and error once it has ended well.</summary>
     private (string Output, string Error) Launch(params string[] options)
     {
+      return Launch(0, options);
+    }
+
+    /// <summary>Runs the start command with the options on the fresh data folder; its output and error once it has ended with that exit code.</summary>
+    private (string Output, string Error) Launch(int exitCode, params string[] options)
+    {
       var start = new ProcessStartInfo("dotnet")
       {
         ArgumentList = { Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll") },
@@ -480,7 +498,7 @@ namespace ObnevioMobile.Tests.Start
         var error = process.StandardError.ReadToEndAsync();
         string output = process.StandardOutput.ReadToEnd();
         Assert.True(process.WaitForExit(120000));
-        Assert.Equal(0, process.ExitCode);
+        Assert.Equal(exitCode, process.ExitCode);
         return (output, error.Result);
       }
     }
