@@ -626,7 +626,7 @@ namespace AndroidHost
             return (fragments.OfType<DialogFragment>().FirstOrDefault(f => f.Dialog == dialog)?.GetType() ?? dialog.GetType()).Name;
         }
 
-        /// <summary>A view's shown texts as a user sees them: "text", a text field as name="text", a button as [text]; lists aside.</summary>
+        /// <summary>A view's shown texts as a user sees them: "text", a text field as name="text", a button as [text], a web view its page's text; lists aside.</summary>
         private static IEnumerable<string> Describe(View view)
         {
             if (view == null || view.Visibility != ViewStates.Visible || view is AdapterView || view is RecyclerView)
@@ -650,6 +650,10 @@ namespace AndroidHost
             else if (view is TextView text && !string.IsNullOrWhiteSpace(text.Text))
             {
                 yield return view is Button ? "[" + text.Text.Trim() + "]" : "\"" + text.Text.Trim() + "\"";
+            }
+            else if (view is Android.Webkit.WebView web && !string.IsNullOrEmpty(web.PageText))
+            {
+                yield return "\"" + web.PageText + "\"";
             }
             for (var i = 0; view is ViewGroup group && i < group.ChildCount; i++)
             {

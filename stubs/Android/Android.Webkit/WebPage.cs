@@ -30,8 +30,26 @@ namespace Android.Webkit
         public HtmlDocument Document { get; }
         public string Title => HtmlEntity.DeEntitize (Document.DocumentNode.SelectSingleNode ("//title")?.InnerText ?? "").Trim ();
 
+        /// <summary>The text the page shows (its body's words, scripts and styles aside), as a user reads it.</summary>
+        public string Text => string.Join (" ", (Document.DocumentNode.SelectNodes ("//body//text()[not(ancestor::script or ancestor::style)]") ?? Enumerable.Empty<HtmlNode> ())
+            .SelectMany (node => HtmlEntity.DeEntitize (node.InnerText).Split ((char[]) null, StringSplitOptions.RemoveEmptyEntries)));
+
         /// <summary>A page of the given HTML (loaded as data).</summary>
         public static WebPage Of (string url, string html) => new WebPage (url, html);
+
+        /// <summary>Where file URLs name the app's assets (file:///android_asset/…).</summary>
+        const string AssetFolder = "/android_asset/";
+
+        /// <summary>The app's asset the file URL names, read as the app reads its assets (AssetManager).</summary>
+        static string ReadAsset (WebView view, System.Uri uri, IWebResourceRequest request)
+        {
+            try {
+                using (var reader = new StreamReader (view.Context.Assets.Open (System.Uri.UnescapeDataString (uri.AbsolutePath.Substring (AssetFolder.Length)))))
+                    return reader.ReadToEnd ();
+            } catch (Java.IO.FileNotFoundException) {
+                throw new WebPageException (request, ClientError.FileNotFound, "net::ERR_FILE_NOT_FOUND");
+            }
+        }
 
         /// <summary>A main-frame load of the URL (a POST when content is given), following redirects; null when the client took it over.</summary>
         public static WebPage Load (WebView view, string url, HttpContent post, IDictionary<string, string> headers)
@@ -48,6 +66,8 @@ namespace Android.Webkit
                         return new WebPage (url, reader.ReadToEnd ());
                 if (!System.Uri.TryCreate (url, UriKind.Absolute, out var uri))
                     return new WebPage (url, "");
+                if (uri.IsFile && uri.AbsolutePath.StartsWith (AssetFolder, StringComparison.Ordinal))
+                    return new WebPage (url, ReadAsset (view, uri, request));
                 if (uri.IsFile)
                     return new WebPage (url, File.Exists (uri.LocalPath) ? File.ReadAllText (uri.LocalPath) : throw new WebPageException (request, ClientError.FileNotFound, "net::ERR_FILE_NOT_FOUND"));
                 if (uri.Scheme != "http" && uri.Scheme != "https")

@@ -451,6 +451,9 @@ namespace Android.Webkit
             WebViewClient.OnPageFinished (this, url);
         }
 
+        /// <summary>The host's part (not Android's): the text of the shown page, as a user reads it; null while it shows none.</summary>
+        public string PageText => page?.Text;
+
         /// <summary>The host's part (not Android's): sets an input of the shown page's form, as a user typing into it does.</summary>
         public void TypeIntoPage (string input, string text)
         {

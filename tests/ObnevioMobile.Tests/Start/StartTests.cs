@@ -444,6 +444,18 @@ namespace ObnevioMobile.Tests.Start
       Assert.Equal("No view back_button on the screen", error.Trim());
     }
 
+    /// <summary>
+    /// The settings' third-party page (file:///android_asset/ThirdParty/copyrights.html) loads from
+    /// the app's assets and shows its text (job 41).
+    /// </summary>
+    [Fact]
+    public void TheThirdPartyPageShowsTheNoticesFromTheAppsAssets()
+    {
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click", "settings", "--click", "UI_THIRD_PARTY"));
+      Assert.Contains("fragment ThirdPartyView, view model ThirdPartyViewModel" + Environment.NewLine + "  screen: \"UI_THIRD_PARTY\" \"Third-party software This app uses", output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
