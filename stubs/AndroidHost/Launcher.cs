@@ -492,15 +492,16 @@ namespace AndroidHost
         /// <summary>
         /// Waits until the app has settled, 15 seconds at most: until for a whole second what is
         /// shown (the state) has stayed the same and no call to a server has started or ended, and
-        /// then none is in flight, no background work runs and no work waits for the main thread (a
-        /// remembered sign-in's calls and the replies' work end before its screen counts as shown);
-        /// meanwhile the shown windows are laid out each second, as the device draws frames.
+        /// then none is in flight, no background work runs or waits and no work waits for the main
+        /// thread, posted or due (a remembered sign-in's calls and the replies' work end before its
+        /// screen counts as shown, a web view's page has loaded); meanwhile the shown windows are
+        /// laid out each second, as the device draws frames.
         /// </summary>
         private static void AwaitSettled(Func<string> state)
         {
             var deadline = DateTime.UtcNow.AddSeconds(15);
             string seen = null;
-            for (var now = Calls() + state(); (now != seen || Volatile.Read(ref _callsInFlight) > 0 || BusyThreads() > 0 || !Android.OS.Looper.MainLooper.IsIdle) && DateTime.UtcNow < deadline; now = Calls() + state())
+            for (var now = Calls() + state(); (now != seen || Volatile.Read(ref _callsInFlight) > 0 || BackgroundWork() > 0 || !Android.OS.Looper.MainLooper.IsIdle) && DateTime.UtcNow < deadline; now = Calls() + state())
             {
                 LayOut();
                 seen = now;
@@ -508,12 +509,12 @@ namespace AndroidHost
             }
         }
 
-        /// <summary>The thread pool's threads running work (the app's background work: replies, operations, page loads).</summary>
-        private static int BusyThreads()
+        /// <summary>The thread pool's work running or queued (the app's background work: replies, operations, page loads).</summary>
+        private static long BackgroundWork()
         {
             ThreadPool.GetMaxThreads(out var max, out _);
             ThreadPool.GetAvailableThreads(out var available, out _);
-            return max - available;
+            return max - available + ThreadPool.PendingWorkItemCount;
         }
 
         /// <summary>The app's calls to servers started since the launch and those in flight, as .NET's HTTP stack counts them (http.client.active_requests).</summary>

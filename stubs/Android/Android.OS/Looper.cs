@@ -3,7 +3,7 @@
 // delayed work runs on a timer; while the host hands the main thread a user's input (Dispatch), a
 // fragment transaction committed meanwhile runs once the input has been handled, and work another
 // thread runs on the UI thread waits for that. A list's rows are made on the main thread only: a
-// change another thread reports waits for the host's next message (Post).
+// change another thread reports waits for the host's next message (PostFromOtherThread).
 using System;
 using System.Threading;
 using Android.Runtime;
@@ -23,8 +23,9 @@ namespace Android.OS
 
         /// <summary>
         /// Not a Mono.Android member: the host hands a user's input to the main thread as one
-        /// message. Work the app posts to follow it (a fragment transaction's commit) runs once the
-        /// message has been handled, in order, as the device's main looper runs it.
+        /// message. Work other threads posted to the main thread runs before it; work the app posts
+        /// to follow it (a fragment transaction's commit) runs once the message has been handled, in
+        /// order, as the device's main looper runs it.
         /// </summary>
         public void Dispatch (Action message)
         {
@@ -74,11 +75,29 @@ namespace Android.OS
             return true;
         }
 
-        /// <summary>Not a Mono.Android member (a device's MessageQueue.isIdle): whether no posted work waits for the main thread.</summary>
+        /// <summary>The due times of the delayed work not yet run (Handler.PostDelayed).</summary>
+        static readonly System.Collections.Generic.List<DateTime> delayed = new System.Collections.Generic.List<DateTime> ();
+
+        /// <summary>Notes delayed work due then (added false), or that it has run (true).</summary>
+        internal static void Delayed (DateTime due, bool ran)
+        {
+            lock (delayed) {
+                if (ran)
+                    delayed.Remove (due);
+                else
+                    delayed.Add (due);
+            }
+        }
+
+        /// <summary>
+        /// Not a Mono.Android member (a device's MessageQueue.isIdle): whether no work waits for the
+        /// main thread, neither posted nor delayed work that is due.
+        /// </summary>
         public bool IsIdle {
             get {
                 lock (posted)
-                    return posted.Count == 0;
+                    lock (delayed)
+                        return posted.Count == 0 && !delayed.Exists (due => due <= DateTime.UtcNow);
             }
         }
 
@@ -163,10 +182,16 @@ namespace Android.OS
         {
             if (delayMillis <= 0)
                 return Post (action);
+            var due = DateTime.UtcNow.AddMilliseconds (delayMillis);
+            Looper.Delayed (due, false);
             Timer timer = null;
             timer = new Timer (_ => {
                 timer?.Dispose ();
-                action?.Invoke ();
+                try {
+                    action?.Invoke ();
+                } finally {
+                    Looper.Delayed (due, true);
+                }
             }, null, delayMillis, Timeout.Infinite);
             return true;
         }
