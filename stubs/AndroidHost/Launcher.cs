@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics.Metrics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -77,6 +78,7 @@ namespace AndroidHost
         {
             // The Android stand-in takes the package from ANDROID_PACKAGE_NAME.
             Environment.SetEnvironmentVariable("ANDROID_PACKAGE_NAME", PackageName());
+            CountCalls();
             var intent = new Intent(Application.Context, FindLauncherActivity());
             intent.SetAction(Intent.ActionMain);
             intent.AddCategory(Intent.CategoryLauncher);
@@ -492,10 +494,16 @@ namespace AndroidHost
 
         /// <summary>
         /// Measures and lays out the shown windows at the screen's size, as the device's screen does
-        /// for each frame: the activity's (its decor view) and each shown dialog's (as wide as the
-        /// screen, as tall as it needs within it), so that OnMeasure, OnLayout and OnSizeChanged run.
+        /// for each frame on the main thread (after the work other threads posted to it: a list's
+        /// rows): the activity's (its decor view) and each shown dialog's (as wide as the screen, as
+        /// tall as it needs within it), so that OnMeasure, OnLayout and OnSizeChanged run.
         /// </summary>
         private static void LayOut()
+        {
+            Android.OS.Looper.MainLooper.Dispatch(LayOutWindows);
+        }
+
+        private static void LayOutWindows()
         {
             var metrics = Application.Context.Resources.DisplayMetrics;
             var windows = new List<KeyValuePair<View, bool>>();
@@ -518,51 +526,96 @@ namespace AndroidHost
             }
         }
 
-        /// <summary>Whether a lookup takes only a shown view (a step waits for one; see Awaited).</summary>
-        private static bool _shownOnly;
-
         /// <summary>
         /// What a step names, looked for as a user waits for the screen to show it: again after each
-        /// frame while no shown view answers, for 10 seconds at most; then a view not shown is taken
-        /// too, else the lookup's refusal stands.
+        /// frame while no shown view answers, for 10 seconds at most; then the lookup's refusal
+        /// stands (a view the app keeps hidden is not tapped, as a user can't tap it).
         /// </summary>
         private static T Awaited<T>(Func<T> find)
         {
             var deadline = DateTime.UtcNow.AddSeconds(10);
-            try
+            while (true)
             {
-                for (_shownOnly = true; ; _shownOnly = DateTime.UtcNow < deadline)
+                try
                 {
-                    try
-                    {
-                        return find();
-                    }
-                    catch (ArgumentException) when (_shownOnly)
-                    {
-                        Thread.Sleep(200);
-                        LayOut();
-                    }
+                    return find();
                 }
-            }
-            finally
-            {
-                _shownOnly = false;
+                catch (ArgumentException) when (DateTime.UtcNow < deadline)
+                {
+                    Thread.Sleep(200);
+                    LayOut();
+                }
             }
         }
 
-        /// <summary>Does the action and waits until what is shown has stayed the same for a second (at most 15).</summary>
+        /// <summary>Does the action and waits until the app has settled (see AwaitSettled).</summary>
         private static string Settle(Action action, string done)
         {
             action();
+            AwaitSettled(() => Current().ToString());
+            return done;
+        }
+
+        /// <summary>
+        /// Waits until the app has settled, 15 seconds at most: until for a whole second what is
+        /// shown (the state) has stayed the same and no call to a server has started or ended, and
+        /// then none is in flight, no background work runs or waits and no work waits for the main
+        /// thread, posted or due (a remembered sign-in's calls and the replies' work end before its
+        /// screen counts as shown, a web view's page has loaded); meanwhile the shown windows are
+        /// laid out each second, as the device draws frames.
+        /// </summary>
+        private static void AwaitSettled(Func<string> state)
+        {
             var deadline = DateTime.UtcNow.AddSeconds(15);
             string seen = null;
-            for (var now = Current().ToString(); now != seen && DateTime.UtcNow < deadline; now = Current().ToString())
+            for (var now = Calls() + state(); (now != seen || Volatile.Read(ref _callsInFlight) > 0 || BackgroundWork() > 0 || !Android.OS.Looper.MainLooper.IsIdle) && DateTime.UtcNow < deadline; now = Calls() + state())
             {
                 LayOut();
                 seen = now;
                 Thread.Sleep(1000);
             }
-            return done;
+        }
+
+        /// <summary>The thread pool's work running or queued (the app's background work: replies, operations, page loads).</summary>
+        private static long BackgroundWork()
+        {
+            ThreadPool.GetMaxThreads(out var max, out _);
+            ThreadPool.GetAvailableThreads(out var available, out _);
+            return max - available + ThreadPool.PendingWorkItemCount;
+        }
+
+        /// <summary>The app's calls to servers started since the launch and those in flight, as .NET's HTTP stack counts them (http.client.active_requests).</summary>
+        private static int _callsStarted, _callsInFlight;
+
+        private static MeterListener _calls;
+
+        private static string Calls()
+        {
+            return Volatile.Read(ref _callsStarted) + " calls, " + Volatile.Read(ref _callsInFlight) + " in flight, ";
+        }
+
+        /// <summary>Counts the calls the app's HTTP clients make from now on (see _callsStarted).</summary>
+        private static void CountCalls()
+        {
+            _calls = new MeterListener
+            {
+                InstrumentPublished = (instrument, listener) =>
+                {
+                    if (instrument.Meter.Name == "System.Net.Http" && instrument.Name == "http.client.active_requests")
+                    {
+                        listener.EnableMeasurementEvents(instrument);
+                    }
+                },
+            };
+            _calls.SetMeasurementEventCallback<long>((instrument, change, tags, state) =>
+            {
+                if (change > 0)
+                {
+                    Interlocked.Increment(ref _callsStarted);
+                }
+                Interlocked.Add(ref _callsInFlight, (int)change);
+            });
+            _calls.Start();
         }
 
         /// <summary>
@@ -642,7 +695,7 @@ namespace AndroidHost
             return (fragments.OfType<DialogFragment>().FirstOrDefault(f => f.Dialog == dialog)?.GetType() ?? dialog.GetType()).Name;
         }
 
-        /// <summary>A view's shown texts as a user sees them: "text", a text field as name="text", a button as [text]; lists aside.</summary>
+        /// <summary>A view's shown texts as a user sees them: "text", a text field as name="text", a button as [text], a web view its page's text; lists aside.</summary>
         private static IEnumerable<string> Describe(View view)
         {
             if (view == null || view.Visibility != ViewStates.Visible || view is AdapterView || view is RecyclerView)
@@ -740,7 +793,7 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// A shown view by the name a user gives it: its layout id's name (a shown one first), else the text it shows
+        /// A shown view by the name a user gives it: its layout id's name, else the text it shows
         /// (one that takes clicks first: a dialog's button before its title of the same text),
         /// else the hint an empty text field shows, else its content description; looked for in the
         /// top dialog, then in the shown fragment, then in the screen around it (the activity and
@@ -772,8 +825,7 @@ namespace AndroidHost
                     return found;
                 }
             }
-            var id = IdOf(name);
-            return fragmentView == null && id != 0 && !_shownOnly ? shown.Activity?.FindViewById(id) : null;
+            return null;
         }
 
         private static int IdOf(string name)
@@ -786,7 +838,7 @@ namespace AndroidHost
         private static View FindIn(View root, string name)
         {
             var id = IdOf(name);
-            return (id != 0 ? FindInTree(root, v => v.Id == id, true) ?? (_shownOnly ? null : FindInTree(root, v => v.Id == id, false)) : null)
+            return (id != 0 ? FindInTree(root, v => v.Id == id, true) : null)
                 ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name && (v.Clickable || v.HasOnClickListeners), true)
                 ?? FindInTree(root, v => v is TextView text && text.Text?.Trim() == name, true)
                 ?? FindInTree(root, v => v is EditText field && string.IsNullOrEmpty(field.Text) && field.Hint == name, true)
@@ -829,10 +881,10 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Does the action and waits until the shown view models (the screen's and the top
-        /// dialog's) have been quiet and what is shown has stayed the same for a second (at most
-        /// 15); then tells what was done and each of their plain properties (text, flags, numbers,
-        /// stages) that the action changed, with its value before and after.
+        /// Does the action and waits until the app has settled (see AwaitSettled) and the shown
+        /// view models (the screen's and the top dialog's) have been quiet for that second; then
+        /// tells what was done and each of their plain properties (text, flags, numbers, stages)
+        /// that the action changed, with its value before and after.
         /// </summary>
         private static string Act(Action action, string done)
         {
@@ -846,14 +898,7 @@ namespace AndroidHost
             try
             {
                 Android.OS.Looper.MainLooper.Dispatch(action);
-                var deadline = DateTime.UtcNow.AddSeconds(15);
-                var seen = "";
-                for (var now = Volatile.Read(ref changes) + " " + Current(); now != seen && DateTime.UtcNow < deadline; now = Volatile.Read(ref changes) + " " + Current())
-                {
-                    LayOut();
-                    seen = now;
-                    Thread.Sleep(1000);
-                }
+                AwaitSettled(() => Volatile.Read(ref changes) + " " + Current());
             }
             finally
             {

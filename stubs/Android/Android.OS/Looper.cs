@@ -2,7 +2,8 @@
 // Plain: there is no separate UI thread, so posted work runs at once on the caller's thread, and
 // delayed work runs on a timer; while the host hands the main thread a user's input (Dispatch), a
 // fragment transaction committed meanwhile runs once the input has been handled, and work another
-// thread runs on the UI thread waits for that.
+// thread runs on the UI thread waits for that. A list's rows are made on the main thread only: a
+// change another thread reports waits for the host's next message (PostFromOtherThread).
 using System;
 using System.Threading;
 using Android.Runtime;
@@ -22,8 +23,9 @@ namespace Android.OS
 
         /// <summary>
         /// Not a Mono.Android member: the host hands a user's input to the main thread as one
-        /// message. Work the app posts to follow it (a fragment transaction's commit) runs once the
-        /// message has been handled, in order, as the device's main looper runs it.
+        /// message. Work other threads posted to the main thread runs before it; work the app posts
+        /// to follow it (a fragment transaction's commit) runs once the message has been handled, in
+        /// order, as the device's main looper runs it.
         /// </summary>
         public void Dispatch (Action message)
         {
@@ -34,9 +36,13 @@ namespace Android.OS
             lock (dispatching) {
                 messageQueue = new System.Collections.Generic.Queue<Action> ();
                 try {
-                    message ();
-                    while (messageQueue.Count > 0)
-                        messageQueue.Dequeue () ();
+                    lock (posted) {
+                        while (posted.Count > 0)
+                            messageQueue.Enqueue (posted.Dequeue ());
+                    }
+                    messageQueue.Enqueue (message);
+                    for (var work = Next (); work != null; work = Next ())
+                        work ();
                 } finally {
                     messageQueue = null;
                 }
@@ -44,6 +50,56 @@ namespace Android.OS
         }
 
         static readonly object dispatching = new object ();
+        static readonly System.Collections.Generic.Queue<Action> posted = new System.Collections.Generic.Queue<Action> ();
+
+        /// <summary>The next work of the message being dispatched: queued after it, else posted from another thread meanwhile.</summary>
+        static Action Next ()
+        {
+            if (messageQueue.Count > 0)
+                return messageQueue.Dequeue ();
+            lock (posted)
+                return posted.Count > 0 ? posted.Dequeue () : null;
+        }
+
+        /// <summary>
+        /// Posts the work to the main thread when this thread is not handling the host's message:
+        /// it runs with the next message (before it), as the device's main looper runs work other
+        /// threads post to it; true when posted, false on the main thread, which does the work itself.
+        /// </summary>
+        internal static bool PostFromOtherThread (Action work)
+        {
+            if (messageQueue != null)
+                return false;
+            lock (posted)
+                posted.Enqueue (work);
+            return true;
+        }
+
+        /// <summary>The due times of the delayed work not yet run (Handler.PostDelayed).</summary>
+        static readonly System.Collections.Generic.List<DateTime> delayed = new System.Collections.Generic.List<DateTime> ();
+
+        /// <summary>Notes delayed work due then (added false), or that it has run (true).</summary>
+        internal static void Delayed (DateTime due, bool ran)
+        {
+            lock (delayed) {
+                if (ran)
+                    delayed.Remove (due);
+                else
+                    delayed.Add (due);
+            }
+        }
+
+        /// <summary>
+        /// Not a Mono.Android member (a device's MessageQueue.isIdle): whether no work waits for the
+        /// main thread, neither posted nor delayed work that is due.
+        /// </summary>
+        public bool IsIdle {
+            get {
+                lock (posted)
+                    lock (delayed)
+                        return posted.Count == 0 && !delayed.Exists (due => due <= DateTime.UtcNow);
+            }
+        }
 
         /// <summary>
         /// Runs work another thread hands the main thread (Activity.RunOnUiThread): at once, but
@@ -126,10 +182,16 @@ namespace Android.OS
         {
             if (delayMillis <= 0)
                 return Post (action);
+            var due = DateTime.UtcNow.AddMilliseconds (delayMillis);
+            Looper.Delayed (due, false);
             Timer timer = null;
             timer = new Timer (_ => {
                 timer?.Dispose ();
-                action?.Invoke ();
+                try {
+                    action?.Invoke ();
+                } finally {
+                    Looper.Delayed (due, true);
+                }
             }, null, delayMillis, Timeout.Infinite);
             return true;
         }

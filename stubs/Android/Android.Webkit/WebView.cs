@@ -458,6 +458,9 @@ namespace Android.Webkit
             WebViewClient.OnPageFinished (this, url);
         }
 
+        /// <summary>The host's part (not Android's): the text of the shown page, as a user reads it; null while it shows none.</summary>
+        public string PageText => page?.Text;
+
         /// <summary>The host's part (not Android's): sets an input of the shown page's form, as a user typing into it does.</summary>
         public void TypeIntoPage (string input, string text)
         {
@@ -506,9 +509,6 @@ namespace Android.Webkit
             Navigate (url, post, null);
             return url;
         }
-
-        /// <summary>The host's part (not Android's): the text the shown page shows (its body's text, white space collapsed); null without a page.</summary>
-        public string PageText => page == null ? null : System.Text.RegularExpressions.Regex.Replace (HtmlAgilityPack.HtmlEntity.DeEntitize (page.Document.DocumentNode.SelectSingleNode ("//body")?.InnerText ?? ""), @"\s+", " ").Trim ();
 
         /// <summary>Runs the script in the shown page; its value (JSON, "null" for none) reaches the callback once the caller has returned.</summary>
         public void EvaluateJavascript (string script, IValueCallback resultCallback)

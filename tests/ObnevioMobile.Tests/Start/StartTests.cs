@@ -391,7 +391,8 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// A document made offline while signed in is listed under its repository's header (row 1) by
     /// the offline access of a start that cannot reach the server, and opens from there (job 2; the grouped list bound no listing and its header and row layouts
-    /// were missing, so it showed no rows).
+    /// were missing, so it showed no rows): the remembered sign-in's refusal dismissed, back on the
+    /// server's screen offers offline access, whose repository tab lists the copies.
     /// </summary>
     [Fact]
     public void OfflineAccessListsTheOfflineCopiesByRepositoryAndOpensOne()
@@ -403,7 +404,7 @@ namespace ObnevioMobile.Tests.Start
       var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@budget", "--click-item", "listView=UI_MAKE_OFFLINE", "--click", "UI_DEVICE"));
       Assert.Contains("I/Toast: MSG_DOCUMENT_OFFLINE_DONE", output);
       _server.Dispose();
-      (output, error) = Launch("--click", "accessbutton", "--click-item", "offline_group=budget");
+      (output, error) = Launch("--click", "UI_OK", "--back", "--click", "accessbutton", "--click", "Repo", "--click-item", "offline_group=budget");
       var tapped = output.IndexOf("Clicked row 1 of offline_group", StringComparison.Ordinal);
       Assert.True(tapped > 0, output);
       Assert.Matches("screen: titleEditText=\"budget\" .*\"Numbers\"", output.Substring(tapped));
@@ -655,6 +656,30 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// A step naming a view the app keeps hidden (the sign-in screen's back button, with nothing to
+    /// go back to) fails with its message after the wait, as a user can't tap it; it is not tapped.
+    /// </summary>
+    [Fact]
+    public void AStepNamingAHiddenViewFailsWithItsMessage()
+    {
+      var (output, error) = Launch(2, "--click", "back_button");
+      Assert.DoesNotContain("Clicked back_button", output);
+      Assert.Equal("No view back_button on the screen", error.Trim());
+    }
+
+    /// <summary>
+    /// The settings' third-party page (file:///android_asset/ThirdParty/copyrights.html) loads from
+    /// the app's assets and shows its text (job 41).
+    /// </summary>
+    [Fact]
+    public void TheThirdPartyPageShowsTheNoticesFromTheAppsAssets()
+    {
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click", "settings", "--click", "UI_THIRD_PARTY"));
+      Assert.Contains("fragment ThirdPartyView, view model ThirdPartyViewModel" + Environment.NewLine + "  screen: \"UI_THIRD_PARTY\" page \"Third-party software This app uses", output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
@@ -682,6 +707,12 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>Runs the start command with the options on the fresh data folder; its output and error once it has ended well.</summary>
     private (string Output, string Error) Launch(params string[] options)
     {
+      return Launch(0, options);
+    }
+
+    /// <summary>Runs the start command with the options on the fresh data folder; its output and error once it has ended with that exit code.</summary>
+    private (string Output, string Error) Launch(int exitCode, params string[] options)
+    {
       var start = new ProcessStartInfo("dotnet")
       {
         ArgumentList = { Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll") },
@@ -703,7 +734,7 @@ namespace ObnevioMobile.Tests.Start
         var error = process.StandardError.ReadToEndAsync();
         string output = process.StandardOutput.ReadToEnd();
         Assert.True(process.WaitForExit(120000));
-        Assert.Equal(0, process.ExitCode);
+        Assert.Equal(exitCode, process.ExitCode);
         return (output, error.Result);
       }
     }
