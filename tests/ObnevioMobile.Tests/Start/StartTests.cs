@@ -459,7 +459,7 @@ namespace ObnevioMobile.Tests.Start
       Assert.True(copy.Length == 1, output);
       Assert.Equal(1, new iTextSharp.text.pdf.PdfReader(copy[0]).NumberOfPages);
       _server.Dispose();
-      (output, error) = Launch("--click", "accessbutton", "--click-item", "offline_group=scan");
+      (output, error) = Launch("--click", "UI_OK", "--back", "--click", "accessbutton", "--click", "Repo", "--click-item", "offline_group=scan");
       var tapped = output.IndexOf("Clicked row 1 of offline_group", StringComparison.Ordinal);
       Assert.True(tapped > 0, output);
       Assert.Contains("fragment DocumentFragment, view model DocumentViewModel" + Environment.NewLine + "  screen: titleEditText=\"scan\"", output.Substring(tapped));
@@ -481,7 +481,7 @@ namespace ObnevioMobile.Tests.Start
       var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=UI_ALL_BP", "--back",
         "--long-click-item", "LayoutListing_ListView=Leave request", "--click-item", "listView=UI_MAKE_OFFLINE", "--click", "UI_DEVICE"));
       _environment["ANDROID_NETWORK"] = "none";
-      (output, error) = Launch("--click", "UI_OK", "--click", "accessbutton", "--click", "menu_toggle", "--click-item", "expandableListView=15",
+      (output, error) = Launch("--click", "UI_OK", "--back", "--click", "accessbutton", "--click", "menu_toggle", "--click-item", "expandableListView=15",
         "--click-item", "entryListView=Leave request", "--web-type", "Field1=Conference", "--web-type", "Field2=2", "--web-submit",
         "--click", "menu_toggle", "--click-item", "expandableListView=14", "--click", "UI_OK", "--click", "UI_OUTBOX");
       Assert.Contains("Submitted the page's form, which the page's script took", output);
