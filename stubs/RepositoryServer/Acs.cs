@@ -52,11 +52,9 @@ namespace RepositoryServer
                     return;
                 }
                 var root = "http://" + call.Request.Url.Authority + "/";
-                var endpoints = JsonConvert.SerializeObject(new { ACS = root + "ACS/", SignOut = root + "embedded/signout", Mobile = root + "Mobile/", LFS = new Dictionary<string, object>() });
+                var endpoints = JsonConvert.SerializeObject(new { ACS = root + "ACS/", SignOut = root + "embedded/signout", Mobile = root + "Mobile/" });
                 XNamespace saml = "urn:oasis:names:tc:SAML:2.0:assertion";
                 var assertion = new XElement(saml + "Assertion", new XAttribute("Version", "2.0"), new XAttribute("IssueInstant", DateTime.UtcNow.ToString("o")),
-                    new XElement(saml + "Issuer", root + "ACS/"),
-                    new XElement(saml + "Subject", new XElement(saml + "NameID", user.Name)),
                     new XElement(saml + "AttributeStatement",
                         Claim(saml, Claims + "globalid", user.Sid),
                         Claim(saml, Claims + "customerid", CustomerId.ToString()),

@@ -244,8 +244,6 @@ namespace Obnevio.Mobile.Droid.View.Dialog
 
         protected void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // A dialog of its own (the secure share dialog's, whose send action is in its action
-            // bar) has no alert dialog's OK button.
             if (e.PropertyName == nameof(ViewModel.OKEnabled) && AlertDialogView != null)
             {
                 AlertDialogView.GetButton((int)DialogButtonType.Positive).Enabled = ViewModel.OKEnabled;

@@ -270,7 +270,6 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                         .SelectMany(attribute => attribute.ChildNodes.Cast<XmlElement>(), (attribute, attributeValue) => attributeValue.InnerText) 
                         .Select(role => new { role, parts = role.Split(':') })
                         .Where(a => a.role.StartsWith("r-"))
-                        // A repository role reads "r-<role>:<repository>": the role follows "r-".
                         .Select(a => new { a.parts, repoRole = a.parts[0].Substring(2) })
                         .Select(a => new { a.repoRole, repository = a.parts[1] })
                         .Where(a => a.repoRole == "CreateSession")

@@ -487,8 +487,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 		}
 
 		/// <summary>
-		/// Get the user's display name on forms; null while the forms server has no settings (the
-		/// cloud's forms after a cloud sign-in).
+		/// Get the user's display name on forms.
 		/// </summary>
 		public string FormUsername
 		{

@@ -203,7 +203,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
         /// </summary>
         public FileEntity CreateDocumentFile(int parentId, string name, Edoc edoc)
         {
-            if (edoc == null || string.IsNullOrEmpty(edoc.LocalLocation) || !Mvx.IoCProvider.Resolve<IMvxFileStore>().Exists(edoc.LocalLocation) || !IsFileDirectory(parentId))
+            var fileStore = Mvx.IoCProvider.Resolve<IMvxFileStore>();
+            if (edoc == null || string.IsNullOrEmpty(edoc.LocalLocation) || !fileStore.Exists(edoc.LocalLocation) || !IsFileDirectory(parentId))
             {
                 return null;
             }
@@ -214,7 +215,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
             entity.Extension = extension;
 
             string path = Path.Combine(DocumentFolderFullPath, entity.Id + (string.IsNullOrEmpty(extension) ? string.Empty : "." + extension));
-            System.IO.File.Copy(Mvx.IoCProvider.Resolve<IMvxFileStore>().NativePath(edoc.LocalLocation), path, true);
+            System.IO.File.Copy(fileStore.NativePath(edoc.LocalLocation), path, true);
 
             _fileRepository.SaveEntity(entity);
             _documentRepository.SaveEntity(new DocumentEntity
