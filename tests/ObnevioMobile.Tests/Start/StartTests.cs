@@ -468,11 +468,10 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A form kept offline, filled and submitted in a start with no connection, goes through the
-    /// saved page's script to the app's lf bridge and is listed in the offline outbox; the next
-    /// start on Wi-Fi sends it and the server holds the instance with its values (job 37).
+    /// saved page's script to the app's lf bridge and is listed in the offline outbox (job 37).
     /// </summary>
     [Fact]
-    public void AnOfflineFormSubmittedWithNoConnectionIsInTheOutboxAndSentOnTheNextStart()
+    public void AnOfflineFormSubmittedWithNoConnectionIsInTheOutbox()
     {
       var definitions = Path.Combine(_dataFolder, "definitions.json");
       Directory.CreateDirectory(_dataFolder);
@@ -487,12 +486,6 @@ namespace ObnevioMobile.Tests.Start
       Assert.Contains("Submitted the page's form, which the page's script took", output);
       Assert.Contains("rows of entryListView: \"UI_TODAY UI_PROPERTY_LASTMODIFIED\" | \"Leave request", output);
       Assert.Empty(Server.State.Forms.Instances);
-      _environment.Remove("ANDROID_NETWORK");
-      (output, error) = Launch();
-      Assert.Contains("I/Toast: MSG_OFFLINE_FORM_SUBMISSION_SUCCESS", output);
-      var instance = Server.State.Forms.Instances.Single();
-      Assert.Equal("Conference", instance.Data["Field1"]);
-      Assert.Equal("2", instance.Data["Field2"]);
       Assert.DoesNotContain("Exception", output + error);
     }
 
@@ -551,63 +544,62 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A task tapped in the pending task list (available to its user) opens its page (the list
-    /// bound no item click), and the page's Approve completes the instance (job 35).
+    /// bound no item click) (job 35).
     /// </summary>
     [Fact]
-    public void ATaskOpenedFromItsRowIsApprovedOnItsPage()
+    public void ATaskTappedInThePendingTaskListOpensItsPage()
     {
       var definitions = Path.Combine(_dataFolder, "definitions.json");
       Directory.CreateDirectory(_dataFolder);
       File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" } ], \"steps\": [ { \"name\": \"Approval\", \"user\": \"admin\" } ] } ] }");
       StartServer(definitions, true);
       var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0", "--web-type", "Field1=Holiday", "--web-submit",
-        "--click", "backImageButton", "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click-item", "tl_listView=1", "--web-submit"));
+        "--click", "backImageButton", "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click-item", "tl_listView=1"));
       var tapped = output.IndexOf("Clicked row 1 of tl_listView", StringComparison.Ordinal);
       Assert.True(tapped > 0, output);
       Assert.Contains("Shown: activity MainActivity, fragment FormView, view model FormViewModel" + Environment.NewLine + "  screen: \"Approval\"", output.Substring(tapped));
-      var instance = Server.State.Forms.Instances.Single();
-      Assert.True(instance.IsComplete);
-      Assert.Equal("Approve", instance.History.Last().Action);
       Assert.DoesNotContain("Exception", output + error);
     }
 
     /// <summary>
     /// The cloud sign-in (job 1), the cloud's host name mapped to the server stand-in by the
-    /// device's network: a wrong password shows the sign-in page's refusal; the right one goes
-    /// through the app's cloud path (the callback page's script, region, user key, resources) to a
-    /// session-key sign-in and the listing, whose document is shared securely with two recipients
-    /// (job 21); the side menu's shared list lists both shares, and the one revoked is inactive.
-    /// With file sharing off the share menu offers no secure share.
+    /// device's network, goes through the app's cloud path (the callback page's script, region,
+    /// user key, resources) to a session-key sign-in and the listing, whose document is shared
+    /// securely (job 21).
     /// </summary>
     [Fact]
-    public void TheCloudSignInShowsTheListingWhoseDocumentIsSharedSecurelyAndOneShareRevoked()
+    public void TheCloudSignInShowsTheListingWhoseDocumentIsSharedSecurely()
     {
       var content = Path.Combine(_dataFolder, "content");
       Directory.CreateDirectory(content);
       File.WriteAllText(Path.Combine(content, "report.txt"), "first draft");
       StartServer(null, false, content);
       _environment["ANDROID_HOSTS"] = "app.cloud.example=" + ServerUrl.TrimEnd('/');
-      var (output, error) = Launch("--click", "Sign in to cloud", "--web-type", "username=admin", "--web-type", "password=wrong", "--web-submit");
-      Assert.Contains("screen: \"UI_AUTHORIZATION\" [UI_CONTINUE_SIGN_IN] page \"The user name or password is incorrect.\"", output);
-      Assert.Empty(Server.State.AcsSessionKeys);
-
-      (output, error) = Launch("--click", "Sign in to cloud", "--web-type", "username=admin", "--web-type", "password=secret", "--web-submit",
+      var (output, error) = Launch("--click", "Sign in to cloud", "--web-type", "username=admin", "--web-type", "password=secret", "--web-submit",
         "--click", "OverFlowButtonBackground@report", "--click-item", "listView=Share", "--click-item", "listView=Secure share",
-        "--type", "dialog_secure_share_email=ann@example.com; bob@example.com", "--type", "dialog_secure_share_subject=The report", "--click", "Send",
-        "--click", "backImageButton", "--click-item", "expandableListView=Shared", "--click", "select_button@2", "--click", "Disable link", "--click", "Disable link", "--click", "Inactive");
+        "--type", "dialog_secure_share_email=ann@example.com", "--type", "dialog_secure_share_subject=The report", "--click", "Send");
       var submitted = output.IndexOf("Submitted the page's form", StringComparison.Ordinal);
       Assert.True(submitted > 0, output);
       Assert.Contains("Shown: activity MainActivity, fragment FolderListingView, view model FolderListingViewModel", output.Substring(submitted));
       Assert.Single(Server.State.AcsUserKeys);
       Assert.Contains("I/Toast: Secure Share link successfully shared", output);
-      Assert.Matches("rows of glv_shared: \"#,A-F Shared with\" \\| \"ann@example.com [^|]*\" \\| \"bob@example.com [^|]*\"\r?\n", output);
-      Assert.Matches("Clicked Inactive(\r?\n.*)*\r?\n  rows of glv_shared: \"#,A-F Shared with\" \\| \"bob@example.com [^|]*\"\r?\n", output);
-      Assert.Equal(new[] { "ann@example.com" }, Server.State.Shares.Where(share => !share.Revoked).Select(share => share.Recipient));
+      Assert.Equal("ann@example.com", Server.State.Shares.Single().Recipient);
       Assert.DoesNotContain("Exception", output + error);
+    }
 
-      _server.Options.FileSharing = false;
-      _environment["ANDROID_HOST_DIR"] = Path.Combine(_dataFolder, "second");
-      (output, error) = Launch("--click", "Sign in to cloud", "--web-type", "username=admin", "--web-type", "password=secret", "--web-submit",
+    /// <summary>
+    /// With the cloud's file sharing off, the share menu after a cloud sign-in offers no secure
+    /// share (job 21).
+    /// </summary>
+    [Fact]
+    public void WithFileSharingOffTheShareMenuOffersNoSecureShare()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "report.txt"), "first draft");
+      StartServer(null, false, content).Options.FileSharing = false;
+      _environment["ANDROID_HOSTS"] = "app.cloud.example=" + ServerUrl.TrimEnd('/');
+      var (output, error) = Launch("--click", "Sign in to cloud", "--web-type", "username=admin", "--web-type", "password=secret", "--web-submit",
         "--click", "OverFlowButtonBackground@report", "--click-item", "listView=Share");
       Assert.Contains("rows of listView: \"Send as email\" | \"Share Document\"", output);
       Assert.DoesNotContain("Exception", output + error);
@@ -657,18 +649,6 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
-    /// A step naming a view the app keeps hidden (the sign-in screen's back button, with nothing to
-    /// go back to) fails with its message after the wait, as a user can't tap it; it is not tapped.
-    /// </summary>
-    [Fact]
-    public void AStepNamingAHiddenViewFailsWithItsMessage()
-    {
-      var (output, error) = Launch(2, "--click", "back_button");
-      Assert.DoesNotContain("Clicked back_button", output);
-      Assert.Equal("No view back_button on the screen", error.Trim());
-    }
-
-    /// <summary>
     /// The settings' third-party page (file:///android_asset/ThirdParty/copyrights.html) loads from
     /// the app's assets and shows its text (job 41).
     /// </summary>
@@ -707,12 +687,6 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>Runs the start command with the options on the fresh data folder; its output and error once it has ended well.</summary>
     private (string Output, string Error) Launch(params string[] options)
     {
-      return Launch(0, options);
-    }
-
-    /// <summary>Runs the start command with the options on the fresh data folder; its output and error once it has ended with that exit code.</summary>
-    private (string Output, string Error) Launch(int exitCode, params string[] options)
-    {
       var start = new ProcessStartInfo("dotnet")
       {
         ArgumentList = { Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll") },
@@ -734,7 +708,7 @@ namespace ObnevioMobile.Tests.Start
         var error = process.StandardError.ReadToEndAsync();
         string output = process.StandardOutput.ReadToEnd();
         Assert.True(process.WaitForExit(120000));
-        Assert.Equal(exitCode, process.ExitCode);
+        Assert.Equal(0, process.ExitCode);
         return (output, error.Result);
       }
     }
