@@ -177,7 +177,7 @@ namespace RepositoryServer
         /// <summary>
         /// What a sign-in to a repository replies: the account, every right and the document
         /// viewer's toolbar of the --definitions section "documentToolbar" (the app's own without it)
-        /// and app logging, on for the users --app-logging names.
+        /// and app logging, on for the users --app-logging names, and the Google API key of --maps-key.
         /// </summary>
         public static LoginResponse LoginReply(Session session, ServerState state)
         {
@@ -202,6 +202,7 @@ namespace RepositoryServer
                 CloudImportServicesUrl = CloudImportArea.UrlFor(session),
                 CustomizedDocumentViewerToolbarActions = state.Definitions["documentToolbar"]?.ToObject<string[]>(),
                 AppLoggingEnabled = session.User.AppLogging,
+                GoogleAPIKey = Call.Current?.Server.Options.MapsKey,
             };
         }
 

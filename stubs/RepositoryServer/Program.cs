@@ -3,7 +3,7 @@
 // state, answering the calls the app's jobs send and doing their work on that state.
 //
 //   dotnet run --project stubs/RepositoryServer -- --port 8080 --user NAME:PASSWORD [--user …]
-//       --repository NAME [--repository …] [--content DIR] [--definitions FILE] [--forms] [--forms-version V] [--app-logging USER]
+//       --repository NAME [--repository …] [--content DIR] [--definitions FILE] [--forms] [--forms-version V] [--app-logging USER] [--maps-key KEY]
 using System;
 using System.Threading;
 
@@ -21,7 +21,7 @@ namespace RepositoryServer
             catch (ArgumentException e)
             {
                 Console.Error.WriteLine(e.Message);
-                Console.Error.WriteLine("usage: --port N --user NAME:PASSWORD [--user …] --repository NAME [--repository …] [--content DIR] [--definitions FILE] [--forms] [--forms-version V] [--app-logging USER]");
+                Console.Error.WriteLine("usage: --port N --user NAME:PASSWORD [--user …] --repository NAME [--repository …] [--content DIR] [--definitions FILE] [--forms] [--forms-version V] [--app-logging USER] [--maps-key KEY]");
                 return 2;
             }
             using (var server = new Server(options, Console.Out))

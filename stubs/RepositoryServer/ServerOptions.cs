@@ -25,6 +25,8 @@ namespace RepositoryServer
         public HashSet<string> AppLogging { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         /// <summary>Whether the cloud's file-sharing feature flag is on (--file-sharing on|off); on without it.</summary>
         public bool FileSharing { get; set; } = true;
+        /// <summary>The Google API key the sign-in gives the app (--maps-key), which the geocoding stand-in takes; null for none.</summary>
+        public string MapsKey { get; set; }
 
         public static ServerOptions Parse(string[] args)
         {
@@ -65,6 +67,9 @@ namespace RepositoryServer
                         break;
                     case "--file-sharing":
                         options.FileSharing = value == "on" || (value == "off" ? false : throw new ArgumentException("--file-sharing takes on or off"));
+                        break;
+                    case "--maps-key":
+                        options.MapsKey = value;
                         break;
                     default:
                         throw new ArgumentException("unknown option " + args[i]);
