@@ -680,6 +680,32 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// With the maps key in the sign-in reply and the Google web services' host on the server
+    /// stand-in, an address typed on a document's geotag screen and searched finds the place of
+    /// the definitions holding it; saved, the entry keeps its point and address (job 17).
+    /// </summary>
+    [Fact]
+    public void AnAddressFoundByTheGeotagScreensSearchIsSavedAsTheEntrysPoint()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "report.txt"), "report");
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"places\": [ { \"name\": \"Portland City Hall\", \"address\": [ \"1221 SW 4th Ave\", \"Portland, OR 97204\" ], \"latitude\": 45.5152, \"longitude\": -122.6784 },"
+        + " { \"name\": \"Beaverton City Hall\", \"address\": [ \"12725 SW Millikan Way\", \"Beaverton, OR 97005\" ], \"latitude\": 45.4871, \"longitude\": -122.8037 } ] }");
+      StartServer(definitions, false, content).Options.MapsKey = "key1";
+      _environment["ANDROID_HOSTS"] = "maps.googleapis.com=" + ServerUrl;
+      _environment["ANDROID_LOCATION"] = "45.52,-122.68";
+      var (output, error) = Launch(SignInOptions("--click", "report", "--click", "more_button", "--click", "UI_LOCATION", "--type", "search_text=Millikan", "--action", "search_text", "--click", "savebutton"));
+      Assert.Contains("AddressViewModel.Address: null -> \"12725 SW Millikan Way, Beaverton, OR 97005\"", output);
+      Assert.Contains("I/Toast: UI_LOCATION_SAVE_SUCCESS", output);
+      var entry = Server.State.Repositories[0].Children(1).Single(e => e.Name == "report");
+      Assert.Equal((45.4871, -122.8037), (entry.GeoPoint.Latitude, entry.GeoPoint.Longitude));
+      Assert.Equal("12725 SW Millikan Way, Beaverton, OR 97005", entry.GeometryText);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
