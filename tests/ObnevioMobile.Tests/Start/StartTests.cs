@@ -680,6 +680,30 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// The thumbnail of page 2 of a two-page document moves the pager there, which makes it the
+    /// document's current page ("2 / 2"), so Rotate turns page 2 on the server (jobs 10, 12).
+    /// </summary>
+    [Fact]
+    public void TheThumbnailTappedMakesItsPageTheCurrentOneWhichRotateTurns()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      using (var bitmap = new SkiaSharp.SKBitmap(400, 500))
+      {
+        bitmap.Erase(SkiaSharp.SKColors.White);
+        using (var data = bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
+          File.WriteAllBytes(Path.Combine(content, "scan.png"), data.ToArray());
+      }
+      StartServer(null, false, content);
+      var pages = Server.State.Repository("Repo1").Entries.Values.Single(e => e.Name == "scan").Pages;
+      pages.Add(new RepositoryServer.Page { Image = pages[0].Image, ImageType = pages[0].ImageType, Width = 400, Height = 500 });
+      var (output, error) = Launch(SignInOptions("--click-item", "LayoutListing_MvxExpandableListView=scan", "--click", "1 / 2", "--click-item", "thumbnailGridView=1", "--click", "more_button", "--click-item", "listView=UI_EDIT_LF_IMAGE", "--click", "Rotate"));
+      Assert.Contains("DocumentViewModel.CurrentPageString: \"1 / 2\" -> \"2 / 2\"", output);
+      Assert.Equal(new[] { 0, 90 }, pages.Select(p => p.Rotation));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 

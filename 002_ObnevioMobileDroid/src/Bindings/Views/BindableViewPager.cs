@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Windows.Input;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;
@@ -32,6 +33,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                 ItemTemplateId = MvxAttributeHelpers.ReadListItemTemplateId(context, attrs)
             };
             Adapter = adapter;
+            PageSelected += (sender, e) => PageChanged?.Execute(ItemsSource.ElementAt(e.Position));
         }
 
         protected BindableViewPager(IntPtr javaReference, JniHandleOwnership transfer)
@@ -43,6 +45,11 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
         /// While false, touches do not move between pages; SetCurrentItem still does.
         /// </summary>
         public bool EnableSwipe { get; set; } = true;
+
+        /// <summary>
+        /// Run with the item of the page the pager moves to.
+        /// </summary>
+        public ICommand PageChanged { get; set; }
 
         [MvxSetToNullAfterBinding]
         public IEnumerable ItemsSource
