@@ -181,6 +181,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             }
             else
             {
+                template.Text = string.Empty;
                 colorStripWidget.Visibility = ViewStates.Gone;
             }
 
