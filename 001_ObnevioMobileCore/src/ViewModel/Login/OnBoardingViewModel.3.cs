@@ -279,6 +279,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
             
             RepoUsername = string.Empty;
             RepoPassword = string.Empty;
+            Password = string.Empty;
             RememberMe = false;
             ShouldAutoLogin = false;
             LoginWithBiometrics = false;
