@@ -680,6 +680,27 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// A process already kept offline at sign-in (autoOffline), made offline again from its row's
+    /// long press: the forced refresh drops the kept copy before it downloads the page again, so
+    /// the download finishes and the progress dialog closes (job 37).
+    /// </summary>
+    [Fact]
+    public void AFormKeptOfflineAtSignInIsMadeOfflineAgainFromItsLongPress()
+    {
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      Directory.CreateDirectory(_dataFolder);
+      File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"autoOffline\": true, \"fields\": [ { \"name\": \"Days\", \"type\": \"number\" } ] } ] }");
+      StartServer(definitions, true, null, "10.2");
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=UI_ALL_BP", "--back",
+        "--long-click-item", "LayoutListing_ListView=Leave request", "--click-item", "listView=UI_MAKE_OFFLINE", "--click", "UI_DEVICE"));
+      var made = output.IndexOf("Clicked row 0 of listView", StringComparison.Ordinal);
+      Assert.True(made > 0 && output.IndexOf("Form Leave request 1 async download success", StringComparison.Ordinal) < made, output);
+      Assert.Contains("I/Toast: MSG_FORM_OFFLINE_DONE", output.Substring(made));
+      Assert.EndsWith("Shown: activity MainActivity, fragment FormListingView, view model FormListingViewModel" + Environment.NewLine + "  screen: \"UI_ALL_BP\"" + Environment.NewLine + "  rows of LayoutListing_ListView: \"Leave request\"", output.TrimEnd());
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 

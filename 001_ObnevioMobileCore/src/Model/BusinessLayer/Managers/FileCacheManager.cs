@@ -276,7 +276,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
         {
             if (forceRefresh || forceDownload || !preferCache)
             {
-                RemoveFile(request, false);
+                RemoveFile(request, false).ContinueWith(t => RequestFile(request, success, error, progress, runAsync));
+                return;
             }
             if (runAsync)
                 RunAsyncWithLock(() => { DoRequestFile(request, success, error, progress); });
@@ -362,9 +363,9 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
             });
         }
 
-        public void RemoveFile(FileCacheRequest request, bool includeParentFolder = true)
+        public Task RemoveFile(FileCacheRequest request, bool includeParentFolder = true)
         {
-            RunAsyncWithLock(() =>
+            return RunAsyncWithLock(() =>
             {
                 DoCancelRequest(request);
 

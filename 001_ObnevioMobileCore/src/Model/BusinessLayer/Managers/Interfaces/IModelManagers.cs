@@ -115,7 +115,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces
         /// <summary>
         /// By default the parent folder goes too; pass false when other files share that folder.
         /// </summary>
-        void RemoveFile(FileCacheRequest request, bool includeParentFolder = true);
+        System.Threading.Tasks.Task RemoveFile(FileCacheRequest request, bool includeParentFolder = true);
 
         void RemoveFileAtLocation(string location, bool includeParentFolder = true);
 
