@@ -14,9 +14,7 @@ namespace RepositoryServer
             server.Mobile("Listing.ashx/GetEntryInfo", call =>
             {
                 var repository = call.Session.Repository;
-                var rows = call.Arg<List<int>>("entryIds", new List<int>())
-                    .Where(id => repository.Entries.TryGetValue(id, out var e) && !e.IsDeleted)
-                    .Select(id => repository.Entries[id].ToRow()).ToList();
+                var rows = call.Arg<List<int>>("entryIds", new List<int>()).Select(id => repository.Get(id).ToRow()).ToList();
                 return new GetListingPageResponse { Total = rows.Count, Rows = rows };
             });
             server.Mobile("Listing.ashx/GetFolderListingPage", call =>
