@@ -660,6 +660,10 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             {
                 RemoveViewInLayout(_textScrollView);
             }
+            if (_textViewWithPreviewMessageView != null)
+            {
+                RemoveViewInLayout(_textViewWithPreviewMessageView);
+            }
             if (_imageView != null)
             {
                 RemoveViewInLayout(_imageView);
