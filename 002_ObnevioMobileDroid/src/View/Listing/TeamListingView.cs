@@ -48,6 +48,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             // Detached in OnDestroy; attaching here once per activity creation keeps one
             // subscription per view.
             this.ViewModel.ListingUpdated += this.OnViewModelListingUpdated;
+            this.OnViewModelListingUpdated(this, EventArgs.Empty);
         }
 
         private void OnViewModelListingUpdated(object sender, EventArgs e)
