@@ -680,6 +680,24 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// An electronic text document's screen keeps one text preview however often it is laid out:
+    /// after the view switch is opened and closed twice, the UI_EDOC_PREVIEW text shows once (the
+    /// edoc view added another preview on each layout pass; job 10).
+    /// </summary>
+    [Fact]
+    public void ATextDocumentsPreviewShowsOnceAfterFurtherSteps()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "memo.txt"), "Quarterly budget notes");
+      StartServer(null, false, content);
+      var (output, error) = Launch(SignInOptions("--click-item", "LayoutListing_MvxExpandableListView=memo", "--click", "UI_SWITCH_VIEW", "--back", "--click", "UI_SWITCH_VIEW", "--back"));
+      var last = output.Substring(output.LastIndexOf("Pressed back", StringComparison.Ordinal));
+      Assert.Contains("screen: titleEditText=\"memo\" [UI_SWITCH_VIEW] \"UI_EDOC_PREVIEW\" \"Quarterly budget notes\" \"UI_DOC_NO_PAGES\"", last);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
