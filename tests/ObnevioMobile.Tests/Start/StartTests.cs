@@ -720,6 +720,20 @@ namespace ObnevioMobile.Tests.Start
       Assert.True(made > 0 && output.IndexOf("Form Leave request 1 async download success", StringComparison.Ordinal) < made, output);
       Assert.Contains("I/Toast: MSG_FORM_OFFLINE_DONE", output.Substring(made));
       Assert.EndsWith("Shown: activity MainActivity, fragment FormListingView, view model FormListingViewModel" + Environment.NewLine + "  screen: \"UI_ALL_BP\"" + Environment.NewLine + "  rows of LayoutListing_ListView: \"Leave request\"", output.TrimEnd());
+    /// An electronic text document's screen keeps one text preview however often it is laid out:
+    /// after the view switch is opened and closed twice, the UI_EDOC_PREVIEW text shows once (the
+    /// edoc view added another preview on each layout pass; job 10).
+    /// </summary>
+    [Fact]
+    public void ATextDocumentsPreviewShowsOnceAfterFurtherSteps()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "memo.txt"), "Quarterly budget notes");
+      StartServer(null, false, content);
+      var (output, error) = Launch(SignInOptions("--click-item", "LayoutListing_MvxExpandableListView=memo", "--click", "UI_SWITCH_VIEW", "--back", "--click", "UI_SWITCH_VIEW", "--back"));
+      var last = output.Substring(output.LastIndexOf("Pressed back", StringComparison.Ordinal));
+      Assert.Contains("screen: titleEditText=\"memo\" [UI_SWITCH_VIEW] \"UI_EDOC_PREVIEW\" \"Quarterly budget notes\" \"UI_DOC_NO_PAGES\"", last);
       Assert.DoesNotContain("Exception", output + error);
     }
 
