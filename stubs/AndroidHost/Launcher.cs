@@ -202,6 +202,13 @@ namespace AndroidHost
             return (list, position);
         }
 
+        /// <summary>Scrolls the shown list of that name to its end, as a finger does.</summary>
+        public static string Scroll(string listName)
+        {
+            var list = Awaited(() => FindView(listName) as AbsListView ?? ShownLists().OfType<AbsListView>().FirstOrDefault(l => ListName(l) == listName) ?? throw new ArgumentException("No list " + listName + " on the screen"));
+            return Act(list.ScrollToEnd, "Scrolled " + listName + " to its end");
+        }
+
         /// <summary>
         /// Long-presses a row of the shown list of that name, as a user would: a row that takes
         /// long clicks itself gets the long click (a recycler view's rows), else the list's item

@@ -4,6 +4,7 @@
 // else the text it shows, else its content description, in the order given: `--type <view>=<text>`
 // sets a text field's text, `--click <view>` clicks a view, `--click-item <list>=<position or
 // text>` taps a list's row, `--long-click-item <list>=<position or text>` long-presses it,
+// `--scroll <list>` scrolls a list to its end as a finger does,
 // `--back` presses the back key, `--action <view>` presses the
 // keyboard's action key (the field's search, go, done …) in a text field,
 // `--widget <data>` taps the app's launcher shortcut of that data (add_camera, …),
@@ -54,6 +55,9 @@ namespace AndroidHost
                         case "--click-item":
                             var at = value.IndexOf('=');
                             Console.WriteLine(at < 0 ? throw new ArgumentException("--click-item needs <list>=<position or text>") : Launcher.ClickItem(value.Substring(0, at), value.Substring(at + 1)));
+                            break;
+                        case "--scroll":
+                            Console.WriteLine(Launcher.Scroll(value));
                             break;
                         case "--long-click-item":
                             var row = value.IndexOf('=');

@@ -3,7 +3,8 @@
 // a change, the list asks it for the views of its rows (every row, at most a screen-full of 50; a
 // spinner its selected row) and keeps them as its children, between a list's headers and footers;
 // a row view is recycled for the same position when its view type is the same; a list measures and
-// lays its rows out one under another. Nothing scrolls.
+// lays its rows out one under another. A list's rows all show, so a scroll (ScrollToEnd, a
+// finger's) moves none: its listeners hear it start and stop.
 // PerformItemClick and PerformItemLongClick raise the item events. The rows are made at once on the
 // main thread (the host's message), else with its next message, as a device makes them in its
 // layout pass; an adapter failing then is logged, not thrown.
@@ -380,7 +381,23 @@ namespace Android.Widget
         public void InvalidateViews () { }
         public event EventHandler<ScrollEventArgs> Scroll;
         public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
-        public void SetOnScrollListener (IOnScrollListener l) { }
+        IOnScrollListener scrollListener;
+        public void SetOnScrollListener (IOnScrollListener l) => scrollListener = l;
+
+        /// <summary>Scrolls to the list's end as a finger does: the scroll starts (touch), moves and stops (idle).</summary>
+        public void ScrollToEnd ()
+        {
+            ScrollStateTo (ScrollState.TouchScroll);
+            Scroll?.Invoke (this, new ScrollEventArgs (this, FirstVisiblePosition, ChildCount, Count));
+            scrollListener?.OnScroll (this, FirstVisiblePosition, ChildCount, Count);
+            ScrollStateTo (ScrollState.Idle);
+        }
+
+        void ScrollStateTo (ScrollState state)
+        {
+            ScrollStateChanged?.Invoke (this, new ScrollStateChangedEventArgs (this, state));
+            scrollListener?.OnScrollStateChanged (this, state);
+        }
 
         [Register ("android/widget/AbsListView$OnScrollListener", "", "Android.Widget.AbsListView/IOnScrollListenerInvoker")]
         public interface IOnScrollListener : IJavaObject
