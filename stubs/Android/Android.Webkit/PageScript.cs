@@ -1,6 +1,6 @@
 // Stands in for the script engine and the DOM of Android's web view, handed on to Jint: the page's
 // own scripts run in an engine of the page when it loads, with `window` (the global object),
-// `document` over the page's HTML as WebPage holds it (elements by id, name, tag and simple
+// `document` over the page's HTML as WebPage holds it (elements by id, name, tag, class and simple
 // selectors, their attributes, value, checked, textContent, innerHTML and outerHTML, the forms and
 // their controls, event listeners), `location` and `console`; each script bridge the app added
 // (AddJavascriptInterface) is a global whose [Export]/[JavascriptInterface] methods call the
@@ -227,6 +227,7 @@ namespace Android.Webkit
         public void RemoveAttribute (string name) => Node.Attributes.Remove (name);
 
         public List<PageElement> GetElementsByTagName (string tag) => script.Elements (Node.Descendants ().Where (n => n.NodeType == HtmlNodeType.Element && (tag == "*" || n.Name.Equals (tag, StringComparison.OrdinalIgnoreCase))));
+        public List<PageElement> GetElementsByClassName (string names) => QuerySelectorAll (string.Concat (names.Split (' ', StringSplitOptions.RemoveEmptyEntries).Select (name => "." + name)));
         public List<PageElement> QuerySelectorAll (string selectors) => script.Elements (Node.Descendants ().Where (n => n.NodeType == HtmlNodeType.Element && Matches (n, selectors)));
         public PageElement QuerySelector (string selectors) => QuerySelectorAll (selectors).FirstOrDefault ();
 
