@@ -1,7 +1,7 @@
 // Stands in for the script engine and the DOM of Android's web view, handed on to Jint: the page's
 // own scripts run in an engine of the page when it loads, with `window` (the global object),
-// `document` over the page's HTML as WebPage holds it (elements by id, name, tag, class and simple
-// selectors, their attributes, value, checked, textContent, innerHTML and outerHTML, the forms and
+// `document` over the page's HTML as WebPage holds it (elements by id, tag, class and simple
+// selectors, their attributes, value, checked, textContent and innerHTML, the forms and
 // their controls, event listeners), `location` and `console`; each script bridge the app added
 // (AddJavascriptInterface) is a global whose [Export]/[JavascriptInterface] methods call the
 // object's. An error in a script goes to the console (the chrome client), as a device logs it.
@@ -31,7 +31,7 @@ namespace Android.Webkit
         {
             this.view = view;
             Page = page;
-            engine.Execute ("var window = this, self = this;");
+            engine.Execute ("var window = this;");
             engine.SetValue ("document", Element (page.Document.DocumentNode));
             engine.SetValue ("location", new PageLocation (page.Url));
             engine.SetValue ("console", new PageConsole (this));
@@ -173,7 +173,7 @@ namespace Android.Webkit
 
         public string TagName => Node.Name.ToUpperInvariant ();
         public string NodeName => TagName;
-        public string Id { get => GetAttribute ("id") ?? ""; set => SetAttribute ("id", value); }
+        public string Id => GetAttribute ("id") ?? "";
         public string Name => GetAttribute ("name") ?? "";
         public string ClassName => GetAttribute ("class") ?? "";
         public bool Checked { get => HasAttribute ("checked"); set { if (value) SetAttribute ("checked", "checked"); else RemoveAttribute ("checked"); } }
@@ -181,7 +181,6 @@ namespace Android.Webkit
         public bool Required => HasAttribute ("required");
         public string TextContent { get => HtmlEntity.DeEntitize (Node.InnerText); set => Node.InnerHtml = HtmlDocument.HtmlEncode (value); }
         public string InnerHTML { get => Node.InnerHtml; set => Node.InnerHtml = value; }
-        public string OuterHTML => Node.OuterHtml;
         public PageElement ParentNode => script.Element (Node.ParentNode);
 
         public string Type => Node.Name == "select" ? (HasAttribute ("multiple") ? "select-multiple" : "select-one")
@@ -292,14 +291,8 @@ namespace Android.Webkit
     {
         internal PageDocument (PageScript script, HtmlNode node) : base (script, node) { }
 
-        public string ReadyState => "complete";
-        public string Title => script.Page.Title;
-        public string URL => script.Page.Url;
-        public PageElement DocumentElement => script.Element (Node.Descendants ("html").FirstOrDefault ());
-        public PageElement Body => script.Element (Node.Descendants ("body").FirstOrDefault ());
         public List<PageElement> Forms => GetElementsByTagName ("form");
         public PageElement GetElementById (string id) => script.Element (Node.Descendants ().FirstOrDefault (n => n.NodeType == HtmlNodeType.Element && n.Id == id));
-        public List<PageElement> GetElementsByName (string name) => script.Elements (Node.Descendants ().Where (n => n.NodeType == HtmlNodeType.Element && n.GetAttributeValue ("name", null) == name));
     }
 
     /// <summary>An event handed to the listeners: its type, target, submitter (a submit's button) and whether a listener cancelled it.</summary>
@@ -334,9 +327,7 @@ namespace Android.Webkit
         public string Href { get; }
         public string Protocol => uri == null ? "" : uri.Scheme + ":";
         public string Host => uri == null || uri.IsFile ? "" : uri.Authority;
-        public string Hostname => uri == null || uri.IsFile ? "" : uri.Host;
         public string Pathname => uri?.AbsolutePath ?? "";
-        public string Search => uri == null || uri.Query == "" ? "" : uri.Query;
         public override string ToString () => Href;
     }
 
@@ -348,6 +339,5 @@ namespace Android.Webkit
         internal PageConsole (PageScript script) => this.script = script;
 
         public void Log (params object[] values) => script.Log (string.Join (" ", values), ConsoleMessage.MessageLevel.Log);
-        public void Error (params object[] values) => script.Log (string.Join (" ", values), ConsoleMessage.MessageLevel.Error);
     }
 }
