@@ -1,8 +1,9 @@
-// Stands in for Mono.Android's Android.Graphics.Bitmap (an image in memory). Plain: it keeps its
-// size, its pixels and, when it was decoded, the encoded bytes it came from.
+// Stands in for Mono.Android's Android.Graphics.Bitmap (an image in memory): its size and its pixels
+// (ARGB), which a matrix transforms and Compress encodes with SkiaSharp.
 using System;
 using System.IO;
 using Android.Runtime;
+using SkiaSharp;
 
 namespace Android.Graphics
 {
@@ -29,10 +30,6 @@ namespace Android.Graphics
         public int ByteCount => RowBytes * Height;
         public int AllocationByteCount => ByteCount;
 
-        /// <summary>The encoded image the bitmap was decoded from, and its format.</summary>
-        internal byte[] Encoded { get; set; }
-        internal CompressFormat EncodedFormat { get; set; }
-
         internal int[] Pixels => pixels ??= new int [Math.Max (0, Width) * Math.Max (0, Height)];
 
         public static Bitmap CreateBitmap (int width, int height, Config config)
@@ -55,9 +52,28 @@ namespace Android.Graphics
             return copy;
         }
 
+        /// <summary>The source's part turned by the matrix, as large as the part's turned bounds; each pixel the source's it comes from.</summary>
         public static Bitmap CreateBitmap (Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
         {
-            return CreateBitmap (source, x, y, width, height);
+            var part = CreateBitmap (source, x, y, width, height);
+            var corners = new float [] { 0, 0, width, 0, 0, height, width, height };
+            m.MapPoints (corners);
+            float left = Math.Min (Math.Min (corners [0], corners [2]), Math.Min (corners [4], corners [6])), right = Math.Max (Math.Max (corners [0], corners [2]), Math.Max (corners [4], corners [6]));
+            float top = Math.Min (Math.Min (corners [1], corners [3]), Math.Min (corners [5], corners [7])), bottom = Math.Max (Math.Max (corners [1], corners [3]), Math.Max (corners [5], corners [7]));
+            var turned = new Bitmap ((int) Math.Round (right - left), (int) Math.Round (bottom - top), source.BitmapConfig);
+            var inverse = new Matrix ();
+            m.Invert (inverse);
+            var point = new float [2];
+            for (int row = 0; row < turned.Height; row++)
+                for (int col = 0; col < turned.Width; col++) {
+                    point [0] = left + col + 0.5f;
+                    point [1] = top + row + 0.5f;
+                    inverse.MapPoints (point);
+                    int from = (int) Math.Floor (point [0]), at = (int) Math.Floor (point [1]);
+                    if (from >= 0 && from < width && at >= 0 && at < height)
+                        turned.Pixels [row * turned.Width + col] = part.Pixels [at * width + from];
+                }
+            return turned;
         }
 
         public static Bitmap CreateBitmap (int[] colors, int width, int height, Config config)
@@ -81,8 +97,6 @@ namespace Android.Graphics
         {
             var copy = CreateBitmap (this);
             copy.IsMutable = isMutable;
-            copy.Encoded = Encoded;
-            copy.EncodedFormat = EncodedFormat;
             return copy;
         }
 
@@ -91,7 +105,6 @@ namespace Android.Graphics
         public void SetPixel (int x, int y, int color)
         {
             Pixels [y * Width + x] = color;
-            Encoded = null;
         }
 
         public void GetPixels (int[] pixels, int offset, int stride, int x, int y, int width, int height)
@@ -104,14 +117,12 @@ namespace Android.Graphics
         {
             for (int row = 0; row < height; row++)
                 Array.Copy (pixels, offset + row * stride, Pixels, (y + row) * Width + x, width);
-            Encoded = null;
         }
 
         public void EraseColor (int c)
         {
             for (int i = 0; i < Pixels.Length; i++)
                 Pixels [i] = c;
-            Encoded = null;
         }
 
         public void CopyPixelsToBuffer (Java.Nio.Buffer dst)
@@ -132,19 +143,16 @@ namespace Android.Graphics
                     int r = (byte) bytes.Get (), g = (byte) bytes.Get (), b = (byte) bytes.Get (), a = (byte) bytes.Get ();
                     Pixels [i] = (a << 24) | (r << 16) | (g << 8) | b;
                 }
-            Encoded = null;
         }
 
-        /// <summary>Writes the image: the bytes it was decoded from when the format matches, else a PNG of its pixels.</summary>
+        /// <summary>Writes the pixels as an image of the format at the quality (0-100; a PNG's is ignored).</summary>
         public bool Compress (CompressFormat format, int quality, Stream stream)
         {
             if (IsRecycled)
                 throw new Java.Lang.IllegalStateException ("Can't compress a recycled bitmap");
-            if (Encoded != null && EncodedFormat == format) {
-                stream.Write (Encoded, 0, Encoded.Length);
-                return true;
-            }
-            PngWriter.Write (this, stream);
+            using (var image = SKImage.FromPixelCopy (new SKImageInfo (Width, Height, SKColorType.Bgra8888, SKAlphaType.Unpremul), System.Runtime.InteropServices.MemoryMarshal.AsBytes (Pixels.AsSpan ()), RowBytes))
+            using (var data = image.Encode (format == CompressFormat.Jpeg ? SKEncodedImageFormat.Jpeg : format == CompressFormat.Webp ? SKEncodedImageFormat.Webp : SKEncodedImageFormat.Png, quality))
+                data.SaveTo (stream);
             return true;
         }
 
@@ -164,7 +172,6 @@ namespace Android.Graphics
             Width = width;
             Height = height;
             pixels = null;
-            Encoded = null;
         }
 
         [Register ("android/graphics/Bitmap$Config", DoNotGenerateAcw = true)]

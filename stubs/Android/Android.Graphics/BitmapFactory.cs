@@ -1,8 +1,9 @@
-// Stands in for Mono.Android's Android.Graphics.BitmapFactory (decodes images). Plain: it reads the
-// size from a PNG, JPEG, GIF or BMP header and keeps the encoded bytes; the pixels stay blank.
+// Stands in for Mono.Android's Android.Graphics.BitmapFactory (decodes images): SkiaSharp decodes
+// the image (PNG, JPEG, GIF, BMP, WebP) into the bitmap's pixels.
 using System;
 using System.IO;
 using Android.Runtime;
+using SkiaSharp;
 
 namespace Android.Graphics
 {
@@ -45,69 +46,29 @@ namespace Android.Graphics
 
         static Bitmap Decode (byte[] bytes, Options opts)
         {
-            if (!ReadSize (bytes, out int width, out int height, out var format, out string mime))
-                return null;
-            int sample = opts != null && opts.InSampleSize > 1 ? opts.InSampleSize : 1;
-            if (opts != null) {
-                opts.OutWidth = width / sample;
-                opts.OutHeight = height / sample;
-                opts.OutMimeType = mime;
-                if (opts.InJustDecodeBounds)
+            using (var codec = SKCodec.Create (new MemoryStream (bytes))) {
+                if (codec == null)
                     return null;
-            }
-            var bitmap = new Bitmap (Math.Max (1, width / sample), Math.Max (1, height / sample), opts?.InPreferredConfig);
-            if (sample == 1) {
-                bitmap.Encoded = bytes;
-                bitmap.EncodedFormat = format;
-            }
-            bitmap.IsMutable = opts?.InMutable ?? false;
-            return bitmap;
-        }
-
-        static bool ReadSize (byte[] b, out int width, out int height, out Bitmap.CompressFormat format, out string mime)
-        {
-            width = height = 0;
-            format = Bitmap.CompressFormat.Png;
-            mime = null;
-            if (b.Length >= 24 && b [0] == 0x89 && b [1] == (byte) 'P' && b [2] == (byte) 'N' && b [3] == (byte) 'G') {
-                width = (b [16] << 24) | (b [17] << 16) | (b [18] << 8) | b [19];
-                height = (b [20] << 24) | (b [21] << 16) | (b [22] << 8) | b [23];
-                mime = "image/png";
-                return true;
-            }
-            if (b.Length >= 4 && b [0] == 0xFF && b [1] == 0xD8) {
-                format = Bitmap.CompressFormat.Jpeg;
-                mime = "image/jpeg";
-                int i = 2;
-                while (i + 9 < b.Length) {
-                    if (b [i] != 0xFF) {
-                        i++;
-                        continue;
-                    }
-                    byte marker = b [i + 1];
-                    int length = (b [i + 2] << 8) | b [i + 3];
-                    if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC) {
-                        height = (b [i + 5] << 8) | b [i + 6];
-                        width = (b [i + 7] << 8) | b [i + 8];
-                        return width > 0 && height > 0;
-                    }
-                    i += 2 + length;
+                int width = codec.Info.Width, height = codec.Info.Height;
+                int sample = opts != null && opts.InSampleSize > 1 ? opts.InSampleSize : 1;
+                if (opts != null) {
+                    opts.OutWidth = width / sample;
+                    opts.OutHeight = height / sample;
+                    opts.OutMimeType = "image/" + codec.EncodedFormat.ToString ().ToLowerInvariant ();
+                    if (opts.InJustDecodeBounds)
+                        return null;
                 }
-                return false;
+                var bitmap = new Bitmap (width, height, opts?.InPreferredConfig);
+                using (var decoded = SKBitmap.Decode (codec)) {
+                    var colors = decoded.Pixels;
+                    for (int i = 0; i < colors.Length; i++)
+                        bitmap.Pixels [i] = (int) (uint) colors [i];
+                }
+                if (sample > 1)
+                    bitmap = Bitmap.CreateScaledBitmap (bitmap, Math.Max (1, width / sample), Math.Max (1, height / sample), true);
+                bitmap.IsMutable = opts?.InMutable ?? false;
+                return bitmap;
             }
-            if (b.Length >= 10 && b [0] == (byte) 'G' && b [1] == (byte) 'I' && b [2] == (byte) 'F') {
-                width = b [6] | (b [7] << 8);
-                height = b [8] | (b [9] << 8);
-                mime = "image/gif";
-                return true;
-            }
-            if (b.Length >= 26 && b [0] == (byte) 'B' && b [1] == (byte) 'M') {
-                width = BitConverter.ToInt32 (b, 18);
-                height = Math.Abs (BitConverter.ToInt32 (b, 22));
-                mime = "image/bmp";
-                return true;
-            }
-            return false;
         }
 
         [Register ("android/graphics/BitmapFactory$Options", DoNotGenerateAcw = true)]
