@@ -683,6 +683,10 @@ namespace ObnevioMobile.Tests.Start
       var entry = Server.State.Repositories[0].Children(1).Single(e => e.Name == "report");
       Assert.Equal((45.4871, -122.8037), (entry.GeoPoint.Latitude, entry.GeoPoint.Longitude));
       Assert.Equal("12725 SW Millikan Way, Beaverton, OR 97005", entry.GeometryText);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// The thumbnail of page 2 of a two-page document moves the pager there, which makes it the
     /// document's current page ("2 / 2"), so Rotate turns page 2 on the server (jobs 10, 12).
     /// </summary>
@@ -703,6 +707,10 @@ namespace ObnevioMobile.Tests.Start
       var (output, error) = Launch(SignInOptions("--click-item", "LayoutListing_MvxExpandableListView=scan", "--click", "1 / 2", "--click-item", "thumbnailGridView=1", "--click", "more_button", "--click-item", "listView=UI_EDIT_LF_IMAGE", "--click", "Rotate"));
       Assert.Contains("DocumentViewModel.CurrentPageString: \"1 / 2\" -> \"2 / 2\"", output);
       Assert.Equal(new[] { 0, 90 }, pages.Select(p => p.Rotation));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// A process already kept offline at sign-in (autoOffline), made offline again from its row's
     /// long press: the forced refresh drops the kept copy before it downloads the page again, so
     /// the download finishes and the progress dialog closes (job 37).
@@ -720,6 +728,10 @@ namespace ObnevioMobile.Tests.Start
       Assert.True(made > 0 && output.IndexOf("Form Leave request 1 async download success", StringComparison.Ordinal) < made, output);
       Assert.Contains("I/Toast: MSG_FORM_OFFLINE_DONE", output.Substring(made));
       Assert.EndsWith("Shown: activity MainActivity, fragment FormListingView, view model FormListingViewModel" + Environment.NewLine + "  screen: \"UI_ALL_BP\"" + Environment.NewLine + "  rows of LayoutListing_ListView: \"Leave request\"", output.TrimEnd());
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// An electronic text document's screen keeps one text preview however often it is laid out:
     /// after the view switch is opened and closed twice, the UI_EDOC_PREVIEW text shows once (the
     /// edoc view added another preview on each layout pass; job 10).
