@@ -683,6 +683,10 @@ namespace ObnevioMobile.Tests.Start
       var entry = Server.State.Repositories[0].Children(1).Single(e => e.Name == "report");
       Assert.Equal((45.4871, -122.8037), (entry.GeoPoint.Latitude, entry.GeoPoint.Longitude));
       Assert.Equal("12725 SW Millikan Way, Beaverton, OR 97005", entry.GeometryText);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// The thumbnail of page 2 of a two-page document moves the pager there, which makes it the
     /// document's current page ("2 / 2"), so Rotate turns page 2 on the server (jobs 10, 12).
     /// </summary>
@@ -703,6 +707,27 @@ namespace ObnevioMobile.Tests.Start
       var (output, error) = Launch(SignInOptions("--click-item", "LayoutListing_MvxExpandableListView=scan", "--click", "1 / 2", "--click-item", "thumbnailGridView=1", "--click", "more_button", "--click-item", "listView=UI_EDIT_LF_IMAGE", "--click", "Rotate"));
       Assert.Contains("DocumentViewModel.CurrentPageString: \"1 / 2\" -> \"2 / 2\"", output);
       Assert.Equal(new[] { 0, 90 }, pages.Select(p => p.Rotation));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
+    /// Signed out from the menu, the welcome-back screen offers the repository of the last sign-in;
+    /// the password typed there signs back in to it and shows the listing (job 3).
+    /// </summary>
+    [Fact]
+    public void SignedOutTheWelcomeBackScreenSignsBackInToTheLastRepository()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "memo.txt"), "Memo");
+      StartServer(null, false, content);
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click", "logout", "--click", "UI_OK", "--type", "etPassword=secret", "--click", "btn_login"));
+      var signedOut = output.IndexOf("Clicked UI_OK", StringComparison.Ordinal);
+      Assert.True(signedOut > 0, output);
+      Assert.Contains("\"UI_WELCOME_BACK,\" \"Repository: Repo1\" etUsername=\"admin\" etPassword=\"\"", output.Substring(signedOut));
+      var signedIn = output.Substring(output.IndexOf("Clicked btn_login", signedOut, StringComparison.Ordinal));
+      Assert.Contains("Shown: activity MainActivity, fragment FolderListingView", signedIn);
+      Assert.Contains("\"memo UI_DATE_", signedIn);
       Assert.DoesNotContain("Exception", output + error);
     }
 

@@ -361,6 +361,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                 CurrentStage = LoginInterfaceStage.ACSWebView;
                 return;
             }
+            FillDataExceptServer(p);
+            Password = string.Empty;
             CurrentStage = LoginInterfaceStage.CredentialInputReturning;
         }
 
