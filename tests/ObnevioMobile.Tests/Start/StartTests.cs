@@ -749,6 +749,27 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// Signed out from the menu, the welcome-back screen offers the repository of the last sign-in;
+    /// the password typed there signs back in to it and shows the listing (job 3).
+    /// </summary>
+    [Fact]
+    public void SignedOutTheWelcomeBackScreenSignsBackInToTheLastRepository()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "memo.txt"), "Memo");
+      StartServer(null, false, content);
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click", "logout", "--click", "UI_OK", "--type", "etPassword=secret", "--click", "btn_login"));
+      var signedOut = output.IndexOf("Clicked UI_OK", StringComparison.Ordinal);
+      Assert.True(signedOut > 0, output);
+      Assert.Contains("\"UI_WELCOME_BACK,\" \"Repository: Repo1\" etUsername=\"admin\" etPassword=\"\"", output.Substring(signedOut));
+      var signedIn = output.Substring(output.IndexOf("Clicked btn_login", signedOut, StringComparison.Ordinal));
+      Assert.Contains("Shown: activity MainActivity, fragment FolderListingView", signedIn);
+      Assert.Contains("\"memo UI_DATE_", signedIn);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
