@@ -81,7 +81,7 @@ namespace Android.Views
 
         public Context Context => context;
         public WindowManagerLayoutParams Attributes { get; set; }
-        public View DecorView => decorView ??= new Android.Widget.FrameLayout (context);
+        public View DecorView => decorView ??= new Android.Widget.FrameLayout (context) { IsDecorView = true };
         public View CurrentFocus => null;
         public IWindowManager WindowManager => (IWindowManager) context.GetSystemService (Context.WindowService);
         public Color StatusBarColor { get; private set; }

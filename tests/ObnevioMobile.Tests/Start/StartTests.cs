@@ -680,6 +680,30 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// A template and its field values saved in the Fields screen reach the server, the start
+    /// ends well after the save (the closed screen's list builds no rows), and a new start reads
+    /// them back in the Fields screen (jobs 8, 14).
+    /// </summary>
+    [Fact]
+    public void TemplateValuesSavedInTheFieldsScreenAreReadBackInANewStart()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "memo.txt"), "Memo");
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"templates\": [ { \"name\": \"Invoice\", \"fields\": [ { \"name\": \"Vendor\", \"type\": \"FIELD_TYPE_STRING\" } ] } ] }");
+      StartServer(definitions, false, content);
+      var fields = new[] { "--click", "OverFlowButtonBackground@memo", "--click-item", "listView=UI_METADATA", "--click", "UI_TEMPLATE" };
+      var (output, error) = Launch(SignInOptions(fields.Concat(new[] { "--click-item", "Fields_mobile_android_exclude_rv=0", "--click-item", "listview=Invoice", "--click", "UI_OK",
+        "--type", "EditText@Vendor=Acme", "--click", "fields_save_button" }).ToArray()));
+      Assert.Contains("I/Toast: MSG_SAVE_METADATA", output);
+      Assert.DoesNotContain("Exception", output + error);
+      (output, error) = Launch(fields);
+      Assert.Contains("rows of Fields_mobile_android_exclude_rv: \"UI_TEMPLATE Invoice\" | \"UI_TEMPLATE\" | \"Vendor Acme\"", output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 

@@ -131,10 +131,10 @@ namespace AndroidX.RecyclerView.Widget
 
         protected override void OnLayout (bool changed, int l, int t, int r, int b) => LayoutAsLine (true);
 
-        /// <summary>Makes and binds a holder for every item of the adapter, on the main thread (see AdapterView.LayoutRows).</summary>
+        /// <summary>Makes and binds a holder for every item of the adapter, on the main thread (see AdapterView.LayoutRows); a list no longer in a window by then (its screen closed) makes none, as on a device.</summary>
         void Rebuild ()
         {
-            if (Android.OS.Looper.PostFromOtherThread (Rebuild))
+            if (Android.OS.Looper.PostFromOtherThread (() => { if (RootView.IsDecorView) Rebuild (); }))
                 return;
             foreach (var holder in holders) {
                 adapter?.OnViewRecycled (holder);
