@@ -12,7 +12,8 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 {
     /// <summary>
     /// A list view whose rows come from an MvxAdapter: ItemsSource and ItemTemplateId are the
-    /// adapter's; the ItemClick and ItemLongClick commands run with the clicked item.
+    /// adapter's (a new adapter takes them over from the one before); the ItemClick and ItemLongClick
+    /// commands run with the clicked item.
     /// </summary>
     public class MvxListView : ListView
     {
@@ -42,7 +43,16 @@ namespace MvvmCross.Platforms.Android.Binding.Views
         public new IMvxAdapter Adapter
         {
             get => base.Adapter as IMvxAdapter;
-            set => base.Adapter = value;
+            set
+            {
+                var existing = Adapter;
+                if (existing != null && value != null && existing != value)
+                {
+                    value.ItemsSource = existing.ItemsSource;
+                    value.ItemTemplateId = existing.ItemTemplateId;
+                }
+                base.Adapter = value;
+            }
         }
 
         [MvxSetToNullAfterBinding]
