@@ -9,8 +9,8 @@ namespace MvvmCross.Platforms.Android.Views
 {
     /// <summary>
     /// The launcher activity: creating it runs the app's setup (MvxAndroidSetupSingleton); once
-    /// it is resumed the registered app start runs with GetAppStartHint, or, when the app has
-    /// started already, the splash finishes.
+    /// it is resumed the registered app start runs with GetAppStartHint, unless the app has
+    /// started already (the activity stays; the app's own code finishes it).
     /// </summary>
     public abstract class MvxSplashScreenActivity : MvxActivity
     {
@@ -53,7 +53,7 @@ namespace MvvmCross.Platforms.Android.Views
 
         /// <summary>
         /// Starts the app (and completes when its first view model is shown and initialized);
-        /// when the app has started already, the splash just finishes.
+        /// when the app has started already, it does nothing.
         /// </summary>
         protected virtual async Task RunAppStartAsync(Bundle bundle)
         {
@@ -64,10 +64,6 @@ namespace MvvmCross.Platforms.Android.Views
             if (!startup.IsStarted)
             {
                 await startup.StartAsync(GetAppStartHint(bundle));
-            }
-            else
-            {
-                Finish();
             }
         }
 
