@@ -1,7 +1,8 @@
 // Stands in for SlidingMenuSharp (a C# port of Jeremy Feinstein's SlidingMenu): a layout holding a
 // content view and a menu view behind it that slides in. Plain stand-in: no sliding is drawn; the
 // menu is either showing or not, ShowMenu/ShowContent switch between the two and raise the
-// Open/Opened and Close/Closed events, and the views are kept as children, each filling the layout.
+// Open/Opened and Close/Closed events, and the views are kept as children, each filling the layout
+// (the menu's invisible while the menu is closed, as the library hides the view behind).
 using System;
 using Android.Content;
 using Android.Util;
@@ -69,6 +70,7 @@ namespace SlidingMenuSharp
         public void SetMenu (Android.Views.View view)
         {
             ReplaceChild (ref _menu, view);
+            ShowMenuView ();
         }
 
         public Android.Views.View GetMenu ()
@@ -82,6 +84,7 @@ namespace SlidingMenuSharp
                 return;
             Open?.Invoke (this, EventArgs.Empty);
             IsMenuShowing = true;
+            ShowMenuView ();
             Opened?.Invoke (this, EventArgs.Empty);
         }
 
@@ -91,6 +94,7 @@ namespace SlidingMenuSharp
                 return;
             Close?.Invoke (this, EventArgs.Empty);
             IsMenuShowing = false;
+            ShowMenuView ();
             Closed?.Invoke (this, EventArgs.Empty);
         }
 
@@ -100,6 +104,12 @@ namespace SlidingMenuSharp
                 ShowContent (animate);
             else
                 ShowMenu (animate);
+        }
+
+        private void ShowMenuView ()
+        {
+            if (_menu != null)
+                _menu.Visibility = IsMenuShowing ? ViewStates.Visible : ViewStates.Invisible;
         }
 
         private void ReplaceChild (ref Android.Views.View slot, Android.Views.View view)

@@ -362,7 +362,7 @@ namespace ObnevioMobile.Tests.Start
       _environment["ANDROID_FILES_DIR"] = files;
       var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0",
         "--web-type", "Field1=Holiday", "--web-file", "Field2", "--click-item", "ListView=Files", "--click-item", "ListView=note.txt", "--web-submit",
-        "--click", "backImageButton", "--click-item", "expandableListView=UI_HISTORY", "--click-item", "group_list_view=1"));
+        "--click-item", "expandableListView=UI_HISTORY", "--click-item", "group_list_view=1"));
       var file = Server.State.Forms.Instances.Single().Files.Single();
       Assert.Equal("Back on Monday", System.Text.Encoding.UTF8.GetString(file.Data));
       Assert.Contains("rows of MvxListView: \"Note note.txt note.txt\" | \"Reason Holiday\"", output);
@@ -510,7 +510,7 @@ namespace ObnevioMobile.Tests.Start
         "\"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" } ], \"steps\": [ { \"name\": \"Approval\", \"user\": \"admin\", \"team\": \"Approvers\" } ] } ] }");
       StartServer(definitions, true);
       var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0", "--web-type", "Field1=Holiday", "--web-submit",
-        "--click", "backImageButton", "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click", "ib_taskitem_overflow@Approval",
+        "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click", "ib_taskitem_overflow@Approval",
         "--click-item", "listView=UI_REASSIGN_TASK", "--click", "UI_TEAM", "--click", "formsReassignTeamButton", "--click-item", "listView=Reviewers", "--click", "confirm_button"));
       Assert.Contains("rows of listView: \"Approvers (UI_CURRENT_TEAM)\" | \"Reviewers\"", output);
       Assert.Equal("Reviewers", Server.State.Forms.Resumes.Single().ApproverTeams.Single().Name);
@@ -561,7 +561,7 @@ namespace ObnevioMobile.Tests.Start
       File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" } ], \"steps\": [ { \"name\": \"Approval\", \"user\": \"admin\" } ] } ] }");
       StartServer(definitions, true);
       var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0", "--web-type", "Field1=Holiday", "--web-submit",
-        "--click", "backImageButton", "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click-item", "tl_listView=1", "--web-submit"));
+        "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click-item", "tl_listView=1", "--web-submit"));
       var tapped = output.IndexOf("Clicked row 1 of tl_listView", StringComparison.Ordinal);
       Assert.True(tapped > 0, output);
       Assert.Contains("Shown: activity MainActivity, fragment FormView, view model FormViewModel" + Environment.NewLine + "  screen: \"Approval\"", output.Substring(tapped));
