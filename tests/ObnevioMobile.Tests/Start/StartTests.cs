@@ -362,7 +362,7 @@ namespace ObnevioMobile.Tests.Start
       _environment["ANDROID_FILES_DIR"] = files;
       var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0",
         "--web-type", "Field1=Holiday", "--web-file", "Field2", "--click-item", "ListView=Files", "--click-item", "ListView=note.txt", "--web-submit",
-        "--click", "backImageButton", "--click-item", "expandableListView=UI_HISTORY", "--click-item", "group_list_view=1"));
+        "--click-item", "expandableListView=UI_HISTORY", "--click-item", "group_list_view=1"));
       var file = Server.State.Forms.Instances.Single().Files.Single();
       Assert.Equal("Back on Monday", System.Text.Encoding.UTF8.GetString(file.Data));
       Assert.Contains("rows of MvxListView: \"Note note.txt note.txt\" | \"Reason Holiday\"", output);
@@ -503,7 +503,7 @@ namespace ObnevioMobile.Tests.Start
         "\"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" } ], \"steps\": [ { \"name\": \"Approval\", \"user\": \"admin\", \"team\": \"Approvers\" } ] } ] }");
       StartServer(definitions, true);
       var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0", "--web-type", "Field1=Holiday", "--web-submit",
-        "--click", "backImageButton", "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click", "ib_taskitem_overflow@Approval",
+        "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click", "ib_taskitem_overflow@Approval",
         "--click-item", "listView=UI_REASSIGN_TASK", "--click", "UI_TEAM", "--click", "formsReassignTeamButton", "--click-item", "listView=Reviewers", "--click", "confirm_button"));
       Assert.Contains("rows of listView: \"Approvers (UI_CURRENT_TEAM)\" | \"Reviewers\"", output);
       Assert.Equal("Reviewers", Server.State.Forms.Resumes.Single().ApproverTeams.Single().Name);
@@ -554,7 +554,7 @@ namespace ObnevioMobile.Tests.Start
       File.WriteAllText(definitions, "{ \"processes\": [ { \"name\": \"Leave request\", \"fields\": [ { \"name\": \"Reason\" } ], \"steps\": [ { \"name\": \"Approval\", \"user\": \"admin\" } ] } ] }");
       StartServer(definitions, true);
       var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=3", "--click-item", "LayoutListing_ListView=0", "--web-type", "Field1=Holiday", "--web-submit",
-        "--click", "backImageButton", "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click-item", "tl_listView=1"));
+        "--click-item", "expandableListView=UI_PENDING_TASKS", "--click", "UI_AVAILABLE", "--click-item", "tl_listView=1"));
       var tapped = output.IndexOf("Clicked row 1 of tl_listView", StringComparison.Ordinal);
       Assert.True(tapped > 0, output);
       Assert.Contains("Shown: activity MainActivity, fragment FormView, view model FormViewModel" + Environment.NewLine + "  screen: \"Approval\"", output.Substring(tapped));
@@ -767,6 +767,30 @@ namespace ObnevioMobile.Tests.Start
       var signedIn = output.Substring(output.IndexOf("Clicked btn_login", signedOut, StringComparison.Ordinal));
       Assert.Contains("Shown: activity MainActivity, fragment FolderListingView", signedIn);
       Assert.Contains("\"memo UI_DATE_", signedIn);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
+    /// A template and its field values saved in the Fields screen reach the server, the start
+    /// ends well after the save (the closed screen's list builds no rows), and a new start reads
+    /// them back in the Fields screen (jobs 8, 14).
+    /// </summary>
+    [Fact]
+    public void TemplateValuesSavedInTheFieldsScreenAreReadBackInANewStart()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "memo.txt"), "Memo");
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"templates\": [ { \"name\": \"Invoice\", \"fields\": [ { \"name\": \"Vendor\", \"type\": \"FIELD_TYPE_STRING\" } ] } ] }");
+      StartServer(definitions, false, content);
+      var fields = new[] { "--click", "OverFlowButtonBackground@memo", "--click-item", "listView=UI_METADATA", "--click", "UI_TEMPLATE" };
+      var (output, error) = Launch(SignInOptions(fields.Concat(new[] { "--click-item", "Fields_mobile_android_exclude_rv=0", "--click-item", "listview=Invoice", "--click", "UI_OK",
+        "--type", "EditText@Vendor=Acme", "--click", "fields_save_button" }).ToArray()));
+      Assert.Contains("I/Toast: MSG_SAVE_METADATA", output);
+      Assert.DoesNotContain("Exception", output + error);
+      (output, error) = Launch(fields);
+      Assert.Contains("rows of Fields_mobile_android_exclude_rv: \"UI_TEMPLATE Invoice\" | \"UI_TEMPLATE\" | \"Vendor Acme\"", output);
       Assert.DoesNotContain("Exception", output + error);
     }
 
