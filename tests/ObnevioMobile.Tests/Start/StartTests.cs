@@ -770,6 +770,21 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// Signed out, the welcome-back screen's Change leaves the repository it shows selected, so
+    /// confirming it leads to the password, which signs back in to the listing (jobs 1, 3).
+    /// </summary>
+    [Fact]
+    public void SignedOutChangeConfirmsTheShownRepositoryAndSignsBackIn()
+    {
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click", "logout", "--click", "UI_OK", "--click", "UI_CHANGE_REPO_FORMS", "--click", "UI_CONFIRM", "--type", "etPassword=secret", "--click", "btn_login"));
+      var confirmed = output.IndexOf("Clicked UI_CONFIRM", StringComparison.Ordinal);
+      Assert.True(confirmed > 0, output);
+      Assert.Contains("\"Repository: Repo1\" etUsername=\"admin\" etPassword=\"\"", output.Substring(confirmed));
+      Assert.Contains("Shown: activity MainActivity, fragment FolderListingView", output.Substring(output.IndexOf("Clicked btn_login", confirmed, StringComparison.Ordinal)));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 

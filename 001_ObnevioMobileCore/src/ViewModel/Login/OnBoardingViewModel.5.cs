@@ -86,16 +86,16 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
 
         /// <summary>
         /// The repository list is loaded without forcing a refresh before the stage changes. The
-        /// current stage is stored so Back from RepoFormsSelect can return to it. ActionBeforeBack
-        /// cancels any in-flight work and the password is cleared and raised so a typed password is
+        /// current stage is stored so Back from RepoFormsSelect can return to it. Any in-flight work
+        /// is cancelled before the list loads and the password is cleared and raised so a typed password is
         /// not kept across a repository change.
         /// </summary>
         public async Task ChangeRepoAndForms()
         {
+            await CancelProgressingAsync();
             await LoadRepositoryList(false);
             PreviousStage = CurrentStage;
             StopLoginIndicating();
-            ActionBeforeBack();
             Password = "";
             await RaisePropertyChanged(() => Password);
             CurrentStage = LoginInterfaceStage.RepoFormsSelect;
