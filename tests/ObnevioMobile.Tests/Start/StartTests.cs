@@ -809,6 +809,21 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// Signed out, Back from Change's picker returns to the welcome-back screen with its repository
+    /// still selected, and the password signs back in to the listing (jobs 1, 3).
+    /// </summary>
+    [Fact]
+    public void SignedOutBackFromChangeSignsBackIn()
+    {
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click", "logout", "--click", "UI_OK", "--click", "UI_CHANGE_REPO_FORMS", "--back", "--type", "etPassword=secret", "--click", "btn_login"));
+      var back = output.IndexOf("Pressed back", StringComparison.Ordinal);
+      Assert.True(back > 0, output);
+      Assert.Contains("CurrentStage: RepoFormsSelect -> CredentialInputReturning", output.Substring(back));
+      Assert.Contains("Shown: activity MainActivity, fragment FolderListingView", output.Substring(output.IndexOf("Clicked btn_login", back, StringComparison.Ordinal)));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 

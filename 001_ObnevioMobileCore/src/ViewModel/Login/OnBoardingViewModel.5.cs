@@ -336,7 +336,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
         {
             base.ActionBeforeBack();
 
-            await CancelProgressingAsync();
+            if (CurrentStage != LoginInterfaceStage.RepoFormsSelect)
+                await CancelProgressingAsync();
         }
 
         /// <summary>
