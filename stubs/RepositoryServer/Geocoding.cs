@@ -39,7 +39,7 @@ namespace RepositoryServer
             server.Map("GET", "/maps/api/place/details/json", call =>
             {
                 var place = Places(call).FirstOrDefault(p => p.Id == call.Query("placeid"));
-                Answer(call, "result", () => place == null ? null : new { name = place.Name, formatted_address = place.Address, place_id = place.Id, geometry = Result(place).Geometry }, "NOT_FOUND");
+                Answer(call, "result", () => place == null ? null : new { name = place.Name }, "NOT_FOUND");
             });
         }
 

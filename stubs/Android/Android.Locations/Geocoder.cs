@@ -25,7 +25,7 @@ namespace Android.Locations
         public static bool IsPresent => !string.IsNullOrEmpty (PlacesFile);
 
         public IList<Address> GetFromLocationName (string locationName, int maxResults) =>
-            Places ().Where (a => !string.IsNullOrWhiteSpace (locationName) && (a.FeatureName + "\n" + string.Join ("\n", a.Lines)).Contains (locationName.Trim (), StringComparison.OrdinalIgnoreCase)).Take (maxResults).ToList<Address> ();
+            Places ().Where (a => !string.IsNullOrWhiteSpace (locationName) && (a.FeatureName + "\n" + string.Join ("\n", Enumerable.Range (0, a.MaxAddressLineIndex + 1).Select (a.GetAddressLine))).Contains (locationName.Trim (), StringComparison.OrdinalIgnoreCase)).Take (maxResults).ToList<Address> ();
 
         public IList<Address> GetFromLocation (double latitude, double longitude, int maxResults) =>
             Places ().OrderBy (a => Math.Pow (a.Latitude - latitude, 2) + Math.Pow ((a.Longitude - longitude) * Math.Cos (latitude * Math.PI / 180), 2)).Take (maxResults).ToList<Address> ();
@@ -68,7 +68,6 @@ namespace Android.Locations
         public string PostalCode { get; set; }
         public string Thoroughfare { get; set; }
         public int MaxAddressLineIndex => lines.Count - 1;
-        internal IEnumerable<string> Lines => lines;
         public string GetAddressLine (int index) => index >= 0 && index < lines.Count ? lines [index] : null;
         public void SetAddressLine (int index, string line) { while (lines.Count <= index) lines.Add (null); lines [index] = line; }
     }
