@@ -6,7 +6,8 @@
 // top dialog's first, then the screen's), WebType, WebFile and WebSubmit on the shown web view's page;
 // Widget, Push and OpenNotification do what the home screen, the cloud messaging service and the
 // status bar do; Rows tells what the shown dialog and lists show.
-// TouchSensor lays a finger on the fingerprint reader, Draw draws a stroke on a view.
+// TouchSensor lays a finger on the fingerprint reader, Draw draws a stroke on a view; Click and
+// LongClick tap and long-press a shown map at a point (map@latitude,longitude).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -141,6 +142,14 @@ namespace AndroidHost
         /// </summary>
         public static string Click(string name)
         {
+            if (MapPoint(name, out var mapName, out var point))
+            {
+                var map = ShownMap(mapName, point);
+                var done = "Tapped " + mapName + " at " + Degrees(point);
+                Android.Gms.Maps.Model.Marker pin = null;
+                var tapped = Act(() => pin = map.Tap(point), done);
+                return pin == null ? tapped : tapped.Insert(done.Length, ", its pin there");
+            }
             var view = Awaited(() => FindView(name) ?? throw new ArgumentException("No view " + name + " on the screen"));
             var target = Tappable(view);
             for (var inner = view; target == null && inner.Parent is View outer; inner = outer)
@@ -161,6 +170,50 @@ namespace AndroidHost
                 target.PerformClick();
                 target.Pressed = false;
             }, "Clicked " + name);
+        }
+
+        /// <summary>Long-presses the shown map of that name at the point (<c>map@latitude,longitude</c>), as a finger does.</summary>
+        public static string LongClick(string name)
+        {
+            if (!MapPoint(name, out var mapName, out var point))
+            {
+                throw new ArgumentException("--long-click needs <map>@<latitude>,<longitude>");
+            }
+            var map = ShownMap(mapName, point);
+            return Act(() => map.LongPress(point), "Long-pressed " + mapName + " at " + Degrees(point));
+        }
+
+        /// <summary>Whether the name is a map's at a point, <c>map@latitude,longitude</c> (degrees).</summary>
+        private static bool MapPoint(string name, out string mapName, out Android.Gms.Maps.Model.LatLng point)
+        {
+            var at = name.LastIndexOf('@');
+            var degrees = at < 0 ? new string[0] : name.Substring(at + 1).Split(',');
+            mapName = at < 0 ? null : name.Substring(0, at);
+            point = degrees.Length == 2 && double.TryParse(degrees[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude)
+                && double.TryParse(degrees[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude)
+                ? new Android.Gms.Maps.Model.LatLng(latitude, longitude) : null;
+            return point != null;
+        }
+
+        /// <summary>
+        /// The map of the shown view of that name (a map view or the view holding one), once it has
+        /// loaded and shows the point (a finger reaches only what the view shows).
+        /// </summary>
+        private static Android.Gms.Maps.GoogleMap ShownMap(string name, Android.Gms.Maps.Model.LatLng point)
+        {
+            return Awaited(() =>
+            {
+                var mapView = Find<Android.Gms.Maps.MapView>(FindView(name) ?? throw new ArgumentException("No view " + name + " on the screen"));
+                var map = mapView?.Map ?? throw new ArgumentException("No map shown in " + name);
+                var at = map.Projection.ToScreenLocation(point);
+                return at.X >= 0 && at.X <= mapView.Width && at.Y >= 0 && at.Y <= mapView.Height ? map
+                    : throw new ArgumentException(name + " does not show " + Degrees(point) + " (it shows " + Degrees(map.CameraPosition.Target) + " at zoom " + map.CameraPosition.Zoom.ToString(CultureInfo.InvariantCulture) + ")");
+            });
+        }
+
+        private static string Degrees(Android.Gms.Maps.Model.LatLng point)
+        {
+            return point.Latitude.ToString("0.######", CultureInfo.InvariantCulture) + "," + point.Longitude.ToString("0.######", CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -644,6 +697,16 @@ namespace AndroidHost
             {
                 report.AppendLine().Append("  screen: ").Append(string.Join(" ", Describe(screen)));
             }
+            foreach (var mapView in new[] { dialog?.Window.DecorView, Current().Fragment?.View }.SelectMany(Maps).Distinct())
+            {
+                var map = mapView.Map;
+                var pins = map.ShownMarkers.Select(m => Degrees(m.Position)).ToList();
+                report.AppendLine().Append("  map ").Append(MapName(mapView)).Append(": ").Append(pins.Count == 0 ? "no pins" : "pins " + string.Join(" | ", pins));
+                foreach (var circle in map.ShownCircles)
+                {
+                    report.Append("; circle ").Append(Degrees(circle.Center)).Append(" radius ").Append(circle.Radius.ToString("0.##", CultureInfo.InvariantCulture)).Append(" m");
+                }
+            }
             foreach (var list in ShownLists())
             {
                 var rows = Enumerable.Range(0, list.ChildCount).Select(i => "\"" + string.Join(" ", Texts(list.GetChildAt(i))) + "\"");
@@ -758,6 +821,33 @@ namespace AndroidHost
                     yield return list;
                 }
             }
+        }
+
+        /// <summary>The shown map views under the view whose maps have loaded.</summary>
+        private static IEnumerable<Android.Gms.Maps.MapView> Maps(View view)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+            {
+                return Enumerable.Empty<Android.Gms.Maps.MapView>();
+            }
+            if (view is Android.Gms.Maps.MapView mapView)
+            {
+                return mapView.Map == null ? Enumerable.Empty<Android.Gms.Maps.MapView>() : new[] { mapView };
+            }
+            return Enumerable.Range(0, (view as ViewGroup)?.ChildCount ?? 0).SelectMany(i => Maps(((ViewGroup)view).GetChildAt(i)));
+        }
+
+        /// <summary>A map view's name: the layout id of it or of the nearest view around it that has one.</summary>
+        private static string MapName(View view)
+        {
+            for (var named = view; named != null; named = named.Parent as View)
+            {
+                if (IdName(named.Id) is string name)
+                {
+                    return name;
+                }
+            }
+            return view.GetType().Name;
         }
 
         private static IEnumerable<string> Texts(View view)

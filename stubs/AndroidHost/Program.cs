@@ -13,9 +13,10 @@
 // `--open-notification` opens the newest notification of the status bar, `--web-type <input>=<text>`
 // sets an input of the shown web view's page and `--web-submit` submits its form,
 // `--touch-sensor enrolled|unknown` lays a finger on the fingerprint reader and
-// `--draw <view>=x1,y1 x2,y2 …` draws one stroke on a view; after each
-// it prints the view-model properties that changed, what is shown, the shown dialog's texts and
-// the shown lists' rows.
+// `--draw <view>=x1,y1 x2,y2 …` draws one stroke on a view, `--click <map>@<lat>,<lng>` and
+// `--long-click <map>@<lat>,<lng>` tap and long-press a shown map at a point; after each
+// it prints the view-model properties that changed, what is shown, the shown dialog's texts, the
+// shown maps' pins and circles and the shown lists' rows.
 using System;
 using System.Collections.Generic;
 
@@ -51,6 +52,9 @@ namespace AndroidHost
                             break;
                         case "--click":
                             Console.WriteLine(Launcher.Click(value));
+                            break;
+                        case "--long-click":
+                            Console.WriteLine(Launcher.LongClick(value));
                             break;
                         case "--click-item":
                             var at = value.IndexOf('=');

@@ -40,9 +40,18 @@ namespace Android.Graphics
             return Decode (File.ReadAllBytes (pathName), opts);
         }
 
-        public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id) => null;
+        public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id) => DecodeResource (res, id, null);
 
-        public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id, Options opts) => null;
+        /// <summary>The app's drawable (or mipmap) image file of that id, decoded; null for an XML drawable, as on a device.</summary>
+        public static Bitmap DecodeResource (Android.Content.Res.Resources res, int id, Options opts)
+        {
+            var path = Android.Content.Res.AppResources.FileOf ("drawable", Android.Content.Res.AppResources.NameOf ("drawable", id))
+                ?? Android.Content.Res.AppResources.FileOf ("mipmap", Android.Content.Res.AppResources.NameOf ("mipmap", id));
+            if (path == null || path.EndsWith (".xml", StringComparison.Ordinal))
+                return null;
+            using (var stream = Android.Content.Res.AppResources.Open (path))
+                return DecodeStream (stream, null, opts);
+        }
 
         static Bitmap Decode (byte[] bytes, Options opts)
         {

@@ -139,8 +139,13 @@ namespace Android.Gms.Maps.Model
             Id = id;
             Position = options.Position;
             Icon = options.Icon;
+            _anchorU = options.AnchorU;
+            _anchorV = options.AnchorV;
             _remove = remove;
         }
+
+        private readonly float _anchorU;
+        private readonly float _anchorV;
 
         public string Id { get; }
 
@@ -158,6 +163,15 @@ namespace Android.Gms.Maps.Model
         public void Remove ()
         {
             _remove?.Invoke (this);
+        }
+
+        /// <summary>Whether the icon, its anchor at the marker's point on the screen, covers the other point (no icon: that point only).</summary>
+        internal bool Covers (Point position, Point at)
+        {
+            int width = Icon?.Bitmap.Width ?? 0, height = Icon?.Bitmap.Height ?? 0;
+            var left = position.X - width * _anchorU;
+            var top = position.Y - height * _anchorV;
+            return at.X >= left && at.X <= left + width && at.Y >= top && at.Y <= top + height;
         }
     }
 

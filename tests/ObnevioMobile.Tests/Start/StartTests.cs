@@ -824,6 +824,36 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// On the geotag screen opened from a document's overview, a long press on the map at a point
+    /// near the device looks up that point's address (the geocoding stand-in's reverse look-up);
+    /// saved, the entry keeps the point and address, which the overview then shows (job 17).
+    /// </summary>
+    [Fact]
+    public void ALongPressOnTheGeotagScreensMapSavesThatPointWithItsAddress()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "report.txt"), "report");
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"places\": [ { \"name\": \"Portland City Hall\", \"address\": [ \"1221 SW 4th Ave\", \"Portland, OR 97204\" ], \"latitude\": 45.5152, \"longitude\": -122.6784 },"
+        + " { \"name\": \"Beaverton City Hall\", \"address\": [ \"12725 SW Millikan Way\", \"Beaverton, OR 97005\" ], \"latitude\": 45.4871, \"longitude\": -122.8037 } ] }");
+      StartServer(definitions, false, content).Options.MapsKey = "key1";
+      _environment["ANDROID_HOSTS"] = "maps.googleapis.com=" + ServerUrl;
+      _environment["ANDROID_LOCATION"] = "45.488,-122.805";
+      var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@report", "--click-item", "listView=UI_METADATA", "--click", "UI_GEO_NA",
+        "--long-click", "map@45.4875,-122.8031", "--click", "savebutton"));
+      var pressed = output.IndexOf("Long-pressed map at 45.4875,-122.8031", StringComparison.Ordinal);
+      Assert.True(pressed > 0, output);
+      Assert.Contains("AddressViewModel.Address: null -> \"12725 SW Millikan Way, Beaverton, OR 97005\"", output.Substring(pressed));
+      Assert.Contains("I/Toast: UI_LOCATION_SAVE_SUCCESS", output.Substring(pressed));
+      var entry = Server.State.Repositories[0].Children(1).Single(e => e.Name == "report");
+      Assert.Equal((45.4875, -122.8031), (entry.GeoPoint.Latitude, entry.GeoPoint.Longitude));
+      Assert.Equal("12725 SW Millikan Way, Beaverton, OR 97005", entry.GeometryText);
+      Assert.Contains("\"UI_LOCATION\" \"12725 SW Millikan Way, Beaverton, OR 97005\" \"UI_OPEN_IN_MAP\"", output.Substring(output.IndexOf("Clicked savebutton", pressed, StringComparison.Ordinal)));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
