@@ -732,9 +732,10 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
-    /// An electronic text document's screen keeps one text preview however often it is laid out:
-    /// after the view switch is opened and closed twice, the UI_EDOC_PREVIEW text shows once (the
-    /// edoc view added another preview on each layout pass; job 10).
+    /// An electronic text document's screen keeps one text preview however often it is laid out
+    /// or its electronic file is picked: after the view switch is opened and closed, then
+    /// UI_ELECTRONIC_FILE picked in it twice, the UI_EDOC_PREVIEW text shows once (the edoc view
+    /// added another preview on each layout pass and each pick; job 10).
     /// </summary>
     [Fact]
     public void ATextDocumentsPreviewShowsOnceAfterFurtherSteps()
@@ -743,8 +744,8 @@ namespace ObnevioMobile.Tests.Start
       Directory.CreateDirectory(content);
       File.WriteAllText(Path.Combine(content, "memo.txt"), "Quarterly budget notes");
       StartServer(null, false, content);
-      var (output, error) = Launch(SignInOptions("--click-item", "LayoutListing_MvxExpandableListView=memo", "--click", "UI_SWITCH_VIEW", "--back", "--click", "UI_SWITCH_VIEW", "--back"));
-      var last = output.Substring(output.LastIndexOf("Pressed back", StringComparison.Ordinal));
+      var (output, error) = Launch(SignInOptions("--click-item", "LayoutListing_MvxExpandableListView=memo", "--click", "UI_SWITCH_VIEW", "--back", "--click", "UI_SWITCH_VIEW", "--click-item", "listView=UI_ELECTRONIC_FILE", "--click", "UI_SWITCH_VIEW", "--click-item", "listView=UI_ELECTRONIC_FILE"));
+      var last = output.Substring(output.LastIndexOf("Clicked row 0 of listView", StringComparison.Ordinal));
       Assert.Contains("screen: titleEditText=\"memo\" [UI_SWITCH_VIEW] \"UI_EDOC_PREVIEW\" \"Quarterly budget notes\" \"UI_DOC_NO_PAGES\"", last);
       Assert.DoesNotContain("Exception", output + error);
     }
@@ -821,6 +822,24 @@ namespace ObnevioMobile.Tests.Start
       Assert.True(back > 0, output);
       Assert.Contains("CurrentStage: RepoFormsSelect -> CredentialInputReturning", output.Substring(back));
       Assert.Contains("Shown: activity MainActivity, fragment FolderListingView", output.Substring(output.IndexOf("Clicked btn_login", back, StringComparison.Ordinal)));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
+    /// A document another user than admin uploads shows that user as its creator on its properties
+    /// screen (the server stand-in created documents with the default creator, admin; job 16).
+    /// </summary>
+    [Fact]
+    public void AnUploadedDocumentsPropertiesShowTheUserWhoUploadedItAsItsCreator()
+    {
+      var files = Path.Combine(_dataFolder, "files");
+      Directory.CreateDirectory(files);
+      File.WriteAllText(Path.Combine(files, "budget.txt"), "Budget 2027");
+      Server.State.Users["anna"] = new RepositoryServer.User { Name = "anna", Password = "pw2", Sid = "S-1-5-21-1001" };
+      _environment["ANDROID_FILES_DIR"] = files;
+      var (output, error) = Launch("--type", "etServer=localhost:" + Server.Port, "--click", "btn_login", "--type", "etUsername=anna", "--type", "etPassword=pw2", "--click", "btn_login",
+        "--click", "addImageButton", "--click", "imgAddToRepo", "--click-item", "ListView=budget.txt", "--click", "imageButton_save", "--click-item", "LayoutListing_MvxExpandableListView=budget.txt", "--click", "infobutton");
+      Assert.Contains("\"UI_PROPERTY_CREATED_BY anna\"", output.Substring(output.LastIndexOf("Clicked infobutton", StringComparison.Ordinal)));
       Assert.DoesNotContain("Exception", output + error);
     }
 

@@ -449,6 +449,9 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
         public void EnsureTextViewWithPreviewMessageInitialized()
         {
+            if (_textViewWithPreviewMessageView != null)
+                return;
+
             // Preview Message for text files that are longer than LIMIT_TEXT_VIEW characters.
             var inflater = (LayoutInflater)Context.GetSystemService(global::Android.Content.Context.LayoutInflaterService);
             _textViewWithPreviewMessageView = inflater.Inflate(Resource.Layout.text_view, null);
