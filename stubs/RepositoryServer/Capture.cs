@@ -52,7 +52,7 @@ namespace RepositoryServer
                 var existing = repository.Children(folder.Id).FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase));
                 if (existing != null && !(request.newVersion && existing.IsDocument))
                     return new EDocParameter { SuggestedDocName = ListingArea.FreeName(repository, folder.Id, name) };
-                var document = existing ?? repository.Add(new Entry { Name = name, Kind = EntryKind.Document, ParentId = folder.Id });
+                var document = existing ?? repository.Add(new Entry { Name = name, Kind = EntryKind.Document, ParentId = folder.Id, Creator = call.Session.User.Name });
                 document.LockedBy = call.Session.User.Name;
                 return new EDocParameter { DocumentId = document.Id, SuggestedDocName = name, RowNum = RowNumber(repository, document, request.lsort) };
             });
@@ -102,7 +102,7 @@ namespace RepositoryServer
             {
                 if (existing != null && !request.autoRename)
                     return new CreateNewDocumentResponse { AlreadyExists = true, AvailableName = ListingArea.FreeName(repository, folder.Id, name) };
-                document = repository.Add(new Entry { Name = ListingArea.FreeName(repository, folder.Id, name), Kind = EntryKind.Document, ParentId = folder.Id });
+                document = repository.Add(new Entry { Name = ListingArea.FreeName(repository, folder.Id, name), Kind = EntryKind.Document, ParentId = folder.Id, Creator = session.User.Name });
             }
             document.LockedBy = session.User.Name;
             return new CreateNewDocumentResponse
