@@ -2,8 +2,8 @@
 // and address searches ask (001 Network/Google: geocode/json and place/details/json under
 // https://maps.googleapis.com/maps/api/), on the same listener, so
 // that they run when the device's ANDROID_HOSTS maps maps.googleapis.com here. They answer from
-// the places of the --definitions section "places" (name, address lines, latitude, longitude),
-// for the key of --maps-key (which the sign-in gives the app).
+// the places of the --definitions section "places" (name, address lines, latitude, longitude);
+// the app asks them with the key of --maps-key, which the sign-in gives it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,15 +45,10 @@ namespace RepositoryServer
 
         /// <summary>
         /// Replies {"status", name: value}: OK with the value, ZERO_RESULTS (none found; the
-        /// details' NOT_FOUND) without one, REQUEST_DENIED for another key than --maps-key.
+        /// details' NOT_FOUND) without one.
         /// </summary>
         private static void Answer(Call call, string name, Func<object> value, string none = "ZERO_RESULTS")
         {
-            if (call.Server.Options.MapsKey == null || call.Query("key") != call.Server.Options.MapsKey)
-            {
-                call.ReplyJson(new Dictionary<string, object> { ["status"] = "REQUEST_DENIED", ["error_message"] = "The provided API key is invalid." });
-                return;
-            }
             var found = value();
             var empty = found == null || found is Array array && array.Length == 0;
             call.ReplyJson(new Dictionary<string, object> { ["status"] = empty ? none : "OK", [name] = found });
@@ -88,7 +83,7 @@ namespace RepositoryServer
             {
                 FormattedAddress = place.Address,
                 PlaceId = place.Id,
-                Geometry = new GoogleGeometry { Location = new GoogleLocation { Latitude = place.Point.Latitude, Longitude = place.Point.Longitude }, LocationType = "ROOFTOP" },
+                Geometry = new GoogleGeometry { Location = new GoogleLocation { Latitude = place.Point.Latitude, Longitude = place.Point.Longitude } },
             };
         }
 
