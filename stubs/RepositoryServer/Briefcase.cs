@@ -34,7 +34,7 @@ namespace RepositoryServer
                     throw new ServerException("The entry is not a folder. [9020]", 9020);
                 var status = new CreateBriefCaseStatus { OperationType = "Import", ParentFolderId = folder.Id, Volume = request.props.Volume, Mergeconfliction = request.props.Mergeconfliction };
                 foreach (var file in briefcase.Files)
-                    Add(repository, folder, file.Key.Split('/'), file.Value, request.props.Mergeconfliction);
+                    Add(repository, folder, file.Key.Split('/'), file.Value, request.props.Mergeconfliction, call.Session.User.Name);
                 call.State.BriefcaseImports.Remove(request.token);
                 CaptureArea.AddTask(call.State, request.token, "Import", status);
                 return request.token;
@@ -83,15 +83,15 @@ namespace RepositoryServer
         /// Adds the file under the folder, making the folders of its path (or, with merge, reusing
         /// those of the same name); a taken document name gets a free one.
         /// </summary>
-        private static void Add(Repository repository, Entry folder, string[] path, byte[] data, bool merge)
+        private static void Add(Repository repository, Entry folder, string[] path, byte[] data, bool merge, string creator)
         {
             for (int i = 0; i < path.Length - 1; i++)
             {
                 var existing = merge ? repository.Children(folder.Id).FirstOrDefault(e => e.IsFolder && string.Equals(e.Name, path[i], StringComparison.OrdinalIgnoreCase)) : null;
-                folder = existing ?? repository.Add(new Entry { Name = ListingArea.FreeName(repository, folder.Id, path[i]), Kind = EntryKind.Folder, ParentId = folder.Id });
+                folder = existing ?? repository.Add(new Entry { Name = ListingArea.FreeName(repository, folder.Id, path[i]), Kind = EntryKind.Folder, ParentId = folder.Id, Creator = creator });
             }
             var fileName = path[path.Length - 1];
-            var document = new Entry { Name = ListingArea.FreeName(repository, folder.Id, Path.GetFileNameWithoutExtension(fileName)), Kind = EntryKind.Document, ParentId = folder.Id };
+            var document = new Entry { Name = ListingArea.FreeName(repository, folder.Id, Path.GetFileNameWithoutExtension(fileName)), Kind = EntryKind.Document, ParentId = folder.Id, Creator = creator };
             var page = Images.PageOf(data);
             if (page != null)
                 document.Pages.Add(page);
