@@ -795,8 +795,8 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
-    /// Signed out, the welcome-back screen's Change leaves the repository it shows selected, so
-    /// confirming it leads to the password, which signs back in to the listing (jobs 1, 3).
+    /// Signed out of the one repository, the welcome-back screen's Change then Confirm shows
+    /// that repository with an empty password, which signs back in to the listing (jobs 1, 3).
     /// </summary>
     [Fact]
     public void SignedOutChangeConfirmsTheShownRepositoryAndSignsBackIn()
@@ -810,17 +810,24 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
-    /// Signed out, Back from Change's picker returns to the welcome-back screen with its repository
-    /// still selected, and the password signs back in to the listing (jobs 1, 3).
+    /// Signed out of Repo2, the second of two repositories, Back from Change's picker returns to
+    /// the welcome-back screen still showing Repo2, and the password signs back in to Repo2, as
+    /// the side menu's first row shows (jobs 1, 3).
     /// </summary>
     [Fact]
     public void SignedOutBackFromChangeSignsBackIn()
     {
-      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click", "logout", "--click", "UI_OK", "--click", "UI_CHANGE_REPO_FORMS", "--back", "--type", "etPassword=secret", "--click", "btn_login"));
+      Server.State.Repositories.Add(new RepositoryServer.Repository("Repo2"));
+      var (output, error) = Launch("--type", "etServer=localhost:" + Server.Port, "--click", "btn_login", "--click", "UI_CHANGE_REPO_FORMS", "--click", "repoPicker", "--click-item", "listView=Repo2", "--click", "UI_CONFIRM",
+        "--type", "etUsername=admin", "--type", "etPassword=secret", "--click", "btn_login", "--click", "backImageButton", "--click", "logout", "--click", "UI_OK",
+        "--click", "UI_CHANGE_REPO_FORMS", "--back", "--type", "etPassword=secret", "--click", "btn_login", "--click", "backImageButton");
       var back = output.IndexOf("Pressed back", StringComparison.Ordinal);
       Assert.True(back > 0, output);
       Assert.Contains("CurrentStage: RepoFormsSelect -> CredentialInputReturning", output.Substring(back));
-      Assert.Contains("Shown: activity MainActivity, fragment FolderListingView", output.Substring(output.IndexOf("Clicked btn_login", back, StringComparison.Ordinal)));
+      Assert.Contains("\"Repository: Repo2\" etUsername=\"admin\" etPassword=\"\"", output.Substring(back));
+      var signedIn = output.Substring(output.IndexOf("Clicked btn_login", back, StringComparison.Ordinal));
+      Assert.Contains("Shown: activity MainActivity, fragment FolderListingView", signedIn);
+      Assert.Contains("rows of expandableListView: \"Repo2 UI_CHANGE\"", signedIn);
       Assert.DoesNotContain("Exception", output + error);
     }
 

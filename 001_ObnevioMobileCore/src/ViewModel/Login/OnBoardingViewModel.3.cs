@@ -279,7 +279,6 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
             
             RepoUsername = string.Empty;
             RepoPassword = string.Empty;
-            Password = string.Empty;
             RememberMe = false;
             ShouldAutoLogin = false;
             LoginWithBiometrics = false;

@@ -85,14 +85,14 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
         }
 
         /// <summary>
-        /// The repository list is loaded without forcing a refresh before the stage changes. The
-        /// current stage is stored so Back from RepoFormsSelect can return to it. Any in-flight work
-        /// is cancelled before the list loads and the password is cleared and raised so a typed password is
-        /// not kept across a repository change.
+        /// The repository list is loaded without forcing a refresh before the stage changes; it
+        /// keeps the shown repository selected. The current stage is stored so Back from
+        /// RepoFormsSelect can return to it. Nothing is cancelled: the link shows only while no
+        /// work is in progress. The password is cleared and raised so a typed password is not kept
+        /// across a repository change.
         /// </summary>
         public async Task ChangeRepoAndForms()
         {
-            await CancelProgressingAsync();
             await LoadRepositoryList(false);
             PreviousStage = CurrentStage;
             StopLoginIndicating();
