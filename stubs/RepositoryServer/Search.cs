@@ -131,8 +131,7 @@ namespace RepositoryServer
         }
 
         /// <summary>
-        /// The live entries (not the root) that meet every attribute, folders first, by name. Field
-        /// criteria are text (String) compared as "contains"; others of a field are not checked.
+        /// The live entries (not the root) that meet every attribute, folders first, by name.
         /// </summary>
         public static List<Entry> Run(ServerState state, Repository repository, List<Dictionary<string, string>> attributes)
         {
@@ -153,10 +152,10 @@ namespace RepositoryServer
                     case "Template":
                         if (int.TryParse(Value(attribute, "TemplateID"), out var templateId) && templateId > 0)
                             found = found.Where(e => e.TemplateId == templateId).ToList();
-                        foreach (var criterion in attribute.Where(a => a.Key.StartsWith("f") && a.Key.EndsWith(".String", StringComparison.OrdinalIgnoreCase) && a.Value.Length > 0).ToList())
+                        foreach (var criteria in attribute.Where(a => a.Key.StartsWith("f") && a.Key.IndexOf('.') > 1).GroupBy(a => a.Key.Substring(1, a.Key.IndexOf('.') - 1)).ToList())
                         {
-                            if (int.TryParse(criterion.Key.Substring(1, criterion.Key.IndexOf('.') - 1), out var fieldId))
-                                found = found.Where(e => FieldHas(e, fieldId, criterion.Value)).ToList();
+                            if (int.TryParse(criteria.Key, out var fieldId))
+                                found = found.Where(FieldMeets(fieldId, criteria.ToDictionary(c => c.Key.Substring(c.Key.IndexOf('.') + 1), c => c.Value, StringComparer.OrdinalIgnoreCase))).ToList();
                         }
                         break;
                     case "GeoLocation":
@@ -174,12 +173,60 @@ namespace RepositoryServer
                     default:
                         // A field on its own: "f<type>:<field name>".
                         var field = id != null && id.Length > 3 && id[0] == 'f' && id[2] == ':' ? state.Fields.FirstOrDefault(f => string.Equals(f.Name, id.Substring(3), StringComparison.OrdinalIgnoreCase)) : null;
-                        if (field != null && !string.IsNullOrEmpty(Value(attribute, "String")))
-                            found = found.Where(e => FieldHas(e, field.Id, Value(attribute, "String"))).ToList();
+                        if (field != null)
+                            found = found.Where(FieldMeets(field.Id, attribute)).ToList();
                         break;
                 }
             }
             return ListingArea.Sort(found, 0).ToList();
+        }
+
+        /// <summary>
+        /// A field's criteria as the client writes them ("f&lt;field id&gt;.&lt;key&gt;" in a template's):
+        /// String (contained); Number1 by Comparison (Exactly, GreaterThan, LessThan, Between up to
+        /// Number2); a date's SpanType (Exactly: on DateExact; Before or After Date1; Between Date1
+        /// and Date2; Relative: from today to Number Units before it, or after it if IsFuture is
+        /// "1"). One of the entry's values meets them; "Any" (no criterion) lets every entry through.
+        /// </summary>
+        private static Func<Entry, bool> FieldMeets(int fieldId, Dictionary<string, string> criteria)
+        {
+            if (!string.IsNullOrEmpty(Value(criteria, "String")))
+                return e => FieldHas(e, fieldId, Value(criteria, "String"));
+            var (number1, number2) = (Number(Value(criteria, "Number1")), Number(Value(criteria, "Number2")));
+            var (date1, date2, exact) = (Date(Value(criteria, "Date1")), Date(Value(criteria, "Date2")), Date(Value(criteria, "DateExact")));
+            var count = int.TryParse(Value(criteria, "Number"), out var n) ? (Value(criteria, "IsFuture") == "1" ? n : -n) : 0;
+            var today = DateTime.Today;
+            var then = Value(criteria, "Unit") switch { "Weeks" => today.AddDays(7 * count), "Months" => today.AddMonths(count), "Years" => today.AddYears(count), _ => today.AddDays(count) };
+            var (from, to) = then < today ? (then, today) : (today, then);
+            Func<string, bool> meets = number1 == null ? null : Value(criteria, "Comparison") switch
+            {
+                "Exactly" => v => Number(v) == number1,
+                "GreaterThan" => v => Number(v) > number1,
+                "LessThan" => v => Number(v) < number1,
+                "Between" => v => Number(v) >= number1 && Number(v) <= number2,
+                _ => null,
+            };
+            meets ??= Value(criteria, "SpanType") switch
+            {
+                "Exactly" => v => Date(v) is DateTime date && date.Date == exact,
+                "Before" => v => Date(v) < date1,
+                "After" => v => Date(v) > date1,
+                "Between" => v => Date(v) >= date1 && Date(v) <= date2,
+                "Relative" => v => Date(v)?.Date >= from && Date(v)?.Date <= to,
+                _ => null,
+            };
+            return meets == null ? e => true : e => e.FieldValues.TryGetValue(fieldId, out var values) && values.Any(meets);
+        }
+
+        private static double? Number(string text)
+        {
+            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var number) ? number : null;
+        }
+
+        /// <summary>A date as the client saves it ("2024-03-05", "2024-03-05T14:30:00") or searches it ("2024/03/05").</summary>
+        private static DateTime? Date(string text)
+        {
+            return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : null;
         }
 
         private static bool FieldHas(Entry entry, int fieldId, string text)
