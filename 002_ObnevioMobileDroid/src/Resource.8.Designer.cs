@@ -2289,6 +2289,18 @@ namespace Obnevio.Mobile.Droid {
 
       // aapt resource value: 0x7f080702
       public const int linkRelation = 2131232514;
+
+      // aapt resource value: 0x7f080710
+      public const int searchNumber1 = 2131232528;
+
+      // aapt resource value: 0x7f080711
+      public const int searchNumber2 = 2131232529;
+
+      // aapt resource value: 0x7f080712
+      public const int searchDate1 = 2131232530;
+
+      // aapt resource value: 0x7f080713
+      public const int searchDate2 = 2131232531;
     }
 
     public partial class Layout {
