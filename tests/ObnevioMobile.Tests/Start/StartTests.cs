@@ -880,6 +880,36 @@ namespace ObnevioMobile.Tests.Start
       Assert.DoesNotContain("Exception", output + error);
     }
 
+    /// <summary>
+    /// A number field's row in the search screen's fields list takes its option and number (the
+    /// row showed only a text box bound to the value, which number fields leave unused): Amount
+    /// more than 110 finds only the documents whose Amount is above it (job 8).
+    /// </summary>
+    [Fact]
+    public void ANumberFieldsMoreThanCriterionFindsOnlyTheDocumentsAboveIt()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      foreach (var name in new[] { "alpha", "beta", "gamma" })
+      {
+        File.WriteAllText(Path.Combine(content, name + ".txt"), name);
+      }
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"templates\": [ { \"name\": \"Invoice\", \"fields\": [ { \"name\": \"Amount\", \"type\": \"FIELD_TYPE_NUMBER\" } ] } ] }");
+      StartServer(definitions, false, content);
+      foreach (var (name, amount) in new[] { ("alpha", "100"), ("beta", "120"), ("gamma", "150") })
+      {
+        var entry = Server.State.Repositories[0].Children(1).Single(e => e.Name == name);
+        entry.TemplateId = 1;
+        entry.FieldValues[1] = new System.Collections.Generic.List<string> { amount };
+      }
+      var (output, error) = Launch(SignInOptions("--click", "searchImageButton", "--click", "Search Template", "--click", "UI_NO_TEMPLATE_ASSIGNED", "--click-item", "listview=Invoice",
+        "--click", "UI_OK", "--click", "UI_FIELDS", "--click", "Number exactly@Amount", "--click-item", "listView=Number more than", "--type", "searchNumber1@Amount=110", "--back", "--click", "Search"));
+      Assert.Contains("rows of MvxListView: \"Amount Number more than 110\"", output);
+      Assert.Contains("rows of lv_generic_listing: \"beta\" | \"gamma\"" + Environment.NewLine, output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
     private RepositoryServer.Server _server;
     private readonly System.Collections.Generic.Dictionary<string, string> _environment = new System.Collections.Generic.Dictionary<string, string>();
 
