@@ -49,6 +49,14 @@ namespace Android.App
 
         public static Android.OS.Handler SynchronizationContextHandler => new Android.OS.Handler (Android.OS.Looper.MainLooper);
 
+        /// <summary>The main thread's context: posted work runs on the main thread, as RunOnUiThread runs it.</summary>
+        public static System.Threading.SynchronizationContext SynchronizationContext { get; } = new MainThreadContext ();
+
+        sealed class MainThreadContext : System.Threading.SynchronizationContext
+        {
+            public override void Post (System.Threading.SendOrPostCallback d, object state) => Android.OS.Looper.RunAfterMessage (() => d (state));
+        }
+
         public override Context ApplicationContext => this;
 
         public virtual void OnCreate () { }
