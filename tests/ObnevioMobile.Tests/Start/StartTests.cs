@@ -519,21 +519,7 @@ namespace ObnevioMobile.Tests.Start
     [Fact]
     public void ATemplateSearchWithAFieldValueFindsOnlyThatTemplatesEntriesHoldingIt()
     {
-      var content = Path.Combine(_dataFolder, "content");
-      Directory.CreateDirectory(content);
-      foreach (var name in new[] { "east1", "east2", "east3" })
-      {
-        File.WriteAllText(Path.Combine(content, name + ".txt"), name);
-      }
-      var definitions = Path.Combine(_dataFolder, "definitions.json");
-      File.WriteAllText(definitions, "{ \"templates\": [ { \"name\": \"Invoice\", \"fields\": [ { \"name\": \"Vendor\", \"type\": \"FIELD_TYPE_STRING\" } ] } ] }");
-      StartServer(definitions, false, content);
-      foreach (var (name, vendor) in new[] { ("east1", "Acme"), ("east2", "Bolt") })
-      {
-        var entry = Server.State.Repositories[0].Children(1).Single(e => e.Name == name);
-        entry.TemplateId = 1;
-        entry.FieldValues[1] = new System.Collections.Generic.List<string> { vendor };
-      }
+      StartServerWithInvoices("Vendor", "FIELD_TYPE_STRING", new[] { "east1", "east2", "east3" }, ("east1", "Acme"), ("east2", "Bolt"));
       var (output, error) = Launch(SignInOptions("--click", "searchImageButton", "--type", "search_main_edittext=east", "--click", "Search Template",
         "--click", "UI_NO_TEMPLATE_ASSIGNED", "--click-item", "listview=Invoice", "--click", "UI_OK", "--click", "UI_FIELDS", "--type", "EditText@Vendor=Acme", "--back", "--click", "Search"));
       Assert.Contains("CreateSearchViewModel.TemplateSearchChecked: False -> True", output);
@@ -888,21 +874,7 @@ namespace ObnevioMobile.Tests.Start
     [Fact]
     public void ANumberFieldsMoreThanCriterionFindsOnlyTheDocumentsAboveIt()
     {
-      var content = Path.Combine(_dataFolder, "content");
-      Directory.CreateDirectory(content);
-      foreach (var name in new[] { "alpha", "beta", "gamma" })
-      {
-        File.WriteAllText(Path.Combine(content, name + ".txt"), name);
-      }
-      var definitions = Path.Combine(_dataFolder, "definitions.json");
-      File.WriteAllText(definitions, "{ \"templates\": [ { \"name\": \"Invoice\", \"fields\": [ { \"name\": \"Amount\", \"type\": \"FIELD_TYPE_NUMBER\" } ] } ] }");
-      StartServer(definitions, false, content);
-      foreach (var (name, amount) in new[] { ("alpha", "100"), ("beta", "120"), ("gamma", "150") })
-      {
-        var entry = Server.State.Repositories[0].Children(1).Single(e => e.Name == name);
-        entry.TemplateId = 1;
-        entry.FieldValues[1] = new System.Collections.Generic.List<string> { amount };
-      }
+      StartServerWithInvoices("Amount", "FIELD_TYPE_NUMBER", new[] { "alpha", "beta", "gamma" }, ("alpha", "100"), ("beta", "120"), ("gamma", "150"));
       var (output, error) = Launch(SignInOptions("--click", "searchImageButton", "--click", "Search Template", "--click", "UI_NO_TEMPLATE_ASSIGNED", "--click-item", "listview=Invoice",
         "--click", "UI_OK", "--click", "UI_FIELDS", "--click", "Number exactly@Amount", "--click-item", "listView=Number more than", "--type", "searchNumber1@Amount=110", "--back", "--click", "Search"));
       Assert.Contains("rows of MvxListView: \"Amount Number more than 110\"", output);
@@ -929,6 +901,29 @@ namespace ObnevioMobile.Tests.Start
     private string ServerUrl => "http://localhost:" + Server.Port + "/";
 
     /// <summary>Signing in on the sign-in screen as the README does, then the further options.</summary>
+    /// <summary>
+    /// The server stand-in with a text document of each name and the template Invoice of one field;
+    /// the documents given a value hold Invoice with that value.
+    /// </summary>
+    private void StartServerWithInvoices(string field, string type, string[] names, params (string Name, string Value)[] values)
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      foreach (var name in names)
+      {
+        File.WriteAllText(Path.Combine(content, name + ".txt"), name);
+      }
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"templates\": [ { \"name\": \"Invoice\", \"fields\": [ { \"name\": \"" + field + "\", \"type\": \"" + type + "\" } ] } ] }");
+      StartServer(definitions, false, content);
+      foreach (var (name, value) in values)
+      {
+        var entry = Server.State.Repositories[0].Children(1).Single(e => e.Name == name);
+        entry.TemplateId = 1;
+        entry.FieldValues[1] = new System.Collections.Generic.List<string> { value };
+      }
+    }
+
     private string[] SignInOptions(params string[] then)
     {
       return new[] { "--type", "etServer=localhost:" + Server.Port, "--click", "btn_login", "--type", "etUsername=admin", "--type", "etPassword=secret", "--click", "btn_login" }.Concat(then).ToArray();
