@@ -49,7 +49,7 @@ namespace Android.App
 
         public static Android.OS.Handler SynchronizationContextHandler => new Android.OS.Handler (Android.OS.Looper.MainLooper);
 
-        /// <summary>The main thread's context: posted work runs on the main thread, as RunOnUiThread runs it.</summary>
+        /// <summary>The main thread's context: Post runs the work as RunOnUiThread does, on the caller's thread once the message the main thread handles is done.</summary>
         public static System.Threading.SynchronizationContext SynchronizationContext { get; } = new MainThreadContext ();
 
         sealed class MainThreadContext : System.Threading.SynchronizationContext

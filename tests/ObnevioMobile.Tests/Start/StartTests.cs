@@ -900,7 +900,6 @@ namespace ObnevioMobile.Tests.Start
 
     private string ServerUrl => "http://localhost:" + Server.Port + "/";
 
-    /// <summary>Signing in on the sign-in screen as the README does, then the further options.</summary>
     /// <summary>
     /// The server stand-in with a text document of each name and the template Invoice of one field;
     /// the documents given a value hold Invoice with that value.
@@ -924,6 +923,7 @@ namespace ObnevioMobile.Tests.Start
       }
     }
 
+    /// <summary>Signing in on the sign-in screen as the README does, then the further options.</summary>
     private string[] SignInOptions(params string[] then)
     {
       return new[] { "--type", "etServer=localhost:" + Server.Port, "--click", "btn_login", "--type", "etUsername=admin", "--type", "etPassword=secret", "--click", "btn_login" }.Concat(then).ToArray();

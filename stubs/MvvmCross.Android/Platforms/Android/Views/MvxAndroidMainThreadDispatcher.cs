@@ -5,9 +5,9 @@ using MvvmCross.Base;
 namespace MvvmCross.Platforms.Android.Views
 {
     /// <summary>
-    /// Main-thread work is posted to the main thread (Application.SynchronizationContext), so it
-    /// never runs while the main thread handles a message (a fragment's lifecycle); on the main
-    /// thread it runs at once.
+    /// Main-thread work goes to Application.SynchronizationContext: another thread runs it itself once
+    /// the message the main thread handles (a fragment's lifecycle) is done, so never in the middle
+    /// of one; on the main thread it runs at once.
     /// </summary>
     public class MvxAndroidMainThreadDispatcher : MvxMainThreadAsyncDispatcher
     {
