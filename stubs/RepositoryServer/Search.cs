@@ -186,7 +186,9 @@ namespace RepositoryServer
         /// String (contained); Number1 by Comparison (Exactly, GreaterThan, LessThan, Between up to
         /// Number2); a date's SpanType (Exactly: on DateExact; Before or After Date1; Between Date1
         /// and Date2; Relative: from today to Number Units before it, or after it if IsFuture is
-        /// "1"). One of the entry's values meets them; "Any" (no criterion) lets every entry through.
+        /// "1"); a time's Comparison (Exactly: on Time1; After Time1; Before Time2; Between Time1
+        /// and Time2). One of the entry's values meets them; "Any" (no criterion) lets every entry
+        /// through.
         /// </summary>
         private static Func<Entry, bool> FieldMeets(int fieldId, Dictionary<string, string> criteria)
         {
@@ -194,6 +196,7 @@ namespace RepositoryServer
                 return e => FieldHas(e, fieldId, Value(criteria, "String"));
             var (number1, number2) = (Number(Value(criteria, "Number1")), Number(Value(criteria, "Number2")));
             var (date1, date2, exact) = (Date(Value(criteria, "Date1")), Date(Value(criteria, "Date2")), Date(Value(criteria, "DateExact")));
+            var (time1, time2) = (Time(Value(criteria, "Time1")), Time(Value(criteria, "Time2")));
             var count = int.TryParse(Value(criteria, "Number"), out var n) ? (Value(criteria, "IsFuture") == "1" ? n : -n) : 0;
             var today = DateTime.Today;
             var then = Value(criteria, "Unit") switch { "Weeks" => today.AddDays(7 * count), "Months" => today.AddMonths(count), "Years" => today.AddYears(count), _ => today.AddDays(count) };
@@ -215,6 +218,14 @@ namespace RepositoryServer
                 "Relative" => v => Date(v)?.Date >= from && Date(v)?.Date <= to,
                 _ => null,
             };
+            meets ??= time1 == null && time2 == null ? null : Value(criteria, "Comparison") switch
+            {
+                "Exactly" => v => Time(v) == time1,
+                "After" => v => Time(v) > time1,
+                "Before" => v => Time(v) < time2,
+                "Between" => v => Time(v) >= time1 && Time(v) <= time2,
+                _ => null,
+            };
             return meets == null ? e => true : e => e.FieldValues.TryGetValue(fieldId, out var values) && values.Any(meets);
         }
 
@@ -227,6 +238,12 @@ namespace RepositoryServer
         private static DateTime? Date(string text)
         {
             return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : null;
+        }
+
+        /// <summary>A time as the client saves it ("09:30:00") or searches it ("9:30:0").</summary>
+        private static TimeSpan? Time(string text)
+        {
+            return TimeSpan.TryParse(text, CultureInfo.InvariantCulture, out var time) ? time : null;
         }
 
         private static bool FieldHas(Entry entry, int fieldId, string text)
