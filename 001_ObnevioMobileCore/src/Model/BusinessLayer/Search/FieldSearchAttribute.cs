@@ -54,9 +54,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
 					break;
 				case FieldType.FIELD_TYPE_DATE:
 				case FieldType.FIELD_TYPE_DATETIME:
-					// With no first date the option is ignored and the span becomes "Any".
+					// With no first date an option that takes a date (On, Before, After, Between) is
+					// ignored and the span becomes "Any"; Past and Coming need only the amount.
 					if (FieldSearchEntry.DateSearchOption == DateFieldSearchOption.None ||
-						(FieldSearchEntry.DateCriteria1 == null))
+						(FieldSearchEntry.DateCriteria1 == null && FieldSearchEntry.DateSearchOption != DateFieldSearchOption.Past &&
+						FieldSearchEntry.DateSearchOption != DateFieldSearchOption.Coming))
 					{
 						attributes["SpanType"] = "Any";
 						break;
