@@ -2301,6 +2301,12 @@ namespace Obnevio.Mobile.Droid {
 
       // aapt resource value: 0x7f080713
       public const int searchDate2 = 2131232531;
+
+      // aapt resource value: 0x7f080714
+      public const int searchTime1 = 2131232532;
+
+      // aapt resource value: 0x7f080715
+      public const int searchTime2 = 2131232533;
     }
 
     public partial class Layout {
