@@ -654,14 +654,7 @@ namespace ObnevioMobile.Tests.Start
     [Fact]
     public void AnAddressFoundByTheGeotagScreensSearchIsSavedAsTheEntrysPoint()
     {
-      var content = Path.Combine(_dataFolder, "content");
-      Directory.CreateDirectory(content);
-      File.WriteAllText(Path.Combine(content, "report.txt"), "report");
-      var definitions = Path.Combine(_dataFolder, "definitions.json");
-      File.WriteAllText(definitions, "{ \"places\": [ { \"name\": \"Portland City Hall\", \"address\": [ \"1221 SW 4th Ave\", \"Portland, OR 97204\" ], \"latitude\": 45.5152, \"longitude\": -122.6784 },"
-        + " { \"name\": \"Beaverton City Hall\", \"address\": [ \"12725 SW Millikan Way\", \"Beaverton, OR 97005\" ], \"latitude\": 45.4871, \"longitude\": -122.8037 } ] }");
-      StartServer(definitions, false, content).Options.MapsKey = "key1";
-      _environment["ANDROID_HOSTS"] = "maps.googleapis.com=" + ServerUrl;
+      StartServerWithPlaces();
       _environment["ANDROID_LOCATION"] = "45.52,-122.68";
       var (output, error) = Launch(SignInOptions("--click", "report", "--click", "more_button", "--click", "UI_LOCATION", "--type", "search_text=Millikan", "--action", "search_text", "--click", "savebutton"));
       Assert.Contains("AddressViewModel.Address: null -> \"12725 SW Millikan Way, Beaverton, OR 97005\"", output);
@@ -826,14 +819,7 @@ namespace ObnevioMobile.Tests.Start
     [Fact]
     public void ALongPressOnTheGeotagScreensMapSavesThatPointWithItsAddress()
     {
-      var content = Path.Combine(_dataFolder, "content");
-      Directory.CreateDirectory(content);
-      File.WriteAllText(Path.Combine(content, "report.txt"), "report");
-      var definitions = Path.Combine(_dataFolder, "definitions.json");
-      File.WriteAllText(definitions, "{ \"places\": [ { \"name\": \"Portland City Hall\", \"address\": [ \"1221 SW 4th Ave\", \"Portland, OR 97204\" ], \"latitude\": 45.5152, \"longitude\": -122.6784 },"
-        + " { \"name\": \"Beaverton City Hall\", \"address\": [ \"12725 SW Millikan Way\", \"Beaverton, OR 97005\" ], \"latitude\": 45.4871, \"longitude\": -122.8037 } ] }");
-      StartServer(definitions, false, content).Options.MapsKey = "key1";
-      _environment["ANDROID_HOSTS"] = "maps.googleapis.com=" + ServerUrl;
+      StartServerWithPlaces();
       _environment["ANDROID_LOCATION"] = "45.488,-122.805";
       var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@report", "--click-item", "listView=UI_METADATA", "--click", "UI_GEO_NA",
         "--long-click", "map@45.4875,-122.8031", "--click", "savebutton"));
@@ -921,6 +907,22 @@ namespace ObnevioMobile.Tests.Start
         entry.TemplateId = 1;
         entry.FieldValues[1] = new System.Collections.Generic.List<string> { value };
       }
+    }
+
+    /// <summary>
+    /// The server stand-in with the text document report, the places Portland and Beaverton City
+    /// Hall, the maps key in the sign-in reply and the Google web services' host on it (job 17).
+    /// </summary>
+    private void StartServerWithPlaces()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "report.txt"), "report");
+      var definitions = Path.Combine(_dataFolder, "definitions.json");
+      File.WriteAllText(definitions, "{ \"places\": [ { \"name\": \"Portland City Hall\", \"address\": [ \"1221 SW 4th Ave\", \"Portland, OR 97204\" ], \"latitude\": 45.5152, \"longitude\": -122.6784 },"
+        + " { \"name\": \"Beaverton City Hall\", \"address\": [ \"12725 SW Millikan Way\", \"Beaverton, OR 97005\" ], \"latitude\": 45.4871, \"longitude\": -122.8037 } ] }");
+      StartServer(definitions, false, content).Options.MapsKey = "key1";
+      _environment["ANDROID_HOSTS"] = "maps.googleapis.com=" + ServerUrl;
     }
 
     /// <summary>Signing in on the sign-in screen as the README does, then the further options.</summary>
