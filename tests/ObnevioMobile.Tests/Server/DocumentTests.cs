@@ -64,6 +64,11 @@ namespace ObnevioMobile.Tests.Server
       WaitUntil(() => ShownLast<DocumentViewModel>() != null);
       var document = ShownLast<DocumentViewModel>();
       WaitUntil(() => document.Initialized);
+      // The annotation list that pages ask for is in: its reply replaces the list and clears the
+      // selection, so nothing is annotated before it has been handled (NeedsDownload drops as the
+      // handling starts; WaitForReplies waits for its end).
+      WaitUntil(() => document.NumPages == 0 || !document.Document.Annotation.NeedsDownload);
+      WaitForReplies();
       // The page pager shows the first page (its binding sets the current page).
       if (document.NumPages > 0)
         document.CurrentPage = document.Pages[0];
