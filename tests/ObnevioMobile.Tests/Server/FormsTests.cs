@@ -152,6 +152,11 @@ namespace ObnevioMobile.Tests.Server
       var resume = Server.State.Forms.Resumes.Single();
       forms.ShowTasksCommand.Execute(new MenuItemPosition(3, 0));
       var tasks = ShownLast<TaskListingViewModel>();
+      // The list opens on the owned tab; the available tab is tapped once its reply has been
+      // handled, as a reply still being handled when the tab's refresh clears the list would mark
+      // the new list complete before its request goes out.
+      WaitUntil(() => tasks.Initialized);
+      WaitForReplies();
       tasks.TaskAvailableTabCommand.Execute(null);
       WaitUntil(() => tasks.Initialized && tasks.TotalRows == 1 && tasks[0]?.WorkerResume != null, 60);
 
