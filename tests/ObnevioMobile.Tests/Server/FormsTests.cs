@@ -297,8 +297,12 @@ namespace ObnevioMobile.Tests.Server
       Assert.True(forms.CanMakeOfflineFor(forms[0]));
       // Where offline copies go, asked once: the device, not an SD card.
       Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult { IsCanceled = true });
+      // The sync has made the form offline already (autoOffline); the copy made here replaces that
+      // one, and the form is opened once it has, so that no replacement runs beside the submission.
+      var synced = offline.GetOfflineForm(2, formsUrl);
       forms.MakeOffline(new[] { forms[0] });
-      WaitUntil(() => offline.HasOfflineData(2, formsUrl), 60);
+      WaitUntil(() => offline.GetOfflineForm(2, formsUrl) is var copy && copy != null && copy != synced, 60);
+      WaitForReplies();
 
       forms.NewInstanceCommand.Execute(null);
       var saved = ShownLast<OfflineFormListingViewModel>();
