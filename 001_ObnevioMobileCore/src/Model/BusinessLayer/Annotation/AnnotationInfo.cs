@@ -471,13 +471,17 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Annotation
 
                                     // Rectangles are numbered from 1 and the loop stops at the
                                     // first null slot. Each rectangle becomes
-                                    // "index;top;bottom;left;right", concatenated with no
-                                    // separator between rectangles. For example, two rectangles
-                                    // give "1;0;10;0;5" followed directly by "2;12;22;0;5".
+                                    // "index;top;bottom;left;right" and is sent as its own
+                                    // entry. For example, two rectangles give "1;0;10;0;5" and
+                                    // "2;12;22;0;5"; the last one is left in value.
                                     for (int i = 0; i < blockrects.Length && blockrects[i] != null; i++)
                                     {
                                         string rect = (i + 1).ToString() + ";" + blockrects[i].Top.ToString() + ";" + blockrects[i].Bottom.ToString() + ";" + blockrects[i].Left.ToString() + ";" + blockrects[i].Right.ToString();
-                                        re += rect;
+                                        if (re != "")
+                                        {
+                                            annotChanges.Add(new AnnotationChangeInfo() { AnnID = this.ID.ToString(), AnnProperty = property, AnnValue = re });
+                                        }
+                                        re = rect;
                                     }
                                     value = re;
                                 }
@@ -1188,7 +1192,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Annotation
                         strPageId = PageID
                     }
                 };
-                getTokenService.AddResponseCallback((ignore) =>
+                getTokenService.AddResponseCallback(async (ignore) =>
                 {
                     var getAttachmentService = new GetAttachmentFileWS();
                     var parameters = new GetAttachmentFileRequest();
@@ -1211,10 +1215,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Annotation
                                 Title = Strings.UI_INVALID_CHECKSUM_WARNING,
                                 Message = Strings.UI_BAD_ATTACH_CHECKSUM_PROMPT,
                             };
-                            // The dialog task is not awaited, so IsCanceled reflects its state at
-                            // this moment. When it is canceled, the token is released on the
-                            // server and the task completes with null.
-                            var dialogResult = dialogService.ShowDialogAsync<MessageDialogResult>(messageDialogViewModel);
+                            // The dialog is waited for and its result read. When it is canceled,
+                            // the token is released on the server and the task completes with
+                            // null.
+                            var dialogResult = await dialogService.ShowDialogAsync<MessageDialogResult>(messageDialogViewModel);
                             if (dialogResult.IsCanceled)
                             {
                                 var del = new DeleteAttachmentFileByTokenWS
