@@ -121,10 +121,9 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Annotation
                 return false;
             }
 
-            // Only GetBitmapImageDataNewWS requests are compared; requests built by ImageRequest
-            // above carry GetBitmapImageWS, so for those this returns false.
-            var getImageRequest1 = request1.HttpRequest as GetBitmapImageDataNewWS;
-            var getImageRequest2 = request2.HttpRequest as GetBitmapImageDataNewWS;
+            // Only GetBitmapImageWS requests are compared, as built by ImageRequest above.
+            var getImageRequest1 = request1.HttpRequest as GetBitmapImageWS;
+            var getImageRequest2 = request2.HttpRequest as GetBitmapImageWS;
             if (getImageRequest1 == null || getImageRequest2 == null)
             {
                 return false;
