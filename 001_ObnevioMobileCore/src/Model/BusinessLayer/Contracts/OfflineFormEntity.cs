@@ -39,12 +39,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
 
         /// <summary>
         /// Rebuilt from SignatureData on every read, so edits to the returned object are lost
-        /// unless assigned back. A null SignatureData makes the read throw.
+        /// unless assigned back. A null SignatureData reads as no signature.
         /// </summary>
         [Ignore]
         public SignatureDC Signature
         {
-            get => JsonConvert.DeserializeObject<SignatureDC>(SignatureData);
+            get => SignatureData == null ? null : JsonConvert.DeserializeObject<SignatureDC>(SignatureData);
             set => SignatureData = JsonConvert.SerializeObject(value);
         }
 
