@@ -312,13 +312,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
 
         /// <summary>
         /// Joins the summaries of the options that are switched on, or returns the configure prompt
-        /// if none are. Unlike GetGenerateTextString, GenerateText is not range-checked here.
+        /// if none are. Like GetGenerateTextString, an out-of-range GenerateText falls back to entry 0.
         /// </summary>
         public override string ToString()
         {
             var result = new List<string>();
             
-            if (AvailableLanguages[GenerateText] != "NONE")
+            if ((GenerateText >= 0 && GenerateText < AvailableLanguages.Count ? AvailableLanguages[GenerateText] : AvailableLanguages[0]) != "NONE")
             {
                 result.Add(Strings.UI_PROFILE_GENERATE_TEXT_SUMMARY);
             }
@@ -348,7 +348,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
         {
             get
             {
-                return AvailableLanguages[GenerateText] == "NONE" &&
+                return (GenerateText >= 0 && GenerateText < AvailableLanguages.Count ? AvailableLanguages[GenerateText] : AvailableLanguages[0]) == "NONE" &&
                     AutoCrop == AutoCrop.None &&
                     ColorConversion == ColorConversion.None &&
                     Compression == Compression.None;
