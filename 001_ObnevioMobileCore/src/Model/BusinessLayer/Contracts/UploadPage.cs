@@ -18,14 +18,14 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Contracts
         }
 
         /// <summary>
-        /// The Id hashes the upload id and page number joined with no separator, so upload 1 page
-        /// 23 and upload 12 page 3 both hash "123" and share an Id.
+        /// The Id hashes the upload id and page number joined with a separator, so upload 1 page
+        /// 23 and upload 12 page 3 hash different strings.
         /// </summary>
         public UploadPage(int uploadId, int pageNum)
         {
             UploadID = uploadId;
             PageNum = pageNum;
-            Id = Mvx.IoCProvider.Resolve<IDeviceUtil>().ProduceHashCode(string.Format("{0}{1}", UploadID, PageNum));
+            Id = Mvx.IoCProvider.Resolve<IDeviceUtil>().ProduceHashCode(string.Format("{0}_{1}", UploadID, PageNum));
         }
 
         [PrimaryKey]
