@@ -311,8 +311,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
             {
                 if (Entry != null && MvvmCross.Mvx.IoCProvider.Resolve<IRwsManager>().ShouldDownloadFileFromS3)
                 {
-                    // The RWS check-out asks for a TIFF export, whatever Extension is.
-                    DownloadFileWS downloadFile = MvvmCross.Mvx.IoCProvider.Resolve<IRwsManager>().GetExportRequest(new int[] { EntryId }, ExportType.EDOC, DocumentFormat.DOCUMENT_FORMAT_TIFF, -1, 100, null, null, false, this).Result;
+                    // The RWS check-out asks for the original format, matching Extension.
+                    DownloadFileWS downloadFile = MvvmCross.Mvx.IoCProvider.Resolve<IRwsManager>().GetExportRequest(new int[] { EntryId }, ExportType.EDOC, DocumentFormat.DOCUMENT_FORMAT_ORIG, -1, 100, null, null, false, this).Result;
 
                     FileCacheRequest obj = new FileCacheRequest(EntryId, IsOffline ? FileCacheType.OfflineEdoc : FileCacheType.Document, "repoId=" + EntryRepositoryId + "&id=" + EntryId + (VersionNum > 0 ? "&version=" + VersionNum : ""))
                     {
