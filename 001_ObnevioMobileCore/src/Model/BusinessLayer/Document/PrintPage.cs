@@ -218,10 +218,17 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
 				}
 			};
 
-			// The response error is not checked here, so a failed link request still creates a
-			// download from ResponseData.
+			// A failed link request reports failure; otherwise a download is created from
+			// ResponseData.
 			http.AddResponseCallback<string>(re =>
 			{
+				if (re.HasError)
+				{
+					Error = re.Error;
+					DownloadFailAction?.Invoke(this);
+					return;
+				}
+
 				var download = new DownloadFileWS(re.ResponseData);
 				download.DownloadProgressChanged += HandleDownloadProgressChanged;
 
