@@ -425,7 +425,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer
             while (curEntry != null && curEntry.Entity != null && curEntry.Entity.ParentID != 0 && !object.ReferenceEquals(Mvx.IoCProvider.Resolve<IContextManager>().RootEntry, curEntry))
             {
                 curEntry = Mvx.IoCProvider.Resolve<IEntryManager>().GetEntry(curEntry.Entity.ParentID, null);
-                ancestors.Insert(0, curEntry);
+                if (curEntry != null)
+                {
+                    ancestors.Insert(0, curEntry);
+                }
             }
             return ancestors;
         }
