@@ -18,6 +18,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
 
         public string SuggestedNewDocumentName { get; set; }
 
+        private bool entryMissingRetried;
+
         public static string GetListingID(int folderId)
         {
             return "Folder" + folderId;
@@ -84,16 +86,22 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
             int pageIndex = requestData.pageIndex;
             if (response.HasError)
             {
-                // Error 9051 is matched by text in the message; the listing is reset and page 0
-                // requested again without an alert.
+                // Error 9051 is matched by text in the message; the listing is reset and the page
+                // requested again once without an alert. A second 9051 in a row ends as a
+                // download error, still without an alert.
                 if (response.Error.Message.Contains(9051.ToString()))
                 {
                     //do not handle entry not exist here
                     response.ShouldShowAlert = false;
-                    DownloadComplete(pageIndex);
-                    RefreshListing();
-                    DownloadPage(pageIndex);
-                    return;
+                    if (!entryMissingRetried)
+                    {
+                        entryMissingRetried = true;
+                        DownloadComplete(pageIndex);
+                        RefreshListing();
+                        DownloadPage(pageIndex);
+                        return;
+                    }
+                    entryMissingRetried = false;
                 }
                 else if (response.Error.Message.Contains(9013.ToString()))
                 {
@@ -163,6 +171,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
 
                 return;
             }
+            entryMissingRetried = false;
             this.SuggestedNewFolderName = response?.ResponseData.NewFolderNameSuggestion;
             this.SuggestedNewDocumentName = response?.ResponseData.NewDocumentnameSuggestion;
         }
