@@ -14,6 +14,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
 
         private const int ErrorRecentNone = 9051;
 
+        private bool retriedAfterRecentNone;
+
         protected override void InternalDownloadPage(int pageIndex)
         {
             base.InternalDownloadPage(pageIndex);
@@ -37,6 +39,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
         private void PageReceived(IWebService<GetListingPageResponse> response)
         {
             var pageIndex = ((GetRecentListingPageWS)response).RequestData.pageIndex;
+            if (!response.HasError)
+                retriedAfterRecentNone = false;
             if (response.HasError)
             {
                 // The error is recognised by finding the code in the message text rather than by a
@@ -44,11 +48,19 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
                 if (response.Error.Message.Contains(ErrorRecentNone.ToString()))
                 {
                     // For this code no alert is shown; the listing is reset and the same page
-                    // requested again.
+                    // requested again once.
                     response.ShouldShowAlert = false;
                     DownloadComplete(pageIndex);
-                    RefreshListing();
-                    DownloadPage(pageIndex);
+                    if (!retriedAfterRecentNone)
+                    {
+                        retriedAfterRecentNone = true;
+                        RefreshListing();
+                        DownloadPage(pageIndex);
+                    }
+                    else
+                    {
+                        retriedAfterRecentNone = false;
+                    }
                     return;
                 }
                 else
