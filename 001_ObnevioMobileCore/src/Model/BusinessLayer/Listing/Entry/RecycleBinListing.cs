@@ -34,7 +34,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
         private void PageReceived(IWebService<GetRecycleBinFolderResponse> response)
         {
             var pageIndex = ((GetRecycleBinFolderListingWS)response).RequestData.pageIndex;
-            // There is no HasError check, so ResponseData must be present for every response.
+            // A failed request only completes the page, so it can be asked for again.
+            if (response.HasError)
+            {
+                DownloadComplete(pageIndex);
+                return;
+            }
             var listingPage = new ListingPage<Model.BusinessLayer.Entry>(RecycleBinDCToEntry(response.ResponseData.Data));
             // TotalRows comes from the server, not from the length of this page.
             TotalRows = response.ResponseData.TotalRows;
