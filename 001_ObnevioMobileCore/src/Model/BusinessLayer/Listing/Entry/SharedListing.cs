@@ -102,8 +102,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
             GetShareListingWS wsObj = new GetShareListingWS(MvvmCross.Mvx.IoCProvider.Resolve<ILoginProfileManager>().LastLoginProfile.CustomerId);
             bool error = await wsObj.SendAsync();
 
-            // On error IsRefreshing stays true and Initialized false, so later refreshes return
-            // early until StopRefreshing is called.
+            // On error Initialized stays false and IsRefreshing is cleared, so a later refresh
+            // can try again.
             if (error == false)
             {
                 foreach (SharedListingInfo data in wsObj.ResponseData)
@@ -127,6 +127,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
                 Initialized = true;
                 OnRefreshed();
             }
+            else
+            {
+                IsRefreshing = false;
+            }
             // Raised on every path, so a successful fetch notifies listeners twice.
             OnRefreshed();
         }
@@ -146,10 +150,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
             GetShareListingWS wsObj = new GetShareListingWS(MvvmCross.Mvx.IoCProvider.Resolve<ILoginProfileManager>().LastLoginProfile.CustomerId);
             wsObj.AddResponseCallback((IWebService<IList<SharedListingInfo>> result) =>
             {
-                // A failed response leaves IsRefreshing set, which blocks further refreshes until
-                // StopRefreshing runs.
+                // A failed response clears IsRefreshing so a later refresh can try again.
                 if (result.HasError)
                 {
+                    IsRefreshing = false;
                     return;
                 }
                 foreach (SharedListingInfo data in wsObj.ResponseData)
