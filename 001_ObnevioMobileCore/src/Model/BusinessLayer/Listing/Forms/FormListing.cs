@@ -50,14 +50,15 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
         /// <param name="filter">Query string for filtering results</param>
         public void DownloadListing(int offset = 0, int limit = 20, string filter="")
         {
-            if (_inflightBpWs != null)
+            if (_inflightBpWs != null || _inflightPaBpWs != null)
             {
                 return;
             }
 
             // Only rows already present are marked running; the count request creates placeholders
             // first.
-            for (int i = offset; i < Math.Min(Rows.Count, offset + limit); i++)
+            var localOffset = offset - _deletedIndices.Count(i => i < offset);
+            for (int i = localOffset; i < Math.Min(Rows.Count, localOffset + limit); i++)
             {
                 if (Rows[i] != null)
                 {
@@ -89,17 +90,29 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
 
                 _inflightBpWs.AddResponseCallback(response =>
                 {
+                    // A request cancelled by a redownload was already replaced; its reply is
+                    // ignored.
+                    if (!object.ReferenceEquals(response, _inflightBpWs))
+                    {
+                        return;
+                    }
+
                     _inflightBpWs = null;
 
                     if (response.HasError)
                     {
-                        // Errors are shown only for the first page; failures on later pages are
-                        // dropped without a message.
+                        // Errors are shown only for the first page; rows of later pages are set
+                        // back to pending so they can be requested again.
                         if (offset == 0)
                         {
                             response.ShouldShowAlert = false;
 
                             OnRefreshed(new ErrorEventArgs { Error = response.Error });
+                        }
+                        else
+                        {
+                            for (int i = localOffset; i < Math.Min(Rows.Count, localOffset + limit); i++)
+                                if (Rows[i] != null) Rows[i].Status = DownloadStatus.Pending;
                         }
 
                         return;
@@ -123,9 +136,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
 
                 _inflightPaBpWs.AddResponseCallback(response =>
                 {
-                    // Only the non-PA field is cleared here; _inflightPaBpWs is never reset, and
-                    // the guard above checks only _inflightBpWs.
-                    _inflightBpWs = null;
+                    if (!object.ReferenceEquals(response, _inflightPaBpWs))
+                    {
+                        return;
+                    }
+
+                    // The PA request is cleared here so the guard above accepts new calls.
+                    _inflightPaBpWs = null;
 
                     if (response.HasError)
                     {
@@ -134,6 +151,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
                             response.ShouldShowAlert = false;
 
                             OnRefreshed(new ErrorEventArgs { Error = response.Error });
+                        }
+                        else
+                        {
+                            for (int i = localOffset; i < Math.Min(Rows.Count, localOffset + limit); i++)
+                                if (Rows[i] != null) Rows[i].Status = DownloadStatus.Pending;
                         }
 
                         return;
@@ -159,6 +181,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
                 _inflightBpWs.Cancel();
                 _inflightBpWs = null;
             }
+
+            if (_inflightPaBpWs != null)
+            {
+                _inflightPaBpWs.Cancel();
+                _inflightPaBpWs = null;
+            }
         }
 
         /// <summary>
@@ -177,7 +205,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
         /// <param name="filter">Query string for filtering results</param>
         public void RedownloadListing(int offset = 0, int limit = 20, string filter = "")
         {
-            if (_inflightBpCountWs != null)
+            if (_inflightBpCountWs != null || _inflightBpWs != null || _inflightPaBpWs != null)
             {
                 CancelRefresh();
             }
@@ -278,8 +306,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
 
             if (firstPageIndex <= lastPageIndex)
             {
-                // Requests at least 20 rows. For example, gaps at 5..8 give offset 5, limit 20.
-                DownloadListing(firstPageIndex, Math.Max(lastPageIndex - firstPageIndex + 1, 20), Filter);
+                // Requests at least 20 rows. For example, gaps at 5..8 with no earlier removals give offset 5, limit 20.
+                var serverOffset = firstPageIndex;
+                foreach (var deleted in _deletedIndices.OrderBy(d => d))
+                    if (deleted <= serverOffset) serverOffset++;
+                DownloadListing(serverOffset, Math.Max(lastPageIndex - firstPageIndex + 1, 20), Filter);
             }
         }
 
