@@ -332,8 +332,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
                         }
                         else
                         {
-                            var nextKey = GroupedRows.Keys.ElementAt(i + 1);
-                            nextMainInstance = GroupedRows[nextKey][0];
+                            var nextKey = GroupedRows.Keys.Skip(i + 1).FirstOrDefault(k => GroupedRows[k].Count > 0);
+                            nextMainInstance = nextKey == null ? null : GroupedRows[nextKey][0];
                             break;
                         }
 
