@@ -24,8 +24,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
         public DateTimeCalculator DateTimeCalculator = new DateTimeCalculator();
 
         /// <summary>
-        /// Counts tasks removed locally since loading; used to shift the completion test because
-        /// server offsets no longer match what is shown.
+        /// Counts tasks removed locally since loading; used to shift the page offset and the
+        /// completion test because server offsets no longer match what is shown.
         /// </summary>
         private int _deletedTaskCounter = 0;
         private string _searchFilter;
@@ -121,7 +121,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
                 InstanceMode = "all",
                 InstanceFields = @"id,bpName,processId,initiator,startDate,endDate,status,title,currentStepNames,lastUpdateTime,bpId",
                 Limit = PageSize,
-                Offset = PageSize * pageIndex,
+                Offset = PageSize * pageIndex - _deletedTaskCounter,
                 Sort = sortString,
                 SortThenBy = "date_des",
                 WorkerMode = "all",
@@ -283,8 +283,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
                     GroupedRows.Remove(entry.BucketName);
                 }
             }
-            // Feeds the completion test in InternalDownloadPage so later pages are judged with the
-            // removed rows taken into account.
+            // Feeds the offset and the completion test in InternalDownloadPage so later pages are
+            // asked for and judged with the removed rows taken into account.
             _deletedTaskCounter++;
             TotalRows = Pages.Values.Sum(p => p.Rows.Count);
             return nextEntry;
@@ -384,6 +384,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
             // buckets.
             ListingCompleted = false;
             TotalRows = 0;
+            _deletedTaskCounter = 0;
             GroupedRows.Clear();
             Initialized = false;
             base.ClearListing(needNotify);
