@@ -277,11 +277,19 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                     var isPersonalAdministration = MvvmCross.Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsPA;
                     // Form server uri matching is only need when we logged in through form server.
                     var isFormsServer = MvvmCross.Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsFormLoggedIn;
-                    // Both Uri constructors throw UriFormatException on an unparseable address,
-                    // and this method does not catch it.
-                    var serverUriInUserSetting = new Uri(MvvmCross.Mvx.IoCProvider.Resolve<IUserSettingsManager>().FirstFormServerSettings.ServerUrl);
-                    var formsServerInCriteria = new Uri(formsServerUri);
-                    var compareResult = Uri.Compare(serverUriInUserSetting, formsServerInCriteria, default(UriComponents), UriFormat.SafeUnescaped, StringComparison.CurrentCultureIgnoreCase);
+                    // The addresses are compared by scheme, server and path, without a trailing
+                    // slash. Both Uri constructors throw UriFormatException on an unparseable
+                    // address, which is treated as a different address.
+                    var compareResult = -1;
+                    try
+                    {
+                        var serverUriInUserSetting = new Uri(MvvmCross.Mvx.IoCProvider.Resolve<IUserSettingsManager>().FirstFormServerSettings.ServerUrl.TrimEnd('/'));
+                        var formsServerInCriteria = new Uri(formsServerUri.TrimEnd('/'));
+                        compareResult = Uri.Compare(serverUriInUserSetting, formsServerInCriteria, UriComponents.SchemeAndServer | UriComponents.Path, UriFormat.SafeUnescaped, StringComparison.CurrentCultureIgnoreCase);
+                    }
+                    catch (UriFormatException)
+                    {
+                    }
 
                     // Personal administration matches any forms server. Otherwise the user must be
                     // logged in through forms and the two addresses must compare equal.
