@@ -20,6 +20,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
         private static EntryListingManager _instance;
         private Dictionary<string,Dictionary<string,EntryListing>> _caches = new Dictionary<string, Dictionary<string, EntryListing>>();
         private Dictionary<string,EntryListing> _currentListingCache = null; 
+        private MvxSubscriptionToken _logoutToken;
         public static EntryListingManager Instance
         {
             get {
@@ -28,7 +29,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
         }
         public EntryListingManager()
         {
-            Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<LogoutMessage>(HandleLogout);
+            _logoutToken = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<LogoutMessage>(HandleLogout);
         }
 
         /// <summary>
@@ -47,7 +48,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
             {
                 // The current-repository cache always follows the logged-in repository (or the
                 // offline one), even when repoId names another repository. RemoveListingFromCache
-                // and ClearFolderPickerListings act only on this cache.
+                // and ClearFolderPickerListings do nothing while this cache is null.
                 var currentRepoId = GetRepositoryId(listingId, null);
                 _currentListingCache = GetCacheForRepository(currentRepoId);
                 // An explicit repoId stores the listing in that repository's dictionary without
@@ -97,10 +98,15 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                 // Folder-picker listings are folder listings that show folders but not documents.
                 // Their keys are copied into a list first, because removing entries while
                 // enumerating the dictionary would throw.
-                foreach (var key in _currentListingCache.Values.Where(l => l is FolderListing && !l.ShowDocument && l.ShowFolder)
+                if (_currentListingCache == null)
+                {
+                    return;
+                }
+                var cache = GetCacheForRepository(GetRepositoryId(null, null));
+                foreach (var key in cache.Values.Where(l => l is FolderListing && !l.ShowDocument && l.ShowFolder)
                     .Select(l=>GetCacheKeyForListing(l)).ToList())
                 {
-                    _currentListingCache.Remove(key);
+                    cache.Remove(key);
                 }  
             }
         }
@@ -162,9 +168,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
             // key is rebuilt without a repoId, so it uses the logged-in repository.
             if (_currentListingCache != null)
             {
-                if (_currentListingCache.ContainsKey(GetCacheKeyForListing(listing)))
+                lock (_caches)
                 {
-                    _currentListingCache.Remove(GetCacheKeyForListing(listing));
+                    var cache = GetCacheForRepository(GetRepositoryId(listing.ListingID, null));
+                    if (cache.ContainsKey(GetCacheKeyForListing(listing)))
+                    {
+                        cache.Remove(GetCacheKeyForListing(listing));
+                    }
                 }
             }
         }
