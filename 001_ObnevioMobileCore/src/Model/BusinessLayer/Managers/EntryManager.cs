@@ -101,7 +101,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 			ConcurrentDictionary<int, Entry> cache = repoId != null
 				? GetCacheForRepository(repoId)
 				: _currentEntryCache;
-			return cache.ContainsKey(entryId);
+			return cache != null && cache.ContainsKey(entryId);
 		}
 
 		/// <summary>
@@ -204,7 +204,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 				dictionary["Name"] = Mvx.IoCProvider.Resolve<IUserSettingsManager>().WrappedRepoName; //ensure that this is not a key value pair from devices that return "\" instead of Repository's name
 			}
 
-			Entry entry = GetEntry(entityId);
+			Entry entry = GetEntry(entityId, repoId);
 			entity = entry.Entity;
 			permissionEntity = entry.PermissionEntity;
 			// The name is captured before the properties are overwritten, so a rename can be
