@@ -499,6 +499,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 
                 if (_downloadingRequests.Count > 0)
                 {
+                    var movedRequests = new List<KeyValuePair<FileCacheRequest, List<CallbackPair>>>();
                     foreach (var request in _downloadingRequests.Keys.Where(r => filter(r) && map.ContainsKey(r.PageId)).ToList())
                     {
                         var callbacks = _downloadingRequests[request];
@@ -518,8 +519,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                         else
                         {
                             request.PageId = newPageId;
-                            _downloadingRequests.Add(request, callbacks);
+                            movedRequests.Add(new KeyValuePair<FileCacheRequest, List<CallbackPair>>(request, callbacks));
                         }
+                    }
+                    foreach (var moved in movedRequests)
+                    {
+                        _downloadingRequests[moved.Key] = moved.Value;
                     }
                 }
             });
@@ -731,9 +736,9 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                 FileCacheHeader header;
                 if (_fileHeaders.TryGetValue(request, out header))
                 {
-                    // Unlike the single request path, this checks existence for every entry,
-                    // including external-drive ones, using the internal store.
-                    if (!_localFileStore.Exists(header.LocalPath))
+                    // As in the single request path, external-drive entries skip this
+                    // existence check in the internal store.
+                    if (!header.IsSavedOnExternalDrive && !_localFileStore.Exists(header.LocalPath))
                     {
                         _fileHeaders.Remove(request);
                         _repo.DeleteEntity(header.Id);
@@ -1112,10 +1117,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                 IsSavedOnExternalDrive = external
             };
 
-            if (_fileHeaders.ContainsKey(request))
-                _fileHeaders[request] = header;
-            else
-                _fileHeaders.Add(request, header);
+            RunSyncWithLock(() =>
+            {
+                if (_fileHeaders.ContainsKey(request))
+                    _fileHeaders[request] = header;
+                else
+                    _fileHeaders.Add(request, header);
+            });
 
             _repo.SaveEntity(header);
 
@@ -1234,10 +1242,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                 IsSavedOnExternalDrive = external
             };
 
-            if (_fileHeaders.ContainsKey(request))
-                _fileHeaders[request] = header;
-            else
-                _fileHeaders.Add(request, header);
+            RunSyncWithLock(() =>
+            {
+                if (_fileHeaders.ContainsKey(request))
+                    _fileHeaders[request] = header;
+                else
+                    _fileHeaders.Add(request, header);
+            });
 
             // A database failure is swallowed, so the file stays indexed only in memory and is
             // treated as unindexed and deleted on the next start.
