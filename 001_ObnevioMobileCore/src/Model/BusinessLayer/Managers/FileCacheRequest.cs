@@ -49,7 +49,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 
         protected bool Equals(FileCacheRequest other)
         {
-            return GetHashCode() == other.GetHashCode();
+            return EntryId == other.EntryId && Type == other.Type &&
+                   string.Equals(Parameter, other.Parameter) && PageId == other.PageId;
         }
 
         /// <summary>
