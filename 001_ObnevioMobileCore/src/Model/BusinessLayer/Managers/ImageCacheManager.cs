@@ -126,6 +126,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                 if (_entryCache.Count > 0)
                 {
                     var requests = _entryCache.Keys.Where((r) => filter.Invoke(r) && map.ContainsKey(r.PageId)).ToList();
+                    var movedEntries = new List<KeyValuePair<FileCacheRequest, ImageCacheEntry>>();
                     foreach (var request in requests)
                     {
                         var entry = _entryCache[request];
@@ -139,14 +140,19 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                             request.PageId = newPageId;
 
                             entry.Request = request;
-                            _entryCache.Add(request, entry);
+                            movedEntries.Add(new KeyValuePair<FileCacheRequest, ImageCacheEntry>(request, entry));
                         }
+                    }
+                    foreach (var moved in movedEntries)
+                    {
+                        _entryCache[moved.Key] = moved.Value;
                     }
                 }
 
                 if (_currentlyRequested.Count > 0)
                 {
                     var requests = _currentlyRequested.Keys.Where((r) => filter.Invoke(r) && map.ContainsKey(r.PageId)).ToList();
+                    var movedRequests = new List<KeyValuePair<FileCacheRequest, List<CallbackPair>>>();
                     foreach (var request in requests)
                     {
                         var callbackPairs = _currentlyRequested[request];
@@ -165,8 +171,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                         else
                         {
                             request.PageId = newPageId;
-                            _currentlyRequested.Add(request, callbackPairs);
+                            movedRequests.Add(new KeyValuePair<FileCacheRequest, List<CallbackPair>>(request, callbackPairs));
                         }
+                    }
+                    foreach (var moved in movedRequests)
+                    {
+                        _currentlyRequested[moved.Key] = moved.Value;
                     }
                 }
             });
