@@ -13,10 +13,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
     {
         private static readonly LibraryListManager _instance = new LibraryListManager();
         private readonly LibraryList _libraryList = new LibraryList();
+        private readonly MvxSubscriptionToken _logoutToken;
 
         public LibraryListManager()
         {
-            Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<LogoutMessage>(m =>
+            _logoutToken = Mvx.IoCProvider.Resolve<IMvxMessenger>().Subscribe<LogoutMessage>(m =>
             {
                 if (m.IsSwitchingFormsServer)
                 {
