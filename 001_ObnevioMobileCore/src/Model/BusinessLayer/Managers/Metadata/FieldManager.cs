@@ -112,8 +112,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Metadata
                 // Sorted by DisplayName on every read into a new list. Callers can reorder or trim
                 // the list without touching the cache, but the FieldInfo objects in it are the
                 // cached ones.
-                var list = _fieldsCache.Values.OrderBy(f => f.DisplayName).ToList();
-                return list;
+                lock (_fieldsCache)
+                {
+                    var list = _fieldsCache.Values.OrderBy(f => f.DisplayName).ToList();
+                    return list;
+                }
             }
         }
 
