@@ -60,15 +60,15 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Metadata
                 {
                     foreach (var linkInfo in response.ResponseData)
                     {
-                        // Dictionary.Add throws ArgumentException if an ID is already present, for
+                        // An ID that is already present is overwritten, for
                         // example when the response repeats one.
-                        LinkTypes.Add(linkInfo.id, new LinkDefinition
+                        LinkTypes[linkInfo.id] = new LinkDefinition
                         {
                             description = linkInfo.description,
                             sourceName = linkInfo.sourceName,
                             targetName = linkInfo.targetName,
                             id = linkInfo.id
-                        });
+                        };
                     }
                 }
             }
