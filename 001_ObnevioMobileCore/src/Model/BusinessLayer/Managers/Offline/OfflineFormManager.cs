@@ -141,7 +141,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                         }
                         else
                         {
-                            _offlineFormRepository.DeleteEntity(form.Id);
+                            _offlineDraftFormRepository.DeleteEntity(form.Id);
                         }
                     }
                     else
@@ -631,7 +631,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                 // in-memory object only.
                 wrDc = JsonConvert.DeserializeObject<WorkerResumeDC>(model.WorkerResumeData);
                 model.WorkerResume = wrDc;
-                formDC = JsonConvert.DeserializeObject<FormDC>(model.JsonForm);
+                formDC = string.IsNullOrWhiteSpace(model.JsonForm) ? null : JsonConvert.DeserializeObject<FormDC>(model.JsonForm);
                 model.Form = formDC;
                 model.Signature = signature;
                 _offlineFormGroupCache[model.FormsServerUrl].Add(model);
@@ -746,7 +746,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                 // exactly what the database holds.
                 bpDc = JsonConvert.DeserializeObject<BusinessProcessDC>(model.BusinessProcessData);
                 model.BusinessProcess = bpDc;
-                formDC = JsonConvert.DeserializeObject<FormDC>(model.JsonForm);
+                formDC = string.IsNullOrWhiteSpace(model.JsonForm) ? null : JsonConvert.DeserializeObject<FormDC>(model.JsonForm);
                 model.Form = formDC;
                 _offlineFormGroupCache[model.FormsServerUrl].Add(model);
                 _offlineFormCache[model.Id] = model;
@@ -804,7 +804,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                     _offlineFormGroupCache.Add(model.FormsServerUrl, new List<OfflineFormEntity>());
                 }
                 model.Draft = JsonConvert.DeserializeObject<DraftDC>(model.DraftData);
-                model.Form = JsonConvert.DeserializeObject<FormDC>(model.JsonForm);
+                model.Form = string.IsNullOrWhiteSpace(model.JsonForm) ? null : JsonConvert.DeserializeObject<FormDC>(model.JsonForm);
                 _offlineFormGroupCache[model.FormsServerUrl].Add(model);
                 _offlineFormCache[model.Id] = model;
             }
@@ -1422,7 +1422,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
             }
             else
             {
-                resourcePath = string.Format("form/avsubmission?instanceId={0}&routingResumeId={1}&RemoveHead=true", BaseWebService.FormsServerUri, draft.Id, draft.WorkerResume.ResumeId);
+                resourcePath = string.Format("form/avsubmission?instanceId={0}&routingResumeId={1}&RemoveHead=true", draft.Id, draft.WorkerResume.ResumeId);
             }
 
             var request = new FileCacheRequest(draft.Id.GetHashCode(), FileCacheType.OfflineTask, formServerUrl)
