@@ -1115,6 +1115,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
         private void updateRC4LookupTable(OfflineLookupTableHeader header)
         {
             var password = GetPassword(header);
+            if (password == null)
+            {
+                return;
+            }
             var result = BaseApp.ReEncryptSqliteDatabase?.Invoke(Mvx.IoCProvider.Resolve<IMvxFileStore>().NativePath(GetDatabaseFileName(header.LocalTableName)), password, password.Length) ?? 0;
             if (result == 1)
             {
