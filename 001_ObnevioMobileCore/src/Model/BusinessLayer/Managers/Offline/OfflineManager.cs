@@ -387,7 +387,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
             do
             {
                 iteratedList.Add(current.EntryId);
-                current = FindFirstRootOfflineEntry(repositoryId, current.ParentEntryId);
+                current = GetOfflineEntry(repositoryId, current.ParentEntryId);
             }
             while(current != null && current.NotRoot && !iteratedList.Contains(current.EntryId)) ;
 
@@ -962,6 +962,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                     {
                         entryEntity.HasLFImageEdoc = true;
                         entryEntity.LFImageEdocExtension = "pdf";
+                        docWs.ResponseData.MimeType = "application/pdf";
                     }
                 }
             }
@@ -985,7 +986,6 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
             }
             else if (entryEntity.HasLFImageEdoc)
             {
-                docWs.ResponseData.MimeType = "application/pdf";
                 await MakeEdocOfflineAsync(entryEntity,
                   new GetEdocInfoResponse()
                   {
@@ -1280,9 +1280,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                     _offlineEntryRepository.SaveEntity(entity);
                 }
 
-                lock (_currentOfflineEntryCache)
+                var currentCache = _currentOfflineEntryCache;
+                if (currentCache != null)
                 {
-                    _currentOfflineEntryCache[entryEntity.EntryID] = entity;
+                    lock (currentCache)
+                    {
+                        currentCache[entryEntity.EntryID] = entity;
+                    }
                 }
                 if (doneAction != null)
                 {
@@ -1351,9 +1355,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                     _offlineEntryRepository.SaveEntity(entity);
                 }
 
-                lock (_currentOfflineEntryCache)
+                var currentCache = _currentOfflineEntryCache;
+                if (currentCache != null)
                 {
-                    _currentOfflineEntryCache[entryEntity.EntryID] = entity;
+                    lock (currentCache)
+                    {
+                        currentCache[entryEntity.EntryID] = entity;
+                    }
                 }
 
                 taskCompleteSource.SetResult(null);
@@ -1831,9 +1839,9 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                         }
                     }
 
-                    if (!string.IsNullOrEmpty(offlineEntry.OfflineFilePath))
+                    if (!string.IsNullOrEmpty(offlineEntry.OfflineFilePath) && string.IsNullOrEmpty(offlineEntry.OfflineFileCheckSum))
                     {
-                        // Every entry with a path is saved with the checksum "-1". That includes
+                        // Every entry with a path but no checksum is saved with the checksum "-1". That includes
                         // paths found just above and paths that were already stored.
                         offlineEntry.OfflineFileCheckSum = "-1";
                         shouldSave = true;
