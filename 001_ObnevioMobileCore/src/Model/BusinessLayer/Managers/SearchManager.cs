@@ -244,6 +244,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
             }
             catch (Exception)
             {
+                _inflightWs = null;
             }
         }
 
