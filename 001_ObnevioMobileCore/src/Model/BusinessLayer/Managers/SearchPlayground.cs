@@ -329,6 +329,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
             // Reset first so the incoming attributes fully replace the settings instead of merging
             // with them. Location fields such as UseCurrentLocation, CurrentLocation and Distance
             // are not reset, so they carry over.
+            var previousTemplateFieldSearchEntries = TemplateFieldSearchEntries.ToList();
             ResetSearchSettings();
             // Attributes are applied in list order. A later BasicSearchAttribute overwrites
             // SearchString but only adds flags, and a later geo attribute overwrites the location
@@ -381,7 +382,9 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                         TemplateSearchId = templateSearchAttribute.Template.ID;
                         if(templateSearchAttribute.FieldSearchEntries != null)
                         {
-                            TemplateFieldSearchEntries.AddRange(templateSearchAttribute.FieldSearchEntries);
+                            TemplateFieldSearchEntries.AddRange(ReferenceEquals(templateSearchAttribute.FieldSearchEntries, TemplateFieldSearchEntries)
+                                ? (IEnumerable<FieldSearchEntry>)previousTemplateFieldSearchEntries
+                                : templateSearchAttribute.FieldSearchEntries);
                         }
                     }
                 }
