@@ -322,7 +322,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                 SetRepositoryList(repositoryListResponse);
                 SetOrganizationList(repositoryListResponse);
             }
-            return null;
+            return repositoryListResponse;
         }
 
         public virtual string RepoString {
