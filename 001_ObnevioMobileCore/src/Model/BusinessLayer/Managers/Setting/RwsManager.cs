@@ -208,6 +208,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Setting
 				{Token=token}
 			};
 			await GetExportStateWS.SendAsync();
+			if (GetExportStateWS.HasError || GetExportStateWS.ResponseData == null)
+			{
+				failAction?.Invoke ();
+				return;
+			}
 			if (GetExportStateWS.ResponseData.State == ExportState.WAITING_FOR_AUDIT_REASON)
 			{
 				await SetAuditReason (token, entryId, ExportReasons, succeessAction, failAction);
@@ -283,6 +288,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Setting
 				};
 
 				await GetEdocInfoWS.SendAsync();
+				if (GetEdocInfoWS.HasError || GetEdocInfoWS.ResponseData == null)
+				{
+					failAction?.Invoke();
+					return;
+				}
 				var reasons = GetEdocInfoWS.ResponseData.reasons;
 				if (reasons!=null && reasons.Count>0)
 				{
@@ -358,7 +368,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Setting
 				else if(exportStatus.Item2.Equals("WAITING_FOR_AUDIT_REASON"))
 				{
 					//Showing reasons to user.
-					if (edoc.ExportReasons == null)
+					var exportReasons = edoc?.ExportReasons;
+					if (exportReasons == null)
 					{
 						var GetEdocInfoWS = new GetEdocInfoWS ()
 						{
@@ -369,22 +380,30 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Setting
 						};
 
 						await GetEdocInfoWS.SendAsync ();
+						if (GetEdocInfoWS.HasError || GetEdocInfoWS.ResponseData == null)
+						{
+							failAction ?.Invoke ();
+							return null;
+						}
 						var reasons = GetEdocInfoWS.ResponseData.reasons;
 						if (reasons != null && reasons.Count > 0)
 						{
-							edoc.ExportReasons = new Dictionary<int, string> (reasons.Count);
+							exportReasons = new Dictionary<int, string> (reasons.Count);
 							foreach (var auditItem in reasons)
 							{
 								// The response maps the reason text to its id, so the pair is
 								// inverted here into id → text. Parsing fails unless each value is
 								// an integer.
-								edoc.ExportReasons.Add (int.Parse (auditItem.Value.ToString ()), auditItem.Key);
+								exportReasons.Add (int.Parse (auditItem.Value.ToString ()), auditItem.Key);
 							}
+							if (edoc != null)
+								edoc.ExportReasons = exportReasons;
 						}
 					}
-					var audits = Mvx.IoCProvider.Resolve<IDialogViewPresenter> ().ShowDialogAsync<AuditReasonDialogResult> (new AuditReasonDialogViewModel (edoc.ExportReasons));
-					// Result blocks the calling thread until the dialog closes. SetAuditReason
-					// awaits the dialog instead.
+					var audits = Mvx.IoCProvider.Resolve<IDialogViewPresenter> ().ShowDialogAsync<AuditReasonDialogResult> (new AuditReasonDialogViewModel (exportReasons));
+					await audits;
+					// The dialog is awaited above, so Result does not block. SetAuditReason
+					// awaits the dialog as well.
 					if (audits.Result.IsCanceled)
 					{
 						failAction ?.Invoke ();
