@@ -415,7 +415,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.TaskManager
 						// When a background helper is registered, the timer is created through it.
 						// In that case _timer may still be null when this method returns.
 						Mvx.IoCProvider.Resolve<IBackgroundUtil>().RunActionBackgroundSafe(delegate {
-							_timer = new PclTimer(ignore => { StartGettingTaskList(); }, null, 1000, Timeout.Infinite);
+							PclTimer timer = new PclTimer(ignore => { StartGettingTaskList(); }, null, 1000, Timeout.Infinite);
+							if (Interlocked.CompareExchange(ref _timer, timer, null) != null)
+							{
+								timer.Dispose();
+							}
 						});
 					}
 					else
