@@ -82,7 +82,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Upload
                 Id = 3,
                 Name = Strings.UI_PROFILE_IMAGE_AND_TEXT,
                 AutoCrop = AutoCrop.None,
-                ColorConversion = ColorConversion.BlackAndWhite,
+                ColorConversion = ColorConversion.None,
                 GenerateText = GenerateText.Accurate,
                 Compression = Compression.None,
                 CanDelete = false,
