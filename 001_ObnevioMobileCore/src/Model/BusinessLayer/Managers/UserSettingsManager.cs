@@ -261,16 +261,16 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 			// matches only if the registered IUserSettingsManager is this object.
 			bool hasDefaultAuth = Mvx.IoCProvider.Resolve<IUserSettingsManager>().ServerSupportDoubleAuthentication
 				&& !Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsConnectingToCloud;
-			// Forms offline sync is skipped when double authentication applies.
-			// HandleOfflineSyncFormsAsync also stops doc polling at its end, so it must not run
+			// Forms offline sync is skipped when double authentication applies; the login
+			// operation has then started it through HandleOfflineSyncFormsAsync, and that sync is
+			// awaited instead.
+			// SyncOfflineFormsAsync also stops doc polling at its end, so it must not run
 			// after HandleOfflineSyncRepo starts polling.
+			Task formsSync = _formsSync;
 			if(!BaseApp.IsExtension && !hasDefaultAuth)
 			{
-				HandleOfflineSyncFormsAsync();
+				formsSync = SyncOfflineFormsAsync();
 			}
-			// This runs after the forms handler is started. The forms handler is not awaited,
-			// though, so its StopPolling may still run after the polling started here.
-			HandleOfflineSyncRepo();
 			IsLandingPageEnabled = responseData.IsLandingPageEnabled;
 			// Customized buttons are fetched only when the landing page is enabled. Otherwise
 			// ServerContext keeps whatever buttons it already held.
@@ -278,6 +278,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 			{
 				await LoadCustomizedButtons();
 			}
+			// This runs after the forms handler has finished, so its StopPolling cannot run
+			// after the polling started here.
+			await formsSync;
+			HandleOfflineSyncRepo();
 		}
 
 		/// <summary>
@@ -552,9 +556,22 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
 
 		#region Offline Manager Methods
 		/// <summary>
+		/// The forms offline sync HandleOfflineSyncFormsAsync started last. When double
+		/// authentication applies, SaveSettingFromLoginResponseAsync awaits it before it starts doc
+		/// polling.
+		/// </summary>
+		private Task _formsSync = Task.CompletedTask;
+
+		/// <summary>
 		/// Handle the automatic or manual forms offline actions for forms offline sync.
 		/// </summary>
 		public async void HandleOfflineSyncFormsAsync()
+		{
+			_formsSync = SyncOfflineFormsAsync();
+			await _formsSync;
+		}
+
+		private async Task SyncOfflineFormsAsync()
 		{ 
 			// Auto-save failures are swallowed so that outdated form removal and task sync still
 			// run.
