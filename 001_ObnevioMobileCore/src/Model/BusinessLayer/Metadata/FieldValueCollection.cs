@@ -100,7 +100,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Metadata
 
                 //If the value and row number are the same do not update,
                 //unless the removed flag is being propagated
-                if (this[index].Value == value && rowNumber == this[index].RowNumber && !isRemoved)
+                if (this[index].Value == value && (!rowNumber.HasValue || rowNumber == this[index].RowNumber) && !isRemoved)
                 {
                     // An unchanged value and row is not marked changed, which keeps untouched
                     // entries out of the save; isRemoved forces the flags to update anyway.
@@ -169,7 +169,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Metadata
                 // is blanked, leaving one empty value behind.
                 FieldValue last = this.Last();
 
-                foreach (FieldValue value in this.Where(x => !x.Removed && x != last))
+                foreach (FieldValue value in this.Where(x => (!x.Removed || x.Changed) && x != last))
                 {
                     value.Value = "";
                     value.Changed = true;
