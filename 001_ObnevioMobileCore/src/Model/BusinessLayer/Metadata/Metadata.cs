@@ -6,6 +6,7 @@ using Obnevio.Mobile.Core.Model;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Metadata;
 using System.Diagnostics;
+using System.Globalization;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Metadata;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline;
@@ -351,7 +352,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Metadata
                       ? await ((IAsyncLocationWatcher)locationWatcher).GetCurrentLocationAsync() : locationWatcher.CurrentLocation;
                     if (currLocation != null)
                     {
-                        string location = String.Format("{0},{1}", currLocation.Coordinates.Latitude, currLocation.Coordinates.Longitude);
+                        string location = String.Format(CultureInfo.InvariantCulture, "{0},{1}", currLocation.Coordinates.Latitude, currLocation.Coordinates.Longitude);
                         Fields.AdditionalTokens[FieldTokenType.GeoLocation.GetToken()] = location;
                     }
                 }
@@ -470,11 +471,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Metadata
                         // A null Properties from the server keeps the previous value, or falls
                         // back to an empty object. Properties is only assigned when
                         // FETCH_PROPERTIES was requested and no past version is loaded; otherwise
-                        // it may still be null when the geolocation code below reads it.
+                        // it may still be null, and the geolocation code below is then skipped.
                         Properties = response.ResponseData.Properties ?? this.Properties ?? new PropertyInfo();
                     }
 
-                    if (!Entry.Entity.IsOffline)
+                    if (!Entry.Entity.IsOffline && Properties != null)
                     {
                         //if sql, geolocation is not supported.
                         if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().AddonSupportGeoLocation
@@ -486,13 +487,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Metadata
                                 // The point is stored with Y first and X second, giving the
                                 // "latitude,longitude" order. SetGeoLocation writes Y from Item1
                                 // and X from Item2 to match.
-                                Properties.GeoPoint = string.Format("{0},{1}", point2D.P.Y, point2D.P.X);
+                                Properties.GeoPoint = string.Format(CultureInfo.InvariantCulture, "{0},{1}", point2D.P.Y, point2D.P.X);
                             }
 
                             if (Properties.GeometryObject is Point2D && !(Properties.GeometryObject as Point2D).IsEmpty)
                             {
                                 Point2D point2D = Properties.GeometryObject as Point2D;
-                                Properties.GeoLocation = string.Format("{0},{1}", point2D.P.Y, point2D.P.X);
+                                Properties.GeoLocation = string.Format(CultureInfo.InvariantCulture, "{0},{1}", point2D.P.Y, point2D.P.X);
                             }
                             else if (!string.IsNullOrWhiteSpace(Properties.GeometryText))
                             {
