@@ -193,11 +193,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
 								if (attributes.ContainsKey("DateExact"))
 								{
 									DateTime exactDate;
-									// Dates are read with the current UI culture; the "/" in the
-									// format is the culture's date separator.
+									// Dates are read with the current culture, as they are written;
+									// the "/" in the format is the culture's date separator.
 									if (DateTime.TryParseExact(attributes["DateExact"],
 										"yyyy/MM/dd",
-										System.Globalization.CultureInfo.CurrentUICulture,
+										System.Globalization.CultureInfo.CurrentCulture,
 										System.Globalization.DateTimeStyles.None,
 										out exactDate))
 									{
@@ -233,7 +233,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
 									if (attributes.ContainsKey("Date1") &&
 										DateTime.TryParseExact(attributes["Date1"],
 										format,
-										System.Globalization.CultureInfo.CurrentUICulture,
+										System.Globalization.CultureInfo.CurrentCulture,
 										System.Globalization.DateTimeStyles.None,
 										out date1))
 									{
@@ -244,7 +244,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
 									if (attributes.ContainsKey("Date2") &&
 										DateTime.TryParseExact(attributes["Date2"],
 										format,
-										System.Globalization.CultureInfo.CurrentUICulture,
+										System.Globalization.CultureInfo.CurrentCulture,
 										System.Globalization.DateTimeStyles.None,
 										out date2))
 									{
