@@ -270,7 +270,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
                 {
                     Path = attributes["Path"];
                 }
-                else if (attributes.ContainsKey("Item_0"))
+                else if (attributes.ContainsKey("Items_0"))
                 {
                     Items = new List<System.Tuple<bool, string>>();
                     var i = 0;
@@ -279,7 +279,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
                     // entry without a comma throws.
                     do
                     {
-                        var values = attributes[$"Item_{i}"].Split(',');
+                        var values = attributes[$"Items_{i}"].Split(',');
                         if (values[0] == "1")
                         {
                             Items.Add(new System.Tuple<bool, string>(true, values[1]));
@@ -289,7 +289,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
                             Items.Add(new System.Tuple<bool, string>(false, values[1]));
                         }
                         i++;
-                    } while (attributes.ContainsKey($"Item_{i}"));
+                    } while (attributes.ContainsKey($"Items_{i}"));
                 }
                 ExcludeSubfolders = attributes.ContainsKey("Subfolders") && attributes["Subfolders"] == "0";
             });
