@@ -245,9 +245,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
         {
             IMvxFileStore _fileStore = Mvx.IoCProvider.Resolve<IMvxFileStore>();
             byte[] content = null;
-            // The result of the read is ignored. If it fails, content stays null and
-            // content.Length below throws.
-            _fileStore.TryReadBinaryFile(Edoc.LocalLocation, out content);
+            // A failed read shows an error and moves the request queue on.
+            if (!_fileStore.TryReadBinaryFile(Edoc.LocalLocation, out content))
+            {
+                ShowCloudUploadError(Strings.MSG_EDOC_READ_LOCAL_ERROR);
+                return;
+            }
 
             BeginCloudUploadWS beginCloudUploadWS = new BeginCloudUploadWS();
             beginCloudUploadWS.RequestData = new BeginCloudUploadItems()
@@ -261,9 +264,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
             beginCloudUploadWS.AddResponseCallback((res) =>
             {
                 // Each step of the cloud route sends the next request only from inside the
-                // previous callback. The order is begin, get URL, upload, end, import. None of
-                // these callbacks checks HasError, so a failed step stops the chain silently or
-                // fails on a null ResponseData.
+                // previous callback. The order is begin, get URL, upload, end, import. A failed
+                // step shows an error, moves the request queue on and stops the chain.
+                if (res.HasError)
+                {
+                    ShowCloudUploadError("Error uploading " + this.filename);
+                    return;
+                }
                 MultipartUploadInfo uploadIdPackage = res.ResponseData;
 
                 // Now we have the id, call GetUploadURL WS to get the upload URLs
@@ -280,12 +287,22 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
 
                 getCloudUploadUrlWS.AddResponseCallback((urlRes) =>
                 {
+                    if (urlRes.HasError)
+                    {
+                        ShowCloudUploadError("Error uploading " + this.filename);
+                        return;
+                    }
                     UploadFileWS uploadFileWS = new UploadFileWS(urlRes.ResponseData)
                     {
                         RequestBody = content
                     };
                     uploadFileWS.AddResponseCallback(((uploadRes) =>
                     {
+                        if (uploadRes.HasError)
+                        {
+                            ShowCloudUploadError("Error uploading " + this.filename);
+                            return;
+                        }
                         // Now we have the eTag, call EndCloudUpload to set permissions and inform the Cloud that the data is all uploaded
                         string eTag = uploadRes.ResponseData;
                         // Drops everything up to and including the first backslash of the folder's
@@ -306,6 +323,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
 
                         endCloudUploadWS.AddResponseCallback((endRes) =>
                         {
+                            if (endRes.HasError)
+                            {
+                                ShowCloudUploadError("Error uploading " + this.filename);
+                                return;
+                            }
                             ImportRwsBriefcaseWS importRwsBriefcaseWS = new ImportRwsBriefcaseWS()
                             {
                                 RequestData = new ImportBriefcaseItems()
@@ -330,6 +352,17 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                 getCloudUploadUrlWS.Send();
             });
             beginCloudUploadWS.Send();
+        }
+
+        private void ShowCloudUploadError(string message)
+        {
+            DialogViewPresenter.ShowDialog(new MessageDialogViewModel() { Title = Strings.UI_ERROR, Message = message, ShowCancel = false },
+                (ignore) =>
+                {
+                    OnBriefcaseImportError();
+                }
+            );
+            UrlViewModel.HandleNextRequest();
         }
 
         private void OnRwsBriefcaseImported(IWebService<string> wsResult, Action extraFinishAction)
@@ -362,9 +395,22 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                         // meanwhile redirects the refresh.
                         var parentid = LocationFolder.Entity.EntryID;
 
-                        // The checks run in priority order: password first, then template
-                        // properties, then plain completion. A callback with progress below 100
-                        // and neither request does nothing.
+                        // The checks run in priority order: task error first, then password, then
+                        // template properties, then plain completion. A callback with progress
+                        // below 100 and neither an error nor a request does nothing.
+                        if (task.Error != null)
+                        {
+                            await DialogViewPresenter.ShowDialogAsync(new MessageDialogViewModel() { Title = "Error uploading " + Mvx.IoCProvider.Resolve<ITaskManager>().token_filename_map[task.Token], Message = task.Error, ShowOK = true, ShowCancel = false });
+
+                            if (task.CancelTaskCommand != null)
+                                task.CancelTaskCommand.Execute(null);
+
+                            OnRefreshed();
+                            Mvx.IoCProvider.Resolve<IEntryListingManager>().RefreshListingsIfExist(FolderListing.GetListingID(parentid), null);
+                            UrlViewModel.HandleNextRequest();
+                            return;
+                        }
+
                         if (responsedata.RequirePassword)
                         {
                             await AskforPasswordDiaglogAsync(new BriefCaseResult()
@@ -419,6 +465,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                     // it again.
                     _edocUploadedAction = null;
                 }
+            }
+            else
+            {
+                ShowCloudUploadError("Error uploading " + this.filename);
             }
         }
 
