@@ -510,9 +510,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
         {
             if (image != null)
             {
-                // A null image is still added to the list. The geo refresh that follows
-                // dereferences every image, so that call can throw.
+                // The new image is numbered by its index at the end of the list.
                 image.ImageNumber = _images.Count;
+            }
+            else
+            {
+                return;
             }
 
             _images.Add(image);
