@@ -90,6 +90,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
           }
           _edocUploaded = false;
         }
+        else
+          return;
       }
 
       // With a background helper registered the upload runs through it; otherwise it runs on the
@@ -328,6 +330,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
         if ( _getOperationTokenCompletionSource != null )
         {
           _getOperationTokenCompletionSource.SetResult( _operationToken );
+          _getOperationTokenCompletionSource = null;
         }
         if ( !wsSaveResult.HasError )
         {
