@@ -38,11 +38,16 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
         /// <summary>
         /// Retry to save when upload failed.
         /// </summary>
-        public virtual void Retry()
+        public virtual async void Retry()
         {
             // Clears the progress flags and token so a retry reruns every step instead of skipping
             // the ones already completed.
             Reset();
+            // A new import context is needed before the edoc steps can run again.
+            if (NewDocument.HasEdoc)
+            {
+                await InitEdocUploaderAsync();
+            }
             Save();
         }
 
