@@ -74,7 +74,14 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                 System.Text.Encoding.UTF8.GetBytes(NewDocument.Edoc.UploadContent):null;
             if(content ==null)
             {
-                Mvx.IoCProvider.Resolve<IMvxFileStore>().TryReadBinaryFile(NewDocument.Edoc.LocalLocation, out content);
+                if (string.IsNullOrWhiteSpace(NewDocument.Edoc.LocalLocation)
+                    || !Mvx.IoCProvider.Resolve<IMvxFileStore>().TryReadBinaryFile(NewDocument.Edoc.LocalLocation, out content)
+                    || content == null)
+                {
+                    OnDocumentCreationError();
+                    Mvx.IoCProvider.Resolve<ITaskManager>().RemovePrepareNum();
+                    return false;
+                }
             }
 
             var beginCloudUploadWS = new BeginCloudUploadWS()
@@ -90,6 +97,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
             };
             beginCloudUploadWS.AddResponseCallback(res =>
             {
+                // A failed step reports a creation error and stops the chain.
+                if (res.HasError)
+                {
+                    OnDocumentCreationError();
+                    return;
+                }
                 var uploadIdPackage = res.ResponseData;
 
                 var getCloudUploadUrlWS = new GetCloudUploadUrlWS()
@@ -104,12 +117,22 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
 
                 getCloudUploadUrlWS.AddResponseCallback(urlRes =>
                 {
+                    if (urlRes.HasError)
+                    {
+                        OnDocumentCreationError();
+                        return;
+                    }
                     var uploadFileWS = new UploadFileWS (urlRes.ResponseData) {
 
                         RequestBody = content
 
                     }; uploadFileWS.AddResponseCallback(uploadRes =>
                     {
+                        if (uploadRes.HasError)
+                        {
+                            OnDocumentCreationError();
+                            return;
+                        }
                         var eTag = uploadRes.ResponseData;
 
                         var endCloudUploadWS = new EndCloudUploadWS()
@@ -122,6 +145,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                             }
                         }; endCloudUploadWS.AddResponseCallback(endRes =>
                         {
+                            if (endRes.HasError)
+                            {
+                                OnDocumentCreationError();
+                                return;
+                            }
                             // Creation is reported as succeeded once the bytes are stored, before
                             // the import starts.
                             this.OnDocumentCreationSucceed();
