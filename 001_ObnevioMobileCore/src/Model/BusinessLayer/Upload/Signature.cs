@@ -182,9 +182,9 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                     default:
                         break;
                 }
-                // The next top advances by the height after rotation, so for 90 and 270 the width
-                // is used as the step.
-                top += newRect.Height + 16f;
+                // The next top advances by the unrotated height, matching the total used for
+                // centring.
+                top += rect.Height + 16f;
                 rectangles.Add(newRect);
             }
 
