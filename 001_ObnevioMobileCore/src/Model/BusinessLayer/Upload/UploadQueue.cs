@@ -104,7 +104,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
             // This guard keeps one polling loop per queue, since the IsPaused setter and Resume
             // can both start polling while a loop is already awaiting.
             if (_isUploadingImage == true)
+            {
+                // A running loop may have lost its token source to an earlier pause.
+                if (_currentCancellationTokenSource == null)
+                    _currentCancellationTokenSource = new CancellationTokenSource();
                 return;
+            }
 
             _isUploadingImage = true;
 
@@ -158,17 +163,15 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                 }
                 catch (Exception ex)
                 {
-                    _upload.UploadedCount--;
-                    // The two decrements plus the shared increment below net the page out of the
-                    // total: UploadedCount stays level and TotalCount drops by one, so the loop
-                    // still ends once every remaining page is handled. For example, 3 of 10
-                    // uploaded becomes 3 of 9.
-                    _upload.TotalCount--;
-                    success = true;
+                    // The page and its cached file are kept, and the queue pauses so the page can
+                    // be sent again when the upload is resumed.
                     if (Mvx.IoCProvider.CanResolve<INLogUtil>())
                     {
                         Mvx.IoCProvider.Resolve<INLogUtil>().Error(ex, $"[[Upload]]   Upload error on page {_currentUploadingPageNum} :");
                     }
+                    _isPaused = true;
+                    _upload.OnUpdated();
+                    break;
                 }
 
                 // Order matters here: the stored page row is deleted and its cached file removed
@@ -622,9 +625,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
              * "Image" refer to "POST /entries/{entryId}/pages" api
              */
             var wsObj = new FileUploadWS();
-            // Here the image is added only when OCR data is missing. When OCR text exists, no file
-            // is added to the request.
-            if(text == null || ocrBytes == null)
+            // The image is always added to the request.
             {
                 wsObj.Files.Add(new FileUploadRequestEntry()
                 {
@@ -745,7 +746,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                                 }
                                 // 1 * 60 * 60 * 1000 is 3,600,000 ms, which is one hour. Pausing
                                 // cancels this wait early.
-                                await Task.Delay(1 * 60 * 60 * 1000, _currentCancellationTokenSource.Token);
+                                await Task.Delay(1 * 60 * 60 * 1000, _currentCancellationTokenSource?.Token ?? new CancellationToken(true));
                                 continue;
                             }
                             else
@@ -912,8 +913,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                     fileSize = imageBytes.Length
                 },
             };
-            await beginCloudUploadWS.SendAsync();
+            bool beginFailed = await beginCloudUploadWS.SendAsync();
             MultipartUploadInfo uploadIdPackage = beginCloudUploadWS.ResponseData;
+            if (beginFailed || uploadIdPackage == null)
+                throw new IOException("Begin cloud upload failed");
 
             var getUploadUrlWS = new GetCloudUploadUrlWS
             {
@@ -924,14 +927,17 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                     uploadId = uploadIdPackage.uploadId
                 }
             };
-            await getUploadUrlWS.SendAsync();
+            if (await getUploadUrlWS.SendAsync())
+                throw new IOException("Get cloud upload url failed");
 
             var clouduploadWS = new UploadFileWS(getUploadUrlWS.ResponseData)
             {
                 RequestBody = imageBytes
             };
-            await clouduploadWS.SendAsync();
+            bool uploadFailed = await clouduploadWS.SendAsync();
             var eTag = clouduploadWS.ResponseData;
+            if (uploadFailed || string.IsNullOrEmpty(eTag))
+                throw new IOException("Cloud upload failed");
 
             var endCloudUploadWS = new EndCloudUploadWS
             {
@@ -942,7 +948,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
                     partEtags = new string[] { eTag },
                 }
             };
-            await endCloudUploadWS.SendAsync();
+            if (await endCloudUploadWS.SendAsync())
+                throw new IOException("End cloud upload failed");
             return uploadIdPackage.fileToken;
         }
 
