@@ -176,8 +176,8 @@ namespace Obnevio.Mobile.Core.Model.DataAccessLayer
         }
 
         /// <summary>
-        /// Any failure during the save is swallowed, so callers cannot tell whether the entity was
-        /// stored.
+        /// Any failure during the save is passed on to the caller, so callers can tell whether the
+        /// entity was stored.
         /// </summary>
         public virtual async Task SaveEntityAsync(T r)
         {
@@ -188,7 +188,7 @@ namespace Obnevio.Mobile.Core.Model.DataAccessLayer
             }
             catch
             {
-                return;
+                throw;
             }
         }
 
