@@ -180,10 +180,10 @@ namespace Obnevio.Mobile.Core.Model.DataLayer
                         if (isSqlite) //do migration to encrypted db
                         {
                             // The plain database is exported into a keyed copy at path.tmp, which
-                            // then replaces the original. Failures are swallowed, so the original
-                            // stays if no copy was made.
+                            // then replaces the original. Failures are swallowed, and the original
+                            // stays if the export did not complete.
                             var tmp = path + ".tmp";
-                            var nonEncConn = new SQLiteConnection(path, false) { Trace = true };
+                            var nonEncConn = new SQLiteConnection(path, false) { Trace = false };
                             var exported = false;
 
                             try
