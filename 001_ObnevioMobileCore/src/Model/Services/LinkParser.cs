@@ -247,7 +247,7 @@ namespace Obnevio.Mobile.Core.Model.Services
                     var servername = "";
                     if (!string.IsNullOrEmpty(schema))
                     {
-                        servername = IsUsingHttps(schema) ? "https://" : "http://";
+                        servername = schema == "https" ? "https://" : "http://";
                     }
                     param.Server = servername + Uri.UnescapeDataString(dict["lfms"]);
                 }
