@@ -33,7 +33,7 @@ namespace Obnevio.Mobile.Core.Network
         protected override void ParseResponseJsonData(string jsonString)
         {
             // Replies to these call kinds carry the payload at the top level; all others wrap it
-            // in a "d" property, which is unwrapped here. IsAcsApiCall is checked here but not in
+            // in a "d" property, which is unwrapped here. IsAcsApiCall is checked here and in
             // ConvertResponseDataToBody.
             ResponseData = GetType().GetTypeInfo().GetCustomAttribute<DemoApiService>() != null ||
                            IsFormsApiCall ||
@@ -56,7 +56,8 @@ namespace Obnevio.Mobile.Core.Network
                 IsFormsApiCall ||
                 IsCloudImportServiceApiCall ||
                 IsPAContainerApiCall ||
-                IsWOPICall)
+                IsWOPICall ||
+                IsAcsApiCall)
                 return JsonConverter.SerializeObject(ResponseData);
             else
                 return JsonConverter.SerializeObject(new ResponseDataStruct<T>() { d = ResponseData });
