@@ -45,6 +45,7 @@ namespace Obnevio.Mobile.Core.Network
                 {
                     HasError = true;
                     Error = new Error { Message = ResponseData.Message };
+                    return;
                 }
                 else
                     return;
