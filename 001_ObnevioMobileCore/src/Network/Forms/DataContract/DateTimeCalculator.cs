@@ -216,13 +216,13 @@ namespace Obnevio.Mobile.Core.Network.Forms.DataContract
             var baseline = TimeZone != null ? TimeZoneInfo.ConvertTime(Baseline, TimeZone) : Baseline;
             var toDay = new DateTime(baseline.Year, baseline.Month, baseline.Day);
             int thisDayOfWeek = (int)toDay.DayOfWeek;
-            // This check uses the device-local DateTime.Today, not the converted toDay.
-            if (time < DateTime.Today)
+            // This check uses the converted toDay, the start of today in TimeZone.
+            if (time < toDay)
             {
                 var monthBeginning = new DateTime(toDay.Year, toDay.Month, 1);
                 if (time > monthBeginning) {
                     // Inside this branch time is already before midnight, so the Today case
-                    // applies only when toDay is later than the local DateTime.Today.
+                    // does not match here.
                     if (time > toDay)
                     {
                         return OmniDueDateType.Today;
