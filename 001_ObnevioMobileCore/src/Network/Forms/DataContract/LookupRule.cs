@@ -8,12 +8,13 @@ namespace Obnevio.Mobile.Core.Network.Forms.DataContract
     /// <summary>
     /// This is the lookup rule found on Forms 9.2
     /// </summary>
+    [DataContract(Namespace = "")]
     public class LookupRule
     {
         #region Lookup Rule Properties
         /// <summary>
-        /// No DataContract attribute on this class, so DataContractSerializer ignores these
-        /// DataMember attributes and serializes every public property; Json.NET does honour them.
+        /// The class is a DataContract, so both DataContractSerializer and Json.NET apply these
+        /// DataMember attributes.
         /// </summary>
         [DataMember(Name = "ruleId", EmitDefaultValue = false)]
         public int LookupRuleId { get; set; }
@@ -100,11 +101,11 @@ namespace Obnevio.Mobile.Core.Network.Forms.DataContract
     /// <summary>
     /// This is a match with the column name and the field ID
     /// </summary>
+    [DataContract(Namespace = "")]
     public class LookupColumnMatches
     {
         /// <summary>
-        /// No DataContract attribute here either, so the same serializer caveat as LookupRule
-        /// applies.
+        /// Marked DataContract like LookupRule, so these DataMember names are applied.
         /// </summary>
         [DataMember(Name = "token", EmitDefaultValue = false)]
         public string Token { get; set; }
@@ -119,8 +120,9 @@ namespace Obnevio.Mobile.Core.Network.Forms.DataContract
         public int FieldId { get; set; }
 
         /// <summary>
-        /// Not marked DataMember, so Json.NET still serializes it as it would any public property.
+        /// Marked DataMember without a name, so it is still serialized under its property name.
         /// </summary>
+        [DataMember]
         public bool AutoTrigger { get; set; }
     }
 }
