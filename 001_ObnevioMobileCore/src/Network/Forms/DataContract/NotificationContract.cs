@@ -8,7 +8,7 @@ namespace Obnevio.Mobile.Core.Network.Forms.DataContract
     /// Collection contract for a list of notifications; KnownType lets the serializer resolve the
     /// item type.
     /// </summary>
-    [DataContract]
+    [CollectionDataContract]
     [KnownType(typeof(NotificationContract))]
     public class NotificationContracts : List<NotificationContract>
     {
