@@ -5,9 +5,10 @@ using System.Runtime.Serialization;
 namespace Obnevio.Mobile.Core.Network.Forms.DataContract.PAForms
 {
     /// <summary>
-    /// Without a DataContract attribute on this class, its DataMember attributes are not honoured
-    /// by the data contract serializer.
+    /// The DataContract attribute on this class is required for its DataMember attributes to be
+    /// honoured by the data contract serializer.
     /// </summary>
+    [DataContract]
     public class SimpleProcessResults
     {
         [DataMember(Name = "data")]
