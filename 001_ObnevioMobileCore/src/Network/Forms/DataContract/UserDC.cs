@@ -217,7 +217,7 @@ namespace Obnevio.Mobile.Core.Network.Forms.DataContract
                     else
                     {
                         // call ToObject
-                        TeamDC team = ((JObject)obj).ToObject<TeamDC>();
+                        Team team = new Team { FormTeamDC = ((JObject)obj).ToObject<TeamDC>() };
                         list[i] = team;
                     }
                 }
