@@ -118,6 +118,10 @@ namespace Obnevio.Mobile.Core.Network.Forms
                             variableEntryList.FirstOrDefault(entry => entry.Id == value.Id);
                         if (existingVariableEntry != null)
                         {
+                            while (existingVariableEntry.Values.Count < repeatId)
+                            {
+                                existingVariableEntry.Values.Add(Resources.Strings.UI_VARIABLE_NO_CHANGE);
+                            }
                             existingVariableEntry.Values.AddRange(value.Values);
                             // A text entry takes the type of a later row, so a signature that
                             // shows up only in a later row still marks the column as a signature.
@@ -253,7 +257,7 @@ namespace Obnevio.Mobile.Core.Network.Forms
                 {
                     if (property.Value is JArray)
                     {
-                        IEnumerable<JObject> subvalues = ((JArray)property.Value).Values().OfType<JObject>();
+                        IEnumerable<JObject> subvalues = ((JArray)property.Value).OfType<JObject>();
                         foreach (var subvalue in subvalues)
                         {
                             int attachmentId = GetInt(subvalue["@attachment_id"] as JValue);
