@@ -85,17 +85,20 @@ namespace Obnevio.Mobile.Core.Network.Forms
                     }
                 }
 
-                // Whenever the first match failed, this check replaces any version found after the
-                // redirect with "10.0" or "9.1".
-                regex = new Regex(@"Version 10");
-                match = regex.Match(ResponseData);
-                if (match.Success)
+                // When no version was found after the redirect either, this check falls back to
+                // "10.0" or "9.1".
+                if (string.IsNullOrEmpty(formsVersion))
                 {
-                    formsVersion = "10.0";
-                }
-                else
-                {
-                    formsVersion = "9.1";
+                    regex = new Regex(@"Version 10");
+                    match = regex.Match(ResponseData);
+                    if (match.Success)
+                    {
+                        formsVersion = "10.0";
+                    }
+                    else
+                    {
+                        formsVersion = "9.1";
+                    }
                 }
             }
             ResponseData = formsVersion;
