@@ -172,6 +172,7 @@ namespace Obnevio.Mobile.Core.Network.Google
     /// <summary>
     /// https://developers.google.com/places/root#PlaceDetails
     /// </summary>
+    [DataContract]
     public class GooglePlace
     {
         [DataMember(Name = "address_components")]
@@ -196,6 +197,7 @@ namespace Obnevio.Mobile.Core.Network.Google
     /// <summary>
     /// Google API for Autocomplete
     /// </summary>
+    [DataContract]
     public class GoogleAutocomplete
     {
         [DataMember(Name = "description")]
