@@ -25,11 +25,11 @@ namespace Obnevio.Mobile.Core.Network.Metadata
     }
 
     /// <summary>
-    /// The ids member is private, so code outside this class cannot set it.
+    /// The ids member holds the tags to delete and serializes under that name.
     /// </summary>
     public class DeleteTagsRequest
     {
-        string[] ids { get; set; }
+        public string[] ids { get; set; }
     }
 
     /// <summary>
