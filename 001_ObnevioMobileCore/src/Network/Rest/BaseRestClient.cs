@@ -193,7 +193,13 @@ namespace Obnevio.Mobile.Core.Network.Rest
 				// after the body is written.
 				if (restRequest.NeedsRequestStream) {
 					// if POST set body
-					ProcessRequestThen (restRequest, httpRequest, continueAction, newErrorAction);
+					Action<Exception> requestErrorAction = exp => {
+						lock (_requestMap) {
+							_requestMap.Remove (restRequest);
+						}
+						newErrorAction (exp);
+					};
+					TryCatch (() => ProcessRequestThen (restRequest, httpRequest, continueAction, requestErrorAction), requestErrorAction);
 				} else {
 					continueAction ();
 				}
