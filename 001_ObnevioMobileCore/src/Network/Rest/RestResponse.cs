@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http.Headers;
 using MvvmCross.Plugin.Network.Rest;
@@ -64,7 +65,13 @@ namespace Obnevio.Mobile.Core.Network.Rest
 		/// The quotes are stripped from the first ETag value, so "\"abc\"" becomes "abc".
 		/// </summary>
 		public String ETag {
-			get { return _headers.GetValues ("ETag").FirstOrDefault ().Replace ("\"", ""); }
+			get {
+				IEnumerable<string> values;
+				if (!_headers.TryGetValues ("ETag", out values))
+					return null;
+				var value = values.FirstOrDefault ();
+				return value == null ? null : value.Replace ("\"", "");
+			}
 		}
 	}
 }
