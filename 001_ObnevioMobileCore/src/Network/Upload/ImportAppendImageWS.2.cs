@@ -161,9 +161,8 @@ namespace Obnevio.Mobile.Core.Network.Upload
                 bool success = _fileStore.TryReadBinaryFile(Path, fileStream =>
                 {
                     Stream finalStream = fileStream;
-                    // When rotation throws, the error is logged and finalStream stays the original
-                    // file stream. The unrotated image is then sent from wherever CopyTo left that
-                    // stream's position.
+                    // When rotation throws, the error is logged and the callback reports failure,
+                    // so WriteTo throws and the upload fails instead of sending this part.
                     if (Entry.Degrees != 0)//need rotation
                     {
                         try
@@ -180,6 +179,7 @@ namespace Obnevio.Mobile.Core.Network.Upload
                             {
                                 Mvx.IoCProvider.Resolve<INLogUtil>().Error(e.Message, "");
                             }
+                            return false;
                         }
                     }
                     // Need to get rotated byte before streamSize calculation
