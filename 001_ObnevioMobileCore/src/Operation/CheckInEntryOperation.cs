@@ -87,15 +87,22 @@ namespace Obnevio.Mobile.Core.Operation
                                     comment = result.comment
                                 }
                             };
-                            service.AddResponseCallback(ignore =>
+                            service.AddResponseCallback(response =>
                             {
+                                // A failed check-in keeps the local check-out state; the service
+                                // reports the error itself.
+                                if (response.HasError)
+                                {
+                                    return;
+                                }
                                 Entry.Entity.IsCheckedOut = false;
                                 Entry.Entity.IsOwner = false;
                                 Entry.Refresh();
                             });
                             service.Send();
                             // IsDone is set right after Send, without waiting for the response;
-                            // local state is cleared later, in the callback.
+                            // local state is cleared later, in the callback, once the server
+                            // accepts the check-in.
                             IsDone = true;
                         }
                     }
@@ -158,7 +165,15 @@ namespace Obnevio.Mobile.Core.Operation
                             uploadToken = token
                         }
                     };
-                    service.AddResponseCallback(ignore => PreFinish());
+                    service.AddResponseCallback(response =>
+                    {
+                        // A failed check-in keeps the local copy; the service reports the error.
+                        if (response.HasError)
+                        {
+                            return;
+                        }
+                        PreFinish();
+                    });
                     service.Send();
                     IsDone = true;
                 }
@@ -179,7 +194,15 @@ namespace Obnevio.Mobile.Core.Operation
                                     uploadToken = token
                                 }
                             };
-                            service1.AddResponseCallback(ignore => PreFinish());
+                            service1.AddResponseCallback(response =>
+                            {
+                                // A failed check-in keeps the local copy; the service reports the error.
+                                if (response.HasError)
+                                {
+                                    return;
+                                }
+                                PreFinish();
+                            });
                             service1.Send();
                             IsDone = true;
                             break;
@@ -194,7 +217,15 @@ namespace Obnevio.Mobile.Core.Operation
                                 }
                                 
                             };
-                            service2.AddResponseCallback(ignore => PreFinish());
+                            service2.AddResponseCallback(response =>
+                            {
+                                // A failed check-in keeps the local copy; the service reports the error.
+                                if (response.HasError)
+                                {
+                                    return;
+                                }
+                                PreFinish();
+                            });
                             service2.Send();
                             IsDone = true;
                             break;
