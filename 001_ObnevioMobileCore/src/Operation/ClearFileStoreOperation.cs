@@ -18,15 +18,14 @@ namespace Obnevio.Mobile.Core.Operation
     [ConcurrentOperation.BuildOwnQueue(1)]
     public class ClearFileStoreOperation : ConcurrentOperation
     {
-        private static string[] _filesToReserve;
+        private string[] _filesToReserve;
 
         public static ClearFileStoreOperation ClearFileStore(string[] filesToReserve = null)
         {
             var op = new ClearFileStoreOperation();
-            // The reserve list is static and is set before the operation is queued. If a second
-            // ClearFileStore call comes before this one starts, it replaces the list that this run
-            // will read.
-            _filesToReserve = filesToReserve;
+            // The reserve list belongs to this operation and is set before the operation is queued.
+            // A later ClearFileStore call keeps its own list and does not change this one.
+            op._filesToReserve = filesToReserve;
             op.AddToDefaultQueue();
             return op;
         }
