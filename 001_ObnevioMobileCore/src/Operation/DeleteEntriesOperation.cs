@@ -91,6 +91,10 @@ namespace Obnevio.Mobile.Core.Operation
             // entry.
             SelectedEntryPages = new List<int>();
 
+            // The entry is deleted from its parent's folder listing: the type stays Folder, the
+            // default, and the ID is the parent's entry ID, as a folder listing reports it.
+            ID = entry.Entity.ParentID.ToString();
+
             // The cast yields null when the folder listing is not a TEntryListing; later code
             // checks SourceListing for null, but the sort value in the request reads it directly.
             SourceListing = Mvx.IoCProvider.Resolve<IEntryListingManager>().
