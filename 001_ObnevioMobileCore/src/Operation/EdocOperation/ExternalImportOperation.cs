@@ -52,12 +52,11 @@ namespace Obnevio.Mobile.Core.Operation.EdocOperation
                 await CheckProgressAsync(false);
                 return;
             }
-            // A failed progress request is treated as finished and goes on to fetch the files, not
-            // to cancel.
+            // A failed progress request cancels the import rather than fetching the files.
             if(hasError)
             {
                 HideProgressDialog();
-                StartImportAsync();
+                CancelImport();
                 return;
             }
             // A successful reply with no data cancels the import on the server.
