@@ -142,11 +142,13 @@ namespace Obnevio.Mobile.Core.Operation.EntryManOperation
                                 //merge entries that doesn't exist and no access to parent folder
                                 List<Entry> failedEntryList = _originalLocationNotExistEntries.Concat(_originalLocationNotAccessibleEntries).ToList();
                                 DoRestoreWhenOriginalFolderDeleted(failedEntryList);
+                                return;
                             }
                             else if (_originalLocationNotAccessibleEntries.Count == 1)
                             {
                                 Entry failedEntry = _originalLocationNotAccessibleEntries[0];
                                 DoRestoreWhenNoAccessToOriginalLocation(failedEntry);
+                                return;
                             }
                             else if (_originalLocationNotAccessibleEntries.Count > 1)
                             {
@@ -158,8 +160,8 @@ namespace Obnevio.Mobile.Core.Operation.EntryManOperation
 
                     }
 
-                    // IsDone is set here even when a dialog was just opened above, so the dialog
-                    // follow-ups can run after the operation has already reported completion.
+                    // IsDone is set here only when no dialog was opened above; the dialog
+                    // follow-ups report completion themselves.
                     IsDone = true;
                     CompleteAction?.Invoke(this);
                 });
