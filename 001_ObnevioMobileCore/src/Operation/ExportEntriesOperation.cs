@@ -360,6 +360,21 @@ namespace Obnevio.Mobile.Core.Operation
                     var getDownloadLinkWS = new GetDownloadLinkWS() { RequestData = new TokenParameter { Token = _operationToken } };
                     getDownloadLinkWS.AddResponseCallback(new ResponseCallBack<string>(getDownloadLinkRes =>
                     {
+                        if (getDownloadLinkRes.HasError)
+                        {
+                            Source.ClearAll();
+                            DialogViewPresenter.ShowDialog(new MessageDialogViewModel()
+                            {
+                                Title = Strings.UI_ERROR_DOWNLOADING_BF,
+                                Message = getDownloadLinkRes.Error.Message,
+                                ShowCancel = false,
+                            }, res =>
+                            {
+                                Mvx.IoCProvider.Resolve<ITaskManager>().RemoveToken(_operationToken);
+                            });
+                            return;
+                        }
+
                         var downloadWS = new DownloadFileWS(getDownloadLinkRes.ResponseData);
                         downloadWS.AddResponseCallback(new ResponseCallBack(ws =>
                         {
@@ -411,8 +426,8 @@ namespace Obnevio.Mobile.Core.Operation
         /// <param name=”reasonId”>Reason Id of Export Briefcase auditing reason(optional).</param>
         private void SendExportRequest(ExportBriefCaseResult result, int reasonId = 0)
         {
-            // The RWS upload setting picks the export path. SendExportRequestEx does nothing
-            // unless the add-on supports async tasks, and then IsDone is never set.
+            // The RWS upload setting picks the export path. SendExportRequestEx sends nothing
+            // unless the add-on supports async tasks, and then it just ends the operation.
             if (Mvx.IoCProvider.Resolve<IRwsManager>().ShouldUseRwsUpload)
             {
                 SendRWSExportRequest(result, reasonId);
@@ -551,6 +566,11 @@ namespace Obnevio.Mobile.Core.Operation
                 // cleared as soon as the request goes out. The request itself was built from the
                 // selection a few lines above.
                 Source.ClearAll();
+            }
+            else
+            {
+                Source.SyncSelected();
+                IsDone = true;
             }
         }
         #region IWebServiceIndicator
