@@ -90,13 +90,13 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
                     {
                         // Success UI is shown only when every task reports success, but IsDone is
                         // set either way so the queue is freed.
+                        if (!string.IsNullOrWhiteSpace(_loadingDialogToken))
+                        {
+                            CloseDialog(_loadingDialogToken);
+                            _loadingDialogToken = null;
+                        }
                         if (response.ResponseData.All(s => s.IsSuccess))
                         {
-                            if (!string.IsNullOrWhiteSpace(_loadingDialogToken))
-                            {
-                                CloseDialog(_loadingDialogToken);
-                                _loadingDialogToken = null;
-                            }
                             ShowToast(Strings.MSG_DISCARD_DRAFT, ToastType.Remove, ToastDuration.Long);
                             Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new DraftNotificationMessage(this) { DraftsDiscarded = true, PATaskIds = PATaskIds });
                         }
@@ -123,24 +123,24 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
                         {
                             Id = DraftId
                         };
-                        _wsList.Add(ws);
+                        lock (_wsList)
+                        {
+                            _wsList.Add(ws);
+                        }
 
 
                         ws.AddResponseCallback(response => {
-                            _wsList.Remove(response as DeleteDraftWS);
-                            // The operation finishes only when the last outstanding delete has
-                            // answered after all of them were sent. If every id is 0 no request is
-                            // made and IsDone is never set.
-                            if (_wsList.Count == 0 & allSendOut)
+                            bool finish;
+                            lock (_wsList)
                             {
-                                if (!string.IsNullOrWhiteSpace(_loadingDialogToken))
-                                {
-                                    CloseDialog(_loadingDialogToken);
-                                    _loadingDialogToken = null;
-                                }
-                                ShowToast(Strings.MSG_DISCARD_DRAFT, ToastType.Remove, ToastDuration.Long);
-                                Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new DraftNotificationMessage(this) { DraftsDiscarded = true, DraftIds = DraftIds });
-                                IsDone = true;
+                                _wsList.Remove(response as DeleteDraftWS);
+                                // The operation finishes only when the last outstanding delete has
+                                // answered after all of them were sent.
+                                finish = _wsList.Count == 0 & allSendOut;
+                            }
+                            if (finish)
+                            {
+                                FinishDraftDiscard();
                             }
 
                         });
@@ -148,11 +148,32 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
                         ws.Send();
 
                     }
-                    // The flag is set after the loop, so if the last response came back before
-                    // this line, no later callback is left to finish the operation.
-                    allSendOut = true;
+                    // The flag is set after the loop; if no delete is still outstanding here,
+                    // the operation is finished now.
+                    bool finishNow;
+                    lock (_wsList)
+                    {
+                        allSendOut = true;
+                        finishNow = _wsList.Count == 0;
+                    }
+                    if (finishNow)
+                    {
+                        FinishDraftDiscard();
+                    }
                 }
             }, true);
+        }
+
+        private void FinishDraftDiscard()
+        {
+            if (!string.IsNullOrWhiteSpace(_loadingDialogToken))
+            {
+                CloseDialog(_loadingDialogToken);
+                _loadingDialogToken = null;
+            }
+            ShowToast(Strings.MSG_DISCARD_DRAFT, ToastType.Remove, ToastDuration.Long);
+            Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new DraftNotificationMessage(this) { DraftsDiscarded = true, DraftIds = DraftIds });
+            IsDone = true;
         }
 
         List<DeleteDraftWS> _wsList = new List<DeleteDraftWS>();
