@@ -278,7 +278,7 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
                             {
                                 _erroringWorkerResumes.Add(workerResume);
                                 // When the only task fails, the spinner is closed and the method
-                                // returns before TaskFinished; IsDone is not set on this path.
+                                // returns before TaskFinished, after marking the operation done.
                                 if (Resumes.Length == 1)
                                 {
                                     if (_spinnerDialogToken != null)
@@ -286,6 +286,7 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
                                         CloseDialog(_spinnerDialogToken);
                                         _spinnerDialogToken = null;
                                     }
+                                    IsDone = true;
                                     return;
                                 }
                             }
