@@ -70,7 +70,7 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
                             // the one shown.
                             if (!dict.ContainsKey(entry[1]))
                             {
-                                dict.Add(entry[1], new ErrorTasks { Code = entry[1], Message = entry[2], Resumes = new List<WorkerResumeDC>() });
+                                dict.Add(entry[1], new ErrorTasks { Code = entry[1], Message = entry[2], Resumes = new List<WorkerResumeDC>(), PATasks = new List<TaskView>() });
                             }
                             // Ids not found in Resumes still create the error group, which then
                             // lists no step names.
