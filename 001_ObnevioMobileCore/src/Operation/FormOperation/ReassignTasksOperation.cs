@@ -207,7 +207,7 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
                         {
                             _erroringWorkerResumes.Add(workerResume);
                             // With a single task, a failure closes the spinner and returns early,
-                            // so ReassignTaskFinished is never reached and the operation is not
+                            // so ReassignTaskFinished is never reached and the operation is
                             // marked done here.
                             if (Resumes.Length == 1)
                             {
@@ -216,6 +216,7 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
                                     CloseDialog(_spinnerDialogToken);
                                     _spinnerDialogToken = null;
                                 }
+                                IsDone = true;
                                 return;
                             }
                         }
