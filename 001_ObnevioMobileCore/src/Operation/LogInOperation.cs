@@ -533,6 +533,13 @@ namespace Obnevio.Mobile.Core.Operation
                             return;
                         }
                     }
+                    else
+                    {
+                        IsDone = true;
+                        PasswordWrong?.Invoke();
+                        StopIndicating();
+                        return;
+                    }
                 }
                 else
                 {
@@ -1046,10 +1053,10 @@ namespace Obnevio.Mobile.Core.Operation
                             DisableRememberMe.Invoke();
                         }
 
-                        wsObj.ShouldShowAlert = false;
                         RememberMe = false;
                         if (IsAutoLogin)
                         {
+                            wsObj.ShouldShowAlert = false;
                             IsAutoLogin = false;
                             Password = "";
                             var expectedServer = string.IsNullOrWhiteSpace(_context.AccountId) ? BaseWebService.ServerUri.ToString() : _context.AccountId;
@@ -1069,9 +1076,11 @@ namespace Obnevio.Mobile.Core.Operation
                         }
                         else
                         {
-                            // The retry reuses the same Password, so it ends only when the server
-                            // stops returning code 2.
-                            DoLogin();
+                            // A typed password that the server rejects ends the login here, and the
+                            // server's message is shown.
+                            PasswordWrong?.Invoke();
+                            StopIndicating();
+                            IsDone = true;
                         }
                     }
                     else if (wsObj.Error.Code == 8)
@@ -1222,12 +1231,13 @@ namespace Obnevio.Mobile.Core.Operation
                     profile.LoginType = 1;
                     var loginCloudUsername = Mvx.IoCProvider.Resolve<IWebViewCredentialManager>().CloudUserName;
                     var loginCloudPassword = Mvx.IoCProvider.Resolve<IWebViewCredentialManager>().CloudPassword;
-                    // Web-login biometrics are reset when the previous login was a different type,
-                    // a different web-view user, or a different server. Any of these means the
-                    // stored credential no longer matches.
-                    var newReset = (prevProfile != null && prevProfile.LoginType != 1)
-                        || (LoginWithBiometrics && Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.UseBiometrics && !hasPromptedBiometrics && !string.IsNullOrEmpty(loginCloudUsername) && (loginCloudUsername != prevProfile?.WebViewUsername))
-                        || prevProfile?.Server != Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.ServerUrl;
+                    // Web-login biometrics in use (not just enabled during this login) are reset
+                    // when the previous login was a different type, a different web-view user, or a
+                    // different server. Any of these means the stored credential no longer matches.
+                    var newReset = prevProfile != null && LoginWithBiometrics && Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.UseBiometrics && !hasPromptedBiometrics
+                        && (prevProfile.LoginType != 1
+                        || (!string.IsNullOrEmpty(loginCloudUsername) && (loginCloudUsername != prevProfile.WebViewUsername))
+                        || prevProfile.Server != Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.ServerUrl);
                     if (!string.IsNullOrEmpty(loginCloudUsername) && !string.IsNullOrEmpty(loginCloudPassword))
                     {
                         profile.WebViewUsername = Mvx.IoCProvider.Resolve<IWebViewCredentialManager>().CloudUserName;
