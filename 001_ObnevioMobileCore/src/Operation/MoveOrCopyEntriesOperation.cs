@@ -125,11 +125,10 @@ namespace Obnevio.Mobile.Core.Operation
                                 };
                                 h.AddResponseCallback((wsResult) =>
                                 {
-                                    // The status request carries a single token typed as Move, so
-                                    // the dictionary throws if ResponseData is null, even when the
-                                    // reply has an error.
+                                    // The status request carries a single token typed as Move, and
+                                    // is sent only when ResponseData holds a token.
                                     Dictionary<string, MobileEndStatus.RwsTaskType> client = new Dictionary<string, MobileEndStatus.RwsTaskType>();
-                                    client.Add(wsResult.ResponseData, MobileEndStatus.RwsTaskType.Move);
+                                    if (wsResult.ResponseData != null) client.Add(wsResult.ResponseData, MobileEndStatus.RwsTaskType.Move);
                                     Source.ClearAll();
                                     RwsTaskStatusesWS dd = new RwsTaskStatusesWS()
                                     {
@@ -144,7 +143,7 @@ namespace Obnevio.Mobile.Core.Operation
                                         return;
                                     });
 
-                                    dd.Send();
+                                    if (client.Count > 0) dd.Send();
 
 
                                     Source.ClearAll();
@@ -206,7 +205,7 @@ namespace Obnevio.Mobile.Core.Operation
                                 h.AddResponseCallback((wsResult) =>
                                 {
                                     Dictionary<string, MobileEndStatus.RwsTaskType> client = new Dictionary<string, MobileEndStatus.RwsTaskType>();
-                                    client.Add(wsResult.ResponseData, MobileEndStatus.RwsTaskType.Copy);
+                                    if (wsResult.ResponseData != null) client.Add(wsResult.ResponseData, MobileEndStatus.RwsTaskType.Copy);
                                     Source.ClearAll();
                                     RwsTaskStatusesWS dd = new RwsTaskStatusesWS()
                                     {
@@ -221,7 +220,7 @@ namespace Obnevio.Mobile.Core.Operation
                                         return;
                                     });
 
-                                    dd.Send();
+                                    if (client.Count > 0) dd.Send();
                                     if (!wsResult.HasError)
                                     {
                                         _operationToken = wsResult.ResponseData;
