@@ -67,6 +67,12 @@ namespace Obnevio.Mobile.Core.Operation
 
         protected override void Start()
         {
+            if (Types.Count == 0)
+            {
+                IsDone = true;
+                return;
+            }
+
             _progressDialogViewModel = new DownloadProgressDialogViewModel()
             {
                 Title = Strings.UI_DOWNLOADING,
@@ -144,7 +150,7 @@ namespace Obnevio.Mobile.Core.Operation
                 return;
 
             // The last index closes the dialog; an empty Types list is never reached here because
-            // index 0 is started unconditionally.
+            // Start finishes at once when there is nothing to fetch.
             if (_currentDownloading == Types.Count - 1)
             {
                 _dialogCloseOnSuccess = true;
