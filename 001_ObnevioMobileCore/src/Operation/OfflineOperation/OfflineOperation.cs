@@ -110,7 +110,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
         /// <summary>
         /// The steps are chained through response callbacks: begin upload, get the URL for part 1,
         /// send the bytes, end the upload, then check in. Awaiting this method finishes when the
-        /// first request is sent, not when check-in is done.
+        /// chain is done or a step returns an error.
         /// </summary>
         public async Task UploadRWSAsync(OfflineEntry entry)
         {
@@ -135,9 +135,16 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                 }
             };
 
+            var done = new TaskCompletionSource<bool>();
+
             // Get multi_part Upload ID
             wsRecordsRetentiuon.AddResponseCallback(async res =>
             {
+                if (res.HasError || res.ResponseData == null)
+                {
+                    done.TrySetResult(false);
+                    return;
+                }
                 var uploadIdPackage = res.ResponseData;
 
                 GetCloudUploadUrlWS getUrlWS = new GetCloudUploadUrlWS()
@@ -152,6 +159,11 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
 
                 getUrlWS.AddResponseCallback(async urlRes =>
                 {
+                    if (urlRes.HasError || urlRes.ResponseData == null)
+                    {
+                        done.TrySetResult(false);
+                        return;
+                    }
                     var uploadUrl = urlRes.ResponseData;
 
                     UploadFileWS UploadFilePartWS = new UploadFileWS(uploadUrl)
@@ -161,6 +173,11 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
 
                     UploadFilePartWS.AddResponseCallback(async uploadFilePartRes =>
                     {
+                        if (uploadFilePartRes.HasError || uploadFilePartRes.ResponseData == null)
+                        {
+                            done.TrySetResult(false);
+                            return;
+                        }
                         var eTag = uploadFilePartRes.ResponseData;
 
                         EndCloudUploadWS endWS = new EndCloudUploadWS();
@@ -172,14 +189,14 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                             uploadId = uploadIdPackage.uploadId
                         };
 
-                        endWS.AddResponseCallback(endRes =>
+                        endWS.AddResponseCallback(async endRes =>
                         {
                             // Check-in is sent only when the end request succeeds, and its own
-                            // result is not awaited or checked.
+                            // result is not checked.
                             if (!endRes.HasError)
                             {
                                 var uploadToken = uploadIdPackage.fileToken;
-                                new CheckInEntryWS()
+                                await new CheckInEntryWS()
                                 {
                                     RequestData = new CheckInEntryRequest()
                                     {
@@ -189,6 +206,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                                     }
                                 }.SendAsync();
                             }
+                            done.TrySetResult(!endRes.HasError);
                         });
 
                         await endWS.SendAsync();
@@ -201,6 +219,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
             });
 
             await wsRecordsRetentiuon.SendAsync();
+            await done.Task;
         }
 
         private async Task UploadAsyc(OfflineEntry entry)
