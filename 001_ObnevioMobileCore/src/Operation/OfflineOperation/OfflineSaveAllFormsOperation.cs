@@ -30,13 +30,22 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
 
         /// <summary>
         /// Because this is async void, IsDone is set only after the sync completes. An exception
-        /// from the sync never reaches the queue, and IsDone is then not set.
+        /// from the sync never reaches the queue, and IsDone is set regardless.
         /// </summary>
         protected override async void Start()
         {
-            await Mvx.IoCProvider.Resolve<IOfflineFormManager>().SyncOfflineFormsAndTasks();
-
-            IsDone = true;
+            try
+            {
+                await Mvx.IoCProvider.Resolve<IOfflineFormManager>().SyncOfflineFormsAndTasks();
+            }
+            catch (Exception)
+            {
+                // The sync is retried on the next run; the queue must not stay blocked.
+            }
+            finally
+            {
+                IsDone = true;
+            }
         }
     }
 }
