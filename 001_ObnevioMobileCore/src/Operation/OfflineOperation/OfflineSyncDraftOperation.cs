@@ -237,6 +237,10 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                     var getDraftsResult = GetDraftsAsync();
                     getDraftsResult.Wait();
                     onlineDraftDCList = getDraftsResult.Result;
+                    if (onlineDraftDCList == null)
+                    {
+                        return;
+                    }
 
                     var getFormsResult = GetFormsAsync();
                     getFormsResult.Wait();
@@ -245,6 +249,10 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                     var getWorkerResumesResult = GetWorkerResumesAsync();
                     getWorkerResumesResult.Wait();
                     onlineWorkerResumeDCList = getWorkerResumesResult.Result;
+                    if (onlineWorkerResumeDCList == null)
+                    {
+                        return;
+                    }
 
                     // From here on onlineDraftDCList holds only drafts of auto-offline business
                     // processes or drafts tied to a known worker resume, so lookups against it
@@ -431,8 +439,8 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
         }
 
         /// <summary>
-        /// Fetches the user's auto-offline worker resumes; on a server error it returns an empty
-        /// list and ends the operation itself.
+        /// Fetches the user's auto-offline worker resumes; on a server error it returns null and
+        /// ends the operation itself.
         /// </summary>
         async Task<List<WorkerResumeDC>> GetWorkerResumesAsync()
         {
@@ -461,6 +469,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                 }
                 else
                 {
+                    workerResumeDCs = null;
                     ShowError(response.Error.Message, null);
                     Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsFormSyncRunning = false;
                     Mvx.IoCProvider.Resolve<global::MvvmCross.Plugin.Messenger.IMvxMessenger>().Publish(new OfflineFormSyncNotificationMessage(this));
@@ -474,8 +483,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
         }
 
         /// <summary>
-        /// Returns all the user's drafts; on error it returns an empty list, which makes every
-        /// draft look missing online.
+        /// Returns all the user's drafts; on error it returns null and ends the operation itself.
         /// </summary>
         async Task<List<DraftDC>> GetDraftsAsync()
         {
@@ -499,6 +507,9 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                 }
                 else
                 {
+                    drafts = null;
+                    Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsFormSyncRunning = false;
+                    Mvx.IoCProvider.Resolve<global::MvvmCross.Plugin.Messenger.IMvxMessenger>().Publish(new OfflineFormSyncNotificationMessage(this));
                     IsDone = true;
                 }
             }));
@@ -665,7 +676,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                             {
                                 Mvx.IoCProvider.Resolve<INLogUtil>().Info("FormInstance" + forminstance.DisplayName + " sync uploadToOnline success", "");
                             }
-                            _succeedUploadList.Add(forminstance);
+                            _succeedUploadList.Add(instance);
 
                             
 
@@ -934,7 +945,8 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
 
         /// <summary>
         /// An instance expires when the server's copy of its form has a different DateUpdated than
-        /// the stored JSON form; instances of other users never expire here.
+        /// the stored JSON form; instances of other users, or of a task saved without a form, never
+        /// expire here.
         /// </summary>
         private bool IsExpired(FormInstanceEntity instance)
         {
@@ -945,6 +957,10 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
             var offlineForm = Mvx.IoCProvider.Resolve<IOfflineFormManager>().GetOfflineForm(instance.OfflineFormId);
             // Throws when the offline form is missing, since offlineForm is used without a null
             // check.
+            if (string.IsNullOrWhiteSpace(offlineForm.JsonForm))
+            {
+                return false;
+            }
             FormDC offlineFormDC = JsonConvert.DeserializeObject<FormDC>(offlineForm.JsonForm);
             if (offlineFormDC != null)
             {
