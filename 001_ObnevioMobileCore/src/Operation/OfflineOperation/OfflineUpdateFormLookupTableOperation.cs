@@ -50,6 +50,10 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
         /// </summary>
         protected void UpdateCurrentFormLookupTable()
         {
+            if (IsCanceled)
+            {
+                return;
+            }
             //complete and finish
             if (FormIds.Length <= _currentIndex)
             {
