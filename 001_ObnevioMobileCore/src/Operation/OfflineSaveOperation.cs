@@ -341,16 +341,13 @@ namespace Obnevio.Mobile.Core.Operation
                 });
                 return;
             }
-            // Outside iOS, entries get one task entry each; forms, tasks and drafts share a
-            // progress dialog instead.
-            if (BaseApp.Platform != PlatformType.iOS && !BaseApp.IsExtension)
+            // Outside iOS, or in an extension, entries share one task entry; forms, tasks and
+            // drafts share a progress dialog instead.
+            if (BaseApp.Platform != PlatformType.iOS || BaseApp.IsExtension)
             {
                 if (Entries != null)
                 {
-                    foreach (Entry entry in Entries)
-                    {
-                        CreateTask();
-                    }
+                    CreateTask();
                 }
                 else
                 {
@@ -814,6 +811,14 @@ namespace Obnevio.Mobile.Core.Operation
                     {
                         _lastError = e;
                         _failedEntities.Add(entity);
+                        if (entity is Entry failedEntry)
+                        {
+                            _failedEntries.Add(failedEntry);
+                        }
+                        else if (entity is BusinessProcessDC failedForm)
+                        {
+                            _failedFormsEntries.Add(failedForm);
+                        }
                         entityCount++;
                         RemoveTask(status, true);
                         lock (_globalEntities)
@@ -1306,6 +1311,10 @@ namespace Obnevio.Mobile.Core.Operation
             // GetAllSubRows blocks on each listing with Task.WaitAll, so this async method holds
             // its thread until the whole tree has been listed.
             List<Dictionary<string, object>> rows = GetAllSubRows(ws.ResponseData.Rows, fail);
+            if (rows == null)
+            {
+                return;
+            }
             // The root folder record is created before its children. Failing here ends the folder
             // without touching the children.
             var rootOfflineEntry = await Mvx.IoCProvider.Resolve<IOfflineManager>().MakeFolderOfflineAsync(folder.Entity.EntryID, false);
@@ -1404,9 +1413,10 @@ namespace Obnevio.Mobile.Core.Operation
             }
 
             List<Task> subTasks = new List<Task>();
+            Error listingError = null;
             // This is a depth-first walk over the folder tree. Subfolders found in each listing
-            // are pushed back onto the stack until no folder is left unlisted.
-            while (!pendingFolderStack.IsEmpty)
+            // are pushed back onto the stack until no folder is left unlisted or a listing fails.
+            while (!pendingFolderStack.IsEmpty && listingError == null)
             {
                 int id;
                 if (pendingFolderStack.TryPop(out id))
@@ -1422,11 +1432,10 @@ namespace Obnevio.Mobile.Core.Operation
                             }
                         };
                         // SendAsync returning true is treated as a failure here, and ws.Error is
-                        // passed to fail. The walk over the other folders keeps going after that,
-                        // so fail can be raised once for each folder that fails to list.
+                        // kept. The walk stops and fail is raised once after it.
                         if (await subWs.SendAsync())
                         {
-                            fail?.Invoke(subWs.Error);
+                            listingError = subWs.Error;
                             return;
                         }
                         // _secondaryCount grows as subfolders are listed. Any fine progress shown
@@ -1447,6 +1456,11 @@ namespace Obnevio.Mobile.Core.Operation
                     // tasks at once, since List is not thread-safe.
                     Task.WaitAll(subTasks.ToArray());
                 }
+            }
+            if (listingError != null)
+            {
+                fail?.Invoke(listingError);
+                return null;
             }
             return rows;
         }
@@ -1471,6 +1485,10 @@ namespace Obnevio.Mobile.Core.Operation
             // to 1 once the root has been made offline.
             _secondaryCount = ws.ResponseData.RowCount + 1;
             List<Dictionary<string, object>> rows = GetAllSubRows(ws.ResponseData.Rows, fail);
+            if (rows == null)
+            {
+                return;
+            }
 
             _secondaryPtr = 0;
             UpdateTaskProgress();
