@@ -60,12 +60,12 @@ namespace Obnevio.Mobile.Core.Operation
                 Type = type,
                 UseShare = useShare,
                 ShowViewModel = showViewModel,
-                ShowTaskbar = showtask,
-                Job =
-                {
-                    Type = type
-                }
+                ShowTaskbar = showtask
             };
+            if (operation.Job != null)
+            {
+                operation.Job.Type = type;
+            }
             operation.AddToDefaultQueue();
             return operation;
         }
@@ -243,9 +243,10 @@ namespace Obnevio.Mobile.Core.Operation
             ws.AddResponseCallback(delegate (IWebService<RegisterPseudoTaskResponse> result)
             {
                 // On failure the callback is never invoked, so the compression dialog does not
-                // appear and the operation stays waiting.
+                // appear and the operation cleans up and finishes.
                 if (result.HasError)
                 {
+                    CleanUpAndDone();
                     return;
                 }
 
