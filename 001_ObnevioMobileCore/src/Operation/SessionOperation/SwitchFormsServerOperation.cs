@@ -126,7 +126,7 @@ namespace Obnevio.Mobile.Core.Operation.SessionOperation
                 loginProfile.UpdateContractFromRepository();
 
                 loginProfile.Username = lastProfile.Username;
-                if (lastProfile.RememberMe)
+                if (lastProfile.RememberMe || lastProfile.LoginType == (int) LoginType.SSO_LOGINTYPE)
                 {
                     // The password is decrypted with the old profile's IV and encrypted again with
                     // the new profile's IV, since each profile decrypts with its own.
