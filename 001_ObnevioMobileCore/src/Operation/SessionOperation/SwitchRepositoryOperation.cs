@@ -119,7 +119,7 @@ namespace Obnevio.Mobile.Core.Operation.SessionOperation
                 {
                     repository = Repository,
                     username = !String.IsNullOrEmpty(Username) ? Username : profile.Username,
-                    password = _serverContext.AllRepositories[Repository].UseSSO ? password : Password,
+                    password = _serverContext.AllRepositories[Repository].UseSSO || !ShouldUseCredentials ? password : Password,
                     isAutoLogin = ShouldUseCredentials ? !_serverContext.AllRepositories[Repository].DisableRememberMe : profile.RememberMe
                 }
             };
@@ -151,7 +151,7 @@ namespace Obnevio.Mobile.Core.Operation.SessionOperation
                 loginProfile.UpdateContractFromRepository();
 
                 loginProfile.Username = lastProfile.Username;
-                // Unlike the forms server switch, SSO profiles also carry the password over,
+                // As in the forms server switch, SSO profiles also carry the password over,
                 // because SSO logins always send the stored password.
                 if (lastProfile.RememberMe || lastProfile.LoginType == (int)LoginType.SSO_LOGINTYPE)
                 {
