@@ -173,8 +173,14 @@ namespace Obnevio.Mobile.Core.Operation
         {
             try
             {
-                // Throws FormatException if the response is not a Guid; the rethrow in the catch
-                // block sends it on to the caller.
+                if (token.HasError)
+                {
+                    ShowError(token.Error.Message, ignore => { });
+                    IsDone = true;
+                    return;
+                }
+                // Throws FormatException if the response is not a Guid; the catch block shows
+                // the error and ends the operation.
                 Guid guid = new Guid(token.ResponseData);
                 var ws = new GetVersioningProgressWS
                 {
@@ -220,7 +226,8 @@ namespace Obnevio.Mobile.Core.Operation
             }
             catch (Exception ex)
             {
-                throw ex;
+                ShowError(ex.Message, ignore => { });
+                IsDone = true;
             }
         }
     }
