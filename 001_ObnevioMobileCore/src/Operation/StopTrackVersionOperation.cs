@@ -113,7 +113,13 @@ namespace Obnevio.Mobile.Core.Operation
         {
             try
             {
-                // A response that is not a Guid throws here and is rethrown from the catch block.
+                if (token.HasError)
+                {
+                    ShowError(token.Error.Message, ignore => { });
+                    IsDone = true;
+                    return;
+                }
+                // A response that is not a Guid throws here and is reported from the catch block.
                 Guid guid = new Guid(token.ResponseData);
                 var ws = new GetVersioningProgressWS
                 {
@@ -159,7 +165,8 @@ namespace Obnevio.Mobile.Core.Operation
             }
             catch (Exception ex)
             {
-                throw ex;
+                ShowError(ex.Message, ignore => { });
+                IsDone = true;
             }
         }
     }
