@@ -106,7 +106,8 @@ namespace Obnevio.Mobile.Core.Operation
         private int _currentConcurrency = 0;
         /// <summary>
         /// Stays false until the manifest has queued something, so completions before that (the
-        /// root page itself) neither decrement the counter nor finish the operation.
+        /// root page itself) do not decrement the counter, and finish the operation only when
+        /// nothing is left in flight.
         /// </summary>
         private bool _enqueued = false;
 
@@ -140,7 +141,17 @@ namespace Obnevio.Mobile.Core.Operation
                 // Without this the root page's completion would finish the operation before any
                 // manifest resource was queued.
                 if (!_enqueued)
+                {
+                    if (_processingPool.Count == 0)
+                    {
+                        // With nothing queued, an error so far means the page or its manifest
+                        // failed, and the caller is told so.
+                        HasError = Error != null;
+                        DoneAction(this);
+                        IsDone = true;
+                    }
                     return;
+                }
                 _currentConcurrency--;
                 // Both must be empty: a queued item may not be started yet, and a started item
                 // stays in _processingPool until its callback ends.
@@ -504,7 +515,7 @@ namespace Obnevio.Mobile.Core.Operation
             htmlString = htmlString.Replace("\\/" + VirtualDirectory + "\\/", "");
 
             // Add css file type to referenced stylesheets
-            var reg2 = new Regex("(\\\"styles\\/[^?]+)(\\?[^\"]+)");
+            var reg2 = new Regex("(\\\"styles\\/[^?\"]+)(\\?[^\"]+)");
             // Replaces the query string of each "styles/..." reference with ".css", matching the
             // name the stylesheet is saved under.
             htmlString = reg2.Replace(htmlString, "$1.css");
