@@ -61,17 +61,17 @@ public class DeepLinkUtil: IDeepLinkUtil
         if(string.IsNullOrEmpty(url)) return null;
         var oldPrefix = @"http://mobilelink.example";
         var secureOldPrefix = @"https://mobilelink.example";
-        // The whole URL is lowercased, so the path and query of a returned mobile link lose their
+        // The prefix checks ignore case; the path and query of a returned mobile link keep their
         // case.
-        url = url.ToLower();
-        if(url.ToLower().StartsWith(oldPrefix))
+        var lowerUrl = url.ToLower();
+        if(lowerUrl.StartsWith(oldPrefix))
         {
-            url = url.Replace(oldPrefix, "lfmobile://");
-        }else if(url.ToLower().StartsWith(secureOldPrefix))
+            url = "lfmobile://" + url.Substring(oldPrefix.Length);
+        }else if(lowerUrl.StartsWith(secureOldPrefix))
         {
-            url = url.Replace(secureOldPrefix, "lfmobile://");
+            url = "lfmobile://" + url.Substring(secureOldPrefix.Length);
         }
-        if(url.StartsWith("lfmobile://")){
+        if(url.StartsWith("lfmobile://", StringComparison.OrdinalIgnoreCase)){
             return url;
         }
         return null;
