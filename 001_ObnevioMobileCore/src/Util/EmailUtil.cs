@@ -43,7 +43,7 @@ namespace Obnevio.Mobile.Core.Util
                     BccRecipients = message.GetEmailRecipients(RecipientType.Bcc, false, false);
                     Sender = message.Sender.Raw;
                     // MsgReader returns the attachment names as one comma-joined string.
-                    Attachments = message.GetAttachmentNames().Split(',').ToList();
+                    Attachments = message.GetAttachmentNames().Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
                     BodyHtml = message.BodyHtml;     
                 }
             }
