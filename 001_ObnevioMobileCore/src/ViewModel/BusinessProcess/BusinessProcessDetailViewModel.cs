@@ -125,7 +125,7 @@ namespace Obnevio.Mobile.Core.ViewModel.BusinessProcess
    get
    {
     // Ready once the entity list has loaded and is either empty (shown as an error) or has its
-    // selected info loaded; an error response leaves this false.
+    // selected info loaded; a failed request counts as an empty list or an empty info.
     return _bpEntities != null && (_bpEntities.Count == 0 || _currentInfo != null);
    }
   }
@@ -392,6 +392,12 @@ namespace Obnevio.Mobile.Core.ViewModel.BusinessProcess
 
      RaisePropertyChanged(() => Initialized);
     }
+    else
+    {
+     _bpEntities = new Dictionary<long, BpEntity>();
+     ErrorString = Strings.MSG_NO_BP_ENTITY;
+     RaisePropertyChanged(() => Initialized);
+    }
 
    });
 
@@ -412,15 +418,18 @@ namespace Obnevio.Mobile.Core.ViewModel.BusinessProcess
 
    ws.AddResponseCallback((IWebService<BpeInfo> wsResult) =>
    {
+    if (_bpEntities == null || !_bpEntities.ContainsKey(bpeId))
+    {
+     return;
+    }
     if (!wsResult.HasError)
     {
      _currentInfo = wsResult.ResponseData;
      // ResponseData is used without a null check, so a successful response with no data throws
      // here through the CurrentInfo getter.
      CurrentInfo.Id = bpeId;
-     // Status and icon are copied from the entity list, so this relies on _bpEntities still
-     // holding bpeId; a refresh that clears the list before this callback returns makes this
-     // lookup throw.
+     // Status and icon are copied from the entity list; responses arriving after a refresh
+     // cleared the list are ignored above.
      CurrentInfo.Status = _bpEntities[bpeId].Status;
      CurrentInfo.IconIndex = _bpEntities[bpeId].IconIndex;
 
@@ -433,6 +442,15 @@ namespace Obnevio.Mobile.Core.ViewModel.BusinessProcess
      // Self-assignment runs the setter, which raises every dependent property and rebuilds
      // Instructions after the history flags are set.
      CurrentInfo = CurrentInfo;
+    }
+    else
+    {
+     if (_currentInfo == null)
+     {
+      CurrentInfo = _emptyInfo;
+     }
+     ErrorString = Strings.MSG_NO_BP_ENTITY;
+     RaisePropertyChanged(() => ShouldShowDetail);
     }
    });
 
