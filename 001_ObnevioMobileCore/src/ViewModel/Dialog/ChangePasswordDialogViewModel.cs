@@ -77,9 +77,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
         {
             get
             {
-                // Two unset new and confirm values are equal, so this can be true before anything
-                // is typed as long as an old password is given.
-                return OldPassword!=NewPassword && NewPassword == ConfirmPassword;
+                // Two unset new and confirm values are equal, so an empty new password is
+                // rejected explicitly.
+                return !string.IsNullOrEmpty(NewPassword) && OldPassword!=NewPassword && NewPassword == ConfirmPassword;
             }
         }
 
