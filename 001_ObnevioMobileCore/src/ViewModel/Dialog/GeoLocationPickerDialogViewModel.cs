@@ -250,7 +250,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
 
             // Each zoom level halves the visible range; the tighter of the two levels is used,
             // rounded down and never below 0.
-            InitZoomLevel = (int)Math.Max(Math.Floor(Math.Min(latitudeLevel, longitudeLevel)), 0);
+            // Pins that all share one point get the same fixed zoom as a single location.
+            double zoomLevel = Math.Min(latitudeLevel, longitudeLevel);
+            InitZoomLevel = double.IsInfinity(zoomLevel) ? 15 : (int)Math.Max(Math.Floor(zoomLevel), 0);
         }
 
         protected override void OK()
