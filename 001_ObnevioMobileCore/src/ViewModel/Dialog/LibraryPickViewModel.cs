@@ -66,8 +66,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
             // The list comes from the shared manager; Refresh only asks the manager to reload, and
             // the UI updates through the Refreshed handler.
             InternalListing = MvvmCross.Mvx.IoCProvider.Resolve<ILibraryListManager>().GetLibraryList();
-            // The subscription is never removed here, so the shared list keeps this dialog alive
-            // and keeps calling it after it closes.
+            // The subscription is removed when the dialog's view is destroyed for good, so the
+            // shared list does not keep this dialog alive after it closes.
             InternalListing.Refreshed += ListingRefreshed;
             // Builds rows now in case the shared list was already loaded; otherwise Listing stays
             // null until Refreshed fires.
@@ -133,6 +133,17 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
             {
 
             }
+        }
+
+        /// <summary>
+        /// Stops listening to the shared list once the dialog's view is gone for good; a view
+        /// recreated with this view model keeps the subscription.
+        /// </summary>
+        public override void ViewDestroy(bool viewFinishing = true)
+        {
+            if (viewFinishing)
+                InternalListing.Refreshed -= ListingRefreshed;
+            base.ViewDestroy(viewFinishing);
         }
 
         /// <summary>
