@@ -37,6 +37,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
         /// </summary>
         public bool UpdateNumberFromText()
         {
+            // Nothing typed yet means the current Number stands.
+            _text = _text ?? Number.ToString();
             // If we're valid, change the number.
             if (IsTextValid(_text))
             {
