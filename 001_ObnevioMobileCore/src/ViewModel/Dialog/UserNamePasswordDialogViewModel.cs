@@ -48,8 +48,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
 
         protected override void OK()
         {
-            // Only a password with no user name is rejected. Both fields empty passes through.
-            if (string.IsNullOrEmpty(Username) && !string.IsNullOrEmpty(Password))
+            // A missing user name or a missing password is rejected.
+            if (string.IsNullOrEmpty(Username) || string.IsNullOrEmpty(Password))
             {
                 ShowError(EmptyErrorMessage, null);
                 return;
