@@ -79,6 +79,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             {
                 // The annotation is matched by both page and id.
                 _annotationInfo = _document.Annotation.Annotations.FirstOrDefault(a => a.Page == _pendingParameter.PageNum && a.ID == _pendingParameter.AnnotationId);
+                if (_annotationInfo == null)
+                    return;
 
                 _comment = _annotationInfo.Comment;
                 IsPrivate = _annotationInfo.Private;
@@ -142,7 +144,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                 // read-only setting, no annotate right on the entry, annotation not changeable by
                 // this user, or a non-current document version (VersionNumber other than 0).
                 return !userSettingsManager.AddonSupportEditAnnotations || userSettingsManager.IsReadOnly || !_entry.CanAnnotate
-                    || _annotationInfo?.UserCanChange == false || _document.VersionNumber != 0;
+                    || _annotationInfo?.UserCanChange == false || (_document != null && _document.VersionNumber != 0);
             }
         }
 
@@ -186,6 +188,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             // instead of showing an empty one.
             if (_annotationInfo == annotationInfo)
                 return;
+
+            SaveComment();
 
             // The handler moves from the old annotation to the new one so events from the previous
             // annotation no longer update this view.
@@ -631,6 +635,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             RaisePropertyChanged(() => ShouldEnableNoneCheckbox);
             RaisePropertyChanged(() => ShouldEnablePrivateCheckbox);
             RaisePropertyChanged(() => ShouldEnableProtectedCheckbox);
+
+            RaisePropertyChanged(() => ShouldShowReason);
+            RaisePropertyChanged(() => Reason);
+            RaisePropertyChanged(() => ShouldShowChangeReasonButton);
         }
     }
 }
