@@ -106,8 +106,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document {
                 return;
             }
             // Attached before the first RefreshEntryMetadataInfo, so a fetch that finishes later
-            // still fills the view. The handler is never detached here, so the Metadata object
-            // keeps a reference to this view model.
+            // still fills the view. The handler is detached in Dispose.
             _metadata.Refreshed += MetadataRefreshed;
             Initialized = _metadata != null;
 
@@ -181,6 +180,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Document {
             if (_versionNumberRefreshToken != null) {
                 Messenger.Unsubscribe<RefreshVersionCountMessage>(_versionNumberRefreshToken);
             }
+            if (_metadata != null) {
+                _metadata.Refreshed -= MetadataRefreshed;
+            }
             base.Dispose();
         }
 
@@ -219,7 +221,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document {
                 Tags = _metadata.Tags;
             }
             // For an entry that is not versioned, the previous VersionCount is kept.
-            if (_entry.Entity.IsVersioned) {
+            if (_entry != null && _entry.Entity.IsVersioned) {
                 VersionCount = _metadata.VersionsCount;
             }
             if (_metadata.Properties != null) {
