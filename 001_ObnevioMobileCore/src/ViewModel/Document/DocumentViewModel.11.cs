@@ -292,6 +292,12 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                         Resources.Strings.UI_ACCESS_OFFLINE_DOCUMENTS,
                         () => {
                             Mvx.IoCProvider.Resolve<IOfflineManager>().Authenticated = true; // If device authentication success, proceed with document
+                            if (IsFromSearchResult)
+                            {
+                                // If authenticated pass, restore the original document mode
+                                Mode = _mode;
+                                IsFromSearchResult = false;
+                            }
                         },
                         RunPasscodeAuthentication,
                         (error) => {
@@ -679,11 +685,11 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                             _pages[index].CreateFreehandAction = (points) => {
                                 _documentViewModel.CreateFreehandEntry(points);
                             };
-                            // The command reads the dictionary again when it runs. After a Clear
-                            // it finds no entry for this index and throws, so the page must be
-                            // fetched again through the indexer.
+                            // The command keeps the page view model it was created for, so it
+                            // still works after a Clear removes this index from the dictionary.
+                            var page = _pages[index];
                             _pages[index].SingleTapCommand = new MvxCommand(() => {
-                                _documentViewModel.PageSelected(_pages[index]);
+                                _documentViewModel.PageSelected(page);
                             });
                             return _pages[index];
                         }
