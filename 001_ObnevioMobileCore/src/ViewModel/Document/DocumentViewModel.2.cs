@@ -649,8 +649,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                     newText = CurrentPage.ModifiedPageText
                 }
             };
-            // When the service reports success, only the progress dialog is closed and the method
-            // returns here.
+            // SendAsync yields HasError: when the service reports failure, only the progress
+            // dialog is closed and the method returns here.
             bool isSet = await ws.SendAsync();
             if (isSet)
             {
