@@ -204,6 +204,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             RaisePropertyChanged(() => ShouldShowRotateAnnotationAction);
             RaisePropertyChanged(() => ShouldShowAnnotationEditWidthAction);
             RaisePropertyChanged(() => ShouldShowAnnotationEditOpacityAction);
+            RaisePropertyChanged(() => ShouldShowAnnotationEditPosAction);
             RaisePropertyChanged(() => ShouldShowAnnotationEditTextAction);
             RaisePropertyChanged(() => ShouldShowAnnotationDeleteAction);
             RaisePropertyChanged(() => ShouldShowAnnotationDownloadAction);
