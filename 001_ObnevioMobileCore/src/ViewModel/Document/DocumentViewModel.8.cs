@@ -599,7 +599,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
         /// <summary>
         /// Order matters here: the local save, then burning signatures into the file, then the
         /// upload of Edoc.LocalLocation. If the upload ran before BurnSignatures, it would send the
-        /// file without the signatures. WaitUntilFinished().Result blocks until the upload reports
+        /// file without the signatures. Awaiting WaitUntilFinished() waits until the upload reports
         /// success, and only then are the toast, the metadata refresh and the switch back to Edoc
         /// mode done. A failed upload leaves the view as it was.
         /// </summary>
@@ -615,7 +615,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                 OfflineFilePath = Edoc.LocalLocation
             });
 
-            if (task.WaitUntilFinished().Result)
+            if (await task.WaitUntilFinished())
             {
                 // Show a success toast upon successfully save the document.
                 ShowToast(string.Format(Strings.MSG_DOCUMENT_HAS_BEEN_SAVED, Edoc.Entry.Entity.Name), ToastType.Save, ToastDuration.Long);
