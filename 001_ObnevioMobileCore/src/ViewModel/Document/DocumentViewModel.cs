@@ -347,7 +347,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
         /// This is false until initialization finishes and always false offline, so the annotation
         /// collection is only read once the document is set up online.
         /// </summary>
-        public bool HasAnnotation => Initialized && !IsOfflineMode && _document.Annotation.Annotations.Count > 0;
+        public bool HasAnnotation => Initialized && !IsOfflineMode && _document.Annotation != null && _document.Annotation.Annotations.Count > 0;
 
         /// <summary>
         /// This is null-safe, unlike HasAnnotation, so it can be evaluated before the document
