@@ -40,6 +40,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
     /// Held from Prepare until Initialize, which MvvmCross calls after Prepare.
     /// </summary>
     FormAttachmentViewModelParameter _parameter;
+    bool _isOffline;
     public Action ShareAction;
     public string Path { get; set; }
     public string Iv { get; set; }
@@ -75,6 +76,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
       Iv = param.Iv;
       DisableOpenIn = param.DisableOpenIn;
       PreserveFileAfterClose = param.PreserveFileAfterClose;
+      _isOffline = param.IsOffline;
 
       // Name is derived from Path, so Path must be assigned first.
       var filename = Name;
@@ -200,7 +202,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
         {
           // Encrypted files outside iOS are copied to external storage first, and that copy is
           // then imported.
-          if (IsEncrypt && BaseApp.Platform != PlatformType.iOS)
+          if (IsEncrypt && !_isOffline && BaseApp.Platform != PlatformType.iOS)
           {
             string exceptionMessage;
             var extStore = Mvx.IoCProvider.Resolve<IExternalFileStore>();
