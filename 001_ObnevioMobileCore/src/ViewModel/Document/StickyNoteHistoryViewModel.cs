@@ -75,6 +75,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             {
                 // A note is matched by both page number and ID.
                 _annotationInfo = _document.Annotation.Annotations.FirstOrDefault(a => a.Page == _pendingParameter.PageNum && a.ID == _pendingParameter.AnnotationId);
+                if (_annotationInfo == null)
+                    return;
                 _annotationInfo.PropertyChanged += OnAnnotationInfoPropertyChanged;
                 // If the user setting requires saved history, keep-history is forced on. Otherwise
                 // the note's own flag decides.
@@ -125,7 +127,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                 !Mvx.IoCProvider.Resolve<Model.BusinessLayer.Managers.Interfaces.IUserSettingsManager>().IsReadOnly &&
                 Mvx.IoCProvider.Resolve<Model.BusinessLayer.Managers.Interfaces.IEntryManager>().GetEntry(DocumentId).CanAnnotate &&
                 _annotationInfo?.UserCanChange != false)
-                    return _document.VersionNumber != 0;
+                    return _document?.VersionNumber != 0;
                 return true;
             }
         }
