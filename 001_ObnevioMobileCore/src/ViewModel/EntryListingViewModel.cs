@@ -394,11 +394,11 @@ namespace Obnevio.Mobile.Core.ViewModel
             EntryListingBackStack.Clear();
             var deserialized = MvvmCross.Mvx.Resolve<MvvmCross.Base.IMvxJsonConverter>()
                 .DeserializeObject<List<EntryListingViewModelParameter>>(state.Data["Stack"]);
-            // Items are pushed in list order, so the last item (the state that was current when
-            // saved) ends on top. PopBackStack below pops it and re-initialises with it. For
-            // example, a saved list [A, B, Cur] pushes A, B, Cur, then pops Cur and leaves B on
-            // top.
-            foreach (var entry in deserialized)
+            // The saved back-stack items are top-first, so they are pushed in reverse, and the last
+            // item (the state that was current when saved) is pushed last so it ends on top.
+            // PopBackStack below pops it and re-initialises with it. For example, a saved list
+            // [A, B, Cur] pushes B, A, Cur, then pops Cur and leaves A on top.
+            foreach (var entry in deserialized.Take(deserialized.Count - 1).Reverse().Concat(deserialized.Skip(deserialized.Count - 1)))
             {
                 EntryListingBackStack.Push(entry);
             }
