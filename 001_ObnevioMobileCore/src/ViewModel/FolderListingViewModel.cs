@@ -1030,8 +1030,9 @@ namespace Obnevio.Mobile.Core.ViewModel
                 if (IsRoot)
                 {
                     base.Back();
+                    return;
                 }
-                // This runs even after base.Back() at the root, using the root's ParentID.
+                // Below the root, the listing is reloaded on the parent folder.
                 _parameter.ListingID = FolderListing.GetListingID(InternalListing.ParentEntry.Entity.ParentID);
                 OldInit(_parameter);
                 return;
