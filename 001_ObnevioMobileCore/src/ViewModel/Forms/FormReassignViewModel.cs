@@ -580,7 +580,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                 {
                     if (this.HighlightedFilteredUserEntry == null)
                     {
-                        this.HighlightedFilteredUserEntry = this.FilteredUsers[0];
+                        this.HighlightedFilteredUserEntry = this.FilteredUsers.FirstOrDefault();
                     }
                     else
                     {
