@@ -79,7 +79,7 @@ function initScans() {{
 }}
 
 function freshScans() {{
-    window.setTimeout(freshScans,0);
+    window.setTimeout(initScans,0);
     var inputs = $(document).find('input[allow-qr]');
     for (var i = 0; i < inputs.length; i++) {{
         var e1 = inputs[i];
@@ -345,6 +345,8 @@ $('#form1').on('submit', function (event) {
         if (inp.type === 'radio' || inp.type === 'checkbox') {
             if (inp.checked) {
                 inp.setAttribute('checked','');
+            } else {
+                inp.removeAttribute('checked');
             }
             return;
         }
