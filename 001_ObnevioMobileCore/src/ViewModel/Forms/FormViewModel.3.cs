@@ -275,8 +275,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
 							col_dict[crtrow] = geoFields[i];
 						}
 						var collectionCountName = 'PropCount_Field' + collectionField.id.substring(1);
-						collectionDict[collectionCountName] = f.length;
-						LF.FormsInfo.backendRowCountFromXML[fnumber] = f.length;
+						collectionDict[collectionCountName] = geoFields.length;
+						LF.FormsInfo.backendRowCountFromXML[fnumber] = geoFields.length;
                         return;
 					}
 				}else
@@ -428,7 +428,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                         id = newre.exec(l.href)[1];
                     flist.push(id);
                 }
-                for (var i = 0; i < filedata.length; i++) {
+                for (var i = filedata.length - 1; i >= 0; i--) {
                     var fd = filedata[i].sessionAttachmentId;
                     if (!flist.includes(fd)) {
                         filedata.splice(i, 1);
@@ -487,7 +487,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                     else if(field.placeholder == 'YY/MM/DD')
                     {
 					    var dateParts = field.value.split('/');
-						v = dateParts[1]+'/'+dateParts[0]+'/'+dateParts[2];
+						v = dateParts[1]+'/'+dateParts[2]+'/'+dateParts[0];
                     }
                     else if(field.placeholder == 'DD-MMM-YY')
                     {
@@ -499,7 +499,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                     {
 					    v = field.value;
                     }
-		            value = (new Date(v)).toISOString().substring(0,10);
+		            var d = new Date(/^\d{4}-\d{2}-\d{2}$/.test(v) ? v + 'T00:00:00' : v);
+		            value = (new Date(Date.UTC(d.getFullYear(), d.getMonth(), d.getDate()))).toISOString().substring(0,10);
                     dateDict[fn] = field.placeholder;
                 }
                 else
