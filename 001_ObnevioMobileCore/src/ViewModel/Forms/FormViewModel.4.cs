@@ -497,10 +497,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
             }
             var postData = String.Format("formid={0}&uqid={1}&HiddenFieldIgnore={2}&HiddenContainerIgnore=&__validator=",
                 _offlineForm.FormId, uqid, hiddenIgnored);
-            // Comments are appended without URL encoding.
+            // Comments are URL-encoded before being appended.
             if (!String.IsNullOrEmpty(comments))
             {
-                postData += String.Format("&comments={0}", comments);
+                postData += String.Format("&comments={0}", Mvx.IoCProvider.Resolve<IStringUtil>().UrlEncode(comments));
             }
             foreach (KeyValuePair<string, FieldDataElement> data in fieldData)
             {
