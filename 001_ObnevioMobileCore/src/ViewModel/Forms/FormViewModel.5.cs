@@ -149,6 +149,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
             if (pathAndQuery.StartsWith("form/approval") && Type == FormType.Start)
             {
                 var index = pathAndQuery.IndexOf('?');
+                if (index < 0) index = pathAndQuery.Length;
                 ResumeId = pathAndQuery.Substring("form/approval/".Length, index - "form/approval/".Length);
 
                 RefreshWorkerResume(() =>
