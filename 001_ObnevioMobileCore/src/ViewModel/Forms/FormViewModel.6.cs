@@ -339,7 +339,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                                 return true;
                             }) != true)
                             {
-                                return;
+                                continue;
                             }
                         }
                         // We should still handle the case if the chosen rotation results stored as ContentBytes 
