@@ -575,6 +575,14 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                     return true;
                 }
             }
+            if (uri.Segments.Length > 2 && uri.Segments[uri.Segments.Length - 1].ToLower().Trim('/') == "thumbnail" && uri.Segments[uri.Segments.Length - 2].ToLower().Trim('/') == "signature")
+            {
+                return true;
+            }
+            if (uri.Segments.Length > 3 && uri.Segments[uri.Segments.Length - 3].ToLower().Trim('/') == "modernform" && uri.Segments[uri.Segments.Length - 1].ToLower().Trim('/') == "draftjson")
+            {
+                return true;
+            }
             return false;
         }
 
