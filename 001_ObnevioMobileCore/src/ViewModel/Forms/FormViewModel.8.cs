@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
@@ -155,12 +156,12 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                 Double latitudeDouble = 0;
                 Double longitudeDouble = 0;
 
-                // Both values must be present and parse with the current culture's number format.
+                // Both values must be present and parse with the invariant number format.
                 // Otherwise an error is shown and no map opens.
                 if (String.IsNullOrWhiteSpace(latitude)
                     || String.IsNullOrWhiteSpace(longitude)
-                    || !Double.TryParse(latitude, out latitudeDouble)
-                    || !Double.TryParse(longitude, out longitudeDouble))
+                    || !Double.TryParse(latitude, NumberStyles.Float, CultureInfo.InvariantCulture, out latitudeDouble)
+                    || !Double.TryParse(longitude, NumberStyles.Float, CultureInfo.InvariantCulture, out longitudeDouble))
                 {
                     ShowError(Strings.MSG_INVALID_GEO_COORDINATES);
                     return;
@@ -236,9 +237,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                 // 2. If user goes through Search path, always show passcode
                 if (!IoCProvider.Resolve<IOfflineManager>().Authenticated || IsFromSearchResult)
                 {
-                    // The screen is blocked before the device prompt appears. Only the passcode
-                    // dialog path clears this flag; the device-success callback sets Authenticated
-                    // but leaves the block in place.
+                    // The screen is blocked before the device prompt appears. Both the
+                    // device-success callback and the passcode dialog path clear this flag.
                     IsBlockedByPasscode = true;
                     RaisePropertyChanged(() => IsBlockedByPasscode);
 
@@ -249,6 +249,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                 {
                     // on fingerprint success
                     IoCProvider.Resolve<IOfflineManager>().Authenticated = true;
+                    IsBlockedByPasscode = false;
+                    RaisePropertyChanged(() => IsBlockedByPasscode);
                 },
             RunPasscodeAuthentication, // on fingerprint failed (may due to no passcode set on device)
             (error) =>
@@ -373,7 +375,7 @@ else
             // The new line has no trailing newline, so the line after the assignment is joined
             // onto it. formsInfo is inserted verbatim as script, so it must already be a valid
             // JavaScript expression.
-            string htmlContentsUpdated = rx.Replace(htmlContents, "window.LF.FormsInfo = " + formsInfo + ";");
+            string htmlContentsUpdated = rx.Replace(htmlContents, m => "window.LF.FormsInfo = " + formsInfo + ";");
             
             _fileStore.WriteFile(dstHtmlPath, htmlContentsUpdated);
         }
