@@ -219,6 +219,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                         SyncSummary(wsResult.ResponseData.Entries);
                     }
                     IsSummaryLoading = false;
+                    if (!IsSummaryLoading && !IsHistoryLoading)
+                    {
+                        Initialized = true;
+                    }
                 });
                 _getDataWs.Send();
             }
@@ -267,6 +271,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                         });
                     }
                     IsHistoryLoading = false;
+                    if (!IsSummaryLoading && !IsHistoryLoading)
+                    {
+                        Initialized = true;
+                    }
                 });
                 _getInstanceWS.Send();
             }
@@ -326,9 +334,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
             else
             {
                 assigned = UserDC.FormatUserList(wr.Approvers);
-                // The index is read only after FormatUserList, so an empty Approvers list throws
-                // here when Team is set.
-                if (wr.Team != null && wr.Approvers[0] is UserDC)
+                // The first approver is read only when the Approvers list is not empty.
+                if (wr.Team != null && wr.Approvers.Any() && wr.Approvers[0] is UserDC)
                 {
                     assigned += " (" + wr.Team.Name + ")";
                 }
@@ -515,7 +522,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                             {
                                 if (wih.HistoryTarget == null)
                                 {
-                                    groupedWih[resId].Assignees.Add(wih.Team);
+                                    groupedWih[resId].Assignees.Add(new Team { FormTeamDC = wih.Team });
                                 }
                                 else
                                 {
@@ -529,7 +536,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                                 wih.Assignees = new List<object>();
                                 if (wih.HistoryTarget == null)
                                 {
-                                    wih.Assignees.Add(wih.Team);
+                                    wih.Assignees.Add(new Team { FormTeamDC = wih.Team });
                                 }
                                 else
                                 {
