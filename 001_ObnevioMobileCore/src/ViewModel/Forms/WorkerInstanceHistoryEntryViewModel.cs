@@ -169,7 +169,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
         {
             get
             {
-                switch (Status)
+                switch (History.Status)
                 {
                     case "assigned":
                     case "claimed":
