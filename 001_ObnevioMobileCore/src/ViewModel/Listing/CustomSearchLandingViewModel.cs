@@ -59,10 +59,11 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
 
         private void SyncNestedListing()
         {
-            // Assigns a new collection rather than filling the existing one; SearchListing raises
-            // no change notification itself, so a view bound to the old instance keeps its old
+            // Assigns a new collection rather than filling the existing one, then raises a change
+            // notification so a view bound to the old instance picks up the new
             // items.
             SearchListing = InternalListing.GetCustomButtonEntryList();
+            RaisePropertyChanged(() => SearchListing);
 		}
 
 		public Action GetButtonAction()
