@@ -77,13 +77,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing.Entry
 
         public virtual ICommand EntryClickCommand
         {
-            // Invoking the events directly throws if nothing has subscribed to them.
-            get => new MvxCommand(() => EntryClicked(this, EventArgs.Empty));
+            // Invoking the events does nothing if nothing has subscribed to them.
+            get => new MvxCommand(() => EntryClicked?.Invoke(this, EventArgs.Empty));
         }
 
         public virtual ICommand EntryLongClickCommand
         {
-            get => new MvxCommand(() => EntryLongClicked(this, EventArgs.Empty));
+            get => new MvxCommand(() => EntryLongClicked?.Invoke(this, EventArgs.Empty));
         }
 
         private bool _isLoading;
