@@ -398,7 +398,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
                 OKText = Strings.UI_START
             }, (MessageDialogResult dialogResult) =>
             {
-                if (!dialogResult.IsCanceled)
+                if (!dialogResult.IsCanceled && form.Entity.ProcessList?.Count > 0)
                 {
                     // The trigger targets the first process in the list; a failure shows no toast.
                     var triggerWS = new BusinessProcessManualTriggerWS
