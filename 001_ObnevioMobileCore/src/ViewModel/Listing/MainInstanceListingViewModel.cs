@@ -76,6 +76,11 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
                 _token = null;
             }
 
+            if (InternalListing != null)
+            {
+                InternalListing.Refreshed -= OnListingRefreshed;
+            }
+
             base.Dispose();
             // This token is only set in OldInit, so it is released here after the base dispose.
             Messenger.Unsubscribe<CleanHighlightedEntryMessage>(_cleanHighlightedEntryToken);
@@ -483,6 +488,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
                         ShowHeader = InternalListing.GroupedRows.Keys.FirstOrDefault() == key,
                         SortString = InternalListing.CurrentSortType.ToFriendlyString()
                     }, InternalListing.GroupedRows[key]);
+                }
+                var orderedTitles = InternalListing.GroupedRows.Keys.ToList();
+                var orderedGroups = MainInstanceGroupedListing.OrderBy(p => orderedTitles.IndexOf(p.Key.Title)).ToList();
+                MainInstanceGroupedListing.Clear();
+                foreach (var pair in orderedGroups)
+                {
+                    MainInstanceGroupedListing.Add(pair.Key, pair.Value);
                 }
             }
 
