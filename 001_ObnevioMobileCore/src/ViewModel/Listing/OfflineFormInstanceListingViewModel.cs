@@ -1067,6 +1067,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
                         SortString = ToFriendlyString(InternalListing.CurrentSortType)
                     }, InternalListing.GroupedRows[keyTitle]);
                 }
+                var orderedTitles = InternalListing.GroupedRows.Keys.ToList();
+                var orderedGroups = OfflineFormInstanceGroupedListing.OrderBy(p => orderedTitles.IndexOf(p.Key.Title)).ToList();
+                OfflineFormInstanceGroupedListing.Clear();
+                foreach (var pair in orderedGroups)
+                {
+                    OfflineFormInstanceGroupedListing.Add(pair.Key, pair.Value);
+                }
             }
             RaisePropertyChanged<Dictionary<AdvGroupedListingHeader, List<FormInstanceEntity>>>((() => OfflineFormInstanceGroupedListing));
         }
