@@ -127,6 +127,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
 
       Mvx.IoCProvider.Resolve<ISearchManager>().CurrentSearchChanged -= OnCurrentSearchChanged;
 
+      if (CurrentSearch != null)
+        CurrentSearch.Refreshed -= OnSearchRefreshed;
+
       base.Dispose();
     }
 
