@@ -126,6 +126,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
         /// </summary>
         private void SaveTemplate()
         {
+            if (SelectedEntry == null)
+            {
+                return;
+            }
             var tempPicked = new ChooseTemplatesMessage(this)
                 {
                     SelectedEntryId = SelectedEntry.Id
