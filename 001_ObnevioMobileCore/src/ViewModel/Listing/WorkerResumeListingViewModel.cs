@@ -273,6 +273,11 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
 
         public override void Dispose()
         {
+            if (InternalListing != null)
+            {
+                InternalListing.Refreshed -= OnListingRefreshed;
+            }
+
             base.Dispose();
             Messenger.Unsubscribe<CleanHighlightedEntryMessage>(_cleanHighlightedEntryToken);
             Messenger.Unsubscribe<OpenNextTaskMessage>(_openNextTaskToken);
@@ -431,6 +436,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
                             && InternalListing.GroupedRows.Keys.FirstOrDefault() == s),
                         SortString = InternalListing.CurrentSortType.ToFriendlyString()
                     }, InternalListing.GroupedRows[s]);
+                }
+                var orderedTitles = InternalListing.GroupedRows.Keys.ToList();
+                var orderedGroups = WorkerResumeGroupedListing.OrderBy(p => orderedTitles.IndexOf(p.Key.Title)).ToList();
+                WorkerResumeGroupedListing.Clear();
+                foreach (var pair in orderedGroups)
+                {
+                    WorkerResumeGroupedListing.Add(pair.Key, pair.Value);
                 }
             }
 
