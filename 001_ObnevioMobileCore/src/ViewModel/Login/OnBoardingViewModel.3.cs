@@ -533,7 +533,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                     // user. It is skipped when Windows authentication has no saved password, or
                     // when the password is blank without biometrics or SSO.
                     tryRelogin = !_isPasswordEnteredByUser &&
-                    !((UseWindowsAuthentication && (profile.FormsPassword == null || profile.FormsPassword.Length == 0)) ||
+                    !((UseWindowsAuthentication && (profile?.FormsPassword == null || profile.FormsPassword.Length == 0)) ||
                     (string.IsNullOrWhiteSpace(FormsPassword) && !_isLoggingInWithBiometrics && !IsUsingFormsSSO));
                     break;
 
@@ -541,7 +541,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                     realPassword = IsUsingRepoSSO ? "" : RepoPassword;
                     username = IsUsingRepoSSO ? "": RepoUsername;
                     tryRelogin = !_isPasswordEnteredByUser &&
-                    !((UseWindowsAuthentication && (profile.RepoPassword == null || profile.RepoPassword.Length == 0)) ||
+                    !((UseWindowsAuthentication && (profile?.RepoPassword == null || profile.RepoPassword.Length == 0)) ||
                     (string.IsNullOrWhiteSpace(RepoPassword) && !_isLoggingInWithBiometrics && !IsUsingRepoSSO));
                     break;
 
@@ -549,7 +549,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                     realPassword = RepoOrFormsUsingSSO ? "" : Password;
                     username = RepoOrFormsUsingSSO ? "": Username;
                     tryRelogin = !_isPasswordEnteredByUser &&
-                    !((UseWindowsAuthentication && (profile.Password == null || profile.Password.Length == 0)) ||
+                    !((UseWindowsAuthentication && (profile?.Password == null || profile.Password.Length == 0)) ||
                     (string.IsNullOrWhiteSpace(Password) && !_isLoggingInWithBiometrics && !RepoOrFormsUsingSSO));
                     break;
             }
