@@ -194,13 +194,14 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                     repositoryListLoaded = await LoadRepositoryList(true).ConfigureAwait(false);
                 }
 
-                // This local is never set to true, so it does not block auto login below;
-                // RepoOrFormsUsingSSO is the value used for routing.
+                // This local takes RepoOrFormsUsingSSO once the SSO check has run, so SSO blocks
+                // auto login below; RepoOrFormsUsingSSO is the value used for routing.
                 bool repoOrFormsUsingSSO = false;
 
                 // Must run before routing, since the SSO check decides whether the LFDS web view
                 // stage is chosen.
                 await CheckIfFormsSSO();
+                repoOrFormsUsingSSO = RepoOrFormsUsingSSO;
 
                 if (SupportsDoubleAuthentication)
                 {
