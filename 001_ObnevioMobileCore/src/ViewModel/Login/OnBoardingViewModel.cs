@@ -570,15 +570,15 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
         {
             if (Uri.IsWellFormedUriString(url, UriKind.Absolute) || Schemes.Contains(url))
             {
-                // UpdateServerUrl writes the field directly and bypasses the ServerUrl setter, so
-                // picking a history entry does not reset the version or other fields. A value that
+                // UpdateServerUrl goes through the ServerUrl setter, so picking a different
+                // history entry resets the version and other fields. A value that
                 // is neither an absolute URI nor one of Schemes clears the address.
-                _serverUrl = url;
+                ServerUrl = url;
                 RaisePropertyChanged(() => ServerUrl);
             }
             else
             {
-                _serverUrl = "";
+                ServerUrl = "";
                 RaisePropertyChanged(() => ServerUrl);
             }
         }
