@@ -19,6 +19,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Search;
 using Obnevio.Mobile.Core.ViewModel.Search;
 using Obnevio.Mobile.Core.ViewModel.Metadata;
 using System.ComponentModel;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Obnevio.Mobile.Core.Resources;
@@ -298,6 +299,10 @@ namespace Obnevio.Mobile.Core.ViewModel
       }
 
       Mvx.IoCProvider.Resolve<ISearchManager>().CurrentSearchChanged -= OnCurrentSearchChanged;
+
+      if (CurrentSearch != null)
+        CurrentSearch.Refreshed -= OnSearchRefreshed;
+
       base.Dispose();
     }
 
@@ -1630,18 +1635,17 @@ namespace Obnevio.Mobile.Core.ViewModel
             else if (!SearchUseCurrentLocation)
             {
               // Accepts "lat, lon" with optional leading minus and fraction, e.g. "47.5, -122.3"
-              // gives groups 1 and 3 as "47.5" and "-122.3". The unescaped dot matches any
-              // character, so "47x5, 8" also matches and is handed to double.Parse, which can then
-              // throw.
-              Regex regex = new Regex(@"^(-?\d+(.\d+)?)\s*,\s*(-?\d+(.\d+)?)$");
+              // gives groups 1 and 3 as "47.5" and "-122.3". The dot is escaped, so only a literal
+              // dot separates the fraction.
+              Regex regex = new Regex(@"^(-?\d+(\.\d+)?)\s*,\s*(-?\d+(\.\d+)?)$");
               Match match = regex.Match(SearchLocationInput);
               if (match != null && match.Success)
               {
                 string latitudeText = match.Groups[1].Value;
                 string longitudeText = match.Groups[3].Value;
 
-                SearchPlayground.Latitude = double.Parse(latitudeText);
-                SearchPlayground.Longitude = double.Parse(longitudeText);
+                SearchPlayground.Latitude = double.Parse(latitudeText, CultureInfo.InvariantCulture);
+                SearchPlayground.Longitude = double.Parse(longitudeText, CultureInfo.InvariantCulture);
               }
               else
               {
