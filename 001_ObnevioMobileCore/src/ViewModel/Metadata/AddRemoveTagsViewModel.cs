@@ -47,7 +47,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
         {
             get { return
                     Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsReadOnly 
-                    || (_entry.Entity.IsCheckedOut && !_entry.Entity.IsOwner);
+                    || (_entry != null && _entry.Entity.IsCheckedOut && !_entry.Entity.IsOwner);
             }
         }
 
@@ -105,6 +105,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
 
         public override void Dispose()
         {
+            if (_metadata != null)
+            {
+                _metadata.Refreshed -= Refreshed;
+            }
             base.Dispose();
         }
 
@@ -321,8 +325,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             {
                 if (!response.HasError)
                 {
+                    List<AddRemoveTagViewModel> previous = AllTags;
                     AllTags = new List<AddRemoveTagViewModel>((from x in response.ResponseData
-                                                               select new AddRemoveTagViewModel(new TagInfo()
+                                                               select previous?.FirstOrDefault(t => t.ID == x.ID) ?? new AddRemoveTagViewModel(new TagInfo()
                                                                {
                                                                    ID = x.ID,
                                                                    Name = x.Name,
@@ -500,8 +505,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             }
 
             // The document is locked before sending changes and unlocked after either success or
-            // failure. The pending lists are cleared before the save result is known, so they are
-            // lost if the save fails.
+            // failure. The pending lists are cleared only after the save succeeds, so they are
+            // kept if the save fails.
             _metadata.Entry.LockEntry((success) =>
             {
                 if (success)
@@ -518,11 +523,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                         _metadata.TagsChange.Add(new Network.Metadata.UpdateMetadataRequest.MetadataChanges.TagChange() { tagId = tag.ID, remove = true });
                     }
 
-                    _addTags.Clear();
-                    _removeTags.Clear();
-
                     _metadata.SaveEntryMetadataAsync(() =>
                     {
+                        _addTags.Clear();
+                        _removeTags.Clear();
                         _metadata.Entry.UnLockEntry(OnEntryUnlocked);
                     }, (error) =>
                     {
@@ -539,6 +543,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
 
         private void RefreshFilterList()
         {
+            if (AvailableTags == null)
+            {
+                return;
+            }
             if (string.IsNullOrWhiteSpace(NewTag))
             {
                 FilterTags = new List<AddRemoveTagViewModel>(AvailableTags);
