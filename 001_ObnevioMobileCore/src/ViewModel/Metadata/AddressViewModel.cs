@@ -28,6 +28,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
         IAsyncLocationWatcher _asyncLocationWatcher;
         ILocationApiProvider _locationApiProvider;
         Metadata newDocMetadata;
+        Metadata _entryMetadata;
         AddressViewModelParameter _addressViewModelParameter;
         public Action<Tuple<double, double>, double> SetMapViewAction;
         bool _locationSet;
@@ -96,6 +97,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             {
                 _locationWatcher.Stop();
             }
+            if (_entryMetadata != null)
+            {
+                _entryMetadata.Refreshed -= OnMetadataRefreshed;
+            }
             base.Dispose();
         }
 
@@ -144,7 +149,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                             // show their own text as the address.
                             if (result.SelectedItem.ItemText == Strings.UI_CURRENT_LOCATION)
                             {
-                                addressLookedUp = await _locationApiProvider?.DoAddressSearchAsync(point);
+                                addressLookedUp = _locationApiProvider == null ? null : await _locationApiProvider.DoAddressSearchAsync(point);
                             }
                             else
                             {
@@ -222,6 +227,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             var entry = Mvx.IoCProvider.Resolve<IEntryManager>().GetEntry(EntryId);
             var metadata = new Metadata(entry, MetadataFlags.FETCH_FIELDS | MetadataFlags.FETCH_PROPERTIES);
 
+            // Kept so Dispose can detach; the loaded metadata goes into the shared cache.
+            _entryMetadata = metadata;
             metadata.Refreshed += OnMetadataRefreshed;
 
         }
@@ -300,6 +307,11 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
         /// set, so Address stays null and SearchCenterString falls back to "lat, lon".
         /// </summary>
         public async void UpdateAddress(Tuple<double, double> point)
+        {
+            await UpdateAddressAsync(point);
+        }
+
+        private async Task UpdateAddressAsync(Tuple<double, double> point)
         {
             // The SearchLocationInput setter clears _addressLookedUp, so assigning the result
             // below would otherwise make the next call look up again.
@@ -670,9 +682,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                         return;
                     }
                     var result = SearchUseCurrentLocation ? CurrentLocation : SearchCenter;
-                    // Does not wait for the lookup: when the address is still unknown, the
-                    // description below may be taken from the old Address.
-                    UpdateAddress(result);
+                    // Waits for the lookup, so the description below is taken from the address of
+                    // the saved point.
+                    await UpdateAddressAsync(result);
                     if (string.IsNullOrWhiteSpace(LocationDescription) || !UserEditedAddress)
                     {
                         LocationDescription = Address;
@@ -714,7 +726,11 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                     {
                         // New documents keep the point in memory on their metadata; nothing is
                         // sent until the document itself is saved.
-                        newDocMetadata.SetGeoLocation(result, LocationDescription);
+                        if (newDocMetadata == null && Mvx.IoCProvider.Resolve<INewDocumentManager>().ActiveNewDocument != null)
+                        {
+                            newDocMetadata = Mvx.IoCProvider.Resolve<INewDocumentManager>().ActiveNewDocument.Metadata;
+                        }
+                        newDocMetadata?.SetGeoLocation(result, LocationDescription);
                         Back();
                     }
                 });
