@@ -128,9 +128,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             }
             else
             {
-                // SourceEntry reads _sourceEntryId, which is only assigned below, so this call
-                // uses the id held before this method set it.
-                _metadata = new Obnevio.Mobile.Core.Model.BusinessLayer.Metadata.Metadata(SourceEntry,
+                // The entry is resolved from the parameter, since _sourceEntryId is only assigned
+                // below.
+                _metadata = new Obnevio.Mobile.Core.Model.BusinessLayer.Metadata.Metadata(Mvx.IoCProvider.Resolve<IEntryManager>().GetEntry(p.EntryId),
                     MetadataFlags.FETCH_FIELDS | MetadataFlags.FETCH_TAGS | MetadataFlags.FETCH_LINKS | MetadataFlags.FETCH_PROPERTIES | MetadataFlags.FETCH_DIGITALSIGNATURE | MetadataFlags.FETCH_CHECKOUTDETAIL);
             }
 
@@ -211,6 +211,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
         });
         public ICommand SaveCommand => new MvxCommand(() =>
         {
+            if (LinkDefinition == null)
+            {
+                return;
+            }
             // Validation stops at the first bad row and leaves nothing saved. Keys compare
             // case-sensitively and untrimmed, so "a" and "a " both pass as distinct keys.
             HashSet<string> hashSet = new HashSet<string>();
