@@ -83,6 +83,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
 
         public override void Dispose()
         {
+            if (_metadata != null)
+                _metadata.Refreshed -= MetadataRefreshed;
             base.Dispose();
         }
 
