@@ -200,6 +200,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
 						// unit. "[[:digit:]]{3}" becomes "[\d]{3}" with count [3].
 						string trans = ConvertPosixCharClass(toBeReplace);
 						_constraint = _constraint.Replace(toBeReplace, trans);
+						i += trans.Length - toBeReplace.Length;
 						element = element.Replace(toBeReplace, trans);
 					}
 					else if (_constraint[i] == '\\' && i < _constraint.Length - 1)
@@ -911,7 +912,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
 		/// </summary>
 		private String ParasNumConstraint(String constraint)
 		{
-			String currentconstraint = constraint.ToLower();
+			String currentconstraint = (constraint ?? "").ToLower();
 
 			var opr = "><=";
 			var num = "0123456789.";
