@@ -132,7 +132,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                         MovementThresholdInM = 1,
                         TimeBetweenUpdates = TimeSpan.FromSeconds(1),
                     }, (location) => {
-                        var loc = string.Format("{0},{1}", location.Coordinates.Latitude, location.Coordinates.Longitude);
+                        var loc = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", location.Coordinates.Latitude, location.Coordinates.Longitude);
                         // Fields can still be null while metadata is being fetched; fixes that
                         // arrive before then are dropped.
                         if(_metadata.Fields != null)
@@ -197,6 +197,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             Messenger.Unsubscribe<AddRemoveFieldsMessage>(_addRemoveFieldsMessageToken);
             Messenger.Unsubscribe<ChooseTemplatesMessage>(_chooseTemplatesMessageToken);
             Messenger.Unsubscribe<VersionNumberMessage>(_versionNumberToken);
+            if (_metadata != null)
+                _metadata.Refreshed -= MetadataRefreshed;
             // The watcher is only started for existing entries, so it is only stopped for them.
             // This stops it even if another screen started it.
             if (_entry != null)
@@ -599,13 +601,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             {
                 // Only new documents are checked here; existing entries go back directly and rely
                 // on ConfirmToCloseAsync.
-                if (_metadata.Fields.ChangedSinceSnapshot)
+                if (_metadata.Fields != null && _metadata.Fields.ChangedSinceSnapshot)
                 {
                     ShowCancelError();
                 }
                 else
                 {
-                    _metadata.Fields.DiscardSnapshot();
+                    _metadata.Fields?.DiscardSnapshot();
                     base.Back();
                 }
             }
