@@ -252,6 +252,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             // Each property is checked in order, and the first empty or duplicate key stops the
             // whole save. Entries already added to ToSet or ToRemove stay in place.
             HashSet<string> hashSet = new HashSet<string>();
+            ToSet.Clear();
 
             foreach(CustomProperty prop in CustomPropertiesList)
             {
@@ -274,8 +275,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                 // sets the new key and removes the old one, e.g. renaming "a" to "b" gives ToSet
                 // {b} and ToRemove [a].
                 if(prop.IsNew == true){
-                    // Dictionary.Add throws if the key is already in ToSet, for example one left
-                    // over from a failed save.
+                    // ToSet is emptied when the save starts and duplicate keys stop it above, so
+                    // each key is added once.
                     ToSet.Add(prop.Propertykey, prop.Propertyvalue);
                 }else if(prop.Propertykey == prop.Originalkey && prop.Propertyvalue != prop.Originalvalue){
                     ToSet.Add(prop.Propertykey, prop.Propertyvalue);
