@@ -101,6 +101,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
 		/// </summary>
 		public override void Dispose()
 		{
+			if (_metadata != null)
+				_metadata.Refreshed -= MetadataRefreshed;
 			base.Dispose();
 		}
 
