@@ -275,6 +275,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
         {
             Messenger.Unsubscribe<AddRemoveFieldsMessage>(_addRemoveFieldsMessageToken);
             Messenger.Unsubscribe<ChooseTemplatesMessage>(_chooseTemplatesMessageToken);
+            if (_metadata != null)
+            {
+                _metadata.Refreshed -= MetadataRefreshed;
+            }
             base.Dispose();
         }
 
@@ -779,7 +783,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                 listValues = dynamicFields[x.ID],
                 type = x.Type,
                 multiValued = x.MultiValued,
-                required = x.Required || _metadata.Fields.TemplateFields.FieldIDsRequiredForThisTemplate.Contains(x.ID),
+                required = x.Required || _metadata.Fields.TemplateFields.FieldIDsRequiredForThisTemplate?.Contains(x.ID) == true,
                 width = x.Width,
                 values = FormatFieldValues(x.ID)
             }).ToList());
