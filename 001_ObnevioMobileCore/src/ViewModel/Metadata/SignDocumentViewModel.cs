@@ -107,6 +107,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                     return;
                 }
                 this._signaturesThumbprintSet = response.ResponseData;
+                if (this.Certificate != null)
+                {
+                    this.Certificate = this.Certificate;
+                }
 
                 GetSigningDialogSettingsKeys getSettings = new GetSigningDialogSettingsKeys()
                 {
@@ -159,8 +163,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             if (!string.IsNullOrWhiteSpace(certificateHandle))
             {
                 // The remembered certificate is restored asynchronously. If it arrives before the
-                // thumbprint set has loaded, the Certificate setter reads a null
-                // _signaturesThumbprintSet.
+                // thumbprint set has loaded, its options are worked out once the set arrives.
                 Mvx.IoCProvider.Resolve<ISecurityUtil>().GetCertificate(certificateHandle).ContinueWith(task =>
                 {
                     if (task.Result != null)
@@ -443,6 +446,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                     this.MimeType = needsRotate ? "image/png" : file.ContentType;
                 }
             }
+            catch (Exception ex)
+            {
+                this.ShowError(ex.Message, null);
+            }
             finally
             {
                 // The picked or captured file is deleted from the cache once it has been read,
@@ -569,7 +576,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                     this.ShouldShowRemovePrevious = false;
                     this.ShouldRemovePrevious = false;
                 }
-                else
+                else if (this._signaturesThumbprintSet != null)
                 {
                     var thumbprint = this._certificate.Thumbprint.ToUpper();
                     // The thumbprint is upper-cased before Contains, which is case-sensitive, so a
