@@ -155,6 +155,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             }
         }
         private bool _isEditing;
+        private bool _commentShownBeforeEdit;
+        private bool _labelShownBeforeEdit;
         public bool IsEditing
         {
             get
@@ -163,13 +165,18 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
             }
             set
             {
+                bool wasEditing = _isEditing;
+                if (value && !wasEditing)
+                {
+                    _commentShownBeforeEdit = ShouldShowComment;
+                    _labelShownBeforeEdit = ShouldShowLabel;
+                }
                 _isEditing = value;
                 // Reads the titles after _isEditing is set. Entering edit mode always hides the
-                // plain comment and label. Leaving it only clears them further (title is
-                // "ShouldShowComment || false"), so a cell that hid them for editing does not show
-                // them again here.
-                ShouldShowComment = !value && ShouldShowCommentTitle;
-                ShouldShowLabel = !value && ShouldShowLabelTitle;
+                // plain comment and label. Leaving it restores the values they had before editing
+                // began.
+                ShouldShowComment = !value && (wasEditing ? _commentShownBeforeEdit : ShouldShowCommentTitle);
+                ShouldShowLabel = !value && (wasEditing ? _labelShownBeforeEdit : ShouldShowLabelTitle);
                 // Every dependent property is raised because the getters derive from IsEditing and
                 // do not notify on their own.
                 RaisePropertyChanged(() => IsEditing);
