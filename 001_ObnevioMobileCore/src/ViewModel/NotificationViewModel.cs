@@ -136,13 +136,12 @@ namespace Obnevio.Mobile.Core.ViewModel
         }
 
         /// <summary>
-        /// A callback overload. The login check here does not look at the topic, so when forms are
-        /// logged in an "Entry" topic still takes the task path. done is passed to Poll. It is
-        /// called directly only in the final else branch; on the entry path it is never called.
+        /// A callback overload. Task topics take the task path only when forms are logged in.
+        /// done is passed to Poll on the task path and called directly on every other path.
         /// </summary>
         public void ProcessNotification(Action done)
         {
-            if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsFormLoggedIn)
+            if (Contract.Topic.StartsWith("Task") && Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsFormLoggedIn)
             {
                 Mvx.IoCProvider.Resolve<IFormManager>().Poll(done);
 
@@ -154,6 +153,8 @@ namespace Obnevio.Mobile.Core.ViewModel
                 {
                     CheckNewEntryForMakeOffline();
                 }
+                if (done != null)
+                    done();
             }
             else
             {
