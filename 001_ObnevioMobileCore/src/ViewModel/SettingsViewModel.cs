@@ -511,8 +511,8 @@ namespace Obnevio.Mobile.Core.ViewModel
                                                 // CheckBiometrics is asynchronous. The password is
                                                 // encrypted and the profile saved right away, before
                                                 // the device check reports. LoginWithBiometrics is
-                                                // set on the same profile object later, when the
-                                                // check succeeds.
+                                                // set on the same profile object, and the profile
+                                                // saved again, when the check succeeds.
                                                 CheckBiometrics(profile);
                                                 // The stored password is encrypted with the
                                                 // profile's own IV string, so the profile must be
@@ -535,9 +535,9 @@ namespace Obnevio.Mobile.Core.ViewModel
 
         /// <summary>
         /// Runs the platform device authentication. Only the success callback changes state: it
-        /// turns biometrics on in local settings and on the profile, then shows a toast. The last
-        /// callback starts the check again with the same profile, so that path can repeat for as
-        /// long as it is taken.
+        /// turns biometrics on in local settings and on the profile, saves the profile, then shows
+        /// a toast. The last callback starts the check again with the same profile, so that path
+        /// can repeat for as long as it is taken.
         /// </summary>
         private void CheckBiometrics(LoginProfile profile)
         {
@@ -547,6 +547,7 @@ namespace Obnevio.Mobile.Core.ViewModel
                         {
                             Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.UseBiometrics = true;
                             profile.LoginWithBiometrics = true;
+                            Mvx.IoCProvider.Resolve<ILoginProfileManager>().SaveLoginProfile(profile);
                             RaisePropertyChanged(() => UseBiometrics);
                             RaisePropertyChanged(() => UseBiometricsText);
                             ShowToast(GetBiometricString("OPTION_ENABLE"), ToastType.Default);
