@@ -526,7 +526,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
             // added to the shared CameraViewModel.CurrentSelection, which keeps what was there
             // before.
             await Task.Run(async ()
-                => CameraViewModel.CurrentSelection.AddRange(await GetNewDocumentImages(_galleryProxy.GetSelectedPhotos(0))));
+                => CameraViewModel.CurrentSelection.AddRange((await GetNewDocumentImages(_galleryProxy.GetSelectedPhotos(0))) ?? Enumerable.Empty<NewDocumentImage>()));
             _request.IsFromGallery = true;
             // With nothing selected, the content type falls back to "image/jpeg" and the file name
             // to "Image File".
@@ -574,7 +574,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
 
         /// <summary>
         /// Returns null, dropping any images already cached, as soon as one photo has no binary;
-        /// AddRange in Confirm then receives null.
+        /// Confirm then adds no images.
         /// </summary>
         private async Task<IEnumerable<NewDocumentImage>> GetNewDocumentImages(IEnumerable<Photo> photos)
         {
