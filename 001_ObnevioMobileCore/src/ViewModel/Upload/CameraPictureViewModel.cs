@@ -58,7 +58,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
             if (image != null)
                 ProcessingOption = image.ProcessingOption;
             // This first snapshot is the original that RotateReset goes back to.
-            _newDocumentImages.Push(Image.Clone());
+            if (image != null)
+                _newDocumentImages.Push(Image.Clone());
         }
 
         public CameraPictureViewModel(IMvxNavigationService navService = null)
