@@ -157,6 +157,7 @@ private float _lastAngle = -1f;
              // photos come first in the combined list.
              if (_request.IsCameraOpenedFromGallery)
              {
+                 CurrentSelection.RemoveAll(_previousSelection.Contains);
                  CurrentSelection.AddRange(_previousSelection);
              }
              if (_request.IsFromForms)
@@ -380,11 +381,11 @@ private void UpdateQuadHintUI()
  public override void Back()
  {
      _isBack = true;
-     // Deletes the cached files of every entry in the selection, which includes restored gallery
-     // items only if Back runs before restoring.
+     // Deletes the cached files of this session's captures in the selection, skipping the
+     // gallery's own picks.
      foreach (Obnevio.Mobile.Core.Model.BusinessLayer.Upload.NewDocumentImage image in CurrentSelection)
      {
-         if (!string.IsNullOrWhiteSpace(image.FileLocation))
+         if (!string.IsNullOrWhiteSpace(image.FileLocation) && !_previousSelection.Contains(image))
          {
              MvvmCross.Mvx.IoCProvider.Resolve<Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces.IFileCacheManager>().RemoveFileAtLocation(image.FileLocation, true);
          }
