@@ -13,6 +13,7 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Location;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -862,8 +863,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
 				// Without metadata only CurrentLocation is updated; the geo token stays unset.
 				if (_newDocument.Metadata != null)
 				{
-					// The token is "latitude,longitude", formatted with the current culture.
-					_newDocument.Metadata.Fields.AdditionalTokens[FieldTokenType.GeoLocation.GetToken()] = string.Format("{0},{1}",
+					// The token is "latitude,longitude", formatted with the invariant culture.
+					_newDocument.Metadata.Fields.AdditionalTokens[FieldTokenType.GeoLocation.GetToken()] = string.Format(CultureInfo.InvariantCulture, "{0},{1}",
 						mvxGeoLocation.Coordinates.Latitude,
 						mvxGeoLocation.Coordinates.Longitude);
 				}
