@@ -325,7 +325,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                     });
                 }
 
-                _newDocumentManager.ActiveNewDocument.AddImagesAsync(images);
+                await _newDocumentManager.ActiveNewDocument.AddImagesAsync(images);
                 _newDocumentManager.InitSavedImages();
                 // The new document targets the root entry and keeps the local file's name as the
                 // suggested name.

@@ -596,7 +596,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Upload
         /// Adds the images.
         /// </summary>
         /// <param name="images">The list of NewDocumentImages to add to the list of images.</param>
-        public async void AddImagesAsync(List<NewDocumentImage> images)
+        public async System.Threading.Tasks.Task AddImagesAsync(List<NewDocumentImage> images)
         {
             if (images == null)
             {
