@@ -15,6 +15,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
     {
         public static string ListingId = "Starred";
 
+        private bool retriedAfter9051;
+
         protected override void InternalDownloadPage(int pageIndex)
         {
             base.InternalDownloadPage(pageIndex);
@@ -37,19 +39,24 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
             int page = ((GetStarredListingPageWS)response).RequestData.pageIndex;
             if (response.HasError)
             {
-                // Error 9051 is handled silently by refreshing and asking for the same page again;
-                // a repeat of that error starts the cycle again.
+                // Error 9051 is handled silently by refreshing and asking for the same page again
+                // once; a repeat of that error only completes the page.
                 if (response.Error.Message.Contains(9051.ToString()))
                 {
                     response.ShouldShowAlert = false;
                     DownloadComplete(page);
-                    RefreshListing();
-                    DownloadPage(page);
+                    retriedAfter9051 = !retriedAfter9051;
+                    if (retriedAfter9051)
+                    {
+                        RefreshListing();
+                        DownloadPage(page);
+                    }
                     return;
                 }
                 DownloadComplete(((GetStarredListingPageWS)response).RequestData.pageIndex);
                 return;
             }
+            retriedAfter9051 = false;
         }
 
         public override void RefreshListing()
