@@ -416,7 +416,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
                 InstanceMode = "all",
                 InstanceFields = "id,bpName,processId,initiator,startDate,endDate,status,title,currentStepNames,lastUpdateTime,bpId,dataAdminRights",
                 Limit = PageSize,
-                Offset = PageSize * pageIndex,
+                Offset = PageSize * pageIndex - _deletedTaskCounter,
                 Sort = sortString,
                 SortThenBy = "date_des",
                 WorkerMode = "all",
@@ -759,8 +759,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
                     GroupedRows.Remove(entry.BucketName);
                 }
             }
-            // Counts removals so the end-of-listing checks in the response handlers can offset the
-            // server totals for rows that shifted between pages.
+            // Counts removals so the open-task offset and the end-of-listing checks in the
+            // response handlers can allow for rows that shifted between pages.
             _deletedTaskCounter++;
             // TotalRows is recomputed from the pages, not from the groups, so both must stay in
             // step.
@@ -1228,6 +1228,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
             ListingCompleted = false;
 
             TotalRows = 0;
+            _deletedTaskCounter = 0;
             GroupedRows.Clear();
             Initialized = false;
             base.ClearListing(needNotify);
