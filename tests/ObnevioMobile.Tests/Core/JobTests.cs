@@ -73,6 +73,12 @@ namespace ObnevioMobile.Tests.Core
       Assert.True(reloaded.GetProfile(receipts.Id).CanDelete);
       Assert.Equal(AutoCrop.FlatPage, reloaded.PreviousProcessingProfile.AutoCrop);
       Assert.Equal("Receipts (1)", reloaded.GetSuggestedProfileName("Receipts"));
+
+      // A language past the two default ones reads as the first one, NONE.
+      ProcessingProfile.ResetAvailableLanguages();
+      var french = new ProcessingProfile { Name = "French", GenerateText = 30 };
+      Assert.True(french.IsNone);
+      Assert.Equal(new ProcessingProfile().ToString(), french.ToString());
     }
 
     [Fact]
