@@ -9,6 +9,7 @@ using Firebase.Messaging;
 using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Gallery;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using Obnevio.Mobile.Core.Model.Services;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
@@ -284,6 +285,10 @@ namespace ObnevioMobile.Tests.Server
       var opened = ShownLast<FolderListingViewModel>();
       WaitUntil(() => opened.Initialized && opened.TotalRows == 1);
       Assert.Equal("march", opened[0].Entity.Name);
+
+      // A secure forms link names its repository server, which is reached over https too.
+      var link = new LinkParameters().ParseLfMobileUrl(new Uri("lfmobilesforms://" + ServerAddress + "/forms/#lfms=" + ServerAddress + "%2Fmobile"));
+      Assert.Equal("https://" + ServerAddress + "/mobile", link.Server);
     }
 
     [Fact]
