@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using MvvmCross;
 using Newtonsoft.Json.Linq;
@@ -10,6 +11,7 @@ using Obnevio.Mobile.Core.Network.Document;
 using Obnevio.Mobile.Core.Network.Forms;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Network.Session;
+using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
 using Xunit;
@@ -88,6 +90,27 @@ namespace ObnevioMobile.Tests.Core
       Assert.Equal("The user name or password is incorrect.", service.Error.Message);
       Assert.Equal(Obnevio.Mobile.Core.Model.ErrorSource.AddOn, service.Error.Source);
       Assert.Equal(0, alertsSeenByCallback);
+      Assert.Equal(new[] { "The user name or password is incorrect." }, _dialogs);
+    }
+
+    [Fact]
+    public void ATypedPasswordRefusedWithCode2EndsTheSignInAfterOneTryWithTheServersMessage()
+    {
+      Http.ReplyStatus = HttpStatusCode.InternalServerError;
+      Http.ReplyBody = "{\"Message\":\"The user name or password is incorrect.\",\"Code\":2,\"Source\":1}";
+      var wrong = 0;
+      // A resend after the refusal fails at the transport instead of looping.
+      var op = new LogInOperation.LogInOperationBuilder().SetUser("jo").SetPassword("typo")
+        .SetDisableRememberMeAction(() => Http.Failure = new LfWebException("resent"))
+        .SetPasswordWrongAction(() => wrong++).Build();
+      op.Repositories.Add("Sales");
+
+      op.LogIn();
+
+      Assert.True(op.WaitUntilFinished().Wait(TimeSpan.FromSeconds(10)));
+      SpinWait.SpinUntil(() => _dialogs.Count > 0, TimeSpan.FromSeconds(10));
+      Assert.Single(Http.Requests);
+      Assert.Equal(1, wrong);
       Assert.Equal(new[] { "The user name or password is incorrect." }, _dialogs);
     }
 
