@@ -439,12 +439,8 @@ namespace Obnevio.Mobile.Core.ViewModel.BusinessProcess
             };
             webService.AddResponseCallback((wsResult) =>
             {
-                // On error the list stays null, so the view keeps showing loading.
-                if (wsResult.HasError)
-                {
-                    return;
-                }
-                if (wsResult.ResponseData != null && wsResult.ResponseData.Count > 0)
+                // A failed request shows the empty list and its message, as an empty reply does.
+                if (!wsResult.HasError && wsResult.ResponseData != null && wsResult.ResponseData.Count > 0)
                 {
                     // The sort order is whatever the process model defines as its comparison.
                     wsResult.ResponseData.Sort();
