@@ -168,10 +168,18 @@ namespace ObnevioMobile.Tests.Server
     public void AnExpiredPasswordIsChangedInTheDialogAndTheSignInGoesOnWithTheNewOne()
     {
       Admin("ExpirePassword?user=" + User);
-      Dialogs.Answer<ChangePasswordDialogViewModel>(d => new ChangePasswordDialogResult { OldPassword = Password, NewPassword = "n3w secret" });
+      var okWithTheOldPasswordOnly = true;
+      Dialogs.Answer<ChangePasswordDialogViewModel>(d =>
+      {
+        // With only the old password typed, OK stays off.
+        d.OldPassword = Password;
+        okWithTheOldPasswordOnly = d.OKEnabled;
+        return new ChangePasswordDialogResult { OldPassword = Password, NewPassword = "n3w secret" };
+      });
 
       Assert.IsType<FolderListingViewModel>(SignIn());
 
+      Assert.False(okWithTheOldPasswordOnly);
       Assert.Equal("n3w secret", Mvx.IoCProvider.Resolve<ILoginProfileManager>().LastLoginProfile.PasswordString);
     }
 
