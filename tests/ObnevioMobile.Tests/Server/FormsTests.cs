@@ -317,6 +317,9 @@ namespace ObnevioMobile.Tests.Server
       WaitUntil(() => form.Url != null);
       Assert.True(form.IsOffline);
       Assert.EndsWith("index.html", form.Url);
+      // A modern form's comment goes into the body whole, "&" and all.
+      var body = form.GetSubmitData(new Dictionary<string, FieldDataElement>(), "1", new Dictionary<string, string>(), "{}", "Back on Monday & Tuesday", new List<string>(), new Dictionary<string, string>());
+      Assert.Equal("Back on Monday & Tuesday", System.Web.HttpUtility.ParseQueryString(body)["comments"]);
 
       // The saved page's script: the filled form goes to the app through the lf bridge.
       form.Notified(Newtonsoft.Json.JsonConvert.SerializeObject(new Dictionary<string, object>
