@@ -5,6 +5,7 @@ using MvvmCross;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
+using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Upload;
 using Obnevio.Mobile.Core.Model.DataAccessLayer;
 using Xunit;
@@ -141,6 +142,16 @@ namespace ObnevioMobile.Tests.Core
       Assert.True(reloaded.ValidatePasscode("1234"));
       Assert.False(reloaded.ValidatePasscode("4321"));
       Assert.DoesNotContain(new LocalRepository().GetEntities(), e => e.Value != null && e.Value.Contains("1234"));
+    }
+
+    [Fact]
+    public void AnOfflineDocumentKeepsItsChecksumAfterARestart()
+    {
+      var stored = new OfflineEntryRepository();
+      stored.SaveEntity(new OfflineEntry { Id = 7, EntryId = 7, RepositoryId = "repo-1", EntryInfo = "{}", OfflineFilePath = "offline/7.pdf", OfflineFileCheckSum = "5d41402a" });
+
+      new OfflineManager();
+      Assert.Equal("5d41402a", new OfflineEntryRepository().GetEntity("repo-1", 7).OfflineFileCheckSum);
     }
 
     [Fact]
