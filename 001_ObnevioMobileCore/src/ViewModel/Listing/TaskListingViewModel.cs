@@ -1090,6 +1090,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
                                 ShowHeader = InternalListing.GroupedRows.Keys.FirstOrDefault() == k,
                             }, InternalListing.GroupedRows[k]);
                         }
+                        var orderedTitles = InternalListing.GroupedRows.Keys.ToList();
+                        var orderedGroups = TaskGroupedListing.OrderBy(p => orderedTitles.IndexOf(p.Key.Title)).ToList();
+                        TaskGroupedListing.Clear();
+                        foreach (var pair in orderedGroups)
+                        {
+                            TaskGroupedListing.Add(pair.Key, pair.Value);
+                        }
                     }
 
                     // Rows are matched with IsSameAs rather than by reference, and the new
