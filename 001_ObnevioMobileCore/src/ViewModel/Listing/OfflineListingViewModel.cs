@@ -265,6 +265,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
                 {
                     OfflineGroupedListing.Add(new BaseGroupedListingHeader() { Title = x }, InternalListing.GroupedEntries[x]);
                 }
+                var orderedTitles = InternalListing.GroupedEntries.Keys.ToList();
+                var orderedGroups = OfflineGroupedListing.OrderBy(p => orderedTitles.IndexOf(p.Key.Title)).ToList();
+                OfflineGroupedListing.Clear();
+                foreach (var pair in orderedGroups)
+                {
+                    OfflineGroupedListing.Add(pair.Key, pair.Value);
+                }
             }
 
             // Both the binding notification and the event fire even when nothing changed or the
