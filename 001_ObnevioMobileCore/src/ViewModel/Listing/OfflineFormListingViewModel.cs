@@ -237,6 +237,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
                 {
                     OfflineFormGroupedListing.Add(new BaseGroupedListingHeader() { Title = key }, this.InternalListing.GroupedRows[key]);
                 }
+                var orderedTitles = this.InternalListing.GroupedRows.Keys.ToList();
+                var orderedGroups = OfflineFormGroupedListing.OrderBy(p => orderedTitles.IndexOf(p.Key.Title)).ToList();
+                OfflineFormGroupedListing.Clear();
+                foreach (var pair in orderedGroups)
+                {
+                    OfflineFormGroupedListing.Add(pair.Key, pair.Value);
+                }
             }
 
             this.RaisePropertyChanged(() => OfflineFormGroupedListing);
