@@ -177,6 +177,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
 			wsGetEntryAncestors.Send();
 		}
 		
+		public override void Dispose()
+		{
+			if (_metadata != null)
+				_metadata.Refreshed -= MetadataRefreshed;
+			base.Dispose();
+		}
+		
 		/// <summary>
 		/// Other update types are ignored; only a full refresh recomputes Initialized and the
 		/// property list.
