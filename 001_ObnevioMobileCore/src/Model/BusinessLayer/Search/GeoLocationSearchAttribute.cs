@@ -36,11 +36,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
 			Dictionary<string, string> attributes = base.GetAttributes();
 
 			if (Distance.HasValue)
-				attributes["Distance"] = Distance.Value.ToString();
+				attributes["Distance"] = Distance.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			if (Point != null)
 			{
-				attributes["PointLatitude"] = Point.Latitude.ToString();
-				attributes["PointLongitude"] = Point.Longitude.ToString();
+				attributes["PointLatitude"] = Point.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
+				attributes["PointLongitude"] = Point.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (UseCurrentLocation)
 			{
@@ -57,7 +57,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
 			await Task.Run(() =>
 			{
 				double distance;
-				if (attributes.ContainsKey("Distance") && double.TryParse(attributes["Distance"], out distance))
+				if (attributes.ContainsKey("Distance") && double.TryParse(attributes["Distance"], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out distance))
 					Distance = distance;
 
 				// The point is restored only when both coordinates are present and both parse.
@@ -65,7 +65,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Search
 				{
 					double latitude = 0.0;
 					double longitude = 0.0;
-					if (System.Double.TryParse(attributes["PointLatitude"], out latitude) && System.Double.TryParse(attributes["PointLongitude"], out longitude))
+					if (System.Double.TryParse(attributes["PointLatitude"], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out latitude) && System.Double.TryParse(attributes["PointLongitude"], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out longitude))
 					{
 						Point = new GeoPoint
 						{
