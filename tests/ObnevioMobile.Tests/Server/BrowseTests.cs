@@ -254,25 +254,11 @@ namespace ObnevioMobile.Tests.Server
       var map = ShownLast<MapListingViewModel>();
       Assert.Equal(new[] { "Harbour" }, Names(map, 1));
       Assert.Equal(47.6152, map[0].Entity.Latitude, 4);
-    }
-
-    // Job 9, on a device whose language writes decimals with a comma
-    [Fact]
-    public void TheMapSearchesAroundTypedCoordinatesUnderACommaDecimalCulture()
-    {
-      Environment.SetEnvironmentVariable("ANDROID_LOCATION", "47.6062,-122.3321");
-      var entries = Server.State.Repositories[0].Entries.Values;
-      entries.Single(e => e.Name == "Harbour").GeoPoint = new RepositoryServer.GeoPoint { Latitude = 47.6152, Longitude = -122.3321 };
-      entries.Single(e => e.Name == "Receipt").GeoPoint = new RepositoryServer.GeoPoint { Latitude = 48.0562, Longitude = -122.3321 };
-      var root = Root();
-      root.ShowMapCommand.Execute(null);
-      WaitUntil(() => ShownLast<MapListingViewModel>() != null);
-      var map = ShownLast<MapListingViewModel>();
-      Assert.Equal(new[] { "Harbour" }, Names(map, 1));
 
       WaitUntil(() => Mvx.IoCProvider.Resolve<ISearchManager>().CurrentSearch?.InProgress != true);
 
-      // The user types Receipt's point, with dots; Harbour lies 49 km from it.
+      // On a device whose language writes decimals with a comma, the user types Receipt's point
+      // with dots; Harbour lies 49 km from it.
       var culture = System.Globalization.CultureInfo.CurrentCulture;
       System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
       try
