@@ -795,7 +795,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                     // For documents opened from forms, only the first image's content type
                     // decides, so one TIFF or GIF first page disables rotation for the whole
                     // document.
-                    var contentType = _newDocument.Images[0].ContentType.ToLowerInvariant();
+                    var contentType = _newDocument.Images[0].ContentType?.ToLowerInvariant() ?? string.Empty;
                     if (contentType.Contains("tiff") || contentType.Contains("gif"))
                     {
                         return false;
@@ -890,8 +890,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
             {
                 // The pager shows a page when its content type is empty or is one the view can
                 // display. HasPage is checked first so CurrentPage is not read on an empty
-                // document, though CurrentPage can still be null if no page has been selected.
-                return !HasEdoc && HasPage &&
+                // document, and a null CurrentPage (no page selected yet) hides the pager.
+                return !HasEdoc && HasPage && CurrentPage != null &&
                     (string.IsNullOrEmpty(CurrentPage.Image.ContentType)
                     || CanImageBeViewed(CurrentPage.Image.ContentType.ToLowerInvariant()));
             }
