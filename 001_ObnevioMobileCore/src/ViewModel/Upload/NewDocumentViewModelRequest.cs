@@ -170,6 +170,11 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
 			ShouldSingleSelect = request.ShouldSingleSelect;
 			IsAudio = request.IsAudio;
 			IsFromSearchResult = request.IsFromSearchResult;
+			GenerateText = request.GenerateText;
+			GenerateImage = request.GenerateImage;
+			FromWelcomeCapture = request.FromWelcomeCapture;
+			IsCameraOpenedFromGallery = request.IsCameraOpenedFromGallery;
+			IsInitiallyOpenedFromCamera = request.IsInitiallyOpenedFromCamera;
 		}
 	}
 }
