@@ -558,7 +558,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
 
         void Reset()
         {
-            ClearSelection();
+            if (NumSelected > 0)
+            {
+                Mvx.IoCProvider.Resolve<IGalleryProxy>().ClearSelectedPhotos(_album.Id, true);
+            }
             foreach (PhotoViewModel photo in Photos)
             {
                 photo.IsSelected = false;
