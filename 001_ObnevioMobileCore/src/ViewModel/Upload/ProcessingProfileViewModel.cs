@@ -72,14 +72,14 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
 
         /// <summary>
         /// True only when image processing is not disabled in user settings and the processing
-        /// manager reports IsImageProcessingEnabled as false.
+        /// manager reports IsImageProcessingEnabled as true.
         /// </summary>
         public bool IsImageProcessingAvailable
         {
             get
             {
                 return !Mvx.IoCProvider.Resolve<IUserSettingsManager>().DisableImageProcessing 
-                    && !Mvx.IoCProvider.Resolve<IImageProcessingManager>().IsImageProcessingEnabled;
+                    && Mvx.IoCProvider.Resolve<IImageProcessingManager>().IsImageProcessingEnabled;
             }
         }
         public bool IsCompressionAvailable
@@ -344,6 +344,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                       if (!result.IsCanceled && CurrentProfile != profiles[result.SelectedIndex])
                       {
                           CurrentProfile = profiles[result.SelectedIndex];
+                          _changed = true;
                       }
                   });
         }
