@@ -783,6 +783,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         public void Prepare(ScannerPreviewViewModelRequest request)
         {
             _request = request;
+            base.Prepare(request);
         }
 
         public override async Task Initialize()
@@ -800,13 +801,6 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             // Without a request there is no scan id or offline file id, so nothing is started.
             if (_request == null) { return; }
-
-            if (_request != null)
-            {
-                NewDocumentViewModel ndvm = new NewDocumentViewModel();
-                ndvm.Prepare(_request);
-                await ndvm.Initialize();
-            }
 
             _scanInstanceId = _request.ScanInstanceId;
             _tempScannedFileId = _request.OfflineFileId;            
