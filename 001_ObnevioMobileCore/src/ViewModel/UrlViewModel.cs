@@ -708,9 +708,10 @@ namespace Obnevio.Mobile.Core.ViewModel
                     WebAccessProfile = linkParameter.WebAccessProfile,
                     DemoMode = linkParameter.IsDemoMode,
                 };
-                // Cloud-hosted servers use email login. serverUrl must be an absolute URI here, or
-                // the Uri constructor throws.
-                if (!string.IsNullOrEmpty(serverUrl) && Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.IsCloudHost(new System.Uri(serverUrl).Host))
+                // Cloud-hosted servers use email login. A serverUrl that is not an absolute URI
+                // keeps the default login type.
+                System.Uri serverUri;
+                if (!string.IsNullOrEmpty(serverUrl) && System.Uri.TryCreate(serverUrl, UriKind.Absolute, out serverUri) && Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.IsCloudHost(serverUri.Host))
                     loginParam.LoginType = LoginType.EMAIL;
 
                 Mvx.IoCProvider.Resolve<IContextManager>().PendingLoginParameter = loginParam;
