@@ -168,8 +168,9 @@ namespace Obnevio.Mobile.Core.ViewModel
             return null;
         }
 
-        string GetCISUrl(string importToken, CloudImportType type, int parentFolderId)
+        async Task<string> GetCISUrl(string importToken, CloudImportType type, int parentFolderId)
         {
+            var globalizationString = "";
             if (Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsConnectingToCloud)
             {
                 //get string for language, locale and timezone
@@ -178,7 +179,7 @@ namespace Obnevio.Mobile.Core.ViewModel
                 var timezone = "";
 
                 var webRequest = new Network.GetAcsGlobalizationSettingsWS();
-                webRequest.SendAsync().Wait();
+                await webRequest.SendAsync();
                 if (!webRequest.HasError)
                 {
                     language = webRequest.ResponseData.EffectiveLanguage;
@@ -190,7 +191,7 @@ namespace Obnevio.Mobile.Core.ViewModel
 
                 var custId = Mvx.IoCProvider.Resolve<ILoginProfileManager>().LastLoginProfile.CustomerId;
 
-                var globalizationString = (string.IsNullOrEmpty(language) ? "" : $"&language={Uri.EscapeDataString(language)}") +
+                globalizationString = (string.IsNullOrEmpty(language) ? "" : $"&language={Uri.EscapeDataString(language)}") +
                     (string.IsNullOrEmpty(locale) ? "" : $"&locale={Uri.EscapeDataString(locale)}") +
                     (string.IsNullOrEmpty(timezone) ? "" : $"&timezone={Uri.EscapeDataString(timezone)}") +
                     (string.IsNullOrEmpty(userId) ? "" : $"&userId={Uri.EscapeDataString(userId)}") +
@@ -232,7 +233,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             }
 
             //create patron URL
-            return baseUrl + $"?UploadLink={Uri.EscapeDataString(upload)}" + $"&ReturnLink={Uri.EscapeDataString(returnString)}";
+            return baseUrl + $"?UploadLink={Uri.EscapeDataString(upload)}" + $"&ReturnLink={Uri.EscapeDataString(returnString)}" + globalizationString;
         }
 
         async void NewOneDrive(int parentFolderId)
@@ -240,7 +241,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             var importToken = await BeginImport(parentFolderId);
             if (!string.IsNullOrWhiteSpace(importToken))
             {
-                var patronUrl = GetCISUrl(importToken, CloudImportType.OneDrive, parentFolderId);
+                var patronUrl = await GetCISUrl(importToken, CloudImportType.OneDrive, parentFolderId);
                 ShowWebPage(patronUrl);
             }
         }
@@ -250,7 +251,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             var importToken = await BeginImport(parentFolderId);
             if (!string.IsNullOrWhiteSpace(importToken))
             {
-                var patronUrl = GetCISUrl(importToken, CloudImportType.OneDriveBusiness, parentFolderId);
+                var patronUrl = await GetCISUrl(importToken, CloudImportType.OneDriveBusiness, parentFolderId);
                 ShowWebPage(patronUrl);
             }
         }
@@ -260,7 +261,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             var importToken = await BeginImport(parentFolderId);
             if (!string.IsNullOrWhiteSpace(importToken))
             {
-                var patronUrl = GetCISUrl(importToken, CloudImportType.GoogleDrive, parentFolderId);
+                var patronUrl = await GetCISUrl(importToken, CloudImportType.GoogleDrive, parentFolderId);
                 ShowWebPage(patronUrl);
             }
         }
