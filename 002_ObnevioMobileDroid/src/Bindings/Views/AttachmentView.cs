@@ -49,11 +49,15 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
             string filePath = folderPath + extension + ".png";
             var assets = Android.App.Application.Context.Assets;
-            var fileStream = assets.Open(filePath);
+            using (var fileStream = assets.Open(filePath))
+            {
+                var options = new BitmapFactory.Options() { InPurgeable = true };
 
-            var options = new BitmapFactory.Options() { InPurgeable = true };
-
-            canvas.DrawBitmap(BitmapFactory.DecodeStream(fileStream, null, options), null, rect, new Paint());
+                using (var bitmap = BitmapFactory.DecodeStream(fileStream, null, options))
+                {
+                    canvas.DrawBitmap(bitmap, null, rect, new Paint());
+                }
+            }
         }
     }
 }
