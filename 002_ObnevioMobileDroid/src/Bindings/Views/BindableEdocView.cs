@@ -205,6 +205,8 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
                                 Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.RunOnUiThread(() =>
                                 {
+                                    try
+                                    {
                                     // Add the appropriate view and update the data source.
                                     if (_edoc.IsPdf)
                                     {
@@ -304,6 +306,17 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                                     _isEdocReady = true;
                                     Invalidate();
                                     RequestLayout();
+                                    }
+                                    catch (Java.Lang.OutOfMemoryError)
+                                    {
+                                        if (Edoc.IsPdf && _pdfDocument != null && _pdfDocument.IsOpened)
+                                        {
+                                            _pdfDocument.Close();
+                                            _pdfDocument = null;
+                                        }
+
+                                        Mvx.IoCProvider.Resolve<IErrorReporter>().ReportError(BaseApp.GetString("MSG_OUT_OF_MEMORY"));
+                                    }
                                 });
                             }
                             catch (Java.Lang.OutOfMemoryError)
@@ -671,11 +684,11 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             {
                 RemoveViewInLayout(_imageView);
             }
-            if (_pdfView != null && !Edoc.IsPdf)
+            if (_pdfView != null && (Edoc == null || !Edoc.IsPdf))
             {
                 RemoveViewInLayout(_pdfView);
             }
-            if (_webView != null && !Edoc.IsOfficeOnlineSupported)
+            if (_webView != null && (Edoc == null || !Edoc.IsOfficeOnlineSupported))
             {
                 RemoveViewInLayout(_webView);
             }
