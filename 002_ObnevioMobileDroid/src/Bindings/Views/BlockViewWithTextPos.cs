@@ -334,9 +334,9 @@ namespace Obnevio.Mobile.Droid.Bindings.Views {
                 int retY = y - r.Top;
 
                 if (_hittestBitmap != null) {
-                    // A coordinate equal to the width or height passes this check, but GetPixel
+                    // A coordinate equal to the width or height is rejected here, as GetPixel
                     // would reject it.
-                    if (retX < 0 || retX > _hittestBitmap.Width || retY < 0 || retY > _hittestBitmap.Height) {
+                    if (retX < 0 || retX >= _hittestBitmap.Width || retY < 0 || retY >= _hittestBitmap.Height) {
                         return false;
                     }
 
