@@ -115,7 +115,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             else
             {
                 // Without a provider no buttons are created, so properties that touch the button
-                // fields directly, such as SatelliteText, ShowControls or SearchInCurrentAreaText,
+                // fields directly, such as SatelliteText or SearchInCurrentAreaText,
                 // will throw afterwards.
                 BaseViewModel.Instance.ShowError(BaseApp.GetString("MSG_ERROR_MAP_API_NOT_SET"), null);
                 return;
@@ -134,10 +134,9 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             };
             satelliteParams.AddRule(LayoutRules.AlignParentBottom);
             _satelliteButton.LayoutParameters = satelliteParams;
-            // The satellite button shares PickLayersButtonId; the road button's RightOf rule is
-            // resolved against that id, and the track button's Below rule can also match it when a
-            // layers button exists.
-            _satelliteButton.Id = PickLayersButtonId;
+            // The satellite button gets its own generated id; the road button's RightOf rule is
+            // resolved against that id.
+            _satelliteButton.Id = View.GenerateViewId();
             this.AddView(_satelliteButton);
 
             _roadButton = new Button(Context, null, Resource.Style.EsriMapButton);
@@ -353,6 +352,8 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
         private void UpdateRedoSearchButtonVisibility()
         {
+            if (_redoSearchButton == null)
+                return;
             // The redo button shows only when it is enabled, the user has moved the map by hand,
             // and tracking is off, because tracking re-centres the map.
             _redoSearchButton.Visibility = _showSearchInCurrentAreaButton
@@ -457,7 +458,11 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                 _showControls = value;
                 // Hidden controls use Invisible rather than Gone, so they keep their space and
                 // layout rules anchored to them still hold.
-                _satelliteButton.Visibility = _trackButton.Visibility = _roadButton.Visibility = value ? ViewStates.Visible : ViewStates.Invisible;
+                if (_trackButton == null)
+                    return;
+                var visibility = value ? ViewStates.Visible : ViewStates.Invisible;
+                _trackButton.Visibility = visibility;
+                _satelliteButton.Visibility = _roadButton.Visibility = MapProvider.SupportSwitchMapStyle == false ? ViewStates.Gone : visibility;
             }
         }
 
@@ -488,6 +493,8 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
         private void UpdateMapStyle()
         {
+            if (_satelliteButton == null)
+                return;
             if (ShowSatellite)
             {
                 _satelliteButton.SetBackgroundResource(Resource.Color.smc_primary_color);
