@@ -246,6 +246,8 @@ namespace Android.Views
                 RemoveViewAt (start);
         }
 
+        public void RemoveViewsInLayout (int start, int count) => RemoveViews (start, count);
+
         public virtual void UpdateViewLayout (View view, LayoutParams @params)
         {
             if (view != null)

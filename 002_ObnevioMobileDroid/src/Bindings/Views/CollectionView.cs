@@ -185,11 +185,11 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
       // and ViewSelectionChangeAction receives false for it.
       SetSelection(-1);
 
-      RemoveViews(0, _childViews.Count);
+      RemoveViewsInLayout(0, _childViews.Count);
       _childViews.Clear();
       _selectedView = null;
 
-      int requiredWidth = r - l - PaddingLeft - PaddingRight;
+      int requiredWidth = r - l - PaddingRight;
       int widthSoFar = PaddingLeft;
       int totalHeight = PaddingTop;
       int heightSoFarInRow = 0;
