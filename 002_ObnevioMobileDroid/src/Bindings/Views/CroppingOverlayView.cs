@@ -122,11 +122,19 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                     FindDraggingCorner(x, y);
                     if (_draggedCornerIndex >= 0)
                     {
-                        // On press the corner snaps to the finger, and that position becomes the
-                        // fallback used when the drag ends invalid.
+                        // On press the corner snaps to the finger. The fallback used when the drag
+                        // ends invalid starts at the corner's previous position (the half unit keeps
+                        // truncation on release at the same value) and moves to the finger only
+                        // when that shape passes every check.
+                        var previousCorner = CroppingPoints[_draggedCornerIndex];
+                        _lastValidX = (previousCorner.Item1 + 0.5f) * DisplayRatio;
+                        _lastValidY = (previousCorner.Item2 + 0.5f) * DisplayRatio;
                         CroppingPoints[_draggedCornerIndex] = new Tuple<int, int>((int)(x / DisplayRatio), (int)(y / DisplayRatio));
-                        _lastValidX = x;
-                        _lastValidY = y;
+                        if (_imageProcessingManager.IsCroppingAreaValid(CroppingPoints) && !HasSelfIntersection && !IsCroppingAreaTooSmall && !HaveSamePoints)
+                        {
+                            _lastValidX = x;
+                            _lastValidY = y;
+                        }
                         Invalidate();
                         _isTouching = true;
                     }
@@ -189,15 +197,25 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                     _draggedCornerIndex = -1;
                     Invalidate();
                     break;
+
+                case MotionEventActions.Cancel:
+                    if (_isTouching && _draggedCornerIndex >= 0)
+                    {
+                        CroppingPoints[_draggedCornerIndex] = new Tuple<int, int>((int)(_lastValidX / DisplayRatio), (int)(_lastValidY / DisplayRatio));
+                    }
+                    _isTouching = false;
+                    _draggedCornerIndex = -1;
+                    Invalidate();
+                    break;
             }
 
             return true;
         }
 
         /// <summary>
-        /// Distances are squared and never rooted, since only the order matters. The comparison
-        /// uses the view-space touch against image-space points, so the two agree only when
-        /// DisplayRatio is 1. A corner is chosen only on a strictly smaller distance, so ties go to
+        /// Distances are squared and never rooted, since only the order matters. The image-space
+        /// points are scaled by DisplayRatio so they compare with the view-space touch. A corner is
+        /// chosen only on a strictly smaller distance, so ties go to
         /// the lower index.
         /// </summary>
         private void FindDraggingCorner(float touchX, float touchY)
@@ -205,8 +223,8 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             float minDistance = float.MaxValue;
             for (int i = 0; i < CroppingPoints.Count; i++)
             {
-                float dx = touchX - (CroppingPoints[i].Item1);
-                float dy = touchY - (CroppingPoints[i].Item2);
+                float dx = touchX - (CroppingPoints[i].Item1 * DisplayRatio);
+                float dy = touchY - (CroppingPoints[i].Item2 * DisplayRatio);
                 float distance = dx * dx + dy * dy;
                 if (distance < minDistance)
                 {
@@ -278,9 +296,10 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             get
             {
                 // Every pair of corners must be more than an eighth of the shorter view side
-                // apart. Example: an 800x1200 view needs more than 100 between any two corners.
+                // apart, taken into image space by DisplayRatio. Example: an 800x1200 view at
+                // DisplayRatio 0.5 needs more than 200 between any two corners.
                 // The distance is compared squared to avoid a square root.
-                int minimumDistance = Math.Min(MeasuredWidth, MeasuredHeight) / 8;
+                int minimumDistance = (int)(Math.Min(MeasuredWidth, MeasuredHeight) / 8 / DisplayRatio);
 
 
                 for (int i = 0; i < CroppingPoints.Count; i++)
