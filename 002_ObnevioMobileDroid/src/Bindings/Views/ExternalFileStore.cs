@@ -50,7 +50,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
         public string ExternalPath(Edoc edoc)
         {
-            var fileName = MvvmCross.Mvx.IoCProvider.Resolve<IEntryManager>().GetEntry(edoc.EntryId).Entity.Name;
+            var fileName = MvvmCross.Mvx.IoCProvider.Resolve<IEntryManager>().GetEntry(edoc.EntryId).Entity.Name + "." + edoc.Extension;
 
             return AppendPath(fileName);
         }
