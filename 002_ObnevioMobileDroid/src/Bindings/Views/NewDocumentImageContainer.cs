@@ -197,7 +197,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                     {
                         byte[] imageBytes = BitmapUtil.GetBytes(bitmap, Bitmap.CompressFormat.Jpeg);
                         ((Android.App.Activity)Context).RunOnUiThread(() => ImageProcessingFinishCallback(imageBytes));
-                        bitmap.Recycle();
+                        bitmap?.Recycle();
                     }
                 }
                 else
