@@ -133,11 +133,11 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
         {
             get
             {
-                return Adapter.ItemTemplateId;
+                return Adapter.GroupItemTemplateId;
             }
             set
             {
-                Adapter.ItemTemplateId = value;
+                Adapter.GroupItemTemplateId = value;
             }
         }
 
@@ -256,7 +256,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                 {
                     // Each expanded group gets a new container. Children are positioned inside it,
                     // so their offset starts at 0.
-                    var linearLayout = new LinearLayout(Context) { LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent) };
+                    var linearLayout = new LinearLayout(Context) { Orientation = Orientation.Vertical, LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent) };
                     AddViewInLayout(linearLayout, -1, linearLayout.LayoutParameters, true);
                     var childHeight = 0;
                     var childrenCount = Adapter.GetChildrenCount(i);
