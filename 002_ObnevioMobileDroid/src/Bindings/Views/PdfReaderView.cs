@@ -296,6 +296,10 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
     {
       Document doc = _document;
       _document = doc;
+      if (_pdfView != null)
+      {
+        _pdfView.VClose();
+      }
       uint backColor = 0xFFCCCCCC;
       switch (style)
       {
@@ -584,18 +588,8 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
       _popup_edit_text.SetPadding(2, 2, 2, 2);
       // Losing focus commits the typed text to the field, re-renders the page and leaves
       // annotation mode.
-      _popup_edit_text.FocusChange += (object sender, View.FocusChangeEventArgs args) =>
-      {
-        if (!args.HasFocus)
-        {
-          if (_popup_edit_text != null && _annotation != null)
-          {
-            _annotation.SetEditText(_popup_edit_text.Text);
-          }
-          _pdfView.VRenderSync(_annotationPage);
-          PDFEndAnnot();
-        }
-      };
+      _popup_edit_text.FocusChange -= OnPopupEditFocusChange;
+      _popup_edit_text.FocusChange += OnPopupEditFocusChange;
 
       switch (_annotation.EditType)
       {
@@ -632,6 +626,19 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
       _edit_type = 1;
       // The screen position is the view's screen origin plus the field's view rectangle.
       _popup_edit.ShowAtLocation(this, GravityFlags.NoGravity, ((int)_annotationRect[0]) + viewLocation[0], ((int)_annotationRect[1]) + viewLocation[1]);
+    }
+
+    private void OnPopupEditFocusChange(object sender, View.FocusChangeEventArgs args)
+    {
+      if (!args.HasFocus)
+      {
+        if (_popup_edit_text != null && _annotation != null)
+        {
+          _annotation.SetEditText(_popup_edit_text.Text);
+        }
+        _pdfView.VRenderSync(_annotationPage);
+        PDFEndAnnot();
+      }
     }
 
     public void OnPDFPageRendered(int p0)
@@ -1190,6 +1197,10 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
     private void LayoutSignatureView(SignatureView signatureView)
     {
+      if (_pdfView == null)
+      {
+        return;
+      }
       // PDF DIB Coordiantes to Pdf view Rect
       signatureView.ScaleFactor = _pdfView.VGetScale();
       RectF realRect = signatureView.ContentRectangle;
@@ -1324,6 +1335,11 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             // coordinates.
             _activeSignatureView.Signature.ApplyNewRectangle(new Core.Util.Rectangle(selectedSignatureRect.Left, selectedSignatureRect.Top, selectedSignatureRect.Width(), selectedSignatureRect.Height()));
           }
+          ResetTouch();
+          return true;
+        case MotionEventActions.Cancel:
+          // An interrupted gesture puts the view back where it started, matching the model.
+          _activeSignatureView.Layout((int)_originRect.Left, (int)_originRect.Top, (int)_originRect.Right, (int)_originRect.Bottom);
           ResetTouch();
           return true;
         default:
