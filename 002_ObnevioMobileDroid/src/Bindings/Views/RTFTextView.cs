@@ -219,10 +219,9 @@ namespace Obnevio.Mobile.Droid.Bindings.Views {
                     foreach (var annotation in Annotations) {
                         // only add blocks which having text positions and valid in span range
                         if (annotation.MoreInfoObject is BlockAnnotationInfo moreInfo) {
-                            // The bounds are checked against the currently displayed Text, not
-                            // against the new value, so a longer new text can drop marks that
-                            // would fit it. The end is inclusive: a block at 3..5 spans 3 to 6.
-                            if (moreInfo.hasTextPos && moreInfo.textEndPos < Text.Length && moreInfo.textStartPos < Text.Length && moreInfo.textStartPos >= 0) {
+                            // The bounds are checked against the new value. The end is
+                            // inclusive: a block at 3..5 spans 3 to 6.
+                            if (moreInfo.hasTextPos && moreInfo.textEndPos < value.Length && moreInfo.textStartPos < value.Length && moreInfo.textStartPos >= 0) {
                                 // Color is stored with red in the low byte: 0x0000FF gives red
                                 // 255, green 0, blue 0.
                                 Color androidColor = new Color((byte)(moreInfo.Color & 255), (byte)(moreInfo.Color >> 8 & 255), (byte)(moreInfo.Color >> 16 & 255));
@@ -263,7 +262,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views {
                     foreach (var annotation in Annotations) {
                         // only add blocks which having text positions and valid in span range
                         if (annotation.MoreInfoObject is BlockAnnotationInfo moreInfo) {
-                            if (moreInfo.hasTextPos && moreInfo.textEndPos < Text.Length && moreInfo.textStartPos < Text.Length && moreInfo.textStartPos >= 0) {
+                            if (moreInfo.hasTextPos && moreInfo.textEndPos < value.Length && moreInfo.textStartPos < value.Length && moreInfo.textStartPos >= 0) {
                                 if (annotation.Type == AnnotationType.HollowRedaction) {
                                     if (moreInfo.Color == 0xFFFFFF) {
                                         _spannable.SetSpan(new BackgroundColorSpan(Color.LightGray), moreInfo.textStartPos, moreInfo.textEndPos + 1, SpanTypes.InclusiveInclusive);
@@ -290,7 +289,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views {
                     foreach (SearchResultOffset offset in Offsets) {
                         // A hit that reaches exactly the end of the text fails this strict check
                         // and is not drawn.
-                        if (offset.Offset + offset.Length < Text.Length) {
+                        if (offset.Offset + offset.Length < value.Length) {
                             _spannable.SetSpan(
                                 new BackgroundColorSpan(androidColor),
                                 offset.Offset,
@@ -301,8 +300,8 @@ namespace Obnevio.Mobile.Droid.Bindings.Views {
                 }
 
                 // The selected block is drawn last so its dark-blue and white style covers every
-                // other mark. Its range is not bounds-checked.
-                if (blockInfo != null) {
+                // other mark, when its range fits the text.
+                if (blockInfo != null && blockInfo.textStartPos >= 0 && blockInfo.textStartPos < value.Length && blockInfo.textEndPos < value.Length) {
                     _spannable.SetSpan(new BackgroundColorSpan(Color.DarkBlue), blockInfo.textStartPos, blockInfo.textEndPos + 1, SpanTypes.InclusiveInclusive);
                     _spannable.SetSpan(new ForegroundColorSpan(Color.White), blockInfo.textStartPos, blockInfo.textEndPos + 1, SpanTypes.InclusiveInclusive);
                 }
