@@ -459,6 +459,12 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                     ResetTouch();
                     InvalidateScrollViewAction();
                     return true;
+                case MotionEventActions.Cancel:
+                    // An interrupted gesture puts the view back where it started, matching the model.
+                    _activeSignatureView.Layout((int)_originRect.Left, (int)_originRect.Top, (int)_originRect.Right, (int)_originRect.Bottom);
+                    ResetTouch();
+                    InvalidateScrollViewAction();
+                    return true;
             }
             return true;
         }
