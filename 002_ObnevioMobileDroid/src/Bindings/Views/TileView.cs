@@ -459,14 +459,14 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                     }
                     if (_mRightColumnIndex == NumColumns - 1)
                     {
-                        // Width and height are measured again from the laid-out tiles, but only
-                        // when the last column is shown, so a partial view does not shrink the
-                        // page size.
+                        // Width and height are measured again from the laid-out tiles, the width
+                        // only when the last column is shown and the height only when the last row
+                        // is, so a partial view does not shrink the page size.
                         _mRealWidth = left - _mListLeft;
                     }
                 }
                 top += height;
-                if (_mRightColumnIndex == NumColumns - 1)
+                if (_mBottomRowIndex == NumRows - 1)
                 {
                     _mRealHeight = top - _mListTop;
                 }
