@@ -467,7 +467,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
         public bool OnDoubleTap(MotionEvent e)
         {
             // Scaling stays capped at _maxScale.
-            Scale(2.0F, e.RawX, e.RawY);
+            Scale(2.0F, e.GetX(), e.GetY());
             return true;
         }
 
