@@ -143,6 +143,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
             DisplayMetrics displayMetrics = new DisplayMetrics();
             Context.GetSystemService("window").JavaCast<IWindowManager>().DefaultDisplay.GetMetrics(displayMetrics);
+            _hittestBitmap?.Recycle();
             _hittestBitmap = Android.Graphics.Bitmap.CreateBitmap(displayMetrics, width, height, Bitmap.Config.Argb8888);
 
             // Create canvas for offscreen drawing
