@@ -17,7 +17,7 @@ namespace Obnevio.Mobile.Droid.Bindings
         /// </summary>
         protected override void SetValueImpl(object target, object value)
         {
-            ((WebView)target).LoadData((string)value, "text/html", null);
+            ((WebView)target).LoadDataWithBaseURL(null, (string)value, "text/html", "utf-8", null);
         }
     }
 }
