@@ -46,6 +46,7 @@ namespace Obnevio.Mobile.Droid.Control
 		private bool _positionMovedByUser;
 		private Tuple<double, double> _searchCenter;
 		private bool _showSearchCenter;
+		private double _searchRadius;
 
 	    /// <summary>
 	    /// Maps each live marker to its view model so taps and highlight changes can find their
@@ -107,8 +108,8 @@ namespace Obnevio.Mobile.Droid.Control
 				_currentLocation = value;
 
 				// Tracking keeps the current zoom and only recentres on the new fix; a null
-				// location while tracking would throw here.
-				if (IsTracking && (_googleMap != null))
+				// location skips the recentre.
+				if (IsTracking && (_googleMap != null) && (CurrentLocation != null))
 				{
 					var position = new CameraPosition.Builder()
 						.Target(new LatLng(CurrentLocation.Item1, CurrentLocation.Item2))
@@ -185,7 +186,7 @@ namespace Obnevio.Mobile.Droid.Control
 
 				_isTracking = value;
 
-				if (IsTracking && (_googleMap != null))
+				if (IsTracking && (_googleMap != null) && (CurrentLocation != null))
 				{
 					var position = new CameraPosition.Builder()
 						.Target(new LatLng(CurrentLocation.Item1, CurrentLocation.Item2))
@@ -374,8 +375,8 @@ namespace Obnevio.Mobile.Droid.Control
 
 			_circleView = _googleMap.AddCircle(circleOptions);
 
-			//hide by default
-			_circleView.Visible = false;
+			//hide unless a radius is set
+			_circleView.Visible = SearchRadius > 0;
 
 			//Create searchCenter
 			var searchCeterMarkerOptions = new MarkerOptions();
@@ -385,8 +386,8 @@ namespace Obnevio.Mobile.Droid.Control
 			
 			_searchCenterMarker = _googleMap.AddMarker(searchCeterMarkerOptions);
 
-			//hide by default
-			_searchCenterMarker.Visible = false;
+			//hide unless requested
+			_searchCenterMarker.Visible = ShowSearchCenter;
 		}
 
 		#region IOnCameraMoveStartedListener
@@ -480,12 +481,14 @@ namespace Obnevio.Mobile.Droid.Control
 		{
 			get
 			{
-				// Reads 0 before the map is ready; a radius set then is lost, since the circle
-				// does not exist yet.
-				return _circleView?.Radius ?? 0;
+				// Before the map is ready this reads the stored radius, applied once the circle
+				// exists.
+				return _circleView?.Radius ?? _searchRadius;
 			}
 			set
 			{
+				_searchRadius = value;
+
 				if (_circleView != null)
 				{
 					// A radius of zero or below hides the circle.
