@@ -196,7 +196,15 @@ namespace Obnevio.Mobile.Core.Network.Rest
 				// stream has been flushed and closed.
 				if (restRequest.NeedsRequestStream)
 				{
-					ProcessRequestThen(restRequest, httpRequest, endStreamAction, newErrorAction);
+					Action<Exception> streamErrorAction = exp =>
+					{
+						lock (_requestMap)
+						{
+							_requestMap.Remove(restRequest);
+						}
+						newErrorAction(exp);
+					};
+					TryCatch(() => ProcessRequestThen(restRequest, httpRequest, endStreamAction, streamErrorAction), streamErrorAction);
 				}
 				else
                 {
