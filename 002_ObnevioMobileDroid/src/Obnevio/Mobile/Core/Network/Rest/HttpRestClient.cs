@@ -208,16 +208,17 @@ namespace Obnevio.Mobile.Core.Network.Rest
         private async Task MakeRequestAsync(RestRequest restRequest, Action<RestResponse> successAction, Action<Exception> errorAction)
         {
             var cancellationTokenSource = new CancellationTokenSource();
-            lock (_cancellationTokenSources)
-            {
-                // Dictionary.Add throws if the same RestRequest object is already in flight, so
-                // one instance cannot be sent twice at once.
-                _cancellationTokenSources.Add(restRequest, cancellationTokenSource);
-            }
-
-            var requestMessage = BuildHttpRequestMessage(restRequest);
+            HttpRequestMessage requestMessage = null;
             try
             {
+                lock (_cancellationTokenSources)
+                {
+                    // Dictionary.Add throws if the same RestRequest object is already in flight, so
+                    // one instance cannot be sent twice at once.
+                    _cancellationTokenSources.Add(restRequest, cancellationTokenSource);
+                }
+
+                requestMessage = BuildHttpRequestMessage(restRequest);
                 ((CustomAndroidClientHandler)_handler).AllowAutoRedirect = restRequest.AllowClientToRedirect;
                 var responseMessage = await _client.SendAsync(requestMessage, cancellationTokenSource.Token).ConfigureAwait(false);
                 RestResponse restResponse = new RestResponse();
@@ -315,7 +316,7 @@ namespace Obnevio.Mobile.Core.Network.Rest
                 }
                 else if (!(ex is LfWebException))
                 {
-                    exception = WrapException(ex, requestMessage.RequestUri);
+                    exception = WrapException(ex, requestMessage?.RequestUri ?? restRequest.Uri);
                 }
                 errorAction?.Invoke(exception);
             }
@@ -325,7 +326,7 @@ namespace Obnevio.Mobile.Core.Network.Rest
                 // completion finds nothing and does nothing.
                 lock (_cancellationTokenSources)
                 {
-                    if (_cancellationTokenSources.ContainsKey(restRequest))
+                    if (_cancellationTokenSources.TryGetValue(restRequest, out var registeredSource) && registeredSource == cancellationTokenSource)
                     {
                         _cancellationTokenSources.Remove(restRequest);
                     }
