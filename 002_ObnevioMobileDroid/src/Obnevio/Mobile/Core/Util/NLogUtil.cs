@@ -289,7 +289,10 @@ namespace Obnevio.Mobile.Core.Util
             var newNLogLevel = AppLogLevelToNLogLevel(newLevel);
             if (newNLogLevel == LogLevel.Off)
 			{
-				LogManager.DisableLogging();
+				if (LogManager.IsLoggingEnabled())
+				{
+					LogManager.DisableLogging();
+				}
 			}
 			else 
 			{
