@@ -252,9 +252,10 @@ namespace Obnevio.Mobile.Droid.Util
             // Any failure in building or sending the request is reported only as
             // ServiceUnavailable; the original exception is dropped.
             try {
-                // TimeBetweenUpdates becomes the fastest interval in milliseconds, e.g. 5 s
+                // TimeBetweenUpdates becomes the interval and fastest interval in milliseconds, e.g. 5 s
                 // becomes 5000. MovementThresholdInM becomes the smallest displacement in metres.
                 var locationRequest = LocationRequest.Create()
+                              .SetInterval((long)options.TimeBetweenUpdates.TotalMilliseconds)
                               .SetFastestInterval((long)options.TimeBetweenUpdates.TotalMilliseconds)
                               .SetSmallestDisplacement((float)options.MovementThresholdInM);
 
@@ -283,6 +284,10 @@ namespace Obnevio.Mobile.Droid.Util
             if (_locationClient != null && _locationClient.IsConnected)
             {
                 LocationServices.FusedLocationApi.RemoveLocationUpdates(_locationClient, this);
+                _locationClient.Disconnect();
+            }
+            else if (_locationClient != null && _locationClient.IsConnecting)
+            {
                 _locationClient.Disconnect();
             }
 
@@ -330,7 +335,7 @@ namespace Obnevio.Mobile.Droid.Util
         {
             get
             {
-                if (_locationClient == null)
+                if (_locationClient == null || !_locationClient.IsConnected)
                 {
                     if (_locationWatcher.Started)
                     {

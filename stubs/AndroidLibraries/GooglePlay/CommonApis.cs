@@ -55,6 +55,8 @@ namespace Android.Gms.Common.Apis
 
         public abstract bool IsConnected { get; }
 
+        public abstract bool IsConnecting { get; }
+
         public abstract void Connect ();
 
         public abstract void Disconnect ();
@@ -106,6 +108,8 @@ namespace Android.Gms.Common.Apis
             }
 
             public override bool IsConnected => false;
+
+            public override bool IsConnecting => false;
 
             public override void Connect ()
             {

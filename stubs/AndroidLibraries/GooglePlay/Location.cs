@@ -20,6 +20,8 @@ namespace Android.Gms.Location
         {
         }
 
+        public long Interval { get; private set; }
+
         public long FastestInterval { get; private set; }
 
         public float SmallestDisplacement { get; private set; }
@@ -27,6 +29,12 @@ namespace Android.Gms.Location
         public static LocationRequest Create ()
         {
             return new LocationRequest ();
+        }
+
+        public LocationRequest SetInterval (long millis)
+        {
+            Interval = millis;
+            return this;
         }
 
         public LocationRequest SetFastestInterval (long millis)
