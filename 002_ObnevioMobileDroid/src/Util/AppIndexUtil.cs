@@ -201,7 +201,7 @@ namespace Obnevio.Mobile.Droid.Util
             string icon = "file:///android_asset/" + AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/');
             // The media store URI is used when one is returned; otherwise the plain asset file URL
             // is used.
-            digitalDocumentBuilder.SetImage(convertFileToContentUri(icon) ?? icon);
+            digitalDocumentBuilder.SetImage(convertFileToContentUri(entry.SmallIconImage) ?? icon);
             digitalDocumentBuilder.SetUrl("lfmobile://AppIndex/Document/" + entity.RepositoryID + "_" + entity.EntryID.ToString());
 
             string itemDescription = GetEntryItemDescription(offlineEntry);
