@@ -272,12 +272,20 @@ namespace Obnevio.Mobile.Droid.Util
 			{
 				matrix.PostRotate(degrees);
 				// Filtering smooths the result when the angle is not a multiple of 90.
-				using (Bitmap rotatedBitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, /*filter:*/ true))
+				Bitmap rotatedBitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, /*filter:*/ true);
+				try
 				{
 					// The rotated image is compressed and then decoded again through the sampled
 					// decoder, so a new bitmap is returned. The input bitmap is not recycled here,
 					// and the rotated temporary is disposed once its bytes are taken.
 					return TryDecodeSampledBitmapFromBytes(GalleryProxy.RetrieveBinaryFromBitmap(rotatedBitmap, compression));
+				}
+				finally
+				{
+					if (!ReferenceEquals(rotatedBitmap, bitmap) && !rotatedBitmap.Equals(bitmap))
+					{
+						rotatedBitmap.Dispose();
+					}
 				}
 			}
 		}
