@@ -42,7 +42,15 @@ namespace Obnevio.Mobile.Droid.Util
             // locator.
             if (_loadingTask != null)
             {
-                await _loadingTask;
+                try
+                {
+                    await _loadingTask;
+                }
+                catch (Exception)
+                {
+                    // A failed load is dropped so the locator is created again below.
+                    _loadingTask = null;
+                }
             }
 
             if (_locatorTask == null)
