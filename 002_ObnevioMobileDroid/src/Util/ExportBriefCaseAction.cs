@@ -65,11 +65,12 @@ namespace Obnevio.Mobile.Droid.Util
                             ShowCancel = true,
 
                         }, null);
-                        // After Failure on cancel, execution still continues to write and share
-                        // the renamed file.
+                        // On cancel, Failure runs and the renamed file is neither written nor
+                        // shared.
                         if (result.IsCanceled)
                         {
                             Failure();
+                            return;
                         }
                     }
                     // The file is written to public Downloads, then shared through a FileProvider
