@@ -87,8 +87,8 @@ namespace Obnevio.Mobile.Droid.Util
 
         /// <summary>
         /// Grows the size from 1 until the width or height reaches the limit, then steps back by
-        /// one. It stays at size 1 or more even if nothing fits, and empty text can loop forever
-        /// because its bounds stay zero.
+        /// one. It stays at size 1 or more even if nothing fits, and text whose bounds stay zero
+        /// stops after the first size.
         /// </summary>
         public static void GetTextSize(string text, int width, int height, Paint paint)
         {
@@ -101,7 +101,7 @@ namespace Obnevio.Mobile.Droid.Util
                 paint.GetTextBounds(text, 0, text.Length, bounds);
                 textWidth = bounds.Width();
                 textHeight = bounds.Height();
-            } while (textWidth < width && textHeight < height);
+            } while (textWidth < width && textHeight < height && (textWidth > 0 || textHeight > 0));
             // The loop leaves TextSize one past the first size that overflowed, so subtracting one
             // returns to that first overflowing size, not the last size that fit.
             paint.TextSize = paint.TextSize - 1;
