@@ -4,6 +4,7 @@ using Obnevio.Mobile.Core.Network.Google;
 using Obnevio.Mobile.Core.Util;
 using MvvmCross;
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace Obnevio.Mobile.Droid.Util
@@ -55,8 +56,8 @@ namespace Obnevio.Mobile.Droid.Util
             }
             // This builds a box of ±0.05 degrees around the reference point to bias the results.
             float boundMargin = .05f;
-            string leftBound = string.Format("{0}, {1}", referencePoint.Item1 - boundMargin, referencePoint.Item2 - boundMargin);
-            string rightBound = string.Format("{0}, {1}", referencePoint.Item1 + boundMargin, referencePoint.Item2 + boundMargin);
+            string leftBound = string.Format(CultureInfo.InvariantCulture, "{0}, {1}", referencePoint.Item1 - boundMargin, referencePoint.Item2 - boundMargin);
+            string rightBound = string.Format(CultureInfo.InvariantCulture, "{0}, {1}", referencePoint.Item1 + boundMargin, referencePoint.Item2 + boundMargin);
 
             var geoCodeWs = new GeoCodeWS()
             {
@@ -130,7 +131,7 @@ namespace Obnevio.Mobile.Droid.Util
             }
             var geoCodeWs = new GeoCodeWS()
             {
-                GeoLocation = string.Format("{0},{1}", point.Item1, point.Item2)
+                GeoLocation = string.Format(CultureInfo.InvariantCulture, "{0},{1}", point.Item1, point.Item2)
             };
 
             if (await geoCodeWs.SendAsync())
