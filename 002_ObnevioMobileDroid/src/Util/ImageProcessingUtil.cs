@@ -184,9 +184,8 @@ namespace Obnevio.Mobile.Droid.Util
             buffer.Get(imageData);
             buffer.Dispose();
 
-            // sampleWidth is passed as both dimensions, so the score only covers the full sample
-            // when the sample is square.
-            return MvvmCross.Mvx.IoCProvider.Resolve<IBlurValueCalculator>().ConvolutionFilter(imageData, sampleWidth, sampleWidth);
+            // The sample dimensions are passed so that the score covers the full sample.
+            return MvvmCross.Mvx.IoCProvider.Resolve<IBlurValueCalculator>().ConvolutionFilter(imageData, sampleWidth, sampleHeight);
         }
 
         /// <summary>
@@ -328,6 +327,8 @@ namespace Obnevio.Mobile.Droid.Util
             var taskCompleteSource = new TaskCompletionSource<Tuple<float, float>>();
             Task.Run(() =>
             {
+              try
+              {
                 switch (signature.Type)
                 {
                     case SignatureType.Text:
@@ -355,14 +356,19 @@ namespace Obnevio.Mobile.Droid.Util
                         taskCompleteSource.SetResult(new Tuple<float, float>(0, 0));
                         break;
                 }
+              }
+              catch (Exception e)
+              {
+                taskCompleteSource.TrySetException(e);
+              }
             });
             return taskCompleteSource.Task;
         }
 
         /// <summary>
         /// Renders every signature onto the processed page image and returns it as JPEG. Returns
-        /// null when there is no image or no signature list. This runs on the UI thread because
-        /// SignatureView is an Android view.
+        /// null when there is no image or no signature list, or when the processed image cannot be
+        /// decoded. This runs on the UI thread because SignatureView is an Android view.
         /// </summary>
         public Task<byte[]> BurnSignature(NewDocumentImage newDocumentImage)
         {
@@ -378,6 +384,11 @@ namespace Obnevio.Mobile.Droid.Util
                 int width = 0, height = 0;
                 using (var bitmapOrigin = BitmapUtil.TryDecodeSampledBitmapFromBytes(imgBytes, out width, out height))
                 {
+                    if (bitmapOrigin == null)
+                    {
+                        taskCompleteSource.SetResult(null);
+                        return;
+                    }
                     int DpiScaleForSignatureView = 0;
                     int widthScale = bitmapOrigin.Width;
                     int heightScale = bitmapOrigin.Height;
