@@ -45,9 +45,9 @@ namespace Obnevio.Mobile.Droid.Util
                     }
 
                     docPath = Mvx.IoCProvider.Resolve<IOfflineFileManager>().GetTempFilePath(fileName, "pdf");
-                    // OpenOrCreate does not truncate, so a longer leftover file at the same temp
-                    // path would keep its trailing bytes.
-                    pdfFileStream = System.IO.File.Open(_fileStore.NativePath(docPath), FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite);
+                    // Create truncates, so a longer leftover file at the same temp path keeps no
+                    // trailing bytes.
+                    pdfFileStream = System.IO.File.Open(_fileStore.NativePath(docPath), FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
                     for (int i = 0; i < images.Count; i++)
                     {
                         cancellationToken.ThrowIfCancellationRequested();
@@ -239,9 +239,9 @@ namespace Obnevio.Mobile.Droid.Util
                         }
                     }
                     result = memoryStream.ToArray();
-                    // OpenOrCreate without truncation leaves old bytes past the new length if the
+                    // Create truncates the file, so no old bytes remain past the new length if the
                     // stamped PDF is shorter than the original.
-                    using (FileStream fileStream = System.IO.File.Open(pdfFullPath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
+                    using (FileStream fileStream = System.IO.File.Open(pdfFullPath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                     {
                         fileStream.Write(result, 0, result.Length);
                     }
@@ -268,7 +268,7 @@ namespace Obnevio.Mobile.Droid.Util
                 string nativePath = Mvx.IoCProvider.Resolve<IMvxFileStore>().NativePath(path);
                 if (nativePath.StartsWith("file://"))
                 {
-                    nativePath = path.Substring(7);
+                    nativePath = nativePath.Substring(7);
                 }
 
                 openerror = doc.Open(nativePath, null);
