@@ -467,7 +467,7 @@ namespace Obnevio.Mobile.Droid.Util
             Cipher cipher = null;
             if (privateKey.Algorithm == "RSA")
             {
-                cipher = Cipher.GetInstance("RSA/ECB/PKCS1Padding", "AndroidOpenSSL");
+                cipher = Cipher.GetInstance("RSA/ECB/PKCS1Padding", Build.VERSION.SdkInt >= BuildVersionCodes.M ? "AndroidKeyStoreBCWorkaround" : "AndroidOpenSSL");
                 cipher.Init(CipherMode.DecryptMode, privateKey);
             }
             else
@@ -526,6 +526,7 @@ namespace Obnevio.Mobile.Droid.Util
                 {
                     if (string.IsNullOrWhiteSpace(alias))
                     {
+                        source.SetCanceled();
                         return;
                     }
                     X509Certificate[] certs = KeyChain.GetCertificateChain(context, alias);
