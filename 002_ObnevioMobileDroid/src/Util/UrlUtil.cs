@@ -22,11 +22,12 @@ namespace Obnevio.Mobile.Droid.Util
 		/// <param name="url">URL.</param>
 		public static string GetMimeType(Android.Net.Uri url)
 		{
+			ICursor cursor = null;
 			try
 			{
 				// Any failure here, including a null cursor or denied access, is swallowed and
 				// falls through to guessing from the URL text.
-				ICursor cursor = Android.App.Application.Context.ContentResolver.Query(url, null, null, null, null);
+				cursor = Android.App.Application.Context.ContentResolver.Query(url, null, null, null, null);
 				int mimeTypeColumn = cursor.GetColumnIndex(MediaStore.MediaColumns.MimeType);
 				if (cursor.MoveToFirst() && mimeTypeColumn >= 0)
 				{
@@ -36,6 +37,10 @@ namespace Obnevio.Mobile.Droid.Util
 			catch (Exception)
 			{
 
+			}
+			finally
+			{
+				cursor?.Close();
 			}
 
 			// Only reached when the provider gives no MIME type; MediaStore prefixes take
@@ -80,9 +85,10 @@ namespace Obnevio.Mobile.Droid.Util
 					timestampColumn = MediaStore.MediaColumns.DateModified;
 					timestampMultiplier = 1000; // this is given in seconds and we want it in milliseconds
 				}
+				ICursor cursor = null;
 				try
 				{
-					ICursor cursor = Android.App.Application.Context.ContentResolver.Query(url, null, null, null, null);
+					cursor = Android.App.Application.Context.ContentResolver.Query(url, null, null, null, null);
 					int timestampColumnIndex = cursor.GetColumnIndex(timestampColumn);
 					if (cursor.MoveToFirst() && timestampColumnIndex >= 0)
 					{
@@ -105,6 +111,10 @@ namespace Obnevio.Mobile.Droid.Util
 				catch (Exception)
 				{
 
+				}
+				finally
+				{
+					cursor?.Close();
 				}
 			}
 			else if (url.Scheme == "file")
