@@ -81,12 +81,12 @@ namespace Obnevio.Mobile.Droid.Util
         {
             if (MainActivity.InstanceMainActivity != null)
             {
-                // Only the pane itself is null-checked here; its fragment is read directly.
-                if (MainActivity.InstanceMainActivity.TopRight != null && GetEntryIdFromController(MainActivity.InstanceMainActivity.TopRight.Fragment.ViewModel) == entryId)
+                // The pane and its fragment are both null-checked before the fragment is read.
+                if (MainActivity.InstanceMainActivity.TopRight != null && MainActivity.InstanceMainActivity.TopRight.Fragment != null && GetEntryIdFromController(MainActivity.InstanceMainActivity.TopRight.Fragment.ViewModel) == entryId)
                 {
                     return false;
                 }
-                else if (MainActivity.InstanceMainActivity.TopLeft != null && GetEntryIdFromController(MainActivity.InstanceMainActivity.TopLeft.Fragment.ViewModel) == entryId)
+                else if (MainActivity.InstanceMainActivity.TopLeft != null && MainActivity.InstanceMainActivity.TopLeft.Fragment != null && GetEntryIdFromController(MainActivity.InstanceMainActivity.TopLeft.Fragment.ViewModel) == entryId)
                 {
                     return false;
                 }
