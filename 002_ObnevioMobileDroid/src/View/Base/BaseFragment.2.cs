@@ -771,17 +771,18 @@ namespace Obnevio.Mobile.Droid.View.Base
             //when LormevikPdfActivity is launched from a FormActionView. This workaround is needed
             //to avoid a possible NullReferenceException in ViewModelCloseBehavior.cs
 
+            bool skipBase = false;
             if (data == null)
 			{
                 // A null result is passed on only when a FragmentContainerView is showing a
-                // FormView. All other null results are ignored, and base is not called for them.
+                // FormView. For all other null results, base is not called.
                 if (this is FragmentContainerView)
                 {
                     if (!(((FragmentContainerView)this).CurrentFragment is Forms.FormView))
-                        return;
+                        skipBase = true;
                 }
                 else
-                    return;
+                    skipBase = true;
 
 
             }
@@ -816,7 +817,8 @@ namespace Obnevio.Mobile.Droid.View.Base
                     }
                 }
             }
-            base.OnActivityResult(requestCode, resultCode, data);
+            if (!skipBase)
+                base.OnActivityResult(requestCode, resultCode, data);
         }
 
         public override bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent? e)
