@@ -70,13 +70,13 @@ namespace Obnevio.Mobile.Droid.View.Base
         {
             try
             {
-                // A missing or unreadable extra ends up as a NullReferenceException here or below.
-                // That is the only exception caught; any other one propagates.
+                // A missing or unreadable extra ends up as an exception here or below.
+                // Any exception thrown here is caught and routes to the home screen.
                 string jsonString = Intent.GetStringExtra("request");
                 IMvxNavigationSerializer serializer = Mvx.IoCProvider.Resolve<IMvxNavigationSerializer>();
                 Request = serializer.Serializer.DeserializeObject<MvxViewModelRequest>(jsonString);
             }
-            catch (NullReferenceException e)
+            catch (Exception e)
             {
                 // An unknown exception has occurred. Route to home screen
                 base.OnCreate(bundle);
