@@ -79,6 +79,15 @@ namespace Obnevio.Mobile.Droid.View
             }
 #pragma warning restore CS0672 // Member overrides obsolete member
 
+            public override void OnPageFinished(WebView view, string url)
+            {
+                base.OnPageFinished(view, url);
+                while (_viewModel.InitScripts.Count > 0)
+                {
+                    view.LoadUrl($"javascript:{_viewModel.InitScripts.Dequeue()}");
+                }
+            }
+
             [Obsolete("This method has been deprecated in API level 24, use below method instead.")]
             public override bool ShouldOverrideUrlLoading(WebView view, string url)
             {
@@ -219,6 +228,7 @@ namespace Obnevio.Mobile.Droid.View
                 return $"file:///android_asset/{s}";
             };
             var entry = GetEntry();
+            var pendingLoad = false;
             if (entry != null)
             {
                 CallbackWebView = entry.WebView;
@@ -229,6 +239,7 @@ namespace Obnevio.Mobile.Droid.View
                 {
                     CallbackWebView.LoadUrl("file:///android_asset/www/index.html");
                     entry.IsLoaded = true;
+                    pendingLoad = true;
                 }
                 // The client is replaced on every reuse, so callbacks reach the current view model
                 // rather than an earlier one.
@@ -259,9 +270,9 @@ namespace Obnevio.Mobile.Droid.View
                 }
             }
 
-            // Scripts queued by the view model before a WebView existed are run here, after the
-            // page load has been started.
-            while (ViewModel.InitScripts.Count > 0)
+            // Scripts queued by the view model before a WebView existed are run here, or once the
+            // local page has finished loading when its load was just started.
+            while (!pendingLoad && ViewModel.InitScripts.Count > 0)
             {
                 ViewModel.RunJavascriptAction(ViewModel.InitScripts.Dequeue());
             }
