@@ -11,6 +11,7 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 
 namespace Obnevio.Mobile.Droid.View.Dialog
@@ -128,6 +129,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog
         static Dictionary<string, KeyValuePair<BaseViewModel, object>> _vmCache = new Dictionary<string, KeyValuePair<BaseViewModel, object>>();
         private const string SavedViewModelKey = "SavedViewModelToken";
         private const string DialogTokenKey = "DialogTokenKey";
+        private string _savedViewModelToken;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -137,11 +139,19 @@ namespace Obnevio.Mobile.Droid.View.Dialog
                 if (savedInstanceState.ContainsKey(SavedViewModelKey))
                 {
                     var vmToken = savedInstanceState.GetString(SavedViewModelKey);
-                    // Throws if the process was restarted, because the saved token is then missing
-                    // from the in-memory cache.
-                    ViewModel = (TViewModel)_vmCache[vmToken].Key;
-                    DialogCallback = (Action<TResult>)_vmCache[vmToken].Value;
-                    _vmCache.Remove(vmToken);
+                    // The saved token is missing from the in-memory cache if the process was restarted.
+                    if (_vmCache.TryGetValue(vmToken, out var cached))
+                    {
+                        ViewModel = (TViewModel)cached.Key;
+                        DialogCallback = (Action<TResult>)cached.Value;
+                        _vmCache.Remove(vmToken);
+                    }
+                    else
+                    {
+                        // Without its view model the dialog cannot be shown, so it goes.
+                        ShowsDialog = false;
+                        DismissAllowingStateLoss();
+                    }
                 }
 
                 if (savedInstanceState.ContainsKey(DialogTokenKey))
@@ -203,7 +213,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog
             base.OnDismiss(dialog);
             // If the dialog is not being dismissed from the ViewModel.Cancel, we need to
             // make sure the ViewModel takes the proper action
-            if (!_dismissedByViewModel && ViewModel != null)
+            if (!_dismissedByViewModel && ViewModel != null && !IsViewModelCached())
             {
                 ViewModel.CancelCommand.Execute(null);
             }
@@ -214,16 +224,33 @@ namespace Obnevio.Mobile.Droid.View.Dialog
             base.OnSaveInstanceState(outState);
 
             // Save the ViewModel in Memory, to save time from the overhead of re-constructing it
-            var vmToken = Guid.NewGuid().ToString("N");
-            outState.PutString(SavedViewModelKey, vmToken);
-            _vmCache.Add(vmToken, new KeyValuePair<BaseViewModel, object>(ViewModel, DialogCallback));
+            _savedViewModelToken = Guid.NewGuid().ToString("N");
+            outState.PutString(SavedViewModelKey, _savedViewModelToken);
+            _vmCache.Add(_savedViewModelToken, new KeyValuePair<BaseViewModel, object>(ViewModel, DialogCallback));
 
             outState.PutString(DialogTokenKey, Token);
         }
 
         /// <summary>
-        /// Disposes the view model, so any later use of the restored instance must come before this
-        /// point.
+        /// Started again without being recreated, the dialog keeps the view model it saved.
+        /// </summary>
+        public override void OnStart()
+        {
+            base.OnStart();
+            if (_savedViewModelToken != null)
+            {
+                _vmCache.Remove(_savedViewModelToken);
+                _savedViewModelToken = null;
+            }
+        }
+
+        private bool IsViewModelCached()
+        {
+            return _vmCache.Values.Any(v => ReferenceEquals(v.Key, ViewModel));
+        }
+
+        /// <summary>
+        /// Disposes the view model unless it is cached for a restored instance.
         /// </summary>
         public override void OnDestroy()
         {
@@ -232,7 +259,8 @@ namespace Obnevio.Mobile.Droid.View.Dialog
             {
                 ViewModel.Close -= ViewModel_Close;
                 ViewModel.PropertyChanged -= ViewModel_PropertyChanged;
-                ViewModel.Dispose();
+                if (!IsViewModelCached())
+                    ViewModel.Dispose();
                 ViewModel = null;
             }
         }
