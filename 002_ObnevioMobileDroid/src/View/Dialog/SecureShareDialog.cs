@@ -59,6 +59,8 @@ namespace Obnevio.Mobile.Droid.View.Dialog
                 // the action bar.
                 _menu.RemoveItem(_sendButtonId);
                 _menu.Add(0, _sendButtonId, 0, _sendString).SetTitle(_sendText).SetShowAsAction(ShowAsAction.Always);
+                sendButton = _menu.FindItem(_sendButtonId);
+                sendButton.SetEnabled(_viewModel.OKEnabled);
             }
         }
 

@@ -100,12 +100,16 @@ namespace Obnevio.Mobile.Droid.View.Dialog
 
             _emailField = DialogContentView.FindViewById<EditText>(Resource.Id.dialog_secure_share_email);
             _emailField.OnFocusChangeListener = this;
+            _emailField.AfterTextChanged += OnFieldTextChanged;
             _subjectField = DialogContentView.FindViewById<EditText>(Resource.Id.dialog_secure_share_subject);
             _subjectField.OnFocusChangeListener = this;
+            _subjectField.AfterTextChanged += OnFieldTextChanged;
             _passwordField = DialogContentView.FindViewById<EditText>(Resource.Id.dialog_secure_share_password);
             _passwordField.OnFocusChangeListener = this;
+            _passwordField.AfterTextChanged += OnFieldTextChanged;
             _confirmPasswordField = DialogContentView.FindViewById<EditText>(Resource.Id.dialog_secure_share_confirm_password);
             _confirmPasswordField.OnFocusChangeListener = this;
+            _confirmPasswordField.AfterTextChanged += OnFieldTextChanged;
             _expirationField = DialogContentView.FindViewById<Button>(Resource.Id.dialog_secure_share_expiration);
             _passwordView = DialogContentView.FindViewById<LinearLayout>(Resource.Id.dialog_secure_share_password_layout);
             // The password inputs start hidden and are only revealed by the password switch.
@@ -126,6 +130,14 @@ namespace Obnevio.Mobile.Droid.View.Dialog
             _documentListView.LayoutParameters = deleteDocumentButtonParams;
 
             return dialog;
+        }
+
+        /// <summary>
+        /// The send item follows the OK state as the user types, not only when a field loses focus.
+        /// </summary>
+        private void OnFieldTextChanged(object sender, AfterTextChangedEventArgs e)
+        {
+            ViewModel.RaisePropertyChanged(() => ViewModel.OKEnabled);
         }
 
         #region Implementation of IOnCheckedChangeListener
