@@ -75,13 +75,18 @@ namespace Obnevio.Mobile.Droid.View.Document
                 _signTextValue.SetTextAppearance(ViewModel.IsSignEnabled ? Resource.Style.document_metadata_textview_blue : Resource.Style.document_metadata_textview_grey);
             }
 
-            // The handler is added on each activity creation and is never removed in the shown
-            // code.
+            // The handler is added on each activity creation and removed when the view is destroyed.
             this.ViewModel.PropertyChanged += this.ViewModel_PropertyChanged;
 
             _metadatascrollview = this.View.FindViewById<ScrollView>(Resource.Id.entry_metadata_textView);
             
         }
+        public override void OnDestroyView()
+        {
+            this.ViewModel.PropertyChanged -= this.ViewModel_PropertyChanged;
+            base.OnDestroyView();
+        }
+
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // When the advanced section opens, the metadata scrolls down 244 dp to bring it into
