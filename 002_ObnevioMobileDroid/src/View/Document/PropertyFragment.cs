@@ -34,8 +34,14 @@ namespace Obnevio.Mobile.Droid.View.Document
 				// Open the Google Maps app or browser, with the address.
 				var googleMapsUri = Android.Net.Uri.Parse(string.Format("geo:{0}?q={0}", ViewModel.GeoLocation));
 				var mapIntent = new Intent(Intent.ActionView, googleMapsUri);
-				// With no app able to handle a geo URI, StartActivity throws.
-				StartActivity(mapIntent);
+				// With no app able to handle a geo URI, StartActivity throws and the tap does nothing.
+				try
+				{
+					StartActivity(mapIntent);
+				}
+				catch (ActivityNotFoundException)
+				{
+				}
 			};
 		}
 	}
