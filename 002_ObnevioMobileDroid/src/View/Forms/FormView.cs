@@ -564,7 +564,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
                 item.value = moment().format(""H:mm:ss"");
             } else if (item.getAttribute(""timepattern"") == ""HH:mm:ss"") {
                 item.value = moment().format(""HH:mm:ss"");
-            } else if (defaultTime[i].getAttribute(""timepattern"") == ""h:mm:ss a"") {
+            } else if (item.getAttribute(""timepattern"") == ""h:mm:ss a"") {
                 item.value = moment().format(""h:mm:ss"");
             }
         }
@@ -581,7 +581,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
                     (allElements[i].getAttribute(""timepattern"") == ""hh:mm:ss a"" || allElements[i].getAttribute(""timepattern"") == ""h:mm:ss a"") &&
                     allElements[i + 1].className == ""timepicker-type-dropdown"")
                 {
-                    allElements[i + 1].value = (new Date().getHours() > 12) ? ""pm"" : ""am"";
+                    allElements[i + 1].value = (new Date().getHours() >= 12) ? ""pm"" : ""am"";
                 }
             }
         }");
@@ -696,6 +696,10 @@ if ($('.answers-forms-submit').length > 0)
                     foreach (var c in cookies)
                     {
                         int index = c.IndexOf('=');
+                        if (index < 0)
+                        {
+                            continue;
+                        }
 
                         string name = c.Substring(0, index);
                         string val = c.Substring(index + 1);
