@@ -33,7 +33,10 @@ namespace Obnevio.Mobile.Droid.View.Help
 
             _webView = View.FindViewById<WebView>(Resource.Id.HelpWebView);
 
-            _webView.LoadUrl(ViewModel.InitialUrl);
+            if (_webView.Url == null)
+            {
+                _webView.LoadUrl(ViewModel.InitialUrl);
+            }
             _webView.Settings.JavaScriptEnabled = true;
             _webView.Settings.SetRenderPriority(WebSettings.RenderPriority.High);
             // With a WebViewClient set, links open inside this WebView instead of being handed to
@@ -41,7 +44,12 @@ namespace Obnevio.Mobile.Droid.View.Help
             _webView.SetWebChromeClient(new WebChromeClient());
             _webView.SetWebViewClient(new WebViewClient());
 
-            _backbutton = View.FindViewById<ImageButton>(Resource.Id.backButton);
+            var backbutton = View.FindViewById<ImageButton>(Resource.Id.backButton);
+            if (backbutton == _backbutton)
+            {
+                return;
+            }
+            _backbutton = backbutton;
             _backbutton.Click += (sender, args) =>
             {
                 // The WebView history is consumed first. The view model's BackCommand runs only
