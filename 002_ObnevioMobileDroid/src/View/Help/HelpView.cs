@@ -1,3 +1,5 @@
+using System;
+
 using Android.Content.PM;
 using Android.OS;
 using Android.Views;
@@ -37,10 +39,8 @@ namespace Obnevio.Mobile.Droid.View.Help
             var menuClickTarget = View.FindViewById<ImageButton>(Resource.Id.menuButton);
             if (menuClickTarget != null)
             {
-                menuClickTarget.Click += (sender, args) =>
-                {
-                    MainActivity.InstanceMainActivity.ToggleMenu();
-                };
+                menuClickTarget.Click -= OnToggleMenuClick;
+                menuClickTarget.Click += OnToggleMenuClick;
             }
 
             // Provide a way to close the menu by clicking on the help label.
@@ -49,12 +49,15 @@ namespace Obnevio.Mobile.Droid.View.Help
             {
                 // ToggleMenu switches the menu state instead of only closing it. Tapping the label
                 // while the menu is closed therefore opens it.
-                menuCloseTarget.Click += (sender, args) =>
-                {
-                    MainActivity.InstanceMainActivity.ToggleMenu();
-                };
+                menuCloseTarget.Click -= OnToggleMenuClick;
+                menuCloseTarget.Click += OnToggleMenuClick;
             }
 
+        }
+
+        private void OnToggleMenuClick(object sender, EventArgs args)
+        {
+            MainActivity.InstanceMainActivity.ToggleMenu();
         }
     }
 }
