@@ -44,7 +44,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
         public override Android.Views.View GetNormalView(int entryPosition, Android.Views.View convertView, ViewGroup parent)
         {
             var entry = ViewModel[entryPosition];
-            if (entry == null || entry.Status != DownloadStatus.Failed)
+            if (entry == null || entry.Status != DownloadStatus.Successful)
             {
                 var emptyView = _layoutInflater.Inflate(Resource.Layout.cell_task_item, parent, false);
                 return emptyView;
