@@ -41,13 +41,15 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
             // A recycled view without a checkbox is the placeholder layout and gets replaced.
             var checkbox = convertView?.FindViewById<CheckBox>(Resource.Id.check_cell) as CheckBox;
-            if (convertView == null || checkbox == null)
+            var layoutId = Mvx.IoCProvider.Resolve<IUserSettingsManager>().AddonHasEntryLastDateFeature || entry.Entity.IsOffline ? Resource.Layout.cell_entry_listing : Resource.Layout.cell_synchronized_entry_listing;
+            if (convertView == null || checkbox == null || convertView.GetTag(Resource.Layout.cell_entry_listing)?.ToString() != layoutId.ToString())
             {
-                // The layout is chosen only at inflation. With the last-date feature or an offline
-                // entry it is cell_entry_listing, otherwise the synchronized layout. A recycled
-                // row keeps whichever layout it was first inflated with.
+                // With the last-date feature or an offline entry the layout is cell_entry_listing,
+                // otherwise the synchronized layout. A recycled row with a different layout is
+                // inflated again.
                 convertView = ((LayoutInflater)Application.Context.GetSystemService(Context.LayoutInflaterService))
-                    .Inflate(Mvx.IoCProvider.Resolve<IUserSettingsManager>().AddonHasEntryLastDateFeature || entry.Entity.IsOffline ? Resource.Layout.cell_entry_listing : Resource.Layout.cell_synchronized_entry_listing, parent, false);
+                    .Inflate(layoutId, parent, false);
+                convertView.SetTag(Resource.Layout.cell_entry_listing, layoutId);
                 checkbox = convertView.FindViewById<CheckBox>(Resource.Id.check_cell);
             }
 
@@ -95,7 +97,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             var image = convertView.FindViewById<ImageView>(Resource.Id.entry_icon);
             // Asset paths are relative, so the leading slash from the converted icon path is
             // trimmed before opening.
-            var istream = Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/'));
+            using var istream = Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/'));
             BitmapFactory.Options options = new BitmapFactory.Options
             {
                 InPurgeable = true
@@ -114,7 +116,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
             convertView.FindViewById<TextView>(Resource.Id.entry_name).Text = entry.Entity.Name;
             // Date precedence is the offline copy date first, then the delete date, then the last
-            // date when the feature is on. If none applies, the text is left unchanged.
+            // date when the feature is on. If none applies, the text is cleared.
             if (entry.Entity.IsOffline)
             {
                 convertView.FindViewById<TextView>(Resource.Id.entry_date).Text = entry.OfflineCopiedString;
@@ -126,6 +128,10 @@ namespace Obnevio.Mobile.Droid.View.Listing
             else if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().AddonHasEntryLastDateFeature)
             {
                 convertView.FindViewById<TextView>(Resource.Id.entry_date).Text = entry.LastDateString;
+            }
+            else
+            {
+                convertView.FindViewById<TextView>(Resource.Id.entry_date).Text = string.Empty;
             }
 
             var templateTextView = convertView.FindViewById<TextView>(Resource.Id.entry_template);
