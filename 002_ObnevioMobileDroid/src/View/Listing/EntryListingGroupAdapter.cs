@@ -57,8 +57,10 @@ namespace Obnevio.Mobile.Droid.View.Listing
             }
 
             // A recycled view without the check box came from the placeholder layout, so it cannot
-            // be reused as an entry row and is inflated again.
-            if (convertView == null || convertView.FindViewById<CheckBox>(Resource.Id.CheckBox) == null)
+            // be reused as an entry row and is inflated again; so is one whose date line is hidden
+            // when the entry is offline.
+            if (convertView == null || convertView.FindViewById<CheckBox>(Resource.Id.CheckBox) == null
+                || (entry.Entity.IsOffline && convertView.FindViewById<TextView>(Resource.Id.EntryListItemSubtitle).Visibility != ViewStates.Visible))
             {
                 // The layout with the date line is used when the last-date feature is on or the
                 // entry is offline, since offline rows show their copied date there.
@@ -129,7 +131,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
             var imageView = convertView.FindViewById<ImageView>(Resource.Id.Image);
             var assests = Application.Context.Assets;
-            var stream =
+            using var stream =
                 assests.Open(AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/'));
             // InPurgeable lets the decoded bitmap's pixel memory be reclaimed by the system.
             var options = new BitmapFactory.Options
@@ -159,7 +161,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
             var lastDate = convertView.FindViewById<TextView>(Resource.Id.EntryListItemSubtitle);
             // Offline copy date wins over delete date, which wins over last date; if none applies
-            // the recycled text is left as it was.
+            // the text is cleared.
             if (entry.Entity.IsOffline)
             {
                 lastDate.Text = entry.OfflineCopiedString;
@@ -171,6 +173,10 @@ namespace Obnevio.Mobile.Droid.View.Listing
             else if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().AddonHasEntryLastDateFeature)
             {
                 lastDate.Text = entry.LastDateString;
+            }
+            else
+            {
+                lastDate.Text = string.Empty;
             }
 
 
