@@ -175,11 +175,11 @@ namespace Obnevio.Mobile.Droid.View.Listing
 		public bool OnEditorAction(TextView v, ImeAction actionId, KeyEvent e)
 		{
 			// Only key events from the search field are handled. A null event, such as an action
-			// without a key, returns false. Down is consumed without acting, so the search starts
+			// without a key, starts the search at once. Down is consumed without acting, so the search starts
 			// once, on Up.
-			if (v == _searchEditText && e != null)
+			if (v == _searchEditText)
 			{
-				if (e.Action == KeyEventActions.Up)
+				if (e == null || e.Action == KeyEventActions.Up)
 				{
 					HideKeyboard(v.WindowToken);
 					ViewModel.StartSearchCommand.Execute(null);
