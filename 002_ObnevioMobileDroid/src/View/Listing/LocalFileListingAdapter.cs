@@ -39,7 +39,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
         /// <summary>
         /// Hands position mapping to the sub-adapter for the current type. For any other type it
-        /// returns the base view type and not a position.
+        /// uses the base position mapping.
         /// </summary>
         public override int GetEntryPosition(int position)
         {
@@ -50,7 +50,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 case LocalFileType.Offline:
                     return _offlineListingAdapter.GetEntryPosition(position);
                 default:
-                    return base.GetItemViewType(position);
+                    return base.GetEntryPosition(position);
             }
         }
 
