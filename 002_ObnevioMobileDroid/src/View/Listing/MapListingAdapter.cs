@@ -92,7 +92,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             var imageMain = convertView.FindViewById<Android.Widget.ImageView>(Resource.Id.ImageView_EntityListItemImage);
             // The placeholder icon is drawn at once from assets; the leading slash is trimmed
             // because asset paths are relative.
-            var stream = Android.App.Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/'));
+            using var stream = Android.App.Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/'));
 
             var options = new Android.Graphics.BitmapFactory.Options { InPurgeable = true };
 
@@ -105,10 +105,17 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
             // The thumbnail arrives later and replaces the icon. It is cropped from the top-left
             // to a square of the shorter side, e.g. 400x300 becomes 300x300.
+            var imageTag = Guid.NewGuid().ToString();
+            imageMain.Tag = imageTag;
             Mvx.IoCProvider.Resolve<IImageCacheManager<Bitmap>>().RequestImage(
                 entry.ImageRequest,
                 (bitmap) =>
                 {
+                    if (imageMain.Tag?.ToString() != imageTag)
+                    {
+                        return;
+                    }
+
                     if (bitmap.Width > bitmap.Height)
                     {
                         bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Height, bitmap.Height);
