@@ -207,6 +207,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 ViewModel.MapProvider = (IMapProvider)_mapView.MapProvider;
 
                 _footerView = this.BindingInflate(Resource.Layout.ListingFooterView, null);
+            ViewModel.PropertyChanged -= OnViewModelPropertyChanged;
             ViewModel.PropertyChanged += OnViewModelPropertyChanged;
             if(MenuOwner?.Menu != null)
             {
@@ -431,6 +432,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 // view are cleared to stop it calling into a destroyed view.
                 if (ViewModel != null)
                 {
+                    ViewModel.PropertyChanged -= OnViewModelPropertyChanged;
                     ViewModel.SearchStarted = null;
                 ViewModel.GetMapSizeFunc = null;
                     ViewModel.ConvertGeoLocationToViewUnitFunc = null;
