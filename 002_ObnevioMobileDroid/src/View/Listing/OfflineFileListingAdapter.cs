@@ -84,11 +84,13 @@ namespace Obnevio.Mobile.Droid.View.Listing
             var image_icon = convertView.FindViewById<ImageView>(Resource.Id.file_image);
             // The icon path is turned into an asset path. The leading '/' is trimmed because
             // Assets.Open takes paths relative to the assets root.
-            var stream = Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/'));
-            image_icon.SetImageBitmap(BitmapFactory.DecodeStream(stream, null, new BitmapFactory.Options()
+            using (var stream = Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/')))
             {
-                InPurgeable = true
-            }));
+                image_icon.SetImageBitmap(BitmapFactory.DecodeStream(stream, null, new BitmapFactory.Options()
+                {
+                    InPurgeable = true
+                }));
+            }
 
             convertView.FindViewById<ImageView>(Resource.Id.template_marker).Visibility = ViewStates.Gone;
             convertView.FindViewById<ImageView>(Resource.Id.description_marker).Visibility = ViewStates.Gone;
