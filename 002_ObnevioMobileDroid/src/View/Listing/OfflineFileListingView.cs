@@ -99,7 +99,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                     Intent recordSoundIntent = new Intent(MediaStore.Audio.Media.RecordSoundAction);
                     // Adds the sound recorder as an extra entry in the chooser, next to the file
                     // sources.
-                    chooserIntent.PutExtra(Intent.ExtraInitialIntents, recordSoundIntent);
+                    chooserIntent.PutExtra(Intent.ExtraInitialIntents, new IParcelable[] { recordSoundIntent });
                     StartActivityForResult(chooserIntent, FileChooserCode);
                 }
                 catch(Exception ex)
