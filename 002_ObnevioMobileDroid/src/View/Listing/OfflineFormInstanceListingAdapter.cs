@@ -61,6 +61,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                     return convertView;
                 }
 
+                convertView.FindViewById<RelativeLayout>(Resource.Id.sortLayout).Visibility = ViewStates.Visible;
                 var sortButton = convertView.FindViewById<Button>(Resource.Id.sortButton);
                 var downArrow = convertView.FindViewById<ImageButton>(Resource.Id.imageViewDownArrow);
                 var upArrow = convertView.FindViewById<ImageButton>(Resource.Id.imageViewUpArrow);
