@@ -116,7 +116,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
 
 
-            if (convertView == null)
+            if (convertView == null || convertView.FindViewById<CheckBox>(Resource.Id.ClassicListingRowView_checkBox) == null)
             {
                 convertView = (Application
                             .Context
@@ -169,7 +169,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             var imageMain = convertView.FindViewById<ImageView>(Resource.Id.ClassicListingRowView_imageMain);
 
             // Separation of interface from actual data implementation for icons, which are assets.
-            var stream = Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(commonEntry.SmallIconImage).TrimStart('/'));
+            using var stream = Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(commonEntry.SmallIconImage).TrimStart('/'));
             var options = new BitmapFactory.Options() { InPurgeable = true };
             imageMain.SetImageBitmap(BitmapFactory.DecodeStream(stream, null, options));
 
@@ -180,9 +180,15 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
             // End of icon code
 
+            var imageToken = Guid.NewGuid().ToString();
+            imageMain.Tag = imageToken;
             Mvx.IoCProvider.Resolve<IImageCacheManager<Bitmap>>().RequestImage(commonEntry.ImageRequest,
                 bitmap =>
                 {
+                    if (imageMain.Tag?.ToString() != imageToken)
+                    {
+                        return;
+                    }
                     // Crops the thumbnail to a square from the top-left corner, using the shorter
                     // side: a 200x120 bitmap becomes 120x120.
                     if (bitmap.Width > bitmap.Height)
