@@ -83,6 +83,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             };
             // This subscription is removed in OnDestroy; without that, the view model would keep
             // this fragment alive.
+            ViewModel.ListingUpdated -= ViewModelOnListingUpdated;
             ViewModel.ListingUpdated += ViewModelOnListingUpdated;
         }
 
