@@ -141,9 +141,8 @@ namespace Obnevio.Mobile.Droid.View
 
         /// <summary>
         /// The width that matters is measured along the long side in landscape and the short side
-        /// in portrait. For example, a 600x960dp tablet gets double pane in both orientations,
-        /// while a 360x640dp phone gets it in neither, because the test is strictly greater than
-        /// 640.
+        /// in portrait. For example, a 600x960dp tablet gets double pane in landscape only, while
+        /// a 360x640dp phone gets it in neither, because the test is strictly greater than 640.
         /// </summary>
         public bool CanSupportDoublePane
         {
@@ -152,7 +151,7 @@ namespace Obnevio.Mobile.Droid.View
                 Configuration configuration = Resources.Configuration;
                 if (configuration.Orientation != Android.Content.Res.Orientation.Portrait)
                 {
-                    return configuration.ScreenHeightDp > 640;
+                    return configuration.ScreenWidthDp > 640;
                 }
 
                 return configuration.ScreenWidthDp > 640;
