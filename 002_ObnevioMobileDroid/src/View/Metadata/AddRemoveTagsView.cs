@@ -66,6 +66,7 @@ namespace Obnevio.Mobile.Droid.View.Metadata
         {
             var inputMethodManager = (InputMethodManager)Application.Context.GetSystemService(Context.InputMethodService);
             inputMethodManager.HideSoftInputFromWindow(this._usernamEditText.WindowToken, 0);
+            e.Handled = false;
         }
 
         public override void OnPause()
@@ -82,6 +83,8 @@ namespace Obnevio.Mobile.Droid.View.Metadata
             {
                 this.ViewModel.PropertyChanged -= OnViewModelPropertyChanged;
             }
+
+            this._popup?.Dismiss();
 
             base.OnDestroy();
         }
