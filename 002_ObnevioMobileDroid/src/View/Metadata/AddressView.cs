@@ -205,9 +205,8 @@ namespace Obnevio.Mobile.Droid.View.Metadata
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
-            // Only the first result is checked, which is fine or coarse location in the order they
-            // were requested.
-            if (requestCode == 101 && grantResults.Length >= 1 && grantResults[0] == Permission.Granted)
+            // Any granted result is enough, whether fine or coarse location.
+            if (requestCode == 101 && grantResults.Contains(Permission.Granted))
             {
                 this.ViewModel.StartLocationWatcher();
             }
