@@ -120,7 +120,7 @@ namespace Obnevio.Mobile.Droid.View
             intent.PutExtra("message", message);
 
             //Android 12 requires PendingIntentFlags.Immutable to be passed in
-            PendingIntentFlags flags = Build.VERSION.SdkInt >= BuildVersionCodes.S ? PendingIntentFlags.Immutable : PendingIntentFlags.UpdateCurrent;
+            PendingIntentFlags flags = Build.VERSION.SdkInt >= BuildVersionCodes.S ? PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent : PendingIntentFlags.UpdateCurrent;
 
             // Request code 0 is shared by every notification, so all of them resolve to the same
             // PendingIntent slot.
