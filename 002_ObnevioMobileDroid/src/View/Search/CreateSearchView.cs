@@ -62,6 +62,7 @@ namespace Obnevio.Mobile.Droid.View.Search
                 }
             };
             _locationEditText.ItemSelected += OnLocationEditTextItemSelected;
+            _locationEditText.ItemClick += (sender, args) => _locationEditText.ClearFocus();
 
             _locationEditText.FocusableInTouchMode = true;
             _locationEditText.Threshold = 0;
