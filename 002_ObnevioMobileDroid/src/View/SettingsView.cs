@@ -142,7 +142,11 @@ namespace Obnevio.Mobile.Droid.View
             // changed elsewhere in the meantime.
             base.OnResume();
             if (_passcodeToggle != null)
+            {
+                _passcodeToggle.DisableEventHandler();
                 _passcodeToggle.IsChecked = ViewModel.UsePasscode;
+                _passcodeToggle.EnableEventHandler();
+            }
 
             if (_biometricsToggle != null)
                 _biometricsToggle.IsChecked = ViewModel.UseBiometrics;
