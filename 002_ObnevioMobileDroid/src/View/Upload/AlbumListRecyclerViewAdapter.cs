@@ -105,11 +105,10 @@ namespace Obnevio.Mobile.Droid.View.Upload
             else if (this._viewModel.IsLastPhotoCell(position) && this._viewModel.NeedToShowMore(((PhotoViewModel)viewModel).Photo.AlbumId))
             {
                 // Manually set its height so that it will be same width as other cells.
-                int cols = this._view.Width / 192;
+                int cols = System.Math.Max(1, this._view.Width / 192);
                 // Cells are square: the column count is the RecyclerView width divided by 192, and
                 // each cell's height is the width divided by that count. For example, 1080 / 192 =
-                // 5 columns and 1080 / 5 = 216 px. A width under 192 gives 0 columns, and the
-                // second division then throws.
+                // 5 columns and 1080 / 5 = 216 px. A width under 192 still gives 1 column.
                 int cellHeight = this._view.Width / cols;
                 ViewGroup.LayoutParams layoutParams = holder.ItemView.LayoutParameters;
                 layoutParams.Height = cellHeight;
@@ -133,7 +132,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
             else
             {
                 // Manually set its height so that it will be same width as other cells.
-                int cols = this._view.Width / 192;
+                int cols = System.Math.Max(1, this._view.Width / 192);
                 int cellHeight = this._view.Width / cols;
                 ViewGroup.LayoutParams layoutParams = holder.ItemView.LayoutParameters;
                 layoutParams.Height = cellHeight;
@@ -246,6 +245,11 @@ namespace Obnevio.Mobile.Droid.View.Upload
             if (lastSelected != null && this._viewModel.ShouldSingleSelect)
             {
                 // Deselect the last selected item, by changing its is selected flag
+                if (lastSelected[0] != tag)
+                {
+                    this._viewModel.PhotoHeaderViewModels[lastSelected[0]].IsSelected = false;
+                }
+
                 this.NotifyItemChanged(lastSelected[0]);
             }
 
