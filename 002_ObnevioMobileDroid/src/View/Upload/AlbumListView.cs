@@ -74,8 +74,8 @@ namespace Obnevio.Mobile.Droid.View.Upload
         private int GetSpanCount()
         {
             // One column per 192 pixels, e.g. a 1080 px wide list gives 5 columns; a width under
-            // 192 gives 0.
-            return this._photoRecyclerView.Width / 192;
+            // 192 gives 1.
+            return System.Math.Max(1, this._photoRecyclerView.Width / 192);
         }
 
         /// <summary>
