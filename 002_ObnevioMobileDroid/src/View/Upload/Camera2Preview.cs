@@ -61,10 +61,10 @@ namespace Obnevio.Mobile.Droid.View.Upload
 
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
         {
-            // Children get the parent's own l,t,r,b, so the overlay and preview share one
-            // coordinate space.
-            this.SurfaceView.Layout(l, t, r, b);
-            this.DocumentQuadsView.Layout(l, t, r, b);
+            // Children get the parent's full bounds in its own coordinates, so the overlay and
+            // preview share one coordinate space.
+            this.SurfaceView.Layout(0, 0, r - l, b - t);
+            this.DocumentQuadsView.Layout(0, 0, r - l, b - t);
         }
 
         public int GetPreviewWidth()
