@@ -10,7 +10,7 @@ using Android.Views;
 namespace Obnevio.Mobile.Droid.View.Upload
 {
     /// <summary>
-    /// Camera overlay that draws a 3x3 guide grid and a tilt indicator driven by magnetic field
+    /// Camera overlay that draws a 3x3 guide grid and a tilt indicator driven by gravity sensor
     /// readings; it must be registered as a sensor listener elsewhere to update.
     /// </summary>
     public class CameraArbitraryOverlay : Android.Views.View, ISensorEventListener
@@ -99,7 +99,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
 
         public void OnSensorChanged(SensorEvent e)
         {
-            if (e.Sensor.Type != SensorType.MagneticField)
+            if (e.Sensor.Type != SensorType.Gravity)
                 return;
 
             IList<float> values = e.Values;
