@@ -167,6 +167,11 @@ namespace Obnevio.Mobile.Droid.View.Upload
         /// </summary>
         public void InitCamera()
         {
+            if (this._camera != null)
+            {
+                return;
+            }
+
             try
             {
                 // Do not check if hardware is available as eventhough in emulator the value is given as false camera works fine
