@@ -251,6 +251,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
             // after the RequestLayout below has measured the view.
             if (this._previewSize != null)
             {
+                this._previewSize = GetOptimalPreviewSize(this._supportedPreviewSizes, this.MeasuredWidth, this.MeasuredHeight);
                 parameters.SetPreviewSize(this._previewSize.Width, this._previewSize.Height);
                 camera.SetParameters(parameters);
             }
@@ -424,6 +425,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
             parameters.SetPreviewSize(this._previewSize.Width, this._previewSize.Height);
             this.RequestLayout();
 
+            this._camera.StopPreview();
             this._camera.SetParameters(parameters);
             // A new callback is created on each surface change, so the frame counter restarts and
             // the preview size it captures matches the size just set.
