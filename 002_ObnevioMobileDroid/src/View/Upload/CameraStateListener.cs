@@ -17,13 +17,17 @@ namespace Obnevio.Mobile.Droid.View.Upload
         }
 
         /// <summary>
-        /// A second open while a device is already held is ignored, and the open/close lock is not
-        /// released in that case.
+        /// A second open while a device is already held is ignored: the new device is closed and the
+        /// open/close lock is released.
         /// </summary>
         public override void OnOpened(CameraDevice cameraDevice)
         {
             if (this.owner.mCameraDevice != null)
+            {
+                cameraDevice.Close();
+                this.owner.mCameraOpenCloseLock.Release();
                 return;
+            }
             this.owner.mCameraDevice = cameraDevice;
             this.owner.CreateCameraPreviewSession();
             // The lock is released only after the preview session has been requested, so a waiting
@@ -34,7 +38,8 @@ namespace Obnevio.Mobile.Droid.View.Upload
         public override void OnDisconnected(CameraDevice cameraDevice)
         {
             // Only a disconnect of the current device clears the field and releases the lock; a
-            // stale device is just closed.
+            // stale device is just closed, unless no device is stored yet (disconnect during open),
+            // in which case the lock of the pending open is released as well.
             if (cameraDevice == this.owner.mCameraDevice)
             {
                 cameraDevice.Close();
@@ -43,6 +48,8 @@ namespace Obnevio.Mobile.Droid.View.Upload
             }
             else {
                 cameraDevice.Close();
+                if (this.owner.mCameraDevice == null)
+                    this.owner.mCameraOpenCloseLock.Release();
             }
         }
 
