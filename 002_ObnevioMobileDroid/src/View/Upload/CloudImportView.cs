@@ -61,9 +61,9 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 Progress = this._progressBar,
                 ViewModel = this.ViewModel
             });
-            // The view model pushes raw HTML here; it is loaded with no encoding argument.
+            // The view model pushes raw HTML here; it is loaded as-is, without URL decoding.
             this.ViewModel.LoadHtmlAction = (Action<string>) (str => {
-                this._webView.LoadData(str, "text/html", (string)null);
+                this._webView.LoadDataWithBaseURL((string)null, str, "text/html", "utf-8", (string)null);
             });
         }
 
