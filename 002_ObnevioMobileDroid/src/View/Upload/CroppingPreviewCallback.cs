@@ -92,11 +92,18 @@ namespace Obnevio.Mobile.Droid.View.Upload
             // The pressure is never removed, so it builds up with every processed frame.
             GC.AddMemoryPressure(memoryPressure);
 
-            // async void means exceptions here are not observed by the caller, and results can
-            // arrive out of order or after the camera is released.
-            var result = await Mvx.IoCProvider.Resolve<IImageProcessingManager>().DetectCropQuad(request);
+            // async void means no caller observes an exception, so a failed detection is caught
+            // here; results can arrive out of order or after the camera is released.
+            try
+            {
+                var result = await Mvx.IoCProvider.Resolve<IImageProcessingManager>().DetectCropQuad(request);
 
-            this._updateQuadsAction?.Invoke(result, memoryPressure);
+                this._updateQuadsAction?.Invoke(result, memoryPressure);
+            }
+            catch (Exception)
+            {
+                // Crop detection failed for this frame; skip it and wait for the next one.
+            }
         }
 
         /// <summary>
