@@ -72,8 +72,8 @@ namespace Obnevio.Mobile.Droid.View.Upload
 		private int GetSpanCount()
 		{
 			// Integer division: a width of 1080 with 192 px cells gives 5 columns. A width below
-			// 192 gives 0, which a grid layout does not accept.
-			return (int)_photoRecyclerView.Width / RecyclerViewAdapter.CellWidth;
+			// 192 still gives 1.
+			return Math.Max(1, (int)_photoRecyclerView.Width / RecyclerViewAdapter.CellWidth);
 		}
 
 		public void OnGlobalLayout()
@@ -254,9 +254,9 @@ namespace Obnevio.Mobile.Droid.View.Upload
 			else
 			{
 				// Automatically fit the image to its calculated cell width
-				int numColumns = _view.Width / CellWidth;
-				// Cells are made square: width 1080 with 5 columns gives 216 px high. If the width
-				// is below CellWidth, numColumns is 0 and this division throws.
+				int numColumns = Math.Max(1, _view.Width / CellWidth);
+				// Cells are made square: width 1080 with 5 columns gives 216 px high. A width below
+				// CellWidth still gives 1 column.
 				int viewWidthComputed = _view.Width / numColumns;
 
 				ViewGroup.LayoutParams p = holder.ItemView.LayoutParameters;
