@@ -25,7 +25,7 @@ using MvvmCross.Plugin.File;
 
 namespace Obnevio.Mobile.Droid.View
 {
-    [Activity(Label = "Obnevio", Exported = false)]
+    [Activity(Label = "Obnevio", Exported = true)]
     [IntentFilter(
             new string[] { "android.intent.action.VIEW" },
             Categories = new string[] { "android.intent.category.DEFAULT", "android.intent.category.BROWSABLE" },
