@@ -15,6 +15,7 @@ namespace Obnevio.Mobile.Droid.View
     public class WebBrowserView : BaseFragment<WebBrowserViewModel>, IFullScreenModalFragment
     {
         private WebView _webView;
+        private MyWebViewClient _webViewClient;
 
         protected void AppearTransition()
         {
@@ -38,10 +39,11 @@ namespace Obnevio.Mobile.Droid.View
             _webView.Settings.SetAppCacheEnabled(true);
             _webView.Settings.SetAppCacheMaxSize(5 * 1024 * 1024);
             _webView.SetWebChromeClient(new WebChromeClient());
-            _webView.SetWebViewClient(new MyWebViewClient
+            _webViewClient = new MyWebViewClient
             {
                 ViewModel = ViewModel
-            });
+            };
+            _webView.SetWebViewClient(_webViewClient);
             LoadWebPage();
             return view;
         }
@@ -87,6 +89,7 @@ namespace Obnevio.Mobile.Droid.View
                 else
                 {
                     //Add http:// to the beginning of url without a protocol
+                    _webViewClient.SearchFallback = ViewModel.Url;
                     _webView.LoadUrl($"http://{ViewModel.Url}");
                 }
                 return;
@@ -98,6 +101,8 @@ namespace Obnevio.Mobile.Droid.View
         {
             public WebBrowserViewModel ViewModel { get; set; }
 
+            internal string SearchFallback { get; set; }
+
             public override void OnPageStarted(WebView view, string url, global::Android.Graphics.Bitmap favicon)
             {
                 base.OnPageStarted(view, url, favicon);
@@ -108,6 +113,7 @@ namespace Obnevio.Mobile.Droid.View
             public override void OnPageFinished(WebView view, string url)
             {
                 base.OnPageFinished(view, url);
+                SearchFallback = null;
                 ViewModel.Title = view.Title;
                 ViewModel.Url = url;
                 ViewModel.IsLoading = false;
@@ -120,9 +126,9 @@ namespace Obnevio.Mobile.Droid.View
                 {
                     foreach (var cookie in cookies.Split(';'))
                     {
-                        var parts = cookie.Split('=');
-                        var name = parts[0];
-                        var value = parts[1];
+                        var parts = cookie.Split(new[] { '=' }, 2);
+                        var name = parts[0].Trim();
+                        var value = parts.Length > 1 ? parts[1] : string.Empty;
                         try
                         {
                             httpService.SetCookie(uri, name, value);
@@ -139,11 +145,18 @@ namespace Obnevio.Mobile.Droid.View
 
             public override void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error)
             {
+                if (!request.IsForMainFrame)
+                {
+                    base.OnReceivedError(view, request, error);
+                    return;
+                }
                 ViewModel.IsLoading = false;
                 //HostLookup
-                if (error.ErrorCode == global::Android.Webkit.ClientError.HostLookup && !ViewModel.Url.StartsWith("http"))
+                if (error.ErrorCode == global::Android.Webkit.ClientError.HostLookup && SearchFallback != null)
                 {
-                    view.LoadUrl($"https://www.google.com/search?q={URLEncoder.Encode(ViewModel.Url, "UTF_8")}");
+                    var query = SearchFallback;
+                    SearchFallback = null;
+                    view.LoadUrl($"https://www.google.com/search?q={URLEncoder.Encode(query, "UTF_8")}");
                     return;
                 }
                 base.OnReceivedError(view, request, error);
