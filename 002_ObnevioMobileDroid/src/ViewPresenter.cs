@@ -90,8 +90,8 @@ namespace Obnevio.Mobile.Droid
         {
             cacheFragmentViewModel(request);
 
-            // Used as the context for starting activities. It may be null, and that is checked
-            // only on the FragmentContainerView path.
+            // Used as the context for starting activities. It may be null: MainActivity is then
+            // started from the application context, and a fragment goes to the base presenter.
             Activity currentActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
 
             //For error fixing of wrong screen orientation
@@ -119,13 +119,16 @@ namespace Obnevio.Mobile.Droid
                     // MainActivity is started instead of the requested view. The request travels
                     // serialized in the "firstrequest" extra because an intent carries only
                     // serializable data.
-                    Intent intent = new Intent(currentActivity, typeof(MainActivity));
+                    Context context = currentActivity ?? Application.Context;
+                    Intent intent = new Intent(context, typeof(MainActivity));
+                    if (currentActivity == null)
+                        intent.AddFlags(ActivityFlags.NewTask);
                     string json = Mvx.IoCProvider.Resolve<IMvxNavigationSerializer>().Serializer.SerializeObject(request);
                     intent.PutExtra("firstrequest", json);
                     // Set before StartActivity, so a request that arrives before MainActivity is
                     // up is queued rather than starting a second MainActivity.
                     IsMainActivityInitializing = true;
-                    currentActivity.StartActivity(intent);
+                    context.StartActivity(intent);
                 }
                 cacheFragmentViewModel(request);
                 // Reports success even though the requested view itself was not presented here.
@@ -151,13 +154,13 @@ namespace Obnevio.Mobile.Droid
                 System.Type x = typeof(FragmentContainerView);
                 // Any other fragment gets a new FragmentContainerView activity, with the
                 // serialized request in the "request" extra.
-                Android.Content.Intent intent = new Intent(currentActivity, x);
-                string value = Mvx.IoCProvider.Resolve<IMvxNavigationSerializer>().Serializer.SerializeObject(request);
-                intent.PutExtra("request", value);
                 // With no current activity, the fragment request falls through to the base
                 // presenter.
                 if (currentActivity != null)
                 {
+                    Android.Content.Intent intent = new Intent(currentActivity, x);
+                    string value = Mvx.IoCProvider.Resolve<IMvxNavigationSerializer>().Serializer.SerializeObject(request);
+                    intent.PutExtra("request", value);
                     currentActivity.StartActivity(intent);
                     cacheFragmentViewModel(request);
                     return Task.FromResult(true);
