@@ -101,6 +101,7 @@ namespace LorriVia
                 try
                 {
                     image = m_util2.DecodeBitmap(buffer);
+                    ReplaceWithGray(ref image);
                     ReplaceWithBitonal(ref image);
                     var retVal = m_util2.EncodePng(image);
                     return retVal;
