@@ -49,7 +49,7 @@ namespace TalbeNixCommon
 
     public override int GetHashCode()
     {
-      return m_cvDepth.GetHashCode() ^ m_depthName.GetHashCode();
+      return m_cvDepth.GetHashCode();
     }
   }
 
@@ -128,7 +128,7 @@ namespace TalbeNixCommon
 
     public override int GetHashCode()
     {
-      return m_cvType.GetHashCode() ^ m_name.GetHashCode();
+      return m_cvType.GetHashCode();
     }
   }
 }
