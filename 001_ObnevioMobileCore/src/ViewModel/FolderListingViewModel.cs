@@ -861,7 +861,7 @@ namespace Obnevio.Mobile.Core.ViewModel
         /// Builds the cloud-import browse page URL. The upload link and return link are escaped as
         /// whole values so that their own query strings stay intact inside the outer one.
         /// </summary>
-        private string GetCISUrl(string importToken, CloudImportType type)
+        private async Task<string> GetCISUrl(string importToken, CloudImportType type)
         {
             string parameters = "";
             if (Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsConnectingToCloud)
@@ -870,9 +870,9 @@ namespace Obnevio.Mobile.Core.ViewModel
                 var locale = "";
                 var timezone = "";
                 GetAcsGlobalizationSettingsWS result = new GetAcsGlobalizationSettingsWS();
-                // This blocks on the request, so the globalization settings are known before the
-                // URL is built. When the request fails, those parameters are simply left out.
-                result.SendAsync().Wait();
+                // The request is awaited, so the globalization settings are known before the URL
+                // is built. When the request fails, those parameters are simply left out.
+                await result.SendAsync();
                 if (!result.HasError)
                 {
                     language = result.ResponseData.EffectiveLanguage;
@@ -913,7 +913,7 @@ namespace Obnevio.Mobile.Core.ViewModel
 
             if (!string.IsNullOrWhiteSpace(importToken))
             {
-                var watitoken = GetCISUrl(importToken, CloudImportType.OneDrive);
+                var watitoken = await GetCISUrl(importToken, CloudImportType.OneDrive);
                 this.ShowWebPage(watitoken);
             }
         }
@@ -928,7 +928,7 @@ namespace Obnevio.Mobile.Core.ViewModel
 
             if (!string.IsNullOrWhiteSpace(importToken))
             {
-                var watitoken = GetCISUrl(importToken, CloudImportType.OneDriveBusiness);
+                var watitoken = await GetCISUrl(importToken, CloudImportType.OneDriveBusiness);
                 this.ShowWebPage(watitoken);
             }
         }
@@ -943,7 +943,7 @@ namespace Obnevio.Mobile.Core.ViewModel
 
             if (!string.IsNullOrWhiteSpace(importToken))
             {
-                var watitoken = GetCISUrl(importToken, CloudImportType.GoogleDrive);
+                var watitoken = await GetCISUrl(importToken, CloudImportType.GoogleDrive);
                 this.ShowWebPage(watitoken);
             }
         }
