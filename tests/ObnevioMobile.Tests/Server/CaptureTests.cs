@@ -72,12 +72,27 @@ namespace ObnevioMobile.Tests.Server
       listing.NewCameraCommand.Execute(null);
       WaitUntil(() => ShownLast<CameraViewModel>() != null, 5);
       var camera = ShownLast<CameraViewModel>();
-      camera.SavePicture(Jpeg(640, 480), 0, 0).GetAwaiter().GetResult();
+      var frame = Jpeg(640, 480);
+      camera.SavePicture(frame, 0, 0).GetAwaiter().GetResult();
       camera.SavePicture(Jpeg(480, 640), 90, 0).GetAwaiter().GetResult();
       camera.ConfirmCommand.Execute(null);
 
-      var document = SaveNewDocument("Receipt", 2);
+      // A stored profile picked in the profile screen and saved there is the document's: its high
+      // compression re-encodes the upright page, which is otherwise sent as taken.
+      WaitUntil(() => ShownLast<NewDocumentViewModel>() != null);
+      var newDocument = ShownLast<NewDocumentViewModel>();
+      newDocument.ProfileCommand.Execute(null);
+      WaitUntil(() => ShownLast<ProcessingProfileViewModel>() != null);
+      var profiles = ShownLast<ProcessingProfileViewModel>();
+      var overCell = Mvx.IoCProvider.Resolve<IProcessingProfileManager>().GetProfile(5);
+      Dialogs.Answer<TextDetailListPickerDialogViewModel>(d => new ListPickerDialogResult<TextDetailListPickerDialogItem> { SelectedIndex = d.Items.FindIndex(i => i.ItemText == overCell.Name) });
+      profiles.ShowProfileListCommand.Execute(null);
+      profiles.SaveCommand.Execute(null);
+      Assert.Equal(overCell.Name, newDocument.ProfileName);
+
+      var document = SaveNewDocument(newDocument, "Receipt", 2);
       Assert.Equal(new[] { 640, 480 }, document.Pages.Select(p => p.Width));
+      Assert.NotEqual(frame, document.Pages[0].Image);
     }
 
     /// <summary>Names the new document, saves it and waits until the server holds it with the pages and unlocked.</summary>
