@@ -531,9 +531,8 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
         public bool OnDoubleTap(MotionEvent e)
         {
-            // Doubles the zoom, limited by _maxScale. The pivot uses raw screen coordinates, not
-            // view-relative coordinates.
-            Scale(2 * ScaleFactor, e.RawX, e.RawY);
+            // Doubles the zoom, limited by _maxScale, around the tapped point of the view.
+            Scale(2 * ScaleFactor, e.GetX(), e.GetY());
             RequestLayout();
             return true;
         }
