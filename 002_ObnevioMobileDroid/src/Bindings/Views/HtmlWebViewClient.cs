@@ -73,7 +73,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                         string action = segments[segments.Count - 2];
                         if (action == "view" || action == "edit" || action == "embedview")
                         {
-                            view.LoadData(Edoc.GetWOPIDocPostHTML(action), "text/html", "UTF-8");
+                            view.LoadDataWithBaseURL(null, Edoc.GetWOPIDocPostHTML(action), "text/html", "UTF-8", null);
                         }
                     }
                     return true;
@@ -134,7 +134,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                         string action = segments[segments.Length - 2].Trim('/');
                         if (action == "view" || action == "edit" || action == "embedview")
                         {
-                            view.LoadData(Edoc.GetWOPIDocPostHTML(action), "text/html", "UTF-8");
+                            view.LoadDataWithBaseURL(null, Edoc.GetWOPIDocPostHTML(action), "text/html", "UTF-8", null);
                         }
                     }
                     return true;
