@@ -835,6 +835,25 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
+    /// The map screen shows the entry geotagged near the device and the search circle around the
+    /// device, of the screen's radius (5 miles), which its binding sets before the map is handed to
+    /// the app (job 9).
+    /// </summary>
+    [Fact]
+    public void TheMapScreenShowsTheSearchCircleAroundTheDevice()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "report.txt"), "report");
+      StartServer(null, false, content);
+      Server.State.Repositories[0].Children(1).Single(e => e.Name == "report").GeoPoint = new RepositoryServer.GeoPoint { Latitude = 45.4875, Longitude = -122.8031 };
+      _environment["ANDROID_LOCATION"] = "45.488,-122.805";
+      var (output, error) = Launch(SignInOptions("--click", "backImageButton", "--click-item", "expandableListView=UI_MAP"));
+      Assert.Contains("map map: pins 45.4875,-122.8031; circle 45.488,-122.805 radius 8046.7 m", output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// A document another user than admin uploads shows that user as its creator on its properties
     /// screen (the server stand-in created documents with the default creator, admin; job 16).
     /// </summary>
