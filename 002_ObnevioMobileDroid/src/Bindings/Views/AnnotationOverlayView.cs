@@ -661,6 +661,12 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                     ResetTouch();
 
                     return true;
+                case MotionEventActions.Cancel:
+                    // An interrupted gesture puts the view back where it started, matching the model.
+                    _activeAnnotationView.Layout((int) _originRect.Left, (int) _originRect.Top, (int) _originRect.Right,
+                        (int) _originRect.Bottom);
+                    ResetTouch();
+                    return true;
             }
             return true;
         }
