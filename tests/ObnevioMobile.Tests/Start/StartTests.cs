@@ -814,13 +814,15 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// On the geotag screen opened from a document's overview, a long press on the map at a point
     /// near the device looks up that point's address (the geocoding stand-in's reverse look-up);
-    /// saved, the entry keeps the point and address, which the overview then shows (job 17).
+    /// saved, the entry keeps the point and address, which the overview then shows (job 17). The
+    /// device's locale writes decimal commas, which the look-up's point must not take.
     /// </summary>
     [Fact]
     public void ALongPressOnTheGeotagScreensMapSavesThatPointWithItsAddress()
     {
       StartServerWithPlaces();
       _environment["ANDROID_LOCATION"] = "45.488,-122.805";
+      _environment["LC_ALL"] = "de_DE.UTF-8";
       var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@report", "--click-item", "listView=UI_METADATA", "--click", "UI_GEO_NA",
         "--long-click", "map@45.4875,-122.8031", "--click", "savebutton"));
       var pressed = output.IndexOf("Long-pressed map at 45.4875,-122.8031", StringComparison.Ordinal);
