@@ -856,6 +856,28 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
+    /// A briefcase exported under a name the device's Downloads already holds asks to rename it;
+    /// cancelled, the renamed briefcase is neither written nor shared (job 20).
+    /// </summary>
+    [Fact]
+    public void ABriefcaseExportWhoseRenameIsCancelledIsNeitherWrittenNorShared()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "report.txt"), "report");
+      StartServer(null, false, content);
+      var downloads = Path.Combine(_dataFolder, "sdcard", "Download");
+      Directory.CreateDirectory(downloads);
+      File.WriteAllText(Path.Combine(downloads, "report.lfb"), "an earlier export");
+      var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@report", "--click-item", "listView=UI_EXPORTBRIEFCASE", "--click", "UI_OK", "--click", "UI_CANCEL"));
+      var cancelled = output.IndexOf("Clicked UI_CANCEL", StringComparison.Ordinal);
+      Assert.True(cancelled > 0 && output.LastIndexOf("report.lfb already exists", cancelled, StringComparison.Ordinal) > 0, output);
+      Assert.DoesNotContain("rows of ListView: \"Email\"", output.Substring(cancelled));
+      Assert.Equal(new[] { "report.lfb" }, Directory.GetFiles(downloads).Select(Path.GetFileName));
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// A document another user than admin uploads shows that user as its creator on its properties
     /// screen (the server stand-in created documents with the default creator, admin; job 16).
     /// </summary>
