@@ -355,9 +355,9 @@ namespace Obnevio.Mobile.Droid.Util
 
         public void OpenMap(double latitude, double longitude)
         {
-            // Coordinates are formatted with the current culture, which affects the decimal
-            // separator in the geo URI.
-            var location = string.Format("{0},{1}", latitude, longitude);
+            // Coordinates are formatted invariantly, so the geo URI keeps its decimal points
+            // whatever the culture.
+            var location = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", latitude, longitude);
             Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(string.Format("geo:{0}?q={0}", location)));
             Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivity(intent);
         }
