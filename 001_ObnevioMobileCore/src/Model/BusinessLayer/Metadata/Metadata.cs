@@ -742,7 +742,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Metadata
                 // A null point becomes an empty value at its index, so values keep their
                 // positions. Note the ", " separator here, unlike the "," used for properties.
                 string val = values[i] == null ? ""
-                  : String.Format("{0}, {1}", values[i].Item1, values[i].Item2);
+                  : String.Format(CultureInfo.InvariantCulture, "{0}, {1}", values[i].Item1, values[i].Item2);
                 await SetFieldValueAsync(geoId, i, val);
             }
         }
