@@ -430,7 +430,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                         Longitude = geoLocationSearchAttribute.Point.Longitude;
                         // The display input is rebuilt as "lat,lon", for example 45.5,-73.6,
                         // because no place name is kept in the attribute.
-                        SearchLocationInput = $"{Latitude},{Longitude}";
+                        SearchLocationInput = FormattableString.Invariant($"{Latitude},{Longitude}");
                         UseCurrentLocation = false;
                     }
 
