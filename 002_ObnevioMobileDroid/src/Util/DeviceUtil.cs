@@ -359,7 +359,14 @@ namespace Obnevio.Mobile.Droid.Util
             // whatever the culture.
             var location = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", latitude, longitude);
             Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(string.Format("geo:{0}?q={0}", location)));
-            Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivity(intent);
+            // With no app able to handle a geo URI, StartActivity throws and the tap does nothing.
+            try
+            {
+                Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivity(intent);
+            }
+            catch (ActivityNotFoundException)
+            {
+            }
         }
 
         public void OpenMap(string searchString)
@@ -368,7 +375,13 @@ namespace Obnevio.Mobile.Droid.Util
             // The search text is URI-encoded, and the 0,0 centre lets the map app choose a
             // location from the query.
             Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(string.Format("geo:0,0?q={0}", location)));
-            Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivity(intent);
+            try
+            {
+                Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivity(intent);
+            }
+            catch (ActivityNotFoundException)
+            {
+            }
         }
 
         public void LaunchOffice(string uri)
