@@ -69,7 +69,9 @@ namespace Obnevio.Mobile.Droid.View.Document
         {
             // Subscribed before base.OnActivityCreated runs so the handler is already in place
             // when that event is raised.
+            OnActivityCreatedCalled -= AnnotationFragmentOnOnActivityCreatedCalled;
             OnActivityCreatedCalled += AnnotationFragmentOnOnActivityCreatedCalled;
+            ((MvvmCross.ViewModels.MvxNotifyPropertyChanged)this.ViewModel).PropertyChanged -= HandlePropertyChanged;
             ((MvvmCross.ViewModels.MvxNotifyPropertyChanged)this.ViewModel).PropertyChanged += HandlePropertyChanged;
             base.OnActivityCreated(savedInstanceState);
         }
