@@ -75,7 +75,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             if (_webView != null && Edoc.IsOfficeOnlineSupported)
             {
                 EnsureWebViewInitialized();
-                _webView.LoadData(Edoc.WOPIPostHTML, mimeType: "text/html", encoding: "UTF-8");
+                _webView.LoadDataWithBaseURL(null, Edoc.WOPIPostHTML, "text/html", "utf-8", null);
             }
             else if (_webView != null && Edoc.IsEmail)
             {
@@ -242,7 +242,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                                         if (Edoc.IsEncrypted)
                                         {
                                             string javascriptHtmlContent = Encoding.UTF8.GetString(outBytes);
-                                            _webView.LoadData(javascriptHtmlContent, "text/html; charset=UTF-8", null);
+                                            _webView.LoadDataWithBaseURL(null, javascriptHtmlContent, "text/html", "utf-8", null);
                                         }
                                         else
                                         {
@@ -345,7 +345,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                         Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.RunOnUiThread(() =>
                         {
                                         EnsureWebViewInitialized();
-                                        _webView.LoadData(Edoc.WOPIPostHTML, mimeType: "text/html", encoding: "UTF-8");
+                                        _webView.LoadDataWithBaseURL(null, Edoc.WOPIPostHTML, "text/html", "utf-8", null);
                                         Invalidate();
                                         RequestLayout();
                                         _isEdocReady = true;
@@ -404,12 +404,12 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             var objDatabase = new EmailUtil(fullPath);
             if (!String.IsNullOrEmpty(objDatabase.BodyHtml))
             {
-                _webView.LoadData(objDatabase.BodyHtml, "text/html; charset=UTF-8", null);
+                _webView.LoadDataWithBaseURL(null, objDatabase.BodyHtml, "text/html", "utf-8", null);
             }
             else
             {
                 var content = objDatabase.GetEmailContent(true);
-                _webView.LoadData(content, "text/html; charset=UTF-8", null);
+                _webView.LoadDataWithBaseURL(null, content, "text/html", "utf-8", null);
             }
         }
         
