@@ -107,7 +107,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             //Entry Icon
             var searchResultEntryIcon = convertView.FindViewById<ImageView>(Resource.Id.search_result_entry_icon);
             // Decode stream
-            var bitMapStream = Application.Context.Assets.Open(
+            using var bitMapStream = Application.Context.Assets.Open(
                 AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage)
                     .TrimStart('/'));
 
