@@ -96,7 +96,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             ImageView iconView = convertView.FindViewById<ImageView>(Resource.Id.iv_entry_icon);
             // The asset path is made relative by trimming the leading '/', since asset paths start
             // at the assets root. For example, "/icons/a.png" becomes "icons/a.png".
-            Stream imageStream = Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/'));
+            using Stream imageStream = Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/'));
             BitmapFactory.Options options = new BitmapFactory.Options
             {
                 InPurgeable = true
