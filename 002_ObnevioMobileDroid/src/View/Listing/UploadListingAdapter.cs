@@ -58,7 +58,8 @@ namespace Obnevio.Mobile.Droid.View.Listing
             var entryIcon = convertView.FindViewById<ImageView>(Resource.Id.actionItemIcon); // document icon
             // The converter path is asset-relative only after the leading slash is trimmed,
             // because AssetManager.Open rejects rooted paths.
-            entryIcon.SetImageBitmap(BitmapFactory.DecodeStream(Android.App.Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/')), null, new BitmapFactory.Options() { InPurgeable = true }));
+            using var stream = Android.App.Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(entry.SmallIconImage).TrimStart('/'));
+            entryIcon.SetImageBitmap(BitmapFactory.DecodeStream(stream, null, new BitmapFactory.Options() { InPurgeable = true }));
 
             // Entries listed in the manager's exception ids never show the shortcut badge, even
             // when IsShortcut is set; a null exception list means no entry is excluded.
