@@ -92,7 +92,7 @@ namespace Obnevio.Mobile.Droid.View.Widget
                         // A sound recorder is offered next to the document providers, so a fresh
                         // recording can be imported like any picked file.
                         Intent sound = new Intent(MediaStore.Audio.Media.RecordSoundAction);
-                        chooserIntent.PutExtra(Intent.ExtraInitialIntents, sound);
+                        chooserIntent.PutExtra(Intent.ExtraInitialIntents, new IParcelable[] { sound });
                         StartActivityForResult(chooserIntent, FileChooserCode);
                     }
                     catch (Exception ex)
@@ -123,7 +123,7 @@ namespace Obnevio.Mobile.Droid.View.Widget
                             {
                                 Intent chooserIntent = Intent.CreateChooser(getContentsIntent, ViewModel.NewEdocTitle);
                                 Intent sound = new Intent(MediaStore.Audio.Media.RecordSoundAction);
-                                chooserIntent.PutExtra(Intent.ExtraInitialIntents, sound);
+                                chooserIntent.PutExtra(Intent.ExtraInitialIntents, new IParcelable[] { sound });
                                 StartActivityForResult(chooserIntent, FileChooserCode);
                             }
                             catch (Exception ex)
