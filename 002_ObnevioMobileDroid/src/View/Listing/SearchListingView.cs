@@ -131,6 +131,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                     ViewModel.EntryLongClick(entryPosition);
                 }
             };
+            ViewModel.ListingUpdated -= ViewModelOnListingUpdated;
             ViewModel.ListingUpdated += ViewModelOnListingUpdated;
 
 
