@@ -45,8 +45,9 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 lblShowMenu.Click += (sender, args) => this.MenuOwner.ToggleMenu();
             }
 
-            // Detached in OnDestroy; attaching here once per activity creation keeps one
-            // subscription per view.
+            // Detached in OnDestroy; removing before adding keeps one subscription when the view
+            // is created again.
+            this.ViewModel.ListingUpdated -= this.OnViewModelListingUpdated;
             this.ViewModel.ListingUpdated += this.OnViewModelListingUpdated;
             this.OnViewModelListingUpdated(this, EventArgs.Empty);
         }
