@@ -133,10 +133,8 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
             public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
             {
-                // Only the first grant result is checked, which is fine location, the first
-                // permission requested in OnCreate; a coarse-only grant does not start the watcher
-                // here.
-                if (requestCode == 101 && grantResults.Length > 0 && grantResults[0] == Android.Content.PM.Permission.Granted)
+                // Any granted result is enough, whether fine or coarse location.
+                if (requestCode == 101 && grantResults.Contains(Android.Content.PM.Permission.Granted))
                 {
                     ViewModel.StartLocationWatcher();
                 }
