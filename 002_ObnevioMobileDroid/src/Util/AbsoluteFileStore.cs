@@ -177,9 +177,10 @@ namespace Obnevio.Mobile.Droid.Util
 
             if (androidUri.Scheme == "content")
             {
+                ICursor returnCursor = null;
                 try
                 {
-                    ICursor returnCursor = Application.Context.ContentResolver.Query(androidUri, null, null, null, null);
+                    returnCursor = Application.Context.ContentResolver.Query(androidUri, null, null, null, null);
                     int nameIndex = returnCursor.GetColumnIndexOrThrow(OpenableColumns.DisplayName);
 
                     // An empty cursor or blank display name falls back to the last path segment
@@ -195,6 +196,7 @@ namespace Obnevio.Mobile.Droid.Util
                     }
                 }
                 catch (Exception ex) { if (Mvx.IoCProvider.CanResolve<INLogUtil>()) { Mvx.IoCProvider.Resolve<INLogUtil>().Error(ex.Message, ""); } }
+                finally { returnCursor?.Close(); }
             }
 
             // For file URIs, and when the content query fails, the name comes from the URI path; a
