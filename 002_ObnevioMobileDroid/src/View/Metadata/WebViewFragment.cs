@@ -66,6 +66,15 @@ namespace Obnevio.Mobile.Droid.View.Metadata
                        || base.ShouldOverrideUrlLoading(view, url);
             }
 
+            public override void OnPageFinished(WebView view, string url)
+            {
+                base.OnPageFinished(view, url);
+                while (_viewModel.InitScripts.Count > 0)
+                {
+                    view.LoadUrl("javascript:" + _viewModel.InitScripts.Dequeue());
+                }
+            }
+
             public override void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error)
             {
                 base.OnReceivedError(view, request, error);
@@ -143,6 +152,7 @@ namespace Obnevio.Mobile.Droid.View.Metadata
 
             // Use a previously hosted web view if available
             WebViewEntry entry = this.GetEntry();
+            bool pendingLoad = false;
             if (entry != null)
             {
                 CallbackWebView = entry.WebView;
@@ -153,6 +163,7 @@ namespace Obnevio.Mobile.Droid.View.Metadata
                 {
                     CallbackWebView.LoadUrl("file:///android_asset/www/index.html");
                     entry.IsLoaded = true;
+                    pendingLoad = true;
                 }
                 // The client is replaced on every reuse, so URL callbacks reach the current view
                 // model, not an earlier one.
@@ -186,9 +197,9 @@ namespace Obnevio.Mobile.Droid.View.Metadata
                 }
             }
 
-            // Scripts queued before the web view was ready run now, in queue order, after the page
-            // load has been issued.
-            while (ViewModel.InitScripts.Count > 0)
+            // Scripts queued before the web view was ready run now, in queue order, or once the
+            // local page has finished loading when its load was just issued.
+            while (!pendingLoad && ViewModel.InitScripts.Count > 0)
             {
                 string s = ViewModel.InitScripts.Dequeue();
                 ViewModel.RunJavascriptAction(s);
