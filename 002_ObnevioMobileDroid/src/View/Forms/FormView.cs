@@ -267,9 +267,10 @@ namespace Obnevio.Mobile.Droid.View.Forms
 
                 if (string.IsNullOrWhiteSpace(contentType))
                 {
+                    Android.Database.ICursor cursor = null;
                     try
                     {
-                        var cursor = Application.Context.ContentResolver.Query(data.Data, null, null, null, null);
+                        cursor = Application.Context.ContentResolver.Query(data.Data, null, null, null, null);
                         int mimeIndex = cursor.GetColumnIndex("mime_type");
 
                         if (cursor.MoveToFirst() && mimeIndex >= 0)
@@ -279,6 +280,10 @@ namespace Obnevio.Mobile.Droid.View.Forms
                     }
                     catch (System.Exception)
                     {
+                    }
+                    finally
+                    {
+                        cursor?.Close();
                     }
                 }
 
@@ -347,9 +352,10 @@ namespace Obnevio.Mobile.Droid.View.Forms
 
                 if (string.IsNullOrWhiteSpace(contentType))
                 {
+                    Android.Database.ICursor cursor = null;
                     try
                     {
-                        var cursor = Application.Context.ContentResolver.Query(data.Data, null, null, null, null);
+                        cursor = Application.Context.ContentResolver.Query(data.Data, null, null, null, null);
                         int mimeIndex = cursor.GetColumnIndex("mime_type");
 
                         if (cursor.MoveToFirst() && mimeIndex >= 0)
@@ -359,6 +365,10 @@ namespace Obnevio.Mobile.Droid.View.Forms
                     }
                     catch (System.Exception)
                     {
+                    }
+                    finally
+                    {
+                        cursor?.Close();
                     }
                 }
 
