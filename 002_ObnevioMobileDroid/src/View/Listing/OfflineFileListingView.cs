@@ -207,9 +207,10 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 if (string.IsNullOrWhiteSpace(mimeType))
                 {
                     //first lets try to get the mimetype from the file provider. This is the primary/ preferred method
+                    Android.Database.ICursor cursor = null;
                     try
                     {
-                        var cursor = Application.Context.ContentResolver.Query(data.Data, null, null, null, null);
+                        cursor = Application.Context.ContentResolver.Query(data.Data, null, null, null, null);
                         var mimeTypeIndex = cursor.GetColumnIndex(DocumentsContract.Document.ColumnMimeType);
                         // MoveToFirst and a column index of 0 or more are both required. Providers
                         // that lack the column leave mimeType empty.
@@ -226,6 +227,10 @@ namespace Obnevio.Mobile.Droid.View.Listing
                         {
                             Mvx.IoCProvider.Resolve<INLogUtil>().Warn(ex.Message);
                         }
+                    }
+                    finally
+                    {
+                        cursor?.Close();
                     }
                 }
 
