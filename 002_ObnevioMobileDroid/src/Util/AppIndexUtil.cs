@@ -223,10 +223,12 @@ namespace Obnevio.Mobile.Droid.Util
         protected string convertFileToContentUri(string url)
         {
             var resolver = Context.ContentResolver;
-            var sourceStream = Android.App.Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(url).TrimStart('/'));
-            Bitmap b = BitmapFactory.DecodeStream(sourceStream);
-            var path = MediaStore.Images.Media.InsertImage(resolver, b, null, null);
-            return path;
+            using (var sourceStream = Android.App.Application.Context.Assets.Open(AndroidEntryIconConverter.ConvertPath(url).TrimStart('/')))
+            {
+                Bitmap b = BitmapFactory.DecodeStream(sourceStream);
+                var path = MediaStore.Images.Media.InsertImage(resolver, b, null, null);
+                return path;
+            }
         }
         private IIndexable GetOfflineItem(FileEntity e)
         {
