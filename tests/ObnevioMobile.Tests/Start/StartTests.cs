@@ -79,6 +79,36 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
+    /// The signing screen takes one image: in the gallery it opens, a photo tapped after another
+    /// replaces it, so one photo stays selected (job 19's image from the gallery, through job 25's
+    /// album list).
+    /// </summary>
+    [Fact]
+    public void AGalleryPhotoTappedAfterAnotherForTheSigningImageReplacesIt()
+    {
+      var content = Path.Combine(_dataFolder, "content");
+      Directory.CreateDirectory(content);
+      File.WriteAllText(Path.Combine(content, "readme.txt"), "Read me");
+      var pictures = Path.Combine(_dataFolder, "pictures", "Camera");
+      Directory.CreateDirectory(pictures);
+      using (var bitmap = new SkiaSharp.SKBitmap(30, 20))
+      using (var image = SkiaSharp.SKImage.FromBitmap(bitmap))
+      using (var data = image.Encode(SkiaSharp.SKEncodedImageFormat.Jpeg, 90))
+      {
+        File.WriteAllBytes(Path.Combine(pictures, "a.jpg"), data.ToArray());
+        File.WriteAllBytes(Path.Combine(pictures, "b.jpg"), data.ToArray());
+      }
+      StartServer(null, false, content);
+      _environment["ANDROID_PICTURES_DIR"] = Path.GetDirectoryName(pictures);
+      var (output, error) = Launch(SignInOptions("--click", "OverFlowButtonBackground@readme", "--click-item", "listView=UI_METADATA", "--click", "Sign",
+        "--click", "UI_UPLOAD", "--click-item", "listView=UI_UPLOAD_IMAGE", "--click-item", "photoRecyclerView=1", "--click-item", "photoRecyclerView=2"));
+      Assert.Contains("rows of photoRecyclerView: \"Camera (2)\" | \"\" | \"\"", output);
+      Assert.Contains("AlbumListViewModel.NumSelected: 0 -> 1", output);
+      Assert.Contains("Clicked row 2 of photoRecyclerView" + Environment.NewLine + "Shown: activity AlbumListView", output);
+      Assert.DoesNotContain("Exception", output + error);
+    }
+
+    /// <summary>
     /// Signed in through the sign-in screen to the server stand-in (on a listener of this
     /// process), the folder listing's first row: its overflow button opens the entry's action menu
     /// (a dialog titled with the entry's name); back closes it, and the row's select button then
