@@ -1,6 +1,6 @@
 /*
  * Plain stand-in for the maker's native imaging library "LorriVia" (libLorriVia.so), which
- * 003_LorriVia/src/NativeMethods.cs reaches through [DllImport("LorriVia")] with the
+ * LorriVia/src/NativeMethods.cs reaches through [DllImport("LorriVia")] with the
  * TalbeNixDll_* entry points.
  *
  * This is NOT the real imaging library and uses none: bitmaps are plain (width, height, cvType,

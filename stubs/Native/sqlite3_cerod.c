@@ -1,6 +1,6 @@
 /*
  * Plain stand-in for the app's own encryption build of SQLite (the CEROD extension), which
- * 002_ObnevioMobileDroid/src/Setup.cs reaches through [DllImport("libsqlite3")].
+ * ObnevioMobileDroid/src/Setup.cs reaches through [DllImport("libsqlite3")].
  *
  * This is NOT SQLite and holds no encryption: the extension is licence-bound, so this stand-in
  * never activates it, never encrypts or re-keys a file and never reports success.
