@@ -23,7 +23,7 @@ using Xunit;
 namespace ObnevioMobile.Tests.Server
 {
   /// <summary>
-  /// Jobs 5–9, 22 and 23 against the server stand-in: browsing, organising, starred and recent,
+  /// Tests against the server stand-in: browsing, organising, starred and recent,
   /// search, the map, the recycle bin and libraries, through the app's view models and operations.
   /// The content folder holds two subfolders, images and a PDF.
   /// </summary>
@@ -90,7 +90,6 @@ namespace ObnevioMobile.Tests.Server
       return row;
     }
 
-    // Job 5
     [Fact]
     public void BrowsingListsTheRootAndOpensASubfolderWithItsAncestors()
     {
@@ -105,7 +104,6 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal(new[] { 1 }, invoices.Ancestors.Select(e => e.Entity.EntryID));
     }
 
-    // Job 6
     [Fact]
     public void ANewFolderWithATakenNameGetsTheSuggestedNameAndTheEntryIsRenamedMovedCopiedAndDeleted()
     {
@@ -148,7 +146,6 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal(new[] { "Invoices", "Harbour" }, Names(opened, 2));
     }
 
-    // Job 7
     [Fact]
     public void AStarredEntryIsInTheStarredListAndAnOpenedDocumentInTheRecentList()
     {
@@ -167,7 +164,6 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal(new[] { "Harbour" }, Names(ShownLast<RecentListingViewModel>(), 1));
     }
 
-    // Job 8
     [Fact]
     public void AQuickSearchByNameFindsTheEntryAndIsSavedForLater()
     {
@@ -187,7 +183,6 @@ namespace ObnevioMobile.Tests.Server
       WaitUntil(() => searches.SavedSearches?.Any(s => s.Name == "Harbour photos" && s.Data.Contains("harb")) == true);
     }
 
-    // Job 22
     [Fact]
     public void ADeletedEntryIsRestoredFromTheRecycleBinAndAnotherIsPurged()
     {
@@ -213,7 +208,6 @@ namespace ObnevioMobile.Tests.Server
       Assert.Empty(Names(bin, 0));
     }
 
-    // Job 23
     [Fact]
     public void ALibraryHoldsTheEntriesAddedToIt()
     {
@@ -237,7 +231,6 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal(new[] { "Reports", "Contract" }, Names(ShownLast<LibraryListingViewModel>(), 2));
     }
 
-    // Job 9
     [Fact]
     public void TheMapListsTheEntriesTaggedNearTheDevice()
     {

@@ -27,7 +27,7 @@ using LocalFileType = Obnevio.Mobile.Core.Model.BusinessLayer.Offline.LocalFileT
 
 namespace ObnevioMobile.Tests.Server
 {
-  /// <summary>Jobs 24-28, 31, 32: new documents, imports, uploads and offline copies against the server stand-in.</summary>
+  /// <summary>New documents, imports, uploads and offline copies against the server stand-in.</summary>
   public class CaptureTests : ServerAppTest
   {
     /// <summary>The device services the Android setup registers on these jobs' path: 002's own gallery proxy on the Android stand-in, a location watcher without a fix.</summary>

@@ -19,7 +19,7 @@ using Xunit;
 
 namespace ObnevioMobile.Tests.Server
 {
-  /// <summary>Jobs 10–13: viewing a document, annotating it, editing its pages, its electronic PDF.</summary>
+  /// <summary>Viewing a document, annotating it, editing its pages, its electronic PDF.</summary>
   public class DocumentTests : ServerAppTest
   {
     /// <summary>

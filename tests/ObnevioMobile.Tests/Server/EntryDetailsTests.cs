@@ -25,7 +25,7 @@ using Xunit;
 namespace ObnevioMobile.Tests.Server
 {
   /// <summary>
-  /// Jobs 14–20 against the server stand-in with a definitions file (a template with a text, a
+  /// Tests against the server stand-in with a definitions file (a template with a text, a
   /// number, a date and a list field; two tags; a link type; an export reason): an entry's fields,
   /// tags and links, properties, geotag, versions, signatures and exports, through the app's view
   /// models and operations. The content folder holds a text document and an image document.
@@ -79,7 +79,6 @@ namespace ObnevioMobile.Tests.Server
       return ShownLast<T>();
     }
 
-    // Job 14
     [Fact]
     public void ATemplateAndTwoFieldValuesSavedOnADocumentComeBackOnReopening()
     {
@@ -103,7 +102,6 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal("12.5", Value(reopened, "Amount").DisplayValue);
     }
 
-    // Job 15
     [Fact]
     public void ATagAndALinkMadeFromTheOverviewShowInTheOverview()
     {
@@ -136,7 +134,6 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal("receipt", reopened.LinksDisplay.Single().FileName);
     }
 
-    // Job 16
     [Fact]
     public void ThePropertiesShowTheCreationDateAndThePath()
     {
@@ -150,7 +147,6 @@ namespace ObnevioMobile.Tests.Server
       Assert.Contains(properties.GeneralProperties.Values, v => v.StartsWith(new DateTimeUtil().FormatDateTime(seconds.ToLocalTime())));
     }
 
-    // Job 17
     [Fact]
     public void AGeoPointSavedFromTypedCoordinatesComesBack()
     {
@@ -170,7 +166,6 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal("Stephansplatz", Server.State.Repositories[0].Entries.Values.First(e => e.Name == "report").GeometryText);
     }
 
-    // Job 18
     [Fact]
     public void CheckingOutSendsTheReasonCheckingInAFileAddsAVersionAndRevertingMakesANewOne()
     {
@@ -212,7 +207,6 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal("first draft", System.Text.Encoding.UTF8.GetString(stored.Edoc));
     }
 
-    // Job 19
     [Fact]
     public void ASignatureMadeWithTheDevicesCertificateIsListedVerifiesAsValidAndIsDeleted()
     {
@@ -266,7 +260,6 @@ namespace ObnevioMobile.Tests.Server
       }
     }
 
-    // Job 20
     [Fact]
     public void SharingPagesAsPdfGivesAPdfAndABriefcaseExportGivesAZipHoldingTheDocumentsFile()
     {
@@ -307,7 +300,6 @@ namespace ObnevioMobile.Tests.Server
         Assert.Equal("first draft", reader.ReadToEnd());
     }
 
-    // Job 21
     [Fact]
     public void ADocumentSharedSecurelyWithTwoRecipientsIsListedAndOneShareIsRevoked()
     {

@@ -24,7 +24,7 @@ using Xunit;
 namespace ObnevioMobile.Tests.Server
 {
   /// <summary>
-  /// Jobs 33–39: repository workflows, forms, tasks, process history, offline forms, push
+  /// Repository workflows, forms, tasks, process history, offline forms, push
   /// notifications, the widget and links, against the server stand-in with a definitions file of
   /// two processes (the second with two fields and an approval step for the signed-in user in a
   /// team) and a team.

@@ -21,7 +21,7 @@ using Xunit;
 namespace ObnevioMobile.Tests.Server
 {
   /// <summary>
-  /// Jobs 1–4 against the server stand-in: signing in on premises, signing in again with the
+  /// Tests against the server stand-in: signing in on premises, signing in again with the
   /// remembered profile, signing out, an expired session, changing an expired password and
   /// switching repository, through the sign-in screen, the listing's menu commands and the app's
   /// dialogs.

@@ -62,7 +62,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// The camera shortcut, tapped while signed out, opens offline access (the local files) and
     /// then the camera screen, as the widget's view model does; two pictures taken there and
-    /// confirmed open the new document screen (job 24 through the camera view).
+    /// confirmed open the new document screen.
     /// </summary>
     [Fact]
     public void CameraShortcutOpensTheCameraScreenSignedOutWhosePicturesGoToANewDocument()
@@ -80,7 +80,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// The signing screen takes one image: in the gallery it opens, a photo tapped after another
-    /// replaces it, so one photo stays selected (job 19's image from the gallery, through job 25's
+    /// replaces it, so one photo stays selected (the signing image from the gallery, through the gallery's
     /// album list).
     /// </summary>
     [Fact]
@@ -132,7 +132,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// Signed in to the server stand-in, a document that holds only a text file, opened from the
-    /// listing, shows the file's text in the document screen's text view (job 10).
+    /// listing, shows the file's text in the document screen's text view.
     /// </summary>
     [Fact]
     public void ADocumentsTextFileShowsInTheTextView()
@@ -150,7 +150,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// Signed in on the sign-in screen, an entry's Fields screen (a full-screen panel, opened from
     /// the overview its overflow shows) closes back to the overview, and back from that to the
-    /// listing; the sign-in screen stays in its own activity, not under the panels (job 14).
+    /// listing; the sign-in screen stays in its own activity, not under the panels.
     /// </summary>
     [Fact]
     public void AFullScreenPanelClosesBackToTheListingNotToTheSignInScreen()
@@ -171,7 +171,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// A start signed in once with remember-me (the sign-in screen keeps the password, encrypted
     /// with a key of the device's key store) signs in by itself on the next start with the same
-    /// data folder (job 1).
+    /// data folder.
     /// </summary>
     [Fact]
     public void NextStartSignsInWithTheRememberedPassword()
@@ -184,7 +184,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A file another app shares (SEND with its content URI) opens the new document screen, whose
-    /// save uploads it as the document's electronic file (job 26).
+    /// save uploads it as the document's electronic file.
     /// </summary>
     [Fact]
     public void SharedFileOpensTheNewDocumentScreenWhoseSaveUploadsIt()
@@ -202,8 +202,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// The add menu's file button opens the system's chooser over the listing, listing the
     /// documents UI and the cloud drive the app adds; the documents UI lists the device's files,
-    /// and the tapped one reaches the app's result handling, whose new document screen uploads it
-    /// (job 26).
+    /// and the tapped one reaches the app's result handling, whose new document screen uploads it.
     /// </summary>
     [Fact]
     public void FilePickedThroughTheChooserIsUploaded()
@@ -227,7 +226,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// The chooser's cloud drive opens the drive's page in the device's browser; the file checked
     /// there and submitted comes back through the app's return link, whose new document screen
-    /// uploads it (job 27).
+    /// uploads it.
     /// </summary>
     [Fact]
     public void AFileCheckedOnTheCloudDrivesPageInTheBrowserIsUploaded()
@@ -249,7 +248,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// A briefcase chosen in the documents UI opens the briefcase dialog; its browse button shows
     /// the folder picker over it (the listing answered before the picker was attached), the picked
-    /// folder comes back to the dialog, and its OK imports the briefcase's files there (job 28).
+    /// folder comes back to the dialog, and its OK imports the briefcase's files there.
     /// </summary>
     [Fact]
     public void ABriefcaseChosenInTheDocumentsUiIsImportedIntoThePickedFolder()
@@ -275,8 +274,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A library made in the library list gets the row selected in the folder listing through the
-    /// selection's add-to-library button, and a long press on the library's row renames it
-    /// (job 23).
+    /// selection's add-to-library button, and a long press on the library's row renames it.
     /// </summary>
     [Fact]
     public void ASelectedRowIsAddedToANewLibraryWhichALongPressRenames()
@@ -296,7 +294,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// With uploads on Wi-Fi only (the settings' switch) and a mobile connection, saving a shared
-    /// file uploads nothing (job 31).
+    /// file uploads nothing.
     /// </summary>
     [Fact]
     public void WifiOnlyHoldsTheUploadOnAMobileConnection()
@@ -316,7 +314,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// A process's form, opened from the forms list, is filled in and submitted in the web view as
     /// a browser does; the server's redirect to its confirmation closes the form and the server
-    /// holds the new instance with the typed values (job 34).
+    /// holds the new instance with the typed values.
     /// </summary>
     [Fact]
     public void FormSubmittedInTheWebViewClosesAndStartsTheProcess()
@@ -339,7 +337,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// Signed in to the server stand-in, the add menu's new-folder button shows the new-folder text
     /// dialog; the name typed into the dialog's field and its OK button, named by its text, create
-    /// the folder on the server, and the listing shows it once the dialog has closed (job 6).
+    /// the folder on the server, and the listing shows it once the dialog has closed.
     /// </summary>
     [Fact]
     public void TheNewFolderDialogsFieldAndOkButtonCreateTheFolderItNames()
@@ -358,7 +356,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// Signed in to the server stand-in, a document row's overflow, Move or copy, the picker's
-    /// folder row and OK move the document into that folder (job 6): the picker lists the
+    /// folder row and OK move the document into that folder: the picker lists the
     /// folders it reads (its view model is its own list).
     /// </summary>
     [Fact]
@@ -377,8 +375,8 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// Signed in to both servers (forms 10.2, which lists the history), a form whose file input
-    /// takes a file picked through the app's chooser is submitted with it (job 34), and the
-    /// instance's summary in the history shows its values and the attachment (job 36).
+    /// takes a file picked through the app's chooser is submitted with it, and the
+    /// instance's summary in the history shows its values and the attachment.
     /// </summary>
     [Fact]
     public void AFormsAttachmentAndValuesShowInItsHistorysSummary()
@@ -401,7 +399,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A workflow started on a document from its row's processes panel shows its next step with
-    /// the step's assignee, not the array's type name (job 33).
+    /// the step's assignee, not the array's type name.
     /// </summary>
     [Fact]
     public void AWorkflowsNextStepShowsItsAssignee()
@@ -420,7 +418,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A document made offline while signed in is listed under its repository's header (row 1) by
-    /// the offline access of a start that cannot reach the server, and opens from there (job 2; the grouped list bound no listing and its header and row layouts
+    /// the offline access of a start that cannot reach the server, and opens from there (the grouped list bound no listing and its header and row layouts
     /// were missing, so it showed no rows): the remembered sign-in's refusal dismissed, back on the
     /// server's screen offers offline access, whose repository tab lists the copies.
     /// </summary>
@@ -444,7 +442,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// A file picked in offline access through the documents UI and saved becomes a device file;
     /// its row's menu button shows its menu, whose Rename renames it, and a long press shows the
-    /// menu again, whose Delete deletes it (job 32; the menu was never shown and the picked file
+    /// menu again, whose Delete deletes it (the menu was never shown and the picked file
     /// was never stored).
     /// </summary>
     [Fact]
@@ -469,7 +467,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// An image document made offline while signed in keeps its page as the PDF the server exports
     /// without a started print (it refused that, so the copy had no file), and the copy opens
-    /// signed out from the offline access (job 32).
+    /// signed out from the offline access.
     /// </summary>
     [Fact]
     public void AnImageDocumentMadeOfflineKeepsItsPageAsAPdfAndOpensSignedOut()
@@ -498,7 +496,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A form kept offline, filled and submitted in a start with no connection, goes through the
-    /// saved page's script to the app's lf bridge and is listed in the offline outbox (job 37).
+    /// saved page's script to the app's lf bridge and is listed in the offline outbox.
     /// </summary>
     [Fact]
     public void AnOfflineFormSubmittedWithNoConnectionIsInTheOutbox()
@@ -521,7 +519,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A team's task, reassigned from its row's overflow to another team picked in the reassign
-    /// screen's team picker, goes to that team (job 35): the picker lists the teams, the task's
+    /// screen's team picker, goes to that team: the picker lists the teams, the task's
     /// own first, and takes the one tapped.
     /// </summary>
     [Fact]
@@ -543,8 +541,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// The search screen's template check box, tapped, turns the template search on (it toggled
     /// twice, through its binding and a toggle command); the chosen template's fields then show in
-    /// the fields screen, and a value typed there finds only that template's entries holding it
-    /// (job 8).
+    /// the fields screen, and a value typed there finds only that template's entries holding it.
     /// </summary>
     [Fact]
     public void ATemplateSearchWithAFieldValueFindsOnlyThatTemplatesEntriesHoldingIt()
@@ -560,7 +557,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A task tapped in the pending task list (available to its user) opens its page (the list
-    /// bound no item click) (job 35).
+    /// bound no item click).
     /// </summary>
     [Fact]
     public void ATaskTappedInThePendingTaskListOpensItsPage()
@@ -578,10 +575,10 @@ namespace ObnevioMobile.Tests.Start
     }
 
     /// <summary>
-    /// The cloud sign-in (job 1), the cloud's host name mapped to the server stand-in by the
+    /// The cloud sign-in, the cloud's host name mapped to the server stand-in by the
     /// device's network, goes through the app's cloud path (the callback page's script, region,
     /// user key, resources) to a session-key sign-in and the listing, whose document is shared
-    /// securely (job 21).
+    /// securely.
     /// </summary>
     [Fact]
     public void TheCloudSignInShowsTheListingWhoseDocumentIsSharedSecurely()
@@ -605,7 +602,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// With the cloud's file sharing off, the share menu after a cloud sign-in offers no secure
-    /// share (job 21).
+    /// share.
     /// </summary>
     [Fact]
     public void WithFileSharingOffTheShareMenuOffersNoSecureShare()
@@ -624,7 +621,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// On a device with an enrolled finger (ANDROID_FINGERPRINT=enrolled) the sign-in offers
     /// fingerprint sign-in; taken, with the terms accepted, the app asks for the finger: an unknown
-    /// finger turns nothing on, the enrolled one turns it on (jobs 1, 40).
+    /// finger turns nothing on, the enrolled one turns it on.
     /// </summary>
     [Fact]
     public void SignInWithTheEnrolledFingerTurnsFingerprintSignInOn()
@@ -641,7 +638,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A stroke drawn on the page in freehand mode is saved as a freehand annotation of its points
-    /// in the page's coordinates (the screen has three pixels a point) with the stroke's end (job 11).
+    /// in the page's coordinates (the screen has three pixels a point) with the stroke's end.
     /// </summary>
     [Fact]
     public void AStrokeDrawnInFreehandModeIsSavedAsAFreehandAnnotationOfItsPoints()
@@ -666,7 +663,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// The settings' third-party page (file:///android_asset/ThirdParty/copyrights.html) loads from
-    /// the app's assets and shows its text (job 41).
+    /// the app's assets and shows its text.
     /// </summary>
     [Fact]
     public void TheThirdPartyPageShowsTheNoticesFromTheAppsAssets()
@@ -679,7 +676,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// With the maps key in the sign-in reply and the Google web services' host on the server
     /// stand-in, an address typed on a document's geotag screen and searched finds the place of
-    /// the definitions holding it; saved, the entry keeps its point and address (job 17).
+    /// the definitions holding it; saved, the entry keeps its point and address.
     /// </summary>
     [Fact]
     public void AnAddressFoundByTheGeotagScreensSearchIsSavedAsTheEntrysPoint()
@@ -697,7 +694,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// The thumbnail of page 2 of a two-page document moves the pager there, which makes it the
-    /// document's current page ("2 / 2"), so Rotate turns page 2 on the server (jobs 10, 12).
+    /// document's current page ("2 / 2"), so Rotate turns page 2 on the server.
     /// </summary>
     [Fact]
     public void TheThumbnailTappedMakesItsPageTheCurrentOneWhichRotateTurns()
@@ -722,7 +719,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// A process already kept offline at sign-in (autoOffline), made offline again from its row's
     /// long press: the forced refresh drops the kept copy before it downloads the page again, so
-    /// the download finishes and the progress dialog closes (job 37).
+    /// the download finishes and the progress dialog closes.
     /// </summary>
     [Fact]
     public void AFormKeptOfflineAtSignInIsMadeOfflineAgainFromItsLongPress()
@@ -744,7 +741,7 @@ namespace ObnevioMobile.Tests.Start
     /// An electronic text document's screen keeps one text preview however often it is laid out
     /// or its electronic file is picked: after the view switch is opened and closed, then
     /// UI_ELECTRONIC_FILE picked in it twice, the UI_EDOC_PREVIEW text shows once (the edoc view
-    /// added another preview on each layout pass and each pick; job 10).
+    /// added another preview on each layout pass and each pick).
     /// </summary>
     [Fact]
     public void ATextDocumentsPreviewShowsOnceAfterFurtherSteps()
@@ -761,7 +758,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// Signed out from the menu, the welcome-back screen offers the repository of the last sign-in;
-    /// the password typed there signs back in to it and shows the listing (job 3).
+    /// the password typed there signs back in to it and shows the listing.
     /// </summary>
     [Fact]
     public void SignedOutTheWelcomeBackScreenSignsBackInToTheLastRepository()
@@ -783,7 +780,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// A template and its field values saved in the Fields screen reach the server, the start
     /// ends well after the save (the closed screen's list builds no rows), and a new start reads
-    /// them back in the Fields screen (jobs 8, 14).
+    /// them back in the Fields screen.
     /// </summary>
     [Fact]
     public void TemplateValuesSavedInTheFieldsScreenAreReadBackInANewStart()
@@ -806,7 +803,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// Signed out of the one repository, the welcome-back screen's Change then Confirm shows
-    /// that repository with an empty password, which signs back in to the listing (jobs 1, 3).
+    /// that repository with an empty password, which signs back in to the listing.
     /// </summary>
     [Fact]
     public void SignedOutChangeConfirmsTheShownRepositoryAndSignsBackIn()
@@ -822,7 +819,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// Signed out of Repo2, the second of two repositories, Back from Change's picker returns to
     /// the welcome-back screen still showing Repo2, and the password signs back in to Repo2, as
-    /// the side menu's first row shows (jobs 1, 3).
+    /// the side menu's first row shows.
     /// </summary>
     [Fact]
     public void SignedOutBackFromChangeSignsBackIn()
@@ -844,7 +841,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// On the geotag screen opened from a document's overview, a long press on the map at a point
     /// near the device looks up that point's address (the geocoding stand-in's reverse look-up);
-    /// saved, the entry keeps the point and address, which the overview then shows (job 17). The
+    /// saved, the entry keeps the point and address, which the overview then shows. The
     /// device's locale writes decimal commas, which the look-up's point must not take.
     /// </summary>
     [Fact]
@@ -869,7 +866,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// The map screen shows the entry geotagged near the device and the search circle around the
     /// device, of the screen's radius (5 miles), which its binding sets before the map is handed to
-    /// the app (job 9).
+    /// the app.
     /// </summary>
     [Fact]
     public void TheMapScreenShowsTheSearchCircleAroundTheDevice()
@@ -887,7 +884,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A briefcase exported under a name the device's Downloads already holds asks to rename it;
-    /// cancelled, the renamed briefcase is neither written nor shared (job 20).
+    /// cancelled, the renamed briefcase is neither written nor shared.
     /// </summary>
     [Fact]
     public void ABriefcaseExportWhoseRenameIsCancelledIsNeitherWrittenNorShared()
@@ -909,7 +906,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// A document another user than admin uploads shows that user as its creator on its properties
-    /// screen (the server stand-in created documents with the default creator, admin; job 16).
+    /// screen (the server stand-in created documents with the default creator, admin).
     /// </summary>
     [Fact]
     public void AnUploadedDocumentsPropertiesShowTheUserWhoUploadedItAsItsCreator()
@@ -928,7 +925,7 @@ namespace ObnevioMobile.Tests.Start
     /// <summary>
     /// A number field's row in the search screen's fields list takes its option and number (the
     /// row showed only a text box bound to the value, which number fields leave unused): Amount
-    /// more than 110 finds only the documents whose Amount is above it (job 8).
+    /// more than 110 finds only the documents whose Amount is above it.
     /// </summary>
     [Fact]
     public void ANumberFieldsMoreThanCriterionFindsOnlyTheDocumentsAboveIt()
@@ -984,7 +981,7 @@ namespace ObnevioMobile.Tests.Start
 
     /// <summary>
     /// The server stand-in with the text document report, the places Portland and Beaverton City
-    /// Hall, the maps key in the sign-in reply and the Google web services' host on it (job 17).
+    /// Hall, the maps key in the sign-in reply and the Google web services' host on it.
     /// </summary>
     private void StartServerWithPlaces()
     {
