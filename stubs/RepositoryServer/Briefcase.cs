@@ -1,4 +1,4 @@
-// Part of the repository server stand-in: briefcase imports (job 28). The maker's package format
+// Part of the repository server stand-in: briefcase imports. The maker's package format
 // is not to be had, so the stand-in's briefcase is a zip of files (as the export makes it): each
 // file becomes a document in the chosen folder (an image a one-page document, any other file a
 // document with it as its electronic file), each folder of the zip a folder.

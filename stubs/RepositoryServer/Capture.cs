@@ -1,4 +1,4 @@
-// Part of the repository server stand-in: new documents from the device (jobs 24-26): a new
+// Part of the repository server stand-in: new documents from the device: a new
 // locked document, pages appended from uploaded images, an electronic file
 // attached, each as a task the client polls through Task.ashx (the page imports also through
 // ImportStatus.ashx).

@@ -1,4 +1,4 @@
-// Part of the repository server stand-in: imports from a cloud drive (job 27). The mobile server
+// Part of the repository server stand-in: imports from a cloud drive. The mobile server
 // opens an import into a folder; the cloud import service hands the files the user chose in the
 // drive to it; the app then polls the import, takes its files (kept as uploads, so that a new
 // document's SaveDocumentAsync attaches them by "<token>_<file name>") and finishes or cancels it.

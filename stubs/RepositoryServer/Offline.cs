@@ -1,6 +1,6 @@
 // Part of the repository server stand-in: the entry checks of the uploads list and of offline
 // copies, and what an offline copy reads that no other area serves: the whole folder listing, the
-// page sizes of older servers and the text of all pages (jobs 31, 32).
+// page sizes of older servers and the text of all pages.
 using System.Collections.Generic;
 using System.Linq;
 using Obnevio.Mobile.Core.Network;

@@ -1,5 +1,5 @@
 // Part of the repository server stand-in: what the app needs to keep forms offline and send them
-// later (job 37): the starting form and task forms with their fields and lookup rules, the
+// later: the starting form and task forms with their fields and lookup rules, the
 // signature thumbnail, the lookup tables (their definition and rows encrypted as the app's
 // SecurityUtil decrypts them: AES-CBC, key SHA-256 of the fixed key text, IV MD5 of
 // database id + form id + resume id), the page's autopopulate and lookup calls.
