@@ -34,7 +34,7 @@ namespace LorriVia
         private IDataTypeFactory       m_dataTypeFactory;
         private IThresholdService      m_thresholdService;
         private IDewarpService         m_dewarpService;
-        private ImageProcessingUtil2   m_util2;
+        private ImageOperations        m_imageOperations;
 
         private PixelFormat   _gray8;
         private PixelFormat   _bgr24;
@@ -82,7 +82,7 @@ namespace LorriVia
             m_thresholdService = new ThresholdService();
             m_dewarpService = new DewarpService();
 
-            m_util2 = new ImageProcessingUtil2(m_bitmapFactory, m_pixelFormatFactory, m_dataTypeFactory, m_thresholdService, m_dewarpService);
+            m_imageOperations = new ImageOperations(m_bitmapFactory, m_pixelFormatFactory, m_dataTypeFactory, m_thresholdService, m_dewarpService);
 
             _gray8 = m_pixelFormatFactory.GetPixelFormatByName("8UC1");
             _bgr24 = m_pixelFormatFactory.GetPixelFormatByName("8UC3");
@@ -100,10 +100,10 @@ namespace LorriVia
 
                 try
                 {
-                    image = m_util2.DecodeBitmap(buffer);
+                    image = m_imageOperations.DecodeBitmap(buffer);
                     ReplaceWithGray(ref image);
                     ReplaceWithBitonal(ref image);
-                    var retVal = m_util2.EncodePng(image);
+                    var retVal = m_imageOperations.EncodePng(image);
                     return retVal;
                 }
                 catch(Exception ex)
@@ -130,11 +130,11 @@ namespace LorriVia
 
                 try
                 {
-                    image = m_util2.DecodeBitmap(buffer);
+                    image = m_imageOperations.DecodeBitmap(buffer);
 
                     // The quad is detected on the decoded color image before the gray conversion,
                     // so detection sees the full-color input.
-                    using (var quad = m_util2.DetectFirstQuad(image, throwOnFailure:false))
+                    using (var quad = m_imageOperations.DetectFirstQuad(image, throwOnFailure:false))
                     {
                         ReplaceWithGray(ref image);
 
@@ -146,7 +146,7 @@ namespace LorriVia
                             ReplaceWithBitonalFlatDewarp(ref image, quad);
                     }
 
-                    var retVal = m_util2.EncodePng(image);
+                    var retVal = m_imageOperations.EncodePng(image);
                     return retVal;
                 }
                 catch(Exception ex)
@@ -172,11 +172,11 @@ namespace LorriVia
 
                 try
                 {
-                    image = m_util2.DecodeBitmap(buffer);
+                    image = m_imageOperations.DecodeBitmap(buffer);
                     // This step swallows its own errors, so a failed detection or dewarp still
                     // yields a JPEG of the uncropped image.
                     ReplaceWithFlatDewarpAuto(ref image);
-                    var retVal = m_util2.EncodeJpeg(image);
+                    var retVal = m_imageOperations.EncodeJpeg(image);
                     return retVal;
                 }
                 catch(Exception ex)
@@ -202,9 +202,9 @@ namespace LorriVia
 
                 try
                 {
-                    image = m_util2.DecodeBitmap(buffer);
+                    image = m_imageOperations.DecodeBitmap(buffer);
                     ReplaceWithGray(ref image);
-                    var retVal = m_util2.EncodeJpeg(image);
+                    var retVal = m_imageOperations.EncodeJpeg(image);
                     return retVal;
                 }
                 catch(Exception ex)
@@ -230,9 +230,9 @@ namespace LorriVia
 
                 try
                 {
-                    image = m_util2.DecodeBitmap(buffer);
+                    image = m_imageOperations.DecodeBitmap(buffer);
 
-                    using (var quad = m_util2.DetectFirstQuad(image, throwOnFailure:false))
+                    using (var quad = m_imageOperations.DetectFirstQuad(image, throwOnFailure:false))
                     {
                         ReplaceWithGray(ref image);
 
@@ -243,7 +243,7 @@ namespace LorriVia
                         }
                     }
 
-                    var retVal = m_util2.EncodeJpeg(image);
+                    var retVal = m_imageOperations.EncodeJpeg(image);
                     return retVal;
                 }
                 catch(Exception ex)
@@ -269,18 +269,18 @@ namespace LorriVia
 
                 try
                 {
-                    image = m_util2.DecodeBitmap(buffer);
+                    image = m_imageOperations.DecodeBitmap(buffer);
 
                     // Caller coordinates must form a geometrically valid quad; the int overload
                     // does not repair an invalid one, and the resulting exception makes the method
                     // return null.
-                    using (var quad1 = m_util2.GetFlatDewarpParams(quadCoords))
+                    using (var quad1 = m_imageOperations.GetFlatDewarpParams(quadCoords))
                     using (var quad2 =  AutoRotateQuadPoints(quad1))
                     {
                         ReplaceWithFlatDewarpManual(ref image, quad2); 
                     }
 
-                    var retVal = m_util2.EncodeJpeg(image);
+                    var retVal = m_imageOperations.EncodeJpeg(image);
                     return retVal;
                 }
                 catch(Exception ex)
@@ -306,17 +306,17 @@ namespace LorriVia
 
                 try
                 {
-                    image = m_util2.DecodeBitmap(buffer);
+                    image = m_imageOperations.DecodeBitmap(buffer);
                     // Gray conversion comes before dewarping so the warp works on one channel.
                     ReplaceWithGray(ref image);
 
-                    using (var quad1 = m_util2.GetFlatDewarpParams(quadCoords))
+                    using (var quad1 = m_imageOperations.GetFlatDewarpParams(quadCoords))
                     using (var quad2 = AutoRotateQuadPoints(quad1))
                     {
                         ReplaceWithFlatDewarpManual(ref image, quad2);
                     }
 
-                    var retVal = m_util2.EncodeJpeg(image);
+                    var retVal = m_imageOperations.EncodeJpeg(image);
                     return retVal;
                 }
                 catch(Exception ex)
@@ -342,10 +342,10 @@ namespace LorriVia
 
                 try
                 {
-                    image = m_util2.DecodeBitmap(buffer);
+                    image = m_imageOperations.DecodeBitmap(buffer);
                     ReplaceWithGray(ref image);
 
-                    using (var quad1 = m_util2.GetFlatDewarpParams(quadCoords))
+                    using (var quad1 = m_imageOperations.GetFlatDewarpParams(quadCoords))
                     using (var quad2 = AutoRotateQuadPoints(quad1))
                     {
                         // Bitonal output is encoded as PNG, since lossless compression keeps the
@@ -353,7 +353,7 @@ namespace LorriVia
                         ReplaceWithBitonalFlatDewarp(ref image, quad2);
                     }
 
-                    var retVal = m_util2.EncodePng(image);
+                    var retVal = m_imageOperations.EncodePng(image);
                     return retVal;
                 }
                 catch(Exception ex)
@@ -389,9 +389,9 @@ namespace LorriVia
 
                 try
                 {
-                    image = m_util2.DecodeBitmap(buffer);
+                    image = m_imageOperations.DecodeBitmap(buffer);
                     ReplaceWithRotate(ref image, degrees);
-                    var retVal = m_util2.EncodePng(image);
+                    var retVal = m_imageOperations.EncodePng(image);
                     return retVal;
                 }
                 catch(Exception ex)
@@ -419,9 +419,9 @@ namespace LorriVia
                 {
                     int[] retVal = null;
 
-                    image = m_util2.DecodeBitmap(buffer);
+                    image = m_imageOperations.DecodeBitmap(buffer);
 
-                    using (var quad = m_util2.DetectFirstQuad(image, throwOnFailure:false))
+                    using (var quad = m_imageOperations.DetectFirstQuad(image, throwOnFailure:false))
                     {
                         if (quad == null)
                             return null;
@@ -459,7 +459,7 @@ namespace LorriVia
                 {
                     // Any exception, including from a null or wrong-length array, is reported as
                     // an invalid quad.
-                    using (var quad = m_dataTypeFactory.CreateQuad(m_util2.ToDoubleArray(quadCoords)))
+                    using (var quad = m_dataTypeFactory.CreateQuad(m_imageOperations.ToDoubleArray(quadCoords)))
                     {
                         return quad.GeometricallyValid;
                     }
@@ -487,7 +487,7 @@ namespace LorriVia
             {
                 if (currentImage.Format != _gray8)
                 {
-                    IBitmap newImage = m_util2.ChangeBitmapFormat(currentImage, _gray8);
+                    IBitmap newImage = m_imageOperations.ChangeBitmapFormat(currentImage, _gray8);
                     currentImage.Dispose();
                     currentImage = newImage;
                 }
@@ -503,7 +503,7 @@ namespace LorriVia
             {
                 try
                 {
-                    var parms = m_util2.GetRectCropParams(currentImage, rectCropParams);
+                    var parms = m_imageOperations.GetRectCropParams(currentImage, rectCropParams);
 
                     if (parms != null)
                     {
@@ -531,7 +531,7 @@ namespace LorriVia
                 if (shouldCrop)
                 {
 
-                    IBitmap newImage = m_util2.CropBitmap(currentImage, rectCropParams);
+                    IBitmap newImage = m_imageOperations.CropBitmap(currentImage, rectCropParams);
                     currentImage.Dispose();
                     currentImage = newImage;
                 }
@@ -548,7 +548,7 @@ namespace LorriVia
                 if (shouldRotate)
                 {
 
-                    IBitmap newImage = m_util2.FlipRotateBitmap(currentImage, degrees);
+                    IBitmap newImage = m_imageOperations.FlipRotateBitmap(currentImage, degrees);
                     currentImage.Dispose();
                     currentImage = newImage;
                 }
@@ -561,9 +561,9 @@ namespace LorriVia
             {
                 // The threshold surface is a per-pixel bitmap that ComparisonThreshold compares
                 // the image against.
-                using (var threshSurface = m_util2.ComputeThresholdSurface(currentImage))
+                using (var threshSurface = m_imageOperations.ComputeThresholdSurface(currentImage))
                 {
-                    IBitmap newImage = m_util2.ComparisonThreshold(currentImage, threshSurface);
+                    IBitmap newImage = m_imageOperations.ComparisonThreshold(currentImage, threshSurface);
                     currentImage.Dispose();
                     currentImage = newImage;                                       
                 }
@@ -581,12 +581,12 @@ namespace LorriVia
                     // The surface is computed on the unwarped image and then warped with the same
                     // quad, so both end up the same size and aligned pixel for pixel before
                     // comparison.
-                    threshSurface = m_util2.ComputeThresholdSurface(currentImage);
+                    threshSurface = m_imageOperations.ComputeThresholdSurface(currentImage);
 
                     ReplaceWithFlatDewarpManual(ref currentImage, quad);
                     ReplaceWithFlatDewarpManual(ref threshSurface, quad);
 
-                    IBitmap newImage = m_util2.ComparisonThreshold(currentImage, threshSurface);
+                    IBitmap newImage = m_imageOperations.ComparisonThreshold(currentImage, threshSurface);
                     currentImage.Dispose();
                     currentImage = newImage;                                       
                 }
@@ -611,7 +611,7 @@ namespace LorriVia
                     if (pixFormat == _gray8)
                         return;
 
-                    using (var quad = m_util2.DetectFirstQuad(currentImage, throwOnFailure:false))
+                    using (var quad = m_imageOperations.DetectFirstQuad(currentImage, throwOnFailure:false))
                     {
                         if (quad == null)
                             return;
@@ -632,7 +632,7 @@ namespace LorriVia
             {
                 try
                 {
-                    using (var quad = m_util2.GetFlatDewarpParams(flatDewarpParams))
+                    using (var quad = m_imageOperations.GetFlatDewarpParams(flatDewarpParams))
                     {
                         ReplaceWithFlatDewarpManual(ref currentImage, quad);
                     }
@@ -651,7 +651,7 @@ namespace LorriVia
             {
                 try
                 {
-                    using (var quad = m_util2.GetFlatDewarpParams(flatDewarpParams, useBoundingRectIfInvalid:false))
+                    using (var quad = m_imageOperations.GetFlatDewarpParams(flatDewarpParams, useBoundingRectIfInvalid:false))
                     {
                         ReplaceWithFlatDewarpManual(ref currentImage, quad);
                     }
@@ -672,7 +672,7 @@ namespace LorriVia
                 {
                     // On failure the current image is kept and the error is only logged, so
                     // callers cannot tell whether the crop happened.
-                    IBitmap newImage = m_util2.FlatPageDewarp(currentImage, quad);
+                    IBitmap newImage = m_imageOperations.FlatPageDewarp(currentImage, quad);
                     currentImage.Dispose();
                     currentImage = newImage;
                 }

@@ -5,9 +5,9 @@ namespace LorriVia
     /// <summary>
     /// A validated rectangular region of interest, in pixels, to crop from a bitmap.
     /// 
-    /// <para>Instances are made by <see cref="ImageProcessingUtil2.GetRectCropParams"/>, which checks
+    /// <para>Instances are made by <see cref="ImageOperations.GetRectCropParams"/>, which checks
     /// that the region lies within the image, and are handed on to
-    /// <see cref="ImageProcessingUtil2.CropBitmap"/>.</para>
+    /// <see cref="ImageOperations.CropBitmap"/>.</para>
     /// </summary>
     public sealed class RectCropParams
     {

@@ -8,7 +8,7 @@ namespace LorriVia
     /// Thin traced wrapper over the injected factories and services; it logs under the same class
     /// name as ImageProcessingUtil.
     /// </summary>
-    public class ImageProcessingUtil2 
+    public class ImageOperations 
     {
         #region Static fields
 
@@ -40,7 +40,7 @@ namespace LorriVia
 
         #region Instance methods
 
-        public ImageProcessingUtil2(IBitmapFactory bitmapFactory, 
+        public ImageOperations(IBitmapFactory bitmapFactory, 
                                                 IPixelFormatFactory pixelFormatFactory, 
                                                 IDataTypeFactory dataTypeFactory, 
                                                 IThresholdService thresholdService,
