@@ -100,7 +100,7 @@ namespace LorriVia
         
         /// <summary>
         /// Throws before the object is usable if native code reports an invalid size; the
-        /// encoded-image flag is read but ignored.
+        /// depth and channel count are read but ignored.
         /// </summary>
         private static void GetBitmapInfoElseThrow(
             IntPtr bitmap, 
@@ -108,26 +108,26 @@ namespace LorriVia
             out int height, 
             out PixelFormat format )
         {
-            int depth = -1;
-            int channels = -1;
-            int isEncodedImage = 0;
+            int cvType = -1;
+            int cvDepth = -1;
+            int channels = 0;
 
             NativeMethods.GetBitmapInfo(
                 bitmap, 
                 out width,
                 out height, 
-                out depth, 
-                out channels, 
-                out isEncodedImage);
+                out cvType, 
+                out cvDepth, 
+                out channels);
 
             // Validate
             ValidationUtility.ThrowIfInvalidWidthHeight(width, height);
 
             IPixelFormatFactory factory = InstanceUtility.ResolvePixelFormatFactory();
 
-            // Format is looked up from the native depth value alone; channels are not passed to
-            // the factory.
-            format = factory.GetPixelFormatByValue(depth);
+            // Format is looked up from the native type code alone; depth and channels are not
+            // passed to the factory.
+            format = factory.GetPixelFormatByValue(cvType);
         }        
     }
 }
