@@ -84,7 +84,7 @@ namespace LorriVia
                 foreach (var iterator in quadCollection )
                 {
                     // Make sure we have our concrete type. If we don't break out.
-                    IQuad current = (IQuad)iterator;
+                    IQuad current = iterator;
 
                     Quad check = ValidationUtility.ThrowIfQuadCastFailure(current);
 

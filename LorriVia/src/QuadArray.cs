@@ -129,7 +129,7 @@ namespace LorriVia
                 // They won't be finalizable by GC unless added to the return value list.
                 foreach (IQuad quad in rval)
                     if (quad != null)
-                        ((IDisposable)quad).Dispose();
+                        quad.Dispose();
                 
                 // The exception is rethrown only after every quad already collected has been
                 // disposed, so the caller receives no partly built list.
