@@ -351,7 +351,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Annotation
         public override bool Equals(Object obj)
         {
             AnnotationInfo info = obj as AnnotationInfo;
-            if (info == (AnnotationInfo)null)
+            if (info == null)
             {
                 return false;
             }

@@ -241,7 +241,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                         var header = pair.Value;
                         if (header.IsEncrypted)
                         {
-                            var path = (header.IsSavedOnExternalDrive ? Mvx.IoCProvider.Resolve<IDeviceExternalFileStore>() : (IMvxFileStore)Mvx.IoCProvider.Resolve<IMvxFileStore>()).NativePath(header.LocalPath);
+                            var path = (header.IsSavedOnExternalDrive ? Mvx.IoCProvider.Resolve<IDeviceExternalFileStore>() : Mvx.IoCProvider.Resolve<IMvxFileStore>()).NativePath(header.LocalPath);
                             Mvx.IoCProvider.Resolve<ISecurityUtil>().MigrateFile(path, request.Iv);
                         }
                     }

@@ -26,7 +26,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry
             {
                 if (!response.HasError)
                 {
-                    UpdateLibraryList((System.Collections.Generic.IEnumerable<System.Collections.Generic.Dictionary<string, object>>)response.ResponseData.Rows);
+                    UpdateLibraryList(response.ResponseData.Rows);
                 }
 
                 return;

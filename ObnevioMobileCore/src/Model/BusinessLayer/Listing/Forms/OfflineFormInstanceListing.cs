@@ -91,7 +91,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
             // Any page index other than 0 does nothing, since page 0 already holds every row.
             if (pageIndex == 0)
             {
-                IEnumerable<FormInstanceEntity> instanceList = Mvx.IoCProvider.Resolve<IOfflineFormManager>().GetAllOfflineFormInstances() as IEnumerable<FormInstanceEntity>;
+                IEnumerable<FormInstanceEntity> instanceList = Mvx.IoCProvider.Resolve<IOfflineFormManager>().GetAllOfflineFormInstances();
                 // A nonzero OfflineFormId narrows the list to that form's instances; if the form
                 // is not found the listing comes out empty, not unfiltered.
                 if (OfflineFormId != 0)

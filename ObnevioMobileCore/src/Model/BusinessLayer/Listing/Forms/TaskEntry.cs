@@ -160,7 +160,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
 				{
 					// An explicit resume priority wins, and the instance's current priority is
 					// used only when it is null.
-					return WorkerResume.Priority != null ? (int)WorkerResume.Priority : (int)WorkerResume.WorkerInstance.CurrentPriority;
+					return WorkerResume.Priority != null ? (int)WorkerResume.Priority : WorkerResume.WorkerInstance.CurrentPriority;
 				}
 
 				if(Submission != null)

@@ -843,7 +843,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Forms
             {
                 foreach (var taskEntry in row.Value)
                 {
-                    if (taskEntry.PATask?.Id != null && paTasksIds.Contains((Guid)taskEntry.PATask.Id))
+                    if (taskEntry.PATask?.Id != null && paTasksIds.Contains(taskEntry.PATask.Id))
                     {
                         taskEntry.RemoveDraft();
 
