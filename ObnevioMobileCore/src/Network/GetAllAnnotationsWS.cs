@@ -50,43 +50,43 @@ namespace Obnevio.Mobile.Core.Network
                     case AnnotationType.Attachment:
                         // The cast assumes the JSON deserializer left MoreInfo as a JToken; any
                         // other runtime type throws InvalidCastException.
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<AttachmentAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<AttachmentAnnotationInfo>();
                         break;
                     case AnnotationType.Bitmap:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<BitmapAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<BitmapAnnotationInfo>();
                         break;
                     case AnnotationType.FreeHand:
                         // FreeHand and Polyline share VectorAnnotationInfo, as Highlight,
                         // Redaction, Strikeout and Underline share BlockAnnotationInfo.
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<VectorAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<VectorAnnotationInfo>();
                         break;
                     case AnnotationType.Highlight:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<BlockAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<BlockAnnotationInfo>();
                         break;
                     case AnnotationType.Callout:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<CalloutAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<CalloutAnnotationInfo>();
                         break;
                     case AnnotationType.Line:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<LineAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<LineAnnotationInfo>();
                         break;
                     case AnnotationType.Polyline:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<VectorAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<VectorAnnotationInfo>();
                         break;
                     case AnnotationType.Rectangle:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<RectangleAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<RectangleAnnotationInfo>();
                         break;
                     case AnnotationType.Redaction:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<BlockAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<BlockAnnotationInfo>();
                         break;
                     case AnnotationType.Stamp:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<StampAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<StampAnnotationInfo>();
                         break;
                     case AnnotationType.Strikeout:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<BlockAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<BlockAnnotationInfo>();
                         break;
                     case AnnotationType.Note:
                         {
-                            item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<StickyNoteAnnotationInfo>();
+                            item.MoreInfoObject = item.MoreInfo.ToObject<StickyNoteAnnotationInfo>();
                             StickyNoteAnnotationInfo stickyNoteAnnotation = item.MoreInfoObject as StickyNoteAnnotationInfo;
                             // Post-increment: the first note on a page gets index 0, the next 1,
                             // and so on.
@@ -94,10 +94,10 @@ namespace Obnevio.Mobile.Core.Network
                         }
                         break;
                     case AnnotationType.TextBox:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<TextboxAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<TextboxAnnotationInfo>();
                         break;
                     case AnnotationType.Underline:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<BlockAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<BlockAnnotationInfo>();
                         break;
                 }
             }

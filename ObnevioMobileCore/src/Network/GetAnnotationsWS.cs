@@ -63,41 +63,41 @@ namespace Obnevio.Mobile.Core.Network
                     case AnnotationType.Attachment:
                         // MoreInfo is cast to JToken, so it must still hold raw JSON from
                         // deserialization or the cast throws.
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<AttachmentAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<AttachmentAnnotationInfo>();
                         break;
                     case AnnotationType.Bitmap:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<BitmapAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<BitmapAnnotationInfo>();
                         break;
                     case AnnotationType.FreeHand:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<VectorAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<VectorAnnotationInfo>();
                         break;
                     case AnnotationType.Highlight:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<BlockAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<BlockAnnotationInfo>();
                         break;
                     case AnnotationType.Callout:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<CalloutAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<CalloutAnnotationInfo>();
                         break;
                     case AnnotationType.Line:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<LineAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<LineAnnotationInfo>();
                         break;
                     case AnnotationType.Polyline:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<VectorAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<VectorAnnotationInfo>();
                         break;
                     case AnnotationType.Rectangle:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<RectangleAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<RectangleAnnotationInfo>();
                         break;
                     case AnnotationType.Redaction:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<BlockAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<BlockAnnotationInfo>();
                         break;
                     case AnnotationType.Stamp:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<StampAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<StampAnnotationInfo>();
                         break;
                     case AnnotationType.Strikeout:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<BlockAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<BlockAnnotationInfo>();
                         break;
                     case AnnotationType.Note:
                         {
-                            item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<StickyNoteAnnotationInfo>();
+                            item.MoreInfoObject = item.MoreInfo.ToObject<StickyNoteAnnotationInfo>();
                             StickyNoteAnnotationInfo stickyNoteAnnotation = item.MoreInfoObject as StickyNoteAnnotationInfo;
                             // Assigned in response order, so reordering the list changes which
                             // note gets which index.
@@ -105,10 +105,10 @@ namespace Obnevio.Mobile.Core.Network
                         }
                         break;
                     case AnnotationType.TextBox:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<TextboxAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<TextboxAnnotationInfo>();
                         break;
                     case AnnotationType.Underline:
-                        item.MoreInfoObject = ((JToken)item.MoreInfo).ToObject<BlockAnnotationInfo>();
+                        item.MoreInfoObject = item.MoreInfo.ToObject<BlockAnnotationInfo>();
                         break;
                 }
             }

@@ -22,7 +22,7 @@ namespace Obnevio.Mobile.Core.Network
                 Headers =
                 {
                     { "X-sessionkey",  Mvx.IoCProvider.Resolve<IStringUtil>().UrlDecode(Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.CloudSessionKey)},
-                    { ((MockPA_Switch)(Mvx.IoCProvider.Resolve<IUserSettingsManager>().UsePAMockData ? MockPA_Switch.USE_MOCK : MockPA_Switch.USE_PA)).ToString(), "" },
+                    { (Mvx.IoCProvider.Resolve<IUserSettingsManager>().UsePAMockData ? MockPA_Switch.USE_MOCK : MockPA_Switch.USE_PA).ToString(), "" },
                 }
             };
         }
@@ -36,7 +36,7 @@ namespace Obnevio.Mobile.Core.Network
             return new Dictionary<string, object>()
             { 
                 { "X-sessionkey", Mvx.IoCProvider.Resolve<IStringUtil>().UrlDecode(Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.CloudSessionKey) },
-                {((MockPA_Switch)(Mvx.IoCProvider.Resolve<IUserSettingsManager>().UsePAMockData ? MockPA_Switch.USE_MOCK : MockPA_Switch.USE_PA)).ToString() ,"" },
+                {(Mvx.IoCProvider.Resolve<IUserSettingsManager>().UsePAMockData ? MockPA_Switch.USE_MOCK : MockPA_Switch.USE_PA).ToString() ,"" },
             };
         }
 

@@ -262,14 +262,14 @@ namespace Obnevio.Mobile.Core.Network.Forms
                         {
                             int attachmentId = GetInt(subvalue["@attachment_id"] as JValue);
                             // Throws when an attachment has no #text.
-                            var attachmentName = ((JValue)subvalue["#text"] as JValue).Value.ToString();
+                            var attachmentName = ((JValue)subvalue["#text"]).Value.ToString();
                             attachmentList.Add(new AttachmentEntry() { Id = attachmentId, Name = attachmentName });
                         }
                     }
                     else if (property.Value is JObject)
                     {
                         int attachmentId = GetInt(property.Value["@attachment_id"] as JValue);
-                        var attachmentName = ((JValue)property.Value["#text"] as JValue).Value.ToString();
+                        var attachmentName = ((JValue)property.Value["#text"]).Value.ToString();
                         attachmentList.Add(new AttachmentEntry() { Id = attachmentId, Name = attachmentName });
                     }
                 }
