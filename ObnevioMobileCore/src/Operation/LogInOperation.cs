@@ -456,7 +456,7 @@ namespace Obnevio.Mobile.Core.Operation
 
             #region prepare login credentials
             string lfdsKey = _context.LFDSCookies.STSAuth;
-            LoginProfile prevProfile = ProfileManager.LastLoginProfile as LoginProfile;
+            LoginProfile prevProfile = ProfileManager.LastLoginProfile;
             bool isLFDSLogin = !string.IsNullOrEmpty(lfdsKey) && Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsUsingLfdsAuthentication && string.IsNullOrEmpty(Username);
             if (isLFDSLogin && string.IsNullOrEmpty(Password))
             {
@@ -603,7 +603,7 @@ namespace Obnevio.Mobile.Core.Operation
                         IsAutoLogin && IsUsingDoubleAuthentication ? ProfileManager.GetRepoStringFrom(Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.SelectedRepositories, Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.SelectedFormServers.Select(fs => fs.Url).ToList()) :
                         Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.RepoString;
                     var expectedServer = string.IsNullOrWhiteSpace(_context.AccountId) ? BaseWebService.ServerUri.ToString() : _context.AccountId;
-                    var profile = IsDemo ? ProfileManager.LastDemoLoginProfile as LoginProfile : ProfileManager.GetLastLoginProfile(expectedServer, expectedRepoString) as LoginProfile;
+                    var profile = IsDemo ? ProfileManager.LastDemoLoginProfile : ProfileManager.GetLastLoginProfile(expectedServer, expectedRepoString);
                     if (profile == null)
                     {
                         profile = new LoginProfile();
@@ -707,7 +707,7 @@ namespace Obnevio.Mobile.Core.Operation
             }
 
             string sessionKey = _context.CloudSessionKey;
-            LoginProfile prevProfile = ProfileManager.LastLoginProfile as LoginProfile;
+            LoginProfile prevProfile = ProfileManager.LastLoginProfile;
             // A cloud session key replaces the password only for username-less (web) logins.
             if (!string.IsNullOrEmpty(sessionKey) && Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsUsingLfdsAuthentication && string.IsNullOrEmpty(Username))
             {
@@ -733,7 +733,7 @@ namespace Obnevio.Mobile.Core.Operation
                 if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().IsPA)
                 {
                     var expectedServer = string.IsNullOrWhiteSpace(_context.AccountId) ? BaseWebService.ServerUri.ToString() : _context.AccountId;
-                    var profile = ProfileManager.GetLastLoginProfile(expectedServer, "") as LoginProfile ?? new LoginProfile();
+                    var profile = ProfileManager.GetLastLoginProfile(expectedServer, "") ?? new LoginProfile();
                     await CacheProfileData("", profile, expectedServer);
                     CacheCredentialData(profile);
                     ShowHomeView();
@@ -987,9 +987,9 @@ namespace Obnevio.Mobile.Core.Operation
                 {
                     //logged in for the first time. Set up a profile for future login (Biometrics doesn't handle the initial login, so we will store a profile here)
                     var expectedServer = string.IsNullOrWhiteSpace(_context.AccountId) ? BaseWebService.ServerUri.ToString() : _context.AccountId;
-                    var profile = IsDemo ? ProfileManager.LastDemoLoginProfile as LoginProfile :
-                        IsUsingDoubleAuthentication && Repositories.Count == 1 ? ProfileManager.LastLoginProfile as LoginProfile :
-                        ProfileManager.GetLastLoginProfile(expectedServer, expectedRepoString) as LoginProfile;
+                    var profile = IsDemo ? ProfileManager.LastDemoLoginProfile :
+                        IsUsingDoubleAuthentication && Repositories.Count == 1 ? ProfileManager.LastLoginProfile :
+                        ProfileManager.GetLastLoginProfile(expectedServer, expectedRepoString);
                     if (profile == null)
                     {
                         profile = new LoginProfile();
@@ -1185,7 +1185,7 @@ namespace Obnevio.Mobile.Core.Operation
 
                 Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.ShowToggleBiometrics = true;
 
-                var prevProfile = ProfileManager.LastLoginProfile as LoginProfile;
+                var prevProfile = ProfileManager.LastLoginProfile;
 
                 if (Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsConnectingToCloud && string.IsNullOrEmpty(Username))
                 {

@@ -119,11 +119,11 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
                 // PA task ids are compared as strings, so an Id of 42 matches a ResumeId of "42".
                 var successTasks = PATasks?.Where(r => successResumeIds.Contains(r.Id.ToString()))?.ToList();
 
-                if ((response.ResponseData as List<BulkActionResultDC>).Any(res => !res.IsSuccess))
+                if (response.ResponseData.Any(res => !res.IsSuccess))
                 {
                     // log failed resumes if any
                     Dictionary<string, ErrorTasks> dict = new Dictionary<string, ErrorTasks>();
-                    var errorResponses = (response.ResponseData as List<BulkActionResultDC>).Where(res => !res.IsSuccess);
+                    var errorResponses = response.ResponseData.Where(res => !res.IsSuccess);
                     foreach (var entry in errorResponses)
                     {
                         // Failures without both a code and a message are left out of the dialog,

@@ -370,7 +370,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                 }
                 else   //form
                 {
-                    var formInstance = (FormInstanceEntity)instance;
+                    var formInstance = instance;
                     type = CheckOfflineForm(formInstance);
                 }
 
@@ -684,7 +684,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                             // instances keep the id they already had.
                             if (!(instance is DraftFormInstanceEntity) && !(instance is TaskInstanceEntity) && oper.DraftId != 0)
                             {                                
-                                instance.DraftId = (int?)oper.DraftId;
+                                instance.DraftId = oper.DraftId;
                                 draftIdsToSyncDict.Add(instance, oper.DraftId);
                             }
 

@@ -51,7 +51,7 @@ namespace Obnevio.Mobile.Core.Operation.SessionOperation
             }
 
             // Only Obnevio logins get a password prompt; every other login type is logged out.
-            if (profile.LoginType != (int)LoginType.ObnevioLogin)
+            if (profile.LoginType != LoginType.ObnevioLogin)
             {
                 // The PA and Forms session will be invalidate if we log out of RWS.
                 // No point of prompting the password here, just logout.

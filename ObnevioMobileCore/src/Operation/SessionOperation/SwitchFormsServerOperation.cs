@@ -78,7 +78,7 @@ namespace Obnevio.Mobile.Core.Operation.SessionOperation
             string password = "";
             // The stored password is sent only for remembered or SSO logins; otherwise an empty
             // password goes to the server.
-            if (profile.RememberMe || profile.LoginType == (int) LoginType.SSO_LOGINTYPE)
+            if (profile.RememberMe || profile.LoginType == LoginType.SSO_LOGINTYPE)
             {
                 password = SecurityUtil.Decrypt(profile.Password, profile.GetIvString());
             }
@@ -126,7 +126,7 @@ namespace Obnevio.Mobile.Core.Operation.SessionOperation
                 loginProfile.UpdateContractFromRepository();
 
                 loginProfile.Username = lastProfile.Username;
-                if (lastProfile.RememberMe || lastProfile.LoginType == (int) LoginType.SSO_LOGINTYPE)
+                if (lastProfile.RememberMe || lastProfile.LoginType == LoginType.SSO_LOGINTYPE)
                 {
                     // The password is decrypted with the old profile's IV and encrypted again with
                     // the new profile's IV, since each profile decrypts with its own.

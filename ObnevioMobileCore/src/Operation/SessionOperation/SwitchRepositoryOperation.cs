@@ -108,7 +108,7 @@ namespace Obnevio.Mobile.Core.Operation.SessionOperation
             LoginProfile profile = Mvx.IoCProvider.Resolve<ILoginProfileManager>().LastLoginProfile;
 
             string password = "";
-            if (profile.RememberMe || profile.LoginType == (int)LoginType.SSO_LOGINTYPE)
+            if (profile.RememberMe || profile.LoginType == LoginType.SSO_LOGINTYPE)
             {
                 password = SecurityUtil.Decrypt(profile.Password, profile.GetIvString());
             }
@@ -153,13 +153,13 @@ namespace Obnevio.Mobile.Core.Operation.SessionOperation
                 loginProfile.Username = lastProfile.Username;
                 // As in the forms server switch, SSO profiles also carry the password over,
                 // because SSO logins always send the stored password.
-                if (lastProfile.RememberMe || lastProfile.LoginType == (int)LoginType.SSO_LOGINTYPE)
+                if (lastProfile.RememberMe || lastProfile.LoginType == LoginType.SSO_LOGINTYPE)
                 {
                     string lastPassword = SecurityUtil.Decrypt(lastProfile.Password, lastProfile.GetIvString());
                     loginProfile.Password = SecurityUtil.Encrypt(lastPassword, loginProfile.GetIvString());
                 }
                 // The login type comes from the target repository, not from the previous profile.
-                loginProfile.LoginType = serverContext.AllRepositories[Repository].UseSSO ? (int)LoginType.SSO_LOGINTYPE : (int)LoginType.NORMAL_LOGINTYPE;
+                loginProfile.LoginType = serverContext.AllRepositories[Repository].UseSSO ? LoginType.SSO_LOGINTYPE : LoginType.NORMAL_LOGINTYPE;
                 loginProfile.RememberMe = lastProfile.RememberMe;
                 loginProfile.LoginTime = DateTime.Now.Ticks;
 
