@@ -29,70 +29,57 @@ namespace Obnevio.Mobile.Core.Network.Forms
         public override Dictionary<string, object> GetQueryParameters()
         {
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
-            bool flag = Mode != null;
-            if (flag)
+            if (Mode != null)
             {
                 dictionary["mode"] = Mode;
             }
-            bool flag2 = UserFields != null;
-            if (flag2)
+            if (UserFields != null)
             {
                 dictionary["user_fields"] = UserFields;
             }
-            bool flag3 = DraftMode != null;
-            if (flag3)
+            if (DraftMode != null)
             {
                 dictionary["draftMode"] = DraftMode;
             }
-            bool flag4 = DraftFields != null;
-            if (flag4)
+            if (DraftFields != null)
             {
                 dictionary["draft_fields"] = DraftFields;
             }
-            bool flag5 = DraftSort != null;
-            if (flag5)
+            if (DraftSort != null)
             {
                 dictionary["draft_sort"] = DraftSort;
             }
-            bool flag6 = TeamMode != null;
-            if (flag6)
+            if (TeamMode != null)
             {
                 dictionary["teamMode"] = TeamMode;
             }
-            bool flag7 = TeamFields != null;
-            if (flag7)
+            if (TeamFields != null)
             {
                 dictionary["team_fields"] = TeamFields;
             }
-            bool flag8 = Filter != null;
-            if (flag8)
+            if (Filter != null)
             {
                 dictionary["filter"] = Filter;
             }
-            bool flag9 = UserTypeFilter != null;
-            if (flag9)
+            if (UserTypeFilter != null)
             {
                 dictionary["userTypeFilter"] = UserTypeFilter;
             }
-            bool flag10 = WorkerResumeMode != null;
-            if (flag10)
+            if (WorkerResumeMode != null)
             {
                 dictionary["workerResumeMode"] = WorkerResumeMode;
             }
-            bool flag11 = WorkerResumeFields != null;
-            if (flag11)
+            if (WorkerResumeFields != null)
             {
                 dictionary["workerResume_fields"] = WorkerResumeFields;
             }
-            bool flag12 = TeamFilter != null;
-            if (flag12)
+            if (TeamFilter != null)
             {
                 // Team ids go as one comma-joined value, e.g. [3, 7] becomes "3,7"; an empty list
                 // still sends an empty string.
                 dictionary["teamFilter"] = string.Join(",", TeamFilter);
             }
-            bool flag13 = Sort != null;
-            if (flag13)
+            if (Sort != null)
             {
                 dictionary["sort"] = Sort;
             }
