@@ -925,9 +925,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
             // Every double quote is stripped, so an input like "\"QUJD\"" is decoded from QUJD.
             // Any other non-Base64 text throws FormatException, which the caller reports as a
             // download error.
-            var imageData1 = Convert.FromBase64String(s.Replace("\"", ""));
-
-            return imageData1;
+            return Convert.FromBase64String(s.Replace("\"", ""));
         }
 
         private void OnDownloadSuccess(FileCacheRequest request, byte[] content, string suggestFilename, string tempFilePath)
