@@ -124,7 +124,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                 Mvx.IoCProvider.Resolve<IMvxFileStore>().TryReadBinaryFile(entry.OfflineFilePath, out content);
             }
 
-            BeginCloudUploadWS wsRecordsRetentiuon = new BeginCloudUploadWS()
+            BeginCloudUploadWS beginUploadWS = new BeginCloudUploadWS()
             {
                 RequestData = new BeginCloudUploadItems()
                 {
@@ -138,7 +138,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
             var done = new TaskCompletionSource<bool>();
 
             // Get multi_part Upload ID
-            wsRecordsRetentiuon.AddResponseCallback(async res =>
+            beginUploadWS.AddResponseCallback(async res =>
             {
                 if (res.HasError || res.ResponseData == null)
                 {
@@ -218,7 +218,7 @@ namespace Obnevio.Mobile.Core.Operation.OfflineOperation
                 await getUrlWS.SendAsync();
             });
 
-            await wsRecordsRetentiuon.SendAsync();
+            await beginUploadWS.SendAsync();
             await done.Task;
         }
 

@@ -97,32 +97,32 @@ namespace Obnevio.Mobile.Core.Operation.SessionOperation
         /// </summary>
         private void LoginWithProfile(LoginProfile profile, string password = null)
         {
-            var repositoryContrct = Mvx.IoCProvider.Resolve<ILoginProfileManager>().GetEntriesFromRepoString(profile.Repository);
+            var repositoryContract = Mvx.IoCProvider.Resolve<ILoginProfileManager>().GetEntriesFromRepoString(profile.Repository);
 
             string repositoryName = "";
             string formServerName = "";
 
             if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn)
             {
-                if (repositoryContrct.Repositories == null || repositoryContrct.Repositories.Count == 0 || string.IsNullOrWhiteSpace(repositoryContrct.Repositories[0]))
+                if (repositoryContract.Repositories == null || repositoryContract.Repositories.Count == 0 || string.IsNullOrWhiteSpace(repositoryContract.Repositories[0]))
                 {
                     repositoryName = Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepoName;
                 }
                 else
                 {
-                    repositoryName = repositoryContrct.Repositories[0];
+                    repositoryName = repositoryContract.Repositories[0];
                 }
             }
 
             if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().LoggedInFormServers.Count > 0)
             {
-                if (repositoryContrct.FormServers == null || repositoryContrct.FormServers.Count == 0 || string.IsNullOrWhiteSpace(repositoryContrct.FormServers[0]))
+                if (repositoryContract.FormServers == null || repositoryContract.FormServers.Count == 0 || string.IsNullOrWhiteSpace(repositoryContract.FormServers[0]))
                 {
                     formServerName = Mvx.IoCProvider.Resolve<IUserSettingsManager>().LoggedInFormServers.Keys.ToList()[0];
                 }
                 else
                 {
-                    formServerName = repositoryContrct.FormServers[0];
+                    formServerName = repositoryContract.FormServers[0];
                 }
             }
 

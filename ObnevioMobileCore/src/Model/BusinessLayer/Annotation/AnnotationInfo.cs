@@ -540,8 +540,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Annotation
                             case "Rectangles":
                                 property = "EditRectangle";
                                 // Only the first rectangle of the array is sent, with index 1.
-                                RectangleInfo[] tmpreactangles = value as RectangleInfo[];
-                                value = "1;" + tmpreactangles[0].Top.ToString() + ";"+ tmpreactangles[0].Bottom.ToString() + ";" + tmpreactangles[0].Left.ToString() +";"+ tmpreactangles[0].Right.ToString();
+                                RectangleInfo[] rectangles = value as RectangleInfo[];
+                                value = "1;" + rectangles[0].Top.ToString() + ";"+ rectangles[0].Bottom.ToString() + ";" + rectangles[0].Left.ToString() +";"+ rectangles[0].Right.ToString();
                                 break;
                             case "AddRectangle":
                                 // Every rectangle except the last is sent as its own entry. The

@@ -241,9 +241,9 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                             Mvx.IoCProvider.Resolve<IOfflineLookupManager>().SaveLookupRules(formServerUrl, formId, wsResult.ResponseData.LookUpRulesList);
                         }
 
-                        Action<string> onInternalSaveOfflineTaskDone = mrdnForm =>
+                        Action<string> onInternalSaveOfflineTaskDone = modernForm =>
                         {
-                            InternalSaveOfflineTaskEntity(wrDc, formServerUrl, result, wsResult.ResponseData, doneAction, mrdnForm, signature);
+                            InternalSaveOfflineTaskEntity(wrDc, formServerUrl, result, wsResult.ResponseData, doneAction, modernForm, signature);
                         };
                         // With no lookup rules the table download is skipped and progress jumps
                         // straight from the file share to 1.
@@ -322,11 +322,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                         Mvx.IoCProvider.Resolve<IOfflineLookupManager>().SaveLookupRules(formServerUrl, wsResult.ResponseData.Id.Value, wsResult.ResponseData.LookUpRulesList);
                     }
 
-                    Action<string> onInternalSaveOfflineFormDone = mdrnForm =>
+                    Action<string> onInternalSaveOfflineFormDone = modernForm =>
                     {
                         // Only the path of the download is passed, and plain forms carry no
                         // instance, so the result's attachments are not recorded.
-                        InternalSaveOfflineFormEntity(bpDc, formServerUrl, result.Path, wsResult.ResponseData, doneAction, mdrnForm, signature);
+                        InternalSaveOfflineFormEntity(bpDc, formServerUrl, result.Path, wsResult.ResponseData, doneAction, modernForm, signature);
                     };
                     if (wsResult.ResponseData.LookUpRulesList == null || wsResult.ResponseData.LookUpRulesList.Count == 0)
                     {
@@ -392,9 +392,9 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                         Mvx.IoCProvider.Resolve<IOfflineLookupManager>().SaveLookupRules(formServerUrl, wsResult.ResponseData.Id.Value, wsResult.ResponseData.LookUpRulesList);
                     }
 
-                    Action<string> onInternalSaveOfflineFormDone = mdrnForm =>
+                    Action<string> onInternalSaveOfflineFormDone = modernForm =>
                     {
-                        InternalSaveOfflineDraftFormEntity(dftDc, formServerUrl, result, wsResult.ResponseData, doneAction, mdrnForm, signature);
+                        InternalSaveOfflineDraftFormEntity(dftDc, formServerUrl, result, wsResult.ResponseData, doneAction, modernForm, signature);
                     };
                     if (wsResult.ResponseData.LookUpRulesList == null || wsResult.ResponseData.LookUpRulesList.Count == 0)
                     {
@@ -2208,12 +2208,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
 
             Mvx.IoCProvider.Resolve<IFileCacheManager>().RequestFile(request, (result) =>
             {
-                GetModernFormResponseIfExist(formDc, refer, (mrdnForm) =>
+                GetModernFormResponseIfExist(formDc, refer, (modernForm) =>
                 {
                     InternalSaveOfflineFormEntity(bpDc, formServerUrl, result.Path, formDc, () =>
                     {
                         taskSource.SetResult(true);
-                    }, mrdnForm, signature);
+                    }, modernForm, signature);
                 });
             }, (error) =>
             {
@@ -2238,12 +2238,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
 
             Mvx.IoCProvider.Resolve<IFileCacheManager>().RequestFile(request, (result) =>
             {
-                GetModernFormResponseIfExist(formDc, refer, (mrdnForm) =>
+                GetModernFormResponseIfExist(formDc, refer, (modernForm) =>
                 {
                     InternalSaveOfflineTaskEntity(workerResumeDc, formServerUrl, result, formDc, () =>
                     {
                         taskSource.SetResult(null);
-                    }, mrdnForm, signature);
+                    }, modernForm, signature);
                 });
             }, (error) =>
             {
@@ -2265,12 +2265,12 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
 
             Mvx.IoCProvider.Resolve<IFileCacheManager>().RequestFile(request, (result) =>
             {
-                GetModernFormResponseIfExist(formDc, refer, (mrdnForm) =>
+                GetModernFormResponseIfExist(formDc, refer, (modernForm) =>
                 {
                     InternalSaveOfflineDraftFormEntity(draftDc, formServerUrl, result, formDc, () =>
                     {
                         taskSource.SetResult(null);
-                    }, mrdnForm, signature);
+                    }, modernForm, signature);
                 });
             }, (error) =>
             {
