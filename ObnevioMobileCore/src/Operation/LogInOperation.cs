@@ -1181,7 +1181,7 @@ namespace Obnevio.Mobile.Core.Operation
                 profile.IsDemo = IsDemo;
                 // LoginType 0 is the plain-credential login; the branches below change it to 2 for
                 // cloud SAML with no username, or 1 for web login with no username.
-                profile.LoginType = 0;
+                profile.LoginType = LoginType.Normal;
 
                 Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.ShowToggleBiometrics = true;
 
@@ -1190,7 +1190,7 @@ namespace Obnevio.Mobile.Core.Operation
                 if (Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsConnectingToCloud && string.IsNullOrEmpty(Username))
                 {
                     //using saml login
-                    profile.LoginType = 2;
+                    profile.LoginType = LoginType.CloudLogin;
                     var loginCloudUsername = Mvx.IoCProvider.Resolve<IWebViewCredentialManager>().CloudUserName;
                     var loginCloudPassword = Mvx.IoCProvider.Resolve<IWebViewCredentialManager>().CloudPassword;
                     if (!string.IsNullOrEmpty(loginCloudUsername) && !string.IsNullOrEmpty(loginCloudPassword))
@@ -1207,7 +1207,7 @@ namespace Obnevio.Mobile.Core.Operation
                         // the previous cloud login's, so a stored credential cannot unlock a
                         // different cloud account. The check is skipped when biometrics were just
                         // enabled during this login.
-                        if (prevProfile != null && prevProfile.LoginType == 2 && prevProfile?.GlobalTrusteeId != newGlobalTrusteeId && LoginWithBiometrics && Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.UseBiometrics && !hasPromptedBiometrics)
+                        if (prevProfile != null && prevProfile.LoginType == LoginType.CloudLogin && prevProfile?.GlobalTrusteeId != newGlobalTrusteeId && LoginWithBiometrics && Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.UseBiometrics && !hasPromptedBiometrics)
                         {
                             profile.LoginWithBiometrics = LoginWithBiometrics = false;
                             Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.UseBiometrics = false;
@@ -1228,14 +1228,14 @@ namespace Obnevio.Mobile.Core.Operation
                 else if (Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsUsingLfdsAuthentication && string.IsNullOrEmpty(Username))
                 {
                     //using web login
-                    profile.LoginType = 1;
+                    profile.LoginType = LoginType.LFDS;
                     var loginCloudUsername = Mvx.IoCProvider.Resolve<IWebViewCredentialManager>().CloudUserName;
                     var loginCloudPassword = Mvx.IoCProvider.Resolve<IWebViewCredentialManager>().CloudPassword;
                     // Web-login biometrics in use (not just enabled during this login) are reset
                     // when the previous login was a different type, a different web-view user, or a
                     // different server. Any of these means the stored credential no longer matches.
                     var newReset = prevProfile != null && LoginWithBiometrics && Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.UseBiometrics && !hasPromptedBiometrics
-                        && (prevProfile.LoginType != 1
+                        && (prevProfile.LoginType != LoginType.LFDS
                         || (!string.IsNullOrEmpty(loginCloudUsername) && (loginCloudUsername != prevProfile.WebViewUsername))
                         || prevProfile.Server != Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.ServerUrl);
                     if (!string.IsNullOrEmpty(loginCloudUsername) && !string.IsNullOrEmpty(loginCloudPassword))
@@ -1266,7 +1266,7 @@ namespace Obnevio.Mobile.Core.Operation
                 // or biometrics; web logins (LoginType 1) keep it even without remember-me,
                 // because it holds the session key. For example, RememberMe false, IsAutoLogin
                 // false, LoginWithBiometrics false with LoginType 0 stores null.
-                profile.Password = string.IsNullOrWhiteSpace(Password) || (!shouldRememberPassword && profile.LoginType != 1) ? null
+                profile.Password = string.IsNullOrWhiteSpace(Password) || (!shouldRememberPassword && profile.LoginType != LoginType.LFDS) ? null
                     : SecurityUtil.Encrypt(Password, profile.GetIvString());
                 if (Repositories.Count > 0 && Mvx.IoCProvider.Resolve<IUserSettingsManager>().ServerSupportDoubleAuthentication && !Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsConnectingToCloud)
                 {
@@ -1613,7 +1613,7 @@ namespace Obnevio.Mobile.Core.Operation
                     {
                         profile.Password = EncryptPAPassword(profile);
                     }
-                    else if (!string.IsNullOrWhiteSpace(Password) || profile.LoginType == 1)
+                    else if (!string.IsNullOrWhiteSpace(Password) || profile.LoginType == LoginType.LFDS)
                     {
                         // A web login (LoginType 1) is encrypted even when Password is blank,
                         // matching the storage rule in CacheProfileData.
