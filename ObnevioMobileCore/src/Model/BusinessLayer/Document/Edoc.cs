@@ -7,6 +7,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer.Upload;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.Network.Edoc;
 using Obnevio.Mobile.Core.Network.Print;
+using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
@@ -248,7 +249,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
                             RequestData = new GetExportFilePrintRequest()
                             {
                                 DocumentId = EntryId,
-                                Type = 2,
+                                Type = (int)PrintType.PDF,
                             }
                         };
                         FileCacheRequest imagesObj = new FileCacheRequest(EntryId, IsOffline ? FileCacheType.OfflineEdoc : FileCacheType.Document, "repoId=" + EntryRepositoryId + "&id=" + EntryId + (VersionNum > 0 ? "&version=" + VersionNum : ""))
@@ -333,7 +334,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
                             RequestData = new GetExportFilePrintRequest()
                             {
                                 DocumentId = EntryId,
-                                Type = 2,
+                                Type = (int)PrintType.PDF,
                             }
                         };
                     }

@@ -2,6 +2,7 @@ using System;
 using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Edoc;
 using Obnevio.Mobile.Core.Network.Print;
+using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Contracts;
@@ -105,7 +106,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
 
 			// Type 0 is images, 1 is text and 2 is PDF. Any other value sends an empty request.
 			// Only images can target one page, and PageNum 0 or less exports all pages.
-			if (Type == 0)//images
+			if (Type == (int)PrintType.TIFF)//images
 			{
 				json = new ExportEntryRequest()
 				{
@@ -116,7 +117,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
 					CompressionQuality = CompressionQuality
 				};
 			}
-			else if (Type == 1)//text
+			else if (Type == (int)PrintType.Text)//text
 			{
 				json = new ExportEntryRequest()
 				{
@@ -126,7 +127,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
 					CompressionQuality = CompressionQuality
 				};
 			}
-			else if (Type == 2)//pdf
+			else if (Type == (int)PrintType.PDF)//pdf
 			{
 				json = new ExportEntryRequest()
 				{
@@ -256,7 +257,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
 		/// </summary>
 		private string ReplaceExtension(string path)
 		{
-			string ext = Type == 0 ? ".tiff" : (Type == 1 ? ".txt" : ".pdf");
+			string ext = Type == (int)PrintType.TIFF ? ".tiff" : (Type == (int)PrintType.Text ? ".txt" : ".pdf");
 			var oldExt = System.IO.Path.GetExtension(path);
 			if (!oldExt.Equals(ext, StringComparison.OrdinalIgnoreCase))
 			{

@@ -617,7 +617,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Form
             if (dc.Topic == "TaskClaimable")
             {
                 TaskClaimableNotificationMessage message = JsonConvert.DeserializeObject<TaskClaimableNotificationMessage>(dc.Message.ToString());
-                return message.Priority == 3;
+                return message.Priority == (int)TaskPriority.Urgent;
             }
             return false;
         }
