@@ -19,8 +19,7 @@ namespace Obnevio.Mobile.Core.Network.Forms
         protected override Dictionary<string, object> ParseRequestData()
         {
             Dictionary<string, object> dictionary = base.ParseRequestData();
-            bool flag = !string.IsNullOrWhiteSpace(Action);
-            if (flag)
+            if (!string.IsNullOrWhiteSpace(Action))
             {
                 dictionary["action"] = Action;
             }
@@ -35,8 +34,7 @@ namespace Obnevio.Mobile.Core.Network.Forms
         protected override Obnevio.Mobile.Core.Network.Rest.RestRequest CreateRequestObject(Uri url)
         {
             Obnevio.Mobile.Core.Network.Rest.RestRequest restRequest = base.CreateRequestObject(url);
-            bool flag = !string.IsNullOrWhiteSpace(Referer);
-            if (flag)
+            if (!string.IsNullOrWhiteSpace(Referer))
             {
                 restRequest.Headers.Add("Referer", Referer);
             }
