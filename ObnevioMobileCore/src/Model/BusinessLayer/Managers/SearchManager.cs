@@ -214,8 +214,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers
                     {
                         // Selects the detailed request when the add-on reports detailed
                         // saved-search support.
-                        bool use3950sw = Mvx.IoCProvider.Resolve<IUserSettingsManager>().AddonSupportDetailedSavedSearch;
-                        if (use3950sw)
+                        if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().AddonSupportDetailedSavedSearch)
                         {
                             _inflightWs = new GetDetailedSavedSearchesWS();
                         }
