@@ -159,8 +159,8 @@ namespace Obnevio.Mobile.Core
 
     private void InitaliseErrorSystem()
     {
-      var eoo = new ErrorApplicationObject();
-      Mvx.IoCProvider.RegisterSingleton<IErrorReporter>(eoo);
+      var errorReporter = new ErrorApplicationObject();
+      Mvx.IoCProvider.RegisterSingleton<IErrorReporter>(errorReporter);
     }
 
     private void InitialiseText()

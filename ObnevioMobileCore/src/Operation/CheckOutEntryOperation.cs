@@ -30,12 +30,12 @@ namespace Obnevio.Mobile.Core.Operation
         /// <returns> The check out entry operation instance, which stores the check out entry parameters. </returns>
         public static CheckOutEntryOperation CheckOutEntry(Entry entry, bool manualAddToQueue = false)
         {
-            CheckOutEntryOperation coeo = new CheckOutEntryOperation { Entry = entry };
+            CheckOutEntryOperation op = new CheckOutEntryOperation { Entry = entry };
             if (!manualAddToQueue)
             {
-                coeo.AddToDefaultQueue();
+                op.AddToDefaultQueue();
             }
-            return coeo;
+            return op;
         }
 
         protected override void Start()

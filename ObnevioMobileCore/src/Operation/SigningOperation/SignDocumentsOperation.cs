@@ -260,20 +260,20 @@ namespace Obnevio.Mobile.Core.Operation.SigningOperation
         /// </summary>
         private static bool IsDataLFManifest(byte[] data)
         {
-            bool flag = false;
+            bool isManifest = false;
             try
             {
                 var descendants = XDocument.Parse(Encoding.UTF8.GetString(data, 0, data.Length)).Descendants(XName.Get("DocumentManifest")).ToList();
                 if (descendants.Count == 1 && descendants[0].Descendants(XName.Get("ElecDoc")).ToList().Count >= 1)
                 {
-                    flag = true;
+                    isManifest = true;
                 }
             }
             catch (Exception)
             {
                 // ignored.
             }
-            return flag;
+            return isManifest;
         }
 
         private void HandleError(string errorMessage, Entry entry)

@@ -693,11 +693,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
         public void MakeDocumentOffline(
             int docId, Action doneAction, Action<Error> failAction, Action<double> progressAction = null, bool notRoot = false)
         {
-            Action<FileCacheManager.Progress> localProgressAction = pg2 => {
+            Action<FileCacheManager.Progress> localProgressAction = progress => {
                 // The fraction covers the current file only, from 0 to 1: 250000 of 1000000 bytes
                 // gives 0.25. A total of 0 gives NaN or infinity from the double division, not an
                 // exception.
-                double percentageDone = (double)pg2.DownloadedBytesInCurrentFile / ((double)pg2.TotalBytesInCurrentFile);
+                double percentageDone = (double)progress.DownloadedBytesInCurrentFile / ((double)progress.TotalBytesInCurrentFile);
                 progressAction?.Invoke(percentageDone);
             };
 
@@ -803,13 +803,13 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                       failAction);
 
                     // Save Metadata; This is what gives the document an offline copy
-                    innerDoneActionQueue.Enqueue((a1, a2) => MakeEntryMetadataOffline(entryEntity, a1, a2));
+                    innerDoneActionQueue.Enqueue((stepDone, stepFail) => MakeEntryMetadataOffline(entryEntity, stepDone, stepFail));
 
                     // downloads the edoc path
                     if (entryEntity.HasEdoc)
                     {
-                        innerDoneActionQueue.Enqueue((a1, a2) =>
-                            MakeEdocOffline(entryEntity, a1, a2, localProgressAction));
+                        innerDoneActionQueue.Enqueue((stepDone, stepFail) =>
+                            MakeEdocOffline(entryEntity, stepDone, stepFail, localProgressAction));
                     }
                     // downloads the LF Image path
                     else if (entryEntity.HasImage || entryEntity.HasText)
@@ -824,15 +824,15 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Offline
                             // The edoc info built here never has size 0, so the zero-size
                             // rejection in MakeEdocOffline does not apply. Above 500 pages the
                             // larger size is used: 600 pages gives 90000001 and 12 pages gives 1.
-                            innerDoneActionQueue.Enqueue((a1, a2) => MakeEdocOffline(
+                            innerDoneActionQueue.Enqueue((stepDone, stepFail) => MakeEdocOffline(
                               entryEntity,
                               new GetEdocInfoResponse()
                               {
                                   Name = entryEntity.Name,
                                   size = docResponse.ResponseData.NumPages > 500 ? 90000001 : 1
                               },
-                              a1,
-                              a2,
+                              stepDone,
+                              stepFail,
                               progressAction: localProgressAction,
                               printLfImages: true));
                         }
