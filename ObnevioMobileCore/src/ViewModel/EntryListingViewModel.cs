@@ -1355,7 +1355,7 @@ namespace Obnevio.Mobile.Core.ViewModel
         {
             bool useHtml = MvvmCross.Mvx.Resolve<IComposeEmailTaskEx>().CanUseHtmlFormat;
             ComposeEmail(null, null, EmailService.GetSubject(this),
-                EmailService.GetBody(new SingleEntryClipboardSource(entry, (EntryListing)InternalListing, Type), -1, MvvmCross.Mvx.Resolve<IUserSettingsManager>().IncludeWALink, useHtml), useHtml);
+                EmailService.GetBody(new SingleEntryClipboardSource(entry, InternalListing, Type), -1, MvvmCross.Mvx.Resolve<IUserSettingsManager>().IncludeWALink, useHtml), useHtml);
         }
 
         public override void ShareText(Entry entry)

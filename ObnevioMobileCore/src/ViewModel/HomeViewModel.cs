@@ -531,7 +531,7 @@ namespace Obnevio.Mobile.Core.ViewModel
         {
           // Map is shown for any non on-premises login, and for on-premises only when the map
           // control is allowed.
-          if (Mvx.IoCProvider.Resolve<ILoginProfileManager>().LastLoginProfile.LoginType != (int)LoginType.OnPremises || (Mvx.IoCProvider.Resolve<IUserSettingsManager>().CanShowMapControl && (Mvx.IoCProvider.Resolve<ILoginProfileManager>().LastLoginProfile.LoginType == (int)LoginType.OnPremises)))
+          if (Mvx.IoCProvider.Resolve<ILoginProfileManager>().LastLoginProfile.LoginType != LoginType.OnPremises || (Mvx.IoCProvider.Resolve<IUserSettingsManager>().CanShowMapControl && (Mvx.IoCProvider.Resolve<ILoginProfileManager>().LastLoginProfile.LoginType == LoginType.OnPremises)))
           {
             items.Add(new MenuItem(new MenuItemPosition(groupId, items.Count), Strings.UI_MAP, ShowMapCommand, HighlightedPosition)  { StackType = ViewModelStackType.Map, HeaderItem = headerItem, ViewModel = this});
           }

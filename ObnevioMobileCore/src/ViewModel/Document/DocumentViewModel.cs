@@ -221,7 +221,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             _signatureUpdatedToken = Messenger.Subscribe<SignatureUpdateMessage>(SignatureUpdatedMessageReceived);
 
             // OfflineMode is cast from a nullable, so a parameter without it throws here.
-            _document = new Model.BusinessLayer.Document.Document(parameter.RepositoryId, parameter.EntryID, new Context { SearchId = parameter.SearchId, MobileSearchCacheId = parameter.MobileSearchId }, (bool)parameter.OfflineMode)
+            _document = new Model.BusinessLayer.Document.Document(parameter.RepositoryId, parameter.EntryID, new Context { SearchId = parameter.SearchId, MobileSearchCacheId = parameter.MobileSearchId }, parameter.OfflineMode)
             {
                 VersionNumber = parameter.IntialVersion
             };
@@ -293,7 +293,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                 // field, so its setter logic also runs.
                 Mode = DocumentViewMode.Edoc;
             }
-            if ((bool)parameter.OfflineMode)
+            if (parameter.OfflineMode)
             {
                 // In offline mode the refresh handler is called directly to fill the document.
                 DocumentRefreshed(this, EventArgs.Empty); // To populate document if we are in offline mode

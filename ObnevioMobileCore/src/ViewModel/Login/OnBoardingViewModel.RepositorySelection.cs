@@ -470,7 +470,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
             if (IsConnectingToCloud)
             {
                 LoginProfile loginProfile = ProfileManager.LastLoginProfile;
-                if (loginProfile?.LoginType == (int)Model.BusinessLayer.LoginType.CloudWithAdminCredentials)
+                if (loginProfile?.LoginType == Model.BusinessLayer.LoginType.CloudWithAdminCredentials)
                 {
                     return loginProfile;
                 }

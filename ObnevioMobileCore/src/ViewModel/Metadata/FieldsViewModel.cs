@@ -1122,7 +1122,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                     int idx = 0;
                     if (templateField)
                     {
-                        idx = TemplateFields.IndexOf(entry as IFieldEntryViewModel);
+                        idx = TemplateFields.IndexOf(entry);
                     }
                     else
                     {

@@ -405,7 +405,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                                 }
                                 UpdateMetadataRequest.MetadataChanges.VersionChangeInfo info = new UpdateMetadataRequest.MetadataChanges.VersionChangeInfo
                                 {
-                                    versionNum = (int)VersionNumber,
+                                    versionNum = VersionNumber,
                                     type = (int)UpdateMetadataRequest.MetadataChanges.VersionUpdateType.Revert,
                                     comment = string.Format(Strings.VERSION_HISTORY_REVERT_COMMENT, VersionNumber)
                                 };
@@ -463,7 +463,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                 {
                     UpdateMetadataRequest.MetadataChanges.VersionChangeInfo info = new UpdateMetadataRequest.MetadataChanges.VersionChangeInfo
                     {
-                        versionNum = (int)VersionNumber,
+                        versionNum = VersionNumber,
                         type = (int)UpdateMetadataRequest.MetadataChanges.VersionUpdateType.Remove,
                         comment = comment,
                         ReasonID = reasonId
@@ -519,7 +519,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Metadata
                 {
                     UpdateMetadataRequest.MetadataChanges.VersionChangeInfo info = new UpdateMetadataRequest.MetadataChanges.VersionChangeInfo
                     {
-                        versionNum = (int)VersionNumber,
+                        versionNum = VersionNumber,
                         type = (int)UpdateMetadataRequest.MetadataChanges.VersionUpdateType.Update
                     };
                     // Blank or whitespace-only comment and label are left unset rather than sent

@@ -128,7 +128,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(() =>
+                return new MvxCommand(() =>
                 {
                     // All three flags are reset first so that exactly one ends up selected. If
                     // ColorOption matches no case, none is selected.
@@ -146,7 +146,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                             break;
                     }
                     this.ViewMode = Mode.ConvertColor;
-                }));
+                });
             }
         }
 
@@ -154,7 +154,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(this.DoCropping));
+                return new MvxCommand(this.DoCropping);
             }
         }
 
@@ -162,10 +162,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(() =>
+                return new MvxCommand(() =>
                 {
                     this.OpenSignaturePad();
-                }));
+                });
             }
         }
 
@@ -173,7 +173,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(() =>
+                return new MvxCommand(() =>
                 {
                     ColorOption = ImageProcessingOption.None;
                     CroppingOption = ImageProcessingOption.None;
@@ -182,7 +182,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                     // runs.
                     CurrentPage.ProcessingOption = ColorOption | CroppingOption;
                     DoneCommand.Execute(null);
-                }));
+                });
             }
         }
 
@@ -235,7 +235,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(this.ConvertToOriginalColor));
+                return new MvxCommand(this.ConvertToOriginalColor);
             }
         }
 
@@ -243,7 +243,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(this.ConvertToGreyColor));
+                return new MvxCommand(this.ConvertToGreyColor);
             }
         }
 
@@ -251,7 +251,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(this.ConvertToBlackAndWhiteColor));
+                return new MvxCommand(this.ConvertToBlackAndWhiteColor);
             }
         }
 
@@ -259,12 +259,12 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(() =>
+                return new MvxCommand(() =>
                 {
                     this.ViewMode = Mode.Edit;
                     // Stores the accepted option so that a later cancel restores this state.
                     _lastImageProcessingOption = CurrentPage.ProcessingOption;
-                }));
+                });
             }
         }
 
@@ -272,7 +272,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(() =>
+                return new MvxCommand(() =>
                 {
                     this.ViewMode = Mode.Edit;
                     // Only the color bits of the saved option are kept. The whole saved value,
@@ -280,7 +280,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                     ColorOption = (_lastImageProcessingOption & ImageProcessingOption.ColorMask);
                     CurrentPage.ProcessingOption = _lastImageProcessingOption;
                     this.ReloadPageImage(CurrentPage);
-                }));
+                });
             }
         }
 
@@ -444,7 +444,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(async () =>
+                return new MvxCommand(async () =>
                 {
                     IsManuallyCroppingSelected = true;
                     IsOriginalCroppingSelected = IsAutoCroppingSelected = false;
@@ -458,7 +458,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                         await CurrentPage.Image.InitCroppingPoints();
                     }
                     this.ReloadPageImage(CurrentPage);
-                }));
+                });
             }
         }
 
@@ -471,7 +471,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(async () =>
+                return new MvxCommand(async () =>
                 {
                     IsOriginalCroppingSelected = true;
                     IsAutoCroppingSelected = IsManuallyCroppingSelected = false;
@@ -482,7 +482,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                     CroppingOption = ImageProcessingOption.None;
                     CurrentPage.ProcessingOption = ColorOption | CroppingOption;
                     this.ReloadPageImage(CurrentPage);
-                }));
+                });
             }
         }
 
@@ -490,7 +490,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(() =>
+                return new MvxCommand(() =>
                 {
                     if (Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsConnectingToCloud &&
                         Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.SegmentEnabled)
@@ -509,7 +509,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                     CurrentPage.ShouldShowCroppingArea = false;
                     CurrentPage.ShouldShowGrid = false;
                     this.ReloadPageImage(CurrentPage);
-                }));
+                });
             }
         }
 
@@ -517,7 +517,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(this.CancelCropping));
+                return new MvxCommand(this.CancelCropping);
             }
         }
 
@@ -525,11 +525,11 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(() =>
+                return new MvxCommand(() =>
                 {
                     ShouldShowGrid = !ShouldShowGrid;
                     CurrentPage.ShouldShowGrid = !CurrentPage.ShouldShowGrid;
-                }));
+                });
             }
         }
 
@@ -595,10 +595,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand<Signature>((Signature signature) =>
+                return new MvxCommand<Signature>((Signature signature) =>
                 {
                     this.CurrentSignature = signature;
-                }));
+                });
             }
         }
 
@@ -608,7 +608,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
             {
                 // With an edoc, signatures belong to the whole edoc. Otherwise they belong to the
                 // current page image.
-                return (ISignatureContainer)(this.HasEdoc ? (object)this.Edoc : (object)this.CurrentPage.Image);
+                return this.HasEdoc ? this.Edoc : this.CurrentPage.Image;
             }
         }
 
@@ -651,7 +651,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         {
             get
             {
-                return (ICommand)(new MvxCommand(() =>
+                return new MvxCommand(() =>
                 {
                     // The container is read before the selection is cleared. Removal only happens
                     // when a signature is selected.
@@ -661,14 +661,14 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                         signatureContainer.Signatures.Remove(CurrentSignature);
                     }
                     CurrentSignature = null;
-                }));
+                });
             }
         }
         public ICommand ConfirmSignatureCommand
         {
             get
             {
-                return (ICommand)(new MvxCommand(() =>
+                return new MvxCommand(() =>
                 {
                     if (Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsConnectingToCloud &&
                         Mvx.IoCProvider.Resolve<IUserSettingsManager>().LocalRepo.SegmentEnabled)
@@ -696,14 +696,14 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                         }
                     }
                     this.ViewMode = Mode.Normal;
-                }));
+                });
             }
         }
         public ICommand CancelSignatureCommand
         {
             get
             {
-                return (ICommand)(new MvxCommand(() =>
+                return new MvxCommand(() =>
                 {
                     ISignatureContainer signatureContainer = this.SignatureContainer;
                     CurrentSignature = null;
@@ -720,7 +720,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                         }
                     }
                     this.ViewMode = Mode.Normal;
-                }));
+                });
             }
         }
 
