@@ -507,8 +507,7 @@ namespace Obnevio.Mobile.Core.ViewModel
                 {
                     // An empty command instead of null keeps bindings from failing without an
                     // inner menu; a new one is made on each read.
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowTasksCommand;
             }
@@ -520,8 +519,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowHistoryCommand;
             }
@@ -533,8 +531,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowBrowserCommand;
             }
@@ -546,8 +543,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowFormsCommand;
             }
@@ -559,8 +555,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowDraftsCommand;
             }
@@ -572,8 +567,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowLibraryCommand;
             }
@@ -585,8 +579,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowSearchCommand;
             }
@@ -598,8 +591,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowUploadsCommand;
             }
@@ -611,8 +603,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowStarredCommand;
             }
@@ -624,8 +615,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowRecentCommand;
             }
@@ -637,8 +627,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowOfflineCommand;
             }
@@ -650,8 +639,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowHelpCommand;
             }
@@ -663,8 +651,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowSettingCommand;
             }
@@ -676,8 +663,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowTeamCommand;
             }
@@ -689,8 +675,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.LogoutCommand;
             }
@@ -702,8 +687,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.EntrySelectedCommand;
             }
@@ -715,8 +699,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
 				return _homeMenu.ShowOfflineFormsCommand;
             }
@@ -729,8 +712,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
 				if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowMapCommand;
             }
@@ -742,8 +724,7 @@ namespace Obnevio.Mobile.Core.ViewModel
             {
                 if (_homeMenu == null)
                 {
-                    ICommand command = new MvxCommand(() => { });
-                    return command;
+                    return new MvxCommand(() => { });
                 }
                 return _homeMenu.ShowRepoListInDialogCommand;
             }

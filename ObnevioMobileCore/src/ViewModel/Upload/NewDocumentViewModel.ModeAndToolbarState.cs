@@ -566,12 +566,11 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
 			// collected while the screen still exists.
 			await Mvx.IoCProvider.Resolve<INewDocumentManager>().ApplytoNextDocumentAsync(async () =>
 			{
-				var result = await DialogViewPresenter.ShowDialogAsync<MessageDialogResult>(new MessageDialogViewModel
+				return await DialogViewPresenter.ShowDialogAsync<MessageDialogResult>(new MessageDialogViewModel
 				{
 					Title = Strings.UI_CONFLICT_APPLYTOALL,
 					Message = Strings.MSG_CONFLICT_APPLYTOALL
 				});
-				return result;
 			});
 			OnCloseView();
 			await Finish(sender);
