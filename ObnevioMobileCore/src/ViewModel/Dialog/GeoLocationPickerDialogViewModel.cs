@@ -185,28 +185,25 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
                 return;
             }
 
-            double pinterestLongitude = 0.0;
+            double centreLongitude = 0.0;
             double centreLatitude = 0.0;
-            double maxLatitude = 90;
-            double minLatitude = -90;
+            double minLatitude = 90;
+            double maxLatitude = -90;
             SortedSet<double> longitudeSortedSet = new SortedSet<double>();
 
             foreach (IClusterViewModel cluserVM in Clusters)
             {
-                // Despite the names, minLatitude ends up holding the largest latitude and
-                // maxLatitude the smallest; the average and span below still work because they
-                // only use both together.
-                if (minLatitude < cluserVM.Latitude)
-                {
-                    minLatitude = cluserVM.Latitude;
-                }
-                if (maxLatitude > cluserVM.Latitude)
+                if (maxLatitude < cluserVM.Latitude)
                 {
                     maxLatitude = cluserVM.Latitude;
                 }
+                if (minLatitude > cluserVM.Latitude)
+                {
+                    minLatitude = cluserVM.Latitude;
+                }
                 longitudeSortedSet.Add(cluserVM.Longitude);
             }
-            centreLatitude = (maxLatitude + minLatitude) / 2;
+            centreLatitude = (minLatitude + maxLatitude) / 2;
 
             var longitudes = longitudeSortedSet.ToList();
             double longitudeMaxGap = 0;
@@ -235,12 +232,12 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
             // Center of the occupied arc, normalised to [-180, 180). Example: pins at 170 and -170
             // give a largest gap of 340 starting at -170, so -170 + 170 = 0, and (0 + 360) % 360 -
             // 180 = -180.
-            pinterestLongitude = ((longitudes[longitudeMaxGapStartingIndex] + longitudeMaxGap / 2) + 180 + 180 ) % 360 - 180;
-            InitMapCenter = new Tuple<double, double>(centreLatitude, pinterestLongitude);
+            centreLongitude = ((longitudes[longitudeMaxGapStartingIndex] + longitudeMaxGap / 2) + 180 + 180 ) % 360 - 180;
+            InitMapCenter = new Tuple<double, double>(centreLatitude, centreLongitude);
 
             // Spans get 10% padding. When all pins share one latitude, the span is 0 and the level
             // becomes infinite, so the longitude level decides.
-            double latitudeSpan = (minLatitude - maxLatitude) * 1.1;
+            double latitudeSpan = (maxLatitude - minLatitude) * 1.1;
             double longitueSpan = (360 - longitudeMaxGap) * 1.1;
 
             // because longitude range is twice of latitude's; and when the view is horizontal, we have two extra map squares to utilize.
