@@ -913,8 +913,8 @@ namespace Obnevio.Mobile.Core.ViewModel
 
             if (!string.IsNullOrWhiteSpace(importToken))
             {
-                var watitoken = await GetCISUrl(importToken, CloudImportType.OneDrive);
-                this.ShowWebPage(watitoken);
+                var patronUrl = await GetCISUrl(importToken, CloudImportType.OneDrive);
+                this.ShowWebPage(patronUrl);
             }
         }
 
@@ -928,8 +928,8 @@ namespace Obnevio.Mobile.Core.ViewModel
 
             if (!string.IsNullOrWhiteSpace(importToken))
             {
-                var watitoken = await GetCISUrl(importToken, CloudImportType.OneDriveBusiness);
-                this.ShowWebPage(watitoken);
+                var patronUrl = await GetCISUrl(importToken, CloudImportType.OneDriveBusiness);
+                this.ShowWebPage(patronUrl);
             }
         }
 
@@ -943,8 +943,8 @@ namespace Obnevio.Mobile.Core.ViewModel
 
             if (!string.IsNullOrWhiteSpace(importToken))
             {
-                var watitoken = await GetCISUrl(importToken, CloudImportType.GoogleDrive);
-                this.ShowWebPage(watitoken);
+                var patronUrl = await GetCISUrl(importToken, CloudImportType.GoogleDrive);
+                this.ShowWebPage(patronUrl);
             }
         }
 

@@ -198,21 +198,21 @@ namespace Obnevio.Mobile.Core.ViewModel
                     (string.IsNullOrEmpty(custId) ? "" : $"&accountId={Uri.EscapeDataString(custId)}");
             }
 
-            string type2 = "";
+            string providerType = "";
             switch (type)
             {
                 case CloudImportType.OneDriveBusiness:
-                    type2 = "OneDriveBusiness";
+                    providerType = "OneDriveBusiness";
                     break;
                 case CloudImportType.GoogleDrive:
-                    type2 = "GoogleDrive";
+                    providerType = "GoogleDrive";
                     break;
                 case CloudImportType.OneDrive:
                 default:
-                    type2 = "OneDrive";
+                    providerType = "OneDrive";
                     break;
             }
-            var baseUrl = $"{Network.BaseWebService.CloudImportServiceUri}Home/{type2}/Browse";
+            var baseUrl = $"{Network.BaseWebService.CloudImportServiceUri}Home/{providerType}/Browse";
 
             //append uploadLink
             var tempWSObj = new Network.Upload.FileUploadWS();
