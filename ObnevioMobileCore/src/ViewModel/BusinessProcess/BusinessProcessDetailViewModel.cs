@@ -33,7 +33,7 @@ namespace Obnevio.Mobile.Core.ViewModel.BusinessProcess
   private string _errorString;
 
   MvxSubscriptionToken _token;
-  MvxSubscriptionToken _token2;
+  MvxSubscriptionToken _bpStartCloseToken;
 
   private int _initBpId;
 
@@ -44,7 +44,7 @@ namespace Obnevio.Mobile.Core.ViewModel.BusinessProcess
   public BusinessProcessDetailViewModel(IMvxNavigationService navigationService = null) : base(navigationService)
   {
    _token = Messenger.Subscribe<RefreshBPMessage>(HandleRefreshBPMessage);
-   _token2 = Messenger.Subscribe<BPStartCloseMessage>(BPStartCloseMessage);
+   _bpStartCloseToken = Messenger.Subscribe<BPStartCloseMessage>(BPStartCloseMessage);
   }
 
   public override async Task Initialize()
@@ -116,7 +116,7 @@ namespace Obnevio.Mobile.Core.ViewModel.BusinessProcess
    base.Dispose();
 
    Messenger.Unsubscribe<RefreshBPMessage>(_token);
-   Messenger.Unsubscribe<BPStartCloseMessage>(_token2);
+   Messenger.Unsubscribe<BPStartCloseMessage>(_bpStartCloseToken);
   }
 
 

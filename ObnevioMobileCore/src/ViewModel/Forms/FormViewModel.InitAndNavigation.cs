@@ -560,9 +560,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                             // here it is either radio or checkbox you need to check
                             if (val.StartsWith("<other>"))
                             {
-                                var postuter = val.Substring("<other>".Length);
+                                var otherValue = val.Substring("<other>".Length);
                                 postData += String.Format("&{0}=_other", data.Key);
-                                postData += String.Format("&Other{0}={1}", data.Key, Mvx.IoCProvider.Resolve<IStringUtil>().UrlEncode(postuter));
+                                postData += String.Format("&Other{0}={1}", data.Key, Mvx.IoCProvider.Resolve<IStringUtil>().UrlEncode(otherValue));
                             }
                             else
                             {
