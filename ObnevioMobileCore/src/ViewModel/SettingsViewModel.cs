@@ -394,7 +394,7 @@ namespace Obnevio.Mobile.Core.ViewModel
                 // here. The user is offered a logout instead and nothing about biometrics is
                 // changed in this branch. Both outcomes raise UseBiometrics and UseBiometricsText
                 // so a bound toggle snaps back to the stored value.
-                if(profile.LoginType == 2)
+                if(profile.LoginType == Model.BusinessLayer.LoginType.CloudLogin)
                 {
                     Mvx.IoCProvider.Resolve<IDialogViewPresenter>().ShowDialog<MessageDialogResult>(
                     new MessageDialogViewModel
@@ -415,7 +415,7 @@ namespace Obnevio.Mobile.Core.ViewModel
                     });
                     return;
                 }
-                else if(profile.LoginType == 1 && Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsUsingLfdsAuthentication)
+                else if(profile.LoginType == Model.BusinessLayer.LoginType.LFDS && Mvx.IoCProvider.Resolve<IContextManager>().ServerContext.IsUsingLfdsAuthentication)
                 {
                     Mvx.IoCProvider.Resolve<IDialogViewPresenter>().ShowDialog<MessageDialogResult>(
                     new MessageDialogViewModel

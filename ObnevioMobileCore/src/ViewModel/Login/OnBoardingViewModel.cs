@@ -350,13 +350,13 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
 
             // LoginType 1 selects the LFDS web login when a link exists. Either repository or
             // forms SSO also selects it.
-            if ((!string.IsNullOrEmpty(_context.LFDSServerLoginLink) && p.LoginType == 1) || RepoOrFormsUsingSSO) // check if login with LFDS/SSO
+            if ((!string.IsNullOrEmpty(_context.LFDSServerLoginLink) && p.LoginType == LoginType.LFDS) || RepoOrFormsUsingSSO) // check if login with LFDS/SSO
             {
                 CurrentStage = LoginInterfaceStage.LFDSWebView;
                 return;
             }
 
-            if (_context.IsConnectingToCloud && p.LoginType == 2)
+            if (_context.IsConnectingToCloud && p.LoginType == LoginType.CloudLogin)
             {
                 CurrentStage = LoginInterfaceStage.ACSWebView;
                 return;
