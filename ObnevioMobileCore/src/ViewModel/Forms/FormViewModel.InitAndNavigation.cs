@@ -522,8 +522,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                         if (fieldType.Equals("doc") || fieldType.Equals("fileupload"))
                         {
                             // attachments are multivalued and need to be postadd
-                            var temp = JsonConvert.DeserializeObject<List<FileUploadInfo>>(val);
-                            if (temp == null || temp.Count == 0)
+                            var files = JsonConvert.DeserializeObject<List<FileUploadInfo>>(val);
+                            if (files == null || files.Count == 0)
                             {
                                 // For an empty attachment field, a key with a number in
                                 // parentheses also posts Empty<key> carrying that number. For
@@ -545,7 +545,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                             {
                                 // Each attachment is posted as a separate key=value pair under the
                                 // same key, giving one entry per uploaded file.
-                                foreach (var file in temp)
+                                foreach (var file in files)
                                 {
                                     val = file.SessionAttachmentId;
                                     postData += String.Format("&{0}={1}", data.Key, Mvx.IoCProvider.Resolve<IStringUtil>().UrlEncode(val));
