@@ -690,12 +690,12 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
         {
             var items = new List<MenuListPickerDialogItem>();
 
-            var tempArr = new Form[] { entry };
+            var entries = new Form[] { entry };
             if (CanMakeOfflineFor(entry))
             {
                 items.Add(new MenuListPickerDialogItem
                 {
-                    ItemCommand = new MvxCommand(() => { MakeOffline(tempArr); }),
+                    ItemCommand = new MvxCommand(() => { MakeOffline(entries); }),
                     ItemText = MakeOfflineText
                 });
             }
@@ -704,7 +704,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
             {
                 items.Add(new MenuListPickerDialogItem
                 {
-                    ItemCommand = new MvxCommand(() => { UpdateRelatedTables(tempArr); }),
+                    ItemCommand = new MvxCommand(() => { UpdateRelatedTables(entries); }),
                     ItemText = UpdateRelatedTablesText
                 });
             }
@@ -828,7 +828,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
 
         public void UpdateRelatedTables(Form[] entries)
         {
-            var tempArr = new List<int>();
+            var formIds = new List<int>();
             // Forms with no stored offline copy, or with a FormId that is not positive, are
             // skipped. An empty array may still be passed on.
             foreach (var entry in entries)
@@ -836,10 +836,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
                 OfflineFormEntity offlineForm = Mvx.IoCProvider.Resolve<IOfflineFormManager>().GetOfflineForm(entry.Entity.Id.Value, Mvx.IoCProvider.Resolve<IUserSettingsManager>().FormUrl);
                 if (offlineForm != null && offlineForm.FormId > 0)
                 {
-                    tempArr.Add(offlineForm.FormId);
+                    formIds.Add(offlineForm.FormId);
                 }
             }
-            OfflineUpdateFormLookupTableOperation.UpdateFormLookupTable(tempArr.ToArray(), null);
+            OfflineUpdateFormLookupTableOperation.UpdateFormLookupTable(formIds.ToArray(), null);
         }
 
         #region Task Dialog

@@ -323,10 +323,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
         {
             // Upload is offered only when the entry's server URL matches the first form server
             // setting, ignoring case. A null setting or URL gives false.
-            var ret = Mvx.IoCProvider.Resolve<IUserSettingsManager>().FirstFormServerSettings?.ServerUrl?.Equals(entry.FormsServerUrl, StringComparison.CurrentCultureIgnoreCase) == true;
+            var isFirstFormServer = Mvx.IoCProvider.Resolve<IUserSettingsManager>().FirstFormServerSettings?.ServerUrl?.Equals(entry.FormsServerUrl, StringComparison.CurrentCultureIgnoreCase) == true;
             // Needs at least one instance and an entry that is not expired. Only instances in the
             // default or error state are uploaded.
-            if (ret && entry.InstanceCount > 0 && !entry.Expired)
+            if (isFirstFormServer && entry.InstanceCount > 0 && !entry.Expired)
             {
                 return entry.Instances.Any(instance => instance.IsDefaultStatus || instance.IsErrorStatus);
             }
@@ -525,10 +525,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
 
         public bool CanUpdateRelatedTablesFor(OfflineFormEntity entry)
         {
-            var ret = Mvx.IoCProvider.Resolve<IUserSettingsManager>().FirstFormServerSettings?.ServerUrl?.Equals(entry.FormsServerUrl, StringComparison.CurrentCultureIgnoreCase) == true;
+            var isFirstFormServer = Mvx.IoCProvider.Resolve<IUserSettingsManager>().FirstFormServerSettings?.ServerUrl?.Equals(entry.FormsServerUrl, StringComparison.CurrentCultureIgnoreCase) == true;
             // FormId must be positive, and the lookup manager must report rules for that server
             // and form.
-            return ret && entry.FormId > 0 && Mvx.IoCProvider.Resolve<IOfflineLookupManager>().HasLookupRules(entry.FormsServerUrl, entry.FormId);
+            return isFirstFormServer && entry.FormId > 0 && Mvx.IoCProvider.Resolve<IOfflineLookupManager>().HasLookupRules(entry.FormsServerUrl, entry.FormId);
         }
 
         public string UpdateRelatedTablesText
@@ -562,8 +562,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
             List<int> formIds = new List<int>();
             foreach (var entry in entries)
             {
-                var ret = Mvx.IoCProvider.Resolve<IUserSettingsManager>().FirstFormServerSettings?.ServerUrl?.Equals(entry.FormsServerUrl, StringComparison.CurrentCultureIgnoreCase) == true;
-                if (ret && entry.FormId > 0)
+                var isFirstFormServer = Mvx.IoCProvider.Resolve<IUserSettingsManager>().FirstFormServerSettings?.ServerUrl?.Equals(entry.FormsServerUrl, StringComparison.CurrentCultureIgnoreCase) == true;
+                if (isFirstFormServer && entry.FormId > 0)
                 {
                     formIds.Add(entry.FormId);
                 }
