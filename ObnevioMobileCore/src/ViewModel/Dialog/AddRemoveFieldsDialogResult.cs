@@ -92,14 +92,12 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
             // earlier build.
             Fields = new List<AddRemoveFieldViewModel>(Mvx.IoCProvider.Resolve<IFieldManager>().AllFields.Select(x =>
             {
-                var fld = x;
-
                 // Template fields are locked checked. When geo editing is disabled, the geo field
                 // is locked checked as well.
                 var isTemplateField = _fields != null && ((_fields.TemplateFields?.Contains(x) == true) || (_fields.DisableGeoEditing && x.ID == Mvx.IoCProvider.Resolve<Model.BusinessLayer.Managers.Interfaces.IUserSettingsManager>().GeoFieldId));
                 var isSupplementalField = _fields?.SupplementalFields?.Contains(x) == true || _existingFields?.Contains(x) == true;
 
-                return new AddRemoveFieldViewModel(fld, isTemplateField, isSupplementalField)
+                return new AddRemoveFieldViewModel(x, isTemplateField, isSupplementalField)
                 {
                     CheckChangedAction = CheckChanged
                 };

@@ -137,8 +137,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                     var bytes = BaseApp.Platform == PlatformType.Android
                         ? await _galleryProxy.RetrieveImageBinary(f.ContentPath, compression, f.Degrees)
                         : await _galleryProxy.RetrieveImageBinary(f.ContentPath, compression, 0);
-                    var data = bytes;
-                    _fileStore.WriteFile(f.ContentPath, stream => stream.Write(data, 0, data.Length));
+                    _fileStore.WriteFile(f.ContentPath, stream => stream.Write(bytes, 0, bytes.Length));
                 }
                 callback?.Invoke();
             });

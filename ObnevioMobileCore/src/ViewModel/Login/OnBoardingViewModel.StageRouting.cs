@@ -208,9 +208,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
             // closing it navigates back.
             if (webservice != null && !object.ReferenceEquals(message.Sender, _inflightGetRepositoryListWS))
             {
-                IWebService validateServerUrlWebservice = webservice;
-                validateServerUrlWebservice.ShouldShowAlert = false;
-                ShowError(validateServerUrlWebservice.Error.Message, ignore =>
+                webservice.ShouldShowAlert = false;
+                ShowError(webservice.Error.Message, ignore =>
                 {
                     Back();
                 });
