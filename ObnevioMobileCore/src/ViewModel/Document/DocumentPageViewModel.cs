@@ -836,10 +836,10 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             RaisePropertyChanged(() => Height);
             // Forces the thumbnail path for the first build, so a supporting server shows the
             // thumbnail before any tiles; the flag is then restored.
-            bool temp = ShowFullsizeThumbnail;
+            bool oldShowFullsizeThumbnail = ShowFullsizeThumbnail;
             ShowFullsizeThumbnail = true;
             Tiles = MakeTilesForZoomLevel(_zoomLevel);
-            ShowFullsizeThumbnail = temp;
+            ShowFullsizeThumbnail = oldShowFullsizeThumbnail;
             RefreshPageView = true;
         }
 
