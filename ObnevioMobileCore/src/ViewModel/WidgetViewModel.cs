@@ -215,8 +215,8 @@ namespace Obnevio.Mobile.Core.ViewModel
             var baseUrl = $"{Network.BaseWebService.CloudImportServiceUri}Home/{providerType}/Browse";
 
             //append uploadLink
-            var tempWSObj = new Network.Upload.FileUploadWS();
-            var uri = new Uri(tempWSObj.RealServerUri, tempWSObj.ServiceRelativePath);
+            var fileUploadWS = new Network.Upload.FileUploadWS();
+            var uri = new Uri(fileUploadWS.RealServerUri, fileUploadWS.ServiceRelativePath);
             var upload = $"{uri}?importToken={Uri.EscapeDataString(importToken)}";
 
             //append returnLink
