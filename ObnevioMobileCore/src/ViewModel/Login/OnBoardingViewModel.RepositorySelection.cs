@@ -85,9 +85,9 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                     await GetObjectManager<IRwsManager>().RetrieveApiList(customerId);
                 }
 
-                bool didSendRWS = true;
+                bool requestFailed = true;
                 // When the RWS API list says to use it, the response comes from the server context
-                // and no request is sent, so didSendRWS is set to false to take the success
+                // and no request is sent, so requestFailed is set to false to take the success
                 // branch.
                 if (GetObjectManager<IRwsManager>().ShouldUseRwsGetRepoAndFormList)
                 {
@@ -96,19 +96,19 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                                                                          ShouldShowAlert = !GetObjectManager<IContextManager>().ServerContext.ShouldConnectToPaForms };
 
                     _GetRepoAndFormsListWS.ResponseData = GetObjectManager<IContextManager>().ServerContext.GetRepoListResponse(true);
-                    didSendRWS = false;
+                    requestFailed = false;
                 } else {
                     _GetRepoAndFormsListWS = new GetRepoAndFormsListWS { RequestData = new GetRepoAndFormsListRequest { sessionKey = GetObjectManager<IContextManager>().ServerContext.CloudSessionKey },
                                                                          ShouldShowIndicator = showIndicator,
                                                                          ShouldShowAlert = !GetObjectManager<IContextManager>().ServerContext.ShouldConnectToPaForms };
 
                     _GetRepoAndFormsListWS.AddIndicator(this);
-                    // SendAsync returns true on error, so didSendRWS true means the request
+                    // SendAsync returns true on error, so requestFailed true means the request
                     // failed.
-                    didSendRWS = await _GetRepoAndFormsListWS.SendAsync().ConfigureAwait(false);
+                    requestFailed = await _GetRepoAndFormsListWS.SendAsync().ConfigureAwait(false);
                 }
                 
-                if (!didSendRWS)
+                if (!requestFailed)
                 {
                     await SaveRepositoryListResponse(_GetRepoAndFormsListWS).ConfigureAwait(false);
                     await CleanUpAfterRepoListResponse().ConfigureAwait(false);

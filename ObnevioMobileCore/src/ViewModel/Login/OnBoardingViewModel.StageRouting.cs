@@ -660,16 +660,16 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                         {
                             PostLoginAction = (() => {
                                               CurrentStage = LoginInterfaceStage.CredentialInputRepo;
-                                              bool disable = false;
+                                              bool rememberMeAllowed = false;
                                               if (HasSelectedRepo)
                                               {
-                                                  // Here "disable" is true when remember-me is allowed
+                                                  // Here "rememberMeAllowed" is true when remember-me is allowed
                                                   // for the first selected repository. The repository
                                                   // login then runs automatically only when
                                                   // remember-me is on and allowed.
-                                                  disable = !_context.AllRepositories[_context.SelectedRepositories.First()].DisableRememberMe;
+                                                  rememberMeAllowed = !_context.AllRepositories[_context.SelectedRepositories.First()].DisableRememberMe;
                                               }
-                                              if (RememberMe && CanLogin && disable)
+                                              if (RememberMe && CanLogin && rememberMeAllowed)
                                               {
                                                   DoLoginRepo(true);
                                               }
@@ -759,12 +759,12 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                         {
                             PostLoginAction = (() => {
                                 CurrentStage = LoginInterfaceStage.LFDSWebViewRepo;
-                                bool disable = false;
+                                bool rememberMeAllowed = false;
                                 if (HasSelectedRepo)
                                 {
-                                    disable = !_context.AllRepositories[_context.SelectedRepositories.First()].DisableRememberMe;
+                                    rememberMeAllowed = !_context.AllRepositories[_context.SelectedRepositories.First()].DisableRememberMe;
                                 }
-                                if (RememberMe && CanLogin && disable)
+                                if (RememberMe && CanLogin && rememberMeAllowed)
                                 {
                                     DoLoginRepo(true);
                                 }
@@ -775,12 +775,12 @@ namespace Obnevio.Mobile.Core.ViewModel.Login
                         {
                             PostLoginAction = (() => {
                                               CurrentStage = LoginInterfaceStage.CredentialInputRepo;
-                                              bool disable = false;
+                                              bool rememberMeAllowed = false;
                                               if (HasSelectedRepo)
                                               {
-                                                  disable = !_context.AllRepositories[_context.SelectedRepositories.First()].DisableRememberMe;
+                                                  rememberMeAllowed = !_context.AllRepositories[_context.SelectedRepositories.First()].DisableRememberMe;
                                               }
-                                              if (RememberMe && CanLogin && disable)
+                                              if (RememberMe && CanLogin && rememberMeAllowed)
                                               {
                                                   DoLoginRepo(true);
                                               }
