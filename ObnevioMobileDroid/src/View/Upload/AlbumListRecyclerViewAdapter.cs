@@ -53,7 +53,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
 
             // Only a photo cell can be the "show more" cell; headers return earlier, so the cast
             // to PhotoViewModel is reached only for non-header rows.
-            if (this._viewModel.IsLastPhotoCell(position) && this._viewModel.NeedToShowMore(((PhotoViewModel)this._viewModel.PhotoHeaderViewModels[position]).Photo.AlbumId))
+            if (this._viewModel.IsLastPhotoCell(position) && this._viewModel.NeedToShowMore(this._viewModel.PhotoHeaderViewModels[position].Photo.AlbumId))
             {
                 return (int)AlbumListRecyclerViewAdapter.ItemViewType.LastCell;
             }
@@ -102,7 +102,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 // bind the album name (header)
                 holder.ItemView.FindViewById<TextView>(Resource.Id.txtGroupName).Text = viewModel.HeaderName;
             }
-            else if (this._viewModel.IsLastPhotoCell(position) && this._viewModel.NeedToShowMore(((PhotoViewModel)viewModel).Photo.AlbumId))
+            else if (this._viewModel.IsLastPhotoCell(position) && this._viewModel.NeedToShowMore(viewModel.Photo.AlbumId))
             {
                 // Manually set its height so that it will be same width as other cells.
                 int cols = System.Math.Max(1, this._view.Width / 192);
@@ -115,13 +115,13 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 holder.ItemView.LayoutParameters = layoutParams;
 
                 // bind the number of photos in the album (this is the last cell)
-                holder.ItemView.FindViewById<TextView>(Resource.Id.txtItemsInfo).Text = this._viewModel.GetLastPhotoCellText(((PhotoViewModel)viewModel).Photo.AlbumId);
+                holder.ItemView.FindViewById<TextView>(Resource.Id.txtItemsInfo).Text = this._viewModel.GetLastPhotoCellText(viewModel.Photo.AlbumId);
 
                 // bind the photo thumbnail
                 holder.ItemView.FindViewById<ImageView>(Resource.Id.imgPhotoThumbnail).SetImageBitmap(
                         Provider.MediaStore.Images.Thumbnails.GetThumbnail(
                             Application.Context.ContentResolver,
-                            ((PhotoViewModel)viewModel).Photo.Id,
+                            viewModel.Photo.Id,
                             Provider.ThumbnailKind.MicroKind,
                             new BitmapFactory.Options()));
                 // The position is boxed as a Java Integer because View.Tag holds a Java object;
@@ -142,7 +142,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 holder.ItemView.FindViewById<ImageView>(Resource.Id.imgPhotoList).SetImageBitmap(
                         Provider.MediaStore.Images.Thumbnails.GetThumbnail(
                             Application.Context.ContentResolver,
-                            ((PhotoViewModel)viewModel).Photo.Id,
+                            viewModel.Photo.Id,
                             Provider.ThumbnailKind.MicroKind,
                             new BitmapFactory.Options()));
                 // The tag is set again on every bind because recycled views would otherwise keep
@@ -156,7 +156,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 // it.
                 if (selectedIndicatorRelativeLayout != null)
                 {
-                    selectedIndicatorRelativeLayout.Visibility = ((PhotoViewModel)viewModel).IsSelected ? ViewStates.Visible : ViewStates.Gone;
+                    selectedIndicatorRelativeLayout.Visibility = viewModel.IsSelected ? ViewStates.Visible : ViewStates.Gone;
                 }
 
                 holder.ItemView.SetOnClickListener(this);
@@ -164,7 +164,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
 
                 // Single-select mode records the one selected row while binding, so a later tap
                 // can refresh only that row instead of scanning the whole list.
-                if (((PhotoViewModel)viewModel).IsSelected && this._viewModel.ShouldSingleSelect)
+                if (viewModel.IsSelected && this._viewModel.ShouldSingleSelect)
                 {
                     // Cache the current position as the last selected, so that if we need to deselect in the future, we don't need to check all cells in this list.
                     this._viewModel.LastSelected = new List<int> { position };
@@ -228,7 +228,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 this._viewModel.AlbumClickedCommand.Execute(
                     new Album()
                     { 
-                        Id = ((PhotoViewModel)photoHeaderViewModel).Photo.AlbumId 
+                        Id = photoHeaderViewModel.Photo.AlbumId 
                     });
                 return;
             }
@@ -253,11 +253,11 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 this.NotifyItemChanged(lastSelected[0]);
             }
 
-            ((PhotoViewModel)photoHeaderViewModel).IsSelected = !((PhotoViewModel)photoHeaderViewModel).IsSelected;
+            photoHeaderViewModel.IsSelected = !photoHeaderViewModel.IsSelected;
             RelativeLayout selectedIndicatorRelativeLayout = view.FindViewById<RelativeLayout>(Resource.Id.SelectedIndicatorRelativeLayout);
             if (selectedIndicatorRelativeLayout != null)
             {
-                selectedIndicatorRelativeLayout.Visibility = ((PhotoViewModel)photoHeaderViewModel).IsSelected ? ViewStates.Visible : ViewStates.Gone;
+                selectedIndicatorRelativeLayout.Visibility = photoHeaderViewModel.IsSelected ? ViewStates.Visible : ViewStates.Gone;
             }
 
             // The visual state is set straight on the tapped view, so the view model is told only
@@ -291,7 +291,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 return false;
             }
 
-            this._viewModel.PhotoClickedCommand.Execute(((PhotoViewModel)photoHeaderViewModel).Photo);
+            this._viewModel.PhotoClickedCommand.Execute(photoHeaderViewModel.Photo);
             return true;
         }
     }

@@ -34,13 +34,13 @@ namespace Obnevio.Mobile.Droid.View.Upload
             this._photoRecyclerView = this.FindViewById<PhotoRecyclerView>(Resource.Id.photoRecyclerView);
             this._recyclerViewAdapter = new AlbumListRecyclerViewAdapter(this.ViewModel, this._photoRecyclerView);
             // Four columns only until the first layout, when OnGlobalLayout recalculates them.
-            GridLayoutManager layoutManager = new GridLayoutManager((Context)this, 4);
-            layoutManager.SetSpanSizeLookup((GridLayoutManager.SpanSizeLookup)new AlbumListGridLayoutManagerSpanSizeLookup(this.ViewModel, layoutManager));
-            this._photoRecyclerView.SetLayoutManager((RecyclerView.LayoutManager)layoutManager);
-            this._photoRecyclerView.SetAdapter((RecyclerView.Adapter)this._recyclerViewAdapter);
+            GridLayoutManager layoutManager = new GridLayoutManager(this, 4);
+            layoutManager.SetSpanSizeLookup(new AlbumListGridLayoutManagerSpanSizeLookup(this.ViewModel, layoutManager));
+            this._photoRecyclerView.SetLayoutManager(layoutManager);
+            this._photoRecyclerView.SetAdapter(this._recyclerViewAdapter);
             this.ViewModel.PropertyChanged += new PropertyChangedEventHandler(this.ViewModelOnPropertyChanged);
             this.UpdateTopBar();
-            this._photoRecyclerView.ViewTreeObserver.AddOnGlobalLayoutListener((ViewTreeObserver.IOnGlobalLayoutListener)this);
+            this._photoRecyclerView.ViewTreeObserver.AddOnGlobalLayoutListener(this);
 
             // Albums may load empty without this permission; a grant triggers ReloadAlbums.
             if (!this.SelfPermissionGranted(Android.Manifest.Permission.ReadExternalStorage))

@@ -30,7 +30,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
         }
 
         public Camera2Preview(Context context)
-          : this(context, (IAttributeSet)null)
+          : this(context, null)
         {
             this.CommonInit(context);
         }
@@ -51,8 +51,8 @@ namespace Obnevio.Mobile.Droid.View.Upload
         {
             this.SurfaceView = new TextureView(context);
             this.DocumentQuadsView = new DocumentQuadsView(context);
-            this.AddView((Android.Views.View)this.SurfaceView);
-            this.AddView((Android.Views.View)this.DocumentQuadsView);
+            this.AddView(this.SurfaceView);
+            this.AddView(this.DocumentQuadsView);
             // Both later calls assume the sensor service exists; on a device without a gravity
             // sensor _gravitySensor is left null.
             this._sensorManager = context.GetSystemService("sensor") as SensorManager;
@@ -108,8 +108,8 @@ namespace Obnevio.Mobile.Droid.View.Upload
         {
             double targetRatio = (double)w / (double)h;
             if (this.SupportedPreviewSizes == null)
-                return (Size)null;
-            Size optimalSize = (Size)null;
+                return null;
+            Size optimalSize = null;
             double minDiff = double.MaxValue;
             int height = h;
             foreach (Size supportedPreviewSize in this.SupportedPreviewSizes)

@@ -27,7 +27,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
           CaptureRequest request,
           TotalCaptureResult result)
         {
-            this.Process((CaptureResult)result, request);
+            this.Process(result, request);
         }
 
         public override void OnCaptureProgressed(
@@ -56,7 +56,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 case 1:
                     // Waiting for focus: a device that reports no AF state is captured
                     // immediately.
-                    Integer afState = (Integer)result.Get((CaptureResult.Key)CaptureResult.ControlAfState);
+                    Integer afState = (Integer)result.Get(CaptureResult.ControlAfState);
                     if (afState == null)
                     {
                         owner.StopSpinnerAction?.Invoke();
@@ -67,7 +67,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                     // already converged, otherwise start a precapture sequence.
                     if (4 == afState.IntValue() || 5 == afState.IntValue())
                     {
-                        Integer aeState = (Integer)result.Get((CaptureResult.Key)CaptureResult.ControlAeState);
+                        Integer aeState = (Integer)result.Get(CaptureResult.ControlAeState);
                         if (aeState == null || aeState.IntValue() == 2)
                         {
                             owner.mState = 4;
@@ -89,7 +89,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                     }
                     break;
                 case 2:
-                    Integer precaptureAeState = (Integer)result.Get((CaptureResult.Key)CaptureResult.ControlAeState);
+                    Integer precaptureAeState = (Integer)result.Get(CaptureResult.ControlAeState);
                     // Precapture has begun (or AE state is unavailable), so move on to waiting for
                     // it to finish.
                     if (precaptureAeState == null || precaptureAeState.IntValue() == 5 || precaptureAeState.IntValue() == 4)
@@ -99,7 +99,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                     }
                     break;
                 case 3:
-                    Integer waitingAeState = (Integer)result.Get((CaptureResult.Key)CaptureResult.ControlAeState);
+                    Integer waitingAeState = (Integer)result.Get(CaptureResult.ControlAeState);
                     // Capture once AE has left the precapture state, or when AE state is
                     // unavailable.
                     if (waitingAeState == null || waitingAeState.IntValue() != 5)

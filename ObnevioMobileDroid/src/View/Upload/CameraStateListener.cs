@@ -43,7 +43,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
             if (cameraDevice == this.owner.mCameraDevice)
             {
                 cameraDevice.Close();
-                this.owner.mCameraDevice = (CameraDevice)null;
+                this.owner.mCameraDevice = null;
                 this.owner.mCameraOpenCloseLock.Release();
             }
             else {
@@ -57,7 +57,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
         {
             this.owner.mCameraOpenCloseLock.Release();
             cameraDevice.Close();
-            this.owner.mCameraDevice = (CameraDevice)null;
+            this.owner.mCameraDevice = null;
             if (this.owner == null)
                 return;
             this.owner.Activity?.Finish();

@@ -34,7 +34,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
         public override Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            return this.BindingInflate(Resource.Layout.view_cloud_import, (ViewGroup)null);
+            return this.BindingInflate(Resource.Layout.view_cloud_import, null);
         }
 
         public override void OnActivityCreated(Bundle savedInstanceState)
@@ -56,15 +56,15 @@ namespace Obnevio.Mobile.Droid.View.Upload
             this._webView.Settings.SetGeolocationEnabled(true);
             this._webView.Settings.DatabaseEnabled = true;
             this._webView.Settings.CacheMode = CacheModes.NoCache;
-            this._webView.SetWebViewClient((WebViewClient) new CloudImportView.MyWebViewClient()
+            this._webView.SetWebViewClient(new CloudImportView.MyWebViewClient()
             {
                 Progress = this._progressBar,
                 ViewModel = this.ViewModel
             });
             // The view model pushes raw HTML here; it is loaded as-is, without URL decoding.
-            this.ViewModel.LoadHtmlAction = (Action<string>) (str => {
-                this._webView.LoadDataWithBaseURL((string)null, str, "text/html", "utf-8", (string)null);
-            });
+            this.ViewModel.LoadHtmlAction = str => {
+                this._webView.LoadDataWithBaseURL(null, str, "text/html", "utf-8", null);
+            };
         }
 
         public override void OnDestroy()
@@ -73,8 +73,8 @@ namespace Obnevio.Mobile.Droid.View.Upload
             // the fragment goes away.
             if (this._webView != null)
             {
-                this._webView.SetWebChromeClient((WebChromeClient)null);
-                this._webView.SetWebViewClient((WebViewClient)null);
+                this._webView.SetWebChromeClient(null);
+                this._webView.SetWebViewClient(null);
             }
             base.OnDestroy();
         }

@@ -35,7 +35,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 this._inDocumentMode = value;
                 // Setters may run on camera threads, so the redraw is posted to the main looper.
                 using (Handler handler = new Handler(Looper.MainLooper))
-                    handler.Post((Action)(() => this.Invalidate()));
+                    handler.Post(() => this.Invalidate());
             }
         }
 
@@ -129,7 +129,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
             this._quads = quads;
             this._isReadyForAutoSnap = isReadyForAutoSnap;
             using (Handler handler = new Handler(Looper.MainLooper))
-                handler.Post((Action)(() => this.Invalidate()));
+                handler.Post(() => this.Invalidate());
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
             Image image = reader.AcquireLatestImage();
             // Copying and delivery happen on the camera background thread; if that handler is null
             // the acquired image is never closed.
-            owner.mBackgroundHandler?.Post((Java.Lang.IRunnable)new ImageAvailableListener.ImageSaver(image, this.OnPictureDataReady));
+            owner.mBackgroundHandler?.Post(new ImageAvailableListener.ImageSaver(image, this.OnPictureDataReady));
         }
 
         protected class ImageSaver : Java.Lang.Object, Java.Lang.IRunnable, Java.Interop.IJavaPeerable, IDisposable
@@ -48,7 +48,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                 ByteBuffer buffer = this.mImage.GetPlanes()[0].Buffer;
                 byte[] bytes = new byte[buffer.Remaining()];
                 buffer.Get(bytes);
-                this.OnPictureDataReady?.Invoke((object)this, bytes);
+                this.OnPictureDataReady?.Invoke(this, bytes);
                 // The image is closed after the handlers return, so they must not keep using the
                 // Image itself.
                 this.mImage.Close();

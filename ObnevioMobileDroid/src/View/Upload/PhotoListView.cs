@@ -73,7 +73,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
 		{
 			// Integer division: a width of 1080 with 192 px cells gives 5 columns. A width below
 			// 192 still gives 1.
-			return Math.Max(1, (int)_photoRecyclerView.Width / RecyclerViewAdapter.CellWidth);
+			return Math.Max(1, _photoRecyclerView.Width / RecyclerViewAdapter.CellWidth);
 		}
 
 		public void OnGlobalLayout()
