@@ -188,7 +188,7 @@ namespace Obnevio.Mobile.Droid
             // This assumes MainActivity.InstanceMainActivity has already been created when Setup
             // is constructed. On API levels from S onward this call is skipped entirely.
             if (Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.S) {
-                ((Activity)MainActivity.InstanceMainActivity).Window.SetHideOverlayWindows(true); // prevent overlay windows from attaching to the screen
+                MainActivity.InstanceMainActivity.Window.SetHideOverlayWindows(true); // prevent overlay windows from attaching to the screen
             }
         }
 
@@ -480,7 +480,7 @@ namespace Obnevio.Mobile.Droid
             // CurrentScale is bound by reflection on the runtime type of the view. If that type
             // has no such property, propertyInfo is null when the binding is created.
             registry.RegisterFactory(new MvxCustomBindingFactory<BindableTileView>("CurrentScale", (view) => {
-                PropertyInfo propertyInfo = ((Java.Lang.Object)view).GetType().GetProperty("CurrentScale");
+                PropertyInfo propertyInfo = view.GetType().GetProperty("CurrentScale");
                 return new GenericPropertyBinding<BindableTileView>(view, propertyInfo);
             }));
 

@@ -13,7 +13,7 @@ namespace Obnevio.Mobile.Droid.Util
 			var mobileBarcodeScanner = new MobileBarcodeScanner();
 			// The scanner opens over the current top activity, so a scan must start while an
 			// activity is in the foreground.
-			return mobileBarcodeScanner.Scan((global::Android.Content.Context)Mvx.IoCProvider.Resolve<MvvmCross.Platforms.Android.IMvxAndroidCurrentTopActivity>().Activity, options);
+			return mobileBarcodeScanner.Scan(Mvx.IoCProvider.Resolve<MvvmCross.Platforms.Android.IMvxAndroidCurrentTopActivity>().Activity, options);
 		} 
 		
 	}

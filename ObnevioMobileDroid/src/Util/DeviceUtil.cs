@@ -472,7 +472,7 @@ namespace Obnevio.Mobile.Droid.Util
             }
             if (permissions.Count > 0)
             {
-                ActivityCompat.RequestPermissions(currentActivity, (string[])permissions.ToArray(), requestCode);
+                ActivityCompat.RequestPermissions(currentActivity, permissions.ToArray(), requestCode);
             }
         }
     }

@@ -424,11 +424,11 @@ namespace Obnevio.Mobile.Droid.View
                     // reused, so the pane does not get a second copy of it.
                     if (fromRestore && placement == FragmentPlacement.Right && TopRight != null && TopRight.Fragment != null)
                     {
-                        viewFragment = (IPanelFragment)TopRight.Fragment;
+                        viewFragment = TopRight.Fragment;
                     }
                     else if (fromRestore && placement == FragmentPlacement.Left && TopLeft != null && TopLeft.Fragment != null)
                     {
-                        viewFragment = (IPanelFragment)TopLeft.Fragment;
+                        viewFragment = TopLeft.Fragment;
                     }
                     if (viewFragment == null)
                     {

@@ -58,8 +58,8 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             // parent's specs are ignored. If either is 0, normal measuring applies.
             if (DesiredWidth != 0 && DesiredHeight != 0)
             {
-                SetMeasuredDimension((int)Setup.ConvertDpToPixel(DesiredWidth),
-                    (int)Setup.ConvertDpToPixel(DesiredHeight));
+                SetMeasuredDimension(Setup.ConvertDpToPixel(DesiredWidth),
+                    Setup.ConvertDpToPixel(DesiredHeight));
                 return;
             }
             base.OnMeasure(widthMeasureSpec, heightMeasureSpec);

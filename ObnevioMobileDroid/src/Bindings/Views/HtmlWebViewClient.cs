@@ -55,7 +55,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
             // web view.
             var intent = new Intent(Intent.ActionView);
             intent.SetDataAndType(Uri.Parse(url), "text/html");
-            ((Activity)MvvmCross.Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity).StartActivity(intent);
+            MvvmCross.Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivity(intent);
         }
 
         public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
@@ -85,7 +85,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                     _isLoadingPrint = true;
                     var intent = new Intent(Intent.ActionView);
                     intent.SetDataAndType(Uri.Parse(url), "text/html");
-                    ((Activity)MvvmCross.Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity).StartActivity(intent);
+                    MvvmCross.Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivity(intent);
                     return true;
                 }
                 else
@@ -144,7 +144,7 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                     _isLoadingPrint = true;
                     var intent = new Intent(Intent.ActionView);
                     intent.SetDataAndType(Uri.Parse(url), "text/html");
-                    ((Activity)MvvmCross.Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity).StartActivity(intent);
+                    MvvmCross.Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivity(intent);
                     return true;
                 }
                 else

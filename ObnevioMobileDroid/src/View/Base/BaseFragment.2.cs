@@ -317,7 +317,7 @@ namespace Obnevio.Mobile.Droid.View.Base
         /// </summary>
         public override async Task<bool> CloseAllPanelsAsync()
         {
-            var ft = ChildFragmentManager as AndroidX.Fragment.App.FragmentManager;
+            var ft = ChildFragmentManager;
             foreach (var entry in StackIdToContainer!)
             {
                 var fragment = ft!.FindFragmentByTag(entry.Key);
@@ -358,7 +358,7 @@ namespace Obnevio.Mobile.Droid.View.Base
                     Fragments.Remove(fragment!.ViewModel!.GetType());
                 }
 
-                AndroidX.Fragment.App.FragmentManager? ft = ChildFragmentManager as AndroidX.Fragment.App.FragmentManager;
+                AndroidX.Fragment.App.FragmentManager? ft = ChildFragmentManager;
                 var currentFragment = ft!.FindFragmentByTag(fragment.StackId);
 
                 var transaction = ChildFragmentManager!.BeginTransaction();
@@ -390,12 +390,12 @@ namespace Obnevio.Mobile.Droid.View.Base
                         if (StackIdToStack[fragment.StackId].Count == 0)
                         {
                             StackIdToStack.Remove(fragment.StackId);
-                            (fragment as BaseFragment)!.Container!.Visibility = ViewStates.Gone;
+                            fragment.Container!.Visibility = ViewStates.Gone;
                         }
                     }
                     else
                     {
-                        (fragment as BaseFragment)!.Container!.Visibility = ViewStates.Gone;
+                        fragment.Container!.Visibility = ViewStates.Gone;
                     }
                 }
 
@@ -523,7 +523,7 @@ namespace Obnevio.Mobile.Droid.View.Base
                     fragment.Container = StackIdToContainer[fragment.StackId];
 
 
-                    AndroidX.Fragment.App.FragmentManager? ft = ChildFragmentManager as AndroidX.Fragment.App.FragmentManager;
+                    AndroidX.Fragment.App.FragmentManager? ft = ChildFragmentManager;
                     var currentFragment = ft!.FindFragmentByTag(fragment.StackId);
 
                     var transaction = ChildFragmentManager!.BeginTransaction();

@@ -71,8 +71,8 @@ namespace Obnevio.Mobile.Droid.View.Document
             // when that event is raised.
             OnActivityCreatedCalled -= AnnotationFragmentOnOnActivityCreatedCalled;
             OnActivityCreatedCalled += AnnotationFragmentOnOnActivityCreatedCalled;
-            ((MvvmCross.ViewModels.MvxNotifyPropertyChanged)this.ViewModel).PropertyChanged -= HandlePropertyChanged;
-            ((MvvmCross.ViewModels.MvxNotifyPropertyChanged)this.ViewModel).PropertyChanged += HandlePropertyChanged;
+            this.ViewModel.PropertyChanged -= HandlePropertyChanged;
+            this.ViewModel.PropertyChanged += HandlePropertyChanged;
             base.OnActivityCreated(savedInstanceState);
         }
 

@@ -57,12 +57,12 @@ namespace Obnevio.Mobile.Droid.View.Forms
 
         protected void AppearTransition()
         {
-            ((Activity)Activity).OverridePendingTransition(Resource.Animation.fade_in, Resource.Animation.side_hold);
+            Activity.OverridePendingTransition(Resource.Animation.fade_in, Resource.Animation.side_hold);
         }
 
         protected void DisappearTransition()
         {
-            ((Activity)Activity).OverridePendingTransition(Resource.Animation.side_hold, Resource.Animation.fade_out);
+            Activity.OverridePendingTransition(Resource.Animation.side_hold, Resource.Animation.fade_out);
         }
 
         public override Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

@@ -40,7 +40,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             }
 
             // A recycled view without a checkbox is the placeholder layout and gets replaced.
-            var checkbox = convertView?.FindViewById<CheckBox>(Resource.Id.check_cell) as CheckBox;
+            var checkbox = convertView?.FindViewById<CheckBox>(Resource.Id.check_cell);
             var layoutId = Mvx.IoCProvider.Resolve<IUserSettingsManager>().AddonHasEntryLastDateFeature || entry.Entity.IsOffline ? Resource.Layout.cell_entry_listing : Resource.Layout.cell_synchronized_entry_listing;
             if (convertView == null || checkbox == null || convertView.GetTag(Resource.Layout.cell_entry_listing)?.ToString() != layoutId.ToString())
             {

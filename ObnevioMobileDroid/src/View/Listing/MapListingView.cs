@@ -202,7 +202,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             ViewModel.GetMapSizeFunc = GetMapSize;
 
                 // The cast assumes the map view's provider implements IMapProvider.
-                ViewModel.MapProvider = (IMapProvider)_mapView.MapProvider;
+                ViewModel.MapProvider = _mapView.MapProvider;
 
                 _footerView = this.BindingInflate(Resource.Layout.ListingFooterView, null);
             ViewModel.PropertyChanged -= OnViewModelPropertyChanged;
@@ -465,7 +465,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 }
                 else
                 {
-                    return new Tuple<double, double>(((IMapProvider)_mapView.MapProvider).Width, ((IMapProvider)_mapView.MapProvider).Height);
+                    return new Tuple<double, double>(_mapView.MapProvider.Width, _mapView.MapProvider.Height);
                 }
             }
 

@@ -70,7 +70,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 // without it children render unbound.
                 this._groupListView.GroupAdapter = new OfflineGroupListingAdapter(Application.Context, this.BindingContext as IMvxAndroidBindingContext)
                 {
-                    ViewModel = this.ViewModel as OfflineListingViewModel,
+                    ViewModel = this.ViewModel,
                 };
             }
         }

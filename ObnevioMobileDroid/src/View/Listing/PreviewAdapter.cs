@@ -130,7 +130,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             // The position is stored as an invariant-culture string so that the int.Parse in
             // SelectCheckBoxOnClick reads it back the same way on any locale.
             select.Tag = checkBox.Tag = position.ToString(CultureInfo.InvariantCulture);
-            checkBox.Checked = ViewModel.IsEntrySelected((commonEntry as Entry));
+            checkBox.Checked = ViewModel.IsEntrySelected(commonEntry);
             // Removing before adding keeps a recycled row from collecting one more click handler
             // on each bind.
             select.Click -= SelectCheckBoxOnClick;

@@ -399,7 +399,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 var row = ((View)((Button)sender).Parent as RelativeLayout);
                 var checkBox = row.FindViewById<CheckBox>(Resource.Id.cb_taskitem_checkbox);
                 if(checkBox != null) {
-                    var mPosition = ((View)checkBox).Tag.ToString().Split(',');
+                    var mPosition = checkBox.Tag.ToString().Split(',');
                     var mEntry = GetRawChild(int.Parse(mPosition[0]), int.Parse(mPosition[1])) as TaskEntry;
                     ViewModel.ToggleItemCommand.Execute(mEntry);
                     // The checkbox is re-read from the view model after toggling rather than

@@ -15,7 +15,7 @@ namespace Obnevio.Mobile.Droid.View.Metadata
         public FieldViewRecyclerView(Context context, IAttributeSet attrs): base(context, attrs)
         {
             this.SetAdapter(new FieldsViewAdapter());
-            this.SetLayoutManager(new LinearLayoutManager(context) as RecyclerView.LayoutManager);
+            this.SetLayoutManager(new LinearLayoutManager(context));
         }
 
         /// <summary>
