@@ -495,7 +495,7 @@ namespace Obnevio.Mobile.Droid
             registry.RegisterFactory(new MvxCustomBindingFactory<ImageView>("IsEntryPaused", imageView => new IsEntryPausedImageViewBinding(imageView)));
             registry.RegisterFactory(new MvxCustomBindingFactory<ImageView>("Location", imageView => new ImageViewLocationBinding(imageView)));
             registry.RegisterFactory(new MvxCustomBindingFactory<ImageView>("Expanded", imageView => new ExpandedImageBinding(imageView)));
-            registry.RegisterFactory(new MvxCustomBindingFactory<ImageView>("Expanded2", imageView => new ExpandedImageBinding2(imageView)));
+            registry.RegisterFactory(new MvxCustomBindingFactory<ImageView>("Expanded2", imageView => new ExpandedBackwardArrowBinding(imageView)));
             registry.RegisterFactory(new MvxCustomBindingFactory<ImageView>("HistoryStatus", view => new ImageViewHistoryStatusBinding(view)));
             registry.RegisterFactory(new MvxCustomBindingFactory<ImageView>("AnnotationInfo", view => new ImageViewAnnotationInfoBinding(view)));
 

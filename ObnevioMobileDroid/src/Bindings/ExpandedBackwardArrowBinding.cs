@@ -9,11 +9,11 @@ namespace Obnevio.Mobile.Droid.Bindings
     /// Picks the arrow icon from an expanded flag: the 16dp backward arrow when true, the 10dp
     /// forward arrow when false.
     /// </summary>
-    public class ExpandedImageBinding2 : MvxAndroidTargetBinding
+    public class ExpandedBackwardArrowBinding : MvxAndroidTargetBinding
     {
         private bool _currentValue;
 
-        public ExpandedImageBinding2(ImageView view) : base(view)
+        public ExpandedBackwardArrowBinding(ImageView view) : base(view)
         {
         }
 
