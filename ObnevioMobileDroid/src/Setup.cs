@@ -226,10 +226,10 @@ namespace Obnevio.Mobile.Droid
             DiagonalInches = System.Math.Sqrt((diagonal * diagonal) + (height * height));
             // set device type
             BaseApp.Device = (DiagonalInches >= 6.5) ? DeviceType.Tablet : DeviceType.Phone;
-            IntializeCultureCalendar();
+            InitializeCultureCalendar();
         }
 
-        private void IntializeCultureCalendar() 
+        private void InitializeCultureCalendar() 
         {
             // The only effect is constructing the calendar for Thai or Arabic cultures. The
             // instance is not stored anywhere. Other cultures do nothing.

@@ -396,7 +396,7 @@ namespace Obnevio.Mobile.Droid.Bindings
             // The previous view model is detached so it stops pushing text into this field.
             if(null != _viewModel)
             {
-                _viewModel.PropertyChanged -= OnviewModelPropertyChanged;
+                _viewModel.PropertyChanged -= OnViewModelPropertyChanged;
                 
                 _textWatcher.ShouldTextFieldChangeCharactersFunc = null;
             }
@@ -409,7 +409,7 @@ namespace Obnevio.Mobile.Droid.Bindings
 
                 _textWatcher.ShouldTextFieldChangeCharactersFunc = _viewModel.ShouldTextFieldChangeCharactersFunc;
 
-                _viewModel.PropertyChanged += OnviewModelPropertyChanged;
+                _viewModel.PropertyChanged += OnViewModelPropertyChanged;
             }
             if (_viewModel == null) return;
 
@@ -435,7 +435,7 @@ namespace Obnevio.Mobile.Droid.Bindings
             }
         }
 
-        private void OnviewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
+        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if(e.PropertyName == "DisplayValue")
             {

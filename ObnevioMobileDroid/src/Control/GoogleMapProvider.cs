@@ -379,12 +379,12 @@ namespace Obnevio.Mobile.Droid.Control
 			_circleView.Visible = SearchRadius > 0;
 
 			//Create searchCenter
-			var searchCeterMarkerOptions = new MarkerOptions();
-			searchCeterMarkerOptions.SetPosition(circleCenterLocation);
+			var searchCenterMarkerOptions = new MarkerOptions();
+			searchCenterMarkerOptions.SetPosition(circleCenterLocation);
 			// Anchoring at bottom center puts the pin tip on the coordinate.
-			searchCeterMarkerOptions.Anchor(.5f, 1f);
+			searchCenterMarkerOptions.Anchor(.5f, 1f);
 			
-			_searchCenterMarker = _googleMap.AddMarker(searchCeterMarkerOptions);
+			_searchCenterMarker = _googleMap.AddMarker(searchCenterMarkerOptions);
 
 			//hide unless requested
 			_searchCenterMarker.Visible = ShowSearchCenter;

@@ -20,7 +20,7 @@ namespace Obnevio.Mobile.Droid.Util
     public class SecureFileStore : MvxIoFileStoreBase, ISecureFileStore
     {
         public SecureFileStore() : base(true, Mvx.IoCProvider.Resolve<IMvxAndroidGlobals>().ApplicationContext.FilesDir.Path){}
-        public SecureFileStore(bool appendDefualtPath, string basePath) : base(appendDefualtPath, basePath)
+        public SecureFileStore(bool appendDefaultPath, string basePath) : base(appendDefaultPath, basePath)
         {
         }
 

@@ -315,12 +315,12 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
           break;
         case 3:
           _pdfView = new PDFViewDual(Context);
-          bool[] coverss = new bool[_document.PageCount];
-          for (int i = 0; i < coverss.Length; i++)
+          bool[] covers = new bool[_document.PageCount];
+          for (int i = 0; i < covers.Length; i++)
           {
-            coverss[i] = false;
+            covers[i] = false;
           }
-          ((PDFViewDual)_pdfView).VSetLayoutPara(null, coverss, _rtol, true);
+          ((PDFViewDual)_pdfView).VSetLayoutPara(null, covers, _rtol, true);
           break;
         case 4:
         case 6:

@@ -606,15 +606,15 @@ namespace Obnevio.Mobile.Droid.View.Base
             fragment.Placement = FragmentPlacement.Dialog;
             fragment.ParentContainer = this;
 
-            var baseframent = fragment as BaseFragment;
-            if (baseframent == null)
+            var baseFragment = fragment as BaseFragment;
+            if (baseFragment == null)
             {
                 return true;
             }
             // Every dialog fragment uses the same tag, and it is pushed even when ShowDialog skips
             // showing because the state is saved.
-            ShowDialog("viewFragment", baseframent);
-            DialogStack.Add(baseframent);
+            ShowDialog("viewFragment", baseFragment);
+            DialogStack.Add(baseFragment);
             return true;
         }
 

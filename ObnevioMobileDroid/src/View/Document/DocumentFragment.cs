@@ -38,7 +38,7 @@ namespace Obnevio.Mobile.Droid.View.Document
         FrameLayout _bottombar;
         RelativeLayout _docViewerContainer;
         RelativeLayout _docViewPagerView;
-        BindableEdocView _bindalEdocView;
+        BindableEdocView _bindableEdocView;
         ImageButton _expandButton;
         ImageButton _shrinkButton;
         EditText _titleEditText;
@@ -138,7 +138,7 @@ namespace Obnevio.Mobile.Droid.View.Document
                     // view hierarchy. Any references left from an earlier OnActivityCreated would
                     // belong to views that are no longer shown.
                     _docViewPagerView = null;
-                    _bindalEdocView = null;
+                    _bindableEdocView = null;
                     DocumentInitialized();
                 }
                 ViewModel.CloseAnnotationPanelAction = CloseAnnotationPanel;
@@ -345,14 +345,14 @@ namespace Obnevio.Mobile.Droid.View.Document
                     }
                 }
             }
-            if (ViewModel.HasEdoc && _bindalEdocView == null)
+            if (ViewModel.HasEdoc && _bindableEdocView == null)
             {
-                _bindalEdocView = this.BindingInflate(Resource.Layout.cell_edocview, null) as BindableEdocView;
-                _bindalEdocView.IsPdfStreaming = ViewModel.IsPdfStreaming;
-                _docViewerContainer.AddView(_bindalEdocView);
+                _bindableEdocView = this.BindingInflate(Resource.Layout.cell_edocview, null) as BindableEdocView;
+                _bindableEdocView.IsPdfStreaming = ViewModel.IsPdfStreaming;
+                _docViewerContainer.AddView(_bindableEdocView);
                 // Saving the PDF locally goes through the embedded viewer, so the command is
                 // available only once that view exists.
-                this.ViewModel.SavePdfLocalCommand = new MvvmCross.Commands.MvxCommand(() => _bindalEdocView.SavePdf());
+                this.ViewModel.SavePdfLocalCommand = new MvvmCross.Commands.MvxCommand(() => _bindableEdocView.SavePdf());
             }
             // dismiss the edittext focus
             this.View.Touch += (sender, e) => ViewModel.IsEditingName = false;
@@ -611,20 +611,20 @@ namespace Obnevio.Mobile.Droid.View.Document
                     this._titleEditText.Click -= OnTouchTitle;
                 }
             }
-            if (_bindalEdocView != null)
+            if (_bindableEdocView != null)
             {
                 // The PDF view is paused before teardown so it does not keep working after the
                 // fragment is gone.
-                _bindalEdocView.Pause();
+                _bindableEdocView.Pause();
             }
             base.OnDestroy();
         }
 
         public override void OnPause()
         {
-            if (_bindalEdocView != null)
+            if (_bindableEdocView != null)
             {
-                _bindalEdocView.Pause();
+                _bindableEdocView.Pause();
             }
             base.OnPause();
         }
@@ -638,9 +638,9 @@ namespace Obnevio.Mobile.Droid.View.Document
             // Each time the screen comes back, the entry is highlighted again and the session is
             // checked again before the user continues.
             this.ViewModel.EnsureEntryHighlighted();
-            if (_bindalEdocView != null)
+            if (_bindableEdocView != null)
             {
-                _bindalEdocView.Resume();
+                _bindableEdocView.Resume();
             }
             this.ViewModel.EnsureAuthenticated();
         }

@@ -20,7 +20,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
     public class FormReassignView : BaseFragment<FormReassignViewModel>, Android.Views.View.IOnKeyListener, Android.Views.View.IOnClickListener, PopupWindow.IOnDismissListener
     {
         private CollectionView _selectedUsersView;
-        private NoFilterAutoCompleteTextView _usernamEditText;
+        private NoFilterAutoCompleteTextView _usernameEditText;
         private Android.Views.View _hintView;
 
         /// <summary>
@@ -46,10 +46,10 @@ namespace Obnevio.Mobile.Droid.View.Forms
 
             _selectedUsersView = View.FindViewById<CollectionView>(Resource.Id.selectedUserListview);
             _selectedUsersView.ViewSelectionChangeAction = ViewSelectionChangeAction;
-            _usernamEditText = View.FindViewById<NoFilterAutoCompleteTextView>(Resource.Id.username);
-            _usernamEditText.SetOnKeyListener(this);
-            _usernamEditText.Threshold = 0;
-            _usernamEditText.SetOnClickListener(this);
+            _usernameEditText = View.FindViewById<NoFilterAutoCompleteTextView>(Resource.Id.username);
+            _usernameEditText.SetOnKeyListener(this);
+            _usernameEditText.Threshold = 0;
+            _usernameEditText.SetOnClickListener(this);
             _teamButton = View.FindViewById<Button>(Resource.Id.ReassignTeamToggleButton);
             // This subscription is removed in OnDestroy.
             this.ViewModel.PropertyChanged += OnViewModelPropertyChanged;
@@ -88,9 +88,9 @@ namespace Obnevio.Mobile.Droid.View.Forms
             {
                 // The IsVisible check keeps the suggestion drop-down from opening for a fragment
                 // that is not visible.
-                if (ViewModel.ShouldShowFilterList && !_usernamEditText.IsPopupShowing && this.IsVisible)
+                if (ViewModel.ShouldShowFilterList && !_usernameEditText.IsPopupShowing && this.IsVisible)
                 {
-                    _usernamEditText.ShowDropDown();
+                    _usernameEditText.ShowDropDown();
                 }
             }
             else if (e.PropertyName == nameof(this.ViewModel.TeamSelected))
@@ -111,7 +111,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
         /// The hint shows only while the field has focus, when username and suggestions are not
         /// both empty, and when suggestions are empty or still loading.
         /// </summary>
-        protected bool ShouldShowPopup => _usernamEditText.IsFocused && !ViewModel.EmptyUsernameAndSuggestions && (ViewModel.EmptySuggestions || ViewModel.FilterListLoading);
+        protected bool ShouldShowPopup => _usernameEditText.IsFocused && !ViewModel.EmptyUsernameAndSuggestions && (ViewModel.EmptySuggestions || ViewModel.FilterListLoading);
 
         private void ViewSelectionChangeAction(Android.Views.View view, bool b)
         {
@@ -124,7 +124,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
             // selected, the first press selects index 2 and the second press removes
             // SelectedUsers[2]. Returning true consumes the key. With no users, the key passes
             // through.
-            if (e.Action == KeyEventActions.Down && e.KeyCode == Keycode.Del && _usernamEditText.Text == "")
+            if (e.Action == KeyEventActions.Down && e.KeyCode == Keycode.Del && _usernameEditText.Text == "")
             {
                 if (_selectedUsersView.SelectedPosition == -1)
                 {
@@ -151,7 +151,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
             }
             else if (!ViewModel.EmptyUsernameAndSuggestions)
             {
-                _usernamEditText.ShowDropDown();
+                _usernameEditText.ShowDropDown();
             }
         }
 
@@ -166,12 +166,12 @@ namespace Obnevio.Mobile.Droid.View.Forms
 
             // Width, background and offsets are copied from the field's drop-down, so the hint
             // takes the drop-down's size and position.
-            _popup = new PopupWindow(_hintView, this._usernamEditText.Width, ViewGroup.LayoutParams.WrapContent);
+            _popup = new PopupWindow(_hintView, this._usernameEditText.Width, ViewGroup.LayoutParams.WrapContent);
             _popup.SoftInputMode = SoftInput.AdjustResize;
             _popup.ContentView = _hintView;
             _popup.SetOnDismissListener(this);
-            _popup.SetBackgroundDrawable(_usernamEditText.DropDownBackground);
-            _popup.ShowAsDropDown(_usernamEditText, _usernamEditText.DropDownHorizontalOffset, _usernamEditText.DropDownVerticalOffset);
+            _popup.SetBackgroundDrawable(_usernameEditText.DropDownBackground);
+            _popup.ShowAsDropDown(_usernameEditText, _usernameEditText.DropDownHorizontalOffset, _usernameEditText.DropDownVerticalOffset);
         }
 
         public void OnDismiss()

@@ -746,7 +746,7 @@ if ($('.answers-forms-submit').length > 0)
         public class MyWebChromeClient : WebChromeClient
         {
             IValueCallback Callback_;
-            Android.Webkit.GeolocationPermissions.ICallback _goeLocationCallback;
+            Android.Webkit.GeolocationPermissions.ICallback _geoLocationCallback;
             private string _geoLocationOrigin;
             public FormView Activity { get; set; }
             public string CameraPath;
@@ -842,9 +842,9 @@ if ($('.answers-forms-submit').length > 0)
 
             public void GeolocationPermissionUpdate(bool granted)
             {
-                if (_goeLocationCallback != null)
+                if (_geoLocationCallback != null)
                 {
-                    _goeLocationCallback.Invoke(_geoLocationOrigin, granted, false);
+                    _geoLocationCallback.Invoke(_geoLocationOrigin, granted, false);
                 }
             }
 
@@ -854,7 +854,7 @@ if ($('.answers-forms-submit').length > 0)
                 {
                     if (Activity.Activity.CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) == Android.Content.PM.Permission.Denied)
                     {
-                        _goeLocationCallback = callback;
+                        _geoLocationCallback = callback;
                         _geoLocationOrigin = origin;
                         Activity.RequestPermissions(new string[] { Android.Manifest.Permission.AccessFineLocation }, GeolocationRequestCode);
                     }

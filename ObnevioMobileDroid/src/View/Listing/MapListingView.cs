@@ -40,7 +40,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
     {
         private ClusterMapView _mapView;
         private LinearLayout _previewContainer;
-        private ListView _prevewListView;
+        private ListView _previewListView;
         private View _footerView;
         private EditText _searchBox;
         private AutoCompleteTextView _locationEditText;
@@ -70,7 +70,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 ViewModel?.MapClickedCommand.Execute(null);
             });
 
-            _prevewListView = view.FindViewById<ListView>(Resource.Id.previewView);
+            _previewListView = view.FindViewById<ListView>(Resource.Id.previewView);
             _previewContainer = view.FindViewById<LinearLayout>(Resource.Id.previewContainer);
             _locationEditText = view.FindViewById<AutoCompleteTextView> (Resource.Id.searchLocationEditText);
             // The initial suggestion list holds only the current-location and current-map-area
@@ -175,9 +175,9 @@ namespace Obnevio.Mobile.Droid.View.Listing
                     };
                 }
 
-                _prevewListView.Adapter = new PreviewAdapter() { ViewModel = ViewModel };
-                _prevewListView.ItemClick += OnItemClick;
-                _prevewListView.ItemLongClick += OnItemLongClick;
+                _previewListView.Adapter = new PreviewAdapter() { ViewModel = ViewModel };
+                _previewListView.ItemClick += OnItemClick;
+                _previewListView.ItemLongClick += OnItemLongClick;
 
                 _mapView.ZoomLevelChanged += OnZoomLevelChanged;
                 _mapView.MapCenterChanged += OnMapCenterChanged;
@@ -299,7 +299,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             protected override void UpdateListing()
             {
                 base.UpdateListing();
-                (_prevewListView?.Adapter as PreviewAdapter)?.NotifyDataSetChanged();
+                (_previewListView?.Adapter as PreviewAdapter)?.NotifyDataSetChanged();
             }
 
             private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
@@ -399,7 +399,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             {
                 // Positions from the preview list index into ViewModel.Previews; any other list
                 // passes the raw position, which the view model resolves against its own listing.
-                if (sender == _prevewListView)
+                if (sender == _previewListView)
                 {
                     ViewModel.EntryLongClick(ViewModel.Previews[e.Position]);
                 }
@@ -411,7 +411,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
 
             private void OnItemClick(object sender,AdapterView.ItemClickEventArgs e)
             {
-                if (sender == _prevewListView)
+                if (sender == _previewListView)
                 {
                     ViewModel.EntryClick(ViewModel.Previews[e.Position]);
                 }

@@ -162,8 +162,8 @@ namespace Obnevio.Mobile.Droid.View.Metadata
 		/// <param name="isTemplate">whether it is a template field or not</param>
 		/// <param name="index">index in the list</param>
 		/// <param name="valueIndex">index of the value to scroll to</param>
-		/// <param name="shouldSrollToBottom">whether it should focus the field or the keyboard</param>
-		private void ScrollToFieldFunction(bool isTemplate, int index, int valueIndex, bool shouldSrollToBottom)
+		/// <param name="shouldScrollToBottom">whether it should focus the field or the keyboard</param>
+		private void ScrollToFieldFunction(bool isTemplate, int index, int valueIndex, bool shouldScrollToBottom)
         {
             if (isTemplate)
             {
@@ -211,8 +211,8 @@ namespace Obnevio.Mobile.Droid.View.Metadata
         /// <param name="tableIndex"></param>
         /// <param name="rowIndex"></param>
         /// <param name="firstFieldIndex"></param>
-        /// <param name="shouldSrollToBottom"></param>
-        private void ScrollToTableFieldFunction(int tableIndex, int rowIndex, int firstFieldIndex, bool shouldSrollToBottom)
+        /// <param name="shouldScrollToBottom"></param>
+        private void ScrollToTableFieldFunction(int tableIndex, int rowIndex, int firstFieldIndex, bool shouldScrollToBottom)
         {
             if (this.ListingView.GetLayoutManager() is LinearLayoutManager)
             {

@@ -70,7 +70,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
         public bool IsCameraLocked { get; set; }
 
         private const int RequestLocationPermissionCode = 101;
-        private const int RequstCameraPermissionCode = 102;
+        private const int RequestCameraPermissionCode = 102;
         private const int RequestAllPermissionsCode = 103;
         private const int RequestStoragePermissionCode = 100;
 
@@ -668,7 +668,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                             ViewModel.StartGeoLocationWatcher();
                         break;
                     }
-                case RequstCameraPermissionCode:
+                case RequestCameraPermissionCode:
                     {
                         if (grantResults.Length > 0 && grantResults[0] == Permission.Granted)
                             _cameraFragment.OnRequestPermissionsResult(requestCode, permissions, grantResults);

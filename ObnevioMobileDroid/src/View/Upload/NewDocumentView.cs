@@ -303,9 +303,9 @@ namespace Obnevio.Mobile.Droid.View.Upload
 				var resources = _view.Context.Resources;
 				var orientation = resources.Configuration.Orientation;
 				var isNavAlwaysShow = ViewConfiguration.Get(_view.Context).HasPermanentMenuKey;
-				var isNavBarHided = KeyCharacterMap.DeviceHasKey(Keycode.Back);
+				var isNavBarHidden = KeyCharacterMap.DeviceHasKey(Keycode.Back);
 				//竖屏添加 narbar 和 status bar offset
-				if ( orientation == global::Android.Content.Res.Orientation.Portrait && !isNavAlwaysShow && !isNavBarHided)
+				if ( orientation == global::Android.Content.Res.Orientation.Portrait && !isNavAlwaysShow && !isNavBarHidden)
 				{
 					int resourceId = resources.GetIdentifier("navigation_bar_height", "dimen", "android");
 					// GetIdentifier returns 0 when the system dimension does not exist, so that

@@ -121,8 +121,8 @@ namespace Obnevio.Mobile.Core.Network.Rest
             {
                 if (restRequest is MultiPartFormRestRequest)
                 {
-                    MultiPartFormRestRequest muiltiPartRequest = restRequest as MultiPartFormRestRequest;
-                    requestMessage.Content = CreateHttpContentFromMultiPartFormRestRequest(muiltiPartRequest);
+                    MultiPartFormRestRequest multiPartRequest = restRequest as MultiPartFormRestRequest;
+                    requestMessage.Content = CreateHttpContentFromMultiPartFormRestRequest(multiPartRequest);
                 }
                 else
                 {
