@@ -78,9 +78,6 @@ namespace Obnevio.Mobile.Droid.View.Document
 
         private void HandlePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            var temp = e.PropertyName;
-
-            var AnnotationListView = _annotationListView;
         }
 
         /// <summary>

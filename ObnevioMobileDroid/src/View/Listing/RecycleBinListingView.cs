@@ -31,8 +31,6 @@ namespace Obnevio.Mobile.Droid.View.Listing
             // created.
             Com.Lormevik.Pdf.Global.Init(MvvmCross.Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity);
 
-            var vm = ViewModel;
-
         }
 
         public override Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)

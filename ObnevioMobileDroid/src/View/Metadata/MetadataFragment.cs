@@ -68,8 +68,7 @@ namespace Obnevio.Mobile.Droid.View.Metadata
         public override Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            var ignore = this.BindingInflate(Resource.Layout.metadata_fragment, null);
-            return ignore;
+            return this.BindingInflate(Resource.Layout.metadata_fragment, null);
         }
 
         public override void OnActivityCreated(Bundle savedInstanceState)
