@@ -83,12 +83,12 @@ namespace Obnevio.Mobile.Droid.Util
                     _fileChooserIntent.PutExtra("PATH", value.ToString());
                     // Picks the lowest free request code from 3. The loop bound of count + 4
                     // guarantees a free key exists within the range.
-                    int index1 = 3;
-                    while (index1 < ExportBriefCaseAction.actiondeictionary.Count + 4)
+                    int requestCode = 3;
+                    while (requestCode < ExportBriefCaseAction.actiondeictionary.Count + 4)
                     {
-                        if (ExportBriefCaseAction.actiondeictionary.ContainsKey(index1))
+                        if (ExportBriefCaseAction.actiondeictionary.ContainsKey(requestCode))
                         {
-                            index1 = index1 + 1;
+                            requestCode = requestCode + 1;
                             continue;
                         }
                         else
@@ -96,8 +96,8 @@ namespace Obnevio.Mobile.Droid.Util
                             break;
                         }
                     }
-                    ExportBriefCaseAction.actiondeictionary.Add(index1, new ExportAction { path = "file://" + path, Success = Success, Failure = Failure });
-                    Mvx.IoCProvider.Resolve<MvvmCross.Platforms.Android.IMvxAndroidCurrentTopActivity>().Activity.StartActivityForResult(Intent.CreateChooser(_fileChooserIntent, ""), index1);
+                    ExportBriefCaseAction.actiondeictionary.Add(requestCode, new ExportAction { path = "file://" + path, Success = Success, Failure = Failure });
+                    Mvx.IoCProvider.Resolve<MvvmCross.Platforms.Android.IMvxAndroidCurrentTopActivity>().Activity.StartActivityForResult(Intent.CreateChooser(_fileChooserIntent, ""), requestCode);
 
                 }
                 catch (Exception ex)

@@ -60,13 +60,13 @@ namespace Obnevio.Mobile.Droid.View.Listing
 					imgView.ImageRequest = entry.ThumbnailRequest;
                 }
 				var cb = convertView.FindViewById<CheckBox>(Resource.Id.ChkSelected);
-				var button1 = convertView.FindViewById<Button>(Resource.Id.ButtonTap);
-				if (cb != null && button1 != null)
+				var tapButton = convertView.FindViewById<Button>(Resource.Id.ButtonTap);
+				if (cb != null && tapButton != null)
 				{
-					button1.Visibility = cb.Visibility = ViewModel.ShouldShowCheckbox ? ViewStates.Visible : ViewStates.Gone;
+					tapButton.Visibility = cb.Visibility = ViewModel.ShouldShowCheckbox ? ViewStates.Visible : ViewStates.Gone;
 					// The row position is stored as a string tag, which CheckBoxOnClick parses
 					// back into an index.
-					button1.Tag = cb.Tag = entryPosition.ToString();
+					tapButton.Tag = cb.Tag = entryPosition.ToString();
 					cb.Checked = ViewModel.IsEntrySelected(entry);
 					cb.SetButtonDrawable(Resource.Drawable.entry_checkbox);
 					// The orange selected background only appears while the menu is shown;
