@@ -294,8 +294,6 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
     /// <param name="style"> The mode to display the PDF documents. </param>
     public void PDFSetView(int style)
     {
-      Document doc = _document;
-      _document = doc;
       if (_pdfView != null)
       {
         _pdfView.VClose();
