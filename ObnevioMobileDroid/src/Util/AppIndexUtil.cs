@@ -156,11 +156,11 @@ namespace Obnevio.Mobile.Droid.Util
         }
         private void InitializedAllUploads()
         {
-            List<FileEntity> file = Mvx.IoCProvider.Resolve<IOfflineFileManager>().GetFiles();
+            List<FileEntity> files = Mvx.IoCProvider.Resolve<IOfflineFileManager>().GetFiles();
 
-            foreach (FileEntity offlineEntry in file)
+            foreach (FileEntity fileEntity in files)
             {
-                IIndexable indexable = GetOfflineItem(offlineEntry);
+                IIndexable indexable = GetOfflineItem(fileEntity);
                 _searchableItem.Add(indexable);
             }
         }
