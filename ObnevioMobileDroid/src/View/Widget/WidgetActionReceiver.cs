@@ -73,8 +73,7 @@ namespace Obnevio.Mobile.Droid.View.Widget
             ViewModel = new WidgetViewModel();
 
             //handle widget intent
-            string stringExtra = Intent.GetStringExtra(WidgetService.ExtraAction);
-            switch (stringExtra)
+            switch (Intent.GetStringExtra(WidgetService.ExtraAction))
             {
                 case WidgetService.NewCameraAction:
                     ViewModel.NewCameraCommand.Execute(null);
