@@ -34,7 +34,7 @@ namespace Obnevio.Mobile.Droid.View.Document
         /// Attached to the annotation list so that every row view added later gets clickable link
         /// text. Rows without the link text view are skipped.
         /// </summary>
-        public class OnHierarchyChangeListenerlistener : Java.Lang.Object, ViewGroup.IOnHierarchyChangeListener
+        public class LinkTextHierarchyChangeListener : Java.Lang.Object, ViewGroup.IOnHierarchyChangeListener
         {
             public void OnChildViewAdded(Android.Views.View parent, Android.Views.View child)
             {
@@ -167,7 +167,7 @@ namespace Obnevio.Mobile.Droid.View.Document
                 };
             }
 
-            _annotationListView.SetOnHierarchyChangeListener(new OnHierarchyChangeListenerlistener());
+            _annotationListView.SetOnHierarchyChangeListener(new LinkTextHierarchyChangeListener());
         }
     }
 }
