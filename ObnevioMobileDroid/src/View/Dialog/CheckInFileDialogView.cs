@@ -212,9 +212,9 @@ namespace Obnevio.Mobile.Droid.View.Dialog
         public override Android.App.Dialog OnCreateDialog(Bundle savedState)
         {
             var dialog = base.OnCreateDialog(savedState);
-            var _radio = DialogContentView.FindViewById<RadioButton>(Resource.Id.noImport);
+            var noImportRadioButton = DialogContentView.FindViewById<RadioButton>(Resource.Id.noImport);
             // "No import" is selected by default each time the dialog is created.
-            _radio.Checked = true;
+            noImportRadioButton.Checked = true;
 
             return dialog;
         }

@@ -19,11 +19,11 @@ namespace Obnevio.Mobile.Droid.View.Dialog
     {
         protected override int DialogResource => Resource.Layout.dialog_export_briefcase;
 
-        private EditText _Text1;
+        private EditText _passwordEditText;
 
-        private EditText _Text2;
+        private EditText _recoveryQuestionEditText;
 
-        private EditText _Text3;
+        private EditText _recoveryAnswerEditText;
 
         private LinearLayout root;
 
@@ -45,15 +45,15 @@ namespace Obnevio.Mobile.Droid.View.Dialog
             if (Setup.ConvertPixelsToDp(Application.Context.GetSystemService(Context.WindowService).JavaCast<IWindowManager>().DefaultDisplay.Height) < 750)
             {
 
-                _Text1 = DialogContentView.FindViewById<EditText>(Resource.Id.export_briefcase_password);
-                _Text1.LayoutChange += EditText_FocusChange;
-                _Text1.SetOnEditorActionListener(this);
-                _Text2 = DialogContentView.FindViewById<EditText>(Resource.Id.export_briefcase_recovery_question);
-                _Text2.LayoutChange += EditText_FocusChange;
-                _Text2.SetOnEditorActionListener(this);
-                _Text3 = DialogContentView.FindViewById<EditText>(Resource.Id.export_briefcase_recovery_answer);
-                _Text3.LayoutChange += EditText_FocusChange;
-                _Text3.SetOnEditorActionListener(this);
+                _passwordEditText = DialogContentView.FindViewById<EditText>(Resource.Id.export_briefcase_password);
+                _passwordEditText.LayoutChange += EditText_FocusChange;
+                _passwordEditText.SetOnEditorActionListener(this);
+                _recoveryQuestionEditText = DialogContentView.FindViewById<EditText>(Resource.Id.export_briefcase_recovery_question);
+                _recoveryQuestionEditText.LayoutChange += EditText_FocusChange;
+                _recoveryQuestionEditText.SetOnEditorActionListener(this);
+                _recoveryAnswerEditText = DialogContentView.FindViewById<EditText>(Resource.Id.export_briefcase_recovery_answer);
+                _recoveryAnswerEditText.LayoutChange += EditText_FocusChange;
+                _recoveryAnswerEditText.SetOnEditorActionListener(this);
                 root = DialogContentView.FindViewById<LinearLayout>(Resource.Id.LinearLayout_exportBriefcase_list);
 
                 ViewModel.PropertyChanged += ViewModel_PropertyChanged;
@@ -71,7 +71,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog
                 bool isKeyboardShowing = imm.IsAcceptingText; // checking if keyboard is visible would be more exact
 
                 if (ViewModel.ApplyPassword &&
-                    (_Text1.IsInputMethodTarget || _Text2.IsInputMethodTarget || _Text3.IsInputMethodTarget || isKeyboardShowing))
+                    (_passwordEditText.IsInputMethodTarget || _recoveryQuestionEditText.IsInputMethodTarget || _recoveryAnswerEditText.IsInputMethodTarget || isKeyboardShowing))
                 {
                     // Limiting the scroll view to 230dp keeps the password inputs reachable above
                     // the keyboard.
@@ -110,7 +110,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog
             bool isKeyboardShowing = imm.IsAcceptingText; // checking if keyboard is visible would be more exact
 
             if (ViewModel.ApplyPassword &&
-                (_Text1.IsInputMethodTarget || _Text2.IsInputMethodTarget || _Text3.IsInputMethodTarget || isKeyboardShowing))
+                (_passwordEditText.IsInputMethodTarget || _recoveryQuestionEditText.IsInputMethodTarget || _recoveryAnswerEditText.IsInputMethodTarget || isKeyboardShowing))
             {
                 DialogContentView.FindViewById<ScrollView>(Resource.Id.export_briefcase_scrl).LayoutParameters.Height = Setup.ConvertDpToPixel(230);
                 root.ForceLayout();

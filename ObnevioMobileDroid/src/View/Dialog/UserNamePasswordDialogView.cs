@@ -15,29 +15,29 @@ namespace Obnevio.Mobile.Droid.View.Dialog
     {
         protected override int DialogResource => Resource.Layout.dialog_user_name_password;
 
-        private EditText _editText1;
+        private EditText _usernameEditText;
 
-        private EditText _editText2;
+        private EditText _passwordEditText;
 
         protected override void OnContentViewSet()
         {
             base.OnContentViewSet();
 
-            _editText1 = DialogContentView.FindViewById<EditText>(Resource.Id.userNamePassword_editText1);
-            _editText1.EditorAction += OnEditorAction;
-            _editText2 = DialogContentView.FindViewById<EditText>(Resource.Id.userNamePassword_editText2);
+            _usernameEditText = DialogContentView.FindViewById<EditText>(Resource.Id.userNamePassword_editText1);
+            _usernameEditText.EditorAction += OnEditorAction;
+            _passwordEditText = DialogContentView.FindViewById<EditText>(Resource.Id.userNamePassword_editText2);
             // The second field is always masked as a password, whatever the layout sets.
-            _editText2.InputType = InputTypes.ClassText | InputTypes.TextVariationPassword;
-            _editText2.EditorAction += OnEditorAction;
+            _passwordEditText.InputType = InputTypes.ClassText | InputTypes.TextVariationPassword;
+            _passwordEditText.EditorAction += OnEditorAction;
         }
 
         private void OnEditorAction(object sender, TextView.EditorActionEventArgs e)
         {
-            if (sender == _editText1 && e.ActionId == ImeAction.Next)
+            if (sender == _usernameEditText && e.ActionId == ImeAction.Next)
             {
-                _editText2.RequestFocus();
+                _passwordEditText.RequestFocus();
             }
-            else if (sender == _editText2 && e.ActionId == ImeAction.Done && ViewModel.OKEnabled)
+            else if (sender == _passwordEditText && e.ActionId == ImeAction.Done && ViewModel.OKEnabled)
             {
                 ViewModel.OKCommand.Execute(null);
             }
@@ -50,7 +50,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog
         public override void OnShow(IDialogInterface dialog)
         {
             var imm = (InputMethodManager)CurrentContext.GetSystemService(Context.InputMethodService);
-            imm.ShowSoftInput(_editText1, ShowFlags.Implicit);
+            imm.ShowSoftInput(_usernameEditText, ShowFlags.Implicit);
             base.AlertDialogView.Show();
             base.AlertDialogView.Window.SetLayout(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
         }
@@ -61,7 +61,7 @@ namespace Obnevio.Mobile.Droid.View.Dialog
             var imm = (InputMethodManager)Android.App.Application.Context.GetSystemService(Context.InputMethodService);
             // The keyboard is hidden using the first field's window token, which belongs to the
             // dialog window being closed.
-            imm.HideSoftInputFromWindow(_editText1.WindowToken, HideSoftInputFlags.None);
+            imm.HideSoftInputFromWindow(_usernameEditText.WindowToken, HideSoftInputFlags.None);
         }
     }
 }
