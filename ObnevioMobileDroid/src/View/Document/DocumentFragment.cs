@@ -463,7 +463,7 @@ namespace Obnevio.Mobile.Droid.View.Document
                     this._bottombar.Visibility = this._topbar.Visibility = ViewStates.Visible;
                 }
             }
-            var _docViewerContainer = this.View.FindViewById<View>(Resource.Id.docViewerContainerBox);
+            var docViewerContainerBox = this.View.FindViewById<View>(Resource.Id.docViewerContainerBox);
             // A new LayoutParams object replaces the old one, so rules added elsewhere, such as
             // the Below rule in the view-mode handler, are rebuilt here from scratch.
             RelativeLayout.LayoutParams layoutParams = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
@@ -479,7 +479,7 @@ namespace Obnevio.Mobile.Droid.View.Document
                     layoutParams.AddRule(LayoutRules.LeftOf, Resource.Id.slidingPanel);
                 }
             }
-            _docViewerContainer.LayoutParameters = layoutParams;
+            docViewerContainerBox.LayoutParameters = layoutParams;
         }
 
         public override FragmentPlacement GetPreferredFragmentPlacement(MvvmCross.ViewModels.MvxViewModelRequest request)

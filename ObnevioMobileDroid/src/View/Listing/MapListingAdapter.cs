@@ -81,12 +81,12 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 convertView.SetBackgroundResource(ViewModel.HighlightedEntry != null && !entry.Entity.IsFolder && ViewModel.HighlightedEntry.Entity.EntryID == entry.Entity.EntryID ? Resource.Color.list_row_god_mode_highlight : Resource.Color.list_row_god_mode);
             }
 
-            var RootView = convertView.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.RelativeLayout_EntityListItemCheck);
+            var checkLayout = convertView.FindViewById<Android.Widget.RelativeLayout>(Resource.Id.RelativeLayout_EntityListItemCheck);
             // Folder rows clear this background; the layout is reused, so a non-folder row keeps
             // whatever background the recycled view already had.
             if (entry.IsFolder)
             {
-                RootView.Background = null;
+                checkLayout.Background = null;
             }
 
             var imageMain = convertView.FindViewById<Android.Widget.ImageView>(Resource.Id.ImageView_EntityListItemImage);
