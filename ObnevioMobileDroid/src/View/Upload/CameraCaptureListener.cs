@@ -65,10 +65,10 @@ namespace Obnevio.Mobile.Droid.View.Upload
                     }
                     // Focus is locked in either outcome (4 or 5); capture now if exposure is
                     // already converged, otherwise start a precapture sequence.
-                    if (4 == afState.IntValue() || 5 == afState.IntValue())
+                    if ((int)ControlAFState.FocusedLocked == afState.IntValue() || (int)ControlAFState.NotFocusedLocked == afState.IntValue())
                     {
                         Integer aeState = (Integer)result.Get(CaptureResult.ControlAeState);
-                        if (aeState == null || aeState.IntValue() == 2)
+                        if (aeState == null || aeState.IntValue() == (int)ControlAEState.Converged)
                         {
                             owner.mState = 4;
                             owner.StopSpinnerAction?.Invoke();
@@ -80,7 +80,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                     }
                     // AF inactive on the front camera means there is no focus to wait for, so
                     // capture right away.
-                    if (afState.IntValue() == 0 && !owner.UseBackCamera)
+                    if (afState.IntValue() == (int)ControlAFState.Inactive && !owner.UseBackCamera)
                     {
                         owner.mState = 4;
                         owner.StopSpinnerAction?.Invoke();
@@ -92,7 +92,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                     Integer precaptureAeState = (Integer)result.Get(CaptureResult.ControlAeState);
                     // Precapture has begun (or AE state is unavailable), so move on to waiting for
                     // it to finish.
-                    if (precaptureAeState == null || precaptureAeState.IntValue() == 5 || precaptureAeState.IntValue() == 4)
+                    if (precaptureAeState == null || precaptureAeState.IntValue() == (int)ControlAEState.Precapture || precaptureAeState.IntValue() == (int)ControlAEState.FlashRequired)
                     {
                         owner.mState = 3;
                         break;
@@ -102,7 +102,7 @@ namespace Obnevio.Mobile.Droid.View.Upload
                     Integer waitingAeState = (Integer)result.Get(CaptureResult.ControlAeState);
                     // Capture once AE has left the precapture state, or when AE state is
                     // unavailable.
-                    if (waitingAeState == null || waitingAeState.IntValue() != 5)
+                    if (waitingAeState == null || waitingAeState.IntValue() != (int)ControlAEState.Precapture)
                     {
                         owner.mState = 4;
                         owner.StopSpinnerAction?.Invoke();
