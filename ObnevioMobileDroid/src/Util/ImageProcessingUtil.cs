@@ -43,7 +43,7 @@ namespace Obnevio.Mobile.Droid.Util
         /// One of the HardwareCheckResult values; it starts at Unknown and is written only under
         /// m_staticLock.
         /// </summary>
-        private static int m_hardwareCheckResult = 0;
+        private static int m_hardwareCheckResult = HardwareCheckResultUnknown;
 
         #endregion Private fields
 
