@@ -92,7 +92,7 @@ namespace Obnevio.Mobile.Droid.View.Forms
             _webView.Settings.DomStorageEnabled = true;
             _webView.Settings.AllowFileAccess = true;
             _webView.Settings.AllowFileAccessFromFileURLs = true;
-            _webView.Settings.AllowUniversalAccessFromFileURLs = true;
+            _webView.Settings.AllowUniversalAccessFromFileURLs = false;
             _webView.Settings.SetAppCacheEnabled(false);
             _webView.Settings.SetAppCacheMaxSize(0);
             _webView.Settings.SetGeolocationEnabled(true);
