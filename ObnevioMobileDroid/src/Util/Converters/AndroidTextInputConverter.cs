@@ -17,16 +17,16 @@ namespace Obnevio.Mobile.Droid.Util.Converters
                 // input.
                 case FieldType.FIELD_TYPE_DATETIME:
                     {
-                        return InputTypes.NumberFlagDecimal;
+                        return InputTypes.ClassNumber | InputTypes.NumberFlagDecimal;
                     }
                 case FieldType.FIELD_TYPE_NUMBER:
                     {
                         // Float and integer fields share the signed-number flag.
-                        return InputTypes.NumberFlagSigned;
+                        return InputTypes.ClassNumber | InputTypes.NumberFlagSigned;
                     }
                 case FieldType.FIELD_TYPE_LONG:
                     {
-                        return InputTypes.NumberFlagSigned;
+                        return InputTypes.ClassNumber | InputTypes.NumberFlagSigned;
                     }
                 // Every other field type falls back to plain text input.
                 default:
