@@ -16,8 +16,8 @@ using Android.Content.PM;
 namespace Obnevio.Mobile.Droid.View.Widget
 {
     /// <summary>
-    /// The provider only forwards updates to the service, which draws the widget and sets its click
-    /// intents.
+    /// The provider draws the widget and sets its click intents itself, as the service would: from
+    /// Android 8 on, an app in the background may not start a service.
     /// </summary>
     [IntentFilter(new[] { "android.appwidget.action.APPWIDGET_UPDATE" })]
     [MetaData("android.appwidget.provider", Resource = "@xml/widget")]
@@ -26,7 +26,7 @@ namespace Obnevio.Mobile.Droid.View.Widget
     {
         public override void OnUpdate(Context context, AppWidgetManager appWidgetManager, int[] appWidgetIds)
         {
-            context.StartService(new Intent(context, typeof(WidgetService)));
+            appWidgetManager.UpdateAppWidget(new ComponentName(context, Class.FromType(typeof(WidgetProvider)).Name), WidgetService.BuildUpdate(context));
         }
     }
 
@@ -66,7 +66,7 @@ namespace Obnevio.Mobile.Droid.View.Widget
             return base.OnStartCommand(intent, flags, startId);
         }
 
-        private RemoteViews BuildUpdate(Context context)
+        internal static RemoteViews BuildUpdate(Context context)
         {
             var updateViews = new RemoteViews(context.PackageName, Resource.Layout.widget_small);
 
@@ -85,20 +85,20 @@ namespace Obnevio.Mobile.Droid.View.Widget
 
                 // Each button uses its own request code (0, 1, 2); with the same code and
                 // component, the PendingIntents would match and share one set of extras.
-                updateViews.SetOnClickPendingIntent(Resource.Id.widgetCamera, PendingIntent.GetActivity(this, 0, intentCamera, flags));
+                updateViews.SetOnClickPendingIntent(Resource.Id.widgetCamera, PendingIntent.GetActivity(context, 0, intentCamera, flags));
             }
 
             var intentDocument = new Intent(context, typeof(WidgetActionReceiver));
             intentDocument.AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
             intentDocument.PutExtra(ExtraAction, NewEdocAction);
 
-            updateViews.SetOnClickPendingIntent(Resource.Id.widgetDocument, PendingIntent.GetActivity(this, 1, intentDocument, flags));
+            updateViews.SetOnClickPendingIntent(Resource.Id.widgetDocument, PendingIntent.GetActivity(context, 1, intentDocument, flags));
 
             var intentPhoto = new Intent(context, typeof(WidgetActionReceiver));
             intentPhoto.AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
             intentPhoto.PutExtra(ExtraAction, NewPhotoAction);
 
-            updateViews.SetOnClickPendingIntent(Resource.Id.widgetPhoto, PendingIntent.GetActivity(this, 2, intentPhoto, flags));
+            updateViews.SetOnClickPendingIntent(Resource.Id.widgetPhoto, PendingIntent.GetActivity(context, 2, intentPhoto, flags));
 
             return updateViews;
         }
