@@ -456,6 +456,10 @@ namespace Obnevio.Mobile.Droid.Bindings
             if (isDisposing)
             {
                 _viewTarget.AfterTextChanged -= OnAfterTextChanged;
+                if (null != _viewModel)
+                {
+                    _viewModel.PropertyChanged -= OnViewModelPropertyChanged;
+                }
 
                 if (_textWatcher != null)
                 {
