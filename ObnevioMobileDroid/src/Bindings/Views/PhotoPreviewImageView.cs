@@ -106,8 +106,6 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
         private ImageOrientation ImageOrientation => Image?.Orientation ?? ImageOrientation.Up;
 
-        private bool IsPortrait => (ImageOrientation == ImageOrientation.Up || ImageOrientation == ImageOrientation.Down || ImageOrientation == ImageOrientation.UpMirrored || ImageOrientation == ImageOrientation.DownMirrored);
-
         private Bitmap LoadBitmap(string localPath)
         {
             byte[] bytes;
@@ -142,10 +140,10 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
 
             _matrix.PostRotate(0, drawableWidth / 2f, drawableHeight / 2f);
 
-            // Non-portrait orientations swap the drawable's sides before fitting. View 1080x1920
-            // with a portrait drawable 768x1024: min(1.406, 1.875) = 1.406.
-            var widthRatio = (float)Width / (IsPortrait ? drawableWidth : drawableHeight);
-            var heightRatio = (float)Height / (IsPortrait ? drawableHeight : drawableWidth);
+            // The drawable is fitted by its own sides (a file image is already turned by
+            // LoadBitmap). View 1080x1920 with a drawable 768x1024: min(1.406, 1.875) = 1.406.
+            var widthRatio = (float)Width / drawableWidth;
+            var heightRatio = (float)Height / drawableHeight;
             var ratio = Math.Min(widthRatio, heightRatio);
             float scaleX = ratio, scaleY = ratio;
             _matrix.PostScale(scaleX, scaleY, drawableWidth / 2f, drawableHeight / 2f);
