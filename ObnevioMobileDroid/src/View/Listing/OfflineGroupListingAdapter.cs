@@ -103,8 +103,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
                 return baseChildView;
             }
 
-            // Always false here, so the checkbox drawable below is always the checked one and the
-            // non-menu background is always white.
+            // Always false here, so the non-menu background is always white.
             bool isMultiSelectActive = false;
 
             CheckBox multiSelectCheckBox = baseChildView.FindViewById<CheckBox>(Resource.Id.offlineAction_checkbox);
@@ -114,7 +113,7 @@ namespace Obnevio.Mobile.Droid.View.Listing
             // recycled.
             multiSelectBox.Tag = multiSelectCheckBox.Tag = $"{groupPosition},{childPosition}";
             multiSelectCheckBox.Checked = this.ViewModel.IsEntrySelected(entry);
-            multiSelectCheckBox.SetButtonDrawable((isMultiSelectActive && !multiSelectCheckBox.Checked) ? Resource.Drawable.checkbox_unchecked : Resource.Drawable.checkbox_checked);
+            multiSelectCheckBox.SetButtonDrawable(!multiSelectCheckBox.Checked ? Resource.Drawable.checkbox_unchecked : Resource.Drawable.checkbox_checked);
             // Removing before adding keeps one handler on a recycled row; without it each rebind
             // adds another click.
             multiSelectBox.Click -= this.SelectCheckBoxOnClick;
