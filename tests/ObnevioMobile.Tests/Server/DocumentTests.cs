@@ -238,5 +238,37 @@ namespace ObnevioMobile.Tests.Server
       Assert.True(contract.EdocModified > before);
       Assert.Equal(bytes, contract.Edoc);
     }
+
+    /// <summary>A block saved on page two takes its text positions from page two's text.</summary>
+    [Fact]
+    public void ABlockSavedOnPageTwoCoversPageTwosText()
+    {
+      Image("red.png", 300, 200, SKColors.Red);
+      Image("blue.png", 100, 120, SKColors.Blue);
+      // A document of two pages: the blue page, full of text, follows the red one, which has none.
+      var repository = Server.State.Repositories[0];
+      var red = repository.Entries.Values.Single(e => e.Name == "red");
+      var blue = repository.Entries.Values.Single(e => e.Name == "blue");
+      blue.Pages[0].Text = string.Join("\n", Enumerable.Repeat(new string('x', 60), 60));
+      red.Pages.AddRange(blue.Pages);
+      blue.Pages.Clear();
+      var document = Open("red", 2);
+
+      document.CurrentPage = document.Pages[1];
+      document.ModifyAnnotationCommand.Execute(null);
+      Dialogs.Answer<TextListPickerDialogViewModel>(d => new ListPickerDialogResult<ListPickerDialogItem> { SelectedItem = d.Items[0], SelectedIndex = 0 });
+      document.NewBlockCommand.Execute(null);
+      WaitUntil(() => document.HasAnnotationChanges);
+      document.SaveAnnotationsCommand.Execute(null);
+      WaitUntil(() => !document.HasAnnotationChanges && !document.Document.Entry.Entity.IsLocked);
+
+      var reopened = new DocumentAnnotation(document.Document.Entry.Entity.EntryID, 0);
+      var loaded = false;
+      reopened.RefreshAllAnnotations(() => loaded = true);
+      WaitUntil(() => loaded);
+      var annotation = Assert.Single(reopened.Annotations);
+      Assert.Equal(2, annotation.Page);
+      Assert.True(Assert.IsType<BlockAnnotationInfo>(annotation.MoreInfoObject).hasTextPos);
+    }
   }
 }

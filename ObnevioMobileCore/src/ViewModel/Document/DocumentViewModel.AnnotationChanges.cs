@@ -106,7 +106,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                 rects[i] = new AnnotationRequest
                 {
                     docID = DocumentId,
-                    pagenum = 1,
+                    pagenum = blocksNeedsTextPos[i].Page,
                     top = block.Rectangles[0].Top,
                     left = block.Rectangles[0].Left,
                     right = block.Rectangles[0].Right,
