@@ -239,6 +239,23 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal(bytes, contract.Edoc);
     }
 
+    /// <summary>Back after typing another entry's name over the document's waits for the rename's reply: the document stays open on its own name.</summary>
+    [Fact]
+    public void BackAfterTypingATakenNameKeepsTheDocumentOpenOnItsName()
+    {
+      Image("red.png", 300, 200, SKColors.Red);
+      Image("blue.png", 100, 100, SKColors.Blue);
+      var document = Open("red", 2);
+
+      document.IsEditingName = true;
+      document.Name = "blue";
+      document.BackCommand.Execute(null);
+      WaitUntil(() => document.IsNameDup);
+      WaitForReplies();
+      Assert.False(document.IsClosing);
+      Assert.Equal("red", document.Name);
+    }
+
     /// <summary>A block saved on page two takes its text positions from page two's text.</summary>
     [Fact]
     public void ABlockSavedOnPageTwoCoversPageTwosText()

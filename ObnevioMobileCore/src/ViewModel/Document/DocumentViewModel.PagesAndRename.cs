@@ -494,7 +494,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
                                 Mvx.IoCProvider.Resolve<IFileCacheManager>().RemoveFilesWithPredicate(r => r.EntryId == _document.Entry.Entity.EntryID);
                                 Entry.ChangeName(Name);
                             });
-                            renameWeb.Send();
+                            _renameTask = renameWeb.SendAsync();
                         }
                         else
                         {
@@ -700,7 +700,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             }
         }
 
-        public override void Back()
+        public override async void Back()
         {
             // While viewing an older version, Back returns to the current version instead of
             // closing; on phones the version history is shown again.
@@ -719,8 +719,12 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
             IsEditingName = true;
             IsEditingName = false;
             // When the name clashed, the view stays open so the user sees the restored name;
-            // IsNameDup is set from the rename callback, so this check reflects the latest
-            // completed response rather than one still in flight.
+            // IsNameDup is set from the rename callback, so Back waits for the rename it sent
+            // before checking it.
+            if (_renameTask != null)
+            {
+                await _renameTask;
+            }
             if (!IsNameDup)
             {
                 _isExportClosed = true;

@@ -112,6 +112,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Document
         private int _annotationOpacity;
         public Action<int> JumpToPageAction;
         private bool _isEditingName;
+        private Task<bool> _renameTask;
         private bool _usePageView;
         private Signature _currentSignature;
         private Stack<AnnotationInfo> _undoStack = new Stack<AnnotationInfo>();
