@@ -267,5 +267,18 @@ namespace ObnevioMobile.Tests.Server
 
       WaitUntil(() => map.TotalRows == 1 && map[0]?.Entity.Name == "Receipt");
     }
+
+    /// <summary>A tap on the more button with nothing selected shows no menu; once an entry is selected it does.</summary>
+    [Fact]
+    public void TheMoreMenuOpensForASelectionAfterATapWithNothingSelected()
+    {
+      var root = Root();
+      root.MoreMenuCommand.Execute(null);
+      Assert.DoesNotContain(Dialogs.Shown, d => d is MenuListPickerDialogViewModel);
+
+      root.ToggleEntrySelection(Row(root, "Contract"));
+      root.MoreMenuCommand.Execute(null);
+      Assert.Contains(Dialogs.Shown, d => d is MenuListPickerDialogViewModel);
+    }
   }
 }

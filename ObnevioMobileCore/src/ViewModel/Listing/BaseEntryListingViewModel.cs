@@ -1020,7 +1020,7 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
 
         /// <summary>
         /// The IsShowingContextMenu flag stops repeated taps from stacking several menu dialogs.
-        /// The flag is set before the selection count is checked.
+        /// The flag is set only once a selection is there, so a tap with none leaves it clear.
         /// </summary>
         public override void MoreMenu()
         {
@@ -1028,11 +1028,11 @@ namespace Obnevio.Mobile.Core.ViewModel.Listing
             {
                 return;
             }
-            IsShowingContextMenu = true;
             if (Count == 0)
             {
                 return;
             }
+            IsShowingContextMenu = true;
 
             // Menu items are built from AvailableMoreActions at the moment the dialog opens. A
             // selection change while the dialog is up does not change the listed items.
