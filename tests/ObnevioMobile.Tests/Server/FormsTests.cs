@@ -333,5 +333,35 @@ namespace ObnevioMobile.Tests.Server
       WaitUntil(() => Server.State.Forms.Instances.Count == 1, 30);
       Assert.Equal("Conference", Server.State.Forms.Instances[0].Data["Field1"]);
     }
+
+    /// <summary>
+    /// Submits the leave request, saves a draft of its approval task as a browser does (which
+    /// makes the user its owner) and opens the task list on the owned task; returns the list.
+    /// </summary>
+    private TaskListingViewModel OwnedTaskWithDraft()
+    {
+      var forms = SubmitLeaveRequest();
+      var resume = Server.State.Forms.Resumes.Single();
+      SubmitPage("http://" + ServerAddress + "/Forms/form/avsubmission?instanceId=" + resume.Instance.Id + "&routingResumeId=" + resume.Id + "&RemoveHead=true",
+        new Dictionary<string, string> { ["Field1"] = "Holiday", ["Field2"] = "4" }, "__SaveDraft");
+      forms.ShowTasksCommand.Execute(new MenuItemPosition(3, 0));
+      var tasks = ShownLast<TaskListingViewModel>();
+      WaitUntil(() => tasks.Initialized && tasks.TotalRows == 1 && tasks[0]?.WorkerResume?.DraftId != null);
+      return tasks;
+    }
+
+    [Fact]
+    public void ATaskReleasedWithKeepDraftTickedKeepsItsDraft()
+    {
+      var tasks = OwnedTaskWithDraft();
+      var resume = Server.State.Forms.Resumes.Single();
+      // The user confirms the dialog as shown, its keep-draft box ticked.
+      Dialogs.Answer<ReleaseTaskConfirmDialogViewModel>(d => { Assert.True(d.KeepDraft); d.OKCommand.Execute(null); return d.Result; });
+      tasks.ToggleItemCommand.Execute(tasks[0]);
+      tasks.UnclaimTaskCommand.Execute(null);
+      WaitUntil(() => resume.Owner == null);
+      Assert.NotNull(resume.Draft);
+    }
+
   }
 }

@@ -41,5 +41,14 @@ namespace Obnevio.Mobile.Core.ViewModel.Dialog
             // Goes through the setter so the checkbox binding is notified.
             get { return new MvxCommand(() => KeepDraft = !KeepDraft); }
         }
+
+        protected override void OK()
+        {
+            Result = new ReleaseTaskConfirmDialogResult()
+            {
+                KeepDraft = KeepDraft
+            };
+            base.OK();
+        }
     }
 }
