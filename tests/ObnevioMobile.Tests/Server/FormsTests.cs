@@ -363,5 +363,20 @@ namespace ObnevioMobile.Tests.Server
       Assert.NotNull(resume.Draft);
     }
 
+    [Fact]
+    public void ATasksDraftDiscardedFromItsFormIsNoLongerOfferedForDiscard()
+    {
+      var tasks = OwnedTaskWithDraft();
+      var resume = Server.State.Forms.Resumes.Single();
+      tasks.EntryClick(tasks[0]);
+      var form = ShownLast<FormViewModel>();
+      WaitUntil(() => form.Url != null);
+      Assert.True(form.DiscardDraftRight);
+      Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult());
+      form.DiscardDraftTaskCommand.Execute(null);
+      WaitUntil(() => resume.Draft == null);
+      // The discard refreshes the task from the server, which holds no draft of it now.
+      WaitUntil(() => !form.DiscardDraftRight, 10);
+    }
   }
 }

@@ -196,13 +196,14 @@ namespace Obnevio.Mobile.Core.ViewModel.Forms
                 InstanceFields = "id,bpName,processId,initiator,startDate,endDate,status,title,currentStepNames,lastUpdateTime,bpId,dataAdminRights"
             };
 
-            // The response value is read but not applied; only the callback runs, and only when
-            // the request succeeded.
+            // The fetched task replaces WorkerResume with its rights recalculated; the callback
+            // runs only when the request succeeded.
             get.AddResponseCallback<WorkerResumeDC>((ws) =>
             {
                 if (!ws.HasError)
                 {
-                    var wr = ws.ResponseData;
+                    WorkerResume = ws.ResponseData;
+                    WorkerResume.CalculateRights();
 
                     callback?.Invoke();
                 }
