@@ -59,11 +59,11 @@ namespace Obnevio.Mobile.Core.ViewModel.TaskProcess
                 // the current state.
                 if (ShowDetails)
                 {
-                    return Obnevio.Mobile.Core.Resources.Strings.UI_DETAIL;
+                    return Obnevio.Mobile.Core.Resources.Strings.UI_HIDE;
                 }
                 else
                 {
-                    return Obnevio.Mobile.Core.Resources.Strings.UI_HIDE;
+                    return Obnevio.Mobile.Core.Resources.Strings.UI_DETAIL;
                 }
             }
         }
