@@ -438,7 +438,6 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                 newDocument.Metadata.Changed = false;
 
                 await newDocument.Uploader.InitUploaderAsync();
-                newDocument.Uploader.Save();
 
                 // Turns the uploader's callbacks into an awaitable result: true on success, false
                 // on error. SetResult throws if called twice, so each path must fire only once.
@@ -477,6 +476,8 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
                         newDocument.Uploader.Dispose();
                     };
                 }
+                // Saved only once the handlers are attached, so a quick result still reaches them.
+                newDocument.Uploader.Save();
                 await tcs.Task;
             }
         }
