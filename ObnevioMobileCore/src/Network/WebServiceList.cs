@@ -60,11 +60,8 @@ namespace Obnevio.Mobile.Core.Network
 		public string repository { get; set; }
 	}
 
-	/// <summary>
-	/// This uses the same path as LogOutFromFormServerWS.
-	/// </summary>
 	[BaseWebService.IgnoreSessionTimeout]
-	[BaseWebService.RelativePath("WebAccessMobile/WebAccessMobileService/Connection.ashx/LogOutFromFormServer")]
+	[BaseWebService.RelativePath("WebAccessMobile/WebAccessMobileService/Connection.ashx/LogOutFromRepository")]
 	public class LogOutFromRepositoryWS : JsonWebService<LogOutFromRepositoryRequest>
 	{
 		protected override void SubscribeMessage ()

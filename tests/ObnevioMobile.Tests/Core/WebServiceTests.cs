@@ -10,6 +10,7 @@ using Obnevio.Mobile.Core.Network;
 using Obnevio.Mobile.Core.Network.Document;
 using Obnevio.Mobile.Core.Network.Forms;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
+using Obnevio.Mobile.Core.Network.SecureShare;
 using Obnevio.Mobile.Core.Network.Session;
 using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Util;
@@ -191,6 +192,22 @@ namespace ObnevioMobile.Tests.Core
       Assert.Equal("GET", Http.Requests[0].Verb);
       Assert.Equal("done", service.ResponseData);
       Assert.Equal(1, callbacks);
+    }
+
+    [Fact]
+    public async Task CallsSendTheFiltersAndRepositoryTheirCallersGiveToTheirOwnPaths()
+    {
+      BaseWebService.FormsServerUri = new Uri("https://forms.example.com/Forms/");
+      Http.ReplyBody = "{\"totalCount\":0,\"instances\":[]}";
+      Assert.False(await Send(new GetInstancesWS { FilterByBpIds = "3,7" }));
+      Assert.Contains("filterByBpIds=3%2C7", Http.Requests[0].Uri.Query);
+
+      Http.ReplyBody = "{\"d\":true}";
+      Assert.False(await Send(new RevokeSharesWS("Sales") { RequestData = new RevokeSharesRequest { Recipients = new ShareRecipient[0] } }));
+      Assert.Equal("?repository=Sales", Http.Requests[1].Uri.Query);
+
+      Assert.False(await Send(new LogOutFromRepositoryWS { RequestData = new LogOutFromRepositoryRequest { repository = "Sales" } }));
+      Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Connection.ashx/LogOutFromRepository", Http.Requests[2].Uri.AbsoluteUri);
     }
   }
 }

@@ -29,10 +29,6 @@ namespace Obnevio.Mobile.Core.Network.Forms
         public string FilterByInitiatorName { get; set; }
         public string FilterByInstanceName { get; set; }
         public string FilterByStepName { get; set; }
-        /// <summary>
-        /// FilterByBpIds is never added in GetQueryParameters, so setting it has no effect on the
-        /// request.
-        /// </summary>
         public string FilterByBpIds { get; set; }
         public string LastQueryTime { get; set; }
         /// <summary>
@@ -142,6 +138,8 @@ namespace Obnevio.Mobile.Core.Network.Forms
             AddStringParameter(parameters, "filterByInstanceName", FilterByInstanceName);
 
             AddStringParameter(parameters, "filterByStepName", FilterByStepName);
+
+            AddStringParameter(parameters, "filterByBpIds", FilterByBpIds);
 
             AddStringParameter(parameters, "lastQueryTime", LastQueryTime);
 

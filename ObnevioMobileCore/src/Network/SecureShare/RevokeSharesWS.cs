@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Newtonsoft.Json;
 using MvvmCross;
@@ -32,6 +33,16 @@ namespace Obnevio.Mobile.Core.Network.SecureShare
         public RevokeSharesWS(string repository)
         {
             _repository = repository;
+        }
+
+        /// <summary>
+        /// Keeps any base parameters and adds the repository the shares belong to.
+        /// </summary>
+        public override Dictionary<string, object> GetQueryParameters()
+        {
+            var queryParams = base.GetQueryParameters() ?? new Dictionary<string, object>();
+            queryParams["repository"] = _repository;
+            return queryParams;
         }
 
         protected override void ParseResponseJsonData(string jsonString)
