@@ -12,6 +12,7 @@ using Obnevio.Mobile.Core.Network.Forms;
 using Obnevio.Mobile.Core.Network.Forms.DataContract;
 using Obnevio.Mobile.Core.Network.SecureShare;
 using Obnevio.Mobile.Core.Network.Session;
+using Obnevio.Mobile.Core.Network.Upload;
 using Obnevio.Mobile.Core.Operation;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
@@ -208,6 +209,17 @@ namespace ObnevioMobile.Tests.Core
 
       Assert.False(await Send(new LogOutFromRepositoryWS { RequestData = new LogOutFromRepositoryRequest { repository = "Sales" } }));
       Assert.Equal("https://docs.example.com/mobile/WebAccessMobileService/Connection.ashx/LogOutFromRepository", Http.Requests[2].Uri.AbsoluteUri);
+    }
+
+    [Fact]
+    public async Task AnRwsUploadOfAFileThatCannotBeReadFailsWithoutBeingSent()
+    {
+      var upload = new RWSUploadWS();
+      upload.Files.Add(new FileUploadRequestEntry { FileName = "contract.pdf", ContentType = "application/pdf", ContentPath = "gone/contract.pdf", DocId = 12 });
+
+      Assert.True(await Send(upload));
+
+      Assert.Empty(Http.Requests);
     }
   }
 }

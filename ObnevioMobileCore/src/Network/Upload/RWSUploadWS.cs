@@ -1,5 +1,6 @@
 using Obnevio.Mobile.Core.Network.Rest;
 using MvvmCross;
+using MvvmCross.Exceptions;
 using MvvmCross.Plugin.File;
 using System;
 using System.Collections.Generic;
@@ -42,7 +43,8 @@ namespace Obnevio.Mobile.Core.Network.Upload
         public List<FileUploadRequestEntry> Files { get; set; } = new List<FileUploadRequestEntry>();
         /// <summary>
         /// Every file is sent inline in one JSON request as a single part. A failed file read
-        /// leaves BinaryData null instead of throwing. RequestData is replaced on each build.
+        /// throws, so the upload fails instead of sending no content. RequestData is replaced on
+        /// each build.
         /// </summary>
         protected override RestRequest CreateRequestObject(Uri url)
         {
@@ -56,9 +58,9 @@ namespace Obnevio.Mobile.Core.Network.Upload
                 {
                     contentBytes = entry.ContentBytes;
                 }
-                else
+                else if (!Mvx.IoCProvider.Resolve<IMvxFileStore>().TryReadBinaryFile(entry.ContentPath, out contentBytes))
                 {
-                    Mvx.IoCProvider.Resolve<IMvxFileStore>().TryReadBinaryFile(entry.ContentPath, out contentBytes);
+                    throw new MvxException("Failed to read file for upload at {0}", entry.ContentPath);
                 }
                 uploadedFiles[index] = new UploadFilePackage()
                 {
