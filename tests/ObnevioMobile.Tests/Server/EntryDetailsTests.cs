@@ -341,6 +341,32 @@ namespace ObnevioMobile.Tests.Server
       Assert.Equal(new[] { "ann@example.com" }, Server.State.Shares.Where(s => !s.Revoked).Select(s => s.Recipient));
     }
 
+    [Fact]
+    public void AnUndoCanceledWhileItWaitsForTheQueueLetsTheNextOneRun()
+    {
+      var root = Root();
+      root.ClearAll();
+      root.ToggleEntrySelection(Row(root, "report"));
+      using var open = new System.Threading.ManualResetEventSlim();
+      // The first confirmation stays open, holding the queue's one slot, until the test closes it;
+      // each is declined.
+      Dialogs.Answer<MessageDialogViewModel>(d => { open.Wait(); return new MessageDialogResult { IsCanceled = true }; });
+      Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult { IsCanceled = true });
+      int asked() => Dialogs.Shown.OfType<MessageDialogViewModel>().Count();
+      int before = asked();
+      var undo = () => Obnevio.Mobile.Core.Operation.EntryManOperation.UndoCheckOutEntryOperation<Obnevio.Mobile.Core.Model.BusinessLayer.Listing.Entry.FolderListing>.UndoCheckOutEntry(root);
+      undo();
+      WaitUntil(() => asked() == before + 1);
+      var second = undo();
+      System.Threading.Thread.Sleep(300);
+      var third = undo();
+      System.Threading.Thread.Sleep(300);
+      second.Cancel();
+      open.Set();
+      WaitUntil(() => third.IsCanceled, 10);
+      Assert.Equal(before + 2, asked());
+    }
+
     private static FieldValueViewModel Value(FieldsViewModel fields, string name)
     {
       var field = fields.TemplateFields.OfType<FieldEntryViewModel>().First(f => f.Name == name);
