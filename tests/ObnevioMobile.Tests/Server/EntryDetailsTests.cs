@@ -342,6 +342,27 @@ namespace ObnevioMobile.Tests.Server
     }
 
     [Fact]
+    public void AnUndoCheckOutTheServerAnswersWithAnErrorLeavesTheDocumentCheckedOut()
+    {
+      Mvx.IoCProvider.RegisterSingleton<IAppDataUtil>(new AppDataUtil());
+      var root = Root();
+      var report = Row(root, "report");
+      Dialogs.Answer<TextboxDialogViewModel>(d => new TextboxDialogResult { Text = "Editing" });
+      root.ClearAll();
+      root.ToggleEntrySelection(report);
+      root.CheckOutCommand.Execute(null);
+      WaitUntil(() => report.Entity.IsCheckedOut);
+      // Someone else deletes it meanwhile, so the server answers the undo with "Entry not found".
+      Server.State.Repositories[0].Entries.Values.First(e => e.Name == "report").IsDeleted = true;
+      Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult());
+      root.ClearAll();
+      root.ToggleEntrySelection(report);
+      root.UndoCheckOutCommand.Execute(null);
+      WaitUntil(() => Dialogs.Log.Any(l => l.Contains("[9001]")));
+      Assert.True(report.Entity.IsCheckedOut);
+    }
+
+    [Fact]
     public void AnUndoCanceledWhileItWaitsForTheQueueLetsTheNextOneRun()
     {
       var root = Root();

@@ -108,10 +108,15 @@ namespace Obnevio.Mobile.Core.Operation.EntryManOperation
                             }
                         };
 
-                        // Local state changes only after the server answers, so a failed send
-                        // leaves the cached files and flags untouched.
+                        // Local state changes only after the server answers without an error, so a
+                        // failed request leaves the cached files and flags untouched.
                         checkOutEntryWs.AddResponseCallback(response =>
                         {
+                            if (response.HasError)
+                            {
+                                IsDone = true;
+                                return;
+                            }
                             foreach(var id in Source.SelectedEntryIDs)
                             {
                                 // Drops the stored file info and any checkout or edoc cache
