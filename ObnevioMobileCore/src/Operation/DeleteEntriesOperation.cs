@@ -96,7 +96,7 @@ namespace Obnevio.Mobile.Core.Operation
             ID = entry.Entity.ParentID.ToString();
 
             // The cast yields null when the folder listing is not a TEntryListing; later code
-            // checks SourceListing for null, but the sort value in the request reads it directly.
+            // checks SourceListing for null, and the request then sends sort 0.
             SourceListing = Mvx.IoCProvider.Resolve<IEntryListingManager>().
                 GetListing<FolderListing>(FolderListing.GetListingID(entry.Entity.ParentID)) as TEntryListing;
         }
@@ -200,7 +200,7 @@ namespace Obnevio.Mobile.Core.Operation
                         listingID = Source.ID,
                         auditReasonID = reasonId,
                         auditComment = comment,
-                        lsort = (int)Source.SourceListing.CurrentSortType - 22
+                        lsort = Source.SourceListing == null ? 0 : ((int)Source.SourceListing.CurrentSortType - 22)
                     }
                 };
 
@@ -244,7 +244,7 @@ namespace Obnevio.Mobile.Core.Operation
                         listingID = Source.ID,
                         auditReasonID = reasonId,
                         auditComment = comment,
-                        lsort = (int)Source.SourceListing.CurrentSortType - 22
+                        lsort = Source.SourceListing == null ? 0 : ((int)Source.SourceListing.CurrentSortType - 22)
                     }
 
                 };

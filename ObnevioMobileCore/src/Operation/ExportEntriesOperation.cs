@@ -442,7 +442,7 @@ namespace Obnevio.Mobile.Core.Operation
         {
             if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().AddonSupportAsyncTask)
             {
-                var exportBriefCaseWS = new ExportBriefcaseAsyncWS() { RequestData = new ExportBriefCaseRequest { args = new ExportBriefCaseParameters { Ids = Source.SelectedEntryIDs, Pages = Source.SelectedEntryPages, isFolder = (int)Source.Type, listingID = Source.ID, ExportReasonID = reasonId, Name = result.Name, ApplyPassword = result.ApplyPassword, PasswordString = result.PasswordString, RecurseFolders = result.RecurseFolders, PreserveStructure = result.PreserveStructure, lsort = (int)Source.SourceListing.CurrentSortType - 22 } } };
+                var exportBriefCaseWS = new ExportBriefcaseAsyncWS() { RequestData = new ExportBriefCaseRequest { args = new ExportBriefCaseParameters { Ids = Source.SelectedEntryIDs, Pages = Source.SelectedEntryPages, isFolder = (int)Source.Type, listingID = Source.ID, ExportReasonID = reasonId, Name = result.Name, ApplyPassword = result.ApplyPassword, PasswordString = result.PasswordString, RecurseFolders = result.RecurseFolders, PreserveStructure = result.PreserveStructure, lsort = Source.SourceListing == null ? 0 : ((int)Source.SourceListing.CurrentSortType - 22) } } };
                 parentID = Source.ID;
                 exportBriefCaseWS.AddResponseCallback(new ResponseCallBack<string>(wsResult =>
                 {
