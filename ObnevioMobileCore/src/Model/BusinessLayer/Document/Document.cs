@@ -116,8 +116,8 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
 
         /// <summary>
         /// Rotates the page by 90 degrees. When RWS is in use, the entry is locked first and
-        /// unlocked after the rotation. A second call while one is running does nothing, and action
-        /// runs only after a rotation that succeeds.
+        /// unlocked after the rotation, whether or not it succeeded. A second call while one is
+        /// running does nothing, and action runs only after a rotation that succeeds.
         /// </summary>
         public void Rotate(Action action = null)
         {
@@ -140,7 +140,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
                 {
                     if (!res.HasError)
                     {
-                        OldRotate(() => {
+                        OldRotate(null, rotated => {
                             var unlockEntry = new UnlockEntryWS()
                             {
                                 RequestData = new UnLockEntryRequest()
@@ -149,10 +149,11 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
                                 }
                             };
                             // Action runs when the unlock answers, whether or not the unlock
-                            // succeeded.
+                            // succeeded, if the rotation succeeded.
                             unlockEntry.AddResponseCallback(result =>
                             {
-                                action?.Invoke();
+                                if (rotated)
+                                    action?.Invoke();
                             });
                             unlockEntry.Send();
 
@@ -169,9 +170,10 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
         /// <summary>
         /// Sends the 90-degree rotate with the one-based page number and copies the size and angle
         /// the server returns. So a page rotated to 90 comes back with its width and height already
-        /// swapped.
+        /// swapped. Action runs only on success; done runs after the answer either way, told
+        /// whether the rotation succeeded.
         /// </summary>
-        public void OldRotate(Action action = null)
+        public void OldRotate(Action action = null, Action<bool> done = null)
         {
             RotatePageWS ws = new RotatePageWS()
             {
@@ -193,6 +195,7 @@ namespace Obnevio.Mobile.Core.Model.BusinessLayer.Document
                     action?.Invoke();
                 }
                 _isRotating = false;
+                done?.Invoke(!wsResult.HasError);
             });
 
             // Set before Send, so a reply that arrives at once clears it.
