@@ -121,7 +121,8 @@ namespace ObnevioMobile.Tests.Server
       var folder = Row(root, "Invoices (2)");
       root.ToggleEntrySelection(folder);
       root.RenameCommand.Execute(null);
-      WaitUntil(() => folder.Entity.Name == "Archive");
+      // The rename has ended once it has cleared the selection, after the new name shows.
+      WaitUntil(() => folder.Entity.Name == "Archive" && root.Count == 0);
 
       var reports = Row(root, "Reports");
       Dialogs.Answer<FolderPickerDialogViewModel>(d => new FolderPickerDialogResult { Folder = reports, PasteDocuments = true, PasteFolders = true });

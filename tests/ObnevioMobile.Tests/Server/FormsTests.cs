@@ -276,7 +276,7 @@ namespace ObnevioMobile.Tests.Server
       File.WriteAllText(Path.Combine(Content, "Invoices", "march.txt"), "total 12");
       StartWithDefinitions(forms: false);
       var root = Assert.IsType<FolderListingViewModel>(SignIn());
-      WaitUntil(() => root.Initialized && root.TotalRows == 1);
+      WaitUntil(() => root.Initialized && root.TotalRows == 1 && root[0]?.Entity != null);
       var folder = root[0].Entity.EntryID;
 
       new UrlViewModel().ProcessCustomUrl("lfmobile://" + ServerAddress + "/mobile/browse.aspx?db=" + RepositoryName + "#id=" + folder + ";view=browser");
@@ -377,6 +377,9 @@ namespace ObnevioMobile.Tests.Server
       WaitUntil(() => resume.Draft == null);
       // The discard refreshes the task from the server, which holds no draft of it now.
       WaitUntil(() => !form.DiscardDraftRight, 10);
+      // The offline syncs end before the server stops: the sign-in's and the two the discard
+      // starts (the form's and the task list's).
+      WaitUntil(() => Dialogs.Log.ToArray().Count(l => l == "toast: UI_SYNC_DONE") == 3);
     }
   }
 }
