@@ -285,13 +285,14 @@ namespace Obnevio.Mobile.Core.Operation
 
         /// <summary>
         /// This limits how many operations run Start at the same time to Concurrency. Each
-        /// operation gets its own long-running task. When all slots are busy, the task waits on the
-        /// operations lock, which is pulsed each time a slot is freed.
+        /// operation gets its own long-running task. When all slots are busy, the task waits on an
+        /// AutoResetEvent that is set each time a slot is freed.
         /// </summary>
         protected class OperationQueue
         {
             int _runningOperationsCount = 0;
             public int Concurrency { get; }
+            private AutoResetEvent _handle = new AutoResetEvent(false);
             readonly Dictionary<ConcurrentOperation, bool> _operations = new Dictionary<ConcurrentOperation, bool>();
             public OperationQueue(int concur)
             {
@@ -312,21 +313,30 @@ namespace Obnevio.Mobile.Core.Operation
 
                 var newTask = new Task(() =>
                 {
+                    if (_runningOperationsCount >= Concurrency)
+                    {
+                        if (IoCProvider.CanResolve<INLogUtil>())
+                            IoCProvider.Resolve<INLogUtil>().Trace($"Operation Waiting: {operation.ToString()}, running operation count is {_runningOperationsCount}");
+                        // One Set wakes one waiter. Since there is no recheck after waking, a
+                        // woken task starts even if another task has already taken the slot.
+                        _handle.WaitOne();
+                        // A task canceled while it waited passes the signal on to the next waiter.
+                        if (operation.IsCanceled)
+                            _handle.Set();
+                    }
+                    else
+                    {
+                        // When there is a free slot, this clears any Set left over from earlier,
+                        // so a later waiter does not get through without waiting.
+                        _handle.Reset();
+                    }
+                    // An operation canceled while it waited leaves here without running and
+                    // without taking a slot.
+                    if (operation.IsCanceled)
+                        return;
+
                     lock (_operations)
                     {
-                        while (_runningOperationsCount >= Concurrency && !operation.IsCanceled)
-                        {
-                            if (IoCProvider.CanResolve<INLogUtil>())
-                                IoCProvider.Resolve<INLogUtil>().Trace($"Operation Waiting: {operation.ToString()}, running operation count is {_runningOperationsCount}");
-                            // Each freed slot wakes every waiter, and each checks the count again
-                            // under the lock, so only one of them takes the slot.
-                            Monitor.Wait(_operations);
-                        }
-                        // An operation canceled while it waited leaves here without running and
-                        // without taking a slot.
-                        if (operation.IsCanceled)
-                            return;
-
                         _operations[operation] = true;
                         _runningOperationsCount++;
                     }
@@ -353,8 +363,8 @@ namespace Obnevio.Mobile.Core.Operation
                     _runningOperationsCount--;
                     if (IoCProvider.CanResolve<INLogUtil>())
                         IoCProvider.Resolve<INLogUtil>().Trace($"Operation Dequeue: {operation.ToString()}");
-                    Monitor.PulseAll(_operations);
                 }
+                _handle.Set();
             }
 
             public void CancelAll()
@@ -383,8 +393,8 @@ namespace Obnevio.Mobile.Core.Operation
                         {
                             _runningOperationsCount--;
                             // A running operation that is canceled frees its slot at once and
-                            // wakes the waiting tasks.
-                            Monitor.PulseAll(_operations);
+                            // wakes one waiting task.
+                            _handle.Set();
                         }
                         _operations.Remove(oper);
                     }
