@@ -205,6 +205,10 @@ namespace ObnevioMobile.Tests.Server
       history.VersionHistoryList.Single(v => v.VersionNumber == 1).RevertCommand.Execute(null);
       WaitUntil(() => stored.Versions.Count == 3);
       Assert.Equal("first draft", System.Text.Encoding.UTF8.GetString(stored.Edoc));
+      // The app takes the reply before the test ends: the history shows the new version, and the
+      // overview's refresh that the reply starts has been answered.
+      WaitUntil(() => history.VersionHistoryList.Count == 3);
+      WaitForReplies();
     }
 
     [Fact]
