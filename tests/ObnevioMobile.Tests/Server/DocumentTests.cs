@@ -141,6 +141,16 @@ namespace ObnevioMobile.Tests.Server
 
       document.ModifyAnnotationCommand.Execute(null);
       Assert.True(document.ShouldShowCreateAnnotationBar);
+      var reopened = SaveHighlightBlock(document);
+      Assert.Equal(AnnotationType.Highlight, Assert.Single(reopened.Annotations).Type);
+    }
+
+    /// <summary>
+    /// Draws a highlight block on the current page, saves it and returns the document's
+    /// annotations read back from the server.
+    /// </summary>
+    private DocumentAnnotation SaveHighlightBlock(DocumentViewModel document)
+    {
       Dialogs.Answer<TextListPickerDialogViewModel>(d => new ListPickerDialogResult<ListPickerDialogItem> { SelectedItem = d.Items[0], SelectedIndex = 0 });
       document.NewBlockCommand.Execute(null);
       WaitUntil(() => document.HasAnnotationChanges);
@@ -151,7 +161,7 @@ namespace ObnevioMobile.Tests.Server
       var loaded = false;
       reopened.RefreshAllAnnotations(() => loaded = true);
       WaitUntil(() => loaded);
-      Assert.Equal(AnnotationType.Highlight, Assert.Single(reopened.Annotations).Type);
+      return reopened;
     }
 
     [Fact]
@@ -273,17 +283,7 @@ namespace ObnevioMobile.Tests.Server
 
       document.CurrentPage = document.Pages[1];
       document.ModifyAnnotationCommand.Execute(null);
-      Dialogs.Answer<TextListPickerDialogViewModel>(d => new ListPickerDialogResult<ListPickerDialogItem> { SelectedItem = d.Items[0], SelectedIndex = 0 });
-      document.NewBlockCommand.Execute(null);
-      WaitUntil(() => document.HasAnnotationChanges);
-      document.SaveAnnotationsCommand.Execute(null);
-      WaitUntil(() => !document.HasAnnotationChanges && !document.Document.Entry.Entity.IsLocked);
-
-      var reopened = new DocumentAnnotation(document.Document.Entry.Entity.EntryID, 0);
-      var loaded = false;
-      reopened.RefreshAllAnnotations(() => loaded = true);
-      WaitUntil(() => loaded);
-      var annotation = Assert.Single(reopened.Annotations);
+      var annotation = Assert.Single(SaveHighlightBlock(document).Annotations);
       Assert.Equal(2, annotation.Page);
       Assert.True(Assert.IsType<BlockAnnotationInfo>(annotation.MoreInfoObject).hasTextPos);
     }
