@@ -195,14 +195,15 @@ namespace Obnevio.Mobile.Core.ViewModel.Upload
         public string ImageNumberText
         {
             // Shows ImageNumber + 1, for example 0 is shown as "1". The setter stores the parsed
-            // number unchanged, or 0 when the text is not an integer.
+            // number less one, so a shown number reads back unchanged, or 0 when the text is not
+            // an integer.
             get => (Image.ImageNumber + 1) + string.Empty;
             set
             {
                 var success = int.TryParse(value, out int number);
                 if (!success)
-                    number = 0;
-                Image.ImageNumber = number;
+                    number = 1;
+                Image.ImageNumber = number - 1;
                 RaisePropertyChanged(() => ImageNumberText);
             }
         }
