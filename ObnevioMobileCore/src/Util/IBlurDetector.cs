@@ -2,6 +2,9 @@ namespace Obnevio.Mobile.Core.Util
 {
     public interface IBlurDetector
     {
+        /// <summary>
+        /// The blur cutoff used by CheckIfImageBlur.
+        /// </summary>
         float Threshold { get; set; }
 
         /// <summary>
