@@ -10,6 +10,7 @@ using Obnevio.Mobile.Core.Model.BusinessLayer;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers;
 using Obnevio.Mobile.Core.Model.BusinessLayer.Managers.Interfaces;
 using Obnevio.Mobile.Core.Network;
+using Obnevio.Mobile.Core.Network.Rest;
 using Obnevio.Mobile.Core.Util;
 using Obnevio.Mobile.Core.ViewModel;
 using Obnevio.Mobile.Core.ViewModel.Dialog;
@@ -79,6 +80,29 @@ namespace ObnevioMobile.Tests.Server
       // The mobile server's version comes with the sign-in to both (the menu and pushes depend on it).
       Assert.Equal(ConnectionArea.WSVersion, Mvx.IoCProvider.Resolve<IUserSettingsManager>().WSVersion);
       Assert.Same(Server.State.Users[User], Server.State.FormsTickets[HttpService.GetCookie(forms, ".LFFORMSAUTH")]);
+    }
+
+    [Fact]
+    public void TheFormsProbeKeepsItsRedirectUnfollowedWhileAnotherCallFollowsOne()
+    {
+      // The forms address sends a user not signed in to its sign-in page. The sign-in's probe asks
+      // for that redirect unfollowed (to read where it goes) while another call, sent at the same
+      // time on the same client, follows it.
+      StartServer(forms: true);
+      var forms = new Uri(Server.BaseAddress, "Forms/");
+      var probe = new RestRequest(forms, accept: "text/html") { AllowClientToRedirect = false, ShouldIgnoreRedirectError = true };
+      var other = new RestRequest(forms, accept: "text/html");
+      RestResponse probed = null, followed = null;
+      Exception failure = null;
+
+      HttpService.MakeRequest(probe, r => probed = r, e => failure = e, null);
+      HttpService.MakeRequest(other, r => followed = r, e => failure = e, null);
+
+      WaitUntil(() => (probed != null && followed != null) || failure != null);
+      Assert.Null(failure);
+      Assert.Equal("/Forms/account/login?ReturnUrl=%2fForms%2f", probed.ResponseHeaders.Location?.OriginalString);
+      Assert.Null(probed.RedirectedUri);
+      Assert.Equal("/Forms/account/login", followed.RedirectedUri?.AbsolutePath);
     }
 
     [Fact]

@@ -51,13 +51,29 @@ namespace Obnevio.Mobile.Core.Network.Rest
             _client = new HttpClient(_handler);
             _client.Timeout = TimeSpan.FromMinutes(5);
 
+            // A request that must not follow redirects goes through a second handler made the same
+            // way with redirects off, since a handler's setting holds for every request in flight on
+            // it; the two share the cookies.
+            _noRedirectHandler = new CustomAndroidClientHandler
+            {
+                AutomaticDecompression = _handler.AutomaticDecompression,
+                CookieContainer = _handler.CookieContainer,
+                AllowAutoRedirect = false,
+                ConnectTimeout = TimeSpan.FromMinutes(3),
+                ReadTimeout = TimeSpan.FromMinutes(3)
+            };
+            _noRedirectClient = new HttpClient(_noRedirectHandler);
+            _noRedirectClient.Timeout = _client.Timeout;
+
             if (BaseApp.Platform == PlatformType.Mobile)
             {
                 _client.DefaultRequestHeaders.Add("User-Agent", "LFMobileTouch");
+                _noRedirectClient.DefaultRequestHeaders.Add("User-Agent", "LFMobileTouch");
             }
             else if (BaseApp.Platform == PlatformType.Droid)
             {
                 _client.DefaultRequestHeaders.Add("User-Agent", "LFMobileDroid");
+                _noRedirectClient.DefaultRequestHeaders.Add("User-Agent", "LFMobileDroid");
             }
         }
 
@@ -67,6 +83,8 @@ namespace Obnevio.Mobile.Core.Network.Rest
 
         private HttpClient _client;
         private HttpClientHandler _handler;
+        private HttpClient _noRedirectClient;
+        private CustomAndroidClientHandler _noRedirectHandler;
         private readonly Dictionary<RestRequest, CancellationTokenSource> _cancellationTokenSources = new Dictionary<RestRequest, CancellationTokenSource>();
 
 #pragma warning disable CA1416 // CL 64 maintains support for API 23 and CertPathValidatorException is now supported from API 24
@@ -219,8 +237,8 @@ namespace Obnevio.Mobile.Core.Network.Rest
                 }
 
                 requestMessage = BuildHttpRequestMessage(restRequest);
-                ((CustomAndroidClientHandler)_handler).AllowAutoRedirect = restRequest.AllowClientToRedirect;
-                var responseMessage = await _client.SendAsync(requestMessage, cancellationTokenSource.Token).ConfigureAwait(false);
+                var client = restRequest.AllowClientToRedirect ? _client : _noRedirectClient;
+                var responseMessage = await client.SendAsync(requestMessage, cancellationTokenSource.Token).ConfigureAwait(false);
                 RestResponse restResponse = new RestResponse();
                 restResponse.ResponseHeaders = new Core.Network.Rest.RestResponseHeaders(responseMessage.Headers);
 
@@ -378,10 +396,11 @@ namespace Obnevio.Mobile.Core.Network.Rest
                     if (handler.TrustedCerts == null)
                     {
                         handler.TrustedCerts = new List<Java.Security.Cert.Certificate>();
+                        _noRedirectHandler.TrustedCerts = handler.TrustedCerts;
                     }
 
-                    // Certificates added here stay trusted for every later request on the shared
-                    // handler until ResetTrustHost clears the list.
+                    // Certificates added here stay trusted for every later request on either
+                    // handler (they share the list) until ResetTrustHost clears it.
                     handler.TrustedCerts.Add(_pendingCertificates[host.ToLower()]);
                     _pendingCertificates.TryRemove(host.ToLower(), out _);
                 }
@@ -397,9 +416,10 @@ namespace Obnevio.Mobile.Core.Network.Rest
                 if (handler.TrustedCerts != null)
                 {
                     handler.TrustedCerts.Clear();
-                    // Setting the list back to null, not only emptying it, returns the handler to
-                    // its state before any host was trusted.
+                    // Setting the list back to null, not only emptying it, returns the handlers to
+                    // their state before any host was trusted.
                     handler.TrustedCerts = null;
+                    _noRedirectHandler.TrustedCerts = null;
                 }
             }
         }
