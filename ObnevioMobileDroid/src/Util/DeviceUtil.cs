@@ -274,11 +274,11 @@ namespace Obnevio.Mobile.Droid.Util
                         Android.Util.Log.Info("Notification", "GCM Registration Token obtained");
 
                         var userSettingsManager = Mvx.IoCProvider.Resolve<IUserSettingsManager>();
-                        // The error path calls StopFormNotificationService, so a repo subscription
-                        // failure unsubscribes the form notifications as well.
+                        // A subscription error triggers a full stop of the repo notifications,
+                        // which unsubscribes and cancels every notification this app has posted.
                         userSettingsManager.SubscribeRepoNotification(token, (err) =>
                         {
-                            StopFormNotificationService();
+                            StopRepoNotificationService();
                         }
                         );
                     }
