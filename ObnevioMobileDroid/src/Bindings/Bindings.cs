@@ -420,14 +420,14 @@ namespace Obnevio.Mobile.Droid.Bindings
                     break;
                 case FieldType.FIELD_TYPE_LONG:
                     // Number fields use the phone keypad class, and Currency and Float use the
-                    // plain number class.
+                    // number class with the decimal flag.
                     _viewTarget.InputType = Android.Text.InputTypes.ClassPhone;
                     break;
                 case FieldType.FIELD_TYPE_SHORT:
                     _viewTarget.InputType = Android.Text.InputTypes.ClassNumber;
                     break;
                 case FieldType.FIELD_TYPE_NUMBER:
-                    _viewTarget.InputType = Android.Text.InputTypes.ClassNumber;
+                    _viewTarget.InputType = Android.Text.InputTypes.ClassNumber | Android.Text.InputTypes.NumberFlagDecimal;
                     break;
                 default:
                     _viewTarget.InputType = Android.Text.InputTypes.ClassText;
