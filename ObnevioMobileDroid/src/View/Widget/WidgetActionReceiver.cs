@@ -436,7 +436,7 @@ namespace Obnevio.Mobile.Droid.View.Widget
                         }
 
 
-                        if (!MimeTypeUtil.IsImage(type))
+                        if (Mvx.IoCProvider.Resolve<IUserSettingsManager>().RepositoryLoggedIn && !MimeTypeUtil.IsImage(type))
                         {
                             Mvx.IoCProvider.Resolve<ITaskManager>().AddPrepareNum();
                         }
