@@ -339,7 +339,6 @@ namespace Obnevio.Mobile.Droid.Bindings.Views
                 }
                 else if (_edoc != null && Edoc.IsOfficeOnlineSupported)
                 {
-                    Mvx.IoCProvider.Resolve<IDialogViewPresenter>().ShowToast("111111111", ToastType.Confirm, ToastDuration.Short);
                     var task = new Thread(() =>
                     {
                         Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.RunOnUiThread(() =>
