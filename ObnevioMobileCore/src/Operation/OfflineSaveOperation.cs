@@ -1359,13 +1359,20 @@ namespace Obnevio.Mobile.Core.Operation
                         continue;
                     }
                 }
+                Tuple<OfflineEntry, Error> childOfflineEntry;
                 if (entry.Entity.IsFolder)
                 {
-                    await Mvx.IoCProvider.Resolve<IOfflineManager>().MakeFolderOfflineAsync(entry.Entity.EntryID, true);
+                    childOfflineEntry = await Mvx.IoCProvider.Resolve<IOfflineManager>().MakeFolderOfflineAsync(entry.Entity.EntryID, true);
                 }
                 else
                 {
-                    await Mvx.IoCProvider.Resolve<IOfflineManager>().MakeDocumentOfflineAsync(entry.Entity.EntryID, true);
+                    childOfflineEntry = await Mvx.IoCProvider.Resolve<IOfflineManager>().MakeDocumentOfflineAsync(entry.Entity.EntryID, true);
+                }
+                // A child that fails ends the folder as failed, as the root's own failure does.
+                if (childOfflineEntry?.Item2 != null)
+                {
+                    fail?.Invoke(childOfflineEntry.Item2);
+                    return;
                 }
                 Interlocked.Increment(ref count);
 
@@ -1503,6 +1510,7 @@ namespace Obnevio.Mobile.Core.Operation
             UpdateTaskProgress();
             Dictionary<int, List<int>> treeDict = new Dictionary<int, List<int>>();
             List<Func<Task>> downLoadTasks = new List<Func<Task>>();
+            Error childError = null;
             foreach (Dictionary<string, object> row in rows)
             {
                 // Only the canceled flag is checked here, while the pointer-free folder path also
@@ -1543,7 +1551,7 @@ namespace Obnevio.Mobile.Core.Operation
                 {
                     downLoadTasks.Add(async () =>
                     {
-                        await Mvx.IoCProvider.Resolve<IOfflineManager>().MakeFolderOfflineAsync(entry.Entity.EntryID, true);
+                        childError = (await Mvx.IoCProvider.Resolve<IOfflineManager>().MakeFolderOfflineAsync(entry.Entity.EntryID, true))?.Item2;
                         Interlocked.Increment(ref _secondaryPtr);
                         UpdateTaskProgress();
                     });
@@ -1552,7 +1560,7 @@ namespace Obnevio.Mobile.Core.Operation
                 {
                     downLoadTasks.Add(async () =>
                     {
-                        await Mvx.IoCProvider.Resolve<IOfflineManager>().MakeDocumentOfflineAsync(entry.Entity.EntryID, true);
+                        childError = (await Mvx.IoCProvider.Resolve<IOfflineManager>().MakeDocumentOfflineAsync(entry.Entity.EntryID, true))?.Item2;
                         Interlocked.Increment(ref _secondaryPtr);
                         UpdateTaskProgress();
                     });
@@ -1560,10 +1568,16 @@ namespace Obnevio.Mobile.Core.Operation
             }
 
             // The downloads are awaited one after another, not at the same time. Each task
-            // advances _secondaryPtr and refreshes progress once it has finished.
+            // advances _secondaryPtr and refreshes progress once it has finished; the first one
+            // that fails ends the folder as failed, as the root's own failure does.
             for (int i = 0; i < downLoadTasks.Count; i++)
             {
                 await downLoadTasks[i]();
+                if (childError != null)
+                {
+                    fail?.Invoke(childError);
+                    return;
+                }
             }
 
             var rootOfflineInfo = Mvx.IoCProvider.Resolve<IOfflineManager>().GetOfflineEntry(folder);

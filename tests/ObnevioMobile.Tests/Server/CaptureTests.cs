@@ -24,6 +24,7 @@ using ObnevioMobile.Tests.Core;
 using SkiaSharp;
 using Xunit;
 using LocalFileType = Obnevio.Mobile.Core.Model.BusinessLayer.Offline.LocalFileType;
+using OfflineEntry = Obnevio.Mobile.Core.Model.BusinessLayer.Contracts.OfflineEntry;
 
 namespace ObnevioMobile.Tests.Server
 {
@@ -384,6 +385,42 @@ namespace ObnevioMobile.Tests.Server
         ContextManager.JustLoggedOut = false;
         ContextManager.ShouldPreventWindowsAuthAutologin = false;
       }
+    }
+
+    [Fact]
+    public void AFolderWhoseDocumentIsDeletedWhileItIsMadeOfflineIsReportedAsFailed()
+    {
+      Directory.CreateDirectory(Path.Combine(Content, "Trip"));
+      File.WriteAllText(Path.Combine(Content, "Trip", "plan.txt"), "Day one");
+      File.WriteAllText(Path.Combine(Content, "Trip", "tickets.txt"), "Seat 12A");
+      var listing = Assert.IsType<FolderListingViewModel>(SignIn());
+      WaitUntil(() => listing.Initialized && listing.TotalRows == 1);
+      var folder = Mvx.IoCProvider.Resolve<IEntryManager>().GetEntry(listing[0].Entity.EntryID);
+      var offline = Mvx.IoCProvider.Resolve<IOfflineManager>();
+
+      // Once the folder's own copy is made (its listing read), another session deletes one of its
+      // documents before the app copies it.
+      EventHandler<OfflineEntry> added = (sender, copy) =>
+      {
+        if (copy?.EntryId != folder.Entity.EntryID)
+          return;
+        lock (Server.State)
+          RepositoryServer.RecycleBinArea.Recycle(Server.State.Repositories[0].Children(folder.Entity.EntryID).Single(e => e.Name == "tickets"), User);
+      };
+      offline.OfflineDocumentAdded += added;
+      try
+      {
+        // Where to keep offline copies: on the device (not the SD card).
+        Dialogs.Answer<MessageDialogViewModel>(d => new MessageDialogResult { IsCanceled = true });
+        listing.MakeOffline(folder);
+        WaitUntil(() => Dialogs.Log.ToArray().Any(l => l.Contains("[9001]") || l == "toast: MSG_FOLDER_OFFLINE_DONE"), 30);
+      }
+      finally
+      {
+        offline.OfflineDocumentAdded -= added;
+      }
+      Assert.Contains(Dialogs.Log.ToArray(), l => l.Contains("[9001]"));
+      Assert.DoesNotContain("toast: MSG_FOLDER_OFFLINE_DONE", Dialogs.Log.ToArray());
     }
   }
 }
