@@ -88,17 +88,22 @@ namespace Obnevio.Mobile.Core.Operation.FormOperation
 
                     ws.AddResponseCallback(response =>
                     {
-                        // Success UI is shown only when every task reports success, but IsDone is
-                        // set either way so the queue is freed.
+                        // Success UI is shown only when every task reports success; a failing task
+                        // is reported with the server's reasons (an error reply by the call's own
+                        // alert). IsDone is set either way so the queue is freed.
                         if (!string.IsNullOrWhiteSpace(_loadingDialogToken))
                         {
                             CloseDialog(_loadingDialogToken);
                             _loadingDialogToken = null;
                         }
-                        if (response.ResponseData.All(s => s.IsSuccess))
+                        if (!response.HasError && response.ResponseData.All(s => s.IsSuccess))
                         {
                             ShowToast(Strings.MSG_DISCARD_DRAFT, ToastType.Remove, ToastDuration.Long);
                             Mvx.IoCProvider.Resolve<IMvxMessenger>().Publish(new DraftNotificationMessage(this) { DraftsDiscarded = true, PATaskIds = PATaskIds });
+                        }
+                        else if (!response.HasError)
+                        {
+                            ShowError(string.Join("\n", response.ResponseData.Where(s => !s.IsSuccess).Select(s => s.ErrorMessage)));
                         }
                         IsDone = true;
                     });
