@@ -55,6 +55,23 @@ namespace ObnevioMobile.Tests.Server
     }
 
     /// <summary>Signs in and taps the named document in the root folder; returns its screen on its first page once its pages are in.</summary>
+    /// <summary>
+    /// Opens "red" as a document of two pages: the red image's page, then the blue one's with the
+    /// given text.
+    /// </summary>
+    private DocumentViewModel OpenRedWithBluePage(string blueText, out RepositoryServer.Entry red)
+    {
+      Image("red.png", 300, 200, SKColors.Red);
+      Image("blue.png", 100, 120, SKColors.Blue);
+      var repository = Server.State.Repositories[0];
+      red = repository.Entries.Values.Single(e => e.Name == "red");
+      var blue = repository.Entries.Values.Single(e => e.Name == "blue");
+      blue.Pages[0].Text = blueText;
+      red.Pages.AddRange(blue.Pages);
+      blue.Pages.Clear();
+      return Open("red", 2);
+    }
+
     private DocumentViewModel Open(string name, int rows)
     {
       var listing = Assert.IsType<FolderListingViewModel>(SignIn());
@@ -167,15 +184,8 @@ namespace ObnevioMobile.Tests.Server
     [Fact]
     public void RotatingMovingAndDeletingPagesTurnsReordersAndRemovesThemOnTheServer()
     {
-      Image("red.png", 300, 200, SKColors.Red);
-      Image("blue.png", 100, 120, SKColors.Blue);
       // A document of two pages: the blue image's page joins the red one.
-      var repository = Server.State.Repositories[0];
-      var red = repository.Entries.Values.Single(e => e.Name == "red");
-      var blue = repository.Entries.Values.Single(e => e.Name == "blue");
-      red.Pages.AddRange(blue.Pages);
-      blue.Pages.Clear();
-      var document = Open("red", 2);
+      var document = OpenRedWithBluePage("", out var red);
       var ids = document.Document.Pages.Select(p => p.PageId).ToArray();
       Assert.Equal(red.Pages.Select(p => (long)p.Id), ids);
 
@@ -270,16 +280,8 @@ namespace ObnevioMobile.Tests.Server
     [Fact]
     public void ABlockSavedOnPageTwoCoversPageTwosText()
     {
-      Image("red.png", 300, 200, SKColors.Red);
-      Image("blue.png", 100, 120, SKColors.Blue);
       // A document of two pages: the blue page, full of text, follows the red one, which has none.
-      var repository = Server.State.Repositories[0];
-      var red = repository.Entries.Values.Single(e => e.Name == "red");
-      var blue = repository.Entries.Values.Single(e => e.Name == "blue");
-      blue.Pages[0].Text = string.Join("\n", Enumerable.Repeat(new string('x', 60), 60));
-      red.Pages.AddRange(blue.Pages);
-      blue.Pages.Clear();
-      var document = Open("red", 2);
+      var document = OpenRedWithBluePage(string.Join("\n", Enumerable.Repeat(new string('x', 60), 60)), out _);
 
       document.CurrentPage = document.Pages[1];
       document.ModifyAnnotationCommand.Execute(null);
